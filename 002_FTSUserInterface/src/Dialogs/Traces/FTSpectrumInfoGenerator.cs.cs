@@ -1,0 +1,517 @@
+using System;
+using System.Globalization;
+using RalleLin;
+using RalleLin.Data;
+using RalleLin.Formatting;
+using RalleLin.Plugins;
+using RalleLin.Settings;
+
+namespace FTSUserInterface.Dialogs.Traces
+{
+    /// <summary>
+    /// Lists trace properties for spectra whose concrete type is exactly FTSpectrum; each override
+    /// extends the base entries and appends FT-specific ones, so the base rows always come first.
+    /// </summary>
+    internal class TraceInfoGeneratorFTSpectrum : TraceInfoGeneratorSpectrumBase
+    {
+        public TraceInfoGeneratorFTSpectrum(IDeviceManagerWithPlugins deviceManagerWithPlugins)
+            : base(deviceManagerWithPlugins)
+        {
+        }
+
+        /// <summary>
+        /// Accepts only array-backed trace data holding an FTSpectrum itself; a subclass of
+        /// FTSpectrum fails the exact type comparison and goes to another generator.
+        /// </summary>
+        public override bool IsGeneratorFor(ITrace trace)
+        {
+            // Function-defined traces carry no array data, so they are rejected here before
+            // GetSpectrum is called.
+            if (!(trace.data is TraceDataWithArray))
+            {
+                return false;
+            }
+            return typeof(FTSpectrum) == GetSpectrum(trace).GetType();
+        }
+
+        protected override System.Collections.Generic.IList<TraceInfoPropertyEntry> UpdateEnvironmentInfo(ISpectrum spectrum)
+        {
+            // Appends "(measured)" or "(set)" so the reader can tell a sensor reading from a value
+            // the user typed in.
+            string MeasuredFlag(bool wasMeasured)
+            {
+                if (!wasMeasured)
+                {
+                    return "(set)";
+                }
+                return "(measured)";
+            }
+            System.Collections.Generic.IList<TraceInfoPropertyEntry> traceInfoPropertyEntries = base.UpdateEnvironmentInfo(spectrum);
+            // Only the IFourierTransformSpectrum cast is checked here, and this method reads only
+            // ISpectrum members, so any FT spectrum passes.
+            IFourierTransformSpectrum fourierTransformSpectrum = spectrum as IFourierTransformSpectrum;
+            if (fourierTransformSpectrum == null)
+            {
+                throw new ArgumentException("Cannot update the ft spectrum info on a non ft spectrum.", "spectrum");
+            }
+            // The invariant culture keeps the decimal point fixed whatever the Windows locale,
+            // e.g. 23.456 prints as "23.5°C (measured)".
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Temperature, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1}°C ", new object[] { spectrum.Temperature }) + MeasuredFlag(spectrum.IsTemperatureValueMeasured), PropertyGroupType.Environment));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Pressure, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1} hPa ", new object[] { spectrum.Pressure }) + MeasuredFlag(spectrum.IsPressureValueMeasured), PropertyGroupType.Environment));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Humidity, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1} % ", new object[] { spectrum.RelativeHumidity }) + MeasuredFlag(spectrum.IsHumidityValueMeasured), PropertyGroupType.Environment));
+            return traceInfoPropertyEntries;
+        }
+
+        protected override System.Collections.Generic.IList<TraceInfoPropertyEntry> UpdateInstrumentInfo(ISpectrum spectrum, UserExperienceLevel userExperienceLevel)
+        {
+            // Maps the stored detector code to its channel label; any code outside 1 to 6,
+            // including 0, shows "Unknown".
+            string GetDetectorTypeString(ushort detType)
+            {
+                switch (detType)
+                {
+                    case 1:
+                        {
+                            return "REF";
+                        }
+                    case 2:
+                        {
+                            return "BBREF";
+                        }
+                    case 3:
+                        {
+                            return "D1";
+                        }
+                    case 4:
+                        {
+                            return "D2";
+                        }
+                    case 5:
+                        {
+                            return "D3";
+                        }
+                    case 6:
+                        {
+                            return "D4";
+                        }
+                    default:
+                        {
+                            return "Unknown";
+                        }
+                }
+            }
+            System.Collections.Generic.IList<TraceInfoPropertyEntry> traceInfoPropertyEntries = base.UpdateInstrumentInfo(spectrum, userExperienceLevel);
+            FTSpectrum fTSpectrum = spectrum as FTSpectrum;
+            if (fTSpectrum == null)
+            {
+                throw new ArgumentException("Cannot update the ft spectrum info on a non ft spectrum.", "spectrum");
+            }
+            // A stitched trace combines several acquisitions, so a single detector type is listed
+            // only for an unstitched OSA300 trace.
+            if (!IsStitched(fTSpectrum) && IsOSA300(fTSpectrum))
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DetectorType, GetDetectorTypeString(fTSpectrum.DetectorType), PropertyGroupType.Instrument));
+            }
+            return traceInfoPropertyEntries;
+        }
+
+        protected override System.Collections.Generic.IList<TraceInfoPropertyEntry> UpdateValidityInfo(ISpectrum spectrum)
+        {
+            // Status codes 5 and 6 both read "Best possible gain"; codes above 6 show "Unknown".
+            string GetAutogainStatusString(ushort autogainStatus)
+            {
+                switch (autogainStatus)
+                {
+                    case 0:
+                        {
+                            return "Manual gain";
+                        }
+                    case 1:
+                        {
+                            return "Updating gain";
+                        }
+                    case 2:
+                        {
+                            return "Optimal gain";
+                        }
+                    case 3:
+                        {
+                            return "Increasing gain";
+                        }
+                    case 4:
+                        {
+                            return "Decreasing gain";
+                        }
+                    case 5:
+                        {
+                            return "Best possible gain";
+                        }
+                    case 6:
+                        {
+                            return "Best possible gain";
+                        }
+                    default:
+                        {
+                            return "Unknown";
+                        }
+                }
+            }
+            System.Collections.Generic.IList<TraceInfoPropertyEntry> traceInfoPropertyEntries = base.UpdateValidityInfo(spectrum);
+            FTSpectrum fTSpectrum = spectrum as FTSpectrum;
+            if (fTSpectrum == null)
+            {
+                throw new ArgumentException("Cannot update the ft spectrum info on a non ft spectrum.", "spectrum");
+            }
+            if (IsOSA200(fTSpectrum))
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Autogain, GetAutogainStatusString(fTSpectrum.AutogainStatus), PropertyGroupType.Validity));
+            }
+            // The interferogram extremes describe the raw signal behind a spectrum view;
+            // interferogram views get their dynamic range under general properties.
+            if (IsDisplayedAsSpectrum(fTSpectrum) || IsDisplayedAsRawSpectrum(fTSpectrum))
+            {
+                // Equal or inverted extremes mean no usable range, and the row is left out rather
+                // than showing zero.
+                if (fTSpectrum.MaxInterferogram > fTSpectrum.MinInterferogram)
+                {
+                    // Full scale of the ADC. For example, with 16 bits it is 65535, so an
+                    // interferogram span of 32767.5 gives a dynamic range of 50 %.
+                    double maxAdcValue = Math.Pow(2, (double)fTSpectrum.ADCBitCount) - 1;
+                    double dynamicRange = 100 * (fTSpectrum.MaxInterferogram - fTSpectrum.MinInterferogram) / maxAdcValue;
+                    // Values under 0.5 % are printed with one digit and larger ones with two.
+                    string strFreeDR = NumberFormat.FormatValue(dynamicRange, new RalleLin.Percent(), (dynamicRange < 0.5 ? 1 : 2));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DynamicRange, strFreeDR, PropertyGroupType.Validity));
+                }
+            }
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Saturated, NumberFormat.FormatValue(fTSpectrum.IsSaturated), PropertyGroupType.Validity));
+            // The non-linearity flag is listed for OSA300 models and for the two OSA20x models
+            // matched by name here.
+            if (IsOSA300(fTSpectrum) || spectrum.InstrumentModel.Contains("OSA205") || spectrum.InstrumentModel.Contains("OSA207"))
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.NonLinear, NumberFormat.FormatValue(fTSpectrum.IsNonLinear), PropertyGroupType.Validity));
+            }
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefLaserLocked, NumberFormat.FormatValue(fTSpectrum.RefLaserLocked), PropertyGroupType.Validity));
+            return traceInfoPropertyEntries;
+        }
+
+        protected override System.Collections.Generic.IList<TraceInfoPropertyEntry> UpdateAcquisitionSettingsInfo(ISpectrum spectrum, UserExperienceLevel userExperienceLevel)
+        {
+            // 65535 is the all-ones value of a ushort and shows "Disabled", not "Unknown".
+            string GetDetectorCoolingStateString(ushort detectorCoolingState)
+            {
+                switch (detectorCoolingState)
+                {
+                    case 0:
+                        {
+                            return "Low";
+                        }
+                    case 1:
+                        {
+                            return "High";
+                        }
+                    case 65535:
+                        {
+                            return "Disabled";
+                        }
+                    default:
+                        {
+                            return "Unknown";
+                        }
+                }
+            }
+            string GetTriggerTypeString(int triggerType)
+            {
+                switch (triggerType)
+                {
+                    case 0:
+                        {
+                            return "None";
+                        }
+                    case 1:
+                        {
+                            return "External";
+                        }
+                    default:
+                        {
+                            return "Unknown";
+                        }
+                }
+            }
+            System.Collections.Generic.IList<TraceInfoPropertyEntry> traceInfoPropertyEntries = base.UpdateAcquisitionSettingsInfo(spectrum, userExperienceLevel);
+            FTSpectrum fTSpectrum = spectrum as FTSpectrum;
+            if (fTSpectrum == null)
+            {
+                throw new ArgumentException("Cannot update the ft spectrum info on a non ft spectrum.", "spectrum");
+            }
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ResolutionMode, fTSpectrum.ResolutionMode.ToString(), PropertyGroupType.Acquisition));
+            string sensitivityMode = fTSpectrum.SensitivityMode.ToString();
+            // When the sensitivity text contains " and", only the part before it is listed, under
+            // the RBW filter field. A match at index 0 leaves nothing before it, so the whole text
+            // goes under Sensitivity instead.
+            int and;
+            if ((and = sensitivityMode.IndexOf(" and")) <= 0)
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Sensitivity, fTSpectrum.SensitivityMode.ToString(), PropertyGroupType.Acquisition));
+            }
+            else
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RBWFilter, sensitivityMode.Substring(0, and), PropertyGroupType.Acquisition));
+            }
+            // Apodization is listed for every spectrum view, and for other views only when a
+            // window other than None was applied.
+            if (IsDisplayedAsSpectrum(fTSpectrum) || fTSpectrum.Apodization != ApodizationType.None)
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Apodization, fTSpectrum.Apodization.ToString(), PropertyGroupType.Acquisition));
+            }
+            if (IsDisplayedAsSpectrum(fTSpectrum) || IsDisplayedAsRawSpectrum(fTSpectrum))
+            {
+                // -1 marks a zero-fill factor that is not a single known value and is shown as
+                // "Mixed/Unknown".
+                if (fTSpectrum.ZeroFillFactor != -1)
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ZeroFillFactor, fTSpectrum.ZeroFillFactor.ToString(), PropertyGroupType.Acquisition));
+                }
+                else
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ZeroFillFactor, "Mixed/Unknown", PropertyGroupType.Acquisition));
+                }
+            }
+            // Stitched OSA300 traces list gain indices and offsets for each part, because no
+            // single gain or offset applies to them.
+            if (IsOSA300(fTSpectrum))
+            {
+                if (!IsStitched(fTSpectrum))
+                {
+                    // Shows the gain index within the allowed gains, followed by the first gain
+                    // value rounded to a whole number, e.g. "3 (1000)".
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Gain, string.Format(NumberFormatInfo.InvariantInfo, "{0} ({1:F0})", new object[] { fTSpectrum.GetCurrentGainIndexWithinAllowedGains(), fTSpectrum.GetGain(0) }), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Offset, fTSpectrum.GetSignalOffset().ToString(), PropertyGroupType.Acquisition));
+                }
+                else
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StitchGainIndices, fTSpectrum.GetStitchedGainIndicesString(), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Offset, fTSpectrum.GetStitchedOffsetsString(), PropertyGroupType.Acquisition));
+                }
+            }
+            else if (IsOSA200(fTSpectrum))
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Gain, string.Format(NumberFormatInfo.InvariantInfo, "{0} ({1:F0})", new object[] { fTSpectrum.GetCurrentGainIndexWithinAllowedGains(), fTSpectrum.GetGain(0) }), PropertyGroupType.Acquisition));
+                // Detector cooling is listed only for OSA200 models whose name contains "OSA203".
+                if (spectrum.InstrumentModel.Contains("OSA203"))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DetectorCooling, GetDetectorCoolingStateString(fTSpectrum.DetectorCoolingState), PropertyGroupType.Acquisition));
+                }
+            }
+            // Smoothing, phase correction and trigger rows are hidden from basic users.
+            if (!IsBasicUser(userExperienceLevel))
+            {
+                if (IsDisplayedAsSpectrum(fTSpectrum))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpectralSmoothing, fTSpectrum.SmoothApplied.MethodName(), PropertyGroupType.Acquisition));
+                }
+                else if (IsDisplayedAsInterferogram(fTSpectrum))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SignalSmoothing, fTSpectrum.InterferogramSmoothApplied.MethodName(), PropertyGroupType.Acquisition));
+                }
+                if (IsDisplayedAsSpectrum(fTSpectrum))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.PhaseCorrection, fTSpectrum.PhaseCorrection.ShortName(), PropertyGroupType.Acquisition));
+                }
+                if (IsOSA300(fTSpectrum))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.AcquisitionTrigger, GetTriggerTypeString(fTSpectrum.TriggerType), PropertyGroupType.Acquisition));
+                }
+            }
+            return traceInfoPropertyEntries;
+        }
+
+        protected override System.Collections.Generic.IList<TraceInfoPropertyEntry> UpdateGeneralPropertiesInfo(ISpectrum spectrum, UserExperienceLevel userExperienceLevel)
+        {
+            string GetIsAttenuatedString(ushort filterStatus)
+            {
+                switch (filterStatus)
+                {
+                    case 0:
+                        {
+                            return "Off";
+                        }
+                    case 1:
+                        {
+                            return "On";
+                        }
+                    case 65535:
+                        {
+                            return "N/A";
+                        }
+                    default:
+                        {
+                            return "Unknown";
+                        }
+                }
+            }
+            System.Collections.Generic.IList<TraceInfoPropertyEntry> traceInfoPropertyEntries = base.UpdateGeneralPropertiesInfo(spectrum, userExperienceLevel);
+            FTSpectrum fTSpectrum = spectrum as FTSpectrum;
+            if (fTSpectrum == null)
+            {
+                throw new ArgumentException("Cannot update the ft spectrum info on a non ft spectrum.", "spectrum");
+            }
+            // For interferogram views the span of the displayed Y values is used against ADC full
+            // scale, as in the validity group.
+            if (IsDisplayedAsInterferogram(fTSpectrum) || IsDisplayedAsRawInterferogram(fTSpectrum))
+            {
+                double maxAdcValue = Math.Pow(2, (double)fTSpectrum.ADCBitCount) - 1;
+                double dynamicRange = 100 * (fTSpectrum.YMax - fTSpectrum.YMin) / maxAdcValue;
+                string strFreeDR = NumberFormat.FormatValue(dynamicRange, new RalleLin.Percent(), (dynamicRange < 0.5 ? 1 : 2));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DynamicRange, strFreeDR, PropertyGroupType.Properties));
+            }
+            if (IsDisplayedAsSpectrum(fTSpectrum))
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Resolution, FormatResolution(fTSpectrum), PropertyGroupType.Properties));
+            }
+            else if (IsDisplayedAsInterferogram(fTSpectrum))
+            {
+                // Converts the vacuum sampling distance from cm to nm by multiplying by 1e7, e.g.
+                // 6.33e-5 cm gives 633 nm.
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SamplingDistVac, NumberFormat.FormatValue(fTSpectrum.SamplingDistance_cm_vac * 10000000, RalleLin.Unit.NM), PropertyGroupType.Properties));
+            }
+            if (!IsBasicUser(userExperienceLevel))
+            {
+                if (IsStitched(fTSpectrum))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Contrast, fTSpectrum.GetStitchedContrastsString(), PropertyGroupType.Properties));
+                }
+                else if (IsOSA300(fTSpectrum))
+                {
+                    // Contrast is stored as a fraction, so 0.85 prints as "85 % ".
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Contrast, string.Format(NumberFormatInfo.InvariantInfo, "{0:F0} % ", new object[] { fTSpectrum.Contrast * 100 }), PropertyGroupType.Properties));
+                }
+                if (IsOSA300(fTSpectrum))
+                {
+                    // The rate is stored in MHz and scaled by 1e6 before it is passed to the
+                    // formatter with the MHz unit.
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SamplingRate, NumberFormat.FormatValue(fTSpectrum.SamplingRate_MHz * 1000000, RalleLin.Unit.MHz), PropertyGroupType.Properties));
+                }
+            }
+            if (IsOSA300(fTSpectrum))
+            {
+                if (IsStitched(fTSpectrum))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Attenuated, fTSpectrum.GetStitchedIsAttenuatedString(), PropertyGroupType.Properties));
+                }
+                else
+                {
+                    // 65535 means the attenuation state does not apply and shows "N/A".
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Attenuated, GetIsAttenuatedString(fTSpectrum.IsAttenuated), PropertyGroupType.Properties));
+                }
+            }
+            return traceInfoPropertyEntries;
+        }
+
+        protected override System.Collections.Generic.IList<TraceInfoPropertyEntry> UpdateServiceModeInfo(ISpectrum spectrum, UserExperienceLevel userExperienceLevel)
+        {
+            string GetSourceTypeString(ushort sourceType)
+            {
+                switch (sourceType)
+                {
+                    case 0:
+                        {
+                            return "Monochromatic";
+                        }
+                    case 1:
+                        {
+                            return "Broadband";
+                        }
+                    case 2:
+                        {
+                            return "Noise";
+                        }
+                    case 3:
+                        {
+                            return "Unknown";
+                        }
+                    case 65535:
+                        {
+                            return "N/A";
+                        }
+                    default:
+                        {
+                            return "Unknown";
+                        }
+                }
+            }
+            System.Collections.Generic.IList<TraceInfoPropertyEntry> traceInfoPropertyEntries = base.UpdateServiceModeInfo(spectrum, userExperienceLevel);
+            FTSpectrum fTSpectrum = spectrum as FTSpectrum;
+            if (fTSpectrum == null)
+            {
+                throw new ArgumentException("Cannot update the ft spectrum info on a non ft spectrum.", "spectrum");
+            }
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SourceType, GetSourceTypeString(fTSpectrum.SourceType), PropertyGroupType.Service));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Pulsed, NumberFormat.FormatValue(fTSpectrum.IsPulsed), PropertyGroupType.Service));
+            // The pulse frequency row is added only when IsPulsed equals exactly 1.
+            if (fTSpectrum.IsPulsed == 1)
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.PulseFreq, NumberFormat.FormatValue(fTSpectrum.ApproximatePulseFrequency, RalleLin.Unit.MHz, 2), PropertyGroupType.Service));
+            }
+            if (IsOSA300(fTSpectrum))
+            {
+                // Stage positions are scaled by 1e-4 and shown with four decimals, e.g. 123456
+                // becomes 12.3456 mm. The ZPD position below is passed on unscaled.
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageStart, NumberFormat.FormatValue(fTSpectrum.StageStartPos * 0.0001, RalleLin.Unit.MM, 4), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageEnd, NumberFormat.FormatValue(fTSpectrum.StageEndPos * 0.0001, RalleLin.Unit.MM, 4), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageTrig, NumberFormat.FormatValue(fTSpectrum.StageTrigPos * 0.0001, RalleLin.Unit.MM, 4), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageZPD, NumberFormat.FormatValue(fTSpectrum.StageZPDPos, RalleLin.Unit.MM), PropertyGroupType.Service));
+                if (IsStitched(fTSpectrum))
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Channel, fTSpectrum.GetStitchedChannelStatusesString(), PropertyGroupType.Service));
+                }
+                else
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Channel, fTSpectrum.ChannelStatus.ToString(), PropertyGroupType.Service));
+                }
+                // 65535 marks an instrument status that is not one value, shown as "Mixed".
+                if (fTSpectrum.InstrumentStatus != 65535)
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InstrumentStatus, fTSpectrum.InstrumentStatus.ToString(), PropertyGroupType.Service));
+                }
+                else
+                {
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InstrumentStatus, "Mixed", PropertyGroupType.Service));
+                }
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpeedFactor, string.Format(NumberFormatInfo.InvariantInfo, "{0:F3}", new object[] { fTSpectrum.SpeedFactor }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedSignal, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedReference, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_BBref }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedLaserReference, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_Ref }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedDut1, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_DUT1 }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedDut2, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_DUT2 }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.NumberOfSamples, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.ApproximateSamplesPerRefInRawIgram }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.MaxResolution, NumberFormat.FormatValue(fTSpectrum.HalfRangeDoubleSidedLowResCm, RalleLin.Unit.MM), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.MaxResolutionDoubleSided, NumberFormat.FormatValue(fTSpectrum.HalfRangeSingleSidedFullResCm, RalleLin.Unit.MM), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefLaserPower, NumberFormat.FormatValue(fTSpectrum.RefLaserLowPower), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefGain, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.RefGainIndex }), PropertyGroupType.Service));
+                // Uses the same rule as dynamic range: one decimal below 0.5 %, two otherwise.
+                string signalText = NumberFormat.FormatValue(fTSpectrum.RefSignalInPercent, new RalleLin.Percent(), (fTSpectrum.RefSignalInPercent < 0.5 ? 1 : 2));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefSignal, signalText, PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.BBRefGain, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.BBRefGainIndex }), PropertyGroupType.Service));
+                signalText = NumberFormat.FormatValue(fTSpectrum.BBRefSignalInPercent, new RalleLin.Percent(), (fTSpectrum.BBRefSignalInPercent < 0.5 ? 1 : 2));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.BBRefSignal, signalText, PropertyGroupType.Service));
+            }
+            else if (IsOSA200(fTSpectrum))
+            {
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefLaserLowPower, NumberFormat.FormatValue(fTSpectrum.RefLaserLowPower), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefLaserHighPower, NumberFormat.FormatValue(fTSpectrum.RefLaserHighPower), PropertyGroupType.Service));
+            }
+            return traceInfoPropertyEntries;
+        }
+
+        /// <summary>
+        /// The resolution text depends on the x-axis unit and the displayed X range, and the Raman
+        /// excitation wavelength matters for Raman-shift axes.
+        /// </summary>
+        private static string FormatResolution(FTSpectrum spectrum)
+        {
+            SpectralResolution spectralResolution = new SpectralResolution(spectrum.ExcitationWavelengthRaman);
+            spectralResolution.SetExcitationWavelengthRaman(spectrum.ExcitationWavelengthRaman);
+            return spectralResolution.FormatResolution(spectrum.Resolution, spectrum.xAxisUnit, spectrum.XMin, spectrum.XMax);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace Thorlabs.SpectraData.Exchange
+{
+    /// <summary>
+    /// Categories of sources of exceptions
+    /// </summary>
+    public enum CodeSpectrometerException : ushort
+    {
+        /// <summary>Generic common error</summary>
+        Common = 0,
+
+        /// <summary>Internal SpectraData library event.</summary>
+        SpectraData = 1 << 8,
+
+        /// <summary>One of internal firmware subsystems of the instrument raised an exception</summary>
+        CodedAperture = 1 << 9,
+
+        /// <summary>DeviceManger raised an error</summary>
+        DeviceManager = 1 << 10,
+
+        /// <summary>Instrument business logic error</summary>
+        SpectrometerModel = 1 << 11,
+
+        /// <summary>Client software generated error</summary>
+        ClientApp = 1 << 12,
+
+        /// <summary>Communication failure</summary>
+        RemoteCall = 1 << 13,
+
+        /// <summary>Full 4 kB space is reserved for Thorlabs internal usage</summary>
+        Reserved = 1 << 14,
+
+        /// <summary>Customer space</summary>
+        ThirdParty = 1 << 15
+    }
+}

@@ -1,0 +1,25 @@
+namespace Thorlabs.SpectraData.Management
+{
+
+    /// <summary>
+    /// Data item types that derives from DataEntity
+    /// </summary>
+    public enum TypeManagedDataset
+    {
+        /// <summary>
+        /// Project container
+        /// </summary>
+        RamanSpectra,
+
+        /// <summary>
+        /// Instrument container
+        /// </summary>
+        RamanSpectrometer,
+
+        /// <summary>
+        /// Measurements container
+        /// </summary>
+        RamanAdjustment
+    }
+
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised during a horizontal drag; carries no arguments.
+/// </summary>
+public delegate void HorizontalDragHandler();

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when legend editing is cancelled.
+/// </summary>
+public delegate void LegendCancel();

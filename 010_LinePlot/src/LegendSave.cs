@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when legend edits are saved.
+/// </summary>
+public delegate void LegendSave();

@@ -1,0 +1,7 @@
+namespace LinePlot
+{
+    /// <summary>
+    /// Raised when the horizontal axis range changes.
+    /// </summary>
+    public delegate void HorizontalAxisChanged();
+}

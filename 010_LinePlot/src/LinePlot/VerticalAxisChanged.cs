@@ -1,0 +1,7 @@
+namespace LinePlot
+{
+    /// <summary>
+    /// Raised when a vertical axis range changes.
+    /// </summary>
+    public delegate void VerticalAxisChanged();
+}

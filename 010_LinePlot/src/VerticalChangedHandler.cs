@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a vertical setting changes; carries no arguments.
+/// </summary>
+public delegate void VerticalChangedHandler();

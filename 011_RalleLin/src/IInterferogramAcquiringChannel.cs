@@ -1,0 +1,10 @@
+namespace RalleLin
+{
+    /// <summary>
+    /// Channel that keeps its most recent interferogram.
+    /// </summary>
+    public interface IInterferogramAcquiringChannel
+    {
+        ISpectrum LastInterferogram { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using RalleLin.Plugins;
+namespace RalleLin
+{
+    public interface IMultipleChannelRawInterferogramAcquiringDevice: IRawInterferogramAcquiringDevice
+    {
+        IRawInterferogramAcquiringChannel[] Channels { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RalleLin
+{
+    public interface IMultipleChannelSignalOffsetDevice: ISignalOffsetDevice
+    {
+        ISignalOffsetChannel[] SignalOffsetChannels { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RalleLin
+{
+    public interface IStatusDisplay
+    {
+        void ShowStatusMessage(String message);
+    }
+}

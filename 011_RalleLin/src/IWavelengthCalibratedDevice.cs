@@ -1,0 +1,10 @@
+using RalleLin;
+using RalleLin.Devices;
+
+namespace RalleLin
+{
+    public interface IWavelengthCalibratedDevice
+    {
+        CalibrationData GetWavelengthCalibration();
+    }
+}

@@ -1,0 +1,96 @@
+namespace RalleLin.Plugins
+{
+    /// <summary>
+    /// Identifiers for the buttons which ship with the OSA software.
+    /// </summary>
+    public enum ButtonHideIdentifier
+    {
+        //File menu
+        SaveSingle,
+        ExportTrace,
+        AutoSaveConfig,
+        SaveAll,
+        SaveImage,
+        Print,
+        Script,
+        //Control menu
+        Repeat,
+        Single,
+        //Tools menu
+        ConnectDevices,
+        Devices,
+        AutoSetup,
+        SignalAnalysis,
+        Pulsed,
+        BackgroundCorrect,
+        FreeSpaceAlign,
+        SetPiezo,
+        RedoPiezo,
+        WavelengthCalibration,
+        PowerCalibration,
+        Wavemeter,
+        Coherence,
+        PowerAnalysis,
+        Statistics,
+        CurveFit,
+        PeakTrack,
+        ValleyTrack,
+        Color,
+        OSNR,
+        Invert,
+        AddNoise,
+        Resample,
+        //Edit menu
+        Undo,
+        Redo,
+        Apodize,
+        Smooth,
+        MathCurveFit,
+        ZeroOut,
+        CutTrace,
+        Derivative,
+        Convolve,
+        Stitch,
+        Math,
+        CalculateSpectrum,
+        CalculateInterferogram,
+        PhaseCorrection,
+        ReferenceFit,
+        Baseline,
+        LineSearch,
+        MeasurementAssistant,
+        //special values
+        NeverHidden,
+        /// <summary>
+        /// NeverHidden and AlwaysHidden do not name menu buttons.
+        /// </summary>
+        AlwaysHidden,
+
+        /// <summary>
+        /// Members are numbered by position from 0, so new ones go at the end, after the special
+        /// values. Inserting one earlier shifts every later value.
+        /// </summary>
+        SaveAllVisible,
+        ORR,
+        MotorCalibration
+    }
+
+    /// <summary>
+    /// Possible sttes of a button
+    /// </summary>
+    public enum ButtonState
+    {
+        /// <summary>
+        /// The button is not visible to the user.
+        /// </summary>
+        Hidden,
+        /// <summary>
+        /// The button is grey, not touchable.
+        /// </summary>
+        Disabled,
+        /// <summary>
+        /// The button can be clicked
+        /// </summary>
+        Enabled
+    }
+}

@@ -1,0 +1,7 @@
+namespace RalleLin.TraceMath.Intermediate
+{
+    internal interface IExpression
+    {
+        bool IsScalar { get; }
+    }
+}

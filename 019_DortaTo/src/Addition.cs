@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+
+namespace DortaTo
+{
+  public class Addition : Multivariate_MathOperator
+  {
+    public Addition(IEnumerable<MathFunction> terms) : base(terms)
+    {
+    }
+
+    public Addition(MathFunction term1, MathFunction term2) : base(term1, term2)
+    {
+    }
+
+    public override MathFunction Clone()
+    {
+      // Passes the same term objects to the new list, so the copy shares its terms with this one.
+      var addition = new Addition(this.m_terms);
+      addition.xMin = xMin;
+      addition.m_xMax = m_xMax;
+      return addition;
+    }
+
+    public override string Operator()
+    {
+      return "+";
+    }
+
+    public override string Name()
+    {
+      return "Addition";
+    }
+
+    public override double GetValueAt(double X)
+    {
+      // Starting at zero makes an empty term list sum to 0.
+      var num1 = 0.0;
+      var local = m_terms;
+
+      foreach (var mathFunction in local)
+      {
+        // Terms are added in list order; NaN from any term makes the sum NaN.
+        num1 = mathFunction.GetValueAt(X) + num1;
+      }
+      GC.KeepAlive(this);
+      return num1;
+    }
+  }
+}

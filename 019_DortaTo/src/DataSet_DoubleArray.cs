@@ -1,0 +1,81 @@
+using System;
+
+namespace DortaTo
+{
+    /// <summary>
+    /// Wraps an unmanaged double buffer that it does not copy or own; the buffer must outlive this
+    /// object and hold at least length values.
+    /// </summary>
+    public sealed unsafe class DataSet_DoubleArray : DataSet
+    {
+        private UInt32 m_length;
+
+        private unsafe Double* Values;
+
+        public unsafe DataSet_DoubleArray(Double* data, UInt32 length)
+            : base()
+        {
+            m_length = length;
+            Values = data;
+        }
+
+        public UInt32 Length()
+        {
+            return m_length;
+        }
+
+        public unsafe Double GetAt(Double index)
+        {
+            var result = ModuleFunctions.GetAtDoubleArray(index, Values, m_length);
+            // Keeps this object reachable until the native call on Values has returned.
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe Double TryGetIndexAtValue(Double value)
+        {
+            var result = ModuleFunctions.TryGetIndexAtValueDoubleArray(value, Values, m_length);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// Returns the first element rather than scanning, and 0 for an empty buffer.
+        /// </summary>
+        public unsafe Double GetMinValue()
+        {
+            Double result; {
+                UInt32 length = m_length;
+                Double* values = Values;
+                if (length == 0)
+                {
+                    result = 0;
+                }
+                else
+                {
+                    result = *values;
+                }
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+
+        public unsafe Double GetMaxValue()
+        {
+            Double result; {
+                UInt32 length = m_length;
+                Double* values = Values;
+                if (length == 0)
+                {
+                    result = 0;
+                }
+                else
+                {
+                    result = ModuleFunctions.GetMaxValueDoubleArray(values, length);
+                }
+                GC.KeepAlive(this);
+                return result;
+            }
+        }
+    }
+}

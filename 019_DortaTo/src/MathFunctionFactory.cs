@@ -1,0 +1,84 @@
+using System;
+using System.Xml.Linq;
+
+namespace DortaTo
+{
+
+
+  /// <summary>
+  ///  A de-serialization class, from an XML representation to an actual mathematical operator.
+  /// </summary>
+  public class MathFunctionFactory
+  {
+
+    public MathFunctionFactory()
+    {
+    }
+
+    /// <summary>
+    ///  Take a serialized XML document, and output a mathematical operator.
+    /// </summary>
+    /// <param name="A_0"> The serialized document.  This document should start with a FunctionDescription element, which contains a
+    /// Type attribute. Based on this Type attribute, the appropriate mathematical function will be selected, if
+    /// it can be found. </param>
+    /// <returns>Returns the de-serialized version of the function described by A_0. </returns>
+    public MathFunction DeSerialize(XElement A_0)
+    {
+      if (null == A_0)
+      {
+        throw new ArgumentNullException("Null input passed to MathFunctionFactory::DeSerialize.");
+      }
+      // Only the Type attribute is read here; the matched function's own DeSerialize reads the
+      // rest of the element.
+      XAttribute obj = A_0.Attribute("Type");
+      if (null == obj)
+      {
+        throw new ArgumentException("Argument passed to MathFunctionFactory::DeSerialize was not a serialization of a MathFunction.");
+      }
+      MathFunction withName = GetFunctionWithName(obj.Value);
+      withName.DeSerialize(A_0);
+      return withName;
+    }
+    private MathFunction GetFunctionWithName(string name)
+    {
+      // A fresh set of instances is built on every call, so the returned function is never shared
+      // with an earlier caller; the null inputs are placeholders that DeSerialize replaces.
+      MathFunction[] array = new MathFunction[20]
+      {
+      new Gaussian(),
+      new Lorentzian(),
+      new Polynomial(),
+      new Scalar(1.0),
+      new Sqrt(null),
+      new Log10(null),
+      new LogX(null, null),
+      new Ln(null),
+      new Pow10(null),
+      new Exp(null),
+      new Addition((MathFunction) null, (MathFunction) null),
+      new Subtraction((MathFunction) null, (MathFunction) null),
+      new Multiplication((MathFunction) null, (MathFunction) null),
+      new Division((MathFunction) null, (MathFunction) null),
+      new Min((MathFunction) null, (MathFunction) null),
+      new Max((MathFunction) null, (MathFunction) null),
+      new Sin(null),
+      new Cos(null),
+      new Tan(null),
+      new Abs(null)
+      };
+      for (int index = 0; index < array.Length; ++index)
+      {
+        MathFunction mathFunction = array[index];
+        // Matching is exact and case-sensitive against Name(), not ToString(); the first match in
+        // array order wins.
+        if (name.Equals(mathFunction.Name()))
+        {
+          return mathFunction;
+        }
+      }
+      string str = " could be found by MathFunctionFactory.";
+      // An unknown Type name fails here rather than returning null.
+      throw new ArgumentException("No MathFunction with name: " + name + str);
+    }
+  }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Xml.Linq;
+using System.Globalization;
+using System.Collections.Generic;
+
+namespace DortaTo
+{
+  public abstract class StandardParametricFunction : MathFunction, IParametricFunction
+  {
+    public abstract Dictionary<string, double> GetParameters();
+    public abstract void SetParameters(Dictionary<string, double> A_0);
+
+    /// <summary>
+    /// Writes one Parameter element per dictionary entry, named by its key.
+    /// </summary>
+    protected override XElement[] SerializeSetup()
+    {
+      XElement xelement;
+      var graphFunction = GetParameters();
+      var serialization = new XElement[graphFunction.Count];
+      var n = 0;
+
+      foreach (var p in graphFunction)
+      {
+        xelement = new XElement("Parameter");
+        var s = "Name";
+        xelement.SetAttributeValue(s, p.Key);
+        // Invariant formatting keeps the decimal separator a dot whatever the current culture, so
+        // values read back the same elsewhere.
+        xelement.SetValue(p.Value.ToString(NumberFormatInfo.InvariantInfo));
+        serialization[n] = xelement;
+        ++n;
+      }
+      GC.KeepAlive(this);
+      return serialization;
+    }
+  }
+}

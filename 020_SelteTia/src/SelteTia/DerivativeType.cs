@@ -1,0 +1,11 @@
+namespace SelteTia
+{
+    /// <summary>
+    /// FiniteDifference is 0 and therefore the default value.
+    /// </summary>
+    public enum DerivativeType
+    {
+        FiniteDifference = 0,
+        SavitskyGolay = 1,
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelteTia
+{
+    /// <summary>
+    /// This interface exposes only a reset to default values.
+    /// </summary>
+    public interface IAutoStoreOptions
+    {
+        void SetToDefault();
+    }
+}
