@@ -74,7 +74,7 @@ internal partial class Module1 {
     /// Windows Forms and drag-and-drop need a single-threaded apartment on the UI thread.
     /// </summary>
     [STAThread]
-    internal static int main(string[] args) {
+    internal static int Main(string[] args) {
         //Exit code
         int exitCode0 = 0;
 

@@ -12,6 +12,8 @@ namespace System.Runtime.CompilerServices
 		Inherited=false)]
 	internal sealed partial class NullableAttribute : global::System.Attribute
 	{
+		public readonly byte[] NullableFlags;
+
 		/// <summary>
 		/// A single flag stands for the nullability of the whole type; the array form holds one
 		/// flag per nested type argument.

@@ -13,6 +13,8 @@ namespace System.Runtime.CompilerServices
 		Inherited=false)]
 	internal sealed partial class NullableContextAttribute : global::System.Attribute
 	{
+		public readonly byte Flag;
+
 		/// <summary>
 		/// Intializes the attribute with the specified nullable context.
 		/// </summary>
