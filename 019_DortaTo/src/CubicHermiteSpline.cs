@@ -63,7 +63,7 @@ namespace DortaTo
       m_lastHiIndex = A_0.m_lastHiIndex;
       m_xMin = A_0.m_xMin;
       m_xMax = A_0.m_xMax;
-      Resolution = A_0.Resolution;
+      Resolution_wnr = A_0.Resolution_wnr;
       GC.KeepAlive(this);
     }
 
@@ -84,7 +84,7 @@ namespace DortaTo
       var cubicHermiteSpline = new CubicHermiteSpline(this);
       cubicHermiteSpline.m_xMin = m_xMin;
       cubicHermiteSpline.m_xMax = m_xMax;
-      cubicHermiteSpline.Resolution = Resolution;
+      cubicHermiteSpline.Resolution_wnr = Resolution_wnr;
       GC.KeepAlive(this);
       return cubicHermiteSpline;
     }
@@ -101,6 +101,23 @@ namespace DortaTo
 
     public override void DeSerialize(XElement A_0)
     {
+    }
+
+    /// <summary>
+    /// Interpolates between the two basis points that bracket x; outside the x range it returns 0.
+    /// </summary>
+    public override double GetValueAt(double x)
+    {
+      if (m_length == 0 || !Contained(x))
+      {
+        return 0.0;
+      }
+      x = GetX(x);
+      int loIndex = 0;
+      int hiIndex = 0;
+      GetInterval(x, ref loIndex, ref hiIndex);
+      var t = (x - m_x[loIndex]) / (m_x[hiIndex] - m_x[loIndex]);
+      return GetValueAtIndex((uint)(loIndex - 2), t);
     }
 
     /// <summary>

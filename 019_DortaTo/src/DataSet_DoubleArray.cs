@@ -32,6 +32,19 @@ namespace DortaTo
             return result;
         }
 
+        public unsafe Double GetAt(UInt32 index)
+        {
+            var result = Values[index];
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public unsafe Double GetIndexAtValue(Double value)
+        {
+            ModuleFunctions.CheckValueInRange(value, m_length == 0 ? 0 : Values[0], m_length == 0 ? 0 : Values[m_length - 1u], "DataSet_DoubleArray");
+            return TryGetIndexAtValue(value);
+        }
+
         public unsafe Double TryGetIndexAtValue(Double value)
         {
             var result = ModuleFunctions.TryGetIndexAtValueDoubleArray(value, Values, m_length);

@@ -195,6 +195,24 @@ namespace DortaTo
         }
 
         /// <summary>
+        /// Reads one "Coefficient (i order)" entry per coefficient of the current order; nothing is
+        /// assigned until every lookup succeeds.
+        /// </summary>
+        public override void SetParameters(Dictionary<string, double> parameters)
+        {
+            var values = new Double[order + 1];
+            for (UInt32 i = 0; i <= order; ++i)
+            {
+                var key = String.Format("Coefficient ({0:D} order)", i);
+                if (!parameters.TryGetValue(key, out values[i]))
+                {
+                    throw new ArgumentException("Failed to find the " + key + " in " + "Polynomial::" + "SetParameters.");
+                }
+            }
+            coefficients = values;
+        }
+
+        /// <summary>
         /// Any existing coefficient values are discarded; the new array starts at zero.
         /// </summary>
         private void AllocateCoefficientArray()

@@ -11,6 +11,25 @@ namespace DortaTo
     public abstract void SetParameters(Dictionary<string, double> A_0);
 
     /// <summary>
+    /// Reads back what Serialize wrote: one Parameter element per entry, then the x limits.
+    /// </summary>
+    public override void DeSerialize(XElement A_0)
+    {
+      CheckDocumentIsOfThisType(A_0);
+      var parameters = new Dictionary<string, double>();
+      foreach (var element in A_0.Elements("Parameter"))
+      {
+        if (!Double.TryParse(element.Value, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out double value))
+        {
+          throw new ArgumentException("Failed to parse the parameter " + (string)element.Attribute("Name") + " in StandardParametricFunction::DeSerialize.");
+        }
+        parameters[(string)element.Attribute("Name")] = value;
+      }
+      SetParameters(parameters);
+      ParseXAxisRange(A_0);
+    }
+
+    /// <summary>
     /// Writes one Parameter element per dictionary entry, named by its key.
     /// </summary>
     protected override XElement[] SerializeSetup()
