@@ -55,7 +55,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver {
         Task<bool> SetEthernetParameterAsync(CancellationToken cancellationToken, ParameterSubCommand sub, string arg);
         Task<bool> SetWavelengthDispersionCoefficientAsync(CancellationToken cancellationToken, int order, float arg);
         Task<string> GetParameterAsStringAsync(CancellationToken cancellationToken, ParameterCommand param, ParameterSubCommand sub = ParameterSubCommand.None, string[] args = null);
-        Task<bool> SetParameterAsync(CancellationToken cancellationToken, ParameterCommand command, ParameterSubCommand sub = ParameterSubCommand.None, string[] args = null);
+        Task<bool> SetParameterAsync(CancellationToken cancellationToken, ParameterCommand command, ParameterSubCommand sub = ParameterSubCommand.None, params string[] args);
         Task<bool> SetParameterFlagAsync(CancellationToken cancellationToken, ParameterCommand command, bool arg);
         Task<bool> SetParameterFloatAsync(CancellationToken cancellationToken, ParameterCommand command, float arg);
         Task<bool> SetParameterStringAsync(CancellationToken cancellationToken, ParameterCommand command, string arg);

@@ -612,7 +612,7 @@ namespace Thorlabs.CodedAperture
                     CameraFirmware = string.Empty,
                     CameraTemperature = 20,
                     SensorTemperature = 20,
-                    TypeSource = (int)SourceType.Neon,
+                    TypeSource = (int)TypeSignalSource.Neon,
                     ExcitationWavelength = 0
                 };
 
@@ -632,7 +632,7 @@ namespace Thorlabs.CodedAperture
                     AcquisitionTime = new double[2]
                 };
 
-                reconstruct.GetSpectrumFromMaskArea(measurement, images);
+                reconstruct.GetSpectrumFromMaskArea(measurement, images, 0);
                 var spe = measurement.Spectra.First(y => y.TypeSpectralRange == 1).IntensityCorrected;
 
                 int iEnd = scale.Count;

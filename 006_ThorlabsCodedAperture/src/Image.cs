@@ -505,8 +505,8 @@ namespace Thorlabs.CodedAperture
                 // Cubic fits smooth the per-column thresholds along the width. The left fit uses
                 // positions 1..Width-1 and the right fit uses 2..Width. Both are then evaluated at
                 // 1..Width.
-                coefLeft = Interpolation.FitPolynomial(numbers_1, difThreshLeft, DegreePolynomial: 3, LeastSquaresSolvers.PLS);
-                coefRght = Interpolation.FitPolynomial(numbers_2, difThreshRght, DegreePolynomial: 3, LeastSquaresSolvers.PLS);
+                coefLeft = Interpolation.FitPolynomial(numbers_1, difThreshLeft, order: 3, LeastSquaresSolvers.PLS);
+                coefRght = Interpolation.FitPolynomial(numbers_2, difThreshRght, order: 3, LeastSquaresSolvers.PLS);
                 IEnumerable<double> polynomL = Interpolation.ApplyPolynom(coefLeft, numbers);
                 IEnumerable<double> polynomR = Interpolation.ApplyPolynom(coefRght, numbers);
                 double[] usedThershold_L = polynomL.Select(x => x < dropTotl ? dropTotl : x).ToArray();

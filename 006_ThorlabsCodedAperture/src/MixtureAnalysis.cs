@@ -211,14 +211,14 @@ namespace Thorlabs.CodedAperture
             // unfiltered, and the method then only reports whether any composition remains.
             switch (_library.Identification.TypeSingleRange)
             {
-                case (Int32)LibraryIdentificationMetrics.Type1101_BaselineThreshold:
+                case (Int32)TypeMixtureAnalysis.SingleRangeThreshold:
                     FilterComponentsByThreshold(ref mixture);
                     break;
-                case (Int32)LibraryIdentificationMetrics.Type1110_WeightingSimilarity:
+                case (Int32)TypeMixtureAnalysis.SingleRangeSimilarity:
                     // For the similarity-only procedure the threshold is ParamSingleRange[0].
                     FilterSimilarityByThreshold(ref mixture, _library.Identification.ParamSingleRange[0], Log);
                     break;
-                case (Int32)LibraryIdentificationMetrics.Type1111_WeightThresholdSim:
+                case (Int32)TypeMixtureAnalysis.SingleRangeSimilarityThreshold:
                     FilterComponentsByThreshold(ref mixture);
                     // In the combined procedure, ParamSingleRange[0] is the component threshold
                     // and ParamSingleRange[1] is the similarity threshold. The component filter

@@ -13,6 +13,7 @@ using Thorlabs.SpectraData.Exchange;
 using Thorlabs.SpectraData.Analysis;
 using Thorlabs.CodedAperture.Helpers.Solver;
 using Thorlabs.CodedAperture.Runner;
+using Mixture = Thorlabs.SpectraData.Analysis.Mixture;
 
 #endregion
 
@@ -776,7 +777,7 @@ namespace Thorlabs.CodedAperture
             
             // NNLS gives non-negative factors, so a positive last factor means the extra component
             // contributes.
-            LeastSquaresSolver solver = LeastSquaresSolverFactory.GetSolver(LeastSquaresSolvers.NNLS);
+            ILeastSquaresSolver solver = LeastSquaresSolverFactory.GetSolver(LeastSquaresSolvers.NNLS);
             solver.Solve(referenceSpectra, dataToFit.Clone() as double[], out double[] newFactors);
             
             double finalFactorForNewPeak = newFactors != null ? newFactors.LastOrDefault() : 0.0d;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Thorlabs.SpectraData.Exchange;
 using Thorlabs.SpectraData.Spectrometer;
 using Thorlabs.SpectraData.Analysis;
-using Thorlabs.SpectraData.User;
 
 using System.ComponentModel.DataAnnotations;
 

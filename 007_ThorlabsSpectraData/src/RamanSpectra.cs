@@ -9,9 +9,7 @@ using Thorlabs.SpectraData.Analysis;
 using Thorlabs.SpectraData.Binary;
 using Thorlabs.SpectraData.Exchange;
 using Thorlabs.SpectraData.Management;
-using Thorlabs.SpectraData.Query;
 using Thorlabs.SpectraData.Spectrometer;
-using Thorlabs.SpectraData.User;
 
 namespace Thorlabs.SpectraData
 {

@@ -2540,7 +2540,7 @@ namespace Thorlabs.SpectraData
             return ValidateEnumOptional(value, typeof(TypeMixtureAnalysis));
         }
 
-        public static int ParseCategoryFromEnumValue(int enumValue, int position)
+        public static int ParseCategoryFromEnumValue(this int enumValue, int position)
         {
             if(position < 1) return 0;
             // Reversing makes position 1 the most significant digit, e.g. enumValue 2201 with

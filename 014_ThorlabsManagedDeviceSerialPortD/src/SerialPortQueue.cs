@@ -891,7 +891,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 if (_currentRead.Process == SerialBinaryMessage.State.Error)
                     return;
 
-                if (_currentRead.Process == SerialBinaryMessage.State.Idle)
+                if (_currentRead.Process == SerialBinaryMessage.State.Undefined)
                     return;
 
                 // A finished message is replaced by a fresh one with the same format and byte

@@ -15,7 +15,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 using Thorlabs.ManagedDevice.Trace;
 
-using static Thorlabs.ManagedDevice.SerialPortDriver.Connect;
+using Thorlabs.ManagedDevice.SerialPortDriver.Connect;
 using static Thorlabs.ManagedDevice.SerialPortDriver.SerialBinaryMessage;
 
 namespace Thorlabs.ManagedDevice.SerialPortDriver

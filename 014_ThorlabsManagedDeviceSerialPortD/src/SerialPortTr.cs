@@ -9,7 +9,6 @@ using System.Timers;
 using Microsoft.Extensions.Logging;
 using Thorlabs.ManagedDevice;
 using Thorlabs.ManagedDevice.SerialPortDriver;
-using Thorlabs.ManagedDevice.SerialPortDriver.Common;
 using Thorlabs.ManagedDevice.SerialPortDriver.Connect;
 using Thorlabs.ManagedDevice.Trace;
 using Thorlabs.SharedUtils.SyncContext;

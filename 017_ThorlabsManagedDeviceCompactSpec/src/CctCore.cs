@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset.Ethernet;
+using Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset.Sweep;
 using Thorlabs.ManagedDevice.JetiBoardDriver;
 using Thorlabs.ManagedDevice.JetiBoardDriver.API;
@@ -283,7 +284,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 return false;
             }
 
-            if (response.DataType != ResponseType.FileMemoryRead && response.DataType != ResponseType.FileMemoryReadAmplitude)
+            if (response.DataType != ResponseType.BinaryFile && response.DataType != ResponseType.BinaryChunkFile)
             {
                 RegisterErrorWithoutThrow("Cannot extract binary file information from non matching response type: " + response.DataType);
                 return false;
@@ -426,19 +427,19 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             var triggerIn = HwTriggerIn;
             // Connecting is refused while the hardware input trigger state differs from the
             // board's flag, because the reads below would not be validated.
-            isSuccess &= triggerIn == await board.GetParameterAsFlagValueAsync(cancellationToken, ParameterCommand.BoardTriggerInEnable);
+            isSuccess &= triggerIn == await board.GetParameterAsFlagValueAsync(cancellationToken, ParameterCommand.TRIG);
             if (!isSuccess)
             {
                 RegisterAndThrowException("Hardware Input Trigger should be switched Off for connecting to Spectrometer. Try to restart Software or give power cycle for Spectrometer.");
                 return false;
             }
 
-            ManualExposure = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardExposure);
-            HwAverage = (int)await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardAverage);
-            ManualGain = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardGain);
-            ManualOffset = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardOffset);
-            HwTriggerInSlope = await board.GetParameterAsFlagValueAsync(cancellationToken, ParameterCommand.BoardTriggerIn);
-            HwTriggerOutDelayMs = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardTriggerOut);
+            ManualExposure = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.TINT);
+            HwAverage = (int)await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.AVER);
+            ManualGain = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.GAIN);
+            ManualOffset = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.OFFS);
+            HwTriggerInSlope = await board.GetParameterAsFlagValueAsync(cancellationToken, ParameterCommand.TRSL);
+            HwTriggerOutDelayMs = await board.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.TROUTDEL);
 
             // The ADC depth is read before any acquisition, since it sets the saturation
             // threshold.
@@ -686,7 +687,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         /// <param name="ave">Amount of averaging iterations</param>
         public async Task<bool> SetManualAverageAsync(int ave, CancellationToken cancellationToken)
         {
-            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.BoardAverage, ave))
+            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.AVER, ave))
             {
                 RegisterAndThrowException($"Cannot set Hardware Averaging value to {ave}");
             }
@@ -700,7 +701,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 return true;
             }
 
-            var readback = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardAverage);
+            var readback = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.AVER);
             CarboxHardware = (int)readback;
             // The readback is truncated to int, so the call succeeds only if the device holds the
             // exact requested count.
@@ -1211,7 +1212,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             var changedDHCP = ethernetConnection.ModeDhcp != _ethernet.ModeDhcp;
             // When DHCP mode changes, only that switch is sent. Address fields apply only in a
             // call where static mode was already set.
-            if (changedDHCP) result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.NetworkConfiguration, ParameterSubCommand.NetworkSetDHCPConfig, ethernetConnection.ModeDhcp ? "1" : "0");
+            if (changedDHCP) result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.ETH, ParameterSubCommand.DHCP, ethernetConnection.ModeDhcp ? "1" : "0");
 
             //only in static mode it makes sense to apply more settings.
             if (!changedDHCP && !ethernetConnection.ModeDhcp)
@@ -1224,15 +1225,15 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
                 if (ethernetConnection.AddressIp != null)
                     if (!ethernetConnection.AddressIp.Equals(_ethernet.AddressIp))
-                        result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.NetworkConfiguration, ParameterSubCommand.NetworkSetIPAddress, ethernetConnection.AddressIp.Address);
+                        result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.ETH, ParameterSubCommand.IPADDR, ethernetConnection.AddressIp.Address);
 
                 if (ethernetConnection.AddressGateaway != null)
                     if (!ethernetConnection.AddressGateaway.Equals(_ethernet.AddressGateaway))
-                        result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.NetworkConfiguration, ParameterSubCommand.NetworkSetGateway, ethernetConnection.AddressGateaway.Address);
+                        result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.ETH, ParameterSubCommand.GWADDR, ethernetConnection.AddressGateaway.Address);
 
                 if (ethernetConnection.AddressSubnetworkMask != null)
                     if (!ethernetConnection.AddressSubnetworkMask.Equals(_ethernet.AddressSubnetworkMask))
-                        result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.NetworkConfiguration, ParameterSubCommand.NetworkSetSubnetworkMask, ethernetConnection.AddressSubnetworkMask.Address);
+                        result &= await boardHw.SetParameterAsync(cancellationToken, ParameterCommand.ETH, ParameterSubCommand.SNMASK, ethernetConnection.AddressSubnetworkMask.Address);
             }
 
             // The device is read back, so the cache holds what the device actually accepted.
@@ -1275,20 +1276,20 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 return false;
             
             var boardHw = _boardHw;
-            var ethernetDhcp = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.NetworkSetDHCPConfig);
+            var ethernetDhcp = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.DHCP);
             ether.ModeDhcp = ethernetDhcp.Value;
 
-            var ethernetMac = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.NetworkSetMAC);
+            var ethernetMac = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.MACADDR);
             ether.AddressMac = new TypeMaskMac(ethernetMac.Key);
 
-            var ethernetIp = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.NetworkSetIPAddress);
+            var ethernetIp = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.IPADDR);
             ether.AddressIp = new TypeMaskIp(ethernetIp.Key);
             ether.IsDynamicAddress = ethernetIp.Value;
 
-            var ethernetGateaway = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.NetworkSetGateway);
+            var ethernetGateaway = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.GWADDR);
             ether.AddressGateaway = new TypeMaskIp(ethernetGateaway.Key);
 
-            var ethernetMask = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.NetworkSetSubnetworkMask);
+            var ethernetMask = await _boardHw.GetEthernetParameterAsync(cancellationToken, ParameterSubCommand.SNMASK);
             ether.AddressSubnetworkMask = new TypeMaskIp(ethernetMask.Key);
 
             if (ValidateSerializableSettings(ether))
@@ -1318,7 +1319,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         
         public async Task<bool> SetManualExposureAsync(float exposure, CancellationToken cancellationToken)
         {
-            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.BoardExposure, exposure))
+            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.TINT, exposure))
             {
                 RegisterAndThrowException($"Cannot set Exposure value to {exposure}");
             }
@@ -1331,7 +1332,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             }
 
             ManualExposure = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken,
-                ParameterCommand.BoardExposure);
+                ParameterCommand.TINT);
             // Success means the readback equals the request exactly, since no float difference is
             // smaller than double.Epsilon.
             return Math.Abs(exposure - ManualExposure) < double.Epsilon;
@@ -1444,7 +1445,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         /// <param name="gain">Gain</param>
         public async Task<bool> SetManualGainAsync(float gain, CancellationToken cancellationToken)
         {
-            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.BoardGain, gain))
+            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.GAIN, gain))
             {
                 RegisterAndThrowException($"Cannot set Gain value to {gain}");
             }
@@ -1456,7 +1457,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 return true;
             }
 
-            ManualGain = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardGain);
+            ManualGain = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.GAIN);
             return Math.Abs(gain - ManualGain) < double.Epsilon;
         }
 
@@ -1464,7 +1465,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         /// <param name="offset">Offset</param>
         public async Task<bool> SetManualOffsetAsync(float offset, CancellationToken cancellationToken)
         {
-            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.BoardOffset, offset))
+            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.OFFS, offset))
             {
                 RegisterAndThrowException($"Cannot set Offset value to {offset}");
             }
@@ -1476,7 +1477,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 return true;
             }
 
-            ManualOffset = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardOffset);
+            ManualOffset = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.OFFS);
             return Math.Abs(offset - ManualOffset) < double.Epsilon;
         }
 
@@ -1502,7 +1503,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             if (ave < 1)
                 return false;
             
-            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.BoardAverage, ave))
+            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.AVER, ave))
             {
                 RegisterAndThrowException($"Cannot set Hardware Averaging value to {ave}");
             }
@@ -1514,7 +1515,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 return true;
             }
 
-            var readback = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardAverage);
+            var readback = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.AVER);
             HwAverage = (int)readback;
             return ave == HwAverage;
         }
@@ -1618,7 +1619,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             if(changeSlop)
             {
-                validate &= await _boardHw.SetParameterFlagAsync(cancellationToken, ParameterCommand.BoardTriggerIn, slopeFallingEdge);
+                validate &= await _boardHw.SetParameterFlagAsync(cancellationToken, ParameterCommand.TRSL, slopeFallingEdge);
                 if (!validate)
                 {
                     RegisterAndThrowException("Cannot change Input Hardware Trigger Slope");
@@ -1632,7 +1633,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 else
                 {
                     var readback = await _boardHw.GetParameterAsFlagValueAsync(cancellationToken,
-                        ParameterCommand.BoardTriggerIn);
+                        ParameterCommand.TRSL);
                     HwTriggerInSlope = readback;
                 }
             }
@@ -1651,7 +1652,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         /// <param name="delay"> 単位ms の浮動小数点数,ミリ秒 Trigger Output の Delay 時間をミリ秒＝ms で指定する。 </param>
         public async Task<bool> SetOutputHwTriggerDelayAsync(float delay, CancellationToken cancellationToken)
         {
-            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.BoardTriggerOut, delay))
+            if (!await _boardHw.SetParameterFloatAsync(cancellationToken, ParameterCommand.TROUTDEL, delay))
             {
                 RegisterAndThrowException(String.Format("Cannot set Output Hardware Trigger Delay to {0} ms", delay));
             }
@@ -1664,7 +1665,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             }
 
             HwTriggerOutDelayMs = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken,
-                ParameterCommand.BoardTriggerOut);
+                ParameterCommand.TROUTDEL);
             return Math.Abs(delay - HwTriggerOutDelayMs) < double.Epsilon;
         }
 
@@ -1795,7 +1796,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             {
                 // The bit depth is rounded from the float reply. Values of zero or below, and read
                 // failures, keep the previous depth.
-                var adcReadback = (int)Math.Round(await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.BoardADC));
+                var adcReadback = (int)Math.Round(await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.ADCR));
                 if (adcReadback > 0)
                 {
                     ResolutionAdc = adcReadback;
@@ -2418,7 +2419,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         {
             var hotPixels = new List<int>();
 
-            var batchString = await _boardHw.GetParameterAsStringAsync(cancellationToken, ParameterCommand.BoardHotCold, ParameterSubCommand.HotCold_HotArray);
+            var batchString = await _boardHw.GetParameterAsStringAsync(cancellationToken, ParameterCommand.FAULTPI, ParameterSubCommand.None);
             // Hot pixels arrive as a space-separated list of indices. Empty entries are skipped,
             // and entries that do not parse are registered and skipped.
             var batch = batchString.Split(new char[] { ' ' });

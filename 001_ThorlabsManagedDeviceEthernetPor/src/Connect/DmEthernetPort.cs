@@ -647,7 +647,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
                     udpClass.EnableBroadcast = true;
 
                     //try to discover Ethernet Port Device by UDP using key phases
-                    var endPoint = new IPEndPoint(IPAddress.Broadcast, BROADCAST_PORT);
+                    var endPoint = new IPEndPoint(DiscoveryAddress, BROADCAST_PORT);
                     var message = Encoding.ASCII.GetBytes(DISCOVERY_MESSAGE);
                     udpClass.Send(message, message.Length, endPoint);
 
@@ -819,7 +819,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
                         // Online is derived from the later of the two timestamps: the last
                         // handshake after the last offline mark means online.
                         bool wasOnline = status.HandshakingTimestamp > status.OfflineTimestamp;
-                        var isOnline = await device.ControlOnlineModeAsync(isOfflinePollingAllowed: status.IsDisconnected);
+                        var isOnline = await device.ControlOnlineModeAsync(offlineMode: status.IsDisconnected);
                         SyncOnlineStatus(wasOnline, isOnline, deviceId, device, status);
                     }
                     else if (status.IsAttached && !status.IsDisconnected)
@@ -864,7 +864,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
                 // shutter use.
                 FactoryEthernetPortDriver.SwitchOperationMode(device, Mode);
 
-                bool isOpen = await device.OpenAsync();
+                bool isOpen = await device.OpenAsync(new string[0]);
                 if (isOpen)
                 {
                     if (Mode == SupportedMode.Shutter)
@@ -1015,9 +1015,9 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
                 }
 
                 bool wasOnline = status.HandshakingTimestamp > status.OfflineTimestamp;
-                // With isOfflinePollingAllowed set from the disconnected flag, this call is
+                // With offlineMode set from the disconnected flag, this call is
                 // expected to take the device offline.
-                bool isOnline = await device.ControlOnlineModeAsync(isOfflinePollingAllowed: status.IsDisconnected);
+                bool isOnline = await device.ControlOnlineModeAsync(offlineMode: status.IsDisconnected);
                 SyncOnlineStatus(wasOnline, isOnline, deviceId, device, status);
             }
             catch (Exception e)
@@ -1083,6 +1083,18 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
         /// Filter for response message from Port in the network
         /// </summary>
         private const string DISCOVERY_RESPONSE_PREFIX = "JETI";
+
+        /// <summary>
+        /// Environment variable naming the address the discovery message is sent to instead of the
+        /// broadcast address, e.g. 127.0.0.1
+        /// </summary>
+        public const string DiscoveryAddressVariable = "THORLABS_ETHERNET_DISCOVERY_ADDRESS";
+
+        /// <summary>
+        /// Address the discovery message is sent to
+        /// </summary>
+        public IPAddress DiscoveryAddress { get; set; } =
+            IPAddress.TryParse(Environment.GetEnvironmentVariable(DiscoveryAddressVariable) ?? string.Empty, out IPAddress? address) ? address : IPAddress.Broadcast;
 
         /// <summary>
         /// The dictionary : ip address -> is this IP address should be treated as target device

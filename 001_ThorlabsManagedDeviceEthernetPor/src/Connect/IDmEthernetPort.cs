@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Thorlabs.ManagedDevice.Config.Storage;
 using Thorlabs.ManagedDevice.Connect;
 using Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage;
 

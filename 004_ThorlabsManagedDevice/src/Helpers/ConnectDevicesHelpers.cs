@@ -40,7 +40,7 @@ namespace Thorlabs.ManagedDevice.Helpers
         /// Unlike GetInterfaceAndTypeName, a type with no interface throws here instead of falling
         /// back to the type name.
         /// </summary>
-        public static string GetInterfaceName(Type dmt)
+        public static string GetInterfaceName(this Type dmt)
         {
             if (dmt == null)
             {
@@ -173,7 +173,7 @@ namespace Thorlabs.ManagedDevice.Helpers
         /// appears both as its own root and inside its parent. An exception keeps whatever trees
         /// were built so far.
         /// </summary>
-        public static IEnumerable<IDeviceHierarchy<IManagedDevice>> BuildAllConnectedDevicesHierarchy(IEnumerable<IConnectDevices> allDms)
+        public static IEnumerable<IDeviceHierarchy<IManagedDevice>> BuildAllConnectedDevicesHierarchy(this IEnumerable<IConnectDevices> allDms)
         {
             List<IDeviceHierarchy<IManagedDevice>> registeredDevices = new List<IDeviceHierarchy<IManagedDevice>>();
 

@@ -7,12 +7,16 @@ namespace Thorlabs.ManagedDevice.Trace
     public enum CodeDeviceException : ushort
     {
         Default = 1024,
+        FailureUnknown = 1025,
+        DeviceNotFound = 1026,
+        DeviceCommunicationException = 1027,
         Common = 1030,
         Environment = 1031,
         Workflow = 1032,
         SerialPort = 1040,
         SerialPortManager = 1041,
         SerialPortDevice = 1042,
+        SerialPortDriver = 1043,
         UsbPath = 1050,
         UsbPathManager = 1051,
         UsbPathDevice = 1052,
@@ -54,6 +58,7 @@ namespace Thorlabs.ManagedDevice.Trace
         /// </summary>
         ManagerCCT = 1163,
         CCT = 1164,
+        CodeCompactSpectrographDriverException = 1165,
         SubstanceDetect = 1170,
         SubstanceDetectManager = 1171,
         SubstanceDetectDevice = 1172,

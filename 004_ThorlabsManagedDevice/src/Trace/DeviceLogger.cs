@@ -30,7 +30,7 @@ namespace Thorlabs.ManagedDevice.Trace
 
         public DeviceLogger(string folder, string name, Logging.LogLevel minLevel)
         {
-            var logger = new Logger(folder, name, keepLogInRAM: false);
+            var logger = new Logger(folder, name, toInitialize: true, withGuid: false);
             this._logger = logger;
             this._minLevel = minLevel;
         }

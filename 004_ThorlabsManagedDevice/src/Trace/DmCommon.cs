@@ -272,7 +272,7 @@ namespace Thorlabs.ManagedDevice.Trace
 
                 // The access rule is applied only when the directory is created here. An existing
                 // folder keeps its permissions.
-                Directory.CreateDirectory(fileName, dSecurity);
+                new DirectoryInfo(fileName).Create(dSecurity);
             }
             else Directory.CreateDirectory(fileName);
 

@@ -335,13 +335,13 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                     {
                         var sourceConfig = _resourceManagerSerial.GetSerialPortConfig(sourceId);
 
-                        // Only attached ports in the DefaultObsolete mode that report both a
+                        // Only attached ports in the Jeti mode that report both a
                         // device id and a vendor id qualify. The vendor id becomes the board id.
                         if (sourceConfig is not null &&
                             !string.IsNullOrEmpty(sourceConfig.DeviceId) && // hierarchy path shall not be empty
                             !string.IsNullOrEmpty(sourceConfig.VendorId) &&
                             sourceConfig.IsAttached &&
-                            sourceConfig.Mode == SerialPortDriverConnect.SupportedMode.DefaultObsolete)
+                            sourceConfig.Mode == SerialPortDriverConnect.SupportedMode.Jeti)
                         {
                             // Add throws on a duplicate vendor id. The catch below turns that,
                             // like any other enumeration error, into a traced exception that
@@ -376,7 +376,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                             !string.IsNullOrEmpty(sourceConfig.DeviceId) && // hierarchy path shall not be empty
                             !string.IsNullOrEmpty(sourceConfig.VendorId) &&
                             sourceConfig.IsAttached &&
-                            sourceConfig.Mode == EthernetPortDriver.Config.Storage.SupportedMode.DefaultObsolete)
+                            sourceConfig.Mode == EthernetPortDriver.Config.Storage.SupportedMode.Jeti)
                         {
                             // The flag stored per board is true for Ethernet and false for serial.
                             // It is passed on as the withFirmware argument of the status.
@@ -559,7 +559,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                 if (!string.IsNullOrEmpty(status.VendorId) && !string.IsNullOrEmpty(status.FirmwareVersion))
                     return device.IsOpen;
 
-                bool ok = await device.OpenAsync();
+                bool ok = await device.OpenAsync(new string[0]);
 
                 if (ok)
                 {

@@ -167,7 +167,7 @@ namespace Thorlabs.CodedAperture.Calibration
         /// <param name="logger">Standard logger instance</param>
         /// <returns>Peaks identified</returns>
         public static Dictionary<double, double[]> IdentifyPeaks(double[] wavelengths, double[] intensities, 
-            Thorlabs.SharedUtils.TraceLog.Logger logger)
+            Thorlabs.SharedUtils.TraceLog.Logger logger = null)
         {
             // Searches greedily from the largest remaining intensity downward. Each maximum is
             // either assigned to the nearest unused reference line, or, if none is close, it is
@@ -277,7 +277,7 @@ namespace Thorlabs.CodedAperture.Calibration
         public static Dictionary<double, double[]> ClarifyPeaks(Dictionary<double, double[]> candidates,
             double[] wavelengths, double[] intensities,
             out bool isClarify,
-            Thorlabs.SharedUtils.TraceLog.Logger logger)
+            Thorlabs.SharedUtils.TraceLog.Logger logger = null)
         {
             // Refines each peak position with a degree 3 polynomial fit over the points within
             // 0.325 of the measured wavelength. isClarify becomes true if at least one fit finds a

@@ -63,7 +63,7 @@ namespace Thorlabs.CodedAperture.Demo
                 CameraFirmware = string.Empty,
                 CameraTemperature = 20,
                 SensorTemperature = 20,
-                TypeSource = ImageOrigin.Acquired
+                TypeSource = (int)TypeSignalSource.Unknown
             };
 
             // Source 0 selects 785 and any positive number selects 680. The laser cut is applied

@@ -173,7 +173,7 @@ namespace Thorlabs.CodedAperture.Helpers
             double[][] matrix = new double[order + 1][];
             for(uint i = 0; i <= order; i++)
             {
-                matrix[i] = ((vandermondeMatrix[i] != null && vandermondeMatrix[i].Count() == empiric.Count()) ? (vandermondeMatrix[i].ToArray().Clone() as double[]) : (throw new SpectrometerException(CodeSpectrometerException.Write_value_error, "Cannot make Polynomial Fit, because dimensions of coordinates and values do not match")));
+                matrix[i] = ((vandermondeMatrix[i] != null && vandermondeMatrix[i].Count() == empiric.Count()) ? (vandermondeMatrix[i].ToArray().Clone() as double[]) : throw new SpectrometerException(CodeSpectrometerException.Write_value_error, "Cannot make Polynomial Fit, because dimensions of coordinates and values do not match"));
             }
             double[] value = (empiric.ToArray().Clone() as double[]);
             double[] solution;

@@ -87,7 +87,7 @@ namespace Thorlabs.CodedAperture.Helpers
     /// Population deviation, dividing by n. An average of exactly 0 is read as "not supplied" and
     /// recomputed, which gives the same result when the true mean is 0.
     /// </summary>
-    public static double StandardDeviation<T>(IEnumerable<T> series, double average = 0) where T : struct
+    public static double StandardDeviation<T>(this IEnumerable<T> series, double average = 0) where T : struct
     {
       if (average == 0) {
         average = Average(series);
@@ -146,7 +146,7 @@ namespace Thorlabs.CodedAperture.Helpers
     /// gives 3 - 2 = 1. Zero arguments mean "compute from data". Constant data (sigma 0) is only
     /// mean-subtracted.
     /// </summary>
-    public static IEnumerable<double> NormalizeWeighted(IEnumerable<double> data, double average = 0, double sigma = 0)
+    public static IEnumerable<double> NormalizeWeighted(this IEnumerable<double> data, double average = 0, double sigma = 0)
     {
       if (data == null) {
         return null;
@@ -162,7 +162,7 @@ namespace Thorlabs.CodedAperture.Helpers
     /// <summary>
     /// Inverse of NormalizeWeighted when given the same average and sigma.
     /// </summary>
-    public static IEnumerable<double> RestoreNormalization(IEnumerable<double> normalized, double average, double sigma)
+    public static IEnumerable<double> RestoreNormalization(this IEnumerable<double> normalized, double average, double sigma)
     {
       return normalized.Select(x => (x * sigma + average));
     }

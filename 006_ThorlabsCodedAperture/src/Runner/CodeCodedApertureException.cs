@@ -10,23 +10,51 @@ namespace Thorlabs.CodedAperture.Runner
     {
         Default = 0x200,
 
+        Unknown = 0x201,
+
+        ApertureEngineNotReady = 0x202,
+
+        InvalidProperty = 0x203,
+
+        DataOperationsFail = 0x204,
+
         Reconstruction = 0x208,
+
+        ReconstructionFailed = 0x209,
+
+        ConfigurationForBinningIsNotDefined = 0x20A,
 
         BaselineCorrection = 530,
 
+        BASELINE_CORRECTION_FAILED = 531,
+
         MixtureAnalysis = 540,
 
+        Err200_MixtureAnalysisFailed = 541,
+
         MixtureStitching = 550,
+
+        H256 = 0x256,
 
         ExcitationWavelength = 0x230,
 
         ExcitationWavelengthValidation = 0x231,
 
+        ECL_Unexpected = 0x232,
+
+        ECWCL_IncorrectSampleShift = 0x233,
+
+        LaserWavelengthCalibrationProcessingError = 0x234,
+
         SpectralLamp = 570,
 
         SpectralLampNeon = 571,
 
+        CannotGetPeaksRange = 572,
+
         AlignAdjust = 580,
+
+        AutoAdjustAlignment = 581,
 
         CalibrationData = 590,
 
@@ -40,6 +68,8 @@ namespace Thorlabs.CodedAperture.Runner
         CalibrationDataBinary = 0x251,
 
         ImageData = 0x258,
+
+        ImageDataNotValid = 0x25A,
 
         AcquisitionParameters = 0x259,
 

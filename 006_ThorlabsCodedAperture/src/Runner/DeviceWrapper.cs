@@ -11,14 +11,10 @@ using Thorlabs.CodedAperture;
 using Thorlabs.SpectraData;
 using Thorlabs.SpectraData.Calibration;
 using Thorlabs.SpectraData.Exchange;
-using Thorlabs.SpectraData.Raman.Camera;
 using Thorlabs.SpectraData.Spectrometer;
 using Thorlabs.SharedUtils.TraceLog;
 using Thorlabs.SpectraData.Analysis;
 using Thorlabs.SpectraData.Management;
-using Thorlabs.SpectraData.RamanAPI;
-using Thorlabs.SpectraData.RamanAPI.Device;
-using Thorlabs.SpectraData.Tools;
 using RamanLibrary = Thorlabs.SpectraData.RamanLibrary;
 
 namespace Thorlabs.CodedAperture.Runner
@@ -643,7 +639,7 @@ namespace Thorlabs.CodedAperture.Runner
             if (spectrum == null)
                 return null;
 
-            return SpectralLampNeon.GetStandardLampCalibration_Neon(spectrum.WavelengthsOrig, spectrum.IntensitySmoothed, true,
+            return Calibration.SpectralLampNeon.GetStandardLampCalibration_Neon(spectrum.WavelengthsOrig, spectrum.IntensitySmoothed, true,
                 measurement?.Log);
 
         }
@@ -833,7 +829,7 @@ namespace Thorlabs.CodedAperture.Runner
                 return true;
 
             string err;
-            if (!ToolValidation.ArchiveFiles_ZIP(rawImages, dataSetPath, out err, deleteAfterArchiving: true))
+            if (!ToolValidation.ArchiveFiles_ZIP(rawImages, dataSetPath, out err, deleteSources: true))
             {
                 errorMessage = $"Raw images archivation error: {err}";
                 return false;
@@ -856,7 +852,7 @@ namespace Thorlabs.CodedAperture.Runner
 
             // Raw images
             string err;
-            if (rawImages != null && rawImages.Any() && !ToolValidation.ArchiveFiles_ZIP(rawImages, raw, out err, deleteAfterArchiving: true))
+            if (rawImages != null && rawImages.Any() && !ToolValidation.ArchiveFiles_ZIP(rawImages, raw, out err, deleteSources: true))
                 return $"Raw images archivation error: {err}";
 
             // On success returns the id string; on failure a message, so callers must compare with

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 using Thorlabs.SpectraData.Spectrometer;
+using PreProcessing = Thorlabs.SpectraData.Analysis.TypeMixtureAnalysis;
+using PostProcessing = Thorlabs.SpectraData.Analysis.TypeMixtureAnalysis;
 
 namespace Thorlabs.SpectraData.Analysis
 {

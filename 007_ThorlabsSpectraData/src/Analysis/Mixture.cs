@@ -6,9 +6,7 @@ using System.Linq;
 using System.Text;
 using Thorlabs.SpectraData.Binary;
 using Thorlabs.SpectraData.Exchange;
-using Thorlabs.SpectraData.Info;
 using Thorlabs.SpectraData.Management;
-using Thorlabs.SpectraData.Signature;
 using System.Xml.Serialization;
 
 namespace Thorlabs.SpectraData.Analysis

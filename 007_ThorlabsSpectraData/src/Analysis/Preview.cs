@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Thorlabs.SpectraData.Exchange;
-using Thorlabs.SpectraData.Signature;
 
 namespace Thorlabs.SpectraData.Analysis
 {

@@ -64,7 +64,7 @@ namespace Thorlabs.SpectraData.Analysis
             }
             set
             {
-                _wavelengths = ToolValidation.ValidateArray<double>(value, "Wavelengths");
+                _wavelengths = ToolValidation.ValidateArray(value, "Wavelengths");
             }
         }
 
@@ -108,7 +108,7 @@ namespace Thorlabs.SpectraData.Analysis
             }
             set
             {
-                _wavenumbersFP = ToolValidation.ValidateArray<double>(value, "WavenumbersFngrPrntR");
+                _wavenumbersFP = ToolValidation.ValidateArray(value, "WavenumbersFngrPrntR");
             }
         }
 
@@ -120,7 +120,7 @@ namespace Thorlabs.SpectraData.Analysis
             }
             set
             {
-                _standardFP = ToolValidation.ValidateArray<double>(value, "RefRamanFngrPrntR");
+                _standardFP = ToolValidation.ValidateArray(value, "RefRamanFngrPrntR");
             }
         }
 
@@ -196,7 +196,7 @@ namespace Thorlabs.SpectraData.Analysis
             }
             set
             {
-                _nist = ToolValidation.ValidateArray<double>(value, "AmplitudeCorrection");
+                _nist = ToolValidation.ValidateArray(value, "AmplitudeCorrection");
             }
         }
 
@@ -884,6 +884,16 @@ namespace Thorlabs.SpectraData.Analysis
         #endregion
 
         #region IBinaryRepresentation
+        public double[] GetXScaleArray(TypeReconstructionScale xScale)
+        {
+            throw new NotImplementedException("Reconstruction scales are not supported for Reference dataset");
+        }
+
+        public double[] GetYScaleArray(TypeReconstructionLevel yScale)
+        {
+            throw new NotImplementedException("Reconstruction levels are not supported for Reference dataset");
+        }
+
         /// <summary>
         /// 0 FingerprintX,
         /// 1 FingerprintY,

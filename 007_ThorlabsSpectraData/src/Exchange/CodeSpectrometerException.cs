@@ -30,6 +30,18 @@ namespace Thorlabs.SpectraData.Exchange
         Reserved = 1 << 14,
 
         /// <summary>Customer space</summary>
-        ThirdParty = 1 << 15
+        ThirdParty = 1 << 15,
+
+        /// <summary>Client software was given an argument it cannot use</summary>
+        kInvalidArgument = ClientApp + 1,
+
+        /// <summary>Unspecified error (same as Common)</summary>
+        Default = Common,
+
+        /// <summary>A value cannot be written or computed from the given data</summary>
+        Write_value_error = SpectraData + 1,
+
+        /// <summary>A spectrometer API call was given data it cannot process</summary>
+        SpectrometerApiException = SpectrometerModel + 1
     }
 }

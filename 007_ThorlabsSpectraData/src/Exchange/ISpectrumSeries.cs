@@ -151,7 +151,161 @@ namespace Thorlabs.SpectraData.Exchange
         /// <summary>
         /// Measured thrc band (lambda) on Wavelength axis at HighFrequency type range
         /// </summary>
-        MeasuredWavelengthHighFreqR
+        MeasuredWavelengthHighFreqR,
+
+        // Names of the mixture fit series under which chart and registration code read them
+
+        /// <summary>
+        /// Fitted mixture (same series as Mixture)
+        /// </summary>
+        Fitted = Mixture,
+
+        /// <summary>
+        /// Fitted mixture in fingerprint range (same series as MixtureFngrPrntR)
+        /// </summary>
+        FittedFngrPrntR = MixtureFngrPrntR,
+
+        /// <summary>
+        /// Fitted mixture in high-frequency range (same series as MixtureHighFreqR)
+        /// </summary>
+        FittedHighFreqR = MixtureHighFreqR,
+
+        /// <summary>
+        /// Fingerprint range intensities (same series as MeasuredFngrPrntR)
+        /// </summary>
+        Fingerprint = MeasuredFngrPrntR,
+
+        /// <summary>
+        /// High-frequency range intensities (same series as MeasuredHighFreqR)
+        /// </summary>
+        HighFrequency = MeasuredHighFreqR,
+
+        /// <summary>
+        /// Fingerprint range intensities before baseline removal (same series as WithBaselineFngrPrntR)
+        /// </summary>
+        FingerprintNoBaseline = WithBaselineFngrPrntR,
+
+        /// <summary>
+        /// High-frequency range intensities before baseline removal (same series as WithBaselineHighFreqR)
+        /// </summary>
+        HighFrequencyNoBaseline = WithBaselineHighFreqR,
+
+        /// <summary>
+        /// Fit of compounds in fingerprint range (same series as MixtureFngrPrntR)
+        /// </summary>
+        FitCompounds = MixtureFngrPrntR,
+
+        /// <summary>
+        /// Fit of compounds in high-frequency range (same series as MixtureHighFreqR)
+        /// </summary>
+        FitCompoundsHighF = MixtureHighFreqR,
+
+        /// <summary>
+        /// Measured minus fitted compounds in fingerprint range (same series as ResidualFngrPrntR)
+        /// </summary>
+        BaselineCompounds = ResidualFngrPrntR,
+
+        /// <summary>
+        /// Measured minus fitted compounds in high-frequency range (same series as ResidualHighFreqR)
+        /// </summary>
+        BaselineCompoundsHighF = ResidualHighFreqR,
+
+        /// <summary>
+        /// First compound in fingerprint range (same series as ComponentFirstFngrPrntR)
+        /// </summary>
+        CompoundA = ComponentFirstFngrPrntR,
+
+        /// <summary>
+        /// Second compound in fingerprint range (same series as ComponentSecondFngrPrntR)
+        /// </summary>
+        CompoundB = ComponentSecondFngrPrntR,
+
+        /// <summary>
+        /// Third compound in fingerprint range (same series as ComponentThirdFngrPrntR)
+        /// </summary>
+        CompoundC = ComponentThirdFngrPrntR,
+
+        /// <summary>
+        /// Fourth compound in fingerprint range (same series as ComponentFourthFngrPrntR)
+        /// </summary>
+        CompoundD = ComponentFourthFngrPrntR,
+
+        /// <summary>
+        /// First compound in high-frequency range (same series as ComponentFirstHighFreqR)
+        /// </summary>
+        CompoundAhFreq = ComponentFirstHighFreqR,
+
+        /// <summary>
+        /// Second compound in high-frequency range (same series as ComponentSecondHighFreqR)
+        /// </summary>
+        CompoundBhFreq = ComponentSecondHighFreqR,
+
+        /// <summary>
+        /// Third compound in high-frequency range (same series as ComponentThirdHighFreqR)
+        /// </summary>
+        CompoundChFreq = ComponentThirdHighFreqR,
+
+        /// <summary>
+        /// Fourth compound in high-frequency range (same series as ComponentFourthHighFreqR)
+        /// </summary>
+        CompoundDhFreq = ComponentFourthHighFreqR,
+
+        // Names under which the coded-aperture measurement and stitching register the same series
+
+        /// <summary>
+        /// Neon lamp spectrum on the wavelength axis (same series as MeasuredWavelength)
+        /// </summary>
+        RAMAN_NEON = MeasuredWavelength,
+
+        /// <summary>
+        /// Fingerprint range intensities (same series as MeasuredFngrPrntR)
+        /// </summary>
+        FINGERPRINT = MeasuredFngrPrntR,
+
+        /// <summary>
+        /// Fingerprint range intensities with baseline (same series as WithBaselineFngrPrntR)
+        /// </summary>
+        FINGERPRINT_BASELINE = WithBaselineFngrPrntR,
+
+        /// <summary>
+        /// High-frequency range intensities (same series as MeasuredHighFreqR)
+        /// </summary>
+        HIGHFREQUENCY = MeasuredHighFreqR,
+
+        /// <summary>
+        /// High-frequency range intensities with baseline (same series as WithBaselineHighFreqR)
+        /// </summary>
+        HIGHFREQUENCY_BASELINE = WithBaselineHighFreqR,
+
+        /// <summary>
+        /// Measured mixture on the Raman shift axis, fingerprint range (same series as MeasuredFngrPrntR)
+        /// </summary>
+        MIXTURE_FP_RAMANSHIFT = MeasuredFngrPrntR,
+
+        /// <summary>
+        /// Measured mixture on the Raman shift axis, high-frequency range (same series as MeasuredHighFreqR)
+        /// </summary>
+        MIXTURE_HF_RAMANSHIFT = MeasuredHighFreqR,
+
+        /// <summary>
+        /// Compound of the mixture fit on library wavenumbers, fingerprint range (same series as MixtureFngrPrntR)
+        /// </summary>
+        MIXTURE_FP_WAVENUMBER = MixtureFngrPrntR,
+
+        /// <summary>
+        /// Compound of the mixture fit on library wavenumbers, high-frequency range (same series as MixtureHighFreqR)
+        /// </summary>
+        MIXTURE_HF_WAVENUMBER = MixtureHighFreqR,
+
+        /// <summary>
+        /// Measured minus compound, fingerprint range (same series as ResidualFngrPrntR)
+        /// </summary>
+        MIXTURE_FP_COMPOUND_SUBSTRACT = ResidualFngrPrntR,
+
+        /// <summary>
+        /// Measured minus compound, high-frequency range (same series as ResidualHighFreqR)
+        /// </summary>
+        MIXTURE_HF_COMPOUND_SUBSTRACT = ResidualHighFreqR
     }
 
     /// <summary>

@@ -73,6 +73,74 @@ namespace Thorlabs.SpectraData.Management
         /// <summary>
         /// Absolution path of the recent file (.spcl) or value for Substance.Description
         /// </summary>
-        StoragePath = 12
+        StoragePath = 12,
+
+        /// <summary>
+        /// Logo image of the application
+        /// </summary>
+        LogoImage = 13,
+
+        /// <summary>
+        /// Version of the application
+        /// </summary>
+        VersionApplication = 14,
+
+        /// <summary>
+        /// Ambient (day) light level at the measurement
+        /// </summary>
+        DayLightLevel = 15,
+
+        /// <summary>
+        /// State of the identification library
+        /// </summary>
+        LibraryStatus = 16,
+
+        /// <summary>
+        /// Project summary of a measurement (same as LinkedProject)
+        /// </summary>
+        SpecificOfMeasurement = LinkedProject,
+
+        /// <summary>
+        /// User-defined content, not filled automatically (same as Default)
+        /// </summary>
+        Custom = Default
+    }
+
+    /// <summary>
+    /// Optional auto-fill of an annotation
+    /// </summary>
+    public enum TypeAutoFieldOptional
+    {
+        /// <summary>
+        /// Annotation is not filled automatically
+        /// </summary>
+        NoAuto = ToolValidation.DefaultEmptyEnumPlaceholder
+    }
+
+    /// <summary>
+    /// Auto-filled annotation fields read by the library
+    /// </summary>
+    public enum TypeManagedLibraryField
+    {
+        /// <summary>
+        /// Not auto-filled
+        /// </summary>
+        None = ToolValidation.DefaultEmptyEnumPlaceholder,
+
+        /// <summary>
+        /// Name of the sample
+        /// </summary>
+        Name = TypeAutoField.SampleName
+    }
+
+    /// <summary>
+    /// Auto-filled annotation fields read by datasets
+    /// </summary>
+    public static class AnnotationType
+    {
+        /// <summary>
+        /// Name of the sample the dataset is made for
+        /// </summary>
+        public const int Recipient = (int)TypeAutoField.SampleName;
     }
 }

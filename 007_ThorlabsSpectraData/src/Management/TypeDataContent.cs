@@ -68,6 +68,41 @@ namespace Thorlabs.SpectraData.Management
 		/// <summary>
 		/// Special data-type indicating that customer intentionally do not wants to hold anything in the entity
 		/// </summary>
-		None = 700
+		None = 700,
+
+		// Names under which annotations read the same data-types
+
+		/// <summary>Same as Boolean</summary>
+		TypeBoolean = Boolean,
+
+		/// <summary>Same as BooleanSemaphore</summary>
+		TypePermission = BooleanSemaphore,
+
+		/// <summary>Same as Integer</summary>
+		TypeInt64 = Integer,
+
+		/// <summary>Same as Number</summary>
+		TypeDouble = Number,
+
+		/// <summary>Same as Line</summary>
+		TypeString = Line,
+
+		/// <summary>Same as Text</summary>
+		TypeStringMultiline = Text,
+
+		/// <summary>Same as AbsolutePath</summary>
+		TypePathFile = AbsolutePath,
+
+		/// <summary>Same as RelativePath</summary>
+		TypePathFolder = RelativePath,
+
+		/// <summary>Same as Binary</summary>
+		TypeIdControl = Binary,
+
+		/// <summary>Same as DateTimeStamp</summary>
+		TypeDateTime = DateTimeStamp,
+
+		/// <summary>Same as DateStamp</summary>
+		TypeDate = DateStamp
 	}
 }

@@ -19,7 +19,17 @@ namespace Thorlabs.SpectraData.Management
         /// <summary>
         /// Measurements container
         /// </summary>
-        RamanAdjustment
+        RamanAdjustment,
+
+        /// <summary>
+        /// Calibration of the instrument (same as RamanSpectrometer)
+        /// </summary>
+        Calibration = RamanSpectrometer,
+
+        /// <summary>
+        /// Adjustment of the instrument (same as RamanAdjustment)
+        /// </summary>
+        Adjustment = RamanAdjustment
     }
 
 }

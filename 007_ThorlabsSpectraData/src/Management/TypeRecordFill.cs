@@ -28,7 +28,43 @@ namespace Thorlabs.SpectraData.Management
         /// <summary>
         /// Any other gathered information
         /// </summary>
-        Info
+        Info,
+
+        /// <summary>
+        /// Record generated automatically by the application
+        /// </summary>
+        Auto,
+
+        /// <summary>
+        /// Record that can not be changed
+        /// </summary>
+        TypeReadOnlyFixed,
+
+        /// <summary>
+        /// Record known to the user, highlighted when created or edited
+        /// </summary>
+        TypeRecordKnown
+    }
+
+    /// <summary>
+    /// Highlight of a known record
+    /// </summary>
+    public enum TypeRecordFillHighlight
+    {
+        /// <summary>
+        /// Not highlighted
+        /// </summary>
+        RecordNormal,
+
+        /// <summary>
+        /// Record unchanged since its creation
+        /// </summary>
+        RecordCreated,
+
+        /// <summary>
+        /// Record edited after its creation
+        /// </summary>
+        RecordWasEdited
     }
 
 }

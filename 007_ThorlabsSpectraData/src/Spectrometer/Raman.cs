@@ -907,6 +907,16 @@ namespace Thorlabs.SpectraData.Spectrometer
 
         #region Interface IBinaryRepresentation
 
+        public double[] GetXScaleArray(Binary.TypeReconstructionScale xScale)
+        {
+            throw new NotImplementedException("Reconstruction scales are not supported for Raman calibration dataset");
+        }
+
+        public double[] GetYScaleArray(Binary.TypeReconstructionLevel yScale)
+        {
+            throw new NotImplementedException("Reconstruction levels are not supported for Raman calibration dataset");
+        }
+
         /// <summary>
         /// Methods returns the particular axis array of the instance.
         /// </summary>

@@ -342,6 +342,16 @@ namespace Thorlabs.SpectraData.Spectrometer {
 			}
 			return y_axis;
 		}
+		// Calibration dataseries are not part of a single scan
+		public Double[] GetXScaleArray(ContentTypeCalibration scale) {
+			throw new NotImplementedException("Calibration dataseries are not supported for Spectrum dataset");
+		}
+		public Double[] GetYScaleArray(ContentTypeCalibration scale) {
+			throw new NotImplementedException("Calibration dataseries are not supported for Spectrum dataset");
+		}
+		public byte[] GetBinaryRepresentation_SPF2(bool withHeader, ref uint columns) {
+			throw new NotImplementedException("Export in ThorSpectra format for Spectrum dataset is not yet supported");
+		}
 		// Get Array[][] representation of the dataset Spectrum
 		public Double[][] GetBinaryRepresentation_Array() {
 			// Row 0 is the display wavenumbers and row 1 is the baseline. The live arrays are

@@ -480,8 +480,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver.Connect
                         // the device's timestamps.
                         bool wasOnline = status.HandshakingTimestamp > status.OfflineTimestamp;
                         // This device was recorded open: control its online mode
-                        bool connected = await device.ControlOnlineModeAsync(status.IsDisconnected,
-                            CancellationToken.None);
+                        bool connected = await device.ControlOnlineModeAsync(status.IsDisconnected);
 
                         SyncOnlineStatus(wasOnline, connected, deviceId, device, status);
                     }
@@ -578,7 +577,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver.Connect
                 }
 
                 // Perform connection: no device port configuration required except baudrate: which will be chosen automatically
-                bool connected = await device.OpenAsync();
+                bool connected = await device.OpenAsync(new string[0]);
                 if (connected)
                 {
                     // In shutter mode the device is given one second after the port opens before
@@ -998,7 +997,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver.Connect
                 bool wasOnline = status.HandshakingTimestamp > status.OfflineTimestamp;
 
                 // Set/Reset "Offline" mode of device "IsOffline" property
-                bool connected = await device.ControlOnlineModeAsync(status.IsDisconnected, CancellationToken.None);
+                bool connected = await device.ControlOnlineModeAsync(status.IsDisconnected);
 
                 // Detect if device status was changed and provide instant notification:
                 SyncOnlineStatus(wasOnline, connected, deviceId, device, status);

@@ -271,7 +271,7 @@ public sealed class DmCompactSpectrograph : IDmCompactSpectrograph
         // For a new id the port name comes from the parent board config; for an existing one the
         // stored config is kept and only reattached.
         newStatus = _knownIds.AddOrUpdate(deviceId,
-            new ConfigCompactSpectrographDriver(deviceId, true, portName: _resourceManager.GetJetiBoardConfig(boardId)?.HardwarePortName)
+            new ConfigCompactSpectrographDriver(deviceId, true, hwPort: _resourceManager.GetJetiBoardConfig(boardId)?.HardwarePortName)
             {
                 IsVirtual = VirtualDeviceDefaultID.Equals(deviceId)
             },
@@ -360,7 +360,7 @@ public sealed class DmCompactSpectrograph : IDmCompactSpectrograph
             if (!string.IsNullOrEmpty(status.VendorId))
                 return device.IsOpen;
 
-            var result = await device.OpenAsync();
+            var result = await device.OpenAsync(new string[0]);
             if (result)
                 result = await status.ExtractFirmwareVersionAsync(device, CancellationToken.None);
 

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 
+using Thorlabs.ManagedDevice.JetiBoardDriver;
 using Thorlabs.ManagedDevice.JetiBoardDriver.Connect;
 using Thorlabs.ManagedDevice.Trace;
 

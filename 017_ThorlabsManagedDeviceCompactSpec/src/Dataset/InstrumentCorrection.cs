@@ -6,8 +6,6 @@ using System.Linq;
 using Microsoft.Extensions.Logging;
 
 using Thorlabs.SpectraData;
-using Thorlabs.SpectraData.Vendor;
-using Thorlabs.SpectraData.Dataset.Validation;
 
 namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset
 {

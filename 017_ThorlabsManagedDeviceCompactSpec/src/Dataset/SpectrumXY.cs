@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 
-using Thorlabs.SpectraData.Dataset.Validation;
 
 namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset
 {

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Linq;
 using System.Threading.Tasks;
 
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 using Thorlabs.ManagedDevice.Workflow;
@@ -29,7 +30,7 @@ using EthernetMode = Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage.Su
 namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow
 {
     /// <summary> Startup Helper and Resource Factory </summary>
-    public sealed class StartupHelperCompactSpectrometer : IDisposable
+    public sealed class StartupHelperCompactSpectrometer : IHostedService, IDisposable
     {
         /// <summary>
         /// May be null when built through the parameterless constructor; every use goes through a
@@ -77,12 +78,12 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow
             // takes both, then the spectrograph manager that takes the board manager. Each
             // constructor needs the ones above it, so this order cannot change without reworking
             // those arguments.
-            IDmSerialPort connectionManagerSer = new DmSerialPort(SerialMode.ConnectBySearchStrings, logger);
+            IDmSerialPort connectionManagerSer = new DmSerialPort(SerialMode.Jeti, logger);
             _helperWithCycles.RegisterConnectionManager(connectionManagerSer);
 
             // Kept in a field, unlike the serial and board managers, because the IP address list,
             // IP registration and network settings members read it directly.
-            _ethernetManager = new DmEthernetPort(EthernetMode.Discovery, logger);
+            _ethernetManager = new DmEthernetPort(EthernetMode.Jeti, logger);
             _helperWithCycles.RegisterConnectionManager(_ethernetManager);
 
             IDmJetiBoard connectionManagerJet = new DmJetiBoard(connectionManagerSer, _ethernetManager, logger);

@@ -11,5 +11,7 @@ namespace SelteTia
         ErrorStoppedCanContinue,
         ErrorStillRunning,
         NoProblems,
+        Info = NoProblems,
+        Error = ErrorStopped,
     }
 }

@@ -15,5 +15,18 @@ namespace SelteTia
         OscilloscopeSampling,
         AcquisitionRestarted,
         Ignore,
+        /// <summary>
+        /// Other names of the flags above, as callers use them. RetrievedStitchedSpectrum is not
+        /// sent by this library.
+        /// </summary>
+        AcquiredInterferogram = Interferogram,
+        AcquiredPowerSpectrum = Spectrum,
+        AcquiredStitchedSpectrum = Spectrum,
+        FLAG_SPECTRUM_UPDATED = Spectrum,
+        FLAG_RAW_INTERFEROGRAM_UPDATED = RawInterferogram,
+        FLAG_RAW_SPECTRUM_UPDATED = RawSpectrum,
+        FLAG_OSCILLOSCOPE_SAMPLING_UPDATED = OscilloscopeSampling,
+        UpdateNone = Ignore,
+        RetrievedStitchedSpectrum = Ignore + 1,
     }
 }

@@ -9,5 +9,11 @@ namespace SelteTia
         MeasureTemperature = 0x0001,
         MeasurePressure = 0x0002,
         MeasureRelativeHumidity = 0x0004,
+        TemperatureSensor = MeasureTemperature,
+        PressureSensor = MeasurePressure,
+        HumiditySensor = MeasureRelativeHumidity,
+        amfTemperature = MeasureTemperature,
+        amfPressure = MeasurePressure,
+        amfHumidity = MeasureRelativeHumidity,
     }
 }

@@ -8,7 +8,7 @@ namespace SelteTia
     /// Per-channel acquisition options for one spectrometer. Each setter forwards at once to the
     /// native layer, so nothing is cached or validated here except where stated.
     /// </summary>
-    internal class ChannelAcquisitionSettings
+    internal partial class ChannelAcquisitionSettings
     : IChannelAcquisitionSettings
     {
         private ushort m_spectrometerIndex;

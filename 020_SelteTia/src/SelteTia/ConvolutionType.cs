@@ -7,5 +7,6 @@ public enum ConvolutionType {
   Same = 0,
   Fast = 1,
   Full = 2,
+  CenterAtFirstPoint = 3,
 };
 }

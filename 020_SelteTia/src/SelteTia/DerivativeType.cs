@@ -7,5 +7,10 @@ namespace SelteTia
     {
         FiniteDifference = 0,
         SavitskyGolay = 1,
+        Finite = FiniteDifference,
+        Differential = FiniteDifference,
+        SavitzkyGolay = SavitskyGolay,
+        SAVITZKY_GOLAY = SavitskyGolay,
+        Smoof = SavitskyGolay,
     }
 }

@@ -106,5 +106,55 @@ namespace SelteTia
         RestartingSweep = 0x0145,
         ShowOverlay = 0x0140,
         HideOverlay = 0x0141,
+        /// <summary>
+        /// Other names of the codes above, as callers use them.
+        /// </summary>
+        Success = SUCCESS,
+        OK = SUCCESS,
+        ParamError = ParameterError,
+        TimeOut = Timeout,
+        WAIT = SpectrometerBusy,
+        ERROR_CALCULATION_FAILURE = Failure,
+        AcquisitionCanceled = Cancel,
+        AimingBeamOn = BlockingAimingBeamOpened,
+        BLOCKING_AIMINGBEAM_ON = BlockingAimingBeamOpened,
+        BLOCKING_AIMINGBEAM_OFF = BlockingAimingBeamClosed,
+        CARRIAGE_RESET_START = CarriageResetBegin,
+        CARRIAGE_RESET_STOP = CarriageResetDone,
+        DACError = DetectorDACError,
+        BroadbandReferenceNotBroadband = BroadBandRefNotBroadband,
+        OPDRangeShort = OPDRangeTooShort,
+        ZPDCalculationFailed = ZPDCalculationError,
+        AttenuatorOff = AttenuatorTurnedOff,
+        ReferenceFailedToRelock = FailedToRelock,
+        PiezoCouldNotFindMaximum = PiezoFailedToFindMaximum,
+        PiezoDataAcquisitionFailed = PiezoAcquisitionFailed,
+        INTERFEROGRAM_CLIPPED = InterferogramSaturated,
+        ACQUISITION_TO_LOW_WARNING = InterferogramIntensityTooLow,
+        /// <summary>
+        /// Progress of asynchronous file input and output: IO_IN_PROGRESS while it runs, then one
+        /// of the completion (0), cancel or error codes.
+        /// </summary>
+        IO_IN_PROGRESS = Progress,
+        STATUS_COMPLETE = SUCCESS,
+        Reading = SUCCESS,
+        CANCELLED = Cancel,
+        FTS_ERROR = FileIOError,
+        ErrorFileIO = FileIOError,
+        FTS_FILE_NOT_FOUND = FileError,
+        /// <summary>
+        /// Codes of this library that have no other name.
+        /// </summary>
+        Idle = 0x0119,
+        AbortingOperation = 0x011A,
+        INTERFEROGRAM_SATURATED_AUTO_GAIN = 0x011D,
+        INTERFEROGRAM_IS_NON_LINEAR = 0x011E,
+        INTERFEROGRAM_TOO_STRONG_WITH_FILTER = 0x0121,
+        INTERFEROGRAM_IS_NON_LINEAR_WITH_FILTER = 0x0122,
+        INTERFEROGRAM_IS_NON_LINEAR_NO_FILTER = 0x0123,
+        AcquisitionMessage = 0x012B,
+        FTS_APODIZATION_FAILED = 0x012C,
+        FTS_NOT_CALIBRATED_FOR_POWER = 0x012D,
+        DPA_OCT_TRIGGER_TIMEOUT = 0x012E,
     }
 }

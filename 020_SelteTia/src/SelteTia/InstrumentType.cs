@@ -8,6 +8,8 @@ namespace SelteTia
         FourierTransform = 0,
         FabryPerot = 1,
         GratingWithCCD = 2,
-        Raman = 3
+        Raman = 3,
+        FT = FourierTransform,
+        CCD = GratingWithCCD
     };
 }

@@ -5,7 +5,7 @@ namespace SelteTia
 	/// <summary>
 	/// Wraps one channel of one spectrometer; every native call is keyed by the two stored indices.
 	/// </summary>
-	public class LibChannelInterface : IChannelInterface, IDisposable
+	public unsafe partial class LibChannelInterface : IChannelInterface, IDisposable
 	{
 
 		private ushort m_channelIndex;

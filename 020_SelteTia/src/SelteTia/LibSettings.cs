@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace SelteTia
 {
-   public class LibSettings : ILibSettings
+   public partial class LibSettings : ILibSettings
    {
        public virtual uint TraceLogFileID
        {

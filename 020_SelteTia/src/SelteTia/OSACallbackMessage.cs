@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace SelteTia
 {
-    public class OSACallbackMessage 
+    public partial class OSACallbackMessage
     {
         private ushort indexOfSpectrometer;
 

@@ -4,7 +4,7 @@ namespace SelteTia;
 /// <summary>
 /// Provides helper methods for easier spectrum logging.
 /// </summary>
-public class SpectrumLogHelper
+public partial class SpectrumLogHelper
 {
     /// <summary>
     /// Set only in the constructor and never reassigned in this class.

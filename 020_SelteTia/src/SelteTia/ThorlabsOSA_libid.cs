@@ -346,7 +346,7 @@ namespace SelteTia
 
 namespace SelteTia
 {
-    public class LibraryAnalysis : IAnalysisInterface
+    public partial class LibraryAnalysis : IAnalysisInterface
     {
     }
 }
@@ -356,7 +356,7 @@ namespace SelteTia
    /// <summary>
    /// Static access to the native trace buffers, addressed by an index.
    /// </summary>
-   public static class LibraryTrace
+   public static partial class LibraryTrace
     {
         public static uint NumberOfTraceBuffers()
         {

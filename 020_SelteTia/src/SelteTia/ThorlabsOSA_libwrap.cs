@@ -125,7 +125,7 @@ namespace SelteTia
    /// Read-only view of one spectrometer's capabilities; every query goes to native code through
    /// the stored index.
    /// </summary>
-   internal class DeviceProperties : SelteTia.IOSAProperties
+   internal partial class DeviceProperties : SelteTia.IOSAProperties
    {
       private ushort m_spectrometerIndex;
       private SelteTia.DetectorProperties[] m_detectorProperties;
@@ -240,7 +240,7 @@ namespace SelteTia
       }
    }
 
-   public class FileIOInterface : SelteTia.IFileIO
+   public partial class FileIOInterface : SelteTia.IFileIO
    {
       /// <summary>
       /// Throws on a null or empty path before native code is reached; the path is passed as UTF-8.
@@ -302,7 +302,7 @@ namespace SelteTia
    /// Wraps a native acquisition options block. The block is either allocated and owned by this
    /// object, or borrowed from the native per-spectrometer state and never freed here.
    /// </summary>
-   public sealed class FTSAcquisitionSettings : IDisposable
+   public sealed partial class FTSAcquisitionSettings : IDisposable
    {
       private bool isDisposed;
       private unsafe acquisition_option_t* options;
@@ -474,7 +474,7 @@ namespace SelteTia
       }
    }
 
-   public sealed class FTSChannelAcquisitionSettings : IDisposable
+   public sealed partial class FTSChannelAcquisitionSettings : IDisposable
    {
       private ushort m_channelIndex;
       private bool isDisposed;
@@ -550,7 +550,7 @@ namespace SelteTia
    /// Wraps a native instrument record of 20168 bytes. The record is either owned and freed by this
    /// object, or borrowed from the native library.
    /// </summary>
-   public class FTSDetectorSettings : SelteTia.IOSAChannelProperties, IDisposable
+   public partial class FTSDetectorSettings : SelteTia.IOSAChannelProperties, IDisposable
    {
       private bool isDisposed;
       private int instrumentIndex;
@@ -684,7 +684,7 @@ namespace SelteTia
       }
    }
 
-   public class FTSInstrumentSettings : IOSAProperties, IDisposable
+   public partial class FTSInstrumentSettings : IOSAProperties, IDisposable
    {
       private FTSDetectorSettings[] detectorSettings;
       private int instrumentIndex;
@@ -777,7 +777,7 @@ namespace SelteTia
       }
    }
 
-   public class FunctionFit : SelteTia.IFunctionFit
+   public partial class FunctionFit : SelteTia.IFunctionFit
    {
       public virtual unsafe SelteTia.FTSFunc CreateGaussianFunction(double Amplitude, double Mean, double Sigma, double Baseline)
       {

@@ -3,7 +3,8 @@ namespace Thorlabs.CodedAperture.Helpers.Solver
     public enum LeastSquaresSolvers
     {
         PLS,
-        NNLS
+        NNLS,
+        MathNet_Nnls
     }
 
     /// <summary>

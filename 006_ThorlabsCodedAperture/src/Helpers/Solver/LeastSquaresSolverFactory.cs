@@ -16,6 +16,9 @@ namespace Thorlabs.CodedAperture.Helpers.Solver
         case LeastSquaresSolvers.NNLS:
           solver = new NnlsSolver();
           break;
+        case LeastSquaresSolvers.MathNet_Nnls:
+          solver = new MathNetNnlsSolver();
+          break;
       }
 
       return solver;

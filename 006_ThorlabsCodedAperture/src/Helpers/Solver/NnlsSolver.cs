@@ -1,5 +1,3 @@
-using Thorlabs.ALS.Sensors.Services.ChannelPackages.Libraries.LeastSquaresSolver;
-
 namespace Thorlabs.CodedAperture.Helpers.Solver
 {
   /// <summary>

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics;
 using System.Xml.Serialization;
+using Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage;
 
 namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset.Ethernet
 {

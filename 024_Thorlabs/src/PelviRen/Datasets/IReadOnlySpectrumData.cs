@@ -3,6 +3,7 @@ namespace PelviRen.Datasets
     using System;
     using Clone;
     using Scale;
+    using FTSLib = Thorlabs.FTSLib;
 
     /// <summary>
     /// Immutable view of a spectrum with metadata; DataXy is exposed as ReadOnlyMemory so callers

@@ -3,6 +3,7 @@ namespace PelviRen.Datasets
     using System;
     using Clone;
     using Scale;
+    using FTSLib = Thorlabs.FTSLib;
 
     /// <summary>
     /// Base array-backed spectrum; ArrXy hands out T[] arrays, which callers can write into despite

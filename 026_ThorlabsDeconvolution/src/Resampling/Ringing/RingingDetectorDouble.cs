@@ -414,7 +414,7 @@ public class RingingDetectorDouble : IRingingDetector<double>
     /// [1, 4, 9, 16] gives [3, 5, 7, 7], then [2, 2, 0, 0]. A single value gives [0], an empty
     /// input gives an empty result, and an order below 1 returns data unchanged.
     /// </summary>
-    public static ReadOnlyMemory<double> CalcDerivative(ReadOnlyMemory<double> data, int order)
+    public static ReadOnlyMemory<double> CalcDerivative(ReadOnlyMemory<double> data, int order = 1)
     {
         if (order < 1) return data;
         int len = data.Length - 1;

@@ -216,7 +216,7 @@ public class RingingDetectorFloat : IRingingDetector<float>
     /// Forward difference applied order times, with the last value repeated to keep the length: [1,
     /// 4, 9, 16] gives [3, 5, 7, 7], then [2, 2, 0, 0].
     /// </summary>
-    public static ReadOnlyMemory<float> CalcDerivative(ReadOnlyMemory<float> data, int order)
+    public static ReadOnlyMemory<float> CalcDerivative(ReadOnlyMemory<float> data, int order = 1)
     {
         if (order < 1) return data;
         int len = data.Length - 1;

@@ -1,7 +1,6 @@
 using System;
 
 using Thorlabs.OSA.Interop;
-using Thorlabs.FTSLib.Dispatch;
 
 namespace Thorlabs.FTSLib.Statics;
 

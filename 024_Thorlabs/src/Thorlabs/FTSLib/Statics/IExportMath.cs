@@ -1,7 +1,6 @@
 using System;
 
 using PelviRen.Datasets.Scale;
-using Thorlabs.FTSLib.Dispatch;
 
 namespace Thorlabs.FTSLib.Statics;
 

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-using Thorlabs.OSA.FTS;
 
 namespace Thorlabs.OSA.Interop;
 

@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using Thorlabs.CodedAperture;
+using Thorlabs.CodedAperture.Helpers;
+using Thorlabs.CodedAperture.Helpers.Solver;
+using Xunit;
+
+namespace Program.Tests.CodedApertureTests
+{
+    public class SolverAndBaselineTests
+    {
+        private static double Gauss(int i, double center, double sigma) => Math.Exp(-0.5 * Math.Pow((i - center) / sigma, 2));
+
+        private static double[][] References(int length) => new[]
+        {
+            Enumerable.Range(0, length).Select(i => Gauss(i, 30, 4) + 0.2 * Gauss(i, 70, 6)).ToArray(),
+            Enumerable.Range(0, length).Select(i => Gauss(i, 50, 5)).ToArray(),
+            Enumerable.Range(0, length).Select(i => 0.5 * Gauss(i, 20, 3) + Gauss(i, 85, 4)).ToArray()
+        };
+
+        [Fact]
+        public void NnlsFromFactoryRecoversTheAmountsOfAKnownMixture()
+        {
+            double[][] references = References(100);
+            double[] amounts = { 0.3, 0.5, 0.2 };
+            double[] mixture = Enumerable.Range(0, 100).Select(i => references.Select((r, k) => amounts[k] * r[i]).Sum()).ToArray();
+
+            LeastSquaresSolverFactory.GetSolver(LeastSquaresSolvers.NNLS).Solve(references, mixture, out double[] components);
+
+            Assert.Equal(amounts.Length, components.Length);
+            for (int k = 0; k < amounts.Length; k++)
+                Assert.InRange(components[k], amounts[k] - 1e-3, amounts[k] + 1e-3);
+        }
+
+        [Fact]
+        public void PlsPolynomialFitReturnsTheCoefficientsOfAKnownParabola()
+        {
+            double[] x = Enumerable.Range(0, 100).Select(i => (double)i).ToArray();
+            double[] y = x.Select(v => 2 + 3 * v - 0.5 * v * v).ToArray();
+
+            double[] coefficients = Interpolation.FitPolynomial(x, y, 2, LeastSquaresSolvers.PLS).ToArray();
+
+            Assert.Equal(new[] { 2.0, 3.0, -0.5 }, coefficients.Select(c => Math.Round(c, 6)));
+        }
+
+        [Fact]
+        public void RollingBallSeparatesAPeakFromASlopedBaseline()
+        {
+            const int length = 1000;
+            double[] slope = Enumerable.Range(0, length).Select(i => 100 + 0.5 * i).ToArray();
+            double[] spectrum = Enumerable.Range(0, length).Select(i => slope[i] + 1000 * Gauss(i, 500, 4)).ToArray();
+
+            double[][] result = new BaselineRollingBall(length, 90, 90).RollingBallExtender(spectrum);
+
+            Assert.InRange(result[1][250], slope[250] - 2, slope[250] + 2);
+            Assert.InRange(result[1][750], slope[750] - 2, slope[750] + 2);
+            Assert.InRange(result[0][500], 950, 1010);
+            Assert.InRange(result[0][250], -2, 2);
+        }
+    }
+}

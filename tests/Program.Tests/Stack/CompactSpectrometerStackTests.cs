@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Thorlabs.ManagedDevice.CompactSpectrographDriver;
+using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
+using Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow;
+using Thorlabs.ManagedDevice.EthernetPortDriver.Connect;
+using Xunit;
+
+namespace Program.Tests.Stack
+{
+    /// <summary>
+    /// Jobs of the compact spectrometer stack as StartupHelperCompactSpectrometer joins it: serial,
+    /// Ethernet, board and spectrometer managers run their discovery cycles, and the spectrometer
+    /// found is driven through ICompactSpectrographDriver.
+    /// </summary>
+    [Collection(StackCollection.Name)]
+    public class CompactSpectrometerStackTests
+    {
+        private const string VirtualId = "CCT10-VIRTUAL";
+        private const string BoardSpectrometerId = "CCT10-0042";
+
+        static CompactSpectrometerStackTests()
+        {
+            // The discovery message goes to this machine only.
+            Environment.SetEnvironmentVariable(DmEthernetPort.DiscoveryAddressVariable, "127.0.0.1");
+        }
+
+        private static async Task<ICompactSpectrographDriver> DiscoverVirtualAsync(StartupHelperCompactSpectrometer helper)
+        {
+            helper.WithVirtual = true;
+            using (var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
+            {
+                var found = await helper.GetKnownDevicesAsync(cancel.Token);
+                Assert.Contains(VirtualId, found);
+            }
+            var driver = helper.GetCompactSpectrographById(VirtualId);
+            Assert.NotNull(driver);
+            Assert.True(driver.IsOpen);
+            return driver;
+        }
+
+        [Fact]
+        public async Task DiscoveryWithVirtualFindsTheVirtualSpectrometer()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await DiscoverVirtualAsync(helper);
+                Assert.Equal(VirtualId, driver.DeviceId);
+                Assert.Contains(VirtualId, helper.DetectedSpectrometers);
+            }
+        }
+
+        [Fact]
+        public async Task VirtualSpectrometerAcquiresWithTheExposureAndAveragingSet()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await DiscoverVirtualAsync(helper);
+
+                Assert.True(await driver.SetManualExposureAsync(4f, CancellationToken.None));
+                Assert.True(await driver.SetHwAverageAsync(3, CancellationToken.None));
+                var spectrum = await driver.AcquireSingleSpectrumAsync(CancellationToken.None);
+
+                Assert.NotNull(spectrum);
+                Assert.Equal(4f, spectrum.SensorExposureMs);
+                Assert.Equal(3, spectrum.HardwareAverage);
+                Assert.Equal(spectrum.Wavelength.Length, spectrum.Intensity.Length);
+                // The light falls across the sensor, so the blue end reads more than the red end.
+                Assert.True(spectrum.Intensity.Take(100).Average() > spectrum.Intensity.Skip(spectrum.Intensity.Length - 100).Average());
+            }
+        }
+
+        [Fact]
+        public async Task VirtualSpectrometerSubtractsItsDarkSpectrum()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await DiscoverVirtualAsync(helper);
+                Assert.True(await driver.SetManualExposureAsync(2f, CancellationToken.None));
+                Assert.True(await driver.SetShutterAsync(false, CancellationToken.None));
+
+                Assert.True(await driver.UpdateDarkSpectrumAsync(false, CancellationToken.None));
+                var dark = driver.GetDarkSpectrum();
+                var closed = await driver.AcquireSingleSpectrumAsync(CancellationToken.None);
+
+                Assert.True(dark.Intensity.Average() > 5);
+                Assert.InRange(closed.Intensity.Average(), -3, 3);
+            }
+        }
+
+        [Fact]
+        public async Task VirtualSpectrometerReadsItsWavelengthAndAmplitudeCorrection()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await DiscoverVirtualAsync(helper);
+                var correction = driver.GetActiveDispersionAndAmplitudeCorrection();
+
+                Assert.InRange(correction.Wavelength.First(), 199.9, 200.1);
+                Assert.InRange(correction.Wavelength.Last(), 990, 1000);
+
+                driver.UseAmplitudeCorrection = true;
+                var corrected = await driver.AcquireSingleSpectrumAsync(CancellationToken.None);
+                Assert.True(corrected.AmplitudeCorrected);
+            }
+        }
+
+        [Fact]
+        public async Task EthernetTransportDiscoversAndTalksToABoardOnThisMachine()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                peer.Values["*CONTR:CONNTYPE"] = "2";
+                peer.Values["*PARA:SERN"] = "4711";
+                peer.Values["*VERS"] = "1.4.0";
+                peer.Values["*PARA:WRAN"] = "2048";
+                peer.Values["*CONTR:TIMESTAMP"] = "1000";
+                peer.Values["*PARA:SPNUM"] = "cct10";
+                peer.Values["*PARA:DEVNUM"] = "0042";
+
+                using (var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
+                {
+                    await helper.GetKnownDevicesAsync(cancel.Token);
+                }
+
+                Assert.Contains("UDP JETI", peer.Received);
+                Assert.Contains("*PARA:SERN?", peer.Received);
+                Assert.Contains(BoardSpectrometerId, helper.DetectedSpectrometers);
+            }
+        }
+
+        /// <summary>
+        /// Makes the peer a spectrometer board with factory wavelength and amplitude corrections,
+        /// lets discovery find it through the Ethernet transport and waits until the driver that
+        /// StartupHelperCompactSpectrometer built for it is open.
+        /// </summary>
+        private static async Task<ICompactSpectrographDriver> ConnectBoardAsync(JetiBoardPeer peer, StartupHelperCompactSpectrometer helper)
+        {
+            foreach (var value in new[] {
+                "*CONTR:CONNTYPE=2", "*PARA:SERN=4711", "*VERS=1.4.0", "*PARA:WRAN=2048", "*CONTR:TIMESTAMP=1000",
+                "*PARA:SPNUM=cct10", "*PARA:DEVNUM=0042", "*PARA:ETH:DHCP=1", "*PARA:ETH:MACADDR=98-27-82-D0-90-00",
+                "*PARA:ETH:IPADDR=127.0.0.1 1", "*PARA:ETH:GWADDR=127.0.0.1 1", "*PARA:ETH:SNMASK=255.0.0.0 1",
+                "*PARA:TINT=10", "*PARA:AVER=1", "*PARA:GAIN=1", "*PARA:OFFS=0", "*PARA:TRSL=0", "*PARA:TROUTDEL=0",
+                "*PARA:ADCR=16", "*MEAS:TEMPE=25.5", "*PARA:FIT0=400", "*PARA:FIT1=0.25", "*PARA:FIT2=0", "*PARA:FIT3=0", "*PARA:FIT4=0" })
+            {
+                var pair = value.Split('=');
+                peer.Values[pair[0]] = pair[1];
+            }
+            var amplitude = InstrumentCorrection.ConvertArrayToBinaryFiles(Enumerable.Repeat(2.0, 2048).ToArray(), null);
+            for (int file = 0; file < amplitude.Length; file++)
+            {
+                peer.Files[string.Format("ampcorrdata.{0:D2}", file)] = amplitude[file];
+            }
+
+            using (var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
+            {
+                await helper.GetKnownDevicesAsync(cancel.Token);
+                var driver = helper.GetCompactSpectrographById(BoardSpectrometerId);
+                Assert.NotNull(driver);
+                while (!driver.IsOpen)
+                {
+                    await Task.Delay(100, cancel.Token);
+                }
+                return driver;
+            }
+        }
+
+        [Fact]
+        public async Task BoardSpectrometerAcquiresWithTheExposureGainAndAveragingSet()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await ConnectBoardAsync(peer, helper);
+                peer.Measure = args => Enumerable.Range(0, 2048).Select(i => (ushort)(100 + i)).ToArray();
+
+                Assert.True(await driver.SetManualExposureAsync(20f, CancellationToken.None));
+                Assert.True(await driver.SetManualGainAsync(2f, CancellationToken.None));
+                Assert.True(await driver.SetHwAverageAsync(4, CancellationToken.None));
+                var spectrum = await driver.AcquireSingleSpectrumAsync(CancellationToken.None);
+
+                Assert.Contains("*MEAS:LIGHT 20 4 0", peer.Received);
+                Assert.Equal("2", peer.Values["*PARA:GAIN"]);
+                Assert.Equal(20f, spectrum.SensorExposureMs);
+                Assert.Equal(4, spectrum.HardwareAverage);
+                Assert.Equal(400.0, spectrum.Wavelength[0]);
+            }
+        }
+
+        [Fact]
+        public async Task BoardSpectrometerSubtractsDarkAndBackgroundSpectra()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await ConnectBoardAsync(peer, helper);
+                ushort scene = 0;
+                // The sensor reads 100 counts in the dark, and the scene on top while the shutter is open.
+                peer.Measure = args => Enumerable.Repeat((ushort)(peer.Values["*CONTR:MOTOR"] == "1" ? 100 + scene : 100), 2048).ToArray();
+
+                Assert.True(await driver.SetShutterAsync(false, CancellationToken.None));
+                Assert.True(await driver.UpdateDarkSpectrumAsync(false, CancellationToken.None));
+                Assert.True(await driver.SetShutterAsync(true, CancellationToken.None));
+                scene = 50;
+                Assert.True(await driver.UpdateBackgroundSpectrumAsync(false, CancellationToken.None));
+                scene = 80;
+                var spectrum = await driver.AcquireSingleSpectrumAsync(CancellationToken.None);
+
+                Assert.All(driver.GetDarkSpectrum().Intensity, counts => Assert.Equal(100.0, counts));
+                Assert.All(driver.GetBackgroundSpectrum().Intensity, counts => Assert.Equal(50.0, counts));
+                Assert.All(spectrum.Intensity, counts => Assert.Equal(30.0, counts));
+            }
+        }
+
+        [Fact]
+        public async Task BoardSpectrometerReadsAndWritesWavelengthAndAmplitudeCorrection()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await ConnectBoardAsync(peer, helper);
+
+                var factory = driver.GetDispersionAndAmplitudeCorrection(ParamSpace.Factory, ParamSpace.Factory);
+                Assert.Equal(400.0, factory.DispersionCorrection[0]);
+                Assert.Equal(400.25, factory.DispersionCorrection[1]);
+                Assert.All(factory.AmplitudeCorrection, value => Assert.Equal(2.0, value));
+
+                var pixels = Enumerable.Range(0, 2048).Select(p => (double)p).ToArray();
+                var local = new InstrumentCorrection(2048, DateTime.UtcNow)
+                {
+                    DispersionCorrectionCoefficients = new[] { 500.0, 0.2, 0, 0, 0 },
+                    DispersionCorrection = pixels.Select(p => 500.0 + 0.2 * p).ToArray(),
+                    AmplitudeCorrection = pixels.Select(p => 1.0 + p / 2048).ToArray()
+                };
+                local.DispersionBasePeaks.Add(new KeyValuePair<double, double>(10, 502));
+                Assert.True(driver.SetLocalDispersionCorrection(local));
+                Assert.True(driver.SetLocalAmplitudeCorrection(local));
+                Assert.True(await driver.WriteLocalDispersionCorrectionAsync(ParamSpace.Custom, CancellationToken.None));
+                Assert.True(await driver.WriteLocalAmplitudeCorrectionAsync(ParamSpace.Custom, CancellationToken.None));
+
+                Assert.Contains("dispersioncoef.user", peer.Files.Keys);
+                Assert.Contains("ampcorruser.08", peer.Files.Keys);
+                var custom = driver.GetDispersionAndAmplitudeCorrection(ParamSpace.Custom, ParamSpace.Custom);
+                Assert.Equal(local.DispersionCorrection, custom.DispersionCorrection, new ToleranceComparer());
+                Assert.Equal(local.AmplitudeCorrection, custom.AmplitudeCorrection);
+            }
+        }
+    }
+
+    internal sealed class ToleranceComparer : IEqualityComparer<double>
+    {
+        public bool Equals(double x, double y) => Math.Abs(x - y) < 1e-9;
+        public int GetHashCode(double value) => 0;
+    }
+
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class StackCollection
+    {
+        /// <summary>
+        /// StartupHelperCompactSpectrometer exists once per process, so its tests run one by one.
+        /// </summary>
+        public const string Name = "StartupHelperCompactSpectrometer";
+    }
+}
