@@ -5,7 +5,7 @@ using RalleLin.FileIO;
 namespace RalleLin {
   // spectrum update event (trace collection, trace index)
   public class AutoSaveSource_Trace : IAutoSaveSource, IEquatable<AutoSaveSource_Trace> {
-    public RalleLin.Data.ITraceCollection traceCollection { get; set; }
+    public RalleLin.ITraceCollection traceCollection { get; set; }
     public int traceIndex { get; set; }
     public event EventHandler<SpectrumUpdateEventArgs> OnSpectrumUpdated;
     #region Constructor(s)

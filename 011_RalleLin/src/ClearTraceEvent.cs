@@ -1,25 +1,6 @@
 namespace RalleLin
 {
 	/// <summary>
-	/// Represents the type which to clear -> Spectrum or spectral range
-	/// </summary>
-	public enum TraceSelection
-	{
-		/// <summary>
-		/// Clears only the spectrum parts of a spectra
-		/// </summary>
-		SPECTRUM,
-		/// <summary>
-		/// Clears only the spectral range of a spectra
-		/// </summary>
-		WAVELENGTHS,
-        /// <summary>
-        /// Selects both the spectrum and the wavelength values.
-        /// </summary>
-        ALL
-	}
-
-	/// <summary>
 	/// Event raised to notify subscribers that a trace has been cleared.
 	/// </summary>
 	public class TraceClearEventArgs : TraceChangeEventArgs
@@ -28,7 +9,7 @@ namespace RalleLin
 		/// Initializes a new instance of the <see cref="TraceClearEventArgs"/> class.
 		/// </summary>
 		/// <param name="traceIndex">The index of the cleared trace.</param>
-		/// <param name="selection">Controls wether the spectrum or the wavelenths values shall be cleared.</param>
+		/// <param name="selection">Controls which traces shall be cleared.</param>
 		public TraceClearEventArgs(uint traceIndex, TraceSelection selection) : base(traceIndex)
 		{
 			// The base is built with an empty property name, so ChangedProperty is always empty
@@ -37,7 +18,7 @@ namespace RalleLin
 		}
 
 		/// <summary>
-		/// Contains whether wewant to clear the TraceSelection or the wavelength values
+		/// Contains which traces shall be cleared
 		/// </summary>
 		public TraceSelection Selection { get; private set; }
 	}

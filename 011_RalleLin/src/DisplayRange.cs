@@ -17,9 +17,9 @@ namespace RalleLin
     /// <param name="maxXValue">The high value on the x axis</param>
     public DisplayRange(Double minXValue, Double maxXValue, Double minYValue, Double maxYValue)
     {
-      // This overload sets both axes to Units.NONE.
-      _xRange = new XAxisRange(minXValue, maxXValue, Units.NONE);
-      _yRange = new XAxisRange(minYValue, maxYValue, Units.NONE);
+      // This overload sets both axes to Unit.noUnit.
+      _xRange = new XAxisRange(minXValue, maxXValue, Unit.noUnit);
+      _yRange = new XAxisRange(minYValue, maxYValue, Unit.noUnit);
     }
 
     /// <summary>

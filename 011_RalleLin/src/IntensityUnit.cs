@@ -31,7 +31,7 @@ namespace RalleLin
                 return;
             }
 
-            if (spectrum.YAxisUnit == Unit.NoUnit)
+            if (spectrum.YAxisUnit == Unit.noUnit)
             {
                 spectrum.YAxisUnit = this;
             }
@@ -127,7 +127,7 @@ namespace RalleLin
                 return;
             }
 
-            if (spectrum.YAxisUnit == Unit.NoUnit)
+            if (spectrum.YAxisUnit == Unit.noUnit)
             {
                 spectrum.YAxisUnit = this;
             }

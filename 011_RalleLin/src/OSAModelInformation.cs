@@ -12,23 +12,23 @@ namespace RalleLin {
 			/// </summary>
 			private static DeviceModel[] NonVirtualOSAs() {
 				return new DeviceModel[] {
-					new DeviceModel("OSA201",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA201,    new XAxisRange(350, 1000, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA201B",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA201B,   new XAxisRange(350, 1000, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA201C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA201C,   new XAxisRange(350, 1100, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA202",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA202,    new XAxisRange(600, 1700, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA202C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA202C,   new XAxisRange(600, 1700, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA203",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA203,    new XAxisRange(1000, 2500, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA203B",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA203B,   new XAxisRange(1000, 2600, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA203C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA203C,   new XAxisRange(1000, 2600, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA205",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA205,    new XAxisRange(1000, 5600, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA205C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA205C,   new XAxisRange(1000, 5600, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA206",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA206,    new XAxisRange(3300, 8000, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA206C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA206C,   new XAxisRange(3300, 8000, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA207",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA207,    new XAxisRange(1000, 12000, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA207C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA207C,   new XAxisRange(1000, 12000, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("OSA212C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA212C,   new XAxisRange(350, 1700, Unit.Nanometer), false, Series.OSA200),
-					new DeviceModel("Redstone302", SelteTia.InstrumentModel.DEVICE_MODEL_REDSTONE_302, new XAxisRange(250, 2500, Unit.Nanometer), false, Series.OSA300),
-					new DeviceModel("Redstone305", SelteTia.InstrumentModel.DEVICE_MODEL_REDSTONE_305, new XAxisRange(1000, 5600, Unit.Nanometer), false, Series.OSA300),
+					new DeviceModel("OSA201",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA201,    new XAxisRange(350, 1000, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA201B",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA201B,   new XAxisRange(350, 1000, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA201C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA201C,   new XAxisRange(350, 1100, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA202",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA202,    new XAxisRange(600, 1700, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA202C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA202C,   new XAxisRange(600, 1700, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA203",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA203,    new XAxisRange(1000, 2500, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA203B",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA203B,   new XAxisRange(1000, 2600, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA203C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA203C,   new XAxisRange(1000, 2600, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA205",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA205,    new XAxisRange(1000, 5600, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA205C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA205C,   new XAxisRange(1000, 5600, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA206",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA206,    new XAxisRange(3300, 8000, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA206C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA206C,   new XAxisRange(3300, 8000, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA207",    SelteTia.InstrumentModel.DEVICE_MODEL_OSA207,    new XAxisRange(1000, 12000, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA207C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA207C,   new XAxisRange(1000, 12000, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("OSA212C",   SelteTia.InstrumentModel.DEVICE_MODEL_OSA212C,   new XAxisRange(350, 1700, Unit.nmVac), false, Series.OSA200),
+					new DeviceModel("Redstone302", SelteTia.InstrumentModel.DEVICE_MODEL_REDSTONE_302, new XAxisRange(250, 2500, Unit.nmVac), false, Series.OSA300),
+					new DeviceModel("Redstone305", SelteTia.InstrumentModel.DEVICE_MODEL_REDSTONE_305, new XAxisRange(1000, 5600, Unit.nmVac), false, Series.OSA300),
 				};
 			}
 			/// <summary>
@@ -37,17 +37,17 @@ namespace RalleLin {
 			/// </summary>
 			private static DeviceModel[] VirtualOSAs() {
 				return new DeviceModel[] {
-					new DeviceModel("Virtual OSA201", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA201, new XAxisRange(350, 1000, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA201C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA201C, new XAxisRange(350, 1100, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA202", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA202, new XAxisRange(600, 1700, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA202C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA202C, new XAxisRange(600, 1700, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA203", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA203, new XAxisRange(1000, 2500, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA203B", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA203B, new XAxisRange(1000, 2600, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA203C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA203C, new XAxisRange(1000, 2600, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA205", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA205, new XAxisRange(1000, 5600, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual OSA205C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA205C, new XAxisRange(1000, 5600, Unit.Nanometer), true, Series.OSA200),
-					new DeviceModel("Virtual Redstone302", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_REDSTONE_302, new XAxisRange(250, 2500, Unit.Nanometer), true, Series.OSA300),
-					new DeviceModel("Virtual Redstone305", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_REDSTONE_305, new XAxisRange(1000, 5600, Unit.Nanometer), true, Series.OSA300),
+					new DeviceModel("Virtual OSA201", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA201, new XAxisRange(350, 1000, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA201C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA201C, new XAxisRange(350, 1100, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA202", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA202, new XAxisRange(600, 1700, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA202C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA202C, new XAxisRange(600, 1700, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA203", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA203, new XAxisRange(1000, 2500, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA203B", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA203B, new XAxisRange(1000, 2600, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA203C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA203C, new XAxisRange(1000, 2600, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA205", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA205, new XAxisRange(1000, 5600, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual OSA205C", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_OSA205C, new XAxisRange(1000, 5600, Unit.nmVac), true, Series.OSA200),
+					new DeviceModel("Virtual Redstone302", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_REDSTONE_302, new XAxisRange(250, 2500, Unit.nmVac), true, Series.OSA300),
+					new DeviceModel("Virtual Redstone305", SelteTia.InstrumentModel.DEVICE_MODEL_VIRTUAL_REDSTONE_305, new XAxisRange(1000, 5600, Unit.nmVac), true, Series.OSA300),
 				};
 			}
 
@@ -130,7 +130,7 @@ namespace RalleLin {
 
 				// Fallback has a zero-width range from 0 to 0 nm and uses the constructor without
 				// a series argument.
-				return new DeviceModel("Unknown Device", new XAxisRange(0, 0, Unit.Nanometer), false);
+				return new DeviceModel("Unknown Device", new XAxisRange(0, 0, Unit.nmVac), false);
 			}
 		}
 	}

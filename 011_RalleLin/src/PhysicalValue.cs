@@ -71,7 +71,7 @@ namespace RalleLin
             // A null unit is replaced so later code can call members of unit without a null check.
             if (null == setUnit)
             {
-                _unit = Unit.NoUnit;
+                _unit = Unit.noUnit;
             }
             else
             {
@@ -93,7 +93,7 @@ namespace RalleLin
 
             if (null == setUnit)
             {
-                _unit = Unit.NoUnit;
+                _unit = Unit.noUnit;
             }
             else
             {
@@ -138,7 +138,7 @@ namespace RalleLin
             _error = XMLUtil.ParseDoubleAttribute(document, "Error", 0.0);
             // The unit is restored from its integer code, matching what Serialize writes with
             // ToInt.
-            _unit = (Unit)XMLUtil.ParseInt32Attribute(document, "Unit", (int)PredefinedUnits.NoUnit);
+            _unit = (Unit)XMLUtil.ParseInt32Attribute(document, "Unit", (int)Unit.noUnit);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace RalleLin
             {
                 // A bare number takes this path, where "+inf" is not recognised because ParseValue
                 // is not used.
-                return new PhysicalValue(double.Parse(splitted[0], CultureInfo.InvariantCulture), PredefinedUnits.NoUnit);
+                return new PhysicalValue(double.Parse(splitted[0], CultureInfo.InvariantCulture), Unit.noUnit);
             }
             // A malformed number throws FormatException here, before any unit handling.
             double valueD = ParseValue(splitted[0]);
@@ -224,7 +224,7 @@ namespace RalleLin
                 }
 
                 // Any unrecognised unit keeps the number but drops the unit rather than failing.
-                return new PhysicalValue(valueD, PredefinedUnits.NoUnit);
+                return new PhysicalValue(valueD, Unit.noUnit);
             }
         }
 
@@ -305,7 +305,7 @@ namespace RalleLin
         /// <returns>The PhysicalValue with the value and an error of 0.0 and no unit attached.</returns>
         public static explicit operator PhysicalValue(double number)
         {
-            return new PhysicalValue(number, PredefinedUnits.NoUnit);
+            return new PhysicalValue(number, Unit.noUnit);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace RalleLin
             // numbers whenever one side is unitless.
             if (value1.HasNoUnit() && value2.HasNoUnit())
             {
-                return new PhysicalValue(value1.value + value2.value, PropagateErrorsAddition(value1, value2), PredefinedUnits.NoUnit);
+                return new PhysicalValue(value1.value + value2.value, PropagateErrorsAddition(value1, value2), Unit.noUnit);
             }
             else if (value1.HasNoUnit() && !value2.HasNoUnit())
             {
@@ -518,7 +518,7 @@ namespace RalleLin
         {
             if ((value1.HasNoUnit() && value2.HasNoUnit()))
             {
-                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, value2), PredefinedUnits.NoUnit);
+                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, value2), Unit.noUnit);
             }
             else if (value1.HasNoUnit() && (!value2.HasNoUnit()))
             {
@@ -535,7 +535,7 @@ namespace RalleLin
                 PhysicalValue value2Conv = value1.unit.ConvertValueTo(value2, excitationWavelength);
                 // The error is propagated from the unconverted divisor, unlike Multiply which uses
                 // the converted one.
-                return new PhysicalValue(value1.value / value2Conv.value, PropagateErrorsMultiplication(value1, value2), PredefinedUnits.NoUnit);
+                return new PhysicalValue(value1.value / value2Conv.value, PropagateErrorsMultiplication(value1, value2), Unit.noUnit);
             }
         }
 
@@ -627,7 +627,7 @@ namespace RalleLin
         {
             if ((value1.HasNoUnit() && value2.HasNoUnit()))
             {
-                return new PhysicalValue(value1.value * value2.value, PropagateErrorsMultiplication(value1, value2), PredefinedUnits.NoUnit);
+                return new PhysicalValue(value1.value * value2.value, PropagateErrorsMultiplication(value1, value2), Unit.noUnit);
             }
             else if (value1.HasNoUnit() && (!value2.HasNoUnit()))
             {
@@ -642,7 +642,7 @@ namespace RalleLin
                 // The second factor is converted into the first's unit and the product is returned
                 // without a unit.
                 PhysicalValue value2Conv = value1.unit.ConvertValueTo(value2, excitationWavelength);
-                return new PhysicalValue(value1.value * value2Conv.value, PropagateErrorsMultiplication(value1, value2Conv), PredefinedUnits.NoUnit);
+                return new PhysicalValue(value1.value * value2Conv.value, PropagateErrorsMultiplication(value1, value2Conv), Unit.noUnit);
             }
         }
 

@@ -1,4 +1,4 @@
-using Root = SelteTia;
+using Root = RalleLin;
 
 namespace RalleLin
 {

@@ -25,7 +25,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return Unit.Second;
+            return Unit.seconds;
         }
 
         /// <inheritdoc />

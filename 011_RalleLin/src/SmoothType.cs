@@ -28,6 +28,10 @@ namespace RalleLin
         const int value_Fourier = 3 /*SMOOTH_FOURIER*/;
         const int value_MovingAverage = 4 /*SMOOTH_MOVING_AVERAGE*/;
         const int value_Gauss = 5 /*SMOOTH_GAUSS*/;
+        /// <summary>
+        /// One past the last smoothing type: a value at or above it is no valid type.
+        /// </summary>
+        public const int END_OF_ENUM = value_Gauss + 1;
 
         /// <summary>
         /// Constructor that creates a new value from an integer.

@@ -459,7 +459,7 @@ public class SoftwareSettings
                     }
                     return new DisplaySettings(SpectrumDisplay.XAxisUnit,
                         UnitProperties.IsLogUnit(SpectrumDisplay.PrimaryYAxisUnit) ? AxisScaling.Log : AxisScaling.Linear,
-                        UnitProperties.IsNormalizedUnit(SpectrumDisplay.PrimaryYAxisUnit) ? AxisPowerMode.Normalized : AxisPowerMode.AbsolutePower);
+                        UnitProperties.IsNormalizedUnit(SpectrumDisplay.PrimaryYAxisUnit) ? AxisPowerMode.PowerDensity : AxisPowerMode.AbsolutePower);
 
                 case DisplayView.Interferogram:
                     return new DisplaySettings(InterferogramDisplay.XAxisUnit, AxisScaling.Linear, AxisPowerMode.AbsolutePower);
@@ -477,7 +477,7 @@ public class SoftwareSettings
                     }
                     return new DisplaySettings(RawSpectrumDisplay.XAxisUnit,
                         UnitProperties.IsLogUnit(RawSpectrumDisplay.PrimaryYAxisUnit) ? AxisScaling.Log : AxisScaling.Linear,
-                        UnitProperties.IsNormalizedUnit(RawSpectrumDisplay.PrimaryYAxisUnit) ? AxisPowerMode.Normalized : AxisPowerMode.AbsolutePower);
+                        UnitProperties.IsNormalizedUnit(RawSpectrumDisplay.PrimaryYAxisUnit) ? AxisPowerMode.PowerDensity : AxisPowerMode.AbsolutePower);
 
                 default:
                     return new DisplaySettings((Unit)5, AxisScaling.Linear, AxisPowerMode.AbsolutePower);

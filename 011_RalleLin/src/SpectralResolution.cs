@@ -93,7 +93,7 @@ namespace RalleLin
 
             // Only these four units count as uniform; every other legal x-axis unit needs a
             // position on the axis to convert a resolution.
-            return (queriedUnit == Units.WAVENUMBERS || queriedUnit == Units.HERTZ || queriedUnit == Units.TERAHERTZ || queriedUnit == Units.ELECTRONVOLTS);
+            return (queriedUnit == Unit.wavenumbers || queriedUnit == Unit.hz || queriedUnit == Unit.THz || queriedUnit == Unit.eV);
         }
 
         /// <summary>
@@ -116,19 +116,19 @@ namespace RalleLin
             // object.
             Root.LibraryMath mathAccessor = new Root.LibraryMath();
 
-            if (otherUnit.Equals(Units.WAVENUMBERS))
+            if (otherUnit.Equals(Unit.wavenumbers))
             {
                 return resolutionInWavenumbers;
             }
-            if (otherUnit.Equals(Units.TERAHERTZ))
+            if (otherUnit.Equals(Unit.THz))
             {
                 return mathAccessor.ConvertResolutionInWaveNumberToTeraHertz(resolutionInWavenumbers);
             }
-            if (otherUnit.Equals(Units.ELECTRONVOLTS))
+            if (otherUnit.Equals(Unit.eV))
             {
                 return mathAccessor.ConvertResolutionInWaveNumberToElectronVolts(resolutionInWavenumbers);
             }
-            if (otherUnit.Equals(Units.HERTZ))
+            if (otherUnit.Equals(Unit.hz))
             {
                 // Hertz returns the wavenumber value unchanged, unlike terahertz which goes
                 // through a library conversion.
@@ -157,17 +157,17 @@ namespace RalleLin
 
             Root.LibraryMath mathAccessor = new Root.LibraryMath();
 
-            if (otherUnit.Equals(Units.NANOMETER_AIR))
+            if (otherUnit.Equals(Unit.nmAir))
             {
                 // Air wavelengths use the Peck and Reeder refractive index of air, so the result
                 // depends on the position given.
                 return mathAccessor.ConvertResolutionInWaveNumberToNanometerAirPeckAndReeder(resolutionInWavenumbers, xAxisValue);
             }
-            if (otherUnit.Equals(Units.NANOMETER_VACUUM))
+            if (otherUnit.Equals(Unit.nmVac))
             {
                 return mathAccessor.ConvertResolutionInWaveNumberToNanometerVac(resolutionInWavenumbers, xAxisValue);
             }
-            if (otherUnit.Equals(Units.RAMAN))
+            if (otherUnit.Equals(Unit.ramanShiftWavenumber))
             {
                 // The Raman branch uses the stored excitation wavelength instead of the x-axis
                 // value.
@@ -194,11 +194,11 @@ namespace RalleLin
                 throw new ArgumentException("SpectralResolution.CalculateResolutionInWavenumber called with a non-uniform resolution input unit");
             } 
 
-            if (currentUnit.Equals(Units.WAVENUMBERS))
+            if (currentUnit.Equals(Unit.wavenumbers))
             {
                 return resolution;
             }
-            if (currentUnit.Equals(Units.TERAHERTZ) || currentUnit.Equals(Units.ELECTRONVOLTS) || currentUnit.Equals(Units.RAMAN))
+            if (currentUnit.Equals(Unit.THz) || currentUnit.Equals(Unit.eV) || currentUnit.Equals(Unit.ramanShiftWavenumber))
                 {
                 // Raman is listed here, but the uniform check above already rejects any unit
                 // outside the four uniform ones.
@@ -224,14 +224,14 @@ namespace RalleLin
                 throw new ArgumentException(String.Concat(currentUnit, " is not a legal x-axis unit, cannot calculate resolution"));
             }
 
-            if (currentUnit.Equals(Units.NANOMETER_VACUUM))
+            if (currentUnit.Equals(Unit.nmVac))
             {
                 // A wavelength interval dλ in nm at λ nm spans about dλ·1e7/λ² cm⁻¹; for example
                 // 0.1 nm at 1000 nm gives 0.1·1e7/1e6 = 1 cm⁻¹.
                 return resolution * 1e7 / (xAxisValue * xAxisValue);
             }
 
-            if (currentUnit.Equals(Units.NANOMETER_AIR))
+            if (currentUnit.Equals(Unit.nmAir))
             {
                 // The refractive index of air at this wavelength converts the air wavelength to
                 // vacuum before the same 1e7/λ² scaling.

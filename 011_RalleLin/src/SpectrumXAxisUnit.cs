@@ -52,10 +52,10 @@ namespace RalleLin
                 return value;
             }
 
-            if (previousUnit == Unit.NmAir)
+            if (previousUnit == Unit.nmAir)
             {
                 var newValue = new Wavenumbers().ConvertValueTo(value, previousUnit, environment, excitationWavelength);
-                return ConvertValueTo(newValue, Unit.WaveNumbers, excitationWavelength);
+                return ConvertValueTo(newValue, Unit.wavenumbers, excitationWavelength);
             }
 
             return ConvertValueTo(value, previousUnit, excitationWavelength);

@@ -23,7 +23,7 @@ namespace RalleLin
                 return;
             }
 
-            if (spectrum.YAxisUnit == Unit.NoUnit)
+            if (spectrum.YAxisUnit == Unit.noUnit)
             {
                 spectrum.YAxisUnit = this;
             }

@@ -654,6 +654,24 @@ namespace RalleLin
         }
 
         /// <summary>
+        /// Convert a value of the given unit to this unit, for conversions that do not depend on a
+        /// Raman excitation wavelength.
+        /// </summary>
+        public double ConvertValueTo(double value, Unit previousUnit)
+        {
+            return ConvertValueTo(value, previousUnit, double.MaxValue);
+        }
+
+        /// <summary>
+        /// Convert the value to this unit, for conversions that do not depend on a Raman
+        /// excitation wavelength.
+        /// </summary>
+        public PhysicalValue ConvertValueTo(PhysicalValue oldValue)
+        {
+            return ConvertValueTo(oldValue, double.MaxValue);
+        }
+
+        /// <summary>
         /// Convert a value of this unit type to the argument-provided unit,
         /// at standard atmospheric conditions.
         /// </summary>

@@ -30,9 +30,20 @@ namespace RalleLin
 
             // Every concrete Unit subclass in this assembly is added; each needs a public
             // parameterless constructor.
-            foreach (Type type in Assembly.GetExecutingAssembly().GetTypes())
+            Type[] types;
+            try
             {
-                if(!type.IsAbstract && type.IsSubclassOf(typeof(Unit)))
+                types = Assembly.GetExecutingAssembly().GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // A runtime without the WPF assemblies cannot load the WPF views of this
+                // assembly; the unit types load all the same.
+                types = e.Types;
+            }
+            foreach (Type type in types)
+            {
+                if(type != null && !type.IsAbstract && type.IsSubclassOf(typeof(Unit)))
                 {
                     Unit tmp = (Unit) Activator.CreateInstance(type);
                     // Add throws if two types return the same ToInt code.

@@ -15,7 +15,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return Unit.WaveNumbers;
+            return Unit.wavenumbers;
         }
 
         /// <summary>
@@ -24,29 +24,29 @@ namespace RalleLin
         /// </summary>
         protected override double ConvertValueToImpl(double value, Unit previousUnit, double excitationWavelength)
         {
-            if (previousUnit == ElectronVolt)
+            if (previousUnit == eV)
             {
                 return UnitConvertor.ConvertElectronVoltToWaveNumber(value);
-            } else if (previousUnit == NmAir)
+            } else if (previousUnit == nmAir)
             {
                 return UnitConvertor.ConvertNanometerAirPeckAndReederToWaveNumber(value);
             }
-            else if (previousUnit == NmVac)
+            else if (previousUnit == nmVac)
             {
                 return UnitConvertor.ConvertNanometerVacToWaveNumber(value);
             }
-            else if (previousUnit == TeraHertz)
+            else if (previousUnit == THz)
             {
                 return UnitConvertor.ConvertTeraHertzToWaveNumber(value);
             }
-            else if (previousUnit == Hertz)
+            else if (previousUnit == hz)
             {
                 // Hz values are scaled to THz first so the THz converter can be reused, e.g. 3e14
                 // Hz becomes 300 THz.
                 return UnitConvertor.ConvertTeraHertzToWaveNumber(value * HZ_TO_THZ);
 
             }
-            else if (previousUnit == RamanWaveNumber)
+            else if (previousUnit == ramanShiftWavenumber)
             {
                 return UnitConvertor.ConvertRamanWaveNumberToWaveNumber(value, excitationWavelength);
             }
@@ -67,7 +67,7 @@ namespace RalleLin
                 return value;
             }
 
-            if (previousUnit == NmAir)
+            if (previousUnit == nmAir)
             {
                 return UnitConvertor.ConvertNanometerAirCiddorToWaveNumber(value, environment.PressureInHectoPascals, environment.TemperatureInCelsius, environment.RelativeHumidityInPercent);
             }
@@ -104,21 +104,21 @@ namespace RalleLin
 
             // The filter maps x in cm⁻¹ back to the function's previous input unit, here THz = x ×
             // 0.0299792458.
-            if(TeraHertz == function.InputUnit)
+            if(THz == function.InputUnit)
             {
                 function.function.InputFilter = new Multiplication(
                     new X(),
                     new Scalar(WAVENUMBER_TO_THZ)
                 );
             }
-            else if (ElectronVolt == function.InputUnit)
+            else if (eV == function.InputUnit)
             {
                 function.function.InputFilter = new Multiplication(
                     new X(),
                     new Scalar(WAVENUMBER_TO_EV)
                 );
             }
-            else if (NmVac == function.InputUnit || NmAir == function.InputUnit)
+            else if (nmVac == function.InputUnit || nmAir == function.InputUnit)
             {
                 // 1e7 / x is its own inverse, so the same filter serves in both directions between
                 // nm and cm⁻¹.
@@ -173,7 +173,7 @@ namespace RalleLin
 
             // The arrays are resized before the conversion so that the number of spectral points
             // stays correct afterwards; the phase array is kept only if one is allocated.
-            spectrum.Resize(spectrum.AllocatedSpectralArray, true, spectrum.AllocatedPhaseArray != 0);
+            spectrum.Resize(spectrum.Length, true, spectrum.AllocatedPhaseArray != 0);
 
             if (UnitConvertor.ConvertSpectrumToNanometerVac(spectrum, normalized).Failure)
             {
@@ -183,7 +183,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return NmVac;
+            return nmVac;
         }
 
         /// <inheritdoc />
@@ -233,7 +233,7 @@ namespace RalleLin
             var normalized = UnitProperties.IsNormalizedUnit(yAxisUnit);
 
             //ensure that the number of spectral data points is correct after conversion
-            spectrum.Resize(spectrum.AllocatedSpectralArray, true, spectrum.AllocatedPhaseArray != 0);
+            spectrum.Resize(spectrum.Length, true, spectrum.AllocatedPhaseArray != 0);
 
             if (UnitConvertor.ConvertSpectrumToNanometerAirPeckAndReeder(spectrum, normalized).Failure)
             {
@@ -243,7 +243,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return NmAir;
+            return nmAir;
         }
 
         /// <inheritdoc />
@@ -293,7 +293,7 @@ namespace RalleLin
                 return;
             }
 
-            if (function.InputUnit == WaveNumbers)
+            if (function.InputUnit == wavenumbers)
             {
                 // THz = cm⁻¹ × 0.0299792458 means cm⁻¹ = x / 0.0299792458 for x in THz.
                 function.function.InputFilter = new Division(
@@ -303,7 +303,7 @@ namespace RalleLin
 
 
             }
-            else if (function.InputUnit == ElectronVolt)
+            else if (function.InputUnit == eV)
             {
                 // The ratio converts THz to eV: x / (0.02998 / 0.000124) is about x × 0.004136.
                 function.function.InputFilter = new Division(
@@ -311,7 +311,7 @@ namespace RalleLin
                     new Scalar(WAVENUMBER_TO_THZ / WAVENUMBER_TO_EV)
                 );
             }
-            else if (function.InputUnit == NmVac || function.InputUnit == NmAir)
+            else if (function.InputUnit == nmVac || function.InputUnit == nmAir)
             {
                 // 1e7 × 0.0299792458 / x gives nm from THz, e.g. 599.6 THz gives about 500 nm.
                 function.function.InputFilter = new Division(
@@ -343,7 +343,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return Unit.TeraHertz;
+            return Unit.THz;
         }
 
         /// <inheritdoc />
@@ -394,12 +394,12 @@ namespace RalleLin
         {
             // An input in absolute wavenumbers is accepted unchanged: no filter is set, and
             // InputUnit stays as it was.
-            if (function.InputUnit == WaveNumbers || function.InputUnit == RamanWaveNumber)
+            if (function.InputUnit == wavenumbers || function.InputUnit == ramanShiftWavenumber)
             {
                 return;
             }
 
-            if (NmVac == function.InputUnit || NmAir == function.InputUnit)
+            if (nmVac == function.InputUnit || nmAir == function.InputUnit)
             {
                 // The filter yields absolute wavenumbers; it applies no shift relative to the
                 // excitation wavelength.
@@ -420,7 +420,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return Unit.RamanWaveNumber;
+            return Unit.ramanShiftWavenumber;
         }
 
         /// <inheritdoc />
@@ -478,7 +478,7 @@ namespace RalleLin
                 return;
             }
 
-            if (function.InputUnit == TeraHertz)
+            if (function.InputUnit == THz)
             {
                 // x / 1e12 turns Hz back into THz; only a THz input is accepted.
                 function.function.InputFilter = new Division(
@@ -510,7 +510,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return Unit.Hertz;
+            return Unit.hz;
         }
 
         /// <inheritdoc />
@@ -539,11 +539,11 @@ namespace RalleLin
         {
             // Air and vacuum wavelengths have direct converters to eV; every other source goes
             // through wavenumber.
-            if (previousUnit == NmAir)
+            if (previousUnit == nmAir)
             {
                 return UnitConvertor.ConvertNanometerAirPeckAndReederToElectronVolt(value);
             }
-            if (previousUnit == NmVac)
+            if (previousUnit == nmVac)
             {
                 return UnitConvertor.ConvertNanometerVacToElectronVolt(value);
             } 
@@ -578,7 +578,7 @@ namespace RalleLin
                 return;
             }
 
-            if (TeraHertz == function.InputUnit)
+            if (THz == function.InputUnit)
             {
                 // Dividing by the ratio of eV to THz factors turns eV into THz, about x /
                 // 0.004136.
@@ -587,14 +587,14 @@ namespace RalleLin
                     new Scalar(WAVENUMBER_TO_EV / WAVENUMBER_TO_THZ)
                 );
             }
-            else if (WaveNumbers == function.InputUnit)
+            else if (wavenumbers == function.InputUnit)
             {
                 function.function.InputFilter = new Division(
                     new X(),
                     new Scalar(WAVENUMBER_TO_EV)
                 );
             }
-            else if (NmVac == function.InputUnit || NmAir == function.InputUnit)
+            else if (nmVac == function.InputUnit || nmAir == function.InputUnit)
             {
                 // 1e7 × 0.000124 / x gives nm from eV, about 1239.84 / x; 2 eV gives about 620 nm.
                 function.function.InputFilter = new Division(
@@ -626,7 +626,7 @@ namespace RalleLin
         /// <inheritdoc />
         public override int ToInt()
         {
-            return ElectronVolt;
+            return eV;
         }
 
         /// <inheritdoc />

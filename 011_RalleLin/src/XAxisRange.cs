@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Xml.Linq;
 using RalleLin.Formatting;
-using RalleLin.Interfaces;
 using RalleLin.XML;
 
 namespace RalleLin
@@ -140,9 +139,9 @@ namespace RalleLin
 			}
 
 			// The attributes are low, high and unit, the same names that Serialize writes.
-			range = new ValueRange(XMLUtil.ParseDoubleAttribute(document, "low"), 
-				         XMLUtil.ParseDoubleAttribute(document, "high"));
-			Unit = (Unit) XMLUtil.ParseInt32Attribute(document, "unit");
+			range = new ValueRange(XMLUtil.ParseDoubleAttribute(document, "low", 0.0), 
+				         XMLUtil.ParseDoubleAttribute(document, "high", 0.0));
+			Unit = (Unit) XMLUtil.ParseInt32Attribute(document, "unit", Unit.noUnit);
 		}
 
 		/// <summary>

@@ -20,17 +20,17 @@ namespace RalleLin
 			{
 				case (DisplayView.Spectrum):
 					Unit[] spectrumUnits = {
-					                       	Unit.nanometers,
-					                       	Unit.nanometersVacuum,
-					                       	Unit.nanometersAir,
-					                       	Unit.wavenumber,
-					                       	Unit.Hz,
-					                       	Unit.kelvin
+					                       	Unit.nmVac,
+					                       	Unit.nmVac,
+					                       	Unit.nmAir,
+					                       	Unit.wavenumbers,
+					                       	Unit.hz,
+					                       	Unit.Kelvin
 					                       };
 					return spectrumUnits;
 				case (DisplayView.Interferogram):
 					Unit[] interfUnits = {
-					                     	Unit.meter
+					                     	Unit.cm
 					                     };
 					return interfUnits;
 				// Raw interferogram and oscilloscope sampling have no physical axis, so only pixel
@@ -38,12 +38,12 @@ namespace RalleLin
 				case (DisplayView.RawInterferogram):
 				case (DisplayView.OscilloscopeSampling):
 					Unit[] rawInterfUnits = {
-					                        	Unit.pixel
+					                        	Unit.pixels
 					                        };
 					return rawInterfUnits;
 				case (DisplayView.RawSpectrum):
 					Unit[] rawUnits = {
-						Unit.pixel
+						Unit.pixels
 					};
 					return rawUnits;
 				default:

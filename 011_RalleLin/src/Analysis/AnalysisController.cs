@@ -284,7 +284,7 @@ namespace RalleLin.Analysis
             double excitationWL = 0.0f;
             if (_data != null && _data.SpectrumTraces != null && _data.SpectrumTraces.ActiveTrace() != null)
             {
-                RalleLin.Data.ISpectrum ourSpectrum = _data.SpectrumTraces.ActiveTrace().data.GetSpectrum();
+                RalleLin.ISpectrum ourSpectrum = _data.SpectrumTraces.ActiveTrace().data.GetSpectrum();
                 if (ourSpectrum != null)
                 {
                     excitationWL = ourSpectrum.ExcitationWavelengthRaman;

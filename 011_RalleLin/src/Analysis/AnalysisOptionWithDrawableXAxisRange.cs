@@ -27,12 +27,12 @@ namespace RalleLin.Analysis
             _displayedRegion = new DrawableHorizontalRegion();
             // The Tag points back at this option so a drag on the region can be routed to
             // OnParameterChanged.
-            _displayedRegion.Tag = (IAnalysisResult)this;
+            _displayedRegion.Tag = (IDrawableAnalysisOption)this;
             _displayedRegion.IsUserMovable = true;
             _displayedRegion.Name = GetType().Name + "_Region"; // Exclusively for IDrawableAnalysisResult.OnParameterChanged()-call. Does not show up in GUI.
             // Defaults to a linear wavenumber view until the GUI assigns the settings it is really
             // showing.
-            CurrentDisplayedSettings = new DisplaySettings(Unit.CreationMode.Wavenumber, AxisScaling.Linear, AxisPowerMode.AbsolutePower);
+            CurrentDisplayedSettings = new DisplaySettings(Unit.wavenumbers, AxisScaling.Linear, AxisPowerMode.AbsolutePower);
         }
 
         /// <summary>
@@ -150,12 +150,12 @@ namespace RalleLin.Analysis
             }
             catch (ConversionException)
             {
-                // Conversion fails for unitless limits; when both are NoUnit or both are U16 the
+                // Conversion fails for unitless limits; when both are noUnit or both are index the
                 // raw numbers are drawn as they are. Mixed or other units draw nothing.
-                if ((_parameters[FTSAnalysisOptions.XMin].unit == Unit.CreationMode.NoUnit &&
-                     _parameters[FTSAnalysisOptions.XMax].unit == Unit.CreationMode.NoUnit) ||
-                    (_parameters[FTSAnalysisOptions.XMin].unit == Unit.CreationMode.U16 &&
-                     _parameters[FTSAnalysisOptions.XMax].unit == Unit.CreationMode.U16))
+                if ((_parameters[FTSAnalysisOptions.XMin].unit == Unit.noUnit &&
+                     _parameters[FTSAnalysisOptions.XMax].unit == Unit.noUnit) ||
+                    (_parameters[FTSAnalysisOptions.XMin].unit == Unit.index &&
+                     _parameters[FTSAnalysisOptions.XMax].unit == Unit.index))
                 {
                     // Voltage and ratio units are the same as NoUnit.
                     displayedStartValue = new PhysicalValue(_parameters[FTSAnalysisOptions.XMin].value, CurrentDisplayedSettings.XAxisUnit);
@@ -242,7 +242,7 @@ namespace RalleLin.Analysis
             parameters[FTSAnalysisOptions.XMax] = new PhysicalValue(Math.Max(xMin, xMax), CurrentDisplayedSettings.XAxisUnit);
             // The wavelength is saved next to the limits so units that depend on it can be
             // converted back later.
-            parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_excitationWavelength, Unit.CreationMode.Wavenumber);
+            parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_excitationWavelength, Unit.nmVac);
 
             return parameters;
         }

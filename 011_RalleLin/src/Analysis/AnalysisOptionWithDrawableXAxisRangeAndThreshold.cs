@@ -21,7 +21,7 @@ namespace RalleLin.Analysis
         private void SetupThreshold()
         {
             _thresholdLine = new DrawableLine(DrawableItem.DragDirection.VerticalOnly);
-            _thresholdLine.Tag = (IAnalysisResult)this;
+            _thresholdLine.Tag = (IDrawableAnalysisOption)this;
             _thresholdLine.IsUserMovable = true;
             _thresholdLine.AllowedDragDirection = DrawableItem.DragDirection.VerticalOnly;
             _thresholdLine.Tooltip = _tooltip;
@@ -97,7 +97,7 @@ namespace RalleLin.Analysis
             // changes the options.
             if (!_parameters.ContainsKey(FTSAnalysisOptions.Threshold))
             {
-                _parameters[FTSAnalysisOptions.Threshold] = new PhysicalValue(0.0, Unit.CreationMode.Ratio);
+                _parameters[FTSAnalysisOptions.Threshold] = new PhysicalValue(0.0, Unit.noUnit);
             }
             PhysicalValue thresholdValue = _parameters[FTSAnalysisOptions.Threshold];
 
@@ -148,11 +148,11 @@ namespace RalleLin.Analysis
                 thresholdValue.value = newValue;
                 if (CurrentDisplayedSettings.YAxisScaling == AxisScaling.Linear)
                 {
-                    thresholdValue.unit = Unit.CreationMode.Ratio;
+                    thresholdValue.unit = Unit.noUnit;
                 }
                 else if (CurrentDisplayedSettings.YAxisScaling == AxisScaling.Log)
                 {
-                    thresholdValue.unit = Unit.CreationMode.dBm;
+                    thresholdValue.unit = Unit.dBm;
                 }
                 UpdateParameter(FTSAnalysisOptions.Threshold, thresholdValue, true);
             }

@@ -46,7 +46,7 @@ namespace RalleLin.Analysis
                 }
                 else if (CurrentDisplayedSettings.YAxisScaling == AxisScaling.Log)
                 {
-                    userValue.unit = new DbRel();
+                    userValue.unit = new dBUnit();
                 }
                 UpdateParameter(FTSAnalysisOptions.YMin, userValue, true);
             }
@@ -60,7 +60,7 @@ namespace RalleLin.Analysis
                 }
                 else if (CurrentDisplayedSettings.YAxisScaling == AxisScaling.Log)
                 {
-                    userValue.unit = new DbRel();
+                    userValue.unit = new dBUnit();
                 }
                 UpdateParameter(FTSAnalysisOptions.YMax, userValue, true);
             }

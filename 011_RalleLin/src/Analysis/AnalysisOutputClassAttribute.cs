@@ -12,6 +12,22 @@ namespace RalleLin.Analysis
     public sealed class AnalysisOutputClassAttribute : Attribute
     {
         /// <summary>
+        /// The values of InputCategory: which input the results of the class were taken from.
+        /// 0 is no particular input.
+        /// </summary>
+        public static class InputData
+        {
+            /// <summary>
+            /// The results come from an x-axis range of a trace.
+            /// </summary>
+            public const uint TraceX = 1;
+            /// <summary>
+            /// The results come from a property of a device (InputType names the device type).
+            /// </summary>
+            public const uint DeviceProperty = 2;
+        }
+
+        /// <summary>
         /// Holds the mode name passed to the constructor; AnalysisModeName returns it.
         /// </summary>
         private string m_description;

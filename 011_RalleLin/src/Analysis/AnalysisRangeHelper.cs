@@ -46,8 +46,8 @@ namespace RalleLin.Analysis
             PhysicalValue xMax = GetXMaxFromOptions();
             // Units are reconciled only when both the spectrum and xMin have a unit; otherwise the
             // raw numbers are clamped as they are.
-            if (spectrumToAnalyze.xAxisUnit != Unit.CreationMode.NoUnit &&
-                xMin.unit != Unit.CreationMode.NoUnit)
+            if (spectrumToAnalyze.xAxisUnit != Unit.noUnit &&
+                xMin.unit != Unit.noUnit)
             {
                 VerifyUnits(ref xMin, ref xMax);
             }
@@ -87,7 +87,7 @@ namespace RalleLin.Analysis
                 if (!finalRange.LowValue().Equals(_options.Parameters[FTSAnalysisOptions.XMin], _spectrumToAnalyze.ExcitationWavelengthRaman))
                 {
                     _options.Parameters[FTSAnalysisOptions.XMin] = finalRange.LowValue();
-                    _options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_spectrumToAnalyze.ExcitationWavelengthRaman, Unit.CreationMode.Wavenumber);
+                    _options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_spectrumToAnalyze.ExcitationWavelengthRaman, Unit.nmVac);
                 }
             }
             if (_options.Parameters.ContainsKey(FTSAnalysisOptions.XMax))
@@ -95,7 +95,7 @@ namespace RalleLin.Analysis
                 if (!finalRange.HighValue().Equals(_options.Parameters[FTSAnalysisOptions.XMax], _spectrumToAnalyze.ExcitationWavelengthRaman))
                 {
                     _options.Parameters[FTSAnalysisOptions.XMax] = finalRange.HighValue();
-                    _options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_spectrumToAnalyze.ExcitationWavelengthRaman, Unit.CreationMode.Wavenumber);
+                    _options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_spectrumToAnalyze.ExcitationWavelengthRaman, Unit.nmVac);
                 }
             }
 

@@ -103,10 +103,10 @@ namespace RalleLin.Analysis
         {
             // Besides legal spectrum units, the unitless modes also count as x units.
             return (UnitProperties.IsLegalSpectrumXaxisUnit(unit)
-                || unit == Unit.CreationMode.NoDimensions
-                || unit == Unit.CreationMode.NoUnit
-                || unit == Unit.CreationMode.U16
-                || unit == Unit.CreationMode.Dimensionless);
+                || unit == Unit.pixels
+                || unit == Unit.noUnit
+                || unit == Unit.index
+                || unit == Unit.unknownX);
         }
 
         /// <summary>

@@ -79,10 +79,10 @@ namespace RalleLin.Analysis
 
             PhysicalValue threshold = options.Parameters[FTSAnalysisOptions.Threshold];
             UpdateUnitIfNoUnit(ref threshold, spectrumToAnalyze.yAxisUnit);
-            // When the display uses Power3dBm, a dBm threshold is relabelled to that unit with no
+            // When the display uses dBm per x unit, a dBm threshold is relabelled to that unit with no
             // change to its number.
-            if (displayedYAxisUnitOfSpectrumToAnalyze.Equals(Unit.CreationMode.Power3dBm) &&
-                threshold.unit.Equals(Unit.CreationMode.dBm))
+            if (displayedYAxisUnitOfSpectrumToAnalyze.Equals(Unit.dBmNorm) &&
+                threshold.unit.Equals(Unit.dBm))
             {
                 threshold.unit = displayedYAxisUnitOfSpectrumToAnalyze;
             }

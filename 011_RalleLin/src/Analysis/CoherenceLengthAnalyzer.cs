@@ -53,6 +53,14 @@ namespace RalleLin.Analysis
             return coherenceLengthData;
         }
 
+        /// <summary>
+        /// Analyzes the interferogram of the given trace again, e.g. after a change of units.
+        /// </summary>
+        public override IAnalysisResult AnalyzeTrace(ITraceData analyzedTrace, IAnalysisOptions options)
+        {
+            return DoAnalysis(new List<ISpectrum> { analyzedTrace.GetSpectrum() }, (CoherenceLengthAnalysisOptions)options);
+        }
+
         private static void SetData(CoherenceLengthData data, double wavenr, double wavenrError)
         {
             // The fields are named wavenr, but they carry the coherence length and its error.
@@ -120,7 +128,7 @@ namespace RalleLin.Analysis
             
             // Basic users get every interferogram analysed together; other users get only the
             // selected trace.
-            if (_inputData.settings.UserExperienceLevel == RalleLin.SystemFoundation.UserExperienceType.Basic)
+            if (_inputData.settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Basic)
             {
                 List<SpectrumBase> spectrums = new List<SpectrumBase>();
                 foreach(ISpectrum s in interferograms)

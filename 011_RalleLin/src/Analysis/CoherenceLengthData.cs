@@ -7,7 +7,7 @@ namespace RalleLin.Analysis
     /// Result of the coherence length analysis of one interferogram trace; it also keeps a running
     /// history of values so that measurements can be averaged over time.
     /// </summary>
-    [AnalysisOutputClass("Coherence Length Analysis", InputCategory = AnalysisInputCategory.Interferogram)]
+    [AnalysisOutputClass("Coherence Length Analysis", InputCategory = AnalysisOutputClassAttribute.InputData.TraceX)]
     public class CoherenceLengthData : AnalysisDataOfSingleTrace, ITimeAveragedValue
     {
         #region Public Data Members

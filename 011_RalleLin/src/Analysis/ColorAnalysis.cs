@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Linq;
-using RalleLin.MathFunctions.MAW;
 
 namespace RalleLin.Analysis
 {
@@ -41,7 +40,7 @@ namespace RalleLin.Analysis
         {
             get
             {
-                return Properties.Resources.ColorAnalysis2_24;
+                return Resources.ColorAnalysis2_24;
             }
         }
 

@@ -21,7 +21,7 @@ namespace RalleLin.Analysis
         {            
             this.Visible = true;            
             this.Color = System.Drawing.Color.DarkOrange;
-            CurrentDisplayedSettings = new DisplaySettings(new Nanometers(), AxisScaling.Linear, AxisPowerMode.AbsolutePower);
+            CurrentDisplayedSettings = new DisplaySettings(new NanometersVacuum(), AxisScaling.Linear, AxisPowerMode.AbsolutePower);
             
             // The line may only be dragged vertically, because its Y position is the threshold
             // value. Tag links the line back to these options so that drag events can be routed to
@@ -210,7 +210,7 @@ namespace RalleLin.Analysis
             // of drawing: it writes to _parameters.
             if (!_parameters.ContainsKey(FTSAnalysisOptions.Threshold))
             {
-                _parameters[FTSAnalysisOptions.Threshold] = new PhysicalValue(0, Units.PowerSpectralDensity);
+                _parameters[FTSAnalysisOptions.Threshold] = new PhysicalValue(0, Unit.mWNorm);
             }
 
             PhysicalValue threshold = _parameters[FTSAnalysisOptions.Threshold];
@@ -285,11 +285,11 @@ namespace RalleLin.Analysis
             // default unit. CurrentDisplayedSettings must not be null here.
             if (CurrentDisplayedSettings.YAxisScaling == AxisScaling.Linear)
             {
-                val.unit = Units.PowerSpectralDensity;
+                val.unit = Unit.mWNorm;
             }
             else if (CurrentDisplayedSettings.YAxisScaling == AxisScaling.Log)
             {
-                val.unit = Units.Log10PowerSpectralDensity;
+                val.unit = Unit.dBmNorm;
             }
 
             UpdateParameter(FTSAnalysisOptions.Threshold, val, true);

@@ -177,7 +177,7 @@ namespace RalleLin.Analysis
             // divided.
             settings.XAxisRangeOption = TraceMath.TraceMathExtrapolation.CutToIntersection;
             settings.IgnoreAcquisitionSettings = true;
-            Analysis.ITrace TraceWhiteReferenced = division.DoOperation(settings) as Analysis.ITrace;
+            ITrace TraceWhiteReferenced = division.DoOperation(settings) as ITrace;
             ISpectrum refSpectrum = TraceWhiteReferenced.Spectrum;
             // The quotient is given the sample's y unit so that it still passes as a calibrated
             // spectrum in the threshold step.
@@ -234,7 +234,7 @@ namespace RalleLin.Analysis
                 return false;
             }
 
-            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.LinearRange)
+            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
             {
                 errorMessage = Error_Trace_has_unknown_xAxisFormat;
                 return false;
@@ -264,7 +264,7 @@ namespace RalleLin.Analysis
         private static bool XAxisUnitInNanoMeters(ISpectrum spec)
         {
 
-            return (spec.xAxisUnit == Units.Nanometers) || (spec.xAxisUnit == Units.NanometersAir);
+            return (spec.xAxisUnit == Unit.nmVac) || (spec.xAxisUnit == Unit.nmAir);
         }
 
         private ColorData DoAnalysis_SpectrumInNanoMeters(ISpectrum spectrumToAnalyze, Unit displayedYAxisUnitOfSpectrum, ColorAnalysisOptions options)
@@ -319,7 +319,7 @@ namespace RalleLin.Analysis
         private static Data.SpectrumBase CreateTempSpectrumInWavelengthSpace(ISpectrum spec)
         {
             Data.SpectrumBase tempSpectrum = spec.Clone() as Data.SpectrumBase;
-            tempSpectrum.ConvertTo(Units.NanometersAir);            
+            tempSpectrum.ConvertTo(Unit.nmAir);            
             return tempSpectrum;
         }
 

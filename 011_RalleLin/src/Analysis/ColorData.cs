@@ -134,9 +134,9 @@ namespace RalleLin.Analysis
                                     this.CIE1976_u,
                                     this.CIE1976_v,
                                     this.CIE1976_w,
-                                    new PhysicalValue(this.mainWavelength_nm, Units.NanometersAir),
-                                    new PhysicalValue(this.colorPurity, Units.Percent),
-                                    new PhysicalValue(this.correlatedColorTemperature, Units.Kelvin),                                    
+                                    new PhysicalValue(this.mainWavelength_nm, Unit.nmAir),
+                                    new PhysicalValue(this.colorPurity, Unit.percent),
+                                    new PhysicalValue(this.correlatedColorTemperature, Unit.Kelvin),                                    
                                     analyzedTrace.index,
                                     this.TimeStamp);
             return resultTable;

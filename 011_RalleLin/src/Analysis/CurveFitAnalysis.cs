@@ -43,7 +43,7 @@ namespace RalleLin.Analysis
         {
             get
             {
-                return Properties.Resources.FitFunctiontoSpectrum_24;
+                return Resources.FitFunctiontoSpectrum_24;
             }
         }
 

@@ -125,7 +125,7 @@ namespace RalleLin.Analysis
             // Only array and constant-increment x axes are accepted. Any other format is reported
             // as unknown and the spectrum is rejected.
             if ((testedSpectrum.xValueFormat == ValueFormat.Array) ||
-                (testedSpectrum.xValueFormat == ValueFormat.ConstantIncrement))
+                (testedSpectrum.xValueFormat == ValueFormat.MinMax))
             {
                 // OK
             }

@@ -313,7 +313,7 @@ namespace RalleLin.Analysis
         /// </summary>
         void OnActiveInstrumentOrChannelChanged(object sender, SelectedDeviceEventArgs e)
         {
-            Devices.ISpectrumDevice spectrumDevice = e.SelectedDevice as Devices.ISpectrumDevice;
+            ISpectrumDevice spectrumDevice = e.SelectedDevice as ISpectrumDevice;
 
             // unhook the update function of the old interferogram updated event
             if ( _activeDevice != null )
@@ -366,7 +366,7 @@ namespace RalleLin.Analysis
         //----------------------------------------------------------------------
 
         // Implement RunAutoSetup from the AnalysisController base class
-        protected override void RunAutoSetup(AnalysisController.AutoSetupParameters setupOptions)
+        protected override void RunAutoSetup(AutoSetupParameters setupOptions)
         {
             throw new NotImplementedException("No automatic setup implemented for detector signal analysis.");
         }

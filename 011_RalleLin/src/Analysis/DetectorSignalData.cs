@@ -8,7 +8,7 @@ namespace RalleLin.Analysis
     /// Device-category result listing the detector signal, gain, filter and offset state of one
     /// channel.
     /// </summary>
-    [AnalysisOutputClass("Signal Analysis", InputCategory = (uint)AnalysisCategory.Device)]
+    [AnalysisOutputClass("Signal Analysis", InputCategory = AnalysisOutputClassAttribute.InputData.DeviceProperty)]
     public class DetectorSignalData : AnalysisResultBase
     {
         [AnalysisResult("ChannelIndex", 0)]
@@ -17,11 +17,11 @@ namespace RalleLin.Analysis
         public bool IsMonochromatic;
         [AnalysisResult("Broadband source?", 0)]
         public bool IsBroadband;
-        [AnalysisResult("Location of maximum interferogram amplitude", (uint)ResultAttributes.Distance)]
+        [AnalysisResult("Location of maximum interferogram amplitude", Unit.cm)]
         public double MaxPeakToPeakPosition_cm;
-        [AnalysisResult("Maximum Interferogram Amplitude in Counts", (uint)ResultAttributes.Amplitude | (uint)ResultAttributes.Count)]
+        [AnalysisResult("Maximum Interferogram Amplitude in Counts", Unit.counts)]
         public double MaxPeakToPeakSignal_counts;
-        [AnalysisResult("Maximum Interferogram Amplitude in Percent", (uint)ResultAttributes.Amplitude | (uint)ResultAttributes.Percent)]
+        [AnalysisResult("Maximum Interferogram Amplitude in Percent", Unit.percent)]
         public double MaxPeakToPeakSignal_percent;
 
         [AnalysisResult("Last Gain Level Used", 0)]

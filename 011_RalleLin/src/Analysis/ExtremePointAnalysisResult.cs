@@ -139,11 +139,11 @@ namespace RalleLin.Analysis
 				// Changing from wavenumbers directly to PixelIndex (or a sample index) is a special case, where ConvertValueTo fails because
 				// it tries to check for a different reference unit, but it will not find one.
 				// In this case, just let the this.xAxisRange decide on the stored conversion factor.
-				if ((xAxisRange.Unit != PixelIndex.kPixelIndex) && (newUnit.Type != PixelIndex.kPixelIndex))
+				if ((xAxisRange.Unit != Unit.pixels) && (newUnit != Unit.pixels))
 				{
 					// The exception is swallowed only when the range or the new unit is a pixel or
 					// sample index; any other failure propagates.
-					if ((xAxisRange.Unit != SampleIndex.kSampleIndex) && (newUnit.Type != SampleIndex.kSampleIndex))
+					if ((xAxisRange.Unit != Unit.index) && (newUnit != Unit.index))
 						throw;
 				}
 			}

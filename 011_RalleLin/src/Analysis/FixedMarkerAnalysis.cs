@@ -24,7 +24,7 @@ namespace RalleLin.Analysis
 		}
 
 		public override Image Icon {
-			get { return Properties.Resources.AddOneFixedMarker_24; }
+			get { return Resources.AddOneFixedMarker_24; }
 		}
 
 		public override String Description {

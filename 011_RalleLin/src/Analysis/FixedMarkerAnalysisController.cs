@@ -470,7 +470,7 @@ namespace RalleLin.Analysis
         //----------------------------------------------------------------------
 
         // Implement RunAutoSetup from the AnalysisController base class
-        protected override void RunAutoSetup(AnalysisController.AutoSetupParameters setupOptions)
+        protected override void RunAutoSetup(AutoSetupParameters setupOptions)
         {
             throw new NotImplementedException("No automatic setup implemented for fixed marker analysis.");
         }

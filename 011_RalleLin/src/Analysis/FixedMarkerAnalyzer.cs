@@ -202,7 +202,7 @@ namespace RalleLin.Analysis
 				errorMessage = Error_Trace_is_empty;
 				return false;
 			}
-			if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.ArrayGen2)
+			if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
 			{
 				errorMessage = Error_Trace_has_unknown_xAxisFormat;
 				return false;

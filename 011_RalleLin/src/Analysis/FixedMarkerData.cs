@@ -132,7 +132,7 @@ namespace RalleLin.Analysis
 		{
 			switch (newSortOrder)
 			{
-				case FixedMarkerSortOrder.SortByPositions:
+				case FixedMarkerSortOrder.SortByPosition:
 					// A null slot in the array would make the comparer throw.
 					Array.Sort(this._markers, new PositionComparison());
 					break;

@@ -14,7 +14,7 @@ namespace RalleLin.Analysis
 		}
 
 		public override Image Icon {
-			get { return Properties.Resources.AlignmentFreeSpace; }
+			get { return Resources.AlignmentFreeSpace; }
 		}
 
 		public override String Description

@@ -69,7 +69,7 @@ namespace RalleLin.Analysis
 				errorMessage = "Analyzed Trace is not an interferogram.";
 				return false;
 			}
-			if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.ArrayGen2)
+			if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
 			{
 				errorMessage = Error_Trace_has_unknown_xAxisFormat;
 				return false;

@@ -1,12 +1,5 @@
 namespace RalleLin.Analysis
 {
-    public interface IMultipleChannelAnalysisController : IAnalysisController
-    {
-        IAnalysisResult UpdateWithChannel(int channelIndex);
-        IAnalysisResult UpdateWithChannel();
-
-        IAnalysisResult[] LastResults { get; }
-    }
     public abstract class MultipleChannelAnalysisController : AnalysisController, IMultipleChannelAnalysisController
     {
         public abstract IAnalysisResult UpdateWithChannel(int channelIndex);

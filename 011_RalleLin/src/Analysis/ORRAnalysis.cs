@@ -16,7 +16,7 @@ namespace RalleLin.Analysis
 		}
 
 		public override Image Icon {
-			get { return Properties.Resources.ORR_24; }
+			get { return Resources.ORR_24; }
 		}
 
 		public override String Description

@@ -75,7 +75,7 @@ namespace RalleLin.Analysis
             // last mismatch is reported; a match never clears an earlier message.
             if (spec.AverageNum != 5U) result.ErrorMessage = "Not 5 Averages";
             if (spec.Apodization != ApodizationType.Hann) result.ErrorMessage = "Not Hann Apodization";
-            if (spec.ZeroFillFactor != ZeroFillingType.ZFFactor2) result.ErrorMessage = "Not Zero Fill 2";
+            if (spec.ZeroFillFactor != 2) result.ErrorMessage = "Not Zero Fill 2";
             if (spec.InstrumentSeries == "OSA20X")
             {
                 // Mode values are compared as raw integers because the required values differ by
@@ -121,7 +121,7 @@ namespace RalleLin.Analysis
             }
 
             //Source-Spectrum have sampled xAxis?
-            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.Function)
+            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
             {
                 errorMessage = Error_Trace_has_unknown_xAxisFormat;
                 return false;

@@ -110,7 +110,7 @@ namespace RalleLin.Analysis
             List<DrawablePoint> foundPeaks = new List<DrawablePoint>();
             foreach (var plotpoint in Plotpoints)
             {
-                double x = _xAxisUnit.ConvertValueTo(plotpoint.x, UnitProvider.Instance.WavelengthUnit, analyzedTrace.excitationWavelength);
+                double x = _xAxisUnit.ConvertValueTo(plotpoint.x, Unit.nmVac, analyzedTrace.excitationWavelength);
                 // Plot y values are converted from the result's y unit to its linear equivalent
                 // before drawing.
                 double y = unit.ConvertValueTo(plotpoint.y, linear);
@@ -135,8 +135,8 @@ namespace RalleLin.Analysis
 
             foreach (var plotline in Plotlines)
             {
-                double xStart = _xAxisUnit.ConvertValueTo(plotline.Start, UnitProvider.Instance.WavelengthUnit, analyzedTrace.excitationWavelength);
-                double xStopp = _xAxisUnit.ConvertValueTo(plotline.Stop, UnitProvider.Instance.WavelengthUnit, analyzedTrace.excitationWavelength);
+                double xStart = _xAxisUnit.ConvertValueTo(plotline.Start, Unit.nmVac, analyzedTrace.excitationWavelength);
+                double xStopp = _xAxisUnit.ConvertValueTo(plotline.Stop, Unit.nmVac, analyzedTrace.excitationWavelength);
                 double y = unit.ConvertValueTo(plotline.Intensity, linear);
                 // Converting to wavelength can reverse the order, as from frequency, so start and
                 // stop are swapped to keep the line running from low to high x.

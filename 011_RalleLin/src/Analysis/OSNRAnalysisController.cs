@@ -259,7 +259,7 @@ namespace RalleLin.Analysis
         //----------------------------------------------------------------------
 
         // Implement RunAutoSetup from the AnalysisController base class
-        protected override void RunAutoSetup(AnalysisController.AutoSetupParameters setupOptions)
+        protected override void RunAutoSetup(AutoSetupParameters setupOptions)
         {
             // Auto-setup only resets the peak track settings to the displayed range.
             _internalPeakTrackController.InitializeSettings(setupOptions.DisplayedRange);

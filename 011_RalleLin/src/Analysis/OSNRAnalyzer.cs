@@ -115,7 +115,7 @@ namespace RalleLin.Analysis
             }
 
             //Source-Spectrum have sampled xAxis?
-            if(testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.Function)
+            if(testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
             {
                 errorMessage = Error_Trace_has_unknown_xAxisFormat;
                 return false;
@@ -245,7 +245,7 @@ namespace RalleLin.Analysis
             // read as x values.
             double Start = spec.GetIndexAtX(valueRange.Low);
             double Stop = spec.GetIndexAtX(valueRange.High);
-            return new XAxisRange(Start, Stop, UnitProvider.Instance.DimensionlessUnit);
+            return new XAxisRange(Start, Stop, Unit.noUnit);
         }
 
         private static void CopyResult(OSNRData destination, OSNRAnalysisResult source)

@@ -16,7 +16,7 @@ namespace RalleLin.Analysis
         public override string Name { get { return "Pass/Fail Test Analysis "; } }
         public override Image Icon
         {
-            get { return RalleLin.Analysis.Resources.PassFail; }
+            get { return Resources.PassFail; }
         }
         public override string Description { get { return ""; } }
 

@@ -87,7 +87,7 @@ namespace RalleLin.Analysis
             options.Parameters[FTSAnalysisOptions.XMin] = newRange.LowValue();
             options.Parameters[FTSAnalysisOptions.XMax] = newRange.HighValue();
 
-            options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(excitationWavelength, UnitProperties.WavelengthUnits);
+            options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(excitationWavelength, Unit.nmVac);
         }
 
 
@@ -112,6 +112,19 @@ namespace RalleLin.Analysis
             peaksResult.AnalyzedTraceData = TraceDataWithArray.CreateWithCopyOfSpectrum(spec);
 
             return peaksResult;
+        }
+
+        /// <summary>
+        /// With one set of options, its limits are tested on both the minimum and the maximum.
+        /// </summary>
+        public override IAnalysisResult Run(IAnalysisOptions options)
+        {
+            return Run(options, options);
+        }
+
+        public override IAnalysisResult AnalyzeTrace(ITraceData analyzedTrace, IAnalysisOptions options)
+        {
+            return DoAnalysis(analyzedTrace, options, options);
         }
 
         internal override AnalysisInputHelper CreateDataHelper()
@@ -142,7 +155,7 @@ namespace RalleLin.Analysis
                 return false;
             }
 
-            if (!(testedSpectrum.xValueFormat == ValueFormat.Array || testedSpectrum.xValueFormat == ValueFormat.Unknown))
+            if (!(testedSpectrum.xValueFormat == ValueFormat.Array || testedSpectrum.xValueFormat == ValueFormat.MinMax))
             {
                 errorMessage = Error_Trace_has_unknown_xAxisFormat;
                 return false;
@@ -239,7 +252,7 @@ namespace RalleLin.Analysis
         /// </summary>
         private static XAxisRange CalculateStartAndStopIndex(ITraceData spec, XAxisRange valueRange)
         {
-            return new XAxisRange(spec.GetIndexAtX(valueRange.Low), spec.GetIndexAtX(valueRange.High), Unit.Pixels);
+            return new XAxisRange(spec.GetIndexAtX(valueRange.Low), spec.GetIndexAtX(valueRange.High), Unit.pixels);
         }
         #endregion
     }

@@ -13,7 +13,7 @@ namespace RalleLin.Analysis
 
         // Analysis properties: 
         public override string Name { get { return "PeakTrack Analysis"; } }
-        public override Image Icon  { get { return RalleLin.Analysis.Resources.PeakTrack_24 ; } }
+        public override Image Icon  { get { return Resources.PeakTrack_24 ; } }
         public override string Description { get { return "Locates Spectral Peaks in a Specified Wavelength Range."; } }
 
         // Analysis objects: 

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Diagnostics.Contracts;
 
-using Thorlabs.TLSSGD.MathLibrary;
 using RalleLin.Data;
 
 namespace RalleLin.Analysis
@@ -137,7 +136,7 @@ namespace RalleLin.Analysis
 			// Only array-based and FTS x formats can be mapped to sample indices for the native
 			// call.
 			if (ValueFormat.Array != testedSpectrum.xValueFormat &&
-                 ValueFormat.FTS != testedSpectrum.xValueFormat)
+                 ValueFormat.MinMax != testedSpectrum.xValueFormat)
 			{
 				errorMessage = Error_Trace_has_unknown_xAxisFormat;
 				return false;

@@ -14,7 +14,7 @@ namespace RalleLin.Analysis
 		}
 
         public override string Name { get { return "Power Analysis"; } }
-		public override Image Icon { get { return Properties.Resources.PowerAnalysis_24; } }
+		public override Image Icon { get { return Resources.PowerAnalysis_24; } }
         public override string Description { get { return "Calculates the Total Optical Power in a Specified Wavelength Range."; } }
 
 		public override IAnalysisController NewController()

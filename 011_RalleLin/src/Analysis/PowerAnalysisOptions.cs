@@ -69,10 +69,10 @@ namespace RalleLin.Analysis
         {
             return new HashSet<string>()
             {
-                XMin,
-                XMax,
-                ExcitationWavelength,
-                TraceIndex
+                FTSAnalysisOptions.XMin,
+                FTSAnalysisOptions.XMax,
+                FTSAnalysisOptions.ExcitationWavelength,
+                FTSAnalysisOptions.TraceIndex
             };
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using RalleLin.Data;
-using RalleLin.Services;
 using SelteTia;
 using System.Data;
 
@@ -108,7 +107,7 @@ namespace RalleLin.Analysis
             options.Parameters[FTSAnalysisOptions.XMax] = newRange.HighValue();
             // The excitation wavelength is stored with the range so the bounds can later be
             // converted between wavelength, wavenumber and Raman shift units.
-            options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(excitationWavelength, new Wavelengths());
+            options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(excitationWavelength, new NanometersVacuum());
         }
 
         public override IAnalysisResult Run(IAnalysisOptions options)
@@ -162,7 +161,7 @@ namespace RalleLin.Analysis
                 return false;
             }
             // Only array and linear x formats can be mapped between x values and sample indices.
-            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.Linear)
+            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
             {
                 errorMessage = Error_Trace_has_unknown_xAxisFormat;
                 return false;
@@ -289,15 +288,15 @@ namespace RalleLin.Analysis
     public class PowerData : AnalysisResultOfSpectrumXAxisRange
     {
 
-        [AnalysisResultAttribute("Calculated Power", ResultComparisonFlag.PlotAsHorizontalArea | ResultComparisonFlag.MultipleOrSequential)]
+        [AnalysisResultAttribute("Calculated Power", Unit.unknownY)]
         public PhysicalValue Power;
-        [AnalysisResultAttribute("Is the Interferogram Clipped")]
+        [AnalysisResultAttribute("Is the Interferogram Clipped", 0)]
         public bool saturatedInterferogram;
-        [AnalysisResultAttribute("Apodization Power Compensation Factor Applied", Debug = true)]
+        [AnalysisResultAttribute("Apodization Power Compensation Factor Applied", 0, Debug = true)]
         public double ApodizationPowerCompensation;
-        [AnalysisResultAttribute("Interferogram Offset", Debug = true)]
+        [AnalysisResultAttribute("Interferogram Offset", 0, Debug = true)]
         public double InterferogramOffset;
-        [AnalysisResultAttribute("Is the spectrum resolution limited", Debug = true)]
+        [AnalysisResultAttribute("Is the spectrum resolution limited", 0, Debug = true)]
         public bool ResolutionLimitedSpectrum;
         #region Constructors
 

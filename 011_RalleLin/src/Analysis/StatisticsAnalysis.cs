@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using RalleLin.Services;
 using RalleLin.Data;
 
 namespace RalleLin.Analysis
@@ -22,7 +21,7 @@ namespace RalleLin.Analysis
 
         public override System.Drawing.Image Icon
         {
-            get { return Properties.Resources.StatisticsAnalysis_24; }
+            get { return Resources.StatisticsAnalysis_24; }
         }
 
         public override string Description { get { return "Calculates the Total Optical Statistics in a Specified Wavelength Range."; } }
@@ -106,7 +105,7 @@ namespace RalleLin.Analysis
         IAnalysisRangeHelper _rangeHelper;
         IAutomaticTraceAnalysisSetup _autoSetup;
 
-        public StatisticsAnalyzer(IAnalysisInterface libInterface)
+        public StatisticsAnalyzer(SelteTia.IAnalysisInterface libInterface)
             : base(libInterface)
         {
             _rangeHelper = new AnalysisRangeHelper();
@@ -150,7 +149,7 @@ namespace RalleLin.Analysis
         /// </summary>
         public override void InitializeAnalysisRange(IAnalysisInputDataSet inputData, IAnalysisOptions options, DisplayRange? displayedRange, bool updateAnalysis)
         {
-            RalleLin.Data.ISpectrum spectrumToAnalyze = GetSpectrumToAnalyze(inputData, options);
+            RalleLin.ISpectrum spectrumToAnalyze = GetSpectrumToAnalyze(inputData, options);
             ITraceData analyzedTrace = InputData.GetTraceToAnalyze(inputData, options);
 
             if (this._rangeHelper.GetAnalysisRange(spectrumToAnalyze, options).IsEmpty)
@@ -160,7 +159,7 @@ namespace RalleLin.Analysis
                 options.Parameters[FTSAnalysisOptions.XMin] = fullRange.LowValue();
                 options.Parameters[FTSAnalysisOptions.XMax] = fullRange.HighValue();
 
-                options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(spectrumToAnalyze.ExcitationWavelengthRaman, new Wavelengths());
+                options.Parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(spectrumToAnalyze.ExcitationWavelengthRaman, new NanometersVacuum());
             }
 
             _autoSetup.Options = options;
@@ -203,7 +202,7 @@ namespace RalleLin.Analysis
                 errorMessage = Error_Trace_is_empty;
                 return false;
             }
-            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.Linear)
+            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
             {
                 errorMessage = Error_Trace_has_unknown_xAxisFormat;
                 return false;
@@ -357,30 +356,30 @@ namespace RalleLin.Analysis
     public class StatisticsData : AnalysisResultOfSpectrumXAxisRange
     {
 
-        [AnalysisResultAttribute("Mean Value", ResultComparisonFlag.PlotAsHorizontalArea | ResultComparisonFlag.MultipleOrSequential)]
+        [AnalysisResultAttribute("Mean Value", Unit.unknownY)]
         public double mean;
-        [AnalysisResultAttribute("Variance")]
+        [AnalysisResultAttribute("Variance", 0)]
         public double variance;
-        [AnalysisResultAttribute("Standard Deviation", ResultComparisonFlag.PlotAsHorizontalArea | ResultComparisonFlag.MultipleOrSequential)]
+        [AnalysisResultAttribute("Standard Deviation", Unit.unknownY)]
         public double standardDeviation;
-        [AnalysisResultAttribute("Number of Values")]
+        [AnalysisResultAttribute("Number of Values", 0)]
         public uint numberOfValues;
-        [AnalysisResultAttribute("Weighted Average", ResultComparisonFlag.PlotAsVerticalLine | ResultComparisonFlag.MultipleOrSequential)]
+        [AnalysisResultAttribute("Weighted Average", Unit.unknownX)]
         public double weightedAverage;
-        [AnalysisResultAttribute("Min Value", ResultComparisonFlag.PlotAsHorizontalArea | ResultComparisonFlag.MultipleOrSequential)]
+        [AnalysisResultAttribute("Min Value", Unit.unknownY)]
         public double minValue;
-        [AnalysisResultAttribute("Max Value", ResultComparisonFlag.PlotAsHorizontalArea | ResultComparisonFlag.MultipleOrSequential)]
+        [AnalysisResultAttribute("Max Value", Unit.unknownY)]
         public double maxValue;
-        [AnalysisResultAttribute("Root Mean Square", ResultComparisonFlag.PlotAsHorizontalArea | ResultComparisonFlag.MultipleOrSequential)]
+        [AnalysisResultAttribute("Root Mean Square", Unit.unknownY)]
         public double RMS;
-        [AnalysisResultAttribute("Spectrum Length", ResultComparisonFlag.ValuesShouldMatch, Debug = true)]
+        [AnalysisResultAttribute("Spectrum Length", 0, Debug = true)]
         public uint fullSpectrumLength;
 
         public uint validValueNum;
 
-        [AnalysisResultAttribute("Data contains NaN")]
+        [AnalysisResultAttribute("Data contains NaN", 0)]
         public bool containsNaN;
-        [AnalysisResultAttribute("Data contains Infinite Values")]
+        [AnalysisResultAttribute("Data contains Infinite Values", 0)]
         public bool containsInf;
 
         public StatisticsData()

@@ -164,7 +164,7 @@ namespace RalleLin.Analysis
         //----------------------------------------------------------------------
 
         // Implement RunAutoSetup from the AnalysisController base class
-        protected override void RunAutoSetup(AnalysisController.AutoSetupParameters setupOptions)
+        protected override void RunAutoSetup(AutoSetupParameters setupOptions)
         {
             // Unlike InitializeSettings, this passes true to the analyzer's range initialization.
             _analyzer.InitializeAnalysisRange(_data, _options, setupOptions.DisplayedRange, true);

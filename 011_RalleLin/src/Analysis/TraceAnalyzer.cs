@@ -1,7 +1,6 @@
 using System;
 using RalleLin.Data;
-using RalleLin.Services;
-using Unit = RalleLin.ValueTypes.Unit;
+using Unit = RalleLin.Unit;
 using SelteTia;
 
 

@@ -138,7 +138,7 @@ namespace RalleLin.Analysis
             }
 
             // Is it in Value/List format?
-            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.Null)
+            if (testedSpectrum.xValueFormat != ValueFormat.Array && testedSpectrum.xValueFormat != ValueFormat.MinMax)
             {
                 errorMessage = Error_Trace_has_unknown_xAxisFormat;
                 return false;
@@ -223,7 +223,7 @@ namespace RalleLin.Analysis
 
         private static XAxisRange CalculateStartAndStopIndex(ISpectrum spec, XAxisRange valueRange)
         {
-            return new XAxisRange(spec.GetIndexAtX(valueRange.Low), spec.GetIndexAtX(valueRange.High), Unit.Undefined);
+            return new XAxisRange(spec.GetIndexAtX(valueRange.Low), spec.GetIndexAtX(valueRange.High), Unit.noUnit);
         }
 
         /// <summary>

@@ -282,7 +282,7 @@ namespace RalleLin.Analysis
                 if (!double.IsInfinity(minimumLocation[i]) && !double.IsInfinity(LeftPt[i]) && !double.IsInfinity(RightPt[i])
                     && !double.IsNaN(minimumLocation[i]) && !double.IsNaN(LeftPt[i]) && !double.IsNaN(RightPt[i]))
                 {
-                    lineList.AddLast(DrawableAnalysisHelper.CreateVerticalLine(minimumLocation[i], minimumLevel[i], baselineLevel[i], plotAxis, color));
+                    lineList.AddLast(DrawableAnalysisHelper.CreateVerticalLine(minimumLocation[i], minimumLevel[i], baselineLevel[i], plotAxis, color, null));
                     DrawableLine l = new DrawableLine();
                     l.StartX = leftBaselinePoint[i];
                     l.EndX = rightBaselinePoint[i];
@@ -298,55 +298,55 @@ namespace RalleLin.Analysis
             return lines;
         }
 
-        [AnalysisResultArray("Location of Lowest Point", ResultDisplayPriority.HighestNumerical)]
+        [AnalysisResultArray("Location of Lowest Point", Unit.unknownX)]
         public double MinimumPosition(int index)
         {
             return minimumLocation[index];
         }
 
-        [AnalysisResultArray("Lowest Point in Valley", ResultDisplayPriority.HighestGeneric)]
+        [AnalysisResultArray("Lowest Point in Valley", Unit.unknownY)]
         public double MinimumLevel(int index)
         {
             return minimumLevel[index];
         }
 
-        [AnalysisResultArray("Location of Centroid", ResultDisplayPriority.HighestNumerical)]
+        [AnalysisResultArray("Location of Centroid", Unit.unknownX)]
         public double CentroidPosition(int index)
         {
             return centroidLocation[index];
         }
 
-        [AnalysisResultArray("Value at Centroid Location", ResultDisplayPriority.HighestGeneric)]
+        [AnalysisResultArray("Value at Centroid Location", Unit.unknownY)]
         public double CentroidLevel(int index)
         {
             return centroidLevel[index];
         }
 
-        [AnalysisResultArray("Baseline Level", ResultDisplayPriority.HighestGeneric)]
+        [AnalysisResultArray("Baseline Level", Unit.unknownY)]
         public double BaselineLevel(int index)
         {
             return baselineLevel[index];
         }
 
-        [AnalysisResultArray("Valley Depth", ResultDisplayPriority.HighestGeneric)]
+        [AnalysisResultArray("Valley Depth", Unit.unknownY)]
         public double ValleyDepth(int index)
         {
             return depth[index];
         }
 
-        [AnalysisResultArray("Valley Depth in dB", ResultDisplayPriority.LowestNumerical)]
+        [AnalysisResultArray("Valley Depth in dB", Unit.dB)]
         public double ValleyDepth_dB(int index)
         {
             return depth_dB[index];
         }
 
-        [AnalysisResultArray("Valley Width", ResultDisplayPriority.HighestNumerical)]
+        [AnalysisResultArray("Valley Width", Unit.unknownX)]
         public double ValleyWidth(int index)
         {
             return Width[index];
         }
 
-        [AnalysisResultArray("Width at Half Depth", ResultDisplayPriority.HighestNumerical)]
+        [AnalysisResultArray("Width at Half Depth", Unit.unknownX)]
         public double HalfWidth(int index)
         {
             return halfWidth[index];
@@ -365,7 +365,7 @@ namespace RalleLin.Analysis
         {
             // The three branches offset a level by minPeakHeight_dB according to the y unit: added
             // directly, multiplied by 10^(dB/10), or added as a tenth of the dB value.
-            if (yAxisUnit == Unit.PowerInLinearScale || yAxisUnit == Unit.RelativePowerInLinearScale)
+            if (yAxisUnit == Unit.mW || yAxisUnit == Unit.mWNorm)
             {
                 return powerValue + minPeakHeight_dB;
             }

@@ -50,6 +50,14 @@ namespace RalleLin.Analysis
         }
 
         /// <summary>
+        /// Analyzes the interferogram of the given trace again, e.g. after a change of units.
+        /// </summary>
+        public override IAnalysisResult AnalyzeTrace(ITraceData analyzedTrace, IAnalysisOptions options)
+        {
+            return DoAnalysis(new List<ISpectrum> { analyzedTrace.GetSpectrum() }, (WavelengthMeterAnalysisOptions)options);
+        }
+
+        /// <summary>
         /// Basic mode hands all interferograms to the library, which picks one; other modes analyse
         /// only the trace chosen by the options.
         /// </summary>
@@ -66,7 +74,7 @@ namespace RalleLin.Analysis
             }
             WavelengthMeterAnalysisResult result;
 
-            if (_inputData.settings.UserExperienceLevel == LabAppUserMode.BasicMode)
+            if (_inputData.settings.UserExperienceLevel == Settings.UserExperienceLevel.Basic)
             {
                 // Convert List<SpectrumBase> to List<SpectrumStruct>
                 List<RalleLin.Data.SpectrumBase> iGrams = new List<RalleLin.Data.SpectrumBase>();
@@ -97,7 +105,7 @@ namespace RalleLin.Analysis
             firstSpec = interferograms[(int)result.indexOfTrace];
             resultData.AnalyzedDevice = firstSpec.InstrumentSerial;
             resultData.TimeStamp = firstSpec.TimeStamp;
-            resultData.wavelengthMeterValue.unit = Unit.Wavenumbers;
+            resultData.wavelengthMeterValue.unit = Unit.wavenumbers;
 
             // The relative uncertainty is checked first: 1000 cm-1 with an error above 100 is
             // rejected before any return code is looked at.

@@ -43,7 +43,7 @@ namespace RalleLin.AutoSaveData
         /// spectrum that is saved so that the saving interval is always respected
         /// </summary>
         /// <param name="acquiredSpectrum"></param>
-        public virtual void UpdateTimings_AfterFileSave(RalleLin.Data.ISpectrum acquiredSpectrum)
+        public virtual void UpdateTimings_AfterFileSave(RalleLin.ISpectrum acquiredSpectrum)
         {
             // The first save time is set once and kept afterwards. The duration timeout is
             // measured from it.
@@ -67,7 +67,7 @@ namespace RalleLin.AutoSaveData
         /// <param name="acquiredSpectrum">the new acquired spectrum</param>
         /// <param name="options">the autosave options</param>
         /// <returns>true if the condition are true, false otherwise</returns>
-        public virtual bool ShouldSaveSpectrum(RalleLin.Data.ISpectrum acquiredSpectrum, AutoStoreOptions options)
+        public virtual bool ShouldSaveSpectrum(RalleLin.ISpectrum acquiredSpectrum, AutoStoreOptions options)
         {
             // Counted on every call, including calls that end up returning false.
             m_callsToShouldSaveSpectrumSinceLastSave++;
@@ -125,7 +125,7 @@ namespace RalleLin.AutoSaveData
         /// </summary>
         /// <param name="acquiredSpectrum"></param>
         /// <returns></returns>
-        public virtual bool IsTimeOut(RalleLin.Data.ISpectrum acquiredSpectrum, AutoStoreOptions options)
+        public virtual bool IsTimeOut(RalleLin.ISpectrum acquiredSpectrum, AutoStoreOptions options)
         {
             if (NoSpectrumSavedYet())
             {
@@ -194,7 +194,7 @@ namespace RalleLin.AutoSaveData
         /// <summary>
         /// The file format with which the auto save acquired spectra is saved.
         /// </summary>
-        public RalleLin.Data.SpectrumFileFormat FileFormat;
+        public RalleLin.SpectrumFileFormat FileFormat;
 
         private string m_filePrefix;
         public string FilePrefix

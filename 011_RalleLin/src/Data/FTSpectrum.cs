@@ -251,7 +251,7 @@ namespace RalleLin.Data
 				{
 					// OSA200 modes have no short text; only OSA300 supplies one.
 					case Series.OSA200:
-						textValue = new OSASensitivityMode((int)sensitivityMode).ToString();
+						textValue = new SelteTia.OSASensitivityMode((int)sensitivityMode).ToString();
 						shortTextValue = "";
 						break;
 					case Series.OSA300:
@@ -294,7 +294,7 @@ namespace RalleLin.Data
 				switch ((Series)spectralData.instrument_series)
 				{
 					case Series.OSA200:
-						textValue = new OSAResolutionMode(resModeValue).ToString();
+						textValue = new SelteTia.OSAResolutionMode(resModeValue).ToString();
 						shortTextValue = "";
 						break;
 					case Series.OSA300:
@@ -531,7 +531,7 @@ namespace RalleLin.Data
 		{
 			if( !IsPowerCalibrated )
 				throw new InvalidOperationException( "Cannot retrieve the power" );
-			PowerCalibration retval = new PowerCalibration( new Wavenumber(), new MicroWatt() );
+			PowerCalibration retval = new PowerCalibration( new Wavenumbers(), new MilliWatt() );
             var numOfPointschannels = this.spectralData.CalibrationCoefficientNum;
             for (int idx = 0; idx < numOfPointschannels; ++idx)
             {

@@ -51,10 +51,10 @@ namespace RalleLin.Data
 			XElement opPhysicalvalue = configuration.Element( "Value" );
 			if( opPhysicalvalue != null )
 			{
-				Data.PhysicalValue value = PhysicalValue.Parse( opPhysicalvalue.Value );
+				PhysicalValue value = PhysicalValue.Parse( opPhysicalvalue.Value );
 				// A value without a unit becomes a plain scalar, and one with a unit keeps its
 				// physical unit.
-				if(value.unit == Unit.NoUnit)
+				if(value.unit == Unit.noUnit)
                 {
                     return new ScalarArgument(value.value);
                 }

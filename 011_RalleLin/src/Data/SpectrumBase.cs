@@ -686,8 +686,8 @@ namespace RalleLin.Data
             this.spectralData.gmtTime = 0;
             this.spectralData.time = 0;
             this.spectralData.resolution = 0.0f;
-            this.spectralData.XAxisUnit = (int) SpectralUnitType.Wavelength_nm;
-            this.spectralData.YAxisUnit = (int)PowerDensityUnitType.Linear__;						
+            this.spectralData.XAxisUnit = Unit.nmVac;
+            this.spectralData.YAxisUnit = Unit.mWNorm;						
             this.spectralData.y_min = 0;
             this.spectralData.y_max = 0;
             this.spectralData.samplingDistance_cm_vac = 0.0;
@@ -879,7 +879,7 @@ namespace RalleLin.Data
         {
             try
             {
-                var uWn = new Unit(SpectralUnitType.Wavenumber_cm_1);
+                var uWn = Unit.Create(Unit.wavenumbers);
 
                 // Units that cannot convert to wavenumber leave the cached range unchanged.
                 if (!uWn.CanConvertTo(this.xAxisUnit))

@@ -505,7 +505,7 @@ namespace RalleLin.Data {
           displaySettings.YAxisScaling, displaySettings.YAxisPowerMode );
       } catch ( ConversionException e ) {
         T.AddTrace ( TraceLogLevel.Information,
-          Properties.Resources.MSG_FailedToConvertTraceToDisplayedUnits + e.Message );
+          Resources.MSG_FailedToConvertTraceToDisplayedUnits + e.Message );
 
       }
     }

@@ -1,6 +1,5 @@
 using System;
 using SelteTia;
-using RalleLin.Parameters;
 using DortaTo;
 
 namespace RalleLin.Data

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RalleLin.Parameters;
 using System.Diagnostics;
 using SelteTia;
 using RalleLin.FileIO;

@@ -1,5 +1,4 @@
 using System;
-using RalleLin.Parameters;
 using SelteTia;
 
 namespace RalleLin.Data

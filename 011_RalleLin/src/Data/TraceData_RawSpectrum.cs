@@ -1,5 +1,4 @@
 using System;
-using RalleLin.Parameters;
 
 namespace RalleLin.Data
 {

@@ -1,5 +1,4 @@
 using System;
-using Thorlabs.DortaTo;
 
 namespace RalleLin.Data
 {

@@ -697,7 +697,7 @@ namespace RalleLin.Devices
                 if ((device != null) && serial.Equals(device.GetSerial()))
                 {
                     bool isInterferogramMeasuring = (device is IInterferogramAcquiringDevice);
-                    if (!isInterferogramMeasuring && (displayView == DisplayView.ProcessedInterferogram || displayView == DisplayView.RawInterferogram))
+                    if (!isInterferogramMeasuring && (displayView == DisplayView.Interferogram || displayView == DisplayView.RawInterferogram))
                     {
                         throw new ArgumentException(String.Format("Instrument with serial number {0} does not measure interferograms", serial));
                     }

@@ -4,7 +4,6 @@ namespace RalleLin.Devices
 	using System.Threading;
 
 	using RalleLin.Data;
-	using RalleLin.Common;
 	using SelteTia;
 
 
@@ -479,7 +478,7 @@ namespace RalleLin.Devices
 			get
 			{
 				return new XAxisRange(this.PowerCalibrationStart, 
-					this.PowerCalibrationEnd, RalleLin.Common.Wavenumbers.UnitInstance);
+					this.PowerCalibrationEnd, new Wavenumbers());
 			}
 		}
 		

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Text;
 using SelteTia;
 using RalleLin.Analysis;
-using RalleLin.Analysis.InterferogramSignalAnalyzer;
 using RalleLin.Data;
 using RalleLin.Devices.OSA20X;
 using RalleLin.Devices.OSA20X.Configuration;
@@ -1569,7 +1568,7 @@ namespace RalleLin.Devices
             }
         }
 
-        public Series DeviceSerie { get { return _deviceInterface.GetInstrumentSeries(); } }
+        public Series DeviceSerie { get { return (Series)_deviceInterface.GetInstrumentSeries(); } }
 
         public void NotifyOfDataUse(bool forceKeepAlive)
         {
@@ -1761,11 +1760,11 @@ namespace RalleLin.Devices
             uint spectrumLength = _deviceInterface.GetLastStitchedSpectrumLength();
             if (_lastStitchedSpectrum == null)
             {
-                _lastStitchedSpectrum = new FTSpectrum(spectrumLength, needsRef: true, needsInterferogram: false);
+                _lastStitchedSpectrum = new FTSpectrum(spectrumLength, addX: true, addPhi: false);
             }
             if (_lastStitchedSpectrum.Capacity < spectrumLength)
             {
-                _lastStitchedSpectrum.Allocate(spectrumLength, needsRef: true, needsInterferogram: false);
+                _lastStitchedSpectrum.Allocate(spectrumLength, addX: true, addPhi: false);
             }
             return _deviceInterface.GetLastStitchedSpectrum(_lastStitchedSpectrum.ViewData());
         }

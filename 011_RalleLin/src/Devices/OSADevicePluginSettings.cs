@@ -187,8 +187,7 @@ namespace RalleLin.Devices
             {
                 var acquisitionSettings = InterfaceFactory.GetDeviceAcquisitionSettings(
                     osaDevice.SpecIndex);
-                // A negative value becomes a large uint here, for example -1 becomes 4294967295.
-                acquisitionSettings.ZeroFillFactor = (uint)val;
+                acquisitionSettings.ZeroFillFactor = val;
                 if (val != acquisitionSettings.ZeroFillFactor)
                 {
                     var error = $@"Failed to set Zero Fill of " +
@@ -272,7 +271,7 @@ namespace RalleLin.Devices
             {
                 var acquisitionSettings = InterfaceFactory.GetDeviceAcquisitionSettings(
                     osaDevice.SpecIndex);
-                acquisitionSettings.AcquisitionInterval = (uint)val;
+                acquisitionSettings.AcquisitionInterval = val;
                 if (val != acquisitionSettings.AcquisitionInterval)
                 {
                     var error = $"Failed to set Acquisition Interval of " +

@@ -146,7 +146,7 @@ namespace RalleLin.LongTermTracking
 
             if (parameter is ParameterArrayIdentifyer)
             {
-                series = new TimeSeriesArray(parameter.type, _data);
+                series = new TimeSeriesArray(parameter.type, _data, (parameter as ParameterArrayIdentifyer).MaxParamNum);
             }
             else
             {

@@ -327,7 +327,7 @@ namespace RalleLin.LongTermTracking
                     AnalysisResultArrayLengthAttribute description = (AnalysisResultArrayLengthAttribute)(attributes[0]);
                     if (ShouldIncludeThisParameter(description))
                     {
-                        ParameterIdentifyerWithXAxisRange identifyer = new ParameterIdentifyerWithXAxisRange(category, description.Description, pi.Name, pi.PropertyType);
+                        ParameterIdentifyerWithXAxisRange identifyer = new ParameterIdentifyerWithXAxisRange(category, description.Description, pi.Name, pi.PropertyType, 0);
                         identifyer.IsField = false;
                         pList.AddLast(identifyer);
                     }
@@ -354,7 +354,7 @@ namespace RalleLin.LongTermTracking
             else if (classAttribute.InputCategory == AnalysisOutputClassAttribute.InputData.DeviceProperty)
             {
                 pId = new ParameterIdentifyerWithISpectrumDevice(category, result.Description, name, type, result.Unit);
-                pId.deviceType = classAttribute.InputType;
+                ((ParameterIdentifyerWithISpectrumDevice)pId).deviceType = classAttribute.InputType;
             }
             else
             {

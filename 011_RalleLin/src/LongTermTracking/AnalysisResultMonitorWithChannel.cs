@@ -1,5 +1,6 @@
 using System;
 using RalleLin.Analysis;
+using RalleLin.LongTermTracking.Parameters;
 
 namespace RalleLin.LongTermTracking
 {

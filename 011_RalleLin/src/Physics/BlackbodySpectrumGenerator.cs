@@ -179,7 +179,7 @@ namespace RalleLin.Physics
             double remainder = xIndex - Math.Floor(xIndexPreciseValue);
             double locX = (1d - remainder) * this.xData[(int)Math.Floor(xIndexPreciseValue)] + remainder * this.xData[(int)Math.Ceiling(xIndexPreciseValue)];
 
-            if (this.xAxisUnit == Unit.TeraHz)
+            if (this.xAxisUnit == Unit.THz)
             {
                 return locX;
             }
@@ -197,7 +197,7 @@ namespace RalleLin.Physics
             double remainder = xIndex - Math.Floor(xIndexPreciseValue);
             double locX = (1d - remainder) * this.xData[(int)Math.Floor(xIndexPreciseValue)] + remainder * this.xData[(int)Math.Ceiling(xIndexPreciseValue)];
 
-            if (this.xAxisUnit == Unit.NanometersVac)
+            if (this.xAxisUnit == Unit.nmVac)
             {
                 return locX;
             }
@@ -250,14 +250,14 @@ namespace RalleLin.Physics
             spec.XMax = range.High;
             spec.Resolution = this.spectralResolution;
 
-            spec.xAxisUnit = Unit.NanometersVac;
+            spec.xAxisUnit = Unit.nmVac;
             spec.yAxisUnit = Unit.AU;
 
             // Set spectrum properties...
             this.SetupSpectrumProperties(spec, temperatureInKelvin);
 
             // Convert to final spectrum unit...
-            if (this.xAxisUnit != Unit.NanometersVac)
+            if (this.xAxisUnit != Unit.nmVac)
             {
                 spec.ConvertTo(this.xAxisUnit);
             }
@@ -310,7 +310,7 @@ namespace RalleLin.Physics
             this.SetupSpectrumProperties(spec, temperature_K);
 
             // Convert to final spectrum unit...
-            if (this.xAxisUnit != Unit.TeraHz)
+            if (this.xAxisUnit != Unit.THz)
             {
                 spec.ConvertTo(this.xAxisUnit);
             }

@@ -44,7 +44,7 @@ namespace RalleLin.Spectroscopy
         /// <summary>
         /// Returns a deep copy of this instance.
         /// </summary> 
-        public override RalleLin.Data.ISpectrum Clone()
+        public override RalleLin.ISpectrum Clone()
         {
             // The copy constructor does not carry path length and partial pressure, so they are
             // copied here.
@@ -106,7 +106,7 @@ namespace RalleLin.Spectroscopy
             IList<float> transmittance = transmittanceSpectrum.Value;
 
             // reverse this formula to get opticalDensity = -Log(Transmittance / 100)
-            double unitFactor = transmittanceSpectrum.yAxisUnit == (int)eYAxisType.Transmittance ? (1 / 100.0) : 1;
+            double unitFactor = transmittanceSpectrum.yAxisUnit == Unit.transmittance ? (1 / 100.0) : 1;
             for (int i = 0; i < output.Length; i++)
             {
                 // A transmittance of zero gives +Infinity and a negative one gives NaN, both

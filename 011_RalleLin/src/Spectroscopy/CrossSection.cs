@@ -76,7 +76,7 @@ namespace RalleLin.Spectroscopy
         /// <summary>
         /// Returns a deep copy of this instance.
         /// </summary> 
-        public override RalleLin.Data.ISpectrum Clone()
+        public override RalleLin.ISpectrum Clone()
         {
             CrossSection clone = new CrossSection(this);
             // The copy constructor resets the partial pressure to zero, so it is copied here.

@@ -170,7 +170,7 @@ namespace RalleLin.Spectroscopy
             // One more sample than intervals so that both ends of the range are included; 33
             // intervals need 34 points.
             CrossSection returnSpectrum = new CrossSection((uint)(pointCount + 1));
-            ValueRange range = new ValueRange(wavenumberRange.Low, wavenumberRange.High, pointCount);
+            SelteTia.ValueRange range = new SelteTia.ValueRange(wavenumberRange.Low, wavenumberRange.High, pointCount);
 
             ICrossSectionCalculation calc = Calculator;
             // Progress is relayed only when the calculator has a worker to report through; the
@@ -198,7 +198,7 @@ namespace RalleLin.Spectroscopy
             // atmospheres.
             returnSpectrum.Pressure = (float)(Pressure_atm * Constant.AtmosphereInHectoPascal);
             // Marks the y values as being per unit of partial pressure.
-            returnSpectrum.yAxisUnit = PartialPressureUnit.Instance;
+            returnSpectrum.yAxisUnit = Unit.cm2PerMolecule;
             returnSpectrum.PartialPressure_hPa = (float)(PartialPressure_atm * Constant.AtmosphereInHectoPascal);
             return returnSpectrum;
         }

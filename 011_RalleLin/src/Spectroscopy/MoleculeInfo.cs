@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using System.Collections.Generic;
-using RalleLin.Utility;
 using System.Globalization;
 
 namespace RalleLin.Spectroscopy

@@ -43,7 +43,7 @@ namespace RalleLin.Spectroscopy
 			m_userAdded = true;
 		}
 
-		protected ReferenceSpectrum(SpectrumBase contents) : base(contents.Length, contents.xValueFormat == ValueFormat.Array, contents.phiValueFormat != ValueFormat.None)
+		protected ReferenceSpectrum(SpectrumBase contents) : base(contents.Length, contents.xValueFormat == ValueFormat.Array, contents.phiValueFormat != PhiValueFormat.None)
 		{
 			if (contents == null)
 			{

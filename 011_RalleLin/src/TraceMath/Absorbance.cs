@@ -28,7 +28,7 @@ namespace RalleLin.TraceMath
             // -log10(0.1) = 1.
             PhysicalValue newSecondArg = firstArgument.unit.ConvertValueTo(secondArgument, GetExcitationWavelengthFromActiveTrace());
             double result = -Math.Log10(newFirstArg.value / newSecondArg.value);
-            m_scalarResult = new PhysicalValue(result, Unit.Unitless);
+            m_scalarResult = new PhysicalValue(result, Unit.noUnit);
         }
 
         protected override void DoMath(TraceDataWithArray firstArgument, TraceDataWithArray secondArgument)

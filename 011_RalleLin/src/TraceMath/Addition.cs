@@ -72,13 +72,13 @@ namespace RalleLin.TraceMath
         {
             var firstTerm = firstArgument.Clone() as TraceDataFunction;
             //special treatment for percentage and decibel
-            if (secondArgument.unit == UnitOfTrace.PERCENTAGE)
+            if (secondArgument.unit == Unit.percent)
             {
                 // For example, +10 % gives a factor of 1.1 and -50 % gives 0.5.
                 var factor = 1 + secondArgument.value / 100;
                 firstTerm.SetFunction(new DortaTo.Multiplication(firstTerm.GetFunction(), new Scalar(factor)));
             }
-            else if (secondArgument.unit == UnitOfTrace.DECIBEL)
+            else if (secondArgument.unit == Unit.dB)
             {
                 // Decibels are taken as a power ratio, so +3 dB gives a factor of about 1.995 and
                 // -10 dB gives 0.1.

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using SelteTia;
 using RalleLin.Plugins;
 using RalleLin.Data;
-using RalleLin.Definitions;
 
 namespace RalleLin.TraceMath
 {

@@ -133,7 +133,7 @@ namespace RalleLin.TraceMath
 			// Only NoFixedDefinitionRange demands matching inputs here; the other extrapolation
 			// options adapt the range later, for example by cutting the output in
 			// CheckDefinitionRangeOfOutput.
-			if (Settings.XAxisRangeOption == TraceMathExtrapolation.NoFixedDefinitionRange)          // if the extrapolation method is NoFixedDefinitionRange -> check x-axis ranges of inputs
+			if (Settings.XAxisRangeOption == TraceMathExtrapolation.None)          // if the extrapolation method is NoFixedDefinitionRange -> check x-axis ranges of inputs
 				CheckXAxisRangesOfTerms();
 		}
 
@@ -264,7 +264,7 @@ namespace RalleLin.TraceMath
 				// Both input are scalars, do magic
 				if (BothInputsAreScalar())
 				{
-					DoMath (FirstTerm.GetValue (), SecondTerm.GetValue ());
+					DoMath ((PhysicalValue)FirstTerm.GetValue (), (PhysicalValue)SecondTerm.GetValue ());
 					return;
 				}
 
@@ -278,19 +278,19 @@ namespace RalleLin.TraceMath
 				// Special case: One function and one scalar argument
 				if (FirstTerm.IsScalar && SecondTerm.IsFunction)
 				{
-					DoMath (FirstTerm.GetValue(), SecondTerm.GetData() as TraceDataFunction);
+					DoMath ((PhysicalValue)FirstTerm.GetValue(), SecondTerm.GetData() as TraceDataFunction);
 					return;
 				}
 				if (FirstTerm.IsFunction && SecondTerm.IsScalar)
 				{
-					DoMath ( FirstTerm.GetData() as TraceDataFunction, SecondTerm.GetValue());
+					DoMath ( FirstTerm.GetData() as TraceDataFunction, (PhysicalValue)SecondTerm.GetValue());
 					return;
 				}
 
 				// Special case: Array and scalar or function
 				if(IsArrayArgument(FirstTerm) && SecondTerm.IsScalar)
 				{
-					DoMath ( FirstTerm.GetData() as TraceDataWithArray, SecondTerm.GetValue());
+					DoMath ( FirstTerm.GetData() as TraceDataWithArray, (PhysicalValue)SecondTerm.GetValue());
 					return;
 				}
 				if(IsArrayArgument(FirstTerm) && SecondTerm.IsFunction)
@@ -300,7 +300,7 @@ namespace RalleLin.TraceMath
 				}
 				if(FirstTerm.IsScalar && IsArrayArgument(SecondTerm))
 				{
-					DoMath (FirstTerm.GetValue(), SecondTerm.GetData() as TraceDataWithArray);
+					DoMath ((PhysicalValue)FirstTerm.GetValue(), SecondTerm.GetData() as TraceDataWithArray);
 					return;
 				}
 				if(FirstTerm.IsFunction && IsArrayArgument(SecondTerm))

@@ -26,7 +26,7 @@ namespace RalleLin.TraceMath
 		{
 			PhysicalValue input = (PhysicalValue)this.input.GetValue();
 			// A percent value is first divided by 100, so 10 % becomes 0.1 and then absorbance 1.
-			if (input.unit == (uint)Unit.PercentOld)
+			if (input.unit == (uint)Unit.percent)
 			{
 // Conversion from % to absorption is A = - LOG10(%Transmission/100)
 				this.m_scalarResult = new PhysicalValue((-Math.Log10(input.value/100)), new ArbitraryUnit());
@@ -42,10 +42,10 @@ namespace RalleLin.TraceMath
 			TraceDataFunction output = this.PrepareOutputFunction();
 			// The division must come before the logarithm, since log10(T/100) and log10(T)-2 are
 			// only equal when applied in this order.
-			if (output.GetYAxisUnit() == (uint)Unit.PercentOld)
+			if (output.GetYAxisUnit() == (uint)Unit.percent)
 			{
 // Conversion from % to absorption is A = - LOG10(%Transmission/100)
-				output.SetFunction(new Division(output.GetDisplayedFunction(), new Scalar(100)));
+				output.SetFunction(new DortaTo.Division(output.GetDisplayedFunction(), new Scalar(100)));
 			}
 			output.SetFunction(new Log10(output.GetDisplayedFunction()));
 			output.SetFunction(new Negation(output.GetDisplayedFunction()));

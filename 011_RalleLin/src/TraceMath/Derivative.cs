@@ -100,7 +100,7 @@ namespace RalleLin.TraceMath
 			// The y-range changes completely, so limits are recalculated.
 			output.UpdateYLimits();
 			// A derivative's unit does not match the input's, so the y-axis becomes unitless.
-			this.operationOutput.GetData().ReinterpretYAxisUnit(Unit.NoUnit);
+			this.operationOutput.GetData().ReinterpretYAxisUnit(Unit.noUnit);
 		}
 	}
 

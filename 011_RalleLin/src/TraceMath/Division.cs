@@ -58,7 +58,7 @@ namespace RalleLin.TraceMath
 			// compares like with like; the result carries an unknown unit because the units
 			// cancel.
 			var value2 = firstArgument.unit.ConvertValueTo(secondArgument, this.GetExcitationWavelengthFromActiveTrace());
-			m_scalarResult = new PhysicalValue(value1.value / value2.value, PhysicalValue.AllUnits.Unknown);
+			m_scalarResult = new PhysicalValue(value1.value / value2.value, Unit.unknownY);
 		}
 		protected override void DoMath(TraceDataFunction firstArgument, TraceDataFunction secondArgument)
 		{

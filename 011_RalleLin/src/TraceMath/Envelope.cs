@@ -53,9 +53,9 @@ namespace RalleLin.TraceMath
 			var output = GetRawSpectrum(this.GetOutputArray());
 			var res = MathLib.CalculateEnvelope(input, output);
 			this.CheckResultForFailure(res);
-			if ((SelteTia.SpectrumType)input.type == SelteTia.SpectrumType.Interferogram)
+			if ((SpectrumType)input.type == SpectrumType.Interferogram)
 			{
-				output.type = (int)SelteTia.SpectrumType.InterferogramEnvelope;
+				output.type = (int)SpectrumType.InterferogramEnvelope;
 			}
 			else
 			{

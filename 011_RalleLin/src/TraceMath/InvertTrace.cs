@@ -26,7 +26,7 @@ namespace RalleLin.TraceMath
 		protected override void DoMathWithScalarInput()
 		{
 			PhysicalValue val = (PhysicalValue)input.GetValue();
-			m_scalarResult = new PhysicalValue(1 / val.value, PhysicalValue.AllUnits.Unknown);
+			m_scalarResult = new PhysicalValue(1 / val.value, Unit.unknownY);
 		}
 		protected override void DoMathWithFunctionInput()
 		{

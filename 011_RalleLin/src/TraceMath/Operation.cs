@@ -453,7 +453,7 @@ namespace RalleLin.TraceMath
                 // when the library gave no text.
                 if(returnCodeError == null)
                 {
-                    switch(resultFromLib.ReturnCode)
+                    switch((SelteTia.FTSFlag)resultFromLib.ReturnCode)
                     {
                         case SelteTia.FTSFlag.ParameterError: returnCodeError = "'Error in one of the passed parameters'."; break;
                         case SelteTia.FTSFlag.NotImplemented: returnCodeError = "'Method not implemented'."; break;

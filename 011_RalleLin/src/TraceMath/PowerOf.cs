@@ -49,7 +49,7 @@ namespace RalleLin.TraceMath
 
             double value = Math.Pow(xValue.value, yValue.value);
             // A negative base with a fractional exponent gives NaN through Math.Pow.
-            m_scalarResult = new PhysicalValue(value, Unit.None);
+            m_scalarResult = new PhysicalValue(value, Unit.noUnit);
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace RalleLin.TraceMath
                 yMinimum = Math.Max(yMinimum, result);
                 outputArray[index] = (Single)result;
             }
-            outputSpectrum.yAxisUnit = Unit.None;
+            outputSpectrum.yAxisUnit = Unit.noUnit;
             outputSpectrum.YMin = yMaximum;
             outputSpectrum.YMax = yMinimum;
         }
@@ -289,7 +289,7 @@ namespace RalleLin.TraceMath
                 yMinimum = Math.Max(yMinimum, result);
                 outputArray[index] = (Single)result;
             }
-            outputSpectrum.yAxisUnit = Unit.None;
+            outputSpectrum.yAxisUnit = Unit.noUnit;
             outputSpectrum.YMin = yMaximum;
             outputSpectrum.YMax = yMinimum;
         }
@@ -312,7 +312,7 @@ namespace RalleLin.TraceMath
                 yMinimum = Math.Max(yMinimum, result);
                 outputArray[index] = (Single)result;
             }
-            outputSpectrum.yAxisUnit = Unit.None;
+            outputSpectrum.yAxisUnit = Unit.noUnit;
             outputSpectrum.YMin = yMaximum;
             outputSpectrum.YMax = yMinimum;
         }

@@ -83,9 +83,9 @@ namespace RalleLin.TraceMath
             else if (scalarValue.GetType() == typeof(int))
             {
                 // Ints and doubles become dimensionless values.
-                return new PhysicalValue((double)(int)scalarValue, Unit.None);
+                return new PhysicalValue((double)(int)scalarValue, Unit.noUnit);
             }
-            return new PhysicalValue((double)scalarValue, Unit.None);
+            return new PhysicalValue((double)scalarValue, Unit.noUnit);
         }
 
         public override int GetHashCode()

@@ -75,7 +75,7 @@ namespace RalleLin.TraceMath
                 // Coefficient 0 is the only fitted reference; ScaleFactorApplied stays 0.0 until a
                 // fit has succeeded.
                 this._scaleFactor = result.GetFittedCoefficient(0).value;
-                TraceMathHelper.MultiplySpectrumWithScalar(spectrum, new PhysicalValue(_scaleFactor));
+                TraceMathHelper.MultiplySpectrumWithScalar(spectrum, new PhysicalValue(_scaleFactor, Unit.noUnit));
             }
         }
 

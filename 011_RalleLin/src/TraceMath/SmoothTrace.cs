@@ -66,7 +66,7 @@ namespace RalleLin.TraceMath
 
             // The high index is widened by 2 so the last point inside the region is included, but
             // it is clamped to the trace length.
-            XAxisRange fullRangeIndexes = new XAxisRange(output.GetIndexAtX(spectrumRange.Low), Math.Min((2 + output.GetIndexAtX(spectrumRange.High)), output.Length));
+            XAxisRange fullRangeIndexes = new XAxisRange(output.GetIndexAtX(spectrumRange.Low), Math.Min((2 + output.GetIndexAtX(spectrumRange.High)), output.Length), Unit.index);
             Unit regionUsedUnit = this.input.GetData().GetXAxisUnit();
             // Records the region actually used, converted back into the input trace's x-axis unit.
             this.RegionUsedInLastCalculation = regionUsedUnit.ConvertValueTo(spectrumRange,this.input.GetData().ExcitationWavelengthRaman);
@@ -84,13 +84,13 @@ namespace RalleLin.TraceMath
             {
                 // Interferograms and spectra keep separate smoothing settings, so only the
                 // matching set is overwritten.
-                output.interferogramSmoothType = (uint)this.Method;
+                output.interferogramSmoothType = (uint)(int)this.Method;
                 output.SetInterferogramSmoothParameter(0, (UInt32) this.Parameter1);
                 output.SetInterferogramSmoothParameter(1, (UInt32) this.Parameter2);
             }
             else
             {
-                output.smoothType = (uint)this.Method;
+                output.smoothType = (uint)(int)this.Method;
                 output.SetSmoothParameter(0, (UInt32) this.Parameter1);
                 output.SetSmoothParameter(1, (UInt32) this.Parameter2);
             }

@@ -32,9 +32,9 @@ namespace RalleLin.TraceMath
 
         public override void SetInput(ITraceMathInputArgument argument) { }
 
-        public override void SetInput(Data.ITraceData argument) { }
+        public override void SetInput(ITraceData argument) { }
 
-        public override void SetInput(Data.ITrace argument) { }
+        public override void SetInput(ITrace argument) { }
 
         public override void SetInput(uint indexIntoTraceCollection, DisplayView view) { }
 

@@ -73,7 +73,7 @@ namespace RalleLin.TraceMath
                 sum += UnaryOperator.ScaleValueWithArrayScaling(spectrum.Value[i], trace);
 
             // stuff the value into the result container
-            this.m_scalarResult = new PhysicalValue(sum, this.Operation.GetDisplayedYAxisUnit(input));
+            this.m_scalarResult = new PhysicalValue(sum, GetDisplayedYAxisUnit(input));
         }
 
         #endregion

@@ -7,10 +7,7 @@ namespace RalleLin.TraceMath
     using Trace = RalleLin.Data.Trace;
     using TraceData = RalleLin.Data.TraceData;
     using TraceDataFunction = RalleLin.Data.TraceDataFunction;
-    using TraceDataString = RalleLin.Data.TraceDataString;
     using TraceDataWithArray = RalleLin.Data.TraceDataWithArray;
-    using TraceDataWithXyString = RalleLin.Data.TraceDataWithXyString;
-    using TraceType = RalleLin.Data.TraceType;
 
     /// <summary>
     /// Argument class for containing intermediate results.

@@ -107,7 +107,7 @@ namespace RalleLin.TraceMath
         {
             // Unitless integers keep the int type; a value with a unit is scaled by
             // 10^PrefixOrder, so 5 with order -3 gives 0.005.
-            if (constant.UnitOfValue == (uint)Unit.UnitEnumeration.NoUnit)
+            if (constant.UnitOfValue == (uint)Unit.noUnit)
             {
                 if (constant.TypeOfValue() == typeof(Int32))
                 {
@@ -121,7 +121,7 @@ namespace RalleLin.TraceMath
             else
             {
                 return new ScalarArgument(new PhysicalValue(
-                        constant.GetValue() * Math.Pow(10.0, constant.PrefixOrder), Unit.FromId((int)constant.UnitOfValue)));
+                        constant.GetValue() * Math.Pow(10.0, constant.PrefixOrder), Unit.Create((int)constant.UnitOfValue)));
             }
         }
         

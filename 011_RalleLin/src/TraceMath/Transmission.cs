@@ -25,7 +25,7 @@ namespace RalleLin.TraceMath
         {
             PhysicalValue whole = firstArgument;
             PhysicalValue part = firstArgument.unit.ConvertValueTo(secondArgument, GetExcitationWavelengthFromActiveTrace());
-            m_scalarResult = new PhysicalValue(100.0 * whole.value / part.value, Unit.COUNTS);
+            m_scalarResult = new PhysicalValue(100.0 * whole.value / part.value, Unit.percent);
         }
 
         protected override void DoMath(Data.TraceDataWithArray firstArgument, Data.TraceDataWithArray secondArgument)

@@ -70,16 +70,16 @@ namespace RalleLin.TraceMath
             if (Unit.IsNoUnit(Region.Unit) || Region.Unit == null)
                 Region = new XAxisRange(Region.Low, Region.High, spectrumXAxisUnit);
 
-            if (UnitProperties.IsLegalSpectrumXaxisUnit(spectrumXAxisUnit) && Region.Unit == Unit.CENTIMETER)
+            if (UnitProperties.IsLegalSpectrumXaxisUnit(spectrumXAxisUnit) && Region.Unit == Unit.cm)
             {
                 Region = UnitConversions.ReinterpretAsWavelength(Region, excitationWavelength);
             }
-            else if (UnitProperties.IsLegalSpectrumXaxisUnit(Region.Unit) && spectrumXAxisUnit == Unit.CENTIMETER)
+            else if (UnitProperties.IsLegalSpectrumXaxisUnit(Region.Unit) && spectrumXAxisUnit == Unit.cm)
             {
                 Region = UnitConversions.ReinterpretAsLength(Region, excitationWavelength);
             }
 
-            if (Region.Unit == Unit.CM_INV_RAMAN || Region.Unit == Unit.CM_INV_SHIFT)
+            if (Region.Unit == Unit.ramanShiftWavenumber || Region.Unit == Unit.ramanShiftWavenumber)
             {
                 Region = new XAxisRange(Region.Low, Region.High, spectrumXAxisUnit);
                 return Region;
@@ -97,7 +97,7 @@ namespace RalleLin.TraceMath
             const int BOUND_ADD = 2;
             double low = spectrum.GetIndexAtX(rangeInUnitsOfSpectrum.Low);
             double high = Math.Min(BOUND_ADD + spectrum.GetIndexAtX(rangeInUnitsOfSpectrum.High), spectrum.Length);
-            return new XAxisRange(low, high, Unit.NO_UNIT);
+            return new XAxisRange(low, high, Unit.noUnit);
         }
     }
 }

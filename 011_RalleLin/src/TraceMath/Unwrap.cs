@@ -15,9 +15,9 @@ namespace RalleLin.TraceMath
         protected override void CheckParameters()
         {
             base.CheckParameters();
-            Data.ITraceData traceData = input.GetData();
+            ITraceData traceData = input.GetData();
             // Only traces with a degree or radian y-axis have phase to unwrap.
-            if (traceData.GetYAxisUnit() != SelteTia.Unit.DEG && traceData.GetYAxisUnit() != SelteTia.Unit.RADIAN)
+            if (traceData.GetYAxisUnit() != Unit.degrees && traceData.GetYAxisUnit() != Unit.radians)
             {
                 throw new CalculationFailureException("Cannot unwrap a trace which is not in radians nor degrees.");
             }

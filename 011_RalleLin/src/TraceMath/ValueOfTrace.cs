@@ -34,7 +34,7 @@ namespace RalleLin.TraceMath
         /// </summary>
         private string PositionToParsableString()
         {
-            if (PositionUsedInLastCalculation.unit == Unit.NO_UNIT)
+            if (PositionUsedInLastCalculation.unit == Unit.noUnit)
                 return NumberFormat.FormatValueSeparateUnit(PositionUsedInLastCalculation)[0];
             else
                 return NumberFormat.FormatValue(PositionUsedInLastCalculation);
@@ -96,7 +96,7 @@ namespace RalleLin.TraceMath
             }
             else if (Position.unit is LengthUnit && xAxisUnitOfInput is SpectrumXAxisUnit)
             {
-                PhysicalValue positionAsWavelength = new PhysicalValue(Position.value * 1e7, Unit.NANOMETER);
+                PhysicalValue positionAsWavelength = new PhysicalValue(Position.value * 1e7, Unit.nmVac);
                 PositionUsedInLastCalculation = xAxisUnitOfInput.ConvertValueTo(positionAsWavelength, excitationWavelength);
             }
             else if (Position.unit.CanConvertTo(xAxisUnitOfInput))

@@ -21,7 +21,7 @@ namespace RalleLin.UserInterface
                 //Lazy load the image resource.
                 if (_image == null)
                 {
-                    _image = Properties.Resources.activityIndicator;
+                    _image = Resources.activityIndicator;
                 }
                 return _image;
             }

@@ -209,7 +209,7 @@ namespace RalleLin.XML
             XElement element;
             element = m_config.Element(elementName);
             // The unit may be set to null here when the Unit attribute is the literal text "null".
-            elementValue = new PhysicalValue(0, Unit.None);
+            elementValue = new PhysicalValue(0, Unit.noUnit);
             if (element != null)
             {
                 XAttribute valueAttribute;

@@ -38,6 +38,14 @@ internal partial class SpectrumManagement
                 spec->__allocatedLengthx = size;
                 nCallsAllocateX++;
             }
+            if (0 == spec->xValueFormat && size > 0)
+            {
+                // A spectrum that held its x axis as min and max gets these x values in the array.
+                for (uint i = 0; i < size; i++)
+                {
+                    spec->x[i] = size > 1 ? spec->x_min + (spec->x_max - spec->x_min) * i / (size - 1) : spec->x_min;
+                }
+            }
             spec->xValueFormat = 1;
         }
         else

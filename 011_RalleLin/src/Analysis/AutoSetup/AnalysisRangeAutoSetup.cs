@@ -183,7 +183,7 @@ namespace RalleLin.Analysis.AutoSetup
             Dictionary<string, PhysicalValue> TmpParameterInfo = new Dictionary<string, PhysicalValue>();
             TmpParameterInfo[FTSAnalysisOptions.XMin] = newRange.LowValue();
             TmpParameterInfo[FTSAnalysisOptions.XMax] = newRange.HighValue();
-            TmpParameterInfo[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(excitationWavelength, Unit.Wavelength_nm);
+            TmpParameterInfo[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(excitationWavelength, Unit.nmVac);
             Options.UpdateParameters(TmpParameterInfo, updateAnalysis);
         }
     }

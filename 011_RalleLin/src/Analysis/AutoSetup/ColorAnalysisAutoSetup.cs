@@ -26,7 +26,7 @@ namespace RalleLin.Analysis.AutoSetup
             if (IsValidSpectrum(analyzedSpectrum))
             {
                 // Ignore the full data range. Analyze only the visible range.
-                XAxisRange dataRange = new XAxisRange(380, 700, Unit.Wavelength_nm);
+                XAxisRange dataRange = new XAxisRange(380, 700, Unit.nmVac);
                 dataRange = analyzedSpectrum.xAxisUnit.ConvertValueTo(dataRange, analyzedSpectrum.ExcitationWavelengthRaman);
                 // Floor and ceiling make sure the band edges are included.
                 int indexLow = (int)Math.Floor(analyzedSpectrum.GetIndexAtX(dataRange.Low));

@@ -73,7 +73,7 @@ namespace RalleLin.Analysis.AutoSetup
         {
             Dictionary<string, PhysicalValue> TmpParameterInfo = new Dictionary<string, PhysicalValue>();
             TmpParameterInfo[FTSAnalysisOptions.Threshold] = threshold;
-            TmpParameterInfo[FTSAnalysisOptions.MinStrength] = new PhysicalValue( minPeakHeight, Unit.NoUnit);
+            TmpParameterInfo[FTSAnalysisOptions.MinStrength] = new PhysicalValue( minPeakHeight, Unit.noUnit);
             Options.UpdateParameters(TmpParameterInfo, updateAnalysis);
         }
 

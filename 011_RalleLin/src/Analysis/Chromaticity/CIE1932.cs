@@ -9,7 +9,7 @@ namespace RalleLin.Analysis.Chromaticity
 	{
         public static CIE1932Coordinates Get1932CoordinatesOfBlackBodyRadiator(double temperature_K)
         {
-            var _ColorAnalysis = new ColorAnalysis();
+            var _ColorAnalysis = new SelteTia.ColorAnalysis();
             CIE1932Value CIE1932coordinates = _ColorAnalysis.Get1932XYFromTemperature(temperature_K);
             CIE1932Coordinates coordinates;
             coordinates = new CIE1932Coordinates();

@@ -6,7 +6,6 @@ namespace RalleLin.Devices.OSA30X
 	using System.Collections.Generic;
 	using SelteTia;
 	using RalleLin.Plugins;
-	using RalleLin.DortaTo;
 
 
 	[DeviceClass("Environment Sensing Device")]
@@ -649,11 +648,11 @@ namespace RalleLin.Devices.OSA30X
 		/// </summary>
 		public int StartSingleOscilloscopeSamplingAcquisition()
 		{
-			// PrepareForAcquisition returning false is reported as NoEnabledChannel, and nothing
+			// PrepareForAcquisition returning false is reported as InvalidConfiguration, and nothing
 			// is sent to the device.
 			if (!PrepareForAcquisition())
 			{
-				return (int)AcquisitionErrorCode.NoEnabledChannel;
+				return (int)FTSFlag.InvalidConfiguration;
 			}
 			var openResult = _deviceInterface.AcquireSingleOscilloscopeSampling();
 			// The running flag mirrors the device result, so a failed start leaves it false.
@@ -676,7 +675,7 @@ namespace RalleLin.Devices.OSA30X
 		{
 			if (!PrepareForAcquisition())
 			{
-				return (int)AcquisitionErrorCode.NoEnabledChannel;
+				return (int)FTSFlag.InvalidConfiguration;
 			}
 			var openResult = _deviceInterface.StartContinuousOscilloscopeSampling();
 			_status.ContinuousAcquisitionRunning = openResult.Success;
@@ -693,7 +692,7 @@ namespace RalleLin.Devices.OSA30X
 		{
 			if (!PrepareForAcquisition())
 			{
-				return (int)AcquisitionErrorCode.NoEnabledChannel;
+				return (int)FTSFlag.InvalidConfiguration;
 			}
 			// A negative count wraps to a large unsigned value in this cast.
 			var openResult = _deviceInterface.StartContinuousOscilloscopeSampling((UInt32)numberOfSpectraToAcquire);
@@ -721,7 +720,7 @@ namespace RalleLin.Devices.OSA30X
 			// channels carry.
 			if (displayView == DisplayView.Spectrum)
 			{
-				return (ushort)OSA300ChannelType.STCH;
+				return GetStitchedChannelIndex();
 			}
 
 			// A reference channel is chosen only if every channel is a reference; otherwise the

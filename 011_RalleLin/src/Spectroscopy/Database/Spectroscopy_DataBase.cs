@@ -1296,7 +1296,7 @@ namespace RalleLin.Settings
       {
           // Entries with an empty device name, an undefined type or a null serial never match, so
           // they can be present more than once.
-          if(!string.IsNullOrEmpty(item.SourceDevice) && item.SourceType != AutoSaveItemType.Undefined &&
+          if(!string.IsNullOrEmpty(item.SourceDevice) && item.SourceType != AutoSaveItemType.Unknown &&
                     item.SourceSerial != null)
           {
               if(item.SourceDevice.Equals(deviceName) && item.SourceType == saveType &&
@@ -1507,15 +1507,15 @@ namespace RalleLin.Settings
         int unitCategoryValue = 0;
         if (p.TryGetInt32Element("xAxisUnit", out unitCategoryValue))
         {            
-	 _xAxisUnit = RalleLin.Data.Unit.Create(unitCategoryValue);
+	 _xAxisUnit = RalleLin.Unit.Create(unitCategoryValue);
         }
         if (p.TryGetInt32Element("yAxisUnit", out unitCategoryValue))
         {
-          _yAxisUnit = RalleLin.Data.Unit.Create(unitCategoryValue);
+          _yAxisUnit = RalleLin.Unit.Create(unitCategoryValue);
         }
         if (p.TryGetInt32Element("y2AxisUnit", out unitCategoryValue))
         {
-          _y2AxisUnit = RalleLin.Data.Unit.Create(unitCategoryValue);
+          _y2AxisUnit = RalleLin.Unit.Create(unitCategoryValue);
         }
         
         RectangleF rect;

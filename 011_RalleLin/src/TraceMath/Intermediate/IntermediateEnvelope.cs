@@ -81,7 +81,7 @@ namespace RalleLin.TraceMath.Intermediate
         {
             // In Single mode exactly one argument is required, so the device-driven forms are not
             // accepted there.
-            if (MathCalculationType.Single == mode)
+            if (MathCalculationType.OneTime == mode)
             {
                 this.VerifyArgumentCountMatches(1, arguments);
             }

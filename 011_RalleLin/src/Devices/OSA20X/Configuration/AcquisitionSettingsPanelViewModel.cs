@@ -8,7 +8,6 @@ using RalleLin.Devices.Configuration;
 using RalleLin.Threading;
 using RalleLin.UserInterface;
 using RalleLin.Formatting;
-using RalleLin.GraphicsInterface;
 
 namespace RalleLin.Devices.OSA20X.Configuration
 {
@@ -213,24 +212,24 @@ namespace RalleLin.Devices.OSA20X.Configuration
             // and unknown values show as Low.
             switch (_device.SensitivityMode.CurrentValue())
             {
-                case (int)OSA.Sensitivity.Low:
-                    this.SensitivityMode.SelectedValue = (int)OSA.Sensitivity.HighDynamicRange;
+                case (int)OSA20XSensitivityModeValue.Low:
+                    this.SensitivityMode.SelectedValue = (int)OSA20XSensitivityModeValue.MediumLow;
                     break;
 
-                case (int)OSA.Sensitivity.HighDynamicRange:
-                    this.SensitivityMode.SelectedValue = (int)OSA.Sensitivity.Low;
+                case (int)OSA20XSensitivityModeValue.MediumLow:
+                    this.SensitivityMode.SelectedValue = (int)OSA20XSensitivityModeValue.Low;
                     break;
 
-                case (int)OSA.Sensitivity.ConstantNoiseLow:
-                    this.SensitivityMode.SelectedValue = (int)OSA.Sensitivity.ConstantNoiseLow;
+                case (int)OSA20XSensitivityModeValue.MediumHigh:
+                    this.SensitivityMode.SelectedValue = (int)OSA20XSensitivityModeValue.MediumHigh;
                     break;
 
-                case (int)OSA.Sensitivity.ConstantNoiseHigh:
-                    this.SensitivityMode.SelectedValue = (int)OSA.Sensitivity.ConstantNoiseHigh;
+                case (int)OSA20XSensitivityModeValue.High:
+                    this.SensitivityMode.SelectedValue = (int)OSA20XSensitivityModeValue.High;
                     break;
 
                 default:
-                    this.SensitivityMode.SelectedValue = (int)OSA.Sensitivity.Low;
+                    this.SensitivityMode.SelectedValue = (int)OSA20XSensitivityModeValue.Low;
                     break;
             }
         }

@@ -49,7 +49,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             }
             set
             {
-                this.nud_Temperature.SetValueOfNud((decimal)value.value);
+                WinFormUtil.SetValueOfNud(this.nud_Temperature, (decimal)value.value);
                 this.lbl_degreesCelsius.Text = value.unit.ToString();
                 this.lbl_degreesCelsius.Tag = value.unit;
             }
@@ -140,7 +140,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             this.lbl_Temp.Name = "lbl_Temp";
             this.lbl_Temp.Size = new System.Drawing.Size(67, 23);
             this.lbl_Temp.TabIndex = 0;
-            this.lbl_Temp.Text = global::RalleLin.Devices.OSA20X.Configuration.Resources.TXT_Temperature;
+            this.lbl_Temp.Text = global::RalleLin.Resources.TXT_Temperature;
             this.lbl_Temp.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // rb_ManuallySet_Temp
@@ -152,7 +152,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             this.rb_ManuallySet_Temp.Size = new System.Drawing.Size(126, 26);
             this.rb_ManuallySet_Temp.TabIndex = 4;
             this.rb_ManuallySet_Temp.TabStop = true;
-            this.rb_ManuallySet_Temp.Text = global::RalleLin.Devices.OSA20X.Configuration.Resources.TXT_UseThisValue;
+            this.rb_ManuallySet_Temp.Text = global::RalleLin.Resources.TXT_UseThisValue;
             this.rb_ManuallySet_Temp.UseVisualStyleBackColor = true;
             this.rb_ManuallySet_Temp.CheckedChanged += new System.EventHandler(this.rb_ManuallySet_Temp_CheckedChanged);
             // 
@@ -165,7 +165,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             this.rb_ReadFromInstrument_Temp.Size = new System.Drawing.Size(126, 17);
             this.rb_ReadFromInstrument_Temp.TabIndex = 1;
             this.rb_ReadFromInstrument_Temp.TabStop = true;
-            this.rb_ReadFromInstrument_Temp.Text = global::RalleLin.Devices.OSA20X.Configuration.Resources.TXT_ReadFromInstrument;
+            this.rb_ReadFromInstrument_Temp.Text = global::RalleLin.Resources.TXT_ReadFromInstrument;
             this.rb_ReadFromInstrument_Temp.UseVisualStyleBackColor = true;
             // 
             // nud_Temperature

@@ -54,8 +54,8 @@ namespace RalleLin.Devices.OSA20X.Configuration
             foreach (var channel in _device.OSAChannels)
             {
                 if (_dialog.InterferogramSmooth.Value != channel.InterferogramSmooth.Value ||
-                    _dialog.InterferogramSmooth.Parameter(InterferogramSmoothingType.nominalSmoothingParameter) != channel.InterferogramSmooth.Parameter(InterferogramSmoothingType.nominalSmoothingParameter) ||
-                    _dialog.InterferogramSmooth.Parameter(InterferogramSmoothingType.nominalSamplingCount) != channel.InterferogramSmooth.Parameter(InterferogramSmoothingType.nominalSamplingCount))
+                    _dialog.InterferogramSmooth.Parameter(0) != channel.InterferogramSmooth.Parameter(0) ||
+                    _dialog.InterferogramSmooth.Parameter(1) != channel.InterferogramSmooth.Parameter(1))
                 {
                     channel.InterferogramSmooth = _dialog.InterferogramSmooth;
                 }
@@ -83,7 +83,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             // Crop limits are fixed at ±4 cm. Both ranges are built in centimetres; the display
             // unit is only passed to the dialog.
             var maximumCrop = 4;
-            Unit unitForCutLimits = Unit.Centimeter;
+            Unit unitForCutLimits = Unit.cm;
             if(_settings != null)
             {
                 unitForCutLimits = _settings.DisplayedUnits().XAxisUnit;

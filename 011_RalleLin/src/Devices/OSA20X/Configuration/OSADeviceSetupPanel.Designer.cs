@@ -53,11 +53,11 @@ namespace RalleLin.Devices.OSA20X.Configuration
             tabPage_environment = new System.Windows.Forms.TabPage();
             tabPage_interferogram = new System.Windows.Forms.TabPage();
             tabPage_spectrumCalculation = new System.Windows.Forms.TabPage();
-            settingsPanel_basicSettings = new RalleLin.Devices.OSA20X.SettingsPanel_BasicOSASettings();
-            settingsPanel_acquisition = new RalleLin.Devices.OSA20X.SettingsPanel_Acquistion();
-            settingsPanel_environment = new RalleLin.Devices.OSA20X.SettingsPanel_Environment();
-            settingsPanel_interferogram = new RalleLin.Devices.OSA20X.SettingsPanel_InterferogramProcessing();
-            settingsPanel_spectrumCalculation = new RalleLin.Devices.OSA20X.SettingsPanel_SpectrumCalculation();
+            settingsPanel_basicSettings = new RalleLin.Devices.OSA20X.Configuration.SettingsPanel_BasicOSASettings();
+            settingsPanel_acquisition = new RalleLin.Devices.OSA20X.Configuration.SettingsPanel_Acquistion();
+            settingsPanel_environment = new RalleLin.Devices.OSA20X.Configuration.SettingsPanel_Environment();
+            settingsPanel_interferogram = new RalleLin.Devices.OSA20X.Configuration.SettingsPanel_InterferogramProcessing();
+            settingsPanel_spectrumCalculation = new RalleLin.Devices.OSA20X.Configuration.SettingsPanel_SpectrumCalculation();
             tabControl.SuspendLayout();
             tabPage_basicSettings.SuspendLayout();
             tabPage_acquisition.SuspendLayout();

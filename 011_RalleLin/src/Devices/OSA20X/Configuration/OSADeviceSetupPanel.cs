@@ -82,7 +82,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
 
             // Only the pages visible at the current experience level are applied, matching what
             // SetVisiblePages showed.
-            if (_settings.UserExperienceLevel == UserExperienceLevel.Basic)
+            if (_settings.UserExperienceLevel == Settings.UserExperienceLevel.Basic)
             {
                 System.Console.WriteLine(settingsPanel_basicSettings.Controller.ApplySettings());
             }
@@ -176,7 +176,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             // current experience level.
             tabControl.Controls.Clear();
 
-            if (_settings.UserExperienceLevel == UserExperienceLevel.Basic)
+            if (_settings.UserExperienceLevel == Settings.UserExperienceLevel.Basic)
             {
                 LoadPages_Basic();
             }
@@ -190,7 +190,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
         {
             // Each branch sets up only the pages SetVisiblePages added, so it must use the same
             // experience-level test.
-            if (_settings.UserExperienceLevel == UserExperienceLevel.Basic)
+            if (_settings.UserExperienceLevel == Settings.UserExperienceLevel.Basic)
             {
                 settingsPanel_basicSettings.Controller.SetupUserInterface();
             }

@@ -5,15 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using RalleLin.Formatting;
 using RalleLin.Plugins;
-using RalleLin.TranslatableStrings;
-using RalleLin.Base.Logging;
 using RalleLin.Threading;
-using RalleLin.Base;
 using RalleLin.UserInterface;
-using RalleLin.Hardware.Device;
-using RalleLin.Hardware.OSA;
-using RalleLin.Hardware.Device.DeviceEvents;
-using RalleLin.Software.SoftwareSettings;
 
 namespace RalleLin.Devices.OSA20X.Configuration
 {

@@ -7,11 +7,7 @@ using RalleLin.Devices.Configuration;
 using RalleLin.Devices.OSAGeneric;
 using RalleLin.Threading;
 using RalleLin.UserInterface;
-using RalleLin.Hardware.Device.DeviceEvents;
-using RalleLin.Base.Logging;
 using RalleLin.Formatting;
-using RalleLin.Hardware.OSA;
-using RalleLin.Hardware.Device;
 
 namespace RalleLin.Devices.OSA20X.Configuration
 {

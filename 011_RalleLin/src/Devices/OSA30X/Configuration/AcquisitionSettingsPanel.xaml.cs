@@ -5,7 +5,6 @@ using RalleLin.Devices.Configuration;
 using RalleLin.UserInterface;
 using System.Windows.Forms.Integration;
 using System.Windows.Controls;
-using RalleLin.Properties;
 
 namespace RalleLin.Devices.OSA30X.Configuration
 {

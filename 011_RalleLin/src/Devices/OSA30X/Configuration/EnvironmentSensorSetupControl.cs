@@ -63,7 +63,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
             {
                 // SetValueOfNud is used instead of assigning Value directly; a plain assignment
                 // throws when the number lies outside Minimum..Maximum.
-                nud_Temperature.SetValueOfNud((decimal)value.value);
+                WinFormUtil.SetValueOfNud(nud_Temperature, (decimal)value.value);
                 lbl_degreesCelsius.Text = NumberFormat.FormatUnit(value.unit);
                 lbl_degreesCelsius.Tag = value.unit;
             }

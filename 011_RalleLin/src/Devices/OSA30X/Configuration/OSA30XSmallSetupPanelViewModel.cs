@@ -2,9 +2,8 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using RalleLin.UserInterface.ZedGraph;
 using RalleLin.UserInterface;
-using Resources = RalleLin.Properties.Resources;
+using Resources = RalleLin.Resources;
 using RalleLin.Settings;
 
 namespace RalleLin.Devices.OSA30X.Configuration
@@ -720,8 +719,8 @@ namespace RalleLin.Devices.OSA30X.Configuration
         public static bool IsAllowedResolutionMode(SingleDeviceMode m)
         {
             // exclude high accuracy
-            if (m.value == (int)OSA30XResolutionModeValue.HighAccuracy ||
-                m.value == (int)OSA30XResolutionModeValue.ExtremeHighAccuracy)
+            if (m.value == (int)OSA30XResolutionModeValue.Test ||
+                m.value == (int)OSA30XResolutionModeValue.Test2)
                 return false;
             return true;
         }
@@ -740,10 +739,10 @@ namespace RalleLin.Devices.OSA30X.Configuration
                 // veto high accuracy mode: this is very dangerous, causes the 
                 // device to freeze and max speed and min sample rate. 
                 // It also screws up the sensitivity modes.
-                if (m.value == (int)OSA30XResolutionModeValue.HighAccuracy && m.name.Equals(current.name))
+                if (m.value == (int)OSA30XResolutionModeValue.Test && m.name.Equals(current.name))
                 {
                     // this is the one, so change it to automatic
-                    _device.ResolutionMode.Set((int)OSA30XResolutionModeValue.Automatic);
+                    _device.ResolutionMode.Set((int)OSA30XResolutionModeValue.Low);
                 }
 
                 // only show the ones that are OK! 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using SelteTia;
 using RalleLin.Devices.Configuration;
-using RalleLin.Devices.Exceptions;
 using RalleLin.Plugins;
 using RalleLin.Settings;
 using RalleLin.Threading;
@@ -344,9 +343,9 @@ namespace RalleLin.Devices.OSA30X.Configuration
             this.tabPage_basicSettings.Padding = new System.Windows.Forms.Padding(3);
             this.tabPage_basicSettings.Size = new System.Drawing.Size(600, 310);
             this.tabPage_basicSettings.TabIndex = 2;
-            this.tabPage_basicSettings.Text = Properties.Resources.TXT_Spectrum;
+            this.tabPage_basicSettings.Text = Resources.TXT_Spectrum;
             this.tabPage_basicSettings.UseVisualStyleBackColor = true;
-            this.tabPage_basicSettings.ToolTipText = Properties.Resources.OSA200_Configuration_SpectrumSettingsTooltip;
+            this.tabPage_basicSettings.ToolTipText = Resources.OSA200_Configuration_SpectrumSettingsTooltip;
             // 
             // tabPage_acquisition
             // 
@@ -356,9 +355,9 @@ namespace RalleLin.Devices.OSA30X.Configuration
             this.tabPage_acquisition.Padding = new System.Windows.Forms.Padding(3);
             this.tabPage_acquisition.Size = new System.Drawing.Size(600, 310);
             this.tabPage_acquisition.TabIndex = 2;
-            this.tabPage_acquisition.Text = Properties.Resources.TXT_Acquisition;
+            this.tabPage_acquisition.Text = Resources.TXT_Acquisition;
             this.tabPage_acquisition.UseVisualStyleBackColor = true;
-            this.tabPage_acquisition.ToolTipText = Properties.Resources.OSA200_Configuration_InterferogramSettingsTooltip;
+            this.tabPage_acquisition.ToolTipText = Resources.OSA200_Configuration_InterferogramSettingsTooltip;
             // 
             // tabPage_environment
             // 
@@ -368,9 +367,9 @@ namespace RalleLin.Devices.OSA30X.Configuration
             this.tabPage_environment.Padding = new System.Windows.Forms.Padding(3);
             this.tabPage_environment.Size = new System.Drawing.Size(600, 310);
             this.tabPage_environment.TabIndex = 4;
-            this.tabPage_environment.Text = Properties.Resources.TXT_Environment;
+            this.tabPage_environment.Text = Resources.TXT_Environment;
             this.tabPage_environment.UseVisualStyleBackColor = true;
-            this.tabPage_environment.ToolTipText = Properties.Resources.OSA200_Configuration_EnvironmentSetupTooltip;
+            this.tabPage_environment.ToolTipText = Resources.OSA200_Configuration_EnvironmentSetupTooltip;
             // 
             // tabPage_interferogram
             // 
@@ -380,9 +379,9 @@ namespace RalleLin.Devices.OSA30X.Configuration
             this.tabPage_interferogram.Padding = new System.Windows.Forms.Padding(3);
             this.tabPage_interferogram.Size = new System.Drawing.Size(600, 310);
             this.tabPage_interferogram.TabIndex = 2;
-            this.tabPage_interferogram.Text = Properties.Resources.TXT_Interferogram;
+            this.tabPage_interferogram.Text = Resources.TXT_Interferogram;
             this.tabPage_interferogram.UseVisualStyleBackColor = true;
-            this.tabPage_interferogram.ToolTipText = Properties.Resources.OSA200_Configuration_InterferogramProcessingTooltip;
+            this.tabPage_interferogram.ToolTipText = Resources.OSA200_Configuration_InterferogramProcessingTooltip;
             // 
             // tabPage_spectrumCalculation
             // 
@@ -392,9 +391,9 @@ namespace RalleLin.Devices.OSA30X.Configuration
             this.tabPage_spectrumCalculation.Padding = new System.Windows.Forms.Padding(3);
             this.tabPage_spectrumCalculation.Size = new System.Drawing.Size(600, 310);
             this.tabPage_spectrumCalculation.TabIndex = 2;
-            this.tabPage_spectrumCalculation.Text = Properties.Resources.TXT_Spectrum;
+            this.tabPage_spectrumCalculation.Text = Resources.TXT_Spectrum;
             this.tabPage_spectrumCalculation.UseVisualStyleBackColor = true;
-            this.tabPage_spectrumCalculation.ToolTipText = Properties.Resources.OSA200_Configuration_SpectrumCalculationTooltip;
+            this.tabPage_spectrumCalculation.ToolTipText = Resources.OSA200_Configuration_SpectrumCalculationTooltip;
             // 
             // tabPage_debugSettings
             // 
@@ -404,9 +403,9 @@ namespace RalleLin.Devices.OSA30X.Configuration
             this.tabPage_debugSettings.Padding = new System.Windows.Forms.Padding(3);
             this.tabPage_debugSettings.Size = new System.Drawing.Size(600, 310);
             this.tabPage_debugSettings.TabIndex = 4;
-            this.tabPage_debugSettings.Text = Properties.Resources.TXT_DebugSettings;
+            this.tabPage_debugSettings.Text = Resources.TXT_DebugSettings;
             this.tabPage_debugSettings.UseVisualStyleBackColor = true;
-            this.tabPage_debugSettings.ToolTipText = Properties.Resources.OSA200_Configuration_DebugSettingsSetupTooltip;
+            this.tabPage_debugSettings.ToolTipText = Resources.OSA200_Configuration_DebugSettingsSetupTooltip;
             // 
             // settingsPanel_basicSettings
             // 

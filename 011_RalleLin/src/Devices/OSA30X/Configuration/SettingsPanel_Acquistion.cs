@@ -7,13 +7,11 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using RalleLin.Devices;
-using RalleLin.Events;
 using RalleLin.Settings;
 using RalleLin.UserInterface;
 using RalleLin.Devices.Configuration;
 using RalleLin.Devices.OSAGeneric;
 
-using Settings = RalleLin.Properties.Settings ;
 using RalleLin.Threading;
 #endregion // Using Directives
 

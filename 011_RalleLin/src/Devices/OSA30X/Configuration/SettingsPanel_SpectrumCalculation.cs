@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using RalleLin.UserInterface;
 using RalleLin.FileIO;
-using RalleLin.AdditionalMath;
 using RalleLin.Devices.Configuration;
 
 namespace RalleLin.Devices.OSA30X.Configuration

@@ -1,0 +1,9 @@
+namespace RalleLin
+{
+    /// <summary>
+    /// A device whose reference wavelength the user can calibrate.
+    /// </summary>
+    public interface IDeviceWithUserCalibratableWavelength : Devices.IAcquisitionDevice
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace RalleLin.TraceMath
+{
+    /// <summary>
+    /// Marks an operation whose result is array (spectrum) data.
+    /// </summary>
+    public interface IArrayOutputOperation
+    {
+    }
+}

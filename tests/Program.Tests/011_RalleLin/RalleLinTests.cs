@@ -1,0 +1,234 @@
+using System;
+using System.IO;
+using System.Linq;
+using RalleLin;
+using RalleLin.Analysis;
+using RalleLin.Data;
+using RalleLin.FileIO;
+using RalleLin.Plugins;
+using RalleLin.TraceMath;
+using RalleLin.TraceMath.Intermediate;
+using RalleLin.TraceMath.Parsing;
+using Xunit;
+
+namespace Program.Tests.RalleLinTests
+{
+    /// <summary>
+    /// Builds the data the tests share: a spectrum over 6000 to 7000 cm-1 whose values follow a
+    /// known line.
+    /// </summary>
+    internal static class KnownSpectra
+    {
+        public const uint Length = 11;
+
+        /// <summary>
+        /// Values 1, 2, ... 11 from 6000 to 7000 cm-1 (min/max x axis).
+        /// </summary>
+        public static FTSpectrum Line()
+        {
+            var spectrum = new FTSpectrum(Length, false, false);
+            spectrum.xAxisUnit = new Wavenumbers();
+            spectrum.yAxisUnit = new MilliWatt();
+            spectrum.XMin = 6000;
+            spectrum.XMax = 7000;
+            for (int i = 0; i < Length; i++)
+            {
+                spectrum.Value[i] = i + 1;
+            }
+            spectrum.UpdateYLimits();
+            return spectrum;
+        }
+
+        public static TraceCollection CollectionWithLineInFirstTrace()
+        {
+            var traces = new TraceCollection(4);
+            traces.SetData(0, TraceDataWithArray.Wrap(Line()));
+            return traces;
+        }
+    }
+
+    // RalleLin builds its shared unit list on first use without a lock, so these tests run one
+    // after another.
+    [Collection("RalleLin")]
+    public class TraceMathExpressionTests
+    {
+        private static IOperation CreateExpression(string expression, uint outputTrace)
+        {
+            // The same steps as the trace math dialog: parse, then turn into an operation.
+            TraceMathIntermediateExpression intermediate = new TraceMathParser().Parse(expression, DisplayView.Spectrum);
+            var context = new IntermediateTraceMathContext(MathCalculationType.OneTime, DisplayView.Spectrum, outputTrace, null);
+            return new TraceMathExpressionCreator().Convert(intermediate, context);
+        }
+
+        [Fact]
+        public void ScalarExpressionIsParsedAndEvaluated()
+        {
+            IOperation expression = CreateExpression("2*(3+4)-1", 0);
+            expression.Settings = new TraceMathSettings(new TraceCollection(4), DisplayView.Spectrum);
+            expression.DoOperation(expression.Settings);
+
+            Assert.Equal(13.0, ((PhysicalValue)expression.GetValue()).value, 9);
+        }
+
+        [Fact]
+        public void TraceExpressionWritesItsResultIntoTheOutputTrace()
+        {
+            TraceCollection traces = KnownSpectra.CollectionWithLineInFirstTrace();
+            IOperation expression = CreateExpression("A*2+A", 1);
+            expression.Settings = new TraceMathSettings(traces, DisplayView.Spectrum);
+            expression.DoOperation(expression.Settings);
+
+            ISpectrum result = traces[1].data.GetSpectrum();
+            Assert.Equal(KnownSpectra.Length, result.Length);
+            for (int i = 0; i < KnownSpectra.Length; i++)
+            {
+                Assert.Equal(3.0 * (i + 1), result.Value[i], 4);
+            }
+        }
+
+        [Theory]
+        [InlineData("2*(3+")]
+        [InlineData("A+*B")]
+        [InlineData("nosuchfunction(A)")]
+        public void SyntaxErrorIsReported(string expression)
+        {
+            Assert.Throws<MathParseException>(() => new TraceMathParser().Parse(expression, DisplayView.Spectrum));
+        }
+    }
+
+    [Collection("RalleLin")]
+    public class PluginLoaderTests
+    {
+        private const string PluginSource = @"
+public class SamplePluginInfo : RalleLin.Plugins.IPluginInfo
+{
+    public string GetPluginName() { return ""Sample""; }
+    public RalleLin.Plugins.CoreVersion GetOSACoreCompatibilityVersion() { return new RalleLin.Plugins.CoreVersion(); }
+    public string GetPluginVersion() { return ""1.0""; }
+    public string GetPluginUpdateURL() { return string.Empty; }
+}";
+
+        /// <summary>
+        /// Compiles a small assembly that holds one plug-in.
+        /// </summary>
+        private static void CompilePlugin(string path)
+        {
+            var parameters = new System.CodeDom.Compiler.CompilerParameters(new[] { typeof(IPluginInfo).Assembly.Location }, path);
+            var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, PluginSource);
+            Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Output.Cast<string>()));
+        }
+
+        [Fact]
+        public void FindsPluginsOnlyInPluginDllsOfThePluginsFolder()
+        {
+            string folder = PluginLoader.GetPluginsDirectory();
+            bool existed = Directory.Exists(folder);
+            Directory.CreateDirectory(folder);
+            string plugin = Path.Combine(folder, "Plugin_SampleForTests.dll");
+            string broken = Path.Combine(folder, "Plugin_BrokenForTests.dll");
+            string other = Path.Combine(folder, "OtherForTests.dll");
+            try
+            {
+                CompilePlugin(plugin);
+                File.Copy(plugin, other, true);
+                File.WriteAllText(broken, "not an assembly");
+
+                var result = PluginLoader.Instance.LoadPlugins<IPluginInfo>();
+
+                IPluginInfo found = Assert.Single(result.Data);
+                Assert.Equal("Sample", found.GetPluginName());
+                Assert.Equal(new[] { broken }, result.FilesWithLoadErrors);
+                Assert.Empty(result.FilesMissingImplementation);
+            }
+            finally
+            {
+                File.Delete(plugin);
+                File.Delete(broken);
+                File.Delete(other);
+                if (!existed)
+                {
+                    Directory.Delete(folder);
+                }
+            }
+        }
+    }
+
+    [Collection("RalleLin")]
+    public class UnitConversionTests
+    {
+        [Fact]
+        public void XAxisOfATraceIsConvertedFromWavenumbersToNanometers()
+        {
+            TraceCollection traces = KnownSpectra.CollectionWithLineInFirstTrace();
+            ITraceData data = traces[0].data;
+
+            data.ConvertXAxisDataTo(new NanometersVacuum());
+
+            ISpectrum displayed = data.GetDisplayedSpectrum();
+            Assert.Equal(Unit.nmVac, displayed.xAxisUnit.ToInt());
+            Assert.Equal(1.0e7 / 7000, displayed.XMin, 3);
+            Assert.Equal(1.0e7 / 6000, displayed.XMax, 3);
+            // 1e7 / 6500 nm is where the value 6 of the line lies.
+            Assert.Equal(6.0, displayed.GetValueAtX(1.0e7 / 6500), 3);
+            // The stored data keep their own unit.
+            Assert.Equal(Unit.wavenumbers, data.GetSpectrum().xAxisUnit.ToInt());
+        }
+    }
+
+    [Collection("RalleLin")]
+    public class StatisticsAnalysisTests
+    {
+        [Fact]
+        public void StatisticsOfALineWithinTheAnalysisRange()
+        {
+            TraceCollection traces = KnownSpectra.CollectionWithLineInFirstTrace();
+            var controller = new StatisticsAnalysisController(new StatisticsAnalysis());
+            // The main window hands every analysis the trace collections of all views.
+            controller.SetInputData(new AnalysisInputDataSet
+            {
+                settings = new SoftwareSettings(),
+                SpectrumTraces = traces,
+                InterferogramTraces = new TraceCollection(4),
+                RawInterferogramTraces = new TraceCollection(4),
+                OscilloscopeSamplingTraces = new TraceCollection(4),
+                RawSpectrumTraces = new TraceCollection(4),
+            });
+            // 6050 to 6550 cm-1 lies between the samples 0.5 and 5.5, so the samples 1 to 5 with
+            // the values 2 to 6 are analysed.
+            controller.Options.Parameters[FTSAnalysisOptions.XMin] = new PhysicalValue(6050, Unit.wavenumbers);
+            controller.Options.Parameters[FTSAnalysisOptions.XMax] = new PhysicalValue(6550, Unit.wavenumbers);
+
+            var result = (StatisticsData)controller.Update();
+
+            Assert.True(string.IsNullOrEmpty(result.ErrorMessage), result.ErrorMessage);
+            Assert.Equal(5u, result.numberOfValues);
+            Assert.Equal(4.0, result.mean, 6);
+            Assert.Equal(6.0, result.maxValue, 6);
+            Assert.Equal(2.5, result.variance, 6);
+        }
+    }
+
+    [Collection("RalleLin")]
+    public class SpectrumFileFormatTests
+    {
+        [Theory]
+        [InlineData("run.spf2", SpectrumFileFormat.ThorlabsSPF2)]
+        [InlineData("RUN.SPF2X", SpectrumFileFormat.ThorlabsSPF2X)]
+        [InlineData("run.csv", SpectrumFileFormat.CSV)]
+        [InlineData("run.csv.zip", SpectrumFileFormat.ZippedCSV)]
+        [InlineData("function.xml", SpectrumFileFormat.XML)]
+        [InlineData("picture.png", SpectrumFileFormat.Unknown)]
+        public void FileFormatIsChosenFromTheEnding(string fileName, SpectrumFileFormat expected)
+        {
+            Assert.Equal(expected, SpectrumFileFormatUtil.GetFileFormatFromFileName(fileName));
+        }
+
+        [Fact]
+        public void FileNameGetsTheEndingOfItsFormat()
+        {
+            Assert.Equal("run.csv", FileSystem.FormatFileName("run", SpectrumFileFormat.CSV));
+            Assert.True(SpectrumFileFormatUtil.CanContainMultipleSpectra("run.spf2x"));
+            Assert.False(SpectrumFileFormatUtil.IsReadableSpectrumFile("run.txt.zip"));
+        }
+    }
+}
