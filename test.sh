@@ -4,6 +4,8 @@
 set -u
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# The compact spectrometers' network discovery asks this machine only.
+export THORLABS_ETHERNET_DISCOVERY_ADDRESS=127.0.0.1
 results=tests/results
 rm -rf "$results"; mkdir -p "$results"
 

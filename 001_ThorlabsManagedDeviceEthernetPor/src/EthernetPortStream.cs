@@ -418,14 +418,11 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
 
                         if (netEthernetPort.Connected)
                         {
-                            // The receive loop is started before _ethernetPort is assigned, so the
-                            // loop's first SystemHandleIsOpen check may still see null and exit at
-                            // once; the assignment is kept last on purpose.
-                            StartReceive();
-
-                            //assignment to inner is last operation - after starter for stream
-
+                            // The handle is assigned before the receive loop starts, whose
+                            // SystemHandleIsOpen check would otherwise end it at once.
                             _ethernetPort = netEthernetPort;
+
+                            StartReceive();
 
                             _state = States.Online;
                             HandshakingTimestamp = DateTime.UtcNow;

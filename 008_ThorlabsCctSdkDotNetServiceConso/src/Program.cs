@@ -158,6 +158,9 @@ public class Program
 
             var loggingBuilder = builder.Logging;
             loggingBuilder.SetMinimumLevel(logConfig);
+            // The host binds "Logging:LogLevel:Default" as a filter rule, which outranks the minimum
+            // level; this rule, added later, lets the chosen level (e.g. --verbose) win.
+            loggingBuilder.AddFilter(null, logConfig);
             if (_withConsole)
             {
                 loggingBuilder.AddConsole();

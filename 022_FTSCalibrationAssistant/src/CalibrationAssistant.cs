@@ -37,7 +37,7 @@ namespace FTSCalibrationAssistant
                 // Only an UNKNOWN_USER_Exp user keeps the optical-density click handler. Every
                 // other level unhooks it, so it must run after InitializeComponent has attached
                 // that handler.
-                if (!(userLevel == UserExperienceLevel.UNKNOWN_USER_Exp))
+                if (!(userLevel == UserExperienceLevel.NotDefined))
                 {
                     this.UpdateControlsAppearance(GuiStates.serviceModeOff);
                 }

@@ -9,9 +9,6 @@ using RalleLin.Devices;
 
 
 ////////////////////////////////////////////////////////////////////////////////////
-public delegate void InstrumentCalibrationChangeHandle();
-
-////////////////////////////////////////////////////////////////////////////////////
 public partial class CalibrationAssistantController
 {
 	private List<ChannelCalibrationAndWorkset> m_datasource;
@@ -515,7 +512,7 @@ public partial class CalibrationAssistantController
 	{
 		get
 		{
-			return activeDevice.DeviceSerie == Series.MSOSA;
+			return activeDevice.DeviceSerie == Series.OSA300;
 		}
 	}
 
@@ -561,7 +558,7 @@ public partial class CalibrationAssistantController
 	{
 		get
 		{
-			if(activeDevice.DeviceSerie == Series.OSA)
+			if(activeDevice.DeviceSerie == Series.OSA200)
 			{
 				SyncWorkSetAndControls();
 				// For the OSA series the cap is ushort.MaxValue * ushort.MaxValue / powerOffset,
@@ -571,7 +568,7 @@ public partial class CalibrationAssistantController
 				return Math.Floor((double)ushort.MaxValue / (Single) ActiveWorkSet.powerOffset * ushort.MaxValue);
 			}
 
-			if(activeDevice.DeviceSerie == Series.MSOSA)
+			if(activeDevice.DeviceSerie == Series.OSA300)
 			{
 				// the max coefficient in MSOSA is UINT32_MAX, so max allowed coefficient is UINT32_MAX / 10000
 				return Math.Floor((Math.Pow(2,32) - 1) / 10000);

@@ -56,15 +56,15 @@ namespace FTSCalibrationAssistant
             }
 
             // this is to allow the 'zoomToX' function to work
-            if(!m_displaySettings[PlotAxis.LEFT].autoZoom)
+            if(!m_displaySettings[PlotAxis.Left].autoZoom)
             {
                 // A manual left range with min above max cannot be applied. Both ends are set to
                 // -1 and the rescale request stands. A valid manual range keeps the user's zoom by
                 // cancelling the rescale.
-                if(m_displaySettings[PlotAxis.LEFT].zoomRange.min > m_displaySettings[PlotAxis.LEFT].zoomRange.max)
+                if(m_displaySettings[PlotAxis.Left].zoomRange.min > m_displaySettings[PlotAxis.Left].zoomRange.max)
                 {
-                    m_displaySettings[PlotAxis.LEFT].zoomRange.min = (float)-1.0;
-                    m_displaySettings[PlotAxis.LEFT].zoomRange.max = (float)-1.0;
+                    m_displaySettings[PlotAxis.Left].zoomRange.min = (float)-1.0;
+                    m_displaySettings[PlotAxis.Left].zoomRange.max = (float)-1.0;
                 }
                 else
                     bRescaleY = false;
@@ -73,46 +73,46 @@ namespace FTSCalibrationAssistant
             {
                 // Under auto zoom, the left axis rescales only when the graph allows zooming on
                 // it.
-                bRescaleY &= m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.Left);
+                bRescaleY &= m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.Primary);
             }
-            if(!m_displaySettings[PlotAxis.RIGHT].autoZoom)
+            if(!m_displaySettings[PlotAxis.Right].autoZoom)
             {
                 // Same rule as the left axis, applied to the right axis.
-                if(m_displaySettings[PlotAxis.RIGHT].zoomRange.min > m_displaySettings[PlotAxis.RIGHT].zoomRange.max)
+                if(m_displaySettings[PlotAxis.Right].zoomRange.min > m_displaySettings[PlotAxis.Right].zoomRange.max)
                 {
-                    m_displaySettings[PlotAxis.RIGHT].zoomRange.min = (float)-1.0;
-                    m_displaySettings[PlotAxis.RIGHT].zoomRange.max = (float)-1.0;
+                    m_displaySettings[PlotAxis.Right].zoomRange.min = (float)-1.0;
+                    m_displaySettings[PlotAxis.Right].zoomRange.max = (float)-1.0;
                 }
                 else
                     bRescaleY2 = false;
             }
             else
             {
-                bRescaleY2 &= m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.Right);
+                bRescaleY2 &= m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.Secondary);
             }
             // Stored ranges are pushed to the graph only when the bottom range is not empty. A NaN
             // end also passes this test, because every comparison with NaN is false.
-            if(!(m_displaySettings[PlotAxis.BOTTOM].zoomRange.min >= m_displaySettings[PlotAxis.BOTTOM].zoomRange.max))
+            if(!(m_displaySettings[PlotAxis.Bottom].zoomRange.min >= m_displaySettings[PlotAxis.Bottom].zoomRange.max))
             {
                 // An empty or infinite right range cannot be applied, so the right axis is
                 // rescaled from the data instead.
-                if(m_displaySettings[PlotAxis.RIGHT].zoomRange.min >= m_displaySettings[PlotAxis.RIGHT].zoomRange.max)
+                if(m_displaySettings[PlotAxis.Right].zoomRange.min >= m_displaySettings[PlotAxis.Right].zoomRange.max)
                     bRescaleY2 = true;
-                else if(double.IsInfinity(m_displaySettings[PlotAxis.RIGHT].zoomRange.min) || double.IsInfinity(m_displaySettings[PlotAxis.RIGHT].zoomRange.max))
+                else if(double.IsInfinity(m_displaySettings[PlotAxis.Right].zoomRange.min) || double.IsInfinity(m_displaySettings[PlotAxis.Right].zoomRange.max))
                     bRescaleY2 = true;
                 // Axes that are not being rescaled are pinned to their stored zoom range.
                 if (!bRescaleX)
                     m_graph.SetBottomAxis(
-                        m_displaySettings[PlotAxis.BOTTOM].zoomRange.min,
-                        m_displaySettings[PlotAxis.BOTTOM].zoomRange.max,
+                        m_displaySettings[PlotAxis.Bottom].zoomRange.min,
+                        m_displaySettings[PlotAxis.Bottom].zoomRange.max,
                         false);
                 if (!bRescaleY)
-                    m_graph.SetLeftAxis(m_displaySettings[PlotAxis.LEFT].zoomRange.min,
-                        m_displaySettings[PlotAxis.LEFT].zoomRange.max,
+                    m_graph.SetLeftAxis(m_displaySettings[PlotAxis.Left].zoomRange.min,
+                        m_displaySettings[PlotAxis.Left].zoomRange.max,
                         false);
                 if (!bRescaleY2)
-                    m_graph.SetRightAxis(m_displaySettings[PlotAxis.RIGHT].zoomRange.min,
-                        m_displaySettings[PlotAxis.RIGHT].zoomRange.max,
+                    m_graph.SetRightAxis(m_displaySettings[PlotAxis.Right].zoomRange.min,
+                        m_displaySettings[PlotAxis.Right].zoomRange.max,
                         false);
             }
             UpdateXAxisUnit();
@@ -121,24 +121,24 @@ namespace FTSCalibrationAssistant
 
             // update the display range and full range of the horizontal axis
             // The user will be in control of zoomto within this range
-            m_displaySettings[PlotAxis.BOTTOM].zoomRange.min = m_graph.MinX();
+            m_displaySettings[PlotAxis.Bottom].zoomRange.min = m_graph.MinX();
             // The stored ranges are read back from the graph after drawing, so the next call
             // starts from what is actually shown.
-            m_displaySettings[PlotAxis.BOTTOM].zoomRange.max = m_graph.MaxX();
-            m_displaySettings[PlotAxis.BOTTOM].fullRange.min = m_graph.FullPlotMinX;
-            m_displaySettings[PlotAxis.BOTTOM].fullRange.max = m_graph.FullPlotMaxX;
+            m_displaySettings[PlotAxis.Bottom].zoomRange.max = m_graph.MaxX();
+            m_displaySettings[PlotAxis.Bottom].fullRange.min = m_graph.FullPlotMinX;
+            m_displaySettings[PlotAxis.Bottom].fullRange.max = m_graph.FullPlotMaxX;
 
             // update the display range of the left and right vertical axis
-            m_displaySettings[PlotAxis.LEFT].zoomRange.min = m_graph.MinY((uint)VerticalAxis.Left);
-            m_displaySettings[PlotAxis.LEFT].zoomRange.max = m_graph.MaxY((uint)VerticalAxis.Left);
-            m_displaySettings[PlotAxis.RIGHT].zoomRange.min = m_graph.MinY((uint)VerticalAxis.Right);
-            m_displaySettings[PlotAxis.RIGHT].zoomRange.max = m_graph.MaxY((uint)VerticalAxis.Right);
+            m_displaySettings[PlotAxis.Left].zoomRange.min = m_graph.MinY((uint)VerticalAxis.Primary);
+            m_displaySettings[PlotAxis.Left].zoomRange.max = m_graph.MaxY((uint)VerticalAxis.Primary);
+            m_displaySettings[PlotAxis.Right].zoomRange.min = m_graph.MinY((uint)VerticalAxis.Secondary);
+            m_displaySettings[PlotAxis.Right].zoomRange.max = m_graph.MaxY((uint)VerticalAxis.Secondary);
 
             // update the full range for left and right vertical axis
-            m_displaySettings[PlotAxis.LEFT].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Left);
-            m_displaySettings[PlotAxis.LEFT].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Left);
-            m_displaySettings[PlotAxis.RIGHT].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Right);
-            m_displaySettings[PlotAxis.RIGHT].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Right);
+            m_displaySettings[PlotAxis.Left].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Primary);
+            m_displaySettings[PlotAxis.Left].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Primary);
+            m_displaySettings[PlotAxis.Right].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Secondary);
+            m_displaySettings[PlotAxis.Right].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Secondary);
 
             // Sliders and the Y axis are refreshed only after every stored range has been updated,
             // because they read those ranges.

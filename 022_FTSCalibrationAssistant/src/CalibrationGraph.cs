@@ -431,14 +431,14 @@ namespace FTSCalibrationAssistant
     			// bounded only on their open side.
     			if(idx > 0 ) 
     			{
-                    curPoint = m_workSet.op_Subscript(idx - 1);
+                    curPoint = m_workSet[idx - 1];
                     // ensure wavelength
                     dpX = Math.Max(dpX, curPoint.X);
     			}
     			
                 if(idx < m_workSet.PointNum - 1 ) 
     			{
-                    nextPoint = m_workSet.op_Subscript(idx + 1);
+                    nextPoint = m_workSet[idx + 1];
                     // ensure wavelength
                     dpX = Math.Min(dpX, nextPoint.X);
     			}

@@ -14,6 +14,11 @@ namespace FTSCalibrationAssistant
         private RalleLin.OSA activeDevice;
         protected Calibration newChannelCalib;
 
+        public OSA300PowerCalibrationService(RalleLin.OSA instrument)
+        {
+            activeDevice = instrument;
+        }
+
         /// <summary>
         /// Writes one block per detector. Each block is a
         /// "Detector=&lt;id&gt;\tAttenuator=&lt;bool&gt;" header followed by one

@@ -6,7 +6,7 @@ namespace FTSCalibrationAssistant
     /// Thin wrapper around Module1 calls for one spectrometer index. Every read converts the
     /// driver's failure sentinel into an exception.
     /// </summary>
-    public class OSACommunicator
+    public partial class OSACommunicator
     {
         //Index of the actual spectrometer
         private UInt16 m_specIndex;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using RalleLin;
 using RalleLin.Analysis;
-using RalleLin.Cameras;
 using RalleLin.Data;
 
 namespace OSACalibrationTool
@@ -43,7 +42,7 @@ namespace OSACalibrationTool
         {
             _analysisData = new AnalysisInputDataSet();
 
-            _analysisData.settings = new RalleLin.SoftwareSettings() { UserExperienceLevel = Settings.UserExperienceLevel.Advanced };
+            _analysisData.settings = new RalleLin.SoftwareSettings() { UserExperienceLevel = RalleLin.Settings.UserExperienceLevel.Advanced };
             _analysisData.InterferogramTraces = new RalleLin.Data.TraceCollection(1);
             _analysisData.SpectrumTraces = new RalleLin.Data.TraceCollection(1);
             _analysisData.RawInterferogramTraces = new RalleLin.Data.TraceCollection(1);

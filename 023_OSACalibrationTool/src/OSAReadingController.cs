@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using SelteTia;
 using RalleLin.Devices;
 using System.Windows;
-using RalleLin.GUI.Controls;
 using RalleLin.Analysis;
 
 namespace OSACalibrationTool
@@ -127,7 +126,7 @@ namespace OSACalibrationTool
                     // rejected spectrum in a row.
                     _numberOfSpectraCollected--;  // do not count the last spectrum because we cannot find a peak
                     ErrorMessage notEnoughPoiunts = new ErrorMessage { channelIndex = args.ChannelIndex };
-                    notEnoughPoiunts.errorSeverity = SelteTia.AcquisitionErrorSeverityFlag.PROC_STORAGE_TEMPORARILY_UNAVAILABLE | SelteTia.AcquisitionErrorSeverityFlag.DRIVER_ACTION_TEMPORARILY_UNAVAILABLE;
+                    notEnoughPoiunts.errorSeverity = SelteTia.AcquisitionErrorSeverityFlag.ErrorStillRunning;
                     notEnoughPoiunts.errorString = "No Peak found in the last spectrum.";
                     _OSAReadoutStatus.ErrorMessages.Add(notEnoughPoiunts);
                 }

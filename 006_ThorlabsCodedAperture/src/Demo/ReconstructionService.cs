@@ -21,16 +21,13 @@ namespace Thorlabs.CodedAperture.Demo
             var count = 0;
             var size = (int)br.BaseStream.Length;
             
-            // The array is sized for two bytes per value, but only every other 16-bit word is
-            // read, so roughly the second half stays zero.
+            // One 16-bit value per two bytes of the file.
             s_pixelData = new ushort[size / 2];
             
             while (seek < size)
             {
                 s_pixelData[count] = br.ReadUInt16();
-                // Advances by 4 while ReadUInt16 consumes 2, so the read position and seek
-                // diverge. The loop ends once seek reaches the file size, after size/4 reads.
-                seek += 4;
+                seek += 2;
                 count++;
             }
         }

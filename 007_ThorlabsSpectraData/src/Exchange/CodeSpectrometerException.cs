@@ -35,6 +35,9 @@ namespace Thorlabs.SpectraData.Exchange
         /// <summary>Client software was given an argument it cannot use</summary>
         kInvalidArgument = ClientApp + 1,
 
+        /// <summary>The master USB interface of the instrument does not answer</summary>
+        NoCommunicationWithMasterUSBInterface = RemoteCall + 1,
+
         /// <summary>Unspecified error (same as Common)</summary>
         Default = Common,
 

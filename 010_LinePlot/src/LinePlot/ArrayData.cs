@@ -7,7 +7,7 @@ namespace LinePlot
     /// <summary>
     /// Main class to keep track of graph data to display.
     /// </summary>
-    internal class ArrayData : DisplayData, IDisposable
+    internal partial class ArrayData : DisplayData, IDisposable
     {
         /// <summary>
         /// Contains the data.

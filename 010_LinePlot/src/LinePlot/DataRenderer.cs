@@ -11,7 +11,7 @@ namespace LinePlot
     /// or, when several points fall on one pixel, as filled bars. The coordinate cache is shared by
     /// all channels, so calls are not reentrant.
     /// </summary>
-    internal class DataRenderer : ToScreenMapping
+    internal partial class DataRenderer : ToScreenMapping
     {
         ArrayData m_data;
 

@@ -738,7 +738,7 @@ namespace LinePlot
         }
     }
 
-    internal class CurveData : DisplayData
+    internal partial class CurveData : DisplayData
     {
         /// <summary>
         /// The curve slots are fixed; RegisterCurves indexes straight into them, so more than 8

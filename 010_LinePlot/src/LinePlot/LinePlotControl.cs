@@ -724,7 +724,7 @@ namespace LinePlot
         private void UpdatePlot_Shapes(Graphics destination, uint plotWidth, uint plotHeight)
         {
             VerifyIsUIThread();
-            if (!DisplayIsFixed() && GetSymbolLayer().Count<RalleLin.IShape>() != 0)
+            if (!DisplayIsFixed() && GetSymbolLayer().Count<IShape>() != 0)
             {
                 m_symbolRenderer.SetZoomRangeArray(m_properties.zoomRange);
                 System.Drawing.Color backgroundColor = BackgroundColor;

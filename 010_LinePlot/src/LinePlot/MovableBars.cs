@@ -20,6 +20,8 @@ namespace LinePlot
         [SpecialName]
         public abstract IBar op_Subscript(int idx);
 
+        public IBar this[int idx] => op_Subscript(idx);
+
         public virtual event OnBarPositionChanged BarPositionChange
         {
             // Adding and removing handlers are synchronized on the instance, so concurrent

@@ -29,6 +29,18 @@ namespace LinePlot
         private static double ScreenHeight = 1e9;
 
         /// <summary>
+        /// Starts as an empty band at x = 0; SetSizeAndLocation places it. A move of either edge
+        /// line rebuilds the band from both edges.
+        /// </summary>
+        public MovableHorizontalRegion()
+            : base(0.0, 0.0 - ScreenHeight, 0.0, ScreenHeight * 2.0)
+        {
+            m_edges = new MovableLine[2] { CreateEdgeLine(), CreateEdgeLine() };
+            m_edges[0].OnMove += OnEdgeMoved;
+            m_edges[1].OnMove += OnEdgeMoved;
+        }
+
+        /// <summary>
         /// Each edge is a zero-width line twice ScreenHeight tall that can only be dragged
         /// sideways.
         /// </summary>
@@ -184,11 +196,11 @@ namespace LinePlot
             // centre plus half the width for the upper one.
             if (object.ReferenceEquals(movableLine, sender))
             {
-                raise_OnMove(this, new MoveEventArgs(e.OldValue, centerX - width * 0.5, Edge.Left));
+                raise_OnMove(this, new MoveEventArgs(e.OldValue, centerX - width * 0.5, (int)Edge.Left));
             }
             else
             {
-                raise_OnMove(this, new MoveEventArgs(e.OldValue, width * 0.5 + centerX, Edge.Right));
+                raise_OnMove(this, new MoveEventArgs(e.OldValue, width * 0.5 + centerX, (int)Edge.Right));
             }
             GC.KeepAlive(this);
         }

@@ -24,6 +24,18 @@ namespace LinePlot
         private int m_boxHalfWidth;
 
         /// <summary>
+        /// The markers are drawn dashed; pens, brushes and fonts are sized on the first Draw.
+        /// </summary>
+        public MovableMarkerRenderer()
+        {
+            m_dashPattern = new float[] { 4f, 2f };
+            m_vBarDraw = new MovableMarkerRenderer.LineGraphicsObjects();
+            m_hBarDraw = new MovableMarkerRenderer.LineGraphicsObjects();
+            m_vBarDraw.font = new Font(FontFamily.GenericSansSerif, 8f, FontStyle.Bold);
+            m_hBarDraw.font = new Font(FontFamily.GenericSansSerif, 8f, FontStyle.Bold);
+        }
+
+        /// <summary>
         /// Both collections must be registered before Draw, which dereferences them without a null
         /// check.
         /// </summary>

@@ -133,7 +133,7 @@ namespace LinePlot
         }
     }
 
-    class SymbolRenderer : ToScreenMapping, IDisposable
+    partial class SymbolRenderer : ToScreenMapping, IDisposable
     {
 
         private float[] m_defaultLinePattern;

@@ -22,6 +22,16 @@ namespace RalleLin.Devices
         /// Fires when a device finishes instrument maintenance with external reference source 
         /// This event may be called by a thread
         /// </summary>
-        ExternalAlignment = 2
+        ExternalAlignment = 2,
+
+        /// <summary>
+        /// Fires when a device installation starts or ends while the device is being connected
+        /// </summary>
+        StartupConnecting = 3,
+
+        /// <summary>
+        /// Carries an information message of a device installation
+        /// </summary>
+        INFORMATION_MESSAGE = 4
     }
 }

@@ -10,6 +10,10 @@ namespace RalleLin.Plugins
         /// <summary>
         /// SR1 &amp; SR2 &amp; SP2 &amp; OSA1 &amp; OSA2 (SR1 OR SR2 OR SP2 OR OSA1 OR OSA2)
         /// </summary>
-        FirstRelease
+        FirstRelease,
+        /// <summary>
+        /// Core version 3.0.1
+        /// </summary>
+        v3_0_1
     }
 }

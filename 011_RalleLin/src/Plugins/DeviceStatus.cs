@@ -20,6 +20,12 @@ namespace RalleLin.Plugins
         ReferenceWarmingUp = 0x10008,
         ReferenceError = 0x10010,
 
+        // Connection states of plugin devices, one low bit each added to 0x100000.
+        Offline = 0x100001,
+        Initialised = 0x100002,
+        Opened = 0x100004,
+        Locked = 0x100008,
+
         DataError = 0x10000000
     }
 }

@@ -194,7 +194,7 @@ public static partial class UnmanagedCallersService
                 {
                     // Sets all three trigger settings in one call; false from the device maps to
                     // InvalidSpectrometerOperationErrorCode.
-                    bool response = await handle.Device.SetInputHwTriggerAsync(enabled, aveNoWait, slopeFallingEdge);
+                    bool response = await handle.Device.SetInputHwTriggerAsync(enabled, aveNoWait, slopeFallingEdge, CancellationToken.None);
                     result = response ? SuccessCode : InvalidSpectrometerOperationErrorCode;
                 }
                 else
@@ -218,17 +218,17 @@ public static partial class UnmanagedCallersService
         // so changing one setting keeps the rest.
         switch (param)
         {
-            case ControlParameter.ExposureMs_float: done = await sp.SetManualExposureAsync(targetFloat); break;
-            case ControlParameter.HwAve_int: done = await sp.SetHwAverageAsync(targetInt); break;
-            case ControlParameter.ShutterOpen_bool: done = await sp.SetShutterAsync(targetBool); break;
-            case ControlParameter.InputHardwareTrigger_bool: done = await sp.SetInputHwTriggerAsync(targetBool, sp.HwTriggerInAveNoWait, sp.HwTriggerInSlope); break;
+            case ControlParameter.ExposureMs_float: done = await sp.SetManualExposureAsync(targetFloat, cancellationToken); break;
+            case ControlParameter.HwAve_int: done = await sp.SetHwAverageAsync(targetInt, cancellationToken); break;
+            case ControlParameter.ShutterOpen_bool: done = await sp.SetShutterAsync(targetBool, cancellationToken); break;
+            case ControlParameter.InputHardwareTrigger_bool: done = await sp.SetInputHwTriggerAsync(targetBool, sp.HwTriggerInAveNoWait, sp.HwTriggerInSlope, cancellationToken); break;
             // Only a property set with no device round trip, so it always counts as done.
             case ControlParameter.UseAmplitudeCorrection_bool: sp.UseAmplitudeCorrection = targetBool; done = true; break;
-            case ControlParameter.HwTrigInAveNoWait_bool: done = await sp.SetInputHwTriggerAsync(sp.HwTriggerIn, targetBool, sp.HwTriggerInSlope); break;
-            case ControlParameter.Gain_float: done = await sp.SetManualGainAsync(targetFloat); break;
-            case ControlParameter.Offset_float: done = await sp.SetManualOffsetAsync(targetFloat); break;
-            case ControlParameter.HwTrigInSlope_bool: done = await sp.SetInputHwTriggerAsync(sp.HwTriggerIn, sp.HwTriggerInAveNoWait, targetBool); break;
-            case ControlParameter.HwTrigOutDelayMs_float: done = await sp.SetOutputHwTriggerDelayAsync(targetFloat); break;
+            case ControlParameter.HwTrigInAveNoWait_bool: done = await sp.SetInputHwTriggerAsync(sp.HwTriggerIn, targetBool, sp.HwTriggerInSlope, cancellationToken); break;
+            case ControlParameter.Gain_float: done = await sp.SetManualGainAsync(targetFloat, cancellationToken); break;
+            case ControlParameter.Offset_float: done = await sp.SetManualOffsetAsync(targetFloat, cancellationToken); break;
+            case ControlParameter.HwTrigInSlope_bool: done = await sp.SetInputHwTriggerAsync(sp.HwTriggerIn, sp.HwTriggerInAveNoWait, targetBool, cancellationToken); break;
+            case ControlParameter.HwTrigOutDelayMs_float: done = await sp.SetOutputHwTriggerDelayAsync(targetFloat, cancellationToken); break;
 
             default: result = InvalidSpectrometerOperationErrorCode; break;
         }
@@ -331,7 +331,7 @@ public static partial class UnmanagedCallersService
                 if (!s_handlerInitialized) await s_hostReady.Task;
                 if (s_handler.TryGetDeviceById(spectrometerHandle, out var handle) && handle != null)
                 {
-                    temp = await handle.Device.FetchTemperatureElectronicsAsync();
+                    temp = await handle.Device.FetchTemperatureElectronicsAsync(CancellationToken.None);
                 }
                 else
                     success = InvalidDeviceHandleErrorCode;
@@ -423,7 +423,7 @@ public static partial class UnmanagedCallersService
                 if (s_handler.TryGetDeviceById(spectrometerHandle, out var handle) && handle != null)
                 {
                     var sp = handle.Device;
-                    spectrum = await sp.AcquireSingleSpectrumAsync();      // implicit RawSpectrum saved                
+                    spectrum = await sp.AcquireSingleSpectrumAsync(CancellationToken.None);      // implicit RawSpectrum saved                
                     isSaturated = sp.IsSaturated;
                 }
                 else
@@ -462,7 +462,7 @@ public static partial class UnmanagedCallersService
                 if (s_handler.TryGetDeviceById(spectrometerHandle, out var handle) && handle != null)
                 {
                     var sp = handle.Device;
-                    spectrum = await sp.AcquireSingleSpectrumAsync();      // implicit RawSpectrum saved                    
+                    spectrum = await sp.AcquireSingleSpectrumAsync(CancellationToken.None);      // implicit RawSpectrum saved                    
                 }
                 else
                     success = InvalidDeviceHandleErrorCode;

@@ -23,7 +23,6 @@ namespace GraphAxes
             AxesProperties axesProperties = m_properties;
             // Superscript fonts are always 70% of the unit font size.
             float supFontSize = m_unitFontSize * 0.7f;
-            AxesProperties properties = m_properties;
 
             UnitFontSup = new Font(properties.FontFamily, supFontSize, axesProperties.FontStyle, GraphicsUnit.Pixel);
             m_screenshot = false;

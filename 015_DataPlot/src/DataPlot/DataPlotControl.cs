@@ -6,9 +6,7 @@ using RalleLin.Data;
 using LinePlot;
 using GraphAxes;
 using DataPlot.Data;
-using RalleLin.Utils.EventHandler;
 using DortaTo;
-using RalleLin.Utils;
 using RalleLin.Formatting;
 
 namespace DataPlot
@@ -221,7 +219,7 @@ namespace DataPlot
         {
             get
             {
-                uint value = m_graph.NumChannels;
+                uint value = ((LinePlotControl)m_graph).NumChannels;
                 GC.KeepAlive(this);
                 return value;
             }
@@ -233,7 +231,7 @@ namespace DataPlot
         {
             get
 			{
-                var value = m_graph.NumCurves;
+                var value = ((LinePlotControl)m_graph).NumCurves;
                 GC.KeepAlive(this);
                 return value;
             }
@@ -259,7 +257,7 @@ namespace DataPlot
                         if( m_traces[i].Show && !m_traces[i].Empty && m_traces.GetTrace(i).IsFunction )
                             curveChanIndex++;
                     }
-                    m_graph.ActiveCurve = curveChanIndex;
+                    ((LinePlotControl)m_graph).ActiveCurve = curveChanIndex;
                 }
                 else
                 {
@@ -269,7 +267,7 @@ namespace DataPlot
                         if( m_traces[i].Show && !m_traces[i].Empty && !m_traces.GetTrace(i).IsFunction )
                             dataChanIndex++;
                     }
-                    m_graph.ActiveChannel = dataChanIndex;
+                    ((LinePlotControl)m_graph).ActiveChannel = dataChanIndex;
                 }
                 GC.KeepAlive(this);
             }
@@ -306,8 +304,8 @@ namespace DataPlot
             if (!keepDisplayRange)
             {
                 /// Clear up YUnits for unit-specific Markers
-                set_YAxisUnit(PlotAxis.Primary, new NoUnit());
-                set_YAxisUnit(PlotAxis.Secondary, new NoUnit());
+                set_YAxisUnit(PlotAxis.Left, new NoUnit());
+                set_YAxisUnit(PlotAxis.Right, new NoUnit());
 
                 bottomAxis.display.SetAxisUnit(string.Empty);
                 secondaryXAxis.display.SetAxisUnit(string.Empty);
@@ -336,7 +334,7 @@ namespace DataPlot
             var measurementComment = m_traces[traceIndex].data.Comment;
 
             var legendShowOption = m_settings.Graph.LegendOption;
-            if (legendShowOption == LegendShowOption.ShowName)
+            if (legendShowOption == LegendShowOption.Name)
             {
                 // Only a real change notifies the collection and redraws the legend. This avoids a
                 // loop of legend updates.
@@ -347,7 +345,7 @@ namespace DataPlot
                     UpdateLegend();
                 }
             }
-            else if (legendShowOption == LegendShowOption.ShowComment)
+            else if (legendShowOption == LegendShowOption.Comment)
             {
                 if (!newText.Equals(measurementComment))
                 {
@@ -370,7 +368,7 @@ namespace DataPlot
 
         protected override bool NoDataDisplayed()
         {
-            return m_graph.NumChannels == 0 && m_graph.NumCurves == 0;
+            return ((LinePlotControl)m_graph).NumChannels == 0 && ((LinePlotControl)m_graph).NumCurves == 0;
         }
 
         #region UI Creation methods

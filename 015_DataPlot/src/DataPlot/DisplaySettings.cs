@@ -14,9 +14,9 @@ namespace DataPlot
         public DisplaySettings(DisplaySettings rhs)
         {
             AllocateTheArrays();
-            m_axisSettings[(int)RalleLin.PlotAxis.X] = rhs.m_axisSettings[(int)RalleLin.PlotAxis.X].Clone();
-            m_axisSettings[(int)RalleLin.PlotAxis.Y] = rhs.m_axisSettings[(int)RalleLin.PlotAxis.Y].Clone();
-            m_axisSettings[(int)RalleLin.PlotAxis.Z] = rhs.m_axisSettings[(int)RalleLin.PlotAxis.Z].Clone();
+            m_axisSettings[(int)RalleLin.PlotAxis.Bottom] = rhs.m_axisSettings[(int)RalleLin.PlotAxis.Bottom].Clone();
+            m_axisSettings[(int)RalleLin.PlotAxis.Left] = rhs.m_axisSettings[(int)RalleLin.PlotAxis.Left].Clone();
+            m_axisSettings[(int)RalleLin.PlotAxis.Right] = rhs.m_axisSettings[(int)RalleLin.PlotAxis.Right].Clone();
         }
 
         public DisplaySettings()
@@ -35,7 +35,7 @@ namespace DataPlot
             DisplayRange range;
 
             // Z-Axis
-            temp = this[RalleLin.PlotAxis.Z];
+            temp = this[RalleLin.PlotAxis.Right];
             range = temp.fullRange;
             range.min = 0.0;
             range.max = 10.0;
@@ -46,7 +46,7 @@ namespace DataPlot
             temp.tickMarks.number = 1;
 
             // X-Axis
-            temp = this[RalleLin.PlotAxis.X];
+            temp = this[RalleLin.PlotAxis.Bottom];
             range = temp.fullRange;
             range.min = 0.0;
             range.max = 10.0;
@@ -62,7 +62,7 @@ namespace DataPlot
             temp.tickMarks.number = 1;
 
             // Y-Axis
-            temp = this[RalleLin.PlotAxis.Y];
+            temp = this[RalleLin.PlotAxis.Left];
             range = temp.fullRange;
             range.min = 0.0;
             range.max = 10.0;
@@ -86,17 +86,17 @@ namespace DataPlot
         {
             get
             {
-                if (RalleLin.PlotAxis.X == axis)
+                if (RalleLin.PlotAxis.Bottom == axis)
                 {
-                    return m_axisSettings[(int)RalleLin.PlotAxis.X];
+                    return m_axisSettings[(int)RalleLin.PlotAxis.Bottom];
                 }
-                if (RalleLin.PlotAxis.Y == axis)
+                if (RalleLin.PlotAxis.Left == axis)
                 {
-                    return m_axisSettings[(int)RalleLin.PlotAxis.Y];
+                    return m_axisSettings[(int)RalleLin.PlotAxis.Left];
                 }
-                if (RalleLin.PlotAxis.Z == axis)
+                if (RalleLin.PlotAxis.Right == axis)
                 {
-                    return m_axisSettings[(int)RalleLin.PlotAxis.Z];
+                    return m_axisSettings[(int)RalleLin.PlotAxis.Right];
                 }
                 // Any value other than X, Y or Z ends here instead of indexing the array.
                 throw new System.ArgumentException("Invalid axis passed to DisplaySettings");
@@ -109,9 +109,9 @@ namespace DataPlot
         private void AllocateTheArrays()
         {
             m_axisSettings = new AxisSettings[3];
-            m_axisSettings[(int)RalleLin.PlotAxis.X] = new AxisSettings();
-            m_axisSettings[(int)RalleLin.PlotAxis.Y] = new AxisSettings();
-            m_axisSettings[(int)RalleLin.PlotAxis.Z] = new AxisSettings();
+            m_axisSettings[(int)RalleLin.PlotAxis.Bottom] = new AxisSettings();
+            m_axisSettings[(int)RalleLin.PlotAxis.Left] = new AxisSettings();
+            m_axisSettings[(int)RalleLin.PlotAxis.Right] = new AxisSettings();
         }
     }
 }

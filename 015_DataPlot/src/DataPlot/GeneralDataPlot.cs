@@ -400,7 +400,7 @@ namespace DataPlot
 			}
 			set
 			{
-				SetGridDensity(value, RalleLin.PlotAxis.XAxis);
+				SetGridDensity(value, RalleLin.PlotAxis.Bottom);
 			}
 		}
 
@@ -414,7 +414,7 @@ namespace DataPlot
 			}
 			set
 			{
-				SetGridDensity(value, RalleLin.PlotAxis.YAxisPrimary);
+				SetGridDensity(value, RalleLin.PlotAxis.Left);
 			}
 		}
 
@@ -426,7 +426,7 @@ namespace DataPlot
 			}
 			set
 			{
-				SetDisplayDivisionValue(value, RalleLin.PlotAxis.XAxis);
+				SetDisplayDivisionValue(value, RalleLin.PlotAxis.Bottom);
 			}
 		}
 
@@ -438,7 +438,7 @@ namespace DataPlot
 			}
 			set
 			{
-				SetDisplayDivisionValue(value, RalleLin.PlotAxis.YAxisPrimary);
+				SetDisplayDivisionValue(value, RalleLin.PlotAxis.Left);
 			}
 		}
 
@@ -448,13 +448,13 @@ namespace DataPlot
 		{
 			get
 			{
-				bool on = m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.on;
+				bool on = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on;
 				GC.KeepAlive(this);
 				return on;
 			}
 			set
 			{
-				m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.on = value;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on = value;
 				bottomAxis.display.Invalidate();
 				GC.KeepAlive(this);
 			}
@@ -466,15 +466,15 @@ namespace DataPlot
 		{
 			get
 			{
-				bool on = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.on;
+				bool on = m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on;
 				GC.KeepAlive(this);
 				return on;
 			}
 			// Both y-axes share one tick mark on/off setting.
 			set
 			{
-				m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.on = value;
-				m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.on = value;
+				m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on = value;
+				m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on = value;
 				leftAxis.display.Invalidate();
 				rightAxis.display.Invalidate();
 				GC.KeepAlive(this);
@@ -796,10 +796,10 @@ namespace DataPlot
 			{
 				double num = ((LineMarker)enabledMarkers[0]).Position;
 				double num2 = ((LineMarker)enabledMarkers[1]).Position;
-				m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.min = (float)Math.Min(num, num2);
-				m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.max = (float)Math.Max(num, num2);
-				double max = m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.max;
-				SetBottomAxis(m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.min, max, true);
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = (float)Math.Min(num, num2);
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = (float)Math.Max(num, num2);
+				double max = m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max;
+				SetBottomAxis(m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min, max, true);
 				GC.KeepAlive(this);
 				return true;
 			}
@@ -818,10 +818,10 @@ namespace DataPlot
 			{
 				double num = ((LevelMarker)enabledMarkers[0]).Value1;
 				double num2 = ((LevelMarker)enabledMarkers[1]).Value1;
-				m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min = (float)Math.Min(num, num2);
-				m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max = (float)Math.Max(num, num2);
-				double max = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max;
-				SetLeftAxis(m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min, max, true);
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = (float)Math.Min(num, num2);
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = (float)Math.Max(num, num2);
+				double max = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
+				SetLeftAxis(m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min, max, true);
 				GC.KeepAlive(this);
 				return true;
 			}
@@ -848,7 +848,7 @@ namespace DataPlot
 			{
 				// On OK, the level marker is moved on the primary y-axis, the change is raised,
 				// and then the display is redrawn.
-				m_levelMarker[barIdx].MoveTo(cursorDialog.MarkerPosition, RalleLin.PlotAxis.YAxisPrimary);
+				m_levelMarker[barIdx].MoveTo(cursorDialog.MarkerPosition, RalleLin.PlotAxis.Left);
 				raise_HorizontalBarChanged((uint)barIdx);
 				RedrawDisplay(false);
 			}
@@ -884,22 +884,22 @@ namespace DataPlot
 			m_graph.ClearGraph(keepDisplayRange);
 			if (!keepDisplayRange)
 			{
-				DisplayRange obj = m_displaySettings[RalleLin.PlotAxis.XAxis].fullRange;
+				DisplayRange obj = m_displaySettings[RalleLin.PlotAxis.Bottom].fullRange;
 				obj.min = 0.0;
 				obj.max = 10.0;
-				DisplayRange obj2 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange;
+				DisplayRange obj2 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange;
 				obj2.min = 0.0;
 				obj2.max = 10.0;
-				DisplayRange obj3 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange;
+				DisplayRange obj3 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange;
 				obj3.min = 0.0;
 				obj3.max = 10.0;
-				DisplayRange obj4 = m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange;
+				DisplayRange obj4 = m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange;
 				obj4.min = 0.0;
 				obj4.max = 10.0;
-				DisplayRange obj5 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange;
+				DisplayRange obj5 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange;
 				obj5.min = 0.0;
 				obj5.max = 10.0;
-				DisplayRange obj6 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange;
+				DisplayRange obj6 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange;
 				obj6.min = 0.0;
 				obj6.max = 10.0;
 			}
@@ -948,8 +948,8 @@ namespace DataPlot
 		public void SetLeftAxis(double lmin, double lmax, bool bUpdate)
 		{
 			m_graph.SetLeftAxis(lmin, lmax, bUpdate);
-			m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min = lmin;
-			m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max = lmax;
+			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = lmin;
+			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = lmax;
 			if (bUpdate)
 			{
 				UpdateYAxis();
@@ -962,8 +962,8 @@ namespace DataPlot
 		public void SetBottomAxis(double bmin, double bmax, bool bUpdate)
 		{
 			m_graph.SetBottomAxis(bmin, bmax, bUpdate);
-			m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.min = bmin;
-			m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.max = bmax;
+			m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = bmin;
+			m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = bmax;
 			if (bUpdate)
 			{
 				UpdateXSlider();
@@ -1150,8 +1150,8 @@ namespace DataPlot
 		{
 			return new RalleLin.PlotAxis[2]
 			{
-				RalleLin.PlotAxis.YAxisPrimary,
-				RalleLin.PlotAxis.YAxisSecondary
+				RalleLin.PlotAxis.Left,
+				RalleLin.PlotAxis.Right
 			};
 		}
 
@@ -1160,19 +1160,19 @@ namespace DataPlot
 		/// </summary>
 		public Axis DisplayedAxis(RalleLin.PlotAxis axis)
 		{
-			if (RalleLin.PlotAxis.YAxisPrimary == axis)
+			if (RalleLin.PlotAxis.Left == axis)
 			{
 				return leftAxis;
 			}
-			if (RalleLin.PlotAxis.YAxisSecondary == axis)
+			if (RalleLin.PlotAxis.Right == axis)
 			{
 				return rightAxis;
 			}
-			if (RalleLin.PlotAxis.XAxis == axis)
+			if (RalleLin.PlotAxis.Bottom == axis)
 			{
 				return bottomAxis;
 			}
-			if (RalleLin.PlotAxis.XAxisSecondary == axis)
+			if (RalleLin.PlotAxis.SecondaryXAxis == axis)
 			{
 				return secondaryXAxis;
 			}
@@ -1222,8 +1222,8 @@ namespace DataPlot
 			if (!(min < m_graph.FullPlotMinX) && !(max > m_graph.FullPlotMaxX))
 			{
 				m_graph.SetBottomAxis(min, max, true);
-				m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.min = min;
-				m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.max = max;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = min;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = max;
 				UpdateXSlider();
 			}
 			else
@@ -1265,7 +1265,7 @@ namespace DataPlot
 		{
 			double num;
 			double num2;
-			if (axis == RalleLin.PlotAxis.YAxisPrimary)
+			if (axis == RalleLin.PlotAxis.Left)
 			{
 				double bottom = area.Bottom;
 				num = area.Top;
@@ -1391,9 +1391,9 @@ namespace DataPlot
 		{
 			// Both y-axes always share one grid density, so a change to either one updates the
 			// left and right displays together.
-			if (RalleLin.PlotAxis.YAxisPrimary != axis && RalleLin.PlotAxis.YAxisSecondary != axis)
+			if (RalleLin.PlotAxis.Left != axis && RalleLin.PlotAxis.Right != axis)
 			{
-				if (RalleLin.PlotAxis.XAxis == axis)
+				if (RalleLin.PlotAxis.Bottom == axis)
 				{
 					m_gridDensityX = density;
 					bottomAxis.display.GridDivisions = (int)density;
@@ -1420,7 +1420,7 @@ namespace DataPlot
 
 		protected virtual void SetDisplayDivisionValue(bool value, RalleLin.PlotAxis axis)
 		{
-			if (RalleLin.PlotAxis.XAxis != axis)
+			if (RalleLin.PlotAxis.Bottom != axis)
 			{
 				leftAxis.display.DisplayDivisionString = value;
 				rightAxis.display.DisplayDivisionString = value;
@@ -1449,9 +1449,9 @@ namespace DataPlot
 			double fullPlotMinX = m_graph.FullPlotMinX;
 			double bottom = m_graph.MinX();
 			double top = m_graph.MaxX();
-			if (m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.on)
+			if (m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on)
 			{
-				int number = m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.number;
+				int number = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.number;
 				bottomAxis.display.UpdateGridPoints(bottom, top, number);
 			}
 			else
@@ -1464,7 +1464,7 @@ namespace DataPlot
 			{
 				RalleLin.Unit obj = secondaryXAxis.unit;
 				int axisUnitsToUse = bottomAxis.unit.ToInt();
-				int number2 = m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.number;
+				int number2 = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.number;
 				secondaryXAxis.display.UpdateGridPoints(bottom, top, number2, axisUnitsToUse, obj.ToInt());
 			}
 			// A zero-width full range makes this divisor zero, so the thumb positions come out
@@ -1488,10 +1488,10 @@ namespace DataPlot
 		/// </summary>
 		protected virtual void UpdateYAxis()
 		{
-			m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.VA_Left);
-			m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.VA_Left);
-			m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.VA_Right);
-			m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.VA_Right);
+			m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Primary);
+			m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Primary);
+			m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Secondary);
+			m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Secondary);
 			RalleLin.PlotAxis[] array = VerticalAxes();
 			int num5 = 0;
 			if (0 < array.Length)
@@ -1509,12 +1509,12 @@ namespace DataPlot
 			double num8;
 			// A zoom maximum above the full range pins the low thumb to the top, 0, instead of
 			// going negative.
-			if (m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max <= m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.max)
+			if (m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max <= m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max)
 			{
-				double num10 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.max - m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max;
+				double num10 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
 				double num11 = SliderResolution * num10;
-				double num12 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.max;
-				num8 = num11 / (num12 - m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.min);
+				double num12 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max;
+				num8 = num11 / (num12 - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min);
 			}
 			else
 			{
@@ -1523,13 +1523,13 @@ namespace DataPlot
 			double num13;
 			// A zoom minimum below the full range pins the high thumb to the bottom,
 			// SliderResolution.
-			if (m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min >= m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.min)
+			if (m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min >= m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min)
 			{
 				double num14 = SliderResolution;
-				double num15 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.min;
+				double num15 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min;
 				double num16 = SliderResolution * num15;
-				double max = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.max;
-				num13 = num14 - num16 / (max - m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.min);
+				double max = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max;
+				num13 = num14 - num16 / (max - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min);
 			}
 			else
 			{
@@ -1540,17 +1540,17 @@ namespace DataPlot
 			if (!(num8 > SliderResolution) && !(num13 > SliderResolution) && !(num8 < 0.0) && !(num13 < 0.0))
 			{
 				UpdateYAxisUnit();
-				if (m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.on)
+				if (m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on)
 				{
-					int number = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.number;
-					double max2 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max;
-					double min = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min;
+					int number = m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.number;
+					double max2 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
+					double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
 					leftAxis.display.UpdateGridPoints(min, max2, number);
 				}
 				else
 				{
-					double max2 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max;
-					double min = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min;
+					double max2 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
+					double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
 					leftAxis.display.UpdateGridPoints(min, max2);
 				}
 				// The last thumb values are held in static fields, so they are shared by every
@@ -1567,24 +1567,24 @@ namespace DataPlot
 				}
 				if (rightAxis.show)
 				{
-					if (m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max <= m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.max)
+					if (m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max <= m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max)
 					{
-						double num17 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.max - m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max;
+						double num17 = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
 						double num18 = SliderResolution * num17;
-						double max3 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.max;
-						num8 = num18 / (max3 - m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.min);
+						double max3 = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max;
+						num8 = num18 / (max3 - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min);
 					}
 					else
 					{
 						num8 = 0.0;
 					}
-					if (m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min >= m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.min)
+					if (m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min >= m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min)
 					{
 						double num19 = SliderResolution;
-						double num20 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.min;
+						double num20 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min;
 						double num21 = SliderResolution * num20;
-						double max4 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.max;
-						num13 = num19 - num21 / (max4 - m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.min);
+						double max4 = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max;
+						num13 = num19 - num21 / (max4 - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min);
 					}
 					else
 					{
@@ -1592,17 +1592,17 @@ namespace DataPlot
 					}
 					rightAxis.slider.SetThumb(num8, num13, false);
 					rightAxis.slider.SetPageSize((num13 - num8) * 0.25);
-					if (m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.on)
+					if (m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on)
 					{
-						int number2 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.number;
-						double max5 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max;
-						double min2 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min;
+						int number2 = m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.number;
+						double max5 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
+						double min2 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
 						rightAxis.display.UpdateGridPoints(min2, max5, number2);
 					}
 					else
 					{
-						double max5 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max;
-						double min3 = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min;
+						double max5 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
+						double min3 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
 						rightAxis.display.UpdateGridPoints(min3, max5);
 					}
 				}
@@ -1687,10 +1687,10 @@ namespace DataPlot
 
 		protected void lpGraph_VerticalChanged()
 		{
-			UpdateZoomRange(RalleLin.PlotAxis.YAxisPrimary, m_graph.MinY(0u), m_graph.MaxY(0u));
-			UpdateZoomRange(RalleLin.PlotAxis.YAxisSecondary, m_graph.MinY(1u), m_graph.MaxY(1u));
+			UpdateZoomRange(RalleLin.PlotAxis.Left, m_graph.MinY(0u), m_graph.MaxY(0u));
+			UpdateZoomRange(RalleLin.PlotAxis.Right, m_graph.MinY(1u), m_graph.MaxY(1u));
 			UpdateYAxis();
-			raise_VerticalChanged(RalleLin.PlotAxis.YAxisPrimary);
+			raise_VerticalChanged(RalleLin.PlotAxis.Left);
 		}
 
 		/// <summary>
@@ -1709,8 +1709,8 @@ namespace DataPlot
 		/// </summary>
 		protected void lpGraph_HBarChanged(int barNum, double xPos, double value1, double value2)
 		{
-			m_levelMarker[barNum].MoveTo(value1, RalleLin.PlotAxis.YAxisPrimary);
-			m_levelMarker[barNum].MoveTo(value2, RalleLin.PlotAxis.YAxisSecondary);
+			m_levelMarker[barNum].MoveTo(value1, RalleLin.PlotAxis.Left);
+			m_levelMarker[barNum].MoveTo(value2, RalleLin.PlotAxis.Right);
 			raise_HorizontalBarChanged((uint)barNum);
 		}
 
@@ -1746,20 +1746,20 @@ namespace DataPlot
 			{
 				return;
 			}
-			double fullPlotMaxY = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.VA_Left);
-			double fullPlotMinY = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.VA_Left);
+			double fullPlotMaxY = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Primary);
+			double fullPlotMinY = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Primary);
 			double thumbHigh = leftAxis.slider.ThumbHigh;
 			double num = fullPlotMaxY - fullPlotMinY;
 			double num2 = (1.0 - thumbHigh / (double)SliderResolution) * num + fullPlotMinY;
 			double thumbLow = leftAxis.slider.ThumbLow;
 			double num3 = fullPlotMaxY - thumbLow / (double)SliderResolution * num;
-			m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min = num2;
-			m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max = num3;
-			double max = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max;
-			double min = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min;
+			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = num2;
+			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = num3;
+			double max = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
+			double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
 			m_graph.SetLeftAxis(min, max, true);
 			UpdateYAxis();
-			raise_VerticalChanged(RalleLin.PlotAxis.YAxisPrimary);
+			raise_VerticalChanged(RalleLin.PlotAxis.Left);
 		}
 
 		/// <summary>
@@ -1772,30 +1772,30 @@ namespace DataPlot
 			{
 				return;
 			}
-			double fullPlotMaxY = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.VA_Right);
-			double fullPlotMinY = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.VA_Right);
+			double fullPlotMaxY = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Secondary);
+			double fullPlotMinY = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Secondary);
 			double thumbHigh = rightAxis.slider.ThumbHigh;
 			double thumbLow = rightAxis.slider.ThumbLow;
 			double num = fullPlotMaxY - fullPlotMinY;
 			double num2 = (1.0 - thumbHigh / (double)SliderResolution) * num + fullPlotMinY;
 			double num3 = fullPlotMaxY - thumbLow / (double)SliderResolution * num;
 			m_graph.SetRightAxis(num2, num3, true);
-			m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min = num2;
-			m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max = num3;
-			if (m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.on)
+			m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min = num2;
+			m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max = num3;
+			if (m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on)
 			{
-				int number = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.number;
-				double max = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max;
-				double min = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min;
+				int number = m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.number;
+				double max = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
+				double min = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
 				rightAxis.display.UpdateGridPoints(min, max, number);
 			}
 			else
 			{
-				double max = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max;
-				double min = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min;
+				double max = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
+				double min = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
 				rightAxis.display.UpdateGridPoints(min, max);
 			}
-			raise_VerticalChanged(RalleLin.PlotAxis.YAxisSecondary);
+			raise_VerticalChanged(RalleLin.PlotAxis.Right);
 		}
 
 		/// <summary>
@@ -1814,7 +1814,7 @@ namespace DataPlot
 			axisOptionDialog_Logic.SetUnit(display3.GetUnit(), display2.GetDifferenceUnit());
 			axisOptionDialog_Logic.AxisMax = m_graph.MaxX();
 			axisOptionDialog_Logic.AxisMin = m_graph.MinX();
-			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.on;
+			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on;
 			LinePlot.GeneralLinePlot graph = m_graph;
 			LinePlot.GeneralLinePlot graph2 = m_graph;
 			axisOptionDialog_Logic.SetAxisLimits(graph2.FullPlotMinX, graph.FullPlotMaxX);
@@ -1831,20 +1831,20 @@ namespace DataPlot
 				uint num = m_gridDensityX;
 				if (divisionNum != num)
 				{
-					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.XAxis);
+					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.Bottom);
 					raise_HorizontalGridDensityChanged();
 				}
 				m_graph.Zoomable_X = !axisOptionDialog_Logic.LockedAxis;
-				bool on = m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.on;
+				bool on = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on;
 				if (on != axisOptionDialog_Logic.ShowTickMarks)
 				{
-					m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.on = axisOptionDialog_Logic.ShowTickMarks;
+					m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on = axisOptionDialog_Logic.ShowTickMarks;
 					raise_HorizontalTickPropertyChanged();
 				}
 				// Turning tick marks on always resets their number to 1.
 				if (axisOptionDialog_Logic.ShowTickMarks)
 				{
-					m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.number = 1;
+					m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.number = 1;
 				}
 				SetBottomAxis(axisOptionDialog_Logic.AxisMin, axisOptionDialog_Logic.AxisMax, true);
 				bottomAxis.display.Invalidate();
@@ -1868,10 +1868,10 @@ namespace DataPlot
 			axisOptionDialog_Logic.SetUnit(display3.GetUnit(), display2.GetDifferenceUnit());
 			axisOptionDialog_Logic.AxisMax = m_graph.MaxY(0u);
 			axisOptionDialog_Logic.AxisMin = m_graph.MinY(0u);
-			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.on;
+			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on;
 			axisOptionDialog_Logic.SetAxisLimits(-1E+09, 1E+09);
 			axisOptionDialog_Logic.Text = "Set Primary y-Axis Properties";
-			axisOptionDialog_Logic.LockedAxis = !m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.VA_Left);
+			axisOptionDialog_Logic.LockedAxis = !m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.Primary);
 			if (DialogResult.OK == axisOptionDialog_Logic.ShowDialog(this))
 			{
 				if (axisOptionDialog_Logic.AxisMax <= axisOptionDialog_Logic.AxisMin)
@@ -1880,37 +1880,37 @@ namespace DataPlot
 					return;
 				}
 				m_graph.SetLeftAxis(axisOptionDialog_Logic.AxisMin, axisOptionDialog_Logic.AxisMax, true);
-				m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min = axisOptionDialog_Logic.AxisMin;
-				m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max = axisOptionDialog_Logic.AxisMax;
-				double min = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.min;
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = axisOptionDialog_Logic.AxisMin;
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = axisOptionDialog_Logic.AxisMax;
+				double min = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min;
 				LinePlot.GeneralLinePlot graph = m_graph;
 				double minValue = Math.Min(axisOptionDialog_Logic.AxisMin, min);
-				graph.set_FullPlotMinY(LinePlot.VerticalAxis.VA_Left, minValue);
-				double max = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].fullRange.max;
+				graph.set_FullPlotMinY(LinePlot.VerticalAxis.Primary, minValue);
+				double max = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max;
 				LinePlot.GeneralLinePlot graph2 = m_graph;
 				double maxValue = Math.Max(axisOptionDialog_Logic.AxisMax, max);
-				graph2.set_FullPlotMaxY(LinePlot.VerticalAxis.VA_Left, maxValue);
-				m_graph.set_Zoomable_Y(LinePlot.VerticalAxis.VA_Left, !axisOptionDialog_Logic.LockedAxis);
+				graph2.set_FullPlotMaxY(LinePlot.VerticalAxis.Primary, maxValue);
+				m_graph.set_Zoomable_Y(LinePlot.VerticalAxis.Primary, !axisOptionDialog_Logic.LockedAxis);
 				uint divisionNum = axisOptionDialog_Logic.DivisionNum;
 				uint num2 = m_gridDensityY;
 				if (divisionNum != num2)
 				{
-					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.YAxisPrimary);
+					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.Left);
 					raise_VerticalGridDensityChanged();
 				}
-				bool on = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.on;
+				bool on = m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on;
 				if (on != axisOptionDialog_Logic.ShowTickMarks)
 				{
-					m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.on = axisOptionDialog_Logic.ShowTickMarks;
+					m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on = axisOptionDialog_Logic.ShowTickMarks;
 					raise_VerticalTickPropertyChanged();
 				}
 				// Turning tick marks on always resets their number to 1.
 				if (axisOptionDialog_Logic.ShowTickMarks)
 				{
-					m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.number = 1;
+					m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.number = 1;
 				}
 				UpdateYAxis();
-				raise_VerticalChanged(RalleLin.PlotAxis.YAxisPrimary);
+				raise_VerticalChanged(RalleLin.PlotAxis.Left);
 				leftAxis.display.Invalidate();
 				GC.KeepAlive(this);
 			}
@@ -1931,10 +1931,10 @@ namespace DataPlot
 			axisOptionDialog_Logic.SetUnit(display3.GetUnit(), display2.GetDifferenceUnit());
 			axisOptionDialog_Logic.AxisMax = m_graph.MaxY(1u);
 			axisOptionDialog_Logic.AxisMin = m_graph.MinY(1u);
-			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.on;
+			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on;
 			axisOptionDialog_Logic.SetAxisLimits(-1E+09, 1E+09);
 			axisOptionDialog_Logic.Text = "Set Secondary y-Axis Properties";
-			axisOptionDialog_Logic.LockedAxis = !m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.VA_Right);
+			axisOptionDialog_Logic.LockedAxis = !m_graph.get_Zoomable_Y(LinePlot.VerticalAxis.Secondary);
 			if (DialogResult.OK == axisOptionDialog_Logic.ShowDialog(this))
 			{
 				if (axisOptionDialog_Logic.AxisMax <= axisOptionDialog_Logic.AxisMin)
@@ -1943,36 +1943,36 @@ namespace DataPlot
 					return;
 				}
 				m_graph.SetRightAxis(axisOptionDialog_Logic.AxisMin, axisOptionDialog_Logic.AxisMax, true);
-				m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.min = axisOptionDialog_Logic.AxisMin;
-				m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].zoomRange.max = axisOptionDialog_Logic.AxisMax;
-				double min = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.min;
+				m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min = axisOptionDialog_Logic.AxisMin;
+				m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max = axisOptionDialog_Logic.AxisMax;
+				double min = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min;
 				LinePlot.GeneralLinePlot graph = m_graph;
 				double minValue = Math.Min(axisOptionDialog_Logic.AxisMin, min);
-				graph.set_FullPlotMinY(LinePlot.VerticalAxis.VA_Right, minValue);
-				double max = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].fullRange.max;
+				graph.set_FullPlotMinY(LinePlot.VerticalAxis.Secondary, minValue);
+				double max = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max;
 				LinePlot.GeneralLinePlot graph2 = m_graph;
 				double maxValue = Math.Max(axisOptionDialog_Logic.AxisMax, max);
-				graph2.set_FullPlotMaxY(LinePlot.VerticalAxis.VA_Right, maxValue);
-				m_graph.set_Zoomable_Y(LinePlot.VerticalAxis.VA_Right, !axisOptionDialog_Logic.LockedAxis);
+				graph2.set_FullPlotMaxY(LinePlot.VerticalAxis.Secondary, maxValue);
+				m_graph.set_Zoomable_Y(LinePlot.VerticalAxis.Secondary, !axisOptionDialog_Logic.LockedAxis);
 				uint divisionNum = axisOptionDialog_Logic.DivisionNum;
 				uint num2 = m_gridDensityY;
 				if (divisionNum != num2)
 				{
-					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.YAxisSecondary);
+					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.Right);
 					raise_VerticalGridDensityChanged();
 				}
-				bool on = m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.on;
+				bool on = m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on;
 				if (on != axisOptionDialog_Logic.ShowTickMarks)
 				{
-					m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.on = axisOptionDialog_Logic.ShowTickMarks;
+					m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on = axisOptionDialog_Logic.ShowTickMarks;
 					raise_VerticalTickPropertyChanged();
 				}
 				if (axisOptionDialog_Logic.ShowTickMarks)
 				{
-					m_displaySettings[RalleLin.PlotAxis.YAxisSecondary].tickMarks.number = 1;
+					m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.number = 1;
 				}
 				UpdateYAxis();
-				raise_VerticalChanged(RalleLin.PlotAxis.YAxisSecondary);
+				raise_VerticalChanged(RalleLin.PlotAxis.Right);
 				rightAxis.display.Invalidate();
 				GC.KeepAlive(this);
 			}
@@ -2012,10 +2012,10 @@ namespace DataPlot
 			}
 			if (flag)
 			{
-				if (axis == RalleLin.PlotAxis.YAxisPrimary)
+				if (axis == RalleLin.PlotAxis.Left)
 				{
-					double max2 = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.max;
-					double min = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].zoomRange.min;
+					double max2 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
+					double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
 					m_graph.SetLeftAxis(min, max2, true);
 				}
 				else
@@ -2053,13 +2053,13 @@ namespace DataPlot
 		protected bool DisplayCursorDialog(CursorDialog dlg, int barIdx)
 		{
 			dlg.MarkerIndex = (uint)barIdx;
-			RectangleF fullDisplayArea = get_FullDisplayArea(RalleLin.PlotAxis.YAxisSecondary);
-			RectangleF fullDisplayArea2 = get_FullDisplayArea(RalleLin.PlotAxis.YAxisPrimary);
+			RectangleF fullDisplayArea = get_FullDisplayArea(RalleLin.PlotAxis.Right);
+			RectangleF fullDisplayArea2 = get_FullDisplayArea(RalleLin.PlotAxis.Left);
 			dlg.SetFullDisplayArea(fullDisplayArea2, fullDisplayArea);
-			RectangleF zoomArea = get_ZoomArea(RalleLin.PlotAxis.YAxisSecondary);
-			RectangleF zoomArea2 = get_ZoomArea(RalleLin.PlotAxis.YAxisPrimary);
+			RectangleF zoomArea = get_ZoomArea(RalleLin.PlotAxis.Right);
+			RectangleF zoomArea2 = get_ZoomArea(RalleLin.PlotAxis.Left);
 			dlg.SetZoomDisplayArea(zoomArea2, zoomArea);
-			dlg.SetUnits(XAxisUnit, get_YAxisUnit(RalleLin.PlotAxis.YAxisPrimary), get_YAxisUnit(RalleLin.PlotAxis.YAxisSecondary));
+			dlg.SetUnits(XAxisUnit, get_YAxisUnit(RalleLin.PlotAxis.Left), get_YAxisUnit(RalleLin.PlotAxis.Right));
 			dlg.SetShowSecondaryY(ShowSecondaryY);
 			dlg.ShowDialog();
 			GC.KeepAlive(this);
@@ -2072,8 +2072,8 @@ namespace DataPlot
 		/// </summary>
 		protected void UpdateControl_OnGraphXChanged(bool notifyParent)
 		{
-			double num = (m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.min = m_graph.MinX());
-			num = (m_displaySettings[RalleLin.PlotAxis.XAxis].zoomRange.max = m_graph.MaxX());
+			double num = (m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = m_graph.MinX());
+			num = (m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = m_graph.MaxX());
 			UpdateXSlider();
 			if (notifyParent)
 			{
@@ -2144,8 +2144,8 @@ namespace DataPlot
 		/// </summary>
 		protected bool LoadSettingsOfView(ushort idxOfNewView)
 		{
-			bool on = m_displaySettings[RalleLin.PlotAxis.XAxis].tickMarks.on;
-			bool onY = m_displaySettings[RalleLin.PlotAxis.YAxisPrimary].tickMarks.on;
+			bool on = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on;
+			bool onY = m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on;
 			ViewSettings[] viewSettings = m_viewSettings;
 			DisplaySettings displaySettings = viewSettings[idxOfNewView].m_displaySettings;
 			// A view that was never saved starts from default display settings with cleared marker

@@ -76,7 +76,7 @@ namespace DataPlot
         /// <summary>The type of this Marker</summary>
         public override RalleLin.MovableMarker Type
         {
-            get { return RalleLin.MovableMarker.LevelType; }
+            get { return RalleLin.MovableMarker.Level; }
         }
 
         /// <summary>
@@ -109,9 +109,9 @@ namespace DataPlot
         {
             switch (axis)
             {
-                case PlotAxis.Primary:
+                case PlotAxis.Left:
                     return Value1;
-                case PlotAxis.Secondary:
+                case PlotAxis.Right:
                     return Value2;
                 default:
                     string secondPart = "\' passed to LevelMarker. ";
@@ -249,7 +249,7 @@ namespace DataPlot
             // Secondary writes the primary value.
             m_marker.Enable();
             double val;
-            if (axis == PlotAxis.Secondary)
+            if (axis == PlotAxis.Right)
             {
                 val = m_marker.SecondaryValue;
             }
@@ -261,7 +261,7 @@ namespace DataPlot
             // A NaN or infinite input is ignored, leaving the bar enabled with its previous value.
             if (value != val && !IsNotComparable(value))
             {
-                if (PlotAxis.Secondary == axis)
+                if (PlotAxis.Right == axis)
                 {
                     m_marker.SecondaryValue = value;
                 }

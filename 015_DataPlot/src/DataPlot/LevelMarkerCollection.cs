@@ -91,6 +91,8 @@ namespace DataPlot
             throw new IndexOutOfRangeException(string.Format("Tried to retrieve LevelMarker index {0:D} out of {1:D}, index out of bounds!", idx, len));
         }
 
+        public LevelMarker this[int idx] => op_Subscript(idx);
+
         public override RalleLin.IMarker GetMarker(int idx)
         {
             return op_Subscript(idx);

@@ -122,7 +122,7 @@ namespace DataPlot
         /// <summary>The type of this Marker</summary>
         public override RalleLin.MovableMarker Type
         {
-            get { return RalleLin.MovableMarker.ValueType; }
+            get { return RalleLin.MovableMarker.Line; }
         }
 
         /// <summary>
@@ -165,9 +165,9 @@ namespace DataPlot
             // bar's position, and only the copy constructor ever sets it.
             switch (axis)
             {
-                case PlotAxis.Primary:
+                case PlotAxis.Left:
                     return Value;
-                case PlotAxis.Secondary:
+                case PlotAxis.Right:
                     return Value;
                 default:
                     string secondPart = "\' passed to LevelMarker. ";

@@ -234,6 +234,8 @@ namespace DataPlot
             }
         }
 
+        public LineMarker this[int idx] => op_Subscript(idx);
+
         #region Marker and methods, which operate on LineMarker collections
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace OSACalibrationTool.WavelengthCalibration
             {
                 _OSAReadoutStatus.Status = "Failure";
                 List<ErrorMessage> errors = new List<ErrorMessage>();
-                ErrorMessage msg = new ErrorMessage() { errorSeverity = AcquisitionErrorSeverityFlag.ACQ_ERROR_SEVERITY_FLAG_HIGH, errorString = "Invalid laser line measurement, the input source is too broad.", channelIndex = 0 };
+                ErrorMessage msg = new ErrorMessage() { errorSeverity = AcquisitionErrorSeverityFlag.ErrorStopped, errorString = "Invalid laser line measurement, the input source is too broad.", channelIndex = 0 };
                 errors.Add(msg);
                 _OSAReadoutStatus.ErrorMessages = errors;
                 OnOSAReadingComplete(this, new EventArgs());

@@ -17,10 +17,15 @@ namespace Program.Tests.Stack
     /// found is driven through ICompactSpectrographDriver.
     /// </summary>
     [Collection(StackCollection.Name)]
-    public class CompactSpectrometerStackTests
+    public class CompactSpectrometerStackTests : IClassFixture<JetiBoardPeer>
     {
         private const string VirtualId = "CCT10-VIRTUAL";
         private const string BoardSpectrometerId = "CCT10-0042";
+
+        /// <summary>
+        /// The board on this machine that the discovery of every test meets.
+        /// </summary>
+        private readonly JetiBoardPeer _peer;
 
         static CompactSpectrometerStackTests()
         {
@@ -28,18 +33,33 @@ namespace Program.Tests.Stack
             Environment.SetEnvironmentVariable(DmEthernetPort.DiscoveryAddressVariable, "127.0.0.1");
         }
 
+        public CompactSpectrometerStackTests(JetiBoardPeer peer)
+        {
+            _peer = peer;
+            _peer.Reset();
+        }
+
+        /// <summary>
+        /// Runs discovery until the spectrometer is known and its driver is open.
+        /// </summary>
+        private static async Task<ICompactSpectrographDriver> DiscoverAsync(StartupHelperCompactSpectrometer helper, string deviceId)
+        {
+            using (var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
+            {
+                ICompactSpectrographDriver driver;
+                while ((driver = helper.GetCompactSpectrographById(deviceId)) == null || !driver.IsOpen)
+                {
+                    await helper.GetKnownDevicesAsync(cancel.Token);
+                    cancel.Token.ThrowIfCancellationRequested();
+                }
+                return driver;
+            }
+        }
+
         private static async Task<ICompactSpectrographDriver> DiscoverVirtualAsync(StartupHelperCompactSpectrometer helper)
         {
             helper.WithVirtual = true;
-            using (var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
-            {
-                var found = await helper.GetKnownDevicesAsync(cancel.Token);
-                Assert.Contains(VirtualId, found);
-            }
-            var driver = helper.GetCompactSpectrographById(VirtualId);
-            Assert.NotNull(driver);
-            Assert.True(driver.IsOpen);
-            return driver;
+            return await DiscoverAsync(helper, VirtualId);
         }
 
         [Fact]
@@ -111,25 +131,27 @@ namespace Program.Tests.Stack
         [Fact]
         public async Task EthernetTransportDiscoversAndTalksToABoardOnThisMachine()
         {
-            using (var peer = new JetiBoardPeer())
             using (var helper = new StartupHelperCompactSpectrometer())
             {
-                peer.Values["*CONTR:CONNTYPE"] = "2";
-                peer.Values["*PARA:SERN"] = "4711";
-                peer.Values["*VERS"] = "1.4.0";
-                peer.Values["*PARA:WRAN"] = "2048";
-                peer.Values["*CONTR:TIMESTAMP"] = "1000";
-                peer.Values["*PARA:SPNUM"] = "cct10";
-                peer.Values["*PARA:DEVNUM"] = "0042";
+                _peer.Values["*CONTR:CONNTYPE"] = "2";
+                _peer.Values["*PARA:SERN"] = "4711";
+                _peer.Values["*VERS"] = "1.4.0";
+                _peer.Values["*PARA:WRAN"] = "2048";
+                _peer.Values["*CONTR:TIMESTAMP"] = "1000";
+                _peer.Values["*PARA:SPNUM"] = "cct10";
+                _peer.Values["*PARA:DEVNUM"] = "0042";
 
                 using (var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
                 {
-                    await helper.GetKnownDevicesAsync(cancel.Token);
+                    while (!helper.DetectedSpectrometers.Contains(BoardSpectrometerId))
+                    {
+                        await helper.GetKnownDevicesAsync(cancel.Token);
+                        cancel.Token.ThrowIfCancellationRequested();
+                    }
                 }
 
-                Assert.Contains("UDP JETI", peer.Received);
-                Assert.Contains("*PARA:SERN?", peer.Received);
-                Assert.Contains(BoardSpectrometerId, helper.DetectedSpectrometers);
+                Assert.Contains("UDP JETI", _peer.Received);
+                Assert.Contains("*PARA:SERN?", _peer.Received);
             }
         }
 
@@ -138,7 +160,7 @@ namespace Program.Tests.Stack
         /// lets discovery find it through the Ethernet transport and waits until the driver that
         /// StartupHelperCompactSpectrometer built for it is open.
         /// </summary>
-        private static async Task<ICompactSpectrographDriver> ConnectBoardAsync(JetiBoardPeer peer, StartupHelperCompactSpectrometer helper)
+        private async Task<ICompactSpectrographDriver> ConnectBoardAsync(StartupHelperCompactSpectrometer helper)
         {
             foreach (var value in new[] {
                 "*CONTR:CONNTYPE=2", "*PARA:SERN=4711", "*VERS=1.4.0", "*PARA:WRAN=2048", "*CONTR:TIMESTAMP=1000",
@@ -148,43 +170,32 @@ namespace Program.Tests.Stack
                 "*PARA:ADCR=16", "*MEAS:TEMPE=25.5", "*PARA:FIT0=400", "*PARA:FIT1=0.25", "*PARA:FIT2=0", "*PARA:FIT3=0", "*PARA:FIT4=0" })
             {
                 var pair = value.Split('=');
-                peer.Values[pair[0]] = pair[1];
+                _peer.Values[pair[0]] = pair[1];
             }
             var amplitude = InstrumentCorrection.ConvertArrayToBinaryFiles(Enumerable.Repeat(2.0, 2048).ToArray(), null);
             for (int file = 0; file < amplitude.Length; file++)
             {
-                peer.Files[string.Format("ampcorrdata.{0:D2}", file)] = amplitude[file];
+                _peer.Files[string.Format("ampcorrdata.{0:D2}", file)] = amplitude[file];
             }
 
-            using (var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
-            {
-                await helper.GetKnownDevicesAsync(cancel.Token);
-                var driver = helper.GetCompactSpectrographById(BoardSpectrometerId);
-                Assert.NotNull(driver);
-                while (!driver.IsOpen)
-                {
-                    await Task.Delay(100, cancel.Token);
-                }
-                return driver;
-            }
+            return await DiscoverAsync(helper, BoardSpectrometerId);
         }
 
         [Fact]
         public async Task BoardSpectrometerAcquiresWithTheExposureGainAndAveragingSet()
         {
-            using (var peer = new JetiBoardPeer())
             using (var helper = new StartupHelperCompactSpectrometer())
             {
-                var driver = await ConnectBoardAsync(peer, helper);
-                peer.Measure = args => Enumerable.Range(0, 2048).Select(i => (ushort)(100 + i)).ToArray();
+                var driver = await ConnectBoardAsync(helper);
+                _peer.Measure = args => Enumerable.Range(0, 2048).Select(i => (ushort)(100 + i)).ToArray();
 
                 Assert.True(await driver.SetManualExposureAsync(20f, CancellationToken.None));
                 Assert.True(await driver.SetManualGainAsync(2f, CancellationToken.None));
                 Assert.True(await driver.SetHwAverageAsync(4, CancellationToken.None));
                 var spectrum = await driver.AcquireSingleSpectrumAsync(CancellationToken.None);
 
-                Assert.Contains("*MEAS:LIGHT 20 4 0", peer.Received);
-                Assert.Equal("2", peer.Values["*PARA:GAIN"]);
+                Assert.Contains("*MEAS:LIGHT 20 4 0", _peer.Received);
+                Assert.Equal("2", _peer.Values["*PARA:GAIN"]);
                 Assert.Equal(20f, spectrum.SensorExposureMs);
                 Assert.Equal(4, spectrum.HardwareAverage);
                 Assert.Equal(400.0, spectrum.Wavelength[0]);
@@ -194,13 +205,12 @@ namespace Program.Tests.Stack
         [Fact]
         public async Task BoardSpectrometerSubtractsDarkAndBackgroundSpectra()
         {
-            using (var peer = new JetiBoardPeer())
             using (var helper = new StartupHelperCompactSpectrometer())
             {
-                var driver = await ConnectBoardAsync(peer, helper);
+                var driver = await ConnectBoardAsync(helper);
                 ushort scene = 0;
                 // The sensor reads 100 counts in the dark, and the scene on top while the shutter is open.
-                peer.Measure = args => Enumerable.Repeat((ushort)(peer.Values["*CONTR:MOTOR"] == "1" ? 100 + scene : 100), 2048).ToArray();
+                _peer.Measure = args => Enumerable.Repeat((ushort)(_peer.Values["*CONTR:MOTOR"] == "1" ? 100 + scene : 100), 2048).ToArray();
 
                 Assert.True(await driver.SetShutterAsync(false, CancellationToken.None));
                 Assert.True(await driver.UpdateDarkSpectrumAsync(false, CancellationToken.None));
@@ -219,10 +229,9 @@ namespace Program.Tests.Stack
         [Fact]
         public async Task BoardSpectrometerReadsAndWritesWavelengthAndAmplitudeCorrection()
         {
-            using (var peer = new JetiBoardPeer())
             using (var helper = new StartupHelperCompactSpectrometer())
             {
-                var driver = await ConnectBoardAsync(peer, helper);
+                var driver = await ConnectBoardAsync(helper);
 
                 var factory = driver.GetDispersionAndAmplitudeCorrection(ParamSpace.Factory, ParamSpace.Factory);
                 Assert.Equal(400.0, factory.DispersionCorrection[0]);
@@ -242,8 +251,8 @@ namespace Program.Tests.Stack
                 Assert.True(await driver.WriteLocalDispersionCorrectionAsync(ParamSpace.Custom, CancellationToken.None));
                 Assert.True(await driver.WriteLocalAmplitudeCorrectionAsync(ParamSpace.Custom, CancellationToken.None));
 
-                Assert.Contains("dispersioncoef.user", peer.Files.Keys);
-                Assert.Contains("ampcorruser.08", peer.Files.Keys);
+                Assert.Contains("dispersioncoef.user", _peer.Files.Keys);
+                Assert.Contains("ampcorruser.08", _peer.Files.Keys);
                 var custom = driver.GetDispersionAndAmplitudeCorrection(ParamSpace.Custom, ParamSpace.Custom);
                 Assert.Equal(local.DispersionCorrection, custom.DispersionCorrection, new ToleranceComparer());
                 Assert.Equal(local.AmplitudeCorrection, custom.AmplitudeCorrection);

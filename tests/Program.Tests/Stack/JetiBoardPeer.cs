@@ -18,13 +18,13 @@ namespace Program.Tests.Stack
     /// written ('#', digit count, length, timestamp, data); a measurement answers a timestamped
     /// block of counts made by Measure from its arguments.
     /// </summary>
-    internal sealed class JetiBoardPeer : IDisposable
+    public sealed class JetiBoardPeer : IDisposable
     {
         private const byte Ack = 0x06;
         private const byte Bell = 0x07;
         private const byte Nak = 0x15;
 
-        private readonly UdpClient _discovery = new UdpClient(new IPEndPoint(IPAddress.Loopback, 2362));
+        private readonly UdpClient _discovery = new UdpClient();
         private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 2101);
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
         private readonly List<TcpClient> _clients = new List<TcpClient>();
@@ -34,8 +34,22 @@ namespace Program.Tests.Stack
         public ConcurrentDictionary<string, byte[]> Files { get; } = new ConcurrentDictionary<string, byte[]>();
         public Func<string[], ushort[]> Measure { get; set; } = args => new ushort[0];
 
+        /// <summary>
+        /// Forgets what was received, stored and measured.
+        /// </summary>
+        public void Reset()
+        {
+            while (Received.TryDequeue(out string _)) { }
+            Values.Clear();
+            Files.Clear();
+            Measure = args => new ushort[0];
+        }
+
         public JetiBoardPeer()
         {
+            _discovery.Client.Bind(new IPEndPoint(IPAddress.Loopback, 2362));
+            // The port may still wait out the connections of an earlier run.
+            _listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             _listener.Start();
             Task.Run(AnswerDiscoveryAsync);
             Task.Run(AcceptAsync);

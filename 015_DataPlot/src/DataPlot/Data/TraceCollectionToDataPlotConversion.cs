@@ -17,7 +17,7 @@ namespace DataPlot.Data {
 	/// modifiable traces for the plot. Owns an unmanaged buffer, which is released by Dispose or by
 	/// the finalizer.
 	/// </summary>
-	public class TraceCollectionToDataPlotConversion : IDisposable {
+	public partial class TraceCollectionToDataPlotConversion : IDisposable {
 		ITraceCollection m_spectrumTraces;
 		ITraceCollection m_interferogramTraces;
 		ITraceCollection m_rawInterferogramTraces;
@@ -237,7 +237,7 @@ namespace DataPlot.Data {
 					return trace.data.Comment;
 				case LegendShowOption.FileName:
 					return trace.data.FileName;
-				case LegendShowOption.Sensitivity:
+				case LegendShowOption.SensitivityMode:
 					return GetSensitivityString(trace);
 				case LegendShowOption.ResolutionMode:
 					return GetResolutionString(trace);
@@ -257,7 +257,7 @@ namespace DataPlot.Data {
 					return GetPlaceholderComment(trace);
 				case LegendShowOption.FileName:
 					return "Not Saved File";
-				case LegendShowOption.Sensitivity:
+				case LegendShowOption.SensitivityMode:
 					return "N/A";
 				case LegendShowOption.ResolutionMode:
 					return "N/A";
@@ -347,7 +347,7 @@ namespace DataPlot.Data {
 				// Novice users get a shortened text, with the prefix "Fixed" or "Write" followed
 				// by the part of the update option between "(" and the first ":". For example,
 				// "Avg(5: runs)" becomes "Write(5)".
-				if (this.userLevel == UserExperienceLevel.Novice) {
+				if (this.userLevel == UserExperienceLevel.Basic) {
 
 					string update = trace.data.LastRealTimeUpdateOption;
 
