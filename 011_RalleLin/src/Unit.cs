@@ -192,6 +192,14 @@ namespace RalleLin
         /// </summary>
         public const int transmittance = Int16.MaxValue + 32;
         /// <summary>
+        /// Integer base representation of current in ampere, which the level marker dialog shows with an SI prefix
+        /// </summary>
+        public const int Ampere = Int16.MaxValue + 33;
+        /// <summary>
+        /// Integer base representation of voltage in volt, which the level marker dialog shows with an SI prefix
+        /// </summary>
+        public const int Volt = Int16.MaxValue + 34;
+        /// <summary>
         /// Integer base representation of the built-in unit unknownY
         /// </summary>
         public const int unknownY = UInt16.MaxValue;

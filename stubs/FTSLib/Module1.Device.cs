@@ -16,7 +16,7 @@ internal static unsafe partial class Module1
 
     internal const int StitchedChannelIndex = 6;
 
-    internal const int FINISHED = 0x124, SpectrometerBusy = 0x48, AcquisitionAlreadyRunning = 0x109;
+    internal const int FINISHED = 0x124, SpectrometerBusy = 0x48, AcquisitionAlreadyRunning = 0x109, Cancel = 0x117;
 
     private const int OptionsBlockSize = 2896, InstrumentBlockSize = 20168;
 
@@ -327,10 +327,11 @@ internal static unsafe partial class Module1
     #region Simulation
 
     /// <summary>
-    /// The source spectrum on the wavenumber grid of the channel: Gaussian lines, Planck's law
-    /// (with optional water lines) or the replayed spectrum, plus a small noise floor.
+    /// The source spectrum on the wavenumber grid of the channel: Gaussian lines, no narrower
+    /// than the resolution [cm-1], Planck's law (with optional water lines) or the replayed
+    /// spectrum, plus a small noise floor.
     /// </summary>
-    private static double[] SourceSpectrum(SimulatedInstrument instrument, double[] sigma, Random random)
+    private static double[] SourceSpectrum(SimulatedInstrument instrument, double[] sigma, double resolution, Random random)
     {
         double[] y = new double[sigma.Length];
         lock (instrument)
@@ -341,7 +342,7 @@ internal static unsafe partial class Module1
                 double value = 0.0;
                 foreach (double[] peak in instrument.Peaks)
                 {
-                    double width = Math.Max(peak[1], 1.0e-6);
+                    double width = Math.Max(peak[1], nm * nm * resolution / 1.0e7);
                     double d = (nm - peak[0]) / (width / 2.3548200450309493);
                     value += peak[2] * Math.Exp(-0.5 * d * d);
                 }
@@ -411,7 +412,7 @@ internal static unsafe partial class Module1
         int points = (int)Math.Min(65536, Math.Max(64, Math.Ceiling((high - low) / resolution) + 1));
         double step = (high - low) / (points - 1);
         double[] sigma = Enumerable.Range(0, points).Select(i => low + i * step).ToArray();
-        double[] y = SourceSpectrum(instrument, sigma, random);
+        double[] y = SourceSpectrum(instrument, sigma, resolution, random);
         if (channel.SpectrumSmoothType > 0)
         {
             y = Smooth(y, channel.SpectrumSmoothType, channel.SpectrumSmooth1, channel.SpectrumSmooth2) ?? y;
@@ -460,8 +461,10 @@ internal static unsafe partial class Module1
 
     /// <summary>
     /// Runs count acquisitions (0: until stopped) of every channel on a worker thread and calls
-    /// the callback with raw interferogram, interferogram and spectrum updates per channel, the
-    /// stitched spectrum for a Redstone instrument, and FINISHED when done.
+    /// the callback with interferogram and spectrum updates per channel (raw interferogram first
+    /// for a Redstone instrument) and the stitched spectrum for a Redstone instrument; the last
+    /// spectrum update of each acquisition carries FINISHED. When the run ends, it reports
+    /// AcquisitionStopped with FINISHED, or with Cancel when it was stopped.
     /// </summary>
     internal static int StartAcquisition(ushort index, uint count, SelteTia.ContinuousProcessingCallback callback, bool oscilloscopeOnly)
     {
@@ -497,14 +500,17 @@ internal static unsafe partial class Module1
                             callback?.Invoke(index, c, (uint)SelteTia.AcquisitionUpdateFlag.OscilloscopeSampling, SUCCESS, 0);
                             continue;
                         }
-                        callback?.Invoke(index, c, (uint)SelteTia.AcquisitionUpdateFlag.RawInterferogram, SUCCESS, 0);
+                        if (1 == instrument.Series)
+                        {
+                            callback?.Invoke(index, c, (uint)SelteTia.AcquisitionUpdateFlag.RawInterferogram, SUCCESS, 0);
+                        }
                         callback?.Invoke(index, c, (uint)SelteTia.AcquisitionUpdateFlag.Interferogram, SUCCESS, 0);
-                        callback?.Invoke(index, c, (uint)SelteTia.AcquisitionUpdateFlag.Spectrum, SUCCESS, 0);
+                        callback?.Invoke(index, c, (uint)SelteTia.AcquisitionUpdateFlag.Spectrum, (uint)(1 != instrument.Series && c + 1 == instrument.ChannelCount ? FINISHED : SUCCESS), 0);
                     }
                     if (1 == instrument.Series && !oscilloscopeOnly && !instrument.StopRequested)
                     {
                         Stitch(instrument);
-                        callback?.Invoke(index, StitchedChannelIndex, (uint)SelteTia.AcquisitionUpdateFlag.Spectrum, SUCCESS, 0);
+                        callback?.Invoke(index, StitchedChannelIndex, (uint)SelteTia.AcquisitionUpdateFlag.Spectrum, FINISHED, 0);
                     }
                     Thread.Sleep(50);
                 }
@@ -512,7 +518,7 @@ internal static unsafe partial class Module1
             finally
             {
                 instrument.Acquiring = false;
-                callback?.Invoke(index, 0, (uint)SelteTia.AcquisitionUpdateFlag.AcquisitionStopped, FINISHED, 0);
+                callback?.Invoke(index, 0, (uint)SelteTia.AcquisitionUpdateFlag.AcquisitionStopped, (uint)(instrument.StopRequested ? Cancel : FINISHED), 0);
             }
         });
         worker.IsBackground = true;
@@ -907,12 +913,13 @@ internal static unsafe partial class Module1
 internal static partial class Module1
 {
     /// <summary>
-    /// Library settings (LibSettings).
+    /// Library settings (LibSettings). An instrument powers down after 60 unused minutes, one of
+    /// the sleep times that the system settings offer.
     /// </summary>
     internal static string SoftwareVersion = "3.39";
     internal static string OperatorName = string.Empty;
     internal static string OperatorLibrary = string.Empty;
-    internal static uint InstrumentSleepTimeMinutes;
+    internal static uint InstrumentSleepTimeMinutes = 60;
     internal static bool LogTraceLogMessages;
     internal static readonly System.Collections.Generic.List<string> TraceLog = new System.Collections.Generic.List<string>();
 }

@@ -130,7 +130,10 @@ namespace SelteTia
         PiezoCouldNotFindMaximum = PiezoFailedToFindMaximum,
         PiezoDataAcquisitionFailed = PiezoAcquisitionFailed,
         INTERFEROGRAM_CLIPPED = InterferogramSaturated,
-        ACQUISITION_TO_LOW_WARNING = InterferogramIntensityTooLow,
+        /// <summary>
+        /// The last data update of an acquisition, which the library reports as FINISHED.
+        /// </summary>
+        ACQUISITION_TO_LOW_WARNING = FINISHED,
         /// <summary>
         /// Progress of asynchronous file input and output: IO_IN_PROGRESS while it runs, then one
         /// of the completion (0), cancel or error codes.

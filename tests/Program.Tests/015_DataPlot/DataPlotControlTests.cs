@@ -1,50 +1,29 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Windows.Forms;
 using DataPlot;
 using RalleLin;
 using RalleLin.Data;
+using RalleLin.Threading;
 using Xunit;
 
 namespace Program.Tests.DataPlotTests
 {
     /// <summary>
-    /// The main plot as the program builds it: a DataPlotControl on a form over the settings and
-    /// the trace collection, with two spectra of 101 points over x = 1000..1100. Trace A rises
-    /// as y = x - 1000, trace B falls as y = 1100 - x.
+    /// The main plot as the program builds it: a DataPlotControl over the settings and a trace
+    /// collection, shown on a form from the thread the program names its UI thread. The two
+    /// traces are spectra of 101 points over x = 1000..1100: A rises as y = x - 1000, B falls as
+    /// y = 1100 - x.
     /// </summary>
-    public class DataPlotControlTests : IDisposable
+    public class DataPlotControlTests
     {
         private const int Points = 101;
         private static readonly Color ColorA = Color.FromArgb(255, 0, 0);
         private static readonly Color ColorB = Color.FromArgb(0, 0, 255);
-
-        private readonly Form m_form;
-        private readonly DataPlotControl m_plot;
-
-        public DataPlotControlTests()
-        {
-            var settings = new SoftwareSettings();
-            var traces = new TraceCollection(10);
-            traces.SetData(0, Spectrum(i => i));
-            traces.SetData(1, Spectrum(i => 100 - i));
-            traces[0].Color = ColorA;
-            traces[1].Color = ColorB;
-            traces[0].Show = true;
-            traces[1].Show = true;
-
-            m_form = new Form { ClientSize = new Size(800, 500) };
-            m_plot = new DataPlotControl(settings, traces) { Dock = DockStyle.Fill };
-            m_form.Controls.Add(m_plot);
-            m_form.Show();
-            m_plot.UpdateDisplay(true, true, true);
-        }
-
-        public void Dispose()
-        {
-            m_form.Dispose();
-        }
 
         private static TraceData_Spectrum Spectrum(Func<int, float> value)
         {
@@ -59,112 +38,222 @@ namespace Program.Tests.DataPlotTests
             return data;
         }
 
-        [Fact]
-        public void TwoTracesAreDrawnFromTheirData()
-        {
-            Assert.Equal(2u, m_plot.DisplayedArrayNum);
-            Assert.Equal(1000.0, m_plot.MinX(), 6);
-            Assert.Equal(1100.0, m_plot.MaxX(), 6);
+        /// <summary>
+        /// The one UI thread of the tests, named as the program names its UI thread. Like the
+        /// program, every plot is created and used on this thread.
+        /// </summary>
+        private static readonly BlockingCollection<Action> s_uiWork = StartUiThread();
 
-            using (var bitmap = new Bitmap(800, 500))
+        private static BlockingCollection<Action> StartUiThread()
+        {
+            var work = new BlockingCollection<Action>();
+            var thread = new Thread(() =>
             {
-                using (var graphics = Graphics.FromImage(bitmap))
+                foreach (Action action in work.GetConsumingEnumerable())
                 {
-                    m_plot.PrintDisplay(graphics, 800, 500, default(ScreenShotOptions));
+                    action();
                 }
-                // The plot strip starts at 7% of the width and is 93% wide, 95% high.
-                var left = LowestAndHighestRow(bitmap, 56 + 8);
-                var right = LowestAndHighestRow(bitmap, 56 + 744 - 8);
-                // A rises: low at the left end, high at the right end; B falls.
-                Assert.True(left[ColorA] > left[ColorB], "A should start below B");
-                Assert.True(right[ColorA] < right[ColorB], "A should end above B");
-            }
+            });
+            thread.Name = ThreadUtils.UserInterfaceThreadName;
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return work;
         }
 
         /// <summary>
-        /// Row of the first pixel of each trace colour in a column, counted from the top.
+        /// Runs the test on the UI thread with the plot on a shown form, after a first update of
+        /// the display.
         /// </summary>
-        private static Dictionary<Color, int> LowestAndHighestRow(Bitmap bitmap, int column)
+        private static void WithPlot(Action<DataPlotControl> test)
         {
-            var rows = new Dictionary<Color, int>();
-            for (int y = 0; y < bitmap.Height; y++)
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
             {
-                foreach (var color in new[] { ColorA, ColorB })
+                s_uiWork.Add(() =>
                 {
-                    if (!rows.ContainsKey(color) && bitmap.GetPixel(column, y).ToArgb() == color.ToArgb())
+                    try
                     {
-                        rows[color] = y;
+                        var traces = new TraceCollection(10);
+                        traces.SetData(0, Spectrum(i => i));
+                        traces.SetData(1, Spectrum(i => 100 - i));
+                        traces[0].Color = ColorA;
+                        traces[1].Color = ColorB;
+                        traces[0].Show = true;
+                        traces[1].Show = true;
+
+                        using (var form = new Form { ClientSize = new Size(800, 500) })
+                        {
+                            var plot = new DataPlotControl(new SoftwareSettings(), traces) { Dock = DockStyle.Fill };
+                            form.Controls.Add(plot);
+                            form.Show();
+                            plot.UpdateDisplay(true, true, true);
+                            test(plot);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (null != error)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
+            }
+        }
+
+        private static void PumpMessages()
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void TwoTracesAreDrawnFromTheirData()
+        {
+            WithPlot(plot =>
+            {
+                Assert.Equal(2u, plot.DisplayedArrayNum);
+                Assert.Equal(1000.0, plot.MinX(), 6);
+                Assert.Equal(1100.0, plot.MaxX(), 6);
+                Assert.Equal(0.0, plot.MinY(PlotAxis.Left), 6);
+                Assert.Equal(100.0, plot.MaxY(PlotAxis.Left), 6);
+
+                // The graph paints from its repaint timer, so messages are handled until the
+                // traces show on the screen, for five seconds at most.
+                List<int[]> columns = new List<int[]>();
+                for (int attempt = 0; attempt < 10 && columns.Count == 0; attempt++)
+                {
+                    PumpMessages();
+                    columns = ColumnsWithBothTraces(plot);
+                }
+                Assert.True(columns.Count > 600, "both traces should run across the plot");
+                // A rises: it starts below B at the left end and ends above it at the right.
+                Assert.True(columns[0][0] > columns[0][1], "A should start below B");
+                Assert.True(columns[columns.Count - 1][0] < columns[columns.Count - 1][1], "A should end above B");
+            });
+        }
+
+        /// <summary>
+        /// For each screen column of the control, from left to right, that shows both trace
+        /// colours: the top row of A and the top row of B.
+        /// </summary>
+        private static List<int[]> ColumnsWithBothTraces(Control control)
+        {
+            var columns = new List<int[]>();
+            using (var screen = new Bitmap(control.Width, control.Height))
+            {
+                using (var graphics = Graphics.FromImage(screen))
+                {
+                    graphics.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, control.Size);
+                }
+                for (int x = 0; x < screen.Width; x++)
+                {
+                    int rowA = -1;
+                    int rowB = -1;
+                    for (int y = 0; y < screen.Height; y++)
+                    {
+                        int argb = screen.GetPixel(x, y).ToArgb();
+                        if (rowA < 0 && argb == ColorA.ToArgb())
+                        {
+                            rowA = y;
+                        }
+                        if (rowB < 0 && argb == ColorB.ToArgb())
+                        {
+                            rowB = y;
+                        }
+                    }
+                    if (rowA >= 0 && rowB >= 0)
+                    {
+                        columns.Add(new[] { rowA, rowB });
                     }
                 }
             }
-            Assert.Equal(2, rows.Count);
-            return rows;
+            return columns;
         }
 
         [Fact]
         public void ZoomToARangeAndBackOut()
         {
-            int horizontalChanges = 0;
-            m_plot.HorizontalChanged += () => horizontalChanges++;
-            RectangleF full = m_plot.get_FullDisplayArea(PlotAxis.Left);
+            WithPlot(plot =>
+            {
+                int horizontalChanges = 0;
+                plot.HorizontalChanged += () => horizontalChanges++;
+                RectangleF full = plot.get_FullDisplayArea(PlotAxis.Left);
 
-            RectangleF zoom = m_plot.get_ZoomArea(PlotAxis.Left);
-            zoom.X = 1020;
-            zoom.Width = 30;
-            m_plot.set_ZoomArea(PlotAxis.Left, zoom);
+                RectangleF zoom = plot.get_ZoomArea(PlotAxis.Left);
+                zoom.X = 1020;
+                zoom.Width = 30;
+                plot.set_ZoomArea(PlotAxis.Left, zoom);
 
-            Assert.Equal(1020.0, m_plot.MinX(), 3);
-            Assert.Equal(1050.0, m_plot.MaxX(), 3);
-            Assert.Equal(1020.0, m_plot.m_displaySettings[PlotAxis.Bottom].zoomRange.min, 3);
-            Assert.Equal(1, horizontalChanges);
+                Assert.Equal(1020.0, plot.MinX(), 3);
+                Assert.Equal(1050.0, plot.MaxX(), 3);
+                Assert.Equal(1020.0, plot.m_displaySettings[PlotAxis.Bottom].zoomRange.min, 3);
+                Assert.Equal(1050.0, plot.m_displaySettings[PlotAxis.Bottom].zoomRange.max, 3);
+                Assert.Equal(1, horizontalChanges);
 
-            m_plot.set_ZoomArea(PlotAxis.Left, full);
+                plot.set_ZoomArea(PlotAxis.Left, full);
 
-            Assert.Equal(1000.0, m_plot.MinX(), 3);
-            Assert.Equal(1100.0, m_plot.MaxX(), 3);
-            Assert.Equal(2, horizontalChanges);
+                Assert.Equal(1000.0, plot.MinX(), 3);
+                Assert.Equal(1100.0, plot.MaxX(), 3);
+                Assert.Equal(2, horizontalChanges);
+            });
         }
 
         [Fact]
-        public void MovedLineMarkerReportsPositionAndTraceValue()
+        public void MovedLineMarkerReportsItsPositionAndTheTraceValue()
         {
-            var changedBars = new List<uint>();
-            var markerValues = new List<double>();
-            m_plot.VerticalBarChanged += idx => changedBars.Add(idx);
-            m_plot.m_lineMarker[0].OnLineMarkerValueChanged += value => markerValues.Add(value);
+            WithPlot(plot =>
+            {
+                var changedBars = new List<uint>();
+                var positions = new List<double>();
+                plot.VerticalBarChanged += idx => changedBars.Add(idx);
+                plot.m_lineMarker[0].OnLineMarkerValueChanged += value => positions.Add(value);
 
-            m_plot.m_lineMarker.EnableMarker(0, 1030.0);
-            m_plot.RedrawDisplay(false);
+                plot.m_lineMarker.EnableMarker(0, 1030.0);
+                plot.RedrawDisplay(false);
 
-            Assert.True(m_plot.m_lineMarker[0].IsEnabled);
-            Assert.Equal(1030.0, m_plot.m_lineMarker[0].Position, 6);
-            Assert.Contains(0u, changedBars);
-            Assert.Contains(1030.0, markerValues);
-            // The marker reads the active trace, A, at its position.
-            Assert.Equal(30.0, m_plot.m_lineMarker[0].Value, 3);
+                Assert.True(plot.m_lineMarker[0].IsEnabled);
+                Assert.Equal(1030.0, plot.m_lineMarker[0].Position, 6);
+                Assert.NotEmpty(changedBars);
+                Assert.All(changedBars, idx => Assert.Equal(0u, idx));
+                Assert.Equal(1030.0, positions[positions.Count - 1], 6);
+                // The marker reads the active trace, A, at its position.
+                Assert.Equal(30.0, plot.m_lineMarker[0].Value, 3);
 
-            m_plot.m_lineMarker[0].MoveTo(1040.0);
-            Assert.Equal(1040.0, markerValues[markerValues.Count - 1], 6);
+                plot.m_lineMarker[0].MoveTo(1040.0);
+                Assert.Equal(1040.0, positions[positions.Count - 1], 6);
+            });
         }
 
         [Fact]
         public void MovedLevelMarkerReportsItsLevel()
         {
-            var changedBars = new List<uint>();
-            var levels = new List<double>();
-            m_plot.HorizontalBarChanged += idx => changedBars.Add(idx);
-            m_plot.m_levelMarker[1].OnLevelMarkerValueChanged += (value, secondary) => levels.Add(value);
+            WithPlot(plot =>
+            {
+                var changedBars = new List<uint>();
+                var levels = new List<double>();
+                plot.HorizontalBarChanged += idx => changedBars.Add(idx);
+                plot.m_levelMarker[1].OnLevelMarkerValueChanged += (value, secondaryValue) => levels.Add(value);
 
-            m_plot.m_levelMarker.EnableMarker(1, 40.0, 0.0);
+                plot.m_levelMarker.EnableMarker(1, 40.0, 0.0);
 
-            Assert.True(m_plot.m_levelMarker[1].IsEnabled);
-            Assert.Equal(40.0, m_plot.m_levelMarker[1].Value1, 6);
-            Assert.Contains(1u, changedBars);
-            Assert.Contains(40.0, levels);
+                Assert.True(plot.m_levelMarker[1].IsEnabled);
+                Assert.Equal(40.0, plot.m_levelMarker[1].Value1, 6);
+                Assert.NotEmpty(changedBars);
+                Assert.All(changedBars, idx => Assert.Equal(1u, idx));
+                Assert.Equal(40.0, levels[levels.Count - 1], 6);
 
-            m_plot.m_levelMarker[1].MoveTo(60.0, PlotAxis.Left);
-            Assert.Equal(60.0, m_plot.m_levelMarker[1].Value1, 6);
-            Assert.Equal(60.0, levels[levels.Count - 1], 6);
+                plot.m_levelMarker[1].MoveTo(60.0, PlotAxis.Left);
+                Assert.Equal(60.0, plot.m_levelMarker[1].Value1, 6);
+                Assert.Equal(60.0, levels[levels.Count - 1], 6);
+            });
         }
     }
 }
