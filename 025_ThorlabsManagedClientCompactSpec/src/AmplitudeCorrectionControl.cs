@@ -425,7 +425,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
                 // The file name's extension picks the format, not the filter the user chose in the
                 // dialog.
-                bool serializeResult = isCsv ? TextualIO.SerializeCsv(outputUri, curve, ref message) : TextualIO.SerializeXml(outputUri, curve, ref message);
+                bool serializeResult = isCsv ? TextualIO.SerializeCsv(outputUri, curve, out message) : TextualIO.SerializeXml(outputUri, curve, out message);
                 if (!serializeResult)
                 {
                     ForkFTSMessageBox.StandardNotificationDialog(message, "Failed to save the Amplitude Correction data.", false);
@@ -462,7 +462,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                     return;
                 }
 
-                double[] curve = isCsv ? TextualIO.DeserializeCsv(inputUri, ref message) : TextualIO.DeserializeXml(inputUri, ref message);
+                double[] curve = isCsv ? TextualIO.DeserializeCsv(inputUri, out message) : TextualIO.DeserializeXml(inputUri, out message);
                 if (curve == null)
                 {
                     ForkFTSMessageBox.StandardNotificationDialog(message, "Failed to load Amplitude Correction data.", false);
@@ -470,7 +470,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 }
 
                 checkBoxAmplitude.Text = "Writing Custom Amplitude Correction into internal Memory...";
-                _device.SetCustomAmplitudeCorrection(curve, ref message);
+                _device.SetCustomAmplitudeCorrection(curve, out message);
                 // Re-reads the device so the label, the factory button and the chart show the
                 // newly active curve. This also replaces the "Writing..." text.
                 UpdateData();

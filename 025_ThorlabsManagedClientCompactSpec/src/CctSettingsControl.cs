@@ -10,6 +10,7 @@ using System.Globalization;
 
 using Thorlabs.ManagedClient.CompactSpectrograph.Device;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset.Ethernet;
+using Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage;
 using Thorlabs.ManagedClient.CompactSpectrograph.Config;
 
 namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls

@@ -54,7 +54,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 				trackBarHostShutter.Value = (_device.Shutter == false ? 0 : 1);
 				tsButtonDarkDelete.Visible = _device.DarkSpectrumAcquired;
 
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 		}
 
 		private void SetExposureLimits()
@@ -123,7 +123,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 						&& tsNumericUpDoHostExposure.Maximum >= newValue)
 						tsNumericUpDoHostExposure.Value = newValue;
 				}
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 		}
 
 		private static string GetDarkAndBackgroundStatusString(bool dark, bool background, float darkExp, Int32 hwAve)
@@ -163,7 +163,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 				}
 				else
 					ApplyChange_Exposure(0.01f, upDownHost: bTryApply);  // default fallback - exposure must be a positive value
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 
 			// Cleared only after the dispatch, so a re-entrant slider event inside it is still
 			// seen as slider-driven.
@@ -196,7 +196,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 						&& tsNumericUpDoHostExposure.Maximum >= newVal)
 						tsNumericUpDoHostExposure.Value = (decimal)(trackBarLogHostExposure.LogarithmicValue);
 				}
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 
 			// Reset here so the next slider move updates the up-down again.
 			_controlUpDownExposurePriority = false;
@@ -400,7 +400,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 				CarefulDispatcherInvoke(() =>
 				{
 					_device.RegisterErrorMessage(message);
-				}, ignoreIfBusy: false, ignoreException: true);
+				}, withReport: false);
 			}
 		}
 
@@ -411,7 +411,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 				# region hide all controls if not configured
 				toolStripCompactSpectrometerBar.Visible = show;
 				#endregion
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 
 			UpdateDarkSpectrumState();
 		}
@@ -427,14 +427,14 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 				trackBarHostShutter.ToolTipText = ShutterToolTip(state);
 
 				_device.SetShutter(state);
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 		}
 		protected override void DisplayInterlockAllowStart(bool allows)
 		{
 			CarefulDispatcherInvoke(() =>
 			{
 				trackBarHostShutter.Value = allows == true ? 1 : 0;
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 		}
 
 		private void tsButtonDark_Click(object sender, EventArgs e)
@@ -449,7 +449,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 				_device.FinishedAcquireDarkSpectrum += this.OnFinishedDarkSpectrumAcquire;
 				_device.AcquireDarkSpectrum_Schedule(false, false, true);
 
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 		}
 
 		private void tsButtonDarkDelete_Click(object sender, EventArgs e)
@@ -460,9 +460,9 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 			CarefulDispatcherInvoke(() =>
 			{
 				_device.FinishedAcquireDarkSpectrum += this.OnFinishedDarkSpectrumAcquire;
-				_device.AcquireDarkSpectrum_Schedule(remove: true, cancelAny: false, cancelIfInProgress: false);
+				_device.AcquireDarkSpectrum_Schedule(isDrop: true, isManual: false, withUi: false);
 
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 		}
 
 		private void OnFinishedDarkSpectrumAcquire(object sender, OperationResultNotify e)
@@ -495,7 +495,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 				tsButtonDarkDelete.Visible = _device.DarkSpectrumAcquired;
 
 				AmendSliderWidth_STA(origOverallWidth, origSliderWidth, origSliderHeight);
-			}, ignoreIfBusy: false, ignoreException: true);
+			}, withReport: false);
 		}
 
 		/// <summary>

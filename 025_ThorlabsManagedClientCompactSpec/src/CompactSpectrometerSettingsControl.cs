@@ -303,7 +303,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
                 this._ethernet = ethernet;
 
-            }, forceInvoke: false);
+            });
         }
 
         /// <summary>
@@ -319,9 +319,9 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             {
                 ethernet.ModeDhcp = this.checkBoxDHCP.Checked;
 
-                ethernet.AddressIp = new Dataset.Ethernet.TypeMaskIp(this.maskedTextBoxIP.Text);
-                ethernet.AddressGateaway = new Dataset.Ethernet.TypeMaskIp(this.maskedTextBoxGateway.Text);
-                ethernet.AddressSubnetworkMask = new Dataset.Ethernet.TypeMaskIp(this.maskedTextBoxSubnetMask.Text);
+                ethernet.AddressIp = new Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage.TypeMaskIp(this.maskedTextBoxIP.Text);
+                ethernet.AddressGateaway = new Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage.TypeMaskIp(this.maskedTextBoxGateway.Text);
+                ethernet.AddressSubnetworkMask = new Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage.TypeMaskIp(this.maskedTextBoxSubnetMask.Text);
             }
             return ethernet;
         }
@@ -455,7 +455,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                         }
                     }
                 }
-            }, forceInvoke: false);
+            });
 
             // external activation
 
@@ -480,7 +480,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             CarefulDispatcherInvoke(() =>
             {
                 _device.TriggerRestoreFactory(out _);
-            }, forceInvoke: false);
+            });
         }
 
         /// <summary>

@@ -190,7 +190,11 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
             try 
             {
-                _dispatcher.Invoke(callback);
+                // On the owning thread the callback runs inline, as Invoke does at Send priority.
+                if (_dispatcher.CheckAccess())
+                    callback();
+                else
+                    _dispatcher.Invoke(DispatcherPriority.Send, callback);
             } 
             catch (Exception e)
             {

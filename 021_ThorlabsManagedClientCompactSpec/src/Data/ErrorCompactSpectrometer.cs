@@ -14,6 +14,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
             Spectrometer = 30,
             Plugin = 40,
             ForcedDisable = 50,
+            OperationCanceled = 60,
         }
 
         public StateError Kind { get; internal set; }

@@ -1,0 +1,71 @@
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Program.Tests.ManagedClientTests;
+using Program.Tests.Stack;
+using Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls;
+using Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow;
+using Thorlabs.ManagedDevice.EthernetPortDriver.Connect;
+using Xunit;
+
+namespace Program.Tests.WinFormsControlsTests
+{
+    /// <summary>
+    /// The tool-strip bar that the plug-in shows, on a form under Xvfb, bound to the client core of
+    /// the spectrometer board found on this machine. (The settings panels host charts, which
+    /// Mono's DataVisualization does not implement.)
+    /// </summary>
+    [Collection(StackCollection.Name)]
+    public class CompactSpectrometerBarControlTests
+    {
+        static CompactSpectrometerBarControlTests()
+        {
+            // The discovery message goes to this machine only.
+            System.Environment.SetEnvironmentVariable(DmEthernetPort.DiscoveryAddressVariable, "127.0.0.1");
+        }
+
+        [Fact]
+        public async Task ExposureEnteredInTheBarReachesTheSpectrometer()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            using (var core = await SpectrometerCoreTests.CreateCoreAsync(peer, helper))
+            {
+                RunOnStaThread(() =>
+                {
+                    using (var form = new Form { Width = 900, Height = 80 })
+                    {
+                        var bar = new CompactSpectrometerBarControl { Dock = DockStyle.Fill };
+                        form.Controls.Add(bar);
+                        form.Show();
+                        bar.RegisterCoreDevice(core);
+                        Application.DoEvents();
+
+                        var strip = (ToolStrip)bar.Controls.Find("toolStripCompactSpectrometerBar", true).Single();
+                        var exposure = (NumericUpDownControlHost)strip.Items["tsNumericUpDoHostExposure"];
+                        exposure.Value = 15;
+                        Application.DoEvents();
+                    }
+                });
+
+                Assert.Equal(15f, core.Exposure);
+                Assert.Equal(15f, SpectrometerCoreTests.AcquireSingle(core).SensorExposureMs);
+            }
+        }
+
+        private static void RunOnStaThread(System.Action body)
+        {
+            System.Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try { body(); }
+                catch (System.Exception e) { error = e; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null) throw new System.AggregateException(error);
+        }
+    }
+}
