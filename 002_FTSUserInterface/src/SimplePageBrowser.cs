@@ -1,3 +1,4 @@
+using FTSUserInterface.Dialogs;
 using System.Collections.Generic;
 
 using System.ComponentModel;

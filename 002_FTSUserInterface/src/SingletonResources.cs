@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using FTSUserInterface.Analysis;
 using FTSUserInterface.Dialogs.Spectroscopy;
+using FTSUserInterface.ViewModel;
 using FTSUserInterface.Network;
 using System.Collections.Generic;
 using System;

@@ -587,9 +587,21 @@ internal static unsafe partial class Module1
         return SUCCESS;
     }
 
+    /// <summary>
+    /// Stops the simulated instrument and frees its index, so a later virtual instrument can take it.
+    /// </summary>
     public static int FTS_CloseSpectrometer(ushort specIdx)
     {
-        return null == Instrument(specIdx) ? SpectrometerNotFound : FTS_StopContinuousAcquisition(specIdx);
+        if (null == Instrument(specIdx))
+        {
+            return SpectrometerNotFound;
+        }
+        int result = FTS_StopContinuousAcquisition(specIdx);
+        lock (s_instrumentLock)
+        {
+            s_instruments[specIdx] = null;
+        }
+        return result;
     }
 
     #endregion

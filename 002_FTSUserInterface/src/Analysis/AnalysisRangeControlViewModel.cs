@@ -86,7 +86,7 @@ namespace FTSUserInterface.Analysis
             {
                 // A new display resets both the allowed range and the picked range to its full x
                 // extent, in the display's unit.
-                var fullDisplayRange = _display.GetFullDisplayRange(PlotAxis.X);
+                var fullDisplayRange = _display.GetFullDisplayRange(PlotAxis.Bottom);
 
                 _allowedRange = new XAxisRange(fullDisplayRange.XMin, fullDisplayRange.XMax, _display.GetXAxisUnit());
                 _setRange = new ValueRange(fullDisplayRange.XMin, fullDisplayRange.XMax);
@@ -333,7 +333,7 @@ namespace FTSUserInterface.Analysis
 
         private void GetCurrentRangeFromDisplay()
         {
-            var displayRange = _display.GetDisplayRange(PlotAxis.X);
+            var displayRange = _display.GetDisplayRange(PlotAxis.Bottom);
 
             // Trims 3% off each side of the visible range. For example, a view of 1000 to 2000
             // gives a range of 1030 to 1970.

@@ -66,7 +66,7 @@ namespace FTSUserInterface.Analysis
             }
 
             var xRange = new AnalysisHelperController().GetXAxisRangeFromOptions(_owner.Options, _owner.TraceAnalysisResult.analyzedTrace);
-            var displaySettings = (DisplaySettings)_owner.Settings.SpectrumDisplay;
+            var displaySettings = (RalleLin.Settings.DisplaySettings)_owner.Settings.SpectrumDisplay;
             // The display unit is preferred when it converts to the unit of the options range;
             // otherwise the options unit is used. A NoUnit result leaves the panel as it is.
             Unit currentUnit = displaySettings.XAxisUnit.CanConvertTo(xRange.Unit) ?
@@ -164,7 +164,7 @@ namespace FTSUserInterface.Analysis
             var parameters = new System.Collections.Generic.Dictionary<string, PhysicalValue>();
             parameters[FTSAnalysisOptions.XMin] = xRangeInUnitOfOption.LowValue();
             parameters[FTSAnalysisOptions.XMax] = xRangeInUnitOfOption.HighValue();
-            parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_owner.TraceAnalysisResult.analyzedTrace.excitationWavelength, UnitFactory.WAVELENGTH_UNIT_NM);
+            parameters[FTSAnalysisOptions.ExcitationWavelength] = new PhysicalValue(_owner.TraceAnalysisResult.analyzedTrace.excitationWavelength, Unit.nmVac);
 
             NotifyPropertyChanged("AnalyzedRange");
             _owner.Options.UpdateParameters(parameters);

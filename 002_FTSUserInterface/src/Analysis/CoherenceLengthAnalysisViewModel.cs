@@ -9,6 +9,8 @@ using Unit = RalleLin.Unit;
 
 namespace FTSUserInterface.Analysis
 {
+    using Colors = System.Windows.Media.Colors;
+
     /// <summary>
     /// View model for the coherence length readout; it keeps running statistics over every result
     /// it receives, in centimetres.
@@ -69,7 +71,7 @@ namespace FTSUserInterface.Analysis
             // display keeps the same unit.
             if (_result == null || !IsValidValue(_result.coherenceLength.value))
             {
-                ValueToDisplay = new PhysicalValue(Double.NaN, Unit.centimeter);
+                ValueToDisplay = new PhysicalValue(Double.NaN, Unit.cm);
             }
             else
             {
@@ -182,6 +184,11 @@ namespace FTSUserInterface.Analysis
                 Foreground = new SolidColorBrush(Colors.Black);
                 StatisticsBackground = new SolidColorBrush(light);
             }
+        }
+
+        public override void UpdateResultWithChannel(int channelIndex)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace FTSUserInterface.Analysis
         {
             // Values in any other unit are rejected rather than converted, so all samples share
             // one unit.
-            if (newValue.unit == Unit.centimeter)
+            if (newValue.unit == Unit.cm)
             {
                 UpdateWithValue(newValue.value, newValue.unit, excitationWavelength);
             }

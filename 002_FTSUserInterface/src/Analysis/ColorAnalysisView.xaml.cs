@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using FTSUserInterface.Controls;
 using FTSUserInterface.Printing;
-using FTSUserInterface.Wavemeter;
 using RalleLin;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;

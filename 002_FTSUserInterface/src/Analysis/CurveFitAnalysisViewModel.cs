@@ -12,7 +12,6 @@ using FTSUserInterface.Dialogs.Components;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
-using RalleLin.Scripting;
 using RalleLin.Settings;
 
 namespace FTSUserInterface.Analysis
@@ -208,6 +207,11 @@ namespace FTSUserInterface.Analysis
             {
                 UpdateResult(_resultController.GenerateTable(_result));
             }
+        }
+
+        public override void UpdateResultWithChannel(int channelIndex)
+        {
+            throw new NotSupportedException();
         }
 
         public override void OnNewAnalysisStarted()

@@ -183,7 +183,7 @@ namespace FTSUserInterface.Analysis
             // replaced, which yields an index outside the current rows.
             if (rowIndex < 0 || rowIndex >= DataTable.Rows.Count)
             {
-                TraceLogGUI.AddTrace(TraceLogLevel.WARNING, "Could not find the selected data row in the analysis data table.");
+                TraceLogGUI.AddTrace(TraceLogLevel.Warning, "Could not find the selected data row in the analysis data table.");
                 return;
             }
 

@@ -1,6 +1,6 @@
 namespace FTSUserInterface.Analysis
 {
-    using FTSUserInterface.Properties;
+    using Resources = FTSUserInterface.Properties.Resources;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -16,7 +16,6 @@ namespace FTSUserInterface.Analysis
     using RalleLin.Devices.OSA30X;
     using RalleLin.Formatting;
 
-    using OSAWrapperUnit = SelteTia.NumberFormat.Unit;
     using SUnit = RalleLin.Unit;
 
     /// <summary>
@@ -148,7 +147,7 @@ namespace FTSUserInterface.Analysis
             {
                 // Reference channels are listed only for expert users; all other channels are
                 // always listed.
-                if (_settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Expert || !channel.IsReferenceChannel())
+                if (_settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Advanced || !channel.IsReferenceChannel())
                 {  
                     // Null when the channel has no signal offset, which leaves both offset values
                     // of the row null.
@@ -554,6 +553,11 @@ namespace FTSUserInterface.Analysis
             this.UpdateResultWithChannel(0);
         }
         #endregion
+
+        public override void UpdateOptions()
+        {
+            throw new NotSupportedException();
+        }
 
         public override void UpdateResultWithChannel(int channelIndex)
         {

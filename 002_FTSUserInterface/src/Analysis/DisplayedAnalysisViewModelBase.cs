@@ -257,7 +257,7 @@ namespace FTSUserInterface.Analysis
 
             // Normal users get no trace letter for interferogram analyses; the single space keeps
             // the label slot filled.
-            if (AnalyzedView == DisplayView.Interferogram && this.Settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Normal)
+            if (AnalyzedView == DisplayView.Interferogram && this.Settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Basic)
             {
                 TitleBar.UpdateTraceInformation(" ", Visibility.Hidden, ColorOfAnalyzedTrace(), AnalyzedTraceIsShown());
             }

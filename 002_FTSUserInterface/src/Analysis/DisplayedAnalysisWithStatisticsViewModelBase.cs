@@ -88,7 +88,7 @@ namespace FTSUserInterface.Analysis
 
                     if (Options != null)
                     {
-                        Options.UpdateParameter(_ShowStatistics, value);
+                        Options.UpdateParameter(_ShowStatistics, value, false);
                     }
 
                     NotifyPropertyChanged(_ShowStatistics);

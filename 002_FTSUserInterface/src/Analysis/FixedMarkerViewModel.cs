@@ -218,7 +218,7 @@ namespace FTSUserInterface.Analysis
 
                 MainDisplay.SetDisplayRange(selectedMarker.Axis, new DisplayRange(min, max, currentDisplayRange.YMin, currentDisplayRange.YMax));
             }
-            MainDisplay.UpdateGraph();
+            MainDisplay.UpdateGraph(false, false);
         }
 
         private void RemoveItemAtSelectedRow()

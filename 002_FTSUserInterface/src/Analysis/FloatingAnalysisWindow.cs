@@ -3,7 +3,6 @@ using System.Windows;
 using System.ComponentModel;
 
 using FTSUserInterface.Controls;
-using FTSUserInterface.Controls.WPF;
 using System.Windows.Controls;
 
 namespace FTSUserInterface.Analysis

@@ -13,6 +13,8 @@ using RalleLin.Settings;
 
 namespace FTSUserInterface.Analysis
 {
+    using Colors = System.Windows.Media.Colors;
+
     internal class FreeSpaceDetectorSignalAnalysisViewModel : AnalysisViewModelBase
     {
         private Brush _background;
@@ -216,7 +218,7 @@ namespace FTSUserInterface.Analysis
             foreach (var channel in ActiveDevice.Channels)
             {
                 // Reference channels are listed only for the engineer experience level.
-                if (_settings.UserExperienceLevel == UserExperienceLevel.Engineer || !channel.IsReferenceChannel())
+                if (_settings.UserExperienceLevel == UserExperienceLevel.Service || !channel.IsReferenceChannel())
                 {
                     var channelData = new FreeSpaceSignalAnalysisDetectorData(channel.ChannelInterface, ActiveDevice);
                     ChannelConfigurations.Add(channelData);

@@ -6,7 +6,6 @@ using SelteTia;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Devices.OSA30X;
-using RalleLin.Events;
 using RalleLin.Formatting;
 using DataPlot;
 using FTSUserInterface.Analysis;

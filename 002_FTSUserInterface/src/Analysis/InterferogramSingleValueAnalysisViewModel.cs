@@ -1,6 +1,5 @@
 using RalleLin;
-using FTSUserInterface.Analysis.Records;
-using FTSUserInterface.Properties;
+using Resources = FTSUserInterface.Properties.Resources;
 using System;
 using System.Windows.Threading;
 using RalleLin.Formatting;
@@ -74,7 +73,7 @@ namespace FTSUserInterface.Analysis
         {
             get
             {
-                return DisplayView.Both;
+                return DisplayView.Interferogram;
             }
         }
 
@@ -86,7 +85,7 @@ namespace FTSUserInterface.Analysis
 
         public override DisplayView AnalyzedView
         {
-            get { return DisplayView.Both; }
+            get { return DisplayView.Interferogram; }
         }
         #endregion Abstract properties
         #region Abstract Methods

@@ -1,10 +1,8 @@
-using FTSUserInterface.Adapters;
 using FTSUserInterface.Controls;
 using FTSUserInterface.Dialogs.Components;
 using FTSUserInterface.MainWindow;
-using FTSUserInterface.PlotCommands;
 using FTSUserInterface.Printing;
-using FTSUserInterface.Properties;
+using Resources = FTSUserInterface.Properties.Resources;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -12,7 +10,6 @@ using System.Windows.Controls;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
-using RalleLin.Peaks;
 
 namespace FTSUserInterface.Analysis {
     internal sealed class ORRViewModel : DisplayedAnalysisViewModelBase {
@@ -75,7 +72,7 @@ namespace FTSUserInterface.Analysis {
         protected override void OnSpectrumTraceVisibilityChanged(object sender, TraceUpdateEventArgs e) {
             // The title bar is updated only when the changed trace is the analyzed one and its
             // view is the view being analyzed.
-            if ((e.Index == TraceAnalysisResult.analyzedTrace.index) && DisplayView.SpectrumWithoutInterferogram == AnalyzedView) {
+            if ((e.Index == TraceAnalysisResult.analyzedTrace.index) && DisplayView.Spectrum == AnalyzedView) {
                 UpdateTitleBar();
             }
         }
@@ -87,7 +84,7 @@ namespace FTSUserInterface.Analysis {
         }
 
         protected override void OnOscilloscopeSamplingTraceVisibilityChanged(object sender, TraceUpdateEventArgs e) {
-            if ((e.Index == TraceAnalysisResult.analyzedTrace.index) && DisplayView.Oscilloscope == AnalyzedView) {
+            if ((e.Index == TraceAnalysisResult.analyzedTrace.index) && DisplayView.OscilloscopeSampling == AnalyzedView) {
                 UpdateTitleBar();
             }
         }

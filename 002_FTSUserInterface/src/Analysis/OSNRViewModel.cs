@@ -1,7 +1,6 @@
 using System;
 using System.Timers;
 using FTSUserInterface.Analysis.DataTable;
-using FTSUserInterface.Themes;
 using RalleLin;
 using RalleLin.Analysis;
 

@@ -1,5 +1,4 @@
 using System;
-using FTSUserInterface.Themes;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
@@ -10,6 +9,8 @@ using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 
 namespace FTSUserInterface.Analysis
 {
+    using Colors = System.Windows.Media.Colors;
+
     /// <summary>
     /// ViewModel for the pass/fail test analysis of a trace.
     /// </summary>

@@ -203,7 +203,7 @@ namespace FTSUserInterface.Analysis
                 y_location = _result.peakLevel[index] / MilliWatt.dBmTomW(_result.minPeakHeight_dB);
             }
             // dBm and dBm/nm
-            else if (_result.yAxisUnit == (long)Unit.UnitdBm || _result.yAxisUnit == (long)Unit.UnitdBmPerNm)
+            else if (_result.yAxisUnit == (long)Unit.dBm || _result.yAxisUnit == (long)Unit.dBmNorm)
             {
                 // On a dBm axis the minimum peak height in dB is subtracted directly. Example:
                 // peak -10 dBm, min height 3 dB gives -13.

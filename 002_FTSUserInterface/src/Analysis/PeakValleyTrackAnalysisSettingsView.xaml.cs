@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using FTSUserInterface.Display;
 using System.Windows.Forms;
 using FTSUserInterface.Controls;
 

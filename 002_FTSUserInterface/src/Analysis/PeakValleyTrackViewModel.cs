@@ -188,7 +188,7 @@ namespace FTSUserInterface.Analysis
                 {
                     Options.UpdateParameter(
                         FTSAnalysisOptions.MaxNumber,
-                        new PhysicalValue(value, RalleLin.Unit.Unitless), true);
+                        new PhysicalValue(value, RalleLin.Unit.noUnit), true);
                 }
             }
         }
@@ -213,7 +213,7 @@ namespace FTSUserInterface.Analysis
                 {
                     Options.UpdateParameter(
                         FTSAnalysisOptions.MinStrength,
-                        new PhysicalValue(value, RalleLin.Unit.Unitless), true);
+                        new PhysicalValue(value, RalleLin.Unit.noUnit), true);
                 }
             }
         }

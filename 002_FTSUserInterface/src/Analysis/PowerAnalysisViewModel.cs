@@ -5,13 +5,14 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using FTSUserInterface.Analysis.Options;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Formatting;
 
 namespace FTSUserInterface.Analysis
 {
+    using Colors = System.Windows.Media.Colors;
+
     /// <summary>
     /// Shows the optical power inside the analysed range, with running statistics and an optional
     /// difference against a stored reference.
@@ -152,7 +153,7 @@ namespace FTSUserInterface.Analysis
                 }
                 else if (double.IsNaN(_result.Power.value))
                 {
-                    return Properties.Resources.InvalidValue;
+                    return FTSUserInterface.Properties.Resources.InvalidValue;
                 }
                 return _powerValue.DisplayValue(_result.Power);
             }
@@ -294,6 +295,11 @@ namespace FTSUserInterface.Analysis
             UpdateDisplay();
         }
 
+        public override void UpdateResultWithChannel(int channelIndex)
+        {
+            throw new NotSupportedException();
+        }
+
         public override void UpdateOptions()
         {
             // The order of the following lines matters: We first obtain new settings for the AnalysisRange (from the spectrum plot)
@@ -366,7 +372,7 @@ namespace FTSUserInterface.Analysis
                 // nothing.
                 if (value != this.AnalysisColor)
                 {
-                    Options.UpdateParameter(FTSAnalysisOptions.DisplayedOptionsColor, value);
+                    Options.UpdateParameter(FTSAnalysisOptions.DisplayedOptionsColor, value, false);
                     UpdateDisplay();
                     NotifyPropertyChanged("AnalysisColor");
                 }

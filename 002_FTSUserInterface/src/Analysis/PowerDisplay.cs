@@ -67,9 +67,9 @@ namespace FTSUserInterface.Analysis
                 // Values in mW are shown as a plain difference in mW. Any other unit is shown as a
                 // ratio in dB. Example: a power of 2 mW against a 1 mW reference gives 10·log10(2)
                 // ≈ 3.01 dB. A zero reference gives infinity.
-                double power = valueToDisplay.unit == PhysicalValue.ThorlabsUnit.TL_U_MW ? 
+                double power = valueToDisplay.unit == Unit.mW ? 
                     valueToDisplay.value : new MilliWatt().ConvertValueTo(valueToDisplay, double.MaxValue).value;
-                if (valueToDisplay.unit==PhysicalValue.ThorlabsUnit.TL_U_MW)
+                if (valueToDisplay.unit==Unit.mW)
                 {
                     var value = new PhysicalValue(power - this.PowerReference, new MilliWatt());
                     return value.ToString();

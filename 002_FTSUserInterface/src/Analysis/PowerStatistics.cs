@@ -18,11 +18,11 @@ namespace FTSUserInterface.Analysis
         {
             // Only mW and dB values are accepted. dB values are converted to mW first, but the
             // original unit is passed on with the value.
-            if (newValue.unit == PhysicalValue.ThorlabsUnit.TL_U_MW) //If the value to determine the power is in mW from the x-positioner, use it directly,
+            if (newValue.unit == Unit.mW) //If the value to determine the power is in mW from the x-positioner, use it directly,
             {
                 UpdateWithValue(newValue.value, newValue.unit, excitationWavelength);
             }
-            else if (newValue.unit == PhysicalValue.ThorlabsUnit.TL_U_DB) //else if the value is in dBm convert it to mW before    
+            else if (newValue.unit == Unit.dBm) //else if the value is in dBm convert it to mW before    
             {
                 UpdateWithValue(BaseUnit.ConvertValueTo(newValue, excitationWavelength).value, newValue.unit, excitationWavelength);
             }

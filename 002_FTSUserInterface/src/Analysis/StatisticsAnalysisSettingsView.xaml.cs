@@ -1,5 +1,4 @@
 using FTSUserInterface.Analysis;
-using FTSUserInterface.Components;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -64,7 +64,7 @@ namespace FTSUserInterface.Analysis
             // NaN or infinite readings are shown as NaN in nanometres instead of being converted.
             if (_result == null || double.IsNaN(_result.wavelengthMeterValue.value) || double.IsInfinity(_result.wavelengthMeterValue.value))
             {
-                ValueToDisplay = new PhysicalValue(double.NaN, Unit.VacuumWavelengthNM);
+                ValueToDisplay = new PhysicalValue(double.NaN, Unit.nmVac);
                 return;
             }
             try
@@ -101,7 +101,7 @@ namespace FTSUserInterface.Analysis
             get
             {
                 // Level UEL1 names the device; other levels name the interferogram trace.
-                if (Settings.UserExperienceLevel == UserExperienceLevel.UEL1)
+                if (Settings.UserExperienceLevel == UserExperienceLevel.Basic)
                 {
                     if (_result == null)
                         return "Wavelength Meter Analysis of Unknown Device";

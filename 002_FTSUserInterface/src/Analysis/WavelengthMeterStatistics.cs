@@ -23,7 +23,7 @@ namespace FTSUserInterface.Analysis
         public override void Update(PhysicalValue newValue, double excitationWavelength)
         {
             // Values already in vacuum nanometres go in unchanged.
-            if (newValue.unit == Unit.VacuumWavelengthNM)
+            if (newValue.unit == Unit.nmVac)
             {
                 UpdateWithValue(newValue.value, newValue.unit, excitationWavelength);
             }

@@ -144,7 +144,7 @@ namespace FTSUserInterface.Analysis
                 return _result.ErrorMessage;
             }
             // if only 1 trace, then it has to be the analyzed trace; otherwise check status
-            if (GetTraces(DisplayView.SpectrumView) != null && !AnalyzedTraceIsShown())
+            if (GetTraces(DisplayView.Spectrum) != null && !AnalyzedTraceIsShown())
             {
                 return "Analyzed trace is not shown.";
             }
@@ -173,7 +173,7 @@ namespace FTSUserInterface.Analysis
                     ColorAnalysisOptions options = Options as ColorAnalysisOptions;
                     if (options != null)
                     {
-                        ITraceCollection traces = GetTraces(DisplayView.SpectrumView);
+                        ITraceCollection traces = GetTraces(DisplayView.Spectrum);
                         // Any index outside the trace collection, including the -1 "None" entry,
                         // clears the white standard instead of failing.
                         if (_indexOfWhiteStandardSpectrum < 0 || _indexOfWhiteStandardSpectrum >= traces.Number)
@@ -204,7 +204,7 @@ namespace FTSUserInterface.Analysis
 
         private void UpdateListOfAvailableWhiteStandardSpectra()
         {
-            ITraceCollection traces = GetTraces(DisplayView.SpectrumView);
+            ITraceCollection traces = GetTraces(DisplayView.Spectrum);
             if (traces == null)
             {
                 ClearAvailableWhiteStandardSpectra();
@@ -224,7 +224,7 @@ namespace FTSUserInterface.Analysis
                     int index = trace.Index;
                     if (index >= 0)
                     {
-                        ComboBoxValueItem<int> spectrum = new ComboBoxValueItem<int>(index, "Trace " + Trace.GetLetterStringFromIndex((uint)index, DisplayView.SpectrumView));
+                        ComboBoxValueItem<int> spectrum = new ComboBoxValueItem<int>(index, "Trace " + Trace.GetLetterStringFromIndex((uint)index, DisplayView.Spectrum));
                         newItemList.Add(spectrum);
                     }
                 }

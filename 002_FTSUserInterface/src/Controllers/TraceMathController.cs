@@ -10,7 +10,6 @@ using RalleLin.TraceMath.Parsing;
 using RalleLin;
 using RalleLin.Data;
 using RalleLin.Formatting;
-using RalleLin.Configuration;
 using RalleLin.Plugins;
 
 namespace FTSUserInterface.Controllers
@@ -372,7 +371,7 @@ namespace FTSUserInterface.Controllers
 
         protected int SetOutputTrace { get; private set; }
 
-        protected virtual MathCalculationType CalculationType { get { return MathCalculationType.AdvancedMath; } }
+        protected virtual MathCalculationType CalculationType { get { return MathCalculationType.OneTime; } }
 
         /// <summary>
         /// A scalar result only goes into the history; a trace result is written to
@@ -546,11 +545,11 @@ namespace FTSUserInterface.Controllers
             // range is used.
             if (_dialog.UserAllowSpectrumResampling)
             {
-                _mathSettings.XAxisRangeOption = TraceMathExtrapolation.Minimal;
+                _mathSettings.XAxisRangeOption = TraceMathExtrapolation.CutToIntersection;
             }
             else
             {
-                _mathSettings.XAxisRangeOption = TraceMathExtrapolation.FullAxisRange;
+                _mathSettings.XAxisRangeOption = TraceMathExtrapolation.None;
             }
         }
 

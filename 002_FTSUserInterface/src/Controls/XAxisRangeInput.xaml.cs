@@ -31,7 +31,7 @@ namespace FTSUserInterface.Controls
             // the parent on this control is left alone.
             LayoutRoot.DataContext = this;
             // The unit list is fixed at construction from the units allowed in the X view.
-            Unit[] unit = XAxisUnits.AllowedXUnitInView(DisplayView.X);
+            Unit[] unit = XAxisUnits.AllowedXUnitInView(DisplayView.Spectrum);
             int count = 0;
             _availableUnits = new ComboBoxItemUnit[unit.Length];
             foreach (Unit u in unit)
@@ -117,7 +117,7 @@ namespace FTSUserInterface.Controls
         // Define a property SelectedRange declared as a dependency property
         public static readonly DependencyProperty SelectedRangeProperty =
             DependencyProperty.Register("SelectedRange", typeof(XAxisRange),
-            typeof(XAxisRangeInput), new PropertyMetadata(new XAxisRange(1000, 5600, Unit.Wavelength_nm), SelectedRangeChangedCallback));
+            typeof(XAxisRangeInput), new PropertyMetadata(new XAxisRange(1000, 5600, Unit.nmVac), SelectedRangeChangedCallback));
 
         public XAxisRange SelectedRange
         {

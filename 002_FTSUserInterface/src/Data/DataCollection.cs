@@ -502,7 +502,7 @@ namespace FTSUserInterface.Data {
         private void ConvertSpectrumToDisplayedUnits(TraceData_Spectrum spectrumToConvert) {
             // Null or empty input is only logged, and the spectrum stays unchanged.
             if (spectrumToConvert == null || spectrumToConvert.GetLength() == 0) {
-                TraceLogGUI.AddTrace(TraceLogLevel.WARNING, "Attempted to convert an empty spectrum to display units in DataCollection.");
+                TraceLogGUI.AddTrace(TraceLogLevel.Warning, "Attempted to convert an empty spectrum to display units in DataCollection.");
                 return;
             }
             Unit xUnit = this.Settings.xAxisUnit;
@@ -512,8 +512,8 @@ namespace FTSUserInterface.Data {
             // settings rather than the general axis settings.
             if (this.Settings.IsShowingInterferogram) {
                 xUnit = this.Settings.SpectrumDisplay.XAxisUnit;
-                yScaling = UnitProperties.IsLogUnit(this.Settings.SpectrumDisplay.PrimaryYAxisUnit) ? AxisScaling.Logarithmic : AxisScaling.Linear;
-                yMode = UnitProperties.IsNormalizedUnit(this.Settings.SpectrumDisplay.PrimaryYAxisUnit) ? AxisPowerMode.Normalized : AxisPowerMode.Absolute;
+                yScaling = UnitProperties.IsLogUnit(this.Settings.SpectrumDisplay.PrimaryYAxisUnit) ? AxisScaling.Log : AxisScaling.Linear;
+                yMode = UnitProperties.IsNormalizedUnit(this.Settings.SpectrumDisplay.PrimaryYAxisUnit) ? AxisPowerMode.PowerDensity : AxisPowerMode.AbsolutePower;
             }
             try {
                 spectrumToConvert.ConvertXAxisDataTo(xUnit);
@@ -521,7 +521,7 @@ namespace FTSUserInterface.Data {
                 spectrumToConvert.ConvertYAxisDataTo(spectrumYUnit);
             }
             catch (ConversionException e) {
-                TraceLogGUI.AddTrace(TraceLogLevel.ERROR, "Failed to convert measured spectrum to displayed units: " + e.Message);
+                TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to convert measured spectrum to displayed units: " + e.Message);
                 return;
             }
         }
@@ -553,17 +553,17 @@ namespace FTSUserInterface.Data {
                 subtraction.DoOperation(new TraceMathSettings(null, DisplayView.Spectrum));
             }
             catch (CalculationFailureException e) {
-                TraceLogGUI.AddTrace(TraceLogLevel.ERROR, "Failed to background correct spectrum from device: " + device.GetSerial() + " message was: " + e.Message);
+                TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to background correct spectrum from device: " + device.GetSerial() + " message was: " + e.Message);
                 this.EnableBackgroundCorrectionForDevice(device, channelIndex, false);
                 return;
             }
             catch (CalculationArgumentEmptyException e) {
-                TraceLogGUI.AddTrace(TraceLogLevel.ERROR, "Failed to background correct spectrum from device: " + device.GetSerial() + " message was: " + e.Message);
+                TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to background correct spectrum from device: " + device.GetSerial() + " message was: " + e.Message);
                 this.EnableBackgroundCorrectionForDevice(device, channelIndex, false);
                 return;
             }
             catch (ArgumentException e) {
-                TraceLogGUI.AddTrace(TraceLogLevel.ERROR, "Failed to background correct spectrum from device: " + device.GetSerial() + " message was: " + e.Message);
+                TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to background correct spectrum from device: " + device.GetSerial() + " message was: " + e.Message);
                 this.EnableBackgroundCorrectionForDevice(device, channelIndex, false);
                 return;
             }

@@ -256,7 +256,7 @@ namespace FTSUserInterface.Data
 			}
 			catch( ArgumentException e )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "An argument exception happened while updating the spectrum from spectrometer: " + device.GetSerial()
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "An argument exception happened while updating the spectrum from spectrometer: " + device.GetSerial()
 					+ ". Exception was: " + e
 					+ ". Stack Trace: " + e.StackTrace );
 				// Returning here leaves _updateAllowed set, so the next spectrum does not wait.
@@ -274,7 +274,7 @@ namespace FTSUserInterface.Data
 			var device = sender as ISpectrumDevice;
 			if( device == null )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
 				return;
 			}
 
@@ -292,7 +292,7 @@ namespace FTSUserInterface.Data
 			}
 			catch( ArgumentException e )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "An argument exception happened while updating the interferogram from spectrometer: " + device.GetSerial()
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "An argument exception happened while updating the interferogram from spectrometer: " + device.GetSerial()
 					+ ". Exception was: " + e
 					+ ". Stack Trace: " + e.StackTrace );
 			}
@@ -303,7 +303,7 @@ namespace FTSUserInterface.Data
 			var device = sender as ISpectrumDevice;
 			if( device == null )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
 				return;
 			}
 
@@ -318,7 +318,7 @@ namespace FTSUserInterface.Data
 			}
 			catch( ArgumentException e )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "An argument exception happened while updating the raw interferogram from spectrometer: " + device.GetSerial()
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "An argument exception happened while updating the raw interferogram from spectrometer: " + device.GetSerial()
 					+ ". Exception was: " + e
 					+ ". Stack Trace: " + e.StackTrace );
 			}
@@ -329,7 +329,7 @@ namespace FTSUserInterface.Data
 			var device = sender as ISpectrumDevice;
 			if( device == null )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
 				return;
 			}
 
@@ -345,7 +345,7 @@ namespace FTSUserInterface.Data
 			}
 			catch( ArgumentException e )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "An argument exception happened while updating the oscilloscope trace from spectrometer: " + device.GetSerial()
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "An argument exception happened while updating the oscilloscope trace from spectrometer: " + device.GetSerial()
 					+ ". Exception was: " + e
 					+ ". Stack Trace: " + e.StackTrace );
 			}
@@ -356,7 +356,7 @@ namespace FTSUserInterface.Data
 			var device = sender as ISpectrumDevice;
 			if( device == null )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "Data Update Controller updated with a device which is not an ISpectrumDevice." );
 				return;
 			}
 
@@ -372,7 +372,7 @@ namespace FTSUserInterface.Data
 			}
 			catch( ArgumentException e )
 			{
-				TraceLogGUI.AddTrace( TraceLogLevel.WARNING, "An argument exception happened while updating the raw spectrum from spectrometer: " + device.GetSerial()
+				TraceLogGUI.AddTrace( TraceLogLevel.Warning, "An argument exception happened while updating the raw spectrum from spectrometer: " + device.GetSerial()
 					+ ". Exception was: " + e
 					+ ". Stack Trace: " + e.StackTrace );
 			}

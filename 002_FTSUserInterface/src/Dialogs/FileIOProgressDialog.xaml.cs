@@ -67,7 +67,7 @@ namespace FTSUserInterface.Dialogs
         {
             get
             {
-                return (FileIOProgressStatus.ErrorOccurred == CurrentStatus) ? Visibility.Visible : Visibility.Hidden;
+                return (FileIOProgressStatus.Error == CurrentStatus) ? Visibility.Visible : Visibility.Hidden;
             }
         }
 
@@ -169,17 +169,17 @@ namespace FTSUserInterface.Dialogs
                     return string.Format("{0:F0} % Complete", PercentProgress);
                 }
 
-                if (FileIOProgressStatus.UserCanceled == CurrentStatus)
+                if (FileIOProgressStatus.Canceled == CurrentStatus)
                 {
                     return "Operation Canceled";
                 }
 
-                if (FileIOProgressStatus.Finished == CurrentStatus)
+                if (FileIOProgressStatus.Done == CurrentStatus)
                 {
                     return "Operation Success!";
                 }
 
-                if (FileIOProgressStatus.ErrorOccurred == CurrentStatus)
+                if (FileIOProgressStatus.Error == CurrentStatus)
                 {
                     return string.IsNullOrWhiteSpace(ErrorMessage) ? "Operation Failed! " : ErrorMessage;
                 }
@@ -213,7 +213,7 @@ namespace FTSUserInterface.Dialogs
         {
             if (_userClosedUsingXButton)
             {
-                CurrentStatus = FileIOProgressStatus.Finished;
+                CurrentStatus = FileIOProgressStatus.Done;
                 CancelCurrentIO();
             }
         }
@@ -232,13 +232,13 @@ namespace FTSUserInterface.Dialogs
             CurrentStatus = e.Status;
             ErrorMessage = e.Message;
 
-            if (FileIOProgressStatus.UserCanceled == CurrentStatus ||
-              FileIOProgressStatus.Finished == CurrentStatus)
+            if (FileIOProgressStatus.Canceled == CurrentStatus ||
+              FileIOProgressStatus.Done == CurrentStatus)
             {
                 SetProgressState(TaskbarItemProgressState.None);
                 _uiContext.Send(CloseDialog, null);
             }
-            else if (FileIOProgressStatus.ErrorOccurred == CurrentStatus)
+            else if (FileIOProgressStatus.Error == CurrentStatus)
             {
                 CancelButtonTitle = "Close";
                 SetProgressState(TaskbarItemProgressState.Error);
@@ -256,7 +256,7 @@ namespace FTSUserInterface.Dialogs
         /// </summary>
         private void CancelCurrentIO()
         {
-            if (FileIOProgressStatus.ErrorOccurred == CurrentStatus)
+            if (FileIOProgressStatus.Error == CurrentStatus)
             {
                 _userClosedUsingXButton = false;
                 Close();

@@ -4,6 +4,8 @@ using RalleLin.MathFunctions;
 
 namespace FTSUserInterface.Dialogs
 {
+    using Colors = System.Windows.Media.Colors;
+
     /// <summary>
     /// A label for one term of the fit function. Selection is shown by a 2-pixel border.
     /// </summary>

@@ -75,7 +75,7 @@ namespace FTSUserInterface.Dialogs
             graph = Controllers.Helpers.GraphFactory.CreateDefaultGraph(this);
             var trace = new Trace(TraceDataWithArray.Wrap(_viewModel.Spectrum));
             trace.Color = System.Drawing.Color.Red;
-            trace.Axis = PlotAxis.AxisPrimaryY;
+            trace.Axis = PlotAxis.Left;
             trace.Show = true;
             graph.Traces.SetData(0, trace);
             // Kept as a reference so later unit changes can edit the plot's own settings in place.

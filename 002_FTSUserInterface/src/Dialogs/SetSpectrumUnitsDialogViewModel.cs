@@ -124,7 +124,7 @@ namespace FTSUserInterface.Dialogs
         {
             get
             {
-                var dialogConfiguration = new DialogConfiguration(GetType().Name);
+                var dialogConfiguration = new RalleLin.XML.DialogConfiguration(GetType().Name);
 
                 // Type and units are stored as integers and cast back when loaded.
                 dialogConfiguration.Add(XML_Type, (int)SelectedType);
@@ -141,7 +141,7 @@ namespace FTSUserInterface.Dialogs
                     return;
                 try
                 {
-                    var dialogConfiguration = new DialogConfiguration(value);
+                    var dialogConfiguration = new RalleLin.XML.DialogConfiguration(value);
 
                     // The type is applied before the axis units because setting it resets both
                     // units to that type's defaults. The saved units then replace those defaults.
@@ -400,21 +400,21 @@ namespace FTSUserInterface.Dialogs
             };
 
             _interferogramXAxisUnits = new ComboBoxUnitItem[]{
-                new ComboBoxUnitItem(Unit.InterferogramOPD, "Optical Path Difference (cm)")
+                new ComboBoxUnitItem(Unit.cm, "Optical Path Difference (cm)")
             };
             _spectrumXAxisUnits = new ComboBoxUnitItem[]{
-                new ComboBoxUnitItem(Unit.Wavenumber, String.Format("Wavenumbers ({0:S})", new Wavenumbers().ToString())),
-                new ComboBoxUnitItem(Unit.Frequency, "Frequency (THz)"),
-                new ComboBoxUnitItem(Unit.WavelengthAir, "Wavelength (nm (air))"),
-                new ComboBoxUnitItem(Unit.WavelengthVac, "Wavelength (nm (vac))"),
-                new ComboBoxUnitItem(Unit.Energy, "Photon Energy (eV)"),
-				new ComboBoxUnitItem(Unit.Index, "Index (-)"),
-				new ComboBoxUnitItem(Unit.RamanShift, String.Format("Raman shift ({0:S})", new Wavenumbers().ToString()))
+                new ComboBoxUnitItem(Unit.wavenumbers, String.Format("Wavenumbers ({0:S})", new Wavenumbers().ToString())),
+                new ComboBoxUnitItem(Unit.THz, "Frequency (THz)"),
+                new ComboBoxUnitItem(Unit.nmAir, "Wavelength (nm (air))"),
+                new ComboBoxUnitItem(Unit.nmVac, "Wavelength (nm (vac))"),
+                new ComboBoxUnitItem(Unit.eV, "Photon Energy (eV)"),
+				new ComboBoxUnitItem(Unit.index, "Index (-)"),
+				new ComboBoxUnitItem(Unit.ramanShiftWavenumber, String.Format("Raman shift ({0:S})", new Wavenumbers().ToString()))
             };
 
             _interferogramYAxisUnits = new ComboBoxUnitItem[]{
-                new ComboBoxUnitItem(Unit.ADCCount, "ADC Counts"),
-                new ComboBoxUnitItem(Unit.NoUnit, "No Unit"),
+                new ComboBoxUnitItem(Unit.counts, "ADC Counts"),
+                new ComboBoxUnitItem(Unit.noUnit, "No Unit"),
             };
 
             _spectrumYAxisUnits = new ComboBoxUnitItem[]{
@@ -432,19 +432,19 @@ namespace FTSUserInterface.Dialogs
             };
 
             _transmittanceUnits = new ComboBoxUnitItem[]{
-                new ComboBoxUnitItem(Unit.Transmittance, "Transmittance"),
-                new ComboBoxUnitItem(Unit.TransmittancePercent, "Percent (%)"),
-                new ComboBoxUnitItem(Unit.NoUnit, "No Unit")
+                new ComboBoxUnitItem(Unit.transmittance, "Transmittance"),
+                new ComboBoxUnitItem(Unit.percent, "Percent (%)"),
+                new ComboBoxUnitItem(Unit.noUnit, "No Unit")
             };
 
             _absorbanceUnits = new ComboBoxUnitItem[]{
-                new ComboBoxUnitItem(Unit.Absorbance, "Absorbance"),
-                new ComboBoxUnitItem(Unit.NoUnit, "No Unit"),
+                new ComboBoxUnitItem(Unit.AU, "Absorbance"),
+                new ComboBoxUnitItem(Unit.noUnit, "No Unit"),
             };
 
             _crossSectionUnits = new ComboBoxUnitItem[]{
-                new ComboBoxUnitItem(Unit.AbsorbtionCrossSectionInverseWave, String.Format("Cross Section ({0:S})", new SquareCentimeterPerMolecule().ToString())),
-                new ComboBoxUnitItem(Unit.NoUnit, "No Unit"),
+                new ComboBoxUnitItem(Unit.cm2PerMolecule, String.Format("Cross Section ({0:S})", new SquareCentimeterPerMolecule().ToString())),
+                new ComboBoxUnitItem(Unit.noUnit, "No Unit"),
             };
         }
 
@@ -455,22 +455,22 @@ namespace FTSUserInterface.Dialogs
         private void SetupDefaults()
         {
             _defaultSelectedXAxisUnitPerSpectrumType = new Dictionary<SpectrumType, Unit>();
-            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.AbsorbanceSpectrum, Unit.WavelengthVac);
-            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.CrossSection, Unit.WavelengthVac);
-            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.EmissionSpectrum, Unit.WavelengthVac);
-            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.Interferogram, Unit.InterferogramOPD);
-            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.InterferogramEnvelope, Unit.InterferogramOPD);
-            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.TransmissionSpectrum, Unit.WavelengthVac);
-			_defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.Raman, Unit.RamanShift);
+            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.AbsorbanceSpectrum, Unit.nmVac);
+            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.CrossSection, Unit.nmVac);
+            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.EmissionSpectrum, Unit.nmVac);
+            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.Interferogram, Unit.cm);
+            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.InterferogramEnvelope, Unit.cm);
+            _defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.TransmissionSpectrum, Unit.nmVac);
+			_defaultSelectedXAxisUnitPerSpectrumType.Add(SpectrumType.Raman, Unit.ramanShiftWavenumber);
 
             _defaultSelectedYAxisUnitPerSpectrumType = new Dictionary<SpectrumType, Unit>();
-            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.AbsorbanceSpectrum, Unit.Absorbance);
-            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.CrossSection, Unit.AbsorbtionCrossSectionInverseWave);
-            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.EmissionSpectrum, Unit.NoUnit);
-            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.Interferogram, Unit.ADCCount);
-            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.InterferogramEnvelope, Unit.ADCCount);
-            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.TransmissionSpectrum, Unit.Transmittance);
-			_defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.Raman, Unit.LogScaledRawIntensity);
+            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.AbsorbanceSpectrum, Unit.AU);
+            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.CrossSection, Unit.cm2PerMolecule);
+            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.EmissionSpectrum, Unit.noUnit);
+            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.Interferogram, Unit.counts);
+            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.InterferogramEnvelope, Unit.counts);
+            _defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.TransmissionSpectrum, Unit.transmittance);
+			_defaultSelectedYAxisUnitPerSpectrumType.Add(SpectrumType.Raman, Unit.logIntensity);
         }
 
         private void SetExcitationWavelengthVisibility()
@@ -479,7 +479,7 @@ namespace FTSUserInterface.Dialogs
             // Raman shift therefore also shows it.
             bool visibility = false;
             visibility |= (SelectedType == SpectrumType.Raman);
-            visibility |= (SelectedXAxisUnit == Unit.RamanShift);
+            visibility |= (SelectedXAxisUnit == Unit.ramanShiftWavenumber);
 
             ExcitationWavelengthVisibility = visibility ? Visibility.Visible : Visibility.Collapsed;
         }

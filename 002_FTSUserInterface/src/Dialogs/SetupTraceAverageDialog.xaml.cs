@@ -160,7 +160,7 @@ namespace FTSUserInterface.Dialogs
         {
             get
             {
-                var dialogConfiguration = new DialogConfiguration(this.GetType().Name);
+                var dialogConfiguration = new RalleLin.XML.DialogConfiguration(this.GetType().Name);
 
                 dialogConfiguration.Add(XML_AverageNum, AverageNum);
                 dialogConfiguration.Add(XML_Fix, Fix);
@@ -172,7 +172,7 @@ namespace FTSUserInterface.Dialogs
                 if (value == null)
                     return;
 
-                var dialogConfiguration = new DialogConfiguration(value);
+                var dialogConfiguration = new RalleLin.XML.DialogConfiguration(value);
 
                 // A value missing from the stored configuration keeps its default, 0 for
                 // AverageNum and false for Fix.

@@ -66,7 +66,7 @@ namespace FTSUserInterface.MainWindow
       }
 
       SpectralResolution spectralRes = new SpectralResolution(_spectrum.ExcitationWavelengthRaman);
-      Unit displayUnit = _settings.XAxisUnitIn(DisplayView.PlottingArea);
+      Unit displayUnit = _settings.XAxisUnitIn(DisplayView.Spectrum);
       if (SpectralResolution.HasUniformResolution(displayUnit))
       {
         Double absoluteResolution = spectralRes.CalculateResolution(resolution, displayUnit);

@@ -9,7 +9,7 @@ using FTSUserInterface.Analysis;
 using FTSUserInterface.Controls;
 using FTSUserInterface.Dialogs;
 using FTSUserInterface.MainWindow.Views;
-using FTSUserInterface.Properties;
+using Resources = FTSUserInterface.Properties.Resources;
 using RalleLin;
 using RalleLin.FileIO;
 using RalleLin.Formatting;
@@ -68,8 +68,8 @@ namespace FTSUserInterface.MainWindow
             // Both keys must be present: the level marker texts index this dictionary by both
             // axes, and a missing key would throw.
             ShowYAxis = new Dictionary<PlotAxis, bool>();
-            ShowYAxis[PlotAxis.PrimaryAxis] = true;
-            ShowYAxis[PlotAxis.SecondaryAxis] = showSecondaryY;
+            ShowYAxis[PlotAxis.Left] = true;
+            ShowYAxis[PlotAxis.Right] = showSecondaryY;
 
             ShowLineMarkerDifference = true;
             ShowLevelMarkerDifference = true;
@@ -1195,7 +1195,7 @@ namespace FTSUserInterface.MainWindow
 
         private double LineMarkerValue(int index)
         {
-            return MainDisplay.LineMarkers().GetMarker(index).GetValue(PlotAxis.PrimaryAxis);
+            return MainDisplay.LineMarkers().GetMarker(index).GetValue(PlotAxis.Left);
         }
 
         private double LevelMarkerValue(PlotAxis axis, int index)
@@ -1298,12 +1298,12 @@ namespace FTSUserInterface.MainWindow
             string markerName = GetLevelMarkerName(idx);
             // The equivalent value is suppressed on the left reading whenever the right axis is
             // shown.
-            string text = FormatYAxisValue(LevelMarkerValue(PlotAxis.PrimaryAxis, idx), MainDisplay.GetDisplayedUnit(PlotAxis.PrimaryAxis), ShowYAxis[PlotAxis.SecondaryAxis]);
+            string text = FormatYAxisValue(LevelMarkerValue(PlotAxis.Left, idx), MainDisplay.GetDisplayedUnit(PlotAxis.Left), ShowYAxis[PlotAxis.Right]);
 
-            if (ShowYAxis[PlotAxis.SecondaryAxis])
+            if (ShowYAxis[PlotAxis.Right])
             {
                 // Add equivalent percentage value to marker text
-                string yIntVal2 = FormatYAxisValue(LevelMarkerValue(PlotAxis.SecondaryAxis, idx), MainDisplay.GetDisplayedUnit(PlotAxis.SecondaryAxis), ShowYAxis[PlotAxis.PrimaryAxis]);
+                string yIntVal2 = FormatYAxisValue(LevelMarkerValue(PlotAxis.Right, idx), MainDisplay.GetDisplayedUnit(PlotAxis.Right), ShowYAxis[PlotAxis.Left]);
                 // The secondary-axis value is shown in parentheses on a second line.
                 return markerName + "Left: " + text + NewLine + "(Right: " + yIntVal2 + ")";
             }
@@ -1321,11 +1321,11 @@ namespace FTSUserInterface.MainWindow
                 {
                     // Level differences are marker 4 minus marker 3, formatted with the unit's
                     // difference form.
-                    string text = "4-3: " + FormatYValue(LevelMarkerValue(PlotAxis.PrimaryAxis, 1) - LevelMarkerValue(PlotAxis.PrimaryAxis, 0), MainDisplay.GetDisplayedUnit(PlotAxis.PrimaryAxis), true);
-                    if (ShowYAxis[PlotAxis.SecondaryAxis])
+                    string text = "4-3: " + FormatYValue(LevelMarkerValue(PlotAxis.Left, 1) - LevelMarkerValue(PlotAxis.Left, 0), MainDisplay.GetDisplayedUnit(PlotAxis.Left), true);
+                    if (ShowYAxis[PlotAxis.Right])
                     {
                         // Add equivalent percentage value to marker text
-                        return text + NewLine + "  (" + FormatYValue(LevelMarkerValue(PlotAxis.SecondaryAxis, 1) - LevelMarkerValue(PlotAxis.SecondaryAxis, 0), MainDisplay.GetDisplayedUnit(PlotAxis.SecondaryAxis), true) + ")";
+                        return text + NewLine + "  (" + FormatYValue(LevelMarkerValue(PlotAxis.Right, 1) - LevelMarkerValue(PlotAxis.Right, 0), MainDisplay.GetDisplayedUnit(PlotAxis.Right), true) + ")";
                     }
                     else
                     {
@@ -1336,7 +1336,7 @@ namespace FTSUserInterface.MainWindow
                 {
                     // In quotient mode only the primary axis is shown, even when the secondary
                     // axis is visible.
-                    double quotient = LevelMarkerValue(PlotAxis.PrimaryAxis, 1) / LevelMarkerValue(PlotAxis.PrimaryAxis, 0);
+                    double quotient = LevelMarkerValue(PlotAxis.Left, 1) / LevelMarkerValue(PlotAxis.Left, 0);
                     int nDigits = NumberOfDigitsToUseForQuotient(quotient);
                     return "4/3: " + quotient.ToString(GetFormatString(nDigits), NumberFormat);
                 }

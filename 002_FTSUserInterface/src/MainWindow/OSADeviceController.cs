@@ -143,7 +143,7 @@ namespace FTSUserInterface.MainWindow
 				}
 				// The default write channel is checked as well, because it may not appear among
 				// OSAChannels.
-				flag = (ClearDependentTracesInView(displayView, text, oSA.GetDefaultWriteChannel(DisplayView.CurrentChannel)) || flag);
+				flag = (ClearDependentTracesInView(displayView, text, oSA.GetDefaultWriteChannel(DisplayView.Spectrum)) || flag);
 			}
 			// The graph is redrawn only when at least one trace was cleared, and it is frozen
 			// empty so it does not show stale data.
@@ -204,7 +204,7 @@ namespace FTSUserInterface.MainWindow
 		{
 			// Unlike a mode change, setup clears every view, and the ClearDataOnDeviceModeChange
 			// setting is not consulted.
-			if (DeviceSetupEventType.SetupStarting == args.SetupType)
+			if (DeviceSetupEventType.AutoSetup == args.SetupType)
 			{
 				OSA oSA = sender as OSA;
 				if (oSA != null)
@@ -239,7 +239,7 @@ namespace FTSUserInterface.MainWindow
 		/// </summary>
 		private static bool ViewChangeAffects(DeviceModeChangeEventArgs changedMode, DisplayView queriedMode)
 		{
-			if (DisplayView.CurrentChannel == queriedMode)
+			if (DisplayView.Spectrum == queriedMode)
 			{
 				return true;
 			}

@@ -49,7 +49,7 @@ namespace FTSUserInterface.MainWindow
             {
                 if (callback != null)
                 {
-                    const uint success = 1, noError = 0;
+                    const int success = 1, noError = 0;
                         DeviceInitializationEventArgs args = new DeviceInitializationEventArgs(automaticCheck, success, noError);
                     callback(this, args);
                 }
@@ -84,8 +84,8 @@ namespace FTSUserInterface.MainWindow
                 if (closeOverlayCallback != null)
                 {
                     // A status of 0 tells the callback to close the overlay.
-                    const uint noError = 0;
-                    uint closeOverlay = 0;
+                    const int noError = 0;
+                    int closeOverlay = 0;
                     DeviceInitializationEventArgs args = new DeviceInitializationEventArgs(false, closeOverlay, noError);
                     closeOverlayCallback(this, args);
                 }

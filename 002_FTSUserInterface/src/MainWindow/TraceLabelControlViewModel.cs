@@ -9,16 +9,12 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using DataManager;
 using FTSUserInterface.Dialogs;
 using SelteTia;
-using SelteTia.Commands;
 using RalleLin;
 using RalleLin.Data;
 using RalleLin.Devices;
-using RalleLin.Exporter;
 using RalleLin.FileIO;
-using RalleLin.OpticalLayer;
 using RalleLin.Settings;
 using RalleLin.TraceMath;
 using TraceMath = RalleLin.TraceMath;
@@ -110,13 +106,13 @@ namespace FTSUserInterface.MainWindow
         /// Averaging is offered in the Spectrum and Accumulation views, and in the Interferogram
         /// view only when an active device can acquire raw interferograms.
         /// </summary>
-        public bool EnableAverage { get { return View == DisplayView.Spectrum || View == DisplayView.Accumulation || EnableInterferogramAverage; } }
+        public bool EnableAverage { get { return View == DisplayView.Spectrum || View == DisplayView.RawSpectrum || EnableInterferogramAverage; } }
         /// <summary>
         /// DeviceManager must be set before this is read in the Interferogram view, because it is
         /// used without a null check.
         /// </summary>
         public bool EnableInterferogramAverage { get { return View == DisplayView.Interferogram && DeviceManager.GetActive<IRawInterferogramAcquiringDevice>() != null; } }
-        public bool EnvelopeEnabled { get { return View == DisplayView.Interferogram || View == DisplayView.LinearPhaseInterferogram; } }
+        public bool EnvelopeEnabled { get { return View == DisplayView.Interferogram || View == DisplayView.RawInterferogram; } }
 
         #endregion
 
@@ -1050,7 +1046,7 @@ namespace FTSUserInterface.MainWindow
                                 text = string.Format("Avg({0} of {1})", NumberOfSpectraAveragedSoFar, cd.AverageNo);
                             else if (cd.TraceFrom != null)
                                 text = string.Format("Trace {0}, Avg({1} of {2})", cd.TraceFrom, NumberOfSpectraAveragedSoFar, cd.AverageNo);
-                            else if (UserExpLevel == UserExperienceLevel.Novice)
+                            else if (UserExpLevel == UserExperienceLevel.Basic)
                                 text = string.Format("Avg({0} of {1})", NumberOfSpectraAveragedSoFar, cd.AverageNo);
                             else
                                 text = string.Format("{0}, Avg({1} of {2})", cd.ChannelIdentifier, NumberOfSpectraAveragedSoFar, cd.AverageNo);
@@ -1059,7 +1055,7 @@ namespace FTSUserInterface.MainWindow
                         {
                             if (DoesCurrentDeviceHaveOneChannel(cd.Serial))
                                 text = string.Format("{0}, Avg({1} of {2})", cd.Serial, NumberOfSpectraAveragedSoFar, cd.AverageNo);
-                            else if (UserExpLevel == UserExperienceLevel.Novice)
+                            else if (UserExpLevel == UserExperienceLevel.Basic)
                                 text = string.Format("{0}, Avg({1} of {2})", cd.Serial, NumberOfSpectraAveragedSoFar, cd.AverageNo);
                             else
                                 text = string.Format("{0}:{1}, Avg({2} of {3})", cd.Serial, cd.ChannelIdentifier, NumberOfSpectraAveragedSoFar, cd.AverageNo);
@@ -1093,7 +1089,7 @@ namespace FTSUserInterface.MainWindow
                             text = "Write";
                         if (DoesActiveDeviceHaveOneChannel())
                             text = cd.Mode;
-                        else if (UserExpLevel == UserExperienceLevel.Novice)
+                        else if (UserExpLevel == UserExperienceLevel.Basic)
                             text = string.Format("{0}", cd.Mode);
                         else
                             text = string.Format("{0}({1})", cd.Mode, cd.ChannelIdentifier);
@@ -1104,7 +1100,7 @@ namespace FTSUserInterface.MainWindow
                         {
                             if (DoesCurrentDeviceHaveOneChannel(cd.Serial))
                                 text = string.Format("{0}({1})", cd.Mode, cd.Serial);
-                            else if (UserExpLevel == UserExperienceLevel.Novice)
+                            else if (UserExpLevel == UserExperienceLevel.Basic)
                                 text = string.Format("{0}({1})", cd.Mode, cd.Serial);
                             else
                                 text = string.Format("{0}({1}:{2})", cd.Mode, cd.Serial, cd.ChannelIdentifier);
@@ -1156,7 +1152,7 @@ namespace FTSUserInterface.MainWindow
         public void ShowAllTraces()
         {
             var traces = (_traces.NonEmptyTraces());
-            foreach (var aTrace in traces)
+            foreach (ITrace aTrace in traces)
                 aTrace.Show = true;
             UpdateTooltip();
         }
@@ -1165,7 +1161,7 @@ namespace FTSUserInterface.MainWindow
         {
             // Every trace is visited, including empty ones, so all other traces are hidden. This
             // trace also becomes the active one.
-            foreach (var aTrace in _traces.AllTraces())
+            foreach (ITrace aTrace in _traces.AllTraces())
                 aTrace.Show = (aTrace.Index == Number) ? true : false;
 
             _traces.ActiveTraceIdx = Number;
@@ -1175,7 +1171,7 @@ namespace FTSUserInterface.MainWindow
         public void ShowAllButThisTrace()
         {
             // Only non-empty traces are changed, so empty traces keep their current visibility.
-            foreach (var aTrace in _traces.NonEmptyTraces())
+            foreach (ITrace aTrace in _traces.NonEmptyTraces())
                 aTrace.Show = (aTrace.Index == Number) ? false : true;
             UpdateTooltip();
         }
@@ -1272,7 +1268,7 @@ namespace FTSUserInterface.MainWindow
 
             // Linear power units are written as "Y [unit]". Any other power mode is written as a
             // density per X unit, for example "Y [unit/nm]" when the X unit is nm.
-            if (specBase.yAxisUnit.PowerMode.Equals(AxisPowerMode.Linear))
+            if (specBase.yAxisUnit.PowerMode.Equals(AxisPowerMode.AbsolutePower))
                 dataStr.Append(string.Format("Y [{0}]{1}", specBase.yAxisUnit, newLineStr));
             else
                 dataStr.Append(string.Format("Y [{0}/{1}]{2}", specBase.yAxisUnit, specBase.xAxisUnit, newLineStr));

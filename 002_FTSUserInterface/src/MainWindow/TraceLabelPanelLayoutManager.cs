@@ -222,7 +222,7 @@ namespace FTSUserInterface.MainWindow
 
         public bool RecalculateLayout(ITraceLabelControl[] allTraceLabelControls, int totalWidth)
         {
-            if (TraceLabelPanelLayout.FixedWidthWithColumn == this.LayoutOption)
+            if (TraceLabelPanelLayout.FixedSize == this.LayoutOption)
             {
                 return this.SetupFixedWidthLayout(allTraceLabelControls, totalWidth);
             }

@@ -70,7 +70,7 @@ namespace FTSUserInterface.Network
         protected void OnDownloadComplete(string fileName)
         {
             // Reports Complete at 100 percent with an empty message.
-            FileIOProgressEventArgs args = new FileIOProgressEventArgs(FileIOProgressStatus.Complete, 100, string.Empty, fileName);
+            FileIOProgressEventArgs args = new FileIOProgressEventArgs(FileIOProgressStatus.Done, 100, string.Empty, fileName);
 
             // The event starts with an empty delegate, so it is never null and can be raised
             // without a check.

@@ -11,7 +11,6 @@
   using FTSUserInterface.Controls;
   using FTSUserInterface.Dialogs;
   using FTSUserInterface.Dialogs.Update;
-  using FTSUserInterface.Threads;
   using RalleLin;
   using RalleLin.FileIO;
   using RalleLin.Network;

@@ -42,7 +42,7 @@
           {
               get
               {
-                  var config = new DialogConfiguration(GetType().Name);
+                  var config = new RalleLin.XML.DialogConfiguration(GetType().Name);
                   if(null != _ignoredVersions)
                   {
                       foreach(string vers in _ignoredVersions)

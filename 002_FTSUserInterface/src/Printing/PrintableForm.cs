@@ -42,11 +42,11 @@ namespace FTSUserInterface.Printing
             // listed falls back to PNG.
             switch (formatOfImageFile)
             {
-                case ImageFileFormat.MediaTypeEmf:
+                case ImageFileFormat.PNG:
                     return ImageFormat.Png;
-                case ImageFileFormat.MediaTypeBmp:
+                case ImageFileFormat.BMP:
                     return ImageFormat.Bmp;
-                case ImageFileFormat.MediaTypeJpeg:
+                case ImageFileFormat.JPG:
                     return ImageFormat.Jpeg;
                 default:
                     return ImageFormat.Png;
@@ -117,22 +117,22 @@ namespace FTSUserInterface.Printing
                         return;
 
                     // Parse file info
-                    ImageFileFormat mediaType = ImageFileFormat.MediaTypeEmf; // Used to ensure we don't set this variable to an incorrect format
+                    ImageFileFormat mediaType = ImageFileFormat.PNG; // Used to ensure we don't set this variable to an incorrect format
                     // FilterIndex is one-based and follows the order of the Filter string: 1 PNG,
                     // 2 BMP, 3 JPEG. If the filter order changes, these cases must change with it.
                     switch (dialog.FilterIndex)
                     {
                         case 1:
-                            mediaType = ImageFileFormat.MediaTypeEmf;
+                            mediaType = ImageFileFormat.PNG;
                             break;
                         case 2:
-                            mediaType = ImageFileFormat.MediaTypeBmp;
+                            mediaType = ImageFileFormat.BMP;
                             break;
                         case 3:
-                            mediaType = ImageFileFormat.MediaTypeJpeg;
+                            mediaType = ImageFileFormat.JPG;
                             break;
                         default:
-                            mediaType = ImageFileFormat.MediaTypeEmf;
+                            mediaType = ImageFileFormat.PNG;
                             break;
                     }
                     SaveScreenshot(dialog.FileName, mediaType);

@@ -1,6 +1,7 @@
 using FTSUserInterface.Controllers.FileIO;
 using FTSUserInterface.Controllers.Spectroscopy;
-using FTSUserInterface.Spectroscopy;
+using FTSUserInterface.Dialogs;
+using FTSUserInterface.Dialogs.Spectroscopy;
 using System;
 using System.ComponentModel;
 using System.Globalization;
@@ -476,7 +477,7 @@ namespace FTSUserInterface.ViewModel
 
                     // CurrentFolderName is an empty string for the built-in categories.
                     // CanRemoveSelectedReference allows only editable categories to get here.
-                    database.DeleteCategory( CurrentFolderName, removeReferences: true );
+                    database.DeleteCategory( CurrentFolderName, removeOrphans: true );
                     SaveDatabase();
                     TreeView.SelectedItem = null;
                 }
@@ -541,7 +542,7 @@ namespace FTSUserInterface.ViewModel
                         message.Append( "' into trace " );
                         // The index returned by the target trace interface is shown as a trace
                         // letter in the status message.
-                        message.Append( Trace.GetLetterStringFromIndex( (uint)traceIndex ) );
+                        message.Append( Trace.GetLetterStringFromIndex( (uint)traceIndex, DisplayView.Spectrum ) );
 
                         userInterface.ShowStatusMessage( message.ToString() );
                     }

@@ -75,6 +75,8 @@ namespace Program.Tests.RalleLinTests
             {
                 Device.CancelAcquisition();
             }
+            // Closing the device frees its index among the eight the library holds.
+            ((IDisposable)Device).Dispose();
         }
     }
 

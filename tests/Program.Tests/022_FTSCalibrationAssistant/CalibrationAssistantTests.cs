@@ -20,11 +20,19 @@ namespace Program.Tests.FTSCalibrationAssistantTests
             "1550\t0.950\r\n" +
             "1700\t1.020\r\n";
 
-        private static OSA VirtualOsa200()
+        /// <summary>
+        /// One virtual instrument for all tests of the class, since the library holds eight.
+        /// </summary>
+        private static readonly Lazy<OSA> s_virtualOsa200 = new Lazy<OSA>(() =>
         {
             var deviceManager = new DeviceManager(true);
             deviceManager.CreateVirtualOSA(InstrumentModel.VirtualOSA201C, Series.OSA200);
             return deviceManager.GetActive<OSA>();
+        });
+
+        private static OSA VirtualOsa200()
+        {
+            return s_virtualOsa200.Value;
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace FTSUserInterface.Analysis.DataTable
                 // parameters are PhysicalValue entries.
                 double newValue = (col.Showing == true) ? 1 : 0;
 
-                newParameters[optionString] = new PhysicalValue(newValue);
+                newParameters[optionString] = new PhysicalValue(newValue, Unit.noUnit);
             }
 
             // All columns are sent in one call, so every column gets an entry under its

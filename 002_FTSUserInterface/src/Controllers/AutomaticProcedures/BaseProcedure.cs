@@ -105,7 +105,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures
             else
             {
                 System.Windows.MessageBox.Show("Index of step is outside the range.", "Reference wavelength calibrator", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
-                TraceLogGUI.AddTrace(TraceLogLevel.WARNING, "Reference wavelength calibrator: index of a step was outside the range.");
+                TraceLogGUI.AddTrace(TraceLogLevel.Warning, "Reference wavelength calibrator: index of a step was outside the range.");
             }
         }
 

@@ -19,7 +19,7 @@ namespace FTSUserInterface.Controllers.FileIO
         {
             UsedDisplayView = displayView;
             FileName = null;
-            FileFormat = SpectrumFileFormat.Invalid;
+            FileFormat = SpectrumFileFormat.Unknown;
         }
 
 
@@ -100,7 +100,7 @@ namespace FTSUserInterface.Controllers.FileIO
             // the dialog or SetFileName chose.
             var exportOptions = default(TextFileOptions);
             CreateDirectories();
-            tracesToSave.SaveToFile(FileName, SpectrumFileFormat.RalleLinFile, exportOptions);
+            tracesToSave.SaveToFile(FileName, SpectrumFileFormat.ThorlabsSPF2, exportOptions);
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace FTSUserInterface.Controllers.FileIO
         private bool SetFileNameAndFileFormat(SaveFileDialog saveSpecFileDialog, bool exportFormat)
         {
             FileFormat = SpectrumFileFormatUtil.GetFileFormatFromFileName(saveSpecFileDialog.FileName);
-            if (FileFormat == SpectrumFileFormat.Invalid)
+            if (FileFormat == SpectrumFileFormat.Unknown)
             {
                 if (exportFormat)
                 {
@@ -240,12 +240,12 @@ namespace FTSUserInterface.Controllers.FileIO
                     // mapping.
                     switch (saveSpecFileDialog.FilterIndex)
                     {
-                        case 1: FileFormat = SpectrumFileFormat.Galactic; break;
-                        case 2: FileFormat = SpectrumFileFormat.JcampDx; break;
-                        case 3: FileFormat = SpectrumFileFormat.MatlabV5; break;
+                        case 1: FileFormat = SpectrumFileFormat.SPC; break;
+                        case 2: FileFormat = SpectrumFileFormat.JCampDX; break;
+                        case 3: FileFormat = SpectrumFileFormat.MatlabVersion5; break;
                         case 4: FileFormat = SpectrumFileFormat.Text; break;
-                        case 5: FileFormat = SpectrumFileFormat.TextArchive; break;
-                        case 6: FileFormat = SpectrumFileFormat.CsvArchive; break;
+                        case 5: FileFormat = SpectrumFileFormat.ZippedText; break;
+                        case 6: FileFormat = SpectrumFileFormat.ZippedCSV; break;
                         default: FileFormat = SpectrumFileFormat.Text; break;
                     }
                 }
@@ -256,11 +256,11 @@ namespace FTSUserInterface.Controllers.FileIO
                     // there.
                     if (saveSpecFileDialog.FilterIndex == 1)
                     {
-                        FileFormat = SpectrumFileFormat.Csv;
+                        FileFormat = SpectrumFileFormat.CSV;
                     }
                     else
                     {
-                        FileFormat = SpectrumFileFormat.RalleLinFile;
+                        FileFormat = SpectrumFileFormat.ThorlabsSPF2;
                     }
                 }
             }

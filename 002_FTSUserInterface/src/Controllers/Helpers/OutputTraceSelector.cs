@@ -140,7 +140,7 @@ namespace FTSUserInterface.Controllers.Helpers
             if (null != traceLoadUI)
             {
                 traceLoadUI.OnRawTraceLoaded(selectedOutputTrace);
-                traceLoadUI.RefreshGraph(false);
+                traceLoadUI.RefreshGraph(false, false);
             }
         }
 

@@ -134,7 +134,7 @@ namespace FTSUserInterface.Controllers.Spectroscopy
             RalleLin.PhysicalValue absorberPartialPressureInAtmonspheres = new RalleLin.AtmospherePressure().ConvertValueTo(parameters.PartialPressure);
 
             double temperatureInKelvin = parameters.Temperature;
-            RalleLin.XAxisRange range = new RalleLin.Wavenumbers().ConvertValueTo(parameters.Range);
+            RalleLin.XAxisRange range = new RalleLin.Wavenumbers().ConvertValueTo(parameters.Range, double.MaxValue);
 
             var result = reference.CalculateCrossSection(totalPressureInAtmonspheres.value,
                                                          absorberPartialPressureInAtmonspheres.value,

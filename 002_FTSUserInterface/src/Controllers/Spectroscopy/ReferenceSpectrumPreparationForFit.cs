@@ -143,7 +143,7 @@ namespace FTSUserInterface.Controllers.Spectroscopy
                 var convolutionCalculator = new RalleLin.TraceMath.Convolve(kernel);
                 convolutionCalculator.SetInput(traceMathData);
                 convolutionCalculator.SetOutput(traceMathData);
-                convolutionCalculator.DoOperation(new TraceMathSettings(null, DisplayView.Primary));
+                convolutionCalculator.DoOperation(new TraceMathSettings(null, DisplayView.Spectrum));
             }
             catch(CalculationFailureException)
             {

@@ -46,14 +46,14 @@ namespace FTSUserInterface.Controllers.Spectroscopy
         {
             return new List<FileFormatEntry>
             {
-                new FileFormatEntry(SpectrumFileFormat.SPF, "ThorSpectra spectrum file|*.spf2"),
+                new FileFormatEntry(SpectrumFileFormat.ThorlabsSPF2, "ThorSpectra spectrum file|*.spf2"),
                 new FileFormatEntry(SpectrumFileFormat.CSV, "Comma Separated Values|*.csv"),
                 new FileFormatEntry(SpectrumFileFormat.SPC, "Galactic SPC file|*.spc"),
                 new FileFormatEntry(SpectrumFileFormat.JCampDX, "JCamp-DX file|*.jdx"),
-                new FileFormatEntry(SpectrumFileFormat.MatlabV5, "Matlab v5 binary file|*.mat"),
+                new FileFormatEntry(SpectrumFileFormat.MatlabVersion5, "Matlab v5 binary file|*.mat"),
                 new FileFormatEntry(SpectrumFileFormat.Text, "Text File|*.txt"),
                 new FileFormatEntry(SpectrumFileFormat.ZippedText, "Zipped Text File|*.txt.zip"),
-                new FileFormatEntry(SpectrumFileFormat.ZippedCsv, "Zipped Comma Separated Values|*.csv.zip"),
+                new FileFormatEntry(SpectrumFileFormat.ZippedCSV, "Zipped Comma Separated Values|*.csv.zip"),
             };
         }
 

@@ -149,7 +149,7 @@ namespace FTSUserInterface.Dialogs.Components
 		{
 			// The first empty trace is preferred, so new data does not overwrite anything by
 			// default.
-			foreach (var trace in _traces.AllTraces())
+			foreach (ITrace trace in _traces.AllTraces())
 			{
 				if (trace.Empty)
 				{

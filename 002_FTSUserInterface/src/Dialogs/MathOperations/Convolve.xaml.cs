@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 using DataPlot;
-using DataPlot.Interfaces.Data;
 using RalleLin;
 using System.Threading;
 
@@ -31,10 +30,10 @@ namespace FTSUserInterface.Dialogs.MathOperations
 			graph.UserSettings.Graph.tickMarksY = true;
 
 			graph.LineWidth = 2;
-			graph.DisplayedAxis(PlotAxis.DataPlotXAxis).ShowSlider = false;
-			graph.DisplayedAxis(PlotAxis.DataPlotYAxis2).ShowSlider = false;
+			graph.DisplayedAxis(PlotAxis.Bottom).ShowSlider = false;
+			graph.DisplayedAxis(PlotAxis.Right).ShowSlider = false;
 			graph.ShowTraceLetterInLegend = false;
-			graph.UserSettings.Graph.LegendOption = LegendShowOption.ShowHigherThanZero;
+			graph.UserSettings.Graph.LegendOption = LegendShowOption.Name;
 
 			// The current synchronization context is captured so graph updates are posted to this
 			// UI thread.

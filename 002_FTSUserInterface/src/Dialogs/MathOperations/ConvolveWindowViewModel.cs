@@ -9,7 +9,6 @@ using RalleLin;
 using RalleLin.Data;
 using RalleLin.TraceMath;
 using RalleLin.XML;
-using FTSUserInterface.Controllers.Helpers;
 using FTSUserInterface.Controllers;
 
 namespace FTSUserInterface.Dialogs.MathOperations
@@ -21,7 +20,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 	{
 		private ITraceCollection _inputTraces = null;
 		private ITraceCollection _traces = null;
-		private DisplayView _view = null;
+		private DisplayView _view;
 		private const string XML_KernelType = "KernelTyp";
 		private const string XML_KernelWidth = "KernelWidth";
 
@@ -81,7 +80,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 		{
 			get
 			{
-				DialogConfiguration config = new DialogConfiguration(this.GetType().Name);
+				RalleLin.XML.DialogConfiguration config = new RalleLin.XML.DialogConfiguration(this.GetType().Name);
 				config.Add(XML_KernelType, SelectedKernel);
 				config.Add(XML_KernelWidth, KernelParameter);
 				return (XElement)config;
@@ -91,7 +90,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 				if (value == null)
 					return;
 
-				DialogConfiguration config = new DialogConfiguration(value);
+				RalleLin.XML.DialogConfiguration config = new RalleLin.XML.DialogConfiguration(value);
 				if (config.ContainsValue(XML_KernelType))
 					SelectedKernel = config.GetValue(XML_KernelType);
 
@@ -250,7 +249,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 			kernel.ConvertUnits(inputTrace.DisplayedXAxisUnit(), inputTrace.DisplayedYAxisUnit().Scaling, inputTrace.DisplayedYAxisUnit().PowerMode);
 			_traces.SetData(KernelTraceIndex, kernel);
 			_traces[KernelTraceIndex].Show = ShowKernel;
-			_traces[KernelTraceIndex].Axis = PlotAxis.DataPlotYAxis;
+			_traces[KernelTraceIndex].Axis = PlotAxis.Left;
 			_traces[KernelTraceIndex].Name = "Kernel";
 			_traces[KernelTraceIndex].Color = ColorController.DefaultTraceColor(2);
 		}

@@ -131,7 +131,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
         {
             DataPlotControl graph = this.Graph;
             graph.XAxisUnit = this.XAxisUnit;
-            graph.SetYAxisUnit(PlotAxis.Primary, this.YAxisUnit);
+            graph.set_YAxisUnit(PlotAxis.Left, this.YAxisUnit);
             graph.TickMarksX = true;
             graph.TickMarksY = true;
 
@@ -148,7 +148,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
 
             if (shouldFixX && graph.DisplayedArrayNum > 0 && lastDisplayedXAxisRange.HasValue)
             {
-                graph.SetBottomAxis(lastDisplayedXAxisRange.Value.Min, lastDisplayedXAxisRange.Value.Max);
+                graph.SetBottomAxis(lastDisplayedXAxisRange.Value.Min, lastDisplayedXAxisRange.Value.Max, true);
 
             }
 

@@ -110,7 +110,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
                     IsotopologueInfo info = Reference.GetInfoOnIsotopologue(isotopologueNumber);
                     // The abundance is stored as a fraction and scaled to percent, so 0.9973 is
                     // shown as 99.73 %.
-                    string naturalAbundance = new PhysicalValue(info.NaturalAbundance * 100, new PercentUnit()).ToString();
+                    string naturalAbundance = new PhysicalValue(info.NaturalAbundance * 100, new Percent()).ToString();
                     string afglIndex = info.AFGLIndex.ToString();
                     string name = "#" + isotopologueNumber + "  (AFGL: " + afglIndex + "), natural abundance: " + naturalAbundance;
 

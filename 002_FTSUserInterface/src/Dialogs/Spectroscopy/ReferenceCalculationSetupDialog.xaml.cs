@@ -6,8 +6,8 @@ using System.Windows.Controls;
 using System.Xml.Linq;
 using RalleLin;
 using RalleLin.XML;
-using DialogConfiguration = FTSUserInterface.Dialogs.Configuration.DialogConfiguration;
-using IConfigurableComponent = FTSUserInterface.Dialogs.Configuration.IConfigurableComponent;
+using DialogConfiguration = FTSUserInterface.DialogConfiguration;
+using IConfigurableComponent = FTSUserInterface.IConfigurableComponent;
 
 namespace FTSUserInterface.Dialogs.Spectroscopy
 {

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using FTSUserInterface.ViewModel;
 
 namespace FTSUserInterface.Dialogs.Spectroscopy
 {

@@ -56,9 +56,9 @@ namespace FTSUserInterface.Dialogs.Traces
             }
             // The invariant culture keeps the decimal point fixed whatever the Windows locale,
             // e.g. 23.456 prints as "23.5°C (measured)".
-            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Temperature, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1}°C ", new object[] { spectrum.Temperature }) + MeasuredFlag(spectrum.IsTemperatureValueMeasured), PropertyGroupType.Environment));
-            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Pressure, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1} hPa ", new object[] { spectrum.Pressure }) + MeasuredFlag(spectrum.IsPressureValueMeasured), PropertyGroupType.Environment));
-            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Humidity, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1} % ", new object[] { spectrum.RelativeHumidity }) + MeasuredFlag(spectrum.IsHumidityValueMeasured), PropertyGroupType.Environment));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.AcquisitionTemperature, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1}°C ", new object[] { spectrum.Temperature }) + MeasuredFlag(spectrum.IsTemperatureValueMeasured), PropertyGroupType.Environment));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.AcquisitionPressure, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1} hPa ", new object[] { spectrum.Pressure }) + MeasuredFlag(spectrum.IsPressureValueMeasured), PropertyGroupType.Environment));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.AcquisitionHumidity, string.Format(NumberFormatInfo.InvariantInfo, "{0:F1} % ", new object[] { spectrum.RelativeHumidity }) + MeasuredFlag(spectrum.IsHumidityValueMeasured), PropertyGroupType.Environment));
             return traceInfoPropertyEntries;
         }
 
@@ -164,7 +164,7 @@ namespace FTSUserInterface.Dialogs.Traces
             }
             if (IsOSA200(fTSpectrum))
             {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Autogain, GetAutogainStatusString(fTSpectrum.AutogainStatus), PropertyGroupType.Validity));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.AutogainStatus, GetAutogainStatusString(fTSpectrum.AutogainStatus), PropertyGroupType.Validity));
             }
             // The interferogram extremes describe the raw signal behind a spectrum view;
             // interferogram views get their dynamic range under general properties.
@@ -180,15 +180,15 @@ namespace FTSUserInterface.Dialogs.Traces
                     double dynamicRange = 100 * (fTSpectrum.MaxInterferogram - fTSpectrum.MinInterferogram) / maxAdcValue;
                     // Values under 0.5 % are printed with one digit and larger ones with two.
                     string strFreeDR = NumberFormat.FormatValue(dynamicRange, new RalleLin.Percent(), (dynamicRange < 0.5 ? 1 : 2));
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DynamicRange, strFreeDR, PropertyGroupType.Validity));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Signal, strFreeDR, PropertyGroupType.Validity));
                 }
             }
-            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Saturated, NumberFormat.FormatValue(fTSpectrum.IsSaturated), PropertyGroupType.Validity));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.IsInterferogramSaturated, NumberFormat.FormatValue(fTSpectrum.IsSaturated), PropertyGroupType.Validity));
             // The non-linearity flag is listed for OSA300 models and for the two OSA20x models
             // matched by name here.
             if (IsOSA300(fTSpectrum) || spectrum.InstrumentModel.Contains("OSA205") || spectrum.InstrumentModel.Contains("OSA207"))
             {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.NonLinear, NumberFormat.FormatValue(fTSpectrum.IsNonLinear), PropertyGroupType.Validity));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.IsInterferogramNonLinear, NumberFormat.FormatValue(fTSpectrum.IsNonLinear), PropertyGroupType.Validity));
             }
             traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefLaserLocked, NumberFormat.FormatValue(fTSpectrum.RefLaserLocked), PropertyGroupType.Validity));
             return traceInfoPropertyEntries;
@@ -251,11 +251,11 @@ namespace FTSUserInterface.Dialogs.Traces
             int and;
             if ((and = sensitivityMode.IndexOf(" and")) <= 0)
             {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Sensitivity, fTSpectrum.SensitivityMode.ToString(), PropertyGroupType.Acquisition));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SensitivityMode, fTSpectrum.SensitivityMode.ToString(), PropertyGroupType.Acquisition));
             }
             else
             {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RBWFilter, sensitivityMode.Substring(0, and), PropertyGroupType.Acquisition));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SensitivityMode, sensitivityMode.Substring(0, and), PropertyGroupType.Acquisition));
             }
             // Apodization is listed for every spectrum view, and for other views only when a
             // window other than None was applied.
@@ -269,11 +269,11 @@ namespace FTSUserInterface.Dialogs.Traces
                 // "Mixed/Unknown".
                 if (fTSpectrum.ZeroFillFactor != -1)
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ZeroFillFactor, fTSpectrum.ZeroFillFactor.ToString(), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ZeroFill, fTSpectrum.ZeroFillFactor.ToString(), PropertyGroupType.Acquisition));
                 }
                 else
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ZeroFillFactor, "Mixed/Unknown", PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ZeroFill, "Mixed/Unknown", PropertyGroupType.Acquisition));
                 }
             }
             // Stitched OSA300 traces list gain indices and offsets for each part, because no
@@ -284,22 +284,22 @@ namespace FTSUserInterface.Dialogs.Traces
                 {
                     // Shows the gain index within the allowed gains, followed by the first gain
                     // value rounded to a whole number, e.g. "3 (1000)".
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Gain, string.Format(NumberFormatInfo.InvariantInfo, "{0} ({1:F0})", new object[] { fTSpectrum.GetCurrentGainIndexWithinAllowedGains(), fTSpectrum.GetGain(0) }), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.GainIndexLevel, string.Format(NumberFormatInfo.InvariantInfo, "{0} ({1:F0})", new object[] { fTSpectrum.GetCurrentGainIndexWithinAllowedGains(), fTSpectrum.GetGain(0) }), PropertyGroupType.Acquisition));
                     traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Offset, fTSpectrum.GetSignalOffset().ToString(), PropertyGroupType.Acquisition));
                 }
                 else
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StitchGainIndices, fTSpectrum.GetStitchedGainIndicesString(), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.GainIndex, fTSpectrum.GetStitchedGainIndicesString(), PropertyGroupType.Acquisition));
                     traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Offset, fTSpectrum.GetStitchedOffsetsString(), PropertyGroupType.Acquisition));
                 }
             }
             else if (IsOSA200(fTSpectrum))
             {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Gain, string.Format(NumberFormatInfo.InvariantInfo, "{0} ({1:F0})", new object[] { fTSpectrum.GetCurrentGainIndexWithinAllowedGains(), fTSpectrum.GetGain(0) }), PropertyGroupType.Acquisition));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.GainIndexLevel, string.Format(NumberFormatInfo.InvariantInfo, "{0} ({1:F0})", new object[] { fTSpectrum.GetCurrentGainIndexWithinAllowedGains(), fTSpectrum.GetGain(0) }), PropertyGroupType.Acquisition));
                 // Detector cooling is listed only for OSA200 models whose name contains "OSA203".
                 if (spectrum.InstrumentModel.Contains("OSA203"))
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DetectorCooling, GetDetectorCoolingStateString(fTSpectrum.DetectorCoolingState), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DetectorCoolingState, GetDetectorCoolingStateString(fTSpectrum.DetectorCoolingState), PropertyGroupType.Acquisition));
                 }
             }
             // Smoothing, phase correction and trigger rows are hidden from basic users.
@@ -307,11 +307,11 @@ namespace FTSUserInterface.Dialogs.Traces
             {
                 if (IsDisplayedAsSpectrum(fTSpectrum))
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpectralSmoothing, fTSpectrum.SmoothApplied.MethodName(), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpectrumSmooth, fTSpectrum.SmoothApplied.MethodName(), PropertyGroupType.Acquisition));
                 }
                 else if (IsDisplayedAsInterferogram(fTSpectrum))
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SignalSmoothing, fTSpectrum.InterferogramSmoothApplied.MethodName(), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InterferogramSmooth, fTSpectrum.InterferogramSmoothApplied.MethodName(), PropertyGroupType.Acquisition));
                 }
                 if (IsDisplayedAsSpectrum(fTSpectrum))
                 {
@@ -319,7 +319,7 @@ namespace FTSUserInterface.Dialogs.Traces
                 }
                 if (IsOSA300(fTSpectrum))
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.AcquisitionTrigger, GetTriggerTypeString(fTSpectrum.TriggerType), PropertyGroupType.Acquisition));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.TriggerType, GetTriggerTypeString(fTSpectrum.TriggerType), PropertyGroupType.Acquisition));
                 }
             }
             return traceInfoPropertyEntries;
@@ -362,46 +362,46 @@ namespace FTSUserInterface.Dialogs.Traces
                 double maxAdcValue = Math.Pow(2, (double)fTSpectrum.ADCBitCount) - 1;
                 double dynamicRange = 100 * (fTSpectrum.YMax - fTSpectrum.YMin) / maxAdcValue;
                 string strFreeDR = NumberFormat.FormatValue(dynamicRange, new RalleLin.Percent(), (dynamicRange < 0.5 ? 1 : 2));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DynamicRange, strFreeDR, PropertyGroupType.Properties));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Signal, strFreeDR, PropertyGroupType.Properties));
             }
             if (IsDisplayedAsSpectrum(fTSpectrum))
             {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Resolution, FormatResolution(fTSpectrum), PropertyGroupType.Properties));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpectrumResolution, FormatResolution(fTSpectrum), PropertyGroupType.Properties));
             }
             else if (IsDisplayedAsInterferogram(fTSpectrum))
             {
                 // Converts the vacuum sampling distance from cm to nm by multiplying by 1e7, e.g.
                 // 6.33e-5 cm gives 633 nm.
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SamplingDistVac, NumberFormat.FormatValue(fTSpectrum.SamplingDistance_cm_vac * 10000000, RalleLin.Unit.NM), PropertyGroupType.Properties));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SamplingDistanceNmVac, NumberFormat.FormatValue(fTSpectrum.SamplingDistance_cm_vac * 10000000, RalleLin.Unit.nmVac), PropertyGroupType.Properties));
             }
             if (!IsBasicUser(userExperienceLevel))
             {
                 if (IsStitched(fTSpectrum))
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Contrast, fTSpectrum.GetStitchedContrastsString(), PropertyGroupType.Properties));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InterferogramContrast, fTSpectrum.GetStitchedContrastsString(), PropertyGroupType.Properties));
                 }
                 else if (IsOSA300(fTSpectrum))
                 {
                     // Contrast is stored as a fraction, so 0.85 prints as "85 % ".
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Contrast, string.Format(NumberFormatInfo.InvariantInfo, "{0:F0} % ", new object[] { fTSpectrum.Contrast * 100 }), PropertyGroupType.Properties));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InterferogramContrast, string.Format(NumberFormatInfo.InvariantInfo, "{0:F0} % ", new object[] { fTSpectrum.Contrast * 100 }), PropertyGroupType.Properties));
                 }
                 if (IsOSA300(fTSpectrum))
                 {
                     // The rate is stored in MHz and scaled by 1e6 before it is passed to the
                     // formatter with the MHz unit.
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SamplingRate, NumberFormat.FormatValue(fTSpectrum.SamplingRate_MHz * 1000000, RalleLin.Unit.MHz), PropertyGroupType.Properties));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SamplingRate, NumberFormat.FormatValue(fTSpectrum.SamplingRate_MHz * 1000000, RalleLin.Unit.hz), PropertyGroupType.Properties));
                 }
             }
             if (IsOSA300(fTSpectrum))
             {
                 if (IsStitched(fTSpectrum))
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Attenuated, fTSpectrum.GetStitchedIsAttenuatedString(), PropertyGroupType.Properties));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.IsAttenuated, fTSpectrum.GetStitchedIsAttenuatedString(), PropertyGroupType.Properties));
                 }
                 else
                 {
                     // 65535 means the attenuation state does not apply and shows "N/A".
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Attenuated, GetIsAttenuatedString(fTSpectrum.IsAttenuated), PropertyGroupType.Properties));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.IsAttenuated, GetIsAttenuatedString(fTSpectrum.IsAttenuated), PropertyGroupType.Properties));
                 }
             }
             return traceInfoPropertyEntries;
@@ -446,27 +446,27 @@ namespace FTSUserInterface.Dialogs.Traces
                 throw new ArgumentException("Cannot update the ft spectrum info on a non ft spectrum.", "spectrum");
             }
             traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SourceType, GetSourceTypeString(fTSpectrum.SourceType), PropertyGroupType.Service));
-            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Pulsed, NumberFormat.FormatValue(fTSpectrum.IsPulsed), PropertyGroupType.Service));
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.IsPulsed, NumberFormat.FormatValue(fTSpectrum.IsPulsed), PropertyGroupType.Service));
             // The pulse frequency row is added only when IsPulsed equals exactly 1.
             if (fTSpectrum.IsPulsed == 1)
             {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.PulseFreq, NumberFormat.FormatValue(fTSpectrum.ApproximatePulseFrequency, RalleLin.Unit.MHz, 2), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ApproximatePulseFrequency, NumberFormat.FormatValue(fTSpectrum.ApproximatePulseFrequency, RalleLin.Unit.hz, 2), PropertyGroupType.Service));
             }
             if (IsOSA300(fTSpectrum))
             {
                 // Stage positions are scaled by 1e-4 and shown with four decimals, e.g. 123456
                 // becomes 12.3456 mm. The ZPD position below is passed on unscaled.
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageStart, NumberFormat.FormatValue(fTSpectrum.StageStartPos * 0.0001, RalleLin.Unit.MM, 4), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageEnd, NumberFormat.FormatValue(fTSpectrum.StageEndPos * 0.0001, RalleLin.Unit.MM, 4), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageTrig, NumberFormat.FormatValue(fTSpectrum.StageTrigPos * 0.0001, RalleLin.Unit.MM, 4), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageZPD, NumberFormat.FormatValue(fTSpectrum.StageZPDPos, RalleLin.Unit.MM), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageStartPos, NumberFormat.FormatValue(fTSpectrum.StageStartPos * 0.0001, RalleLin.Unit.cm, 4), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageEndPos, NumberFormat.FormatValue(fTSpectrum.StageEndPos * 0.0001, RalleLin.Unit.cm, 4), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageTrigPos, NumberFormat.FormatValue(fTSpectrum.StageTrigPos * 0.0001, RalleLin.Unit.cm, 4), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.StageZPDPos, NumberFormat.FormatValue(fTSpectrum.StageZPDPos, RalleLin.Unit.cm), PropertyGroupType.Service));
                 if (IsStitched(fTSpectrum))
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Channel, fTSpectrum.GetStitchedChannelStatusesString(), PropertyGroupType.Service));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ChannelStatus, fTSpectrum.GetStitchedChannelStatusesString(), PropertyGroupType.Service));
                 }
                 else
                 {
-                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Channel, fTSpectrum.ChannelStatus.ToString(), PropertyGroupType.Service));
+                    traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ChannelStatus, fTSpectrum.ChannelStatus.ToString(), PropertyGroupType.Service));
                 }
                 // 65535 marks an instrument status that is not one value, shown as "Mixed".
                 if (fTSpectrum.InstrumentStatus != 65535)
@@ -478,22 +478,22 @@ namespace FTSUserInterface.Dialogs.Traces
                     traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InstrumentStatus, "Mixed", PropertyGroupType.Service));
                 }
                 traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpeedFactor, string.Format(NumberFormatInfo.InvariantInfo, "{0:F3}", new object[] { fTSpectrum.SpeedFactor }), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedSignal, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference }), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedReference, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_BBref }), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedLaserReference, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_Ref }), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedDut1, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_DUT1 }), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.DoubleSidedDut2, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_DUT2 }), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.NumberOfSamples, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.ApproximateSamplesPerRefInRawIgram }), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.MaxResolution, NumberFormat.FormatValue(fTSpectrum.HalfRangeDoubleSidedLowResCm, RalleLin.Unit.MM), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.MaxResolutionDoubleSided, NumberFormat.FormatValue(fTSpectrum.HalfRangeSingleSidedFullResCm, RalleLin.Unit.MM), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefLaserPower, NumberFormat.FormatValue(fTSpectrum.RefLaserLowPower), PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefGain, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.RefGainIndex }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.FractionalIdxZeroPathDifference, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.FractionalIdxZeroPathDifference_BBref, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_BBref }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.FractionalIdxZeroPathDifference_Ref, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_Ref }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.FractionalIdxZeroPathDifference_DUT1, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_DUT1 }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.FractionalIdxZeroPathDifference_DUT2, string.Format(NumberFormatInfo.InvariantInfo, "{0:F2}", new object[] { fTSpectrum.FractionalIdxZeroPathDifference_DUT2 }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ApproximateSamplesPerRefInRawIgram, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.ApproximateSamplesPerRefInRawIgram }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.HalfRangeDoubleSidedLowResCm, NumberFormat.FormatValue(fTSpectrum.HalfRangeDoubleSidedLowResCm, RalleLin.Unit.cm), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.HalfRangeSingleSidedFullResCm, NumberFormat.FormatValue(fTSpectrum.HalfRangeSingleSidedFullResCm, RalleLin.Unit.cm), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefLaserLowPower, NumberFormat.FormatValue(fTSpectrum.RefLaserLowPower), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefGainIndex, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.RefGainIndex }), PropertyGroupType.Service));
                 // Uses the same rule as dynamic range: one decimal below 0.5 %, two otherwise.
                 string signalText = NumberFormat.FormatValue(fTSpectrum.RefSignalInPercent, new RalleLin.Percent(), (fTSpectrum.RefSignalInPercent < 0.5 ? 1 : 2));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefSignal, signalText, PropertyGroupType.Service));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.BBRefGain, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.BBRefGainIndex }), PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RefSignalInPercent, signalText, PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.BBRefGainIndex, string.Format(NumberFormatInfo.InvariantInfo, "{0:D}", new object[] { fTSpectrum.BBRefGainIndex }), PropertyGroupType.Service));
                 signalText = NumberFormat.FormatValue(fTSpectrum.BBRefSignalInPercent, new RalleLin.Percent(), (fTSpectrum.BBRefSignalInPercent < 0.5 ? 1 : 2));
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.BBRefSignal, signalText, PropertyGroupType.Service));
+                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.BBRefSignalInPercent, signalText, PropertyGroupType.Service));
             }
             else if (IsOSA200(fTSpectrum))
             {

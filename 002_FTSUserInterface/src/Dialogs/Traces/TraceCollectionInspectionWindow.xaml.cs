@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using FTSUserInterface.Presenter;
 using RalleLin;
 
 namespace FTSUserInterface.Dialogs.Traces

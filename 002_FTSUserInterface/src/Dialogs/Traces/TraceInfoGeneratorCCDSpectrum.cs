@@ -39,7 +39,7 @@ namespace FTSUserInterface.Dialogs.Traces
                                                                 NumberFormat.FormatValue(ccdSpectrum.IntegrationTimeInSeconds, new Second()),
                                                                 PropertyGroupType.Acquisition));
 
-            resultList.Add(new TraceInfoPropertyEntry(RalleLin.Plugins.TraceInfoFieldIdentifier.SmoothApplied,
+            resultList.Add(new TraceInfoPropertyEntry(RalleLin.Plugins.TraceInfoFieldIdentifier.SpectrumSmooth,
                                                                 ccdSpectrum.SmoothApplied.ToString(),
                                                                 PropertyGroupType.Acquisition));
 

@@ -1,7 +1,6 @@
 using System;
 using RalleLin;
 using RalleLin.Data;
-using RalleLin.FourierTransform;
 using RalleLin.Spectroscopy;
 
 namespace FTSUserInterface.Dialogs.Traces

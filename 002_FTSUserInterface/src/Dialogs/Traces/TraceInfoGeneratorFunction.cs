@@ -36,7 +36,7 @@ namespace FTSUserInterface.Dialogs.Traces
                 throw new ArgumentException("Cannot update the function info on a non functional trace.", "trace");
             }
             TraceInfoPropertyCollection traceInfoPropertyCollection = new TraceInfoPropertyCollection(trace.Spectrum, deviceManagerWithPlugins);
-            traceInfoPropertyCollection.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.FunctionType, item.GetFunction().Name(), PropertyGroupType.Data));
+            traceInfoPropertyCollection.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpectrumType, item.GetFunction().Name(), PropertyGroupType.Data));
             // A null parameter dictionary adds no parameter rows, and the function name and axis
             // units are still listed.
             Dictionary<string, double> parameters = item.GetParameters();

@@ -111,7 +111,7 @@ namespace FTSUserInterface.Dialogs.Traces
       if (!string.IsNullOrEmpty(spectrum.InstrumentSerial))
       {
         entryList.Add(
-          new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SerialNumber, spectrum.InstrumentSerial, PropertyGroupType.Instrument)
+          new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InstrumentSerial, spectrum.InstrumentSerial, PropertyGroupType.Instrument)
         );
       }
 
@@ -128,7 +128,7 @@ namespace FTSUserInterface.Dialogs.Traces
       if (IsOSA300(spectrum) && IsServiceModeUser(userExpLevel))
       {
         entryList.Add(
-          new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Port, GetChannelIndexString(spectrum.ChannelIndex), PropertyGroupType.Instrument)
+          new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ChannelIndex, GetChannelIndexString(spectrum.ChannelIndex), PropertyGroupType.Instrument)
         );
       }
 
@@ -139,10 +139,10 @@ namespace FTSUserInterface.Dialogs.Traces
         );
       }
       entryList.Add(
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Timestamp, FormatDate(spectrum.TimeStamp), PropertyGroupType.Instrument)
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Date, FormatDate(spectrum.TimeStamp), PropertyGroupType.Instrument)
       );
       entryList.Add(
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.LocalTime, FormatTime(spectrum.TimeStamp), PropertyGroupType.Instrument)
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Time, FormatTime(spectrum.TimeStamp), PropertyGroupType.Instrument)
       );
       return entryList;
     }
@@ -162,7 +162,7 @@ namespace FTSUserInterface.Dialogs.Traces
       if (!spectrum.InstrumentModel.Contains("CCS"))
       {
       entryList.Add(
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Type, spectrum.Type.ToString(), PropertyGroupType.Data)
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpectrumType, spectrum.Type.ToString(), PropertyGroupType.Data)
       );
       }
 
@@ -192,7 +192,7 @@ namespace FTSUserInterface.Dialogs.Traces
         string excitationWavelengthRamanString = spectrum.ExcitationWavelengthRaman.ToString
           ("0.000 nm", NumberFormatInfo.InvariantInfo);
         the_entryList.Add(
-          new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ExcitationWavelengthRaman,
+          new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.RamanExcitationLaserWavelength,
               excitationWavelengthRamanString,
               PropertyGroupType.Acquisition)
         );
@@ -209,7 +209,7 @@ namespace FTSUserInterface.Dialogs.Traces
           if (IsOSA300(spectrum))
             the_entryList.Add(
               new TraceInfoPropertyEntry(
-                TraceInfoFieldIdentifier.NumberOfInterferogramAverages,
+                TraceInfoFieldIdentifier.InterferogramAverages,
                 string.Format("{0:D} (rolling average)", spectrum.InterferogramAverageNum),
                 PropertyGroupType.Acquisition)
               );
@@ -218,7 +218,7 @@ namespace FTSUserInterface.Dialogs.Traces
         {
           the_entryList.Add(
             new TraceInfoPropertyEntry(
-              TraceInfoFieldIdentifier.NumberOfAverages,
+              TraceInfoFieldIdentifier.SpectrumAverages,
               string.Format("{0:D} (rolling average)", spectrum.AverageNum),
               PropertyGroupType.Acquisition)
             );
@@ -231,7 +231,7 @@ namespace FTSUserInterface.Dialogs.Traces
           if (IsOSA300(spectrum))
             the_entryList.Add(
               new TraceInfoPropertyEntry(
-                TraceInfoFieldIdentifier.NumberOfInterferogramAverages,
+                TraceInfoFieldIdentifier.InterferogramAverages,
                 string.Format("{0:D}", spectrum.InterferogramAverageNum),
                 PropertyGroupType.Acquisition)
               );
@@ -240,7 +240,7 @@ namespace FTSUserInterface.Dialogs.Traces
         {
           the_entryList.Add(
             new TraceInfoPropertyEntry(
-              TraceInfoFieldIdentifier.NumberOfAverages,
+              TraceInfoFieldIdentifier.SpectrumAverages,
               string.Format("{0:D}", spectrum.AverageNum),
               PropertyGroupType.Acquisition)
             );
@@ -281,14 +281,14 @@ namespace FTSUserInterface.Dialogs.Traces
       if (IsDisplayedAsInterferogram(spectrum) || IsDisplayedAsRawInterferogram(spectrum))
       {
         entryList.Add(
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.NumberOfInterferogramSamples,
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InterferogramLength,
           spectrum.Length.ToString("D", NumberFormatInfo.InvariantInfo), PropertyGroupType.Properties)
         );
       }
       else
       {
         entryList.Add(
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.NumberOfSpectrumSamples,
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SpectrumLength,
           spectrum.Length.ToString("D", NumberFormatInfo.InvariantInfo), PropertyGroupType.Properties)
         );
       }
@@ -296,10 +296,10 @@ namespace FTSUserInterface.Dialogs.Traces
       // X and Y limits are formatted in the spectrum's current axis units, so switching the y unit
       // changes the YMin and YMax text.
       entryList.Add(
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.XStart, NumberFormat.FormatValue(spectrum.XMin, spectrum.xAxisUnit), PropertyGroupType.Properties)
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.XMin, NumberFormat.FormatValue(spectrum.XMin, spectrum.xAxisUnit), PropertyGroupType.Properties)
       );
       entryList.Add(
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.XStop, NumberFormat.FormatValue(spectrum.XMax, spectrum.xAxisUnit), PropertyGroupType.Properties)
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.XMax, NumberFormat.FormatValue(spectrum.XMax, spectrum.xAxisUnit), PropertyGroupType.Properties)
       );
       entryList.Add(
         new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.YMin, NumberFormat.FormatValue(spectrum.YMin, spectrum.yAxisUnit), PropertyGroupType.Properties)
@@ -320,8 +320,8 @@ namespace FTSUserInterface.Dialogs.Traces
     {
       return new List<TraceInfoPropertyEntry>()
       {
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Software, spectrum.SoftwareVersion, PropertyGroupType.Service),
-        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SeriesIdentifier, spectrum.SeriesIdentifier, PropertyGroupType.Service),
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SoftwareVersion, spectrum.SoftwareVersion, PropertyGroupType.Service),
+        new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.InstrumentSeriesIdentifier, spectrum.SeriesIdentifier, PropertyGroupType.Service),
       };
     }
 
@@ -398,7 +398,7 @@ namespace FTSUserInterface.Dialogs.Traces
     /// <returns>True if the user is in the service mode, false otherwise.</returns>
     public bool IsServiceModeUser(UserExperienceLevel userExperienceLevel)
     {
-      return userExperienceLevel == UserExperienceLevel.ServiceMode;
+      return userExperienceLevel == UserExperienceLevel.Service;
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ namespace FTSUserInterface.Dialogs.Traces
     public void Add(TraceInfoPropertyEntry property)
     {
       // Only entries with an identifier are filtered; Undefined entries are always kept.
-      if (property.TraceInfoFieldIdentifier != TraceInfoFieldIdentifier.Undefined)
+      if (property.TraceInfoFieldIdentifier != TraceInfoFieldIdentifier.NotDefined)
       {
         if (!IsValidForConfiguration(property))
         {

@@ -16,7 +16,7 @@ namespace FTSUserInterface.Dialogs.Traces
     public TraceInfoPropertyEntry(string title, string value, PropertyGroupType group)
       : this()
     {
-      TraceInfoFieldIdentifier = TraceInfoFieldIdentifier.Undefined;
+      TraceInfoFieldIdentifier = TraceInfoFieldIdentifier.NotDefined;
       Name = title;
       Value = value;
       Group = group;

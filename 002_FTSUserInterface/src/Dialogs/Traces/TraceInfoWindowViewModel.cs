@@ -235,7 +235,7 @@ namespace FTSUserInterface.Dialogs.Traces
                     Trace.data.ReinterpretYAxisUnit(value);
                     // This rebuild always uses the novice level and leaves out the plugin's custom
                     // fields, unlike the full rebuild in RebuildPropertiesList.
-                    this._properties = _infoGenerator.ListProperties(Trace, UserExperienceLevel.NOVICE);
+                    this._properties = _infoGenerator.ListProperties(Trace, UserExperienceLevel.Basic);
                     this.InvokeUpdateOfGroups();
                     
                     this.OnTracePropertyChanged(this, new TraceChangeEventArgs(Index, "YAxisUnit"));
@@ -429,7 +429,7 @@ namespace FTSUserInterface.Dialogs.Traces
                 case DisplayView.Interferogram:
                     titleBuilder.Append("interferogram");
                     break;
-                case DisplayView.Sampling:
+                case DisplayView.OscilloscopeSampling:
                     titleBuilder.Append("oscilloscope sampling");
                     break;
                 case DisplayView.RawInterferogram:

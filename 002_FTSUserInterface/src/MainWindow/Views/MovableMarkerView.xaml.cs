@@ -34,8 +34,8 @@ namespace FTSUserInterface.MainWindow.Views
 
         public void UpdateDisplay()
         {
-            this._viewModel.UpdateDisplay(MovableMarker.Line1);
-            this._viewModel.UpdateDisplay(MovableMarker.Line2);
+            this._viewModel.UpdateDisplay(MovableMarker.Line);
+            this._viewModel.UpdateDisplay(MovableMarker.Level);
         }
 
         public MovableMarkerDisplayViewModel Controller
@@ -315,7 +315,7 @@ namespace FTSUserInterface.MainWindow.Views
 
         public void SetShowYAxis(bool show)
         {
-            this._viewModel.ShowYAxis[PlotAxis.SecondaryY] = show;
+            this._viewModel.ShowYAxis[PlotAxis.Right] = show;
         }
     }
 }

@@ -61,7 +61,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.PulsedMode
             var currentTrace = (_spectrumTraces)[_traceIndex];
             currentTrace.Show = true;
             var idn = _activeDevice.GetSerial();
-            _activeDevice.GetDefaultWriteChannel(DisplayView.OsaIndView);
+            _activeDevice.GetDefaultWriteChannel(DisplayView.Spectrum);
             // The trace follows the device with averaging while collecting and is switched back to
             // fixed afterwards.
             currentTrace.SetUpdateOptionString("average(" + idn + ",1000)", _deviceManager);

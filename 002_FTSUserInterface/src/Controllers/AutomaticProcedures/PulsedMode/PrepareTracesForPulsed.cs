@@ -43,8 +43,8 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.PulsedMode
                 OutputMessage = "Active Device is not an OSA.";
                 return false;
             }
-            _display.CurrentDisplayView = DisplayView.OsaIndView;
-            _display.LegendOption = LegendShowOption.SingleTrace;
+            _display.CurrentDisplayView = DisplayView.Spectrum;
+            _display.LegendOption = LegendShowOption.SensitivityMode;
 
             //the reference trace will be the last element in the collection
             var sensitivities = _activeDevice.SensitivityMode.ListAll().Length;

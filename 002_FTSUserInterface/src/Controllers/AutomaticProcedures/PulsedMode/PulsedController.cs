@@ -45,7 +45,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.PulsedMode
             // Each channel's automatic-gain flag is saved by ChannelIndex so that CancelRoutine
             // can put it back. The array length is NumberOfChannels, so every ChannelIndex must be
             // below it.
-            _oldAutoGainStatuses = new bool[_activeDevice.NumberOfChannels];
+            _oldAutoGainStatuses = new bool[((ISpectrumDevice)_activeDevice).NumberOfChannels];
             foreach (OSAChannel c in _activeDevice.OSAChannels)
             {
                 _oldAutoGainStatuses[c.ChannelIndex] = c.Gain.Automatic;

@@ -154,7 +154,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration
             SpectrumBase calibrationTraceInWavelength = (SpectrumBase)this.calibrationTrace.Spectrum.Clone();
             // The copy is converted to wavelength units before the peak search, because the steps
             // compare centroids with a reference wavelength in nm.
-            Unit.Wavelength.ConvertSpectrumTo(calibrationTraceInWavelength);
+            Unit.Create(Unit.nmVac).ConvertSpectrumTo(calibrationTraceInWavelength);
             HelpStepToFindPeaks helpStepToFindPeaks = new HelpStepToFindPeaks(calibrationTraceInWavelength);
             helpStepToFindPeaks.DoInstruction();
             return helpStepToFindPeaks.Results;

@@ -35,7 +35,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration
             this.osa.ZeroFill = 0;
             this.osa.Apodization = ApodizationType.Hann;
             this.osa.ResolutionMode.Set(0);
-            this.osa.SensitivityMode.Set(OSA300Utility.GetSensitivityMode(OSA30XMotorSpeedValue.VeryHigh, OSA30XSampleRateValue.Low));
+            this.osa.SensitivityMode.Set(OSA300Utility.GetSensitivityMode(OSA30XMotorSpeedValue.High, OSA30XSampleRateValue.Low));
         }
 
         /// <summary>

@@ -22,9 +22,9 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration
             {
                 switch (osa.DeviceSerie)
                 {
-                    case Series.OSA20X:
+                    case Series.OSA200:
                         return new WavelengthCalibrationOSA20xDialogController(osa);
-                    case Series.OSA30X:
+                    case Series.OSA300:
                         return new WavelengthCalibrationOSA30xDialogController(osa);
                 }
             }

@@ -79,7 +79,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration
         public void SetTraceForCalibration(ITrace calibrationTrace)
         {
             this.calibrationTrace = calibrationTrace;
-            this.calibrateRefProcedure = new ProcedureForWavelengthCalibration(this.activeDevice, calibrationTrace);
+            this.calibrateRefProcedure = new ProcedureForWavelengthCalibration(this.activeDevice as IDeviceWithUserCalibratableWavelength, calibrationTrace);
             foreach (IStep step in calibrateRefProcedure.Steps)
             {
                 this.window.StepsList.Items.Add(step);

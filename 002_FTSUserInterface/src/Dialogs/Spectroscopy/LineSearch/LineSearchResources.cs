@@ -38,7 +38,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.LineSearch
             traceCollection.SetData(0, inputTrace);
             var traceToShow = traceCollection.GetTrace(0);
             traceToShow.Show = true;
-            traceToShow.Axis = PlotAxis.LEFT;
+            traceToShow.Axis = PlotAxis.Left;
             traceToShow.Color = System.Drawing.Color.Black;
             UpdateGraph();
         }

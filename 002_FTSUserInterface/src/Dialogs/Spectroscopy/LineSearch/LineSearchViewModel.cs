@@ -40,7 +40,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.LineSearch
             {
                 // An empty range is not written, so loading later leaves the selector's own
                 // default.
-                var config = new DialogConfiguration(GetType().Name);
+                var config = new RalleLin.XML.DialogConfiguration(GetType().Name);
 
                 if (!WavelengthRange.Value.IsEmpty)
                 {
@@ -58,7 +58,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.LineSearch
                 {
                     return;
                 }
-                var config = new DialogConfiguration(value);
+                var config = new RalleLin.XML.DialogConfiguration(value);
 
                 if (config.ContainsValue(XML_XAxisRange))
                 {
@@ -122,7 +122,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.LineSearch
         SpectrumBase GetInputAsAbsorbanceSpectrum()
         {
             SpectrumBase result = null;
-            var traceSetting = new TraceMathSettings( null, DisplayView.USERVIEW );
+            var traceSetting = new TraceMathSettings( null, DisplayView.Spectrum );
             var cutTrace = new CutTrace( WavelengthRange.Value );
 
             cutTrace.SetInput( SelectedInputTrace );
@@ -151,7 +151,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.LineSearch
             // The x unit is converted first so the cut uses the same units as the input.
             inputSpectrum.xAxisUnit.ConvertSpectrumTo(referenceSpectrum);
 
-            var setting = new TraceMathSettings( null, DisplayView.USERVIEW );
+            var setting = new TraceMathSettings( null, DisplayView.Spectrum );
 
             var cutTrace = new CutTrace( WavelengthRange.Value );
 
@@ -213,11 +213,11 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.LineSearch
         void SetupPossibleInputSpectra()
         {
             _inputSpectrumList = new List<ComboBoxTraceItem>();
-            foreach (var trace in _resources.InputTraces.NonEmptyTraces())
+            foreach (ITrace trace in _resources.InputTraces.NonEmptyTraces())
             {
                 if (IsPossibleInputspectrumType(trace.Spectrum.Type))
                 {
-                    var item = new ComboBoxTraceItem(trace, "Trace " + Trace.GetLetterStringFromIndex((uint)trace.Index, DisplayView.USERVIEW));
+                    var item = new ComboBoxTraceItem(trace, "Trace " + Trace.GetLetterStringFromIndex((uint)trace.Index, DisplayView.Spectrum));
                     _inputSpectrumList.Add(item);
                 }
             }

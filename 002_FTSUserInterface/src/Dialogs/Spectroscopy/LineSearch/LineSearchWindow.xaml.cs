@@ -19,8 +19,8 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.LineSearch
             graphView.UserSettings.Graph.tickMarksX = true;
             graphView.UserSettings.Graph.tickMarksY = true;
             graphView.LineWidth = 2;
-            graphView.DisplayedAxis(PlotAxis.LEFT).ShowSlider = false;
-            graphView.DisplayedAxis(PlotAxis.RIGHT).ShowSlider = false;
+            graphView.DisplayedAxis(PlotAxis.Left).ShowSlider = false;
+            graphView.DisplayedAxis(PlotAxis.Right).ShowSlider = false;
             GraphHost.Child = graphView;
             // The current synchronization context is captured here, on the UI thread, for graph
             // updates.

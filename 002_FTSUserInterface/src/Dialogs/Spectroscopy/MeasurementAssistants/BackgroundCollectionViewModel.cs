@@ -347,7 +347,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
                 // Set before loading so that this text remains if the file holds no acceptable
                 // trace; a successful LoadTrace replaces it with the file name.
                 NameOfBackgroundFile = "No suitable background spectrum found.";
-                var controller = new FileIO.LoadTraceFromFileController(fullPath, this, this, _resources.UIContext);
+                var controller = new Controllers.FileIO.LoadTraceFromFileController(fullPath, this, this, _resources.UIContext);
                 controller.Run();
             }
         }
@@ -534,7 +534,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
                 // Traces loaded from a file are left untouched. Note that channel 0 is used here,
                 // while SetupBackgroundTrace uses the device's default write channel.
                 backgroundTrace.SetToAverage((uint)_numberOfAveragesToMakeInBackgroundSpectrum, false,
-                    SelectedDevice.GetSerial(), 0, SelectedDevice.GetChannelIdentifier(0));
+                    SelectedDevice.GetSerial(), 0, SelectedDevice.GetChannelIdentifier(0), string.Empty);
             }
         }
 
@@ -552,7 +552,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             {
                 item.Show = false;
                 // Detaching the axis keeps hidden traces out of autoscaling.
-                item.Axis = PlotAxis.None;
+                item.Axis = PlotAxis.Left;
                 // Freezes the data so that further device acquisitions do not overwrite these
                 // traces.
                 item.SetToFix();   // will make sure it's not updated when device finishes
@@ -570,7 +570,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             Trace backgroundTrace = _resources.GetBackgroundTrace();
 
             // clear it, including the curve
-            backgroundTrace.Clear();
+            backgroundTrace.Clear(false);
 
             // if it's a multichannel device, then get the current read channel
             IMultipleChannelSpectrumDevice multiChannelDevice = SelectedDevice as IMultipleChannelSpectrumDevice;
@@ -579,7 +579,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
 
             // prepare the trace so that it will collect until ready, and it's set to show
             backgroundTrace.SetToAverage((uint)_numberOfAveragesToMakeInBackgroundSpectrum, false,
-                SelectedDevice.GetSerial(), writeChannel, SelectedDevice.GetChannelIdentifier(writeChannel));
+                SelectedDevice.GetSerial(), writeChannel, SelectedDevice.GetChannelIdentifier(writeChannel), string.Empty);
             backgroundTrace.Show = true;
             backgroundTrace.Name = "Background";
         }

@@ -1,5 +1,4 @@
 using DataPlot;
-using FTSUserInterface.Classes;
 using System;
 using System.Windows;
 using System.Windows.Controls;

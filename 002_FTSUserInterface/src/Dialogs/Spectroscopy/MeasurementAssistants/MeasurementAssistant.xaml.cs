@@ -33,8 +33,8 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             graph.UserSettings.Graph.tickMarksX = true;
             graph.UserSettings.Graph.tickMarksY = true;
             graph.LineWidth = 2;
-            graph.DisplayedAxis(PlotAxis.LeftXAxis).ShowSlider = false;
-            graph.DisplayedAxis(PlotAxis.RightYAxis).ShowSlider = false;
+            graph.DisplayedAxis(PlotAxis.Left).ShowSlider = false;
+            graph.DisplayedAxis(PlotAxis.Right).ShowSlider = false;
 
             // Now we create our data context:
             MeasurementAssistantViewModel mav = new MeasurementAssistantViewModel(deviceManager,

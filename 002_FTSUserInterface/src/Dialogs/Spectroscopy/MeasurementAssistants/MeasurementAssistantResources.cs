@@ -1,7 +1,6 @@
 using FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants;
 using RalleLin;
 using RalleLin.Data;
-using RalleLin.DataFileFormat;
 using RalleLin.TraceMath;
 using System.Diagnostics.Contracts;
 using System.Threading;

@@ -203,7 +203,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
         {
             get
             {
-                DialogConfiguration config = new DialogConfiguration(GetType().Name);
+                RalleLin.XML.DialogConfiguration config = new RalleLin.XML.DialogConfiguration(GetType().Name);
 
                 config.Add(XML_AveragesInBackground, Background.NumberOfAveragesToMakeInBackgroundSpectrum);
                 config.Add(XML_XAxisUnit, (int)_resources.XAxisUnit);
@@ -220,7 +220,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
                     return;
                 }
 
-                DialogConfiguration config = new DialogConfiguration(value);
+                RalleLin.XML.DialogConfiguration config = new RalleLin.XML.DialogConfiguration(value);
 
                 if (config.ContainsValue(XML_AveragesInBackground))
                 {

@@ -2,7 +2,6 @@ using System;
 using RalleLin;
 using RalleLin.Data;
 using RalleLin.TraceMath;
-using RalleLin.Controllers;
 using FTSUserInterface.Controllers.FileIO;
 using RalleLin.Plugins;
 
@@ -88,7 +87,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
         }
         public void SaveAllTracesToFile()
         {
-            SaveTraceController saveTraceController = new SaveTraceController(DisplayView.USERVIEW);
+            SaveTraceController saveTraceController = new SaveTraceController(DisplayView.Spectrum);
             saveTraceController.Save(_resources.Traces);
         }
 
@@ -204,7 +203,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             Trace sampleTrace = _resources.GetSampleTrace();
             sampleTrace.Clear(false);
             // Single-channel devices always use channel 0.
-            ushort channel = SelectedDevice is IMultipleChannelSpectrumDevice ? ((IMultipleChannelSpectrumDevice)SelectedDevice).GetDefaultWriteChannel(DisplayView.USERVIEW) : (ushort)0;
+            ushort channel = SelectedDevice is IMultipleChannelSpectrumDevice ? ((IMultipleChannelSpectrumDevice)SelectedDevice).GetDefaultWriteChannel(DisplayView.Spectrum) : (ushort)0;
             sampleTrace.SetToAverage(NumberOfAverages, false, sampleTrace.UpdateSource.Serial, channel, SelectedDevice.GetChannelIdentifier(channel), sampleTrace.UpdateSource.WavelengthRange);
             SetupSampleTraceVisibility();
             sampleTrace.Name = "Sample";
@@ -233,8 +232,8 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
                 return;
             // On a stitched channel, events from other channels are ignored so the stitched
             // spectrum is registered only once.
-            bool isStitchedChannel = device.IsStitchedChannel(device.GetDefaultWriteChannel(DisplayView.USERVIEW));
-            if (isStitchedChannel && eventArgs.ChannelIndex != device.GetDefaultWriteChannel(DisplayView.USERVIEW))
+            bool isStitchedChannel = device.IsStitchedChannel(device.GetDefaultWriteChannel(DisplayView.Spectrum));
+            if (isStitchedChannel && eventArgs.ChannelIndex != device.GetDefaultWriteChannel(DisplayView.Spectrum))
                 return;
             Trace liveTrace = _resources.GetSampleTrace();
             ISpectrum spectrum = isStitchedChannel ? dev.LastStitchedSpectrum : dev.SpectrumAcquiringChannels[eventArgs.ChannelIndex].LastSpectrum;
@@ -245,7 +244,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             // trace can combine them point by point.
             if ( !spectrum.GetXAxisRange().Equals( background.Spectrum.GetXAxisRange( ), spectrum.ExcitationWavelengthRaman ) )
             {
-                var setting = new TraceMathSettings( null, DisplayView.USERVIEW );
+                var setting = new TraceMathSettings( null, DisplayView.Spectrum );
                 var cutTrace = new CutTrace( background.Spectrum.GetXAxisRange( ) );
 
                 cutTrace.SetInput( TraceDataWithArray.Wrap( spectrum ) );

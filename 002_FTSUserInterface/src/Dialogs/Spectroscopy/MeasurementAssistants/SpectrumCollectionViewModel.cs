@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using RalleLin;
 using RalleLin.Data;
-using RalleLin.DataFileFormat;
 using RalleLin.Devices;
 using RalleLin.Plugins;
 using RalleLin.TraceMath;
@@ -229,7 +228,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
 
             // Traces are always saved in the frequency-domain view, matching how incoming spectra
             // are processed.
-            Controllers.FileIO.SaveTraceController controller = new Controllers.FileIO.SaveTraceController(DisplayView.FrequencyDomain);
+            Controllers.FileIO.SaveTraceController controller = new Controllers.FileIO.SaveTraceController(DisplayView.Spectrum);
 
             controller.Save(trace);
         }
@@ -416,10 +415,10 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             }
             // For a stitched default channel only the event of that channel is used, since the
             // stitched spectrum would otherwise be redrawn once per channel.
-            bool useStitchedChannel = sender_TmpMultipleChanSpectrumAcquiringDevice.IsStitchedChannel(sender_TmpMultipleChanSpectrumAcquiringDevice.GetDefaultWriteChannel(DisplayView.FrequencyDomain));
+            bool useStitchedChannel = sender_TmpMultipleChanSpectrumAcquiringDevice.IsStitchedChannel(sender_TmpMultipleChanSpectrumAcquiringDevice.GetDefaultWriteChannel(DisplayView.Spectrum));
 
             // Restrict processing to default write channel
-            if (useStitchedChannel && (eventArgs.ChannelIndex != sender_TmpMultipleChanSpectrumAcquiringDevice.GetDefaultWriteChannel(DisplayView.FrequencyDomain)))
+            if (useStitchedChannel && (eventArgs.ChannelIndex != sender_TmpMultipleChanSpectrumAcquiringDevice.GetDefaultWriteChannel(DisplayView.Spectrum)))
             {
                 return;
             }
@@ -444,7 +443,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
                 cutTrace.SetInput(TraceDataWithArray.Wrap(lastSpectrum));
 
                 // The last spectrum is now replaced by the cut version of the spectrum:
-                lastSpectrum = (cutTrace.DoOperation(new TraceMathSettings(null, DisplayView.FrequencyDomain)) as Trace).Spectrum;
+                lastSpectrum = (cutTrace.DoOperation(new TraceMathSettings(null, DisplayView.Spectrum)) as Trace).Spectrum;
             }
 
             // Converting to display units:
@@ -460,7 +459,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
 
         protected void UpdateDisplayedYAxisUnit()
         {
-            _resources.YAxisUnit = TraceDisplayController.GetYAxisUnit(_resources.Graph.Traces, PlotAxis.LeftXAxis);
+            _resources.YAxisUnit = TraceDisplayController.GetYAxisUnit(_resources.Graph.Traces, PlotAxis.Left);
         }
 
         protected virtual void OnSpectrumAcquisitionStopped(object sender, EventArgs e)

@@ -4,7 +4,6 @@ using System;
 using RalleLin;
 using RalleLin.Data;
 using RalleLin.Spectroscopy.Fit;
-using RalleLin.Spectroscopy.Services;
 
 namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
 {
@@ -82,7 +81,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
                 trace.Clear(false);
                 trace.SetToFix();
                 trace.Show = true;
-                trace.Axis = PlotAxis.Default;
+                trace.Axis = PlotAxis.Left;
                 trace.Color = ColorController.DefaultTraceColor((uint)trace.Index);
             }
         }
@@ -140,7 +139,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
         {
             // Saves every trace in the collection in the OSA display format, including the
             // measured and polynomial traces.
-            SaveTraceController saveTraceController = new SaveTraceController(DisplayView.OSA);
+            SaveTraceController saveTraceController = new SaveTraceController(DisplayView.Spectrum);
             saveTraceController.Save(_fitResultTraces);
         }
 

@@ -60,7 +60,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
             WavelengthRange = new Components.WavelengthRangeSelector();
             WavelengthRange.PropertyChanged += WavelengthRange_PropertyChanged;
 
-            InputTraces = new Components.InputTraceSelector(DisplayView.OSA);
+            InputTraces = new Components.InputTraceSelector(DisplayView.Spectrum);
             InputTraces.PropertyChanged += InputTraces_PropertyChanged;
 
             ResultDisplay = new FitResultDisplay(outputTraces);
@@ -225,7 +225,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
         {
             get
             {
-                var element = new DialogConfiguration(GetType().Name);
+                var element = new RalleLin.XML.DialogConfiguration(GetType().Name);
 
                 // An empty range is not written. Loading such a configuration keeps whatever range
                 // is current instead of restoring an empty one.
@@ -246,7 +246,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
                 // lookup directly.
                 if (value == null) { return; }
 
-                var element = new DialogConfiguration(value);
+                var element = new RalleLin.XML.DialogConfiguration(value);
 
                 if (element.ContainsValue(XML_XAxisRange))
                 {
@@ -288,7 +288,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
 
         public void ShowAllTraceProperties()
         {
-            var traceWindow = new Traces.TraceCollectionInspectionWindow(_inputTraces, DisplayView.OSA);
+            var traceWindow = new Traces.TraceCollectionInspectionWindow(_inputTraces, DisplayView.Spectrum);
             traceWindow.ShowDialog();
 
             // The inspection window may have changed traces, so the candidate list is rebuilt and
@@ -441,14 +441,14 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
                 // Transmission is converted to absorbance, because the fit works on absorbance.
                 ConvertToAbsorbance absorptionMath = new ConvertToAbsorbance();
                 absorptionMath.SetInput(measuredSpectrum);
-                absorptionMath.DoOperation(new TraceMathSettings(null, DisplayView.OSA));
+                absorptionMath.DoOperation(new TraceMathSettings(null, DisplayView.Spectrum));
                 _lastMeasuredSpectrum = absorptionMath.GetData() as TraceDataWithArray;
             }
 
             // Cutting happens after conversion, so both input types are trimmed to the same range.
             CutTrace cut = new CutTrace(WavelengthRange.Value);
             cut.SetInput(_lastMeasuredSpectrum);
-            cut.DoOperation(new TraceMathSettings(null, DisplayView.OSA));
+            cut.DoOperation(new TraceMathSettings(null, DisplayView.Spectrum));
             _lastMeasuredSpectrum = cut.GetData() as TraceDataWithArray;
         }
 
@@ -561,7 +561,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
             // selects the first of them.
             InputTraces.ClearTraceList();
             var nonEmptyTraces = _inputTraces.NonEmptyTraces();
-            foreach (var trace in nonEmptyTraces)
+            foreach (ITrace trace in nonEmptyTraces)
             {
                 if (IsPossibleInputspectrumType(trace.Spectrum.Type))
                 {

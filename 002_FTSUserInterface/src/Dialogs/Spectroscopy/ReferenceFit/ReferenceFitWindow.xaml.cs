@@ -39,9 +39,9 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
             graph.UserSettings.Graph.tickMarksX = true;
             graph.UserSettings.Graph.tickMarksY = true;
             graph.LineWidth = 2;
-            graph.DisplayedAxis(PlotAxis.MeasurementLeft).ShowSlider = false;
-            graph.DisplayedAxis(PlotAxis.MeasurementRight).ShowSlider = false;
-            graph.UserSettings.Graph.LegendOption = LegendShowOption.SHOW_ALWAYS;
+            graph.DisplayedAxis(PlotAxis.Left).ShowSlider = false;
+            graph.DisplayedAxis(PlotAxis.Right).ShowSlider = false;
+            graph.UserSettings.Graph.LegendOption = LegendShowOption.Name;
             // Wraps the graph together with the creating thread's synchronization context. Dispose
             // releases it.
             _graphResources = new GraphOwningResources(graph, System.Threading.SynchronizationContext.Current);

@@ -7,8 +7,6 @@ using DataPlot;
 using RalleLin.Spectroscopy;
 using System.Collections.ObjectModel;
 using RalleLin;
-using RalleLin.Optical;
-using RalleLin.Spectroscopy.Tools.CSharpScripting;
 
 namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
 {

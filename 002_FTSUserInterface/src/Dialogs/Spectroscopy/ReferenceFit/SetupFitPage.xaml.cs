@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using DataPlot;
-using FTSUserInterface.Classes;
 
 namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
 {
