@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using FTSGUI;
 using RalleLin;
 using RalleLin.Analysis;
+using AutoSaveData = RalleLin.AutoSaveData;
 
 internal partial class Module1 {
     /// <summary>
@@ -23,28 +24,28 @@ internal partial class Module1 {
     /// name.
     /// </summary>
     internal static string FormatItemForUser(AutoSaveData.AutoSaveItem item) {
-        if (item.SourceType == AutoSaveData.AutoSaveItemType.TraceInterferogram) {
+        if (item.SourceType == AutoSaveData.AutoSaveItemType.InterferogramTrace) {
             return "Interferogram Trace " + item.SourceDevice;
         }
-        else if (item.SourceType == AutoSaveData.AutoSaveItemType.TraceSpectrum) {
+        else if (item.SourceType == AutoSaveData.AutoSaveItemType.SpectrumTrace) {
             return "Spectrum Trace " + item.SourceDevice;
         }
-        else if (item.SourceType == AutoSaveData.AutoSaveItemType.OriginalSpectra) {
+        else if (item.SourceType == AutoSaveData.AutoSaveItemType.Spectrum) {
             return "Spectra from " + item.SourceSerial;
         }
-        else if (item.SourceType == AutoSaveData.AutoSaveItemType.OriginalInterferograms) {
+        else if (item.SourceType == AutoSaveData.AutoSaveItemType.Interferogram) {
             return "Interferograms from " + item.SourceSerial;
         }
-        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawTraceInterferogram) {
+        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawInterferogramTrace) {
             return "Raw Interferogram Trace " + item.SourceDevice;
         }
-        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawTraceSpectrum) {
+        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawSpectrumTrace) {
             return "Raw Spectrum Trace " + item.SourceDevice;
         }
-        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawSpectra) {
+        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawSpectrum) {
             return "Raw Spectra from " + item.SourceSerial;
         }
-        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawInterferograms) {
+        else if (item.SourceType == AutoSaveData.AutoSaveItemType.RawInterferogram) {
             return "Raw Interferograms from " + item.SourceSerial;
         }
         return item.Name;
@@ -140,13 +141,12 @@ internal partial class Module1 {
 
                 var secondarySourcePlot = new LinePlot.LinePlotControl();
 
-                // The analysis manager sees every view, including the backup views, not only the
-                // one on screen.
-                analysisManager.RegisterTraceCollections(data.GetTracesInView(RalleLin.DisplayView.All),
-                                                            data.GetTracesInView(RalleLin.DisplayView.Interferogram),
+                // The analysis manager sees every view, not only the one on screen.
+                analysisManager.RegisterTraceCollections(data.GetTracesInView(RalleLin.DisplayView.Interferogram),
                                                             data.GetTracesInView(RalleLin.DisplayView.Spectrum),
-                                                            data.GetTracesInView(RalleLin.DisplayView.Backup_Interferogram),
-                                                            data.GetTracesInView(RalleLin.DisplayView.Backup_Spectrum));
+                                                            data.GetTracesInView(RalleLin.DisplayView.RawInterferogram),
+                                                            data.GetTracesInView(RalleLin.DisplayView.RawSpectrum),
+                                                            data.GetTracesInView(RalleLin.DisplayView.OscilloscopeSampling));
 
                 analysisManager.RegisterDeviceManager(GlobalData.DeviceManager());
                 analysisManager.RegisterUserSettings(GlobalData.UserSettings());
@@ -208,6 +208,27 @@ internal partial class Module1 {
 
         var softwareFlash = "Branch: v3.39\nCommit ID: 05a7002ee0d544881466e0f40e198122334cbe97\nCommit Date: 2026-04-29 15:06:47 +0200";
         GlobalData.SystemSettings().SoftwareVersion = softwareFlash;
+    }
+
+    /// <summary>
+    /// Reads the user settings saved by the last run; without a saved file, or with one that
+    /// cannot be read, the defaults stay. The argument "-defaultsettings" skips the saved file.
+    /// </summary>
+    internal static void SetupUserSettings(string[] args) {
+        if (null != args && Array.Exists(args, arg => string.Equals(arg, "-defaultsettings", StringComparison.OrdinalIgnoreCase))) {
+            return;
+        }
+        try {
+            using (var settingsFile = new RalleLin.FileIO.UserSettingsFileHandler(GlobalData.UserSettings())) {
+                settingsFile.ReadSettings();
+            }
+        }
+        catch (System.IO.FileNotFoundException) {
+            TraceLogGUI.AddTrace(TraceLogLevel.Information, "No saved user settings found, the defaults are used.");
+        }
+        catch (Exception ex) {
+            TraceLogGUI.AddTrace(TraceLogLevel.Error, "The saved user settings could not be read, the defaults are used: " + ex.Message);
+        }
     }
 
     /// <summary>

@@ -268,11 +268,11 @@ namespace FTSGUI
 		{
 			// Any type not listed below falls through as "NotSpecified".
 			string enumAsString = "NotSpecified";
-			if (AutoSaveItemType.Spectra == sourceType)
+			if (AutoSaveItemType.Spectrum == sourceType)
 			{
 				enumAsString = "Spectra";
 			}
-			else if (AutoSaveItemType.Interferograms == sourceType)
+			else if (AutoSaveItemType.Interferogram == sourceType)
 			{
 				enumAsString = "Interferograms";
 			}
@@ -284,11 +284,11 @@ namespace FTSGUI
 			{
 				enumAsString = "InterferogramTrace";
 			}
-			else if (AutoSaveItemType.RawSpectra == sourceType)
+			else if (AutoSaveItemType.RawSpectrum == sourceType)
 			{
 				enumAsString = "RawSpectra";
 			}
-			else if (AutoSaveItemType.RawInterferograms == sourceType)
+			else if (AutoSaveItemType.RawInterferogram == sourceType)
 			{
 				enumAsString = "RawInterferograms";
 			}
@@ -344,14 +344,14 @@ namespace FTSGUI
 		{
 			p1.Items.AddRange(
 				new object[] {
-							SpectrumFileFormat.Csv,
-							SpectrumFileFormat.Opd,
-							SpectrumFileFormat.Png,
-							SpectrumFileFormat.Xpl,
-							SpectrumFileFormat.Tdms,
-							SpectrumFileFormat.Txt});
-			// Index 2 is Png in the order added above; reordering the list changes the default
-			// format.
+							SpectrumFileFormat.CSV,
+							SpectrumFileFormat.SPC,
+							SpectrumFileFormat.ThorlabsSPF2,
+							SpectrumFileFormat.MatlabVersion5,
+							SpectrumFileFormat.JCampDX,
+							SpectrumFileFormat.Text});
+			// Index 2 is ThorlabsSPF2, the default format of an auto-save item; reordering the list
+			// changes the default format.
 			p1.SelectedIndex = 2;
 		}
 
@@ -360,7 +360,7 @@ namespace FTSGUI
 			List<TreeNode> colTreeNodes = new List<TreeNode>();
 			foreach(Trace currentTrace in this.m_rawInterferogramTraces.NonEmptyTraces())
 			{
-				string TraceName = Trace.GetLetterStringFromIndex((uint)(currentTrace.Index), DisplayView.RawInterferogramView);
+				string TraceName = Trace.GetLetterStringFromIndex((uint)(currentTrace.Index), DisplayView.RawInterferogram);
 				TreeNode interferogramTraceTreeNode = new TreeNode(TraceName);
 				// Trace nodes carry an empty serial. Their settings lookup below must use the same
 				// empty serial or no stored item will be found.
@@ -388,7 +388,7 @@ namespace FTSGUI
 			List<TreeNode> colTreeNodes = new List<TreeNode>();
 			foreach(Trace currentTrace in this.m_rawSpectrumTraces.NonEmptyTraces())
 			{
-				string TraceName = Trace.GetLetterStringFromIndex((uint)currentTrace.Index, DisplayView.RawSpectrumView);
+				string TraceName = Trace.GetLetterStringFromIndex((uint)currentTrace.Index, DisplayView.RawSpectrum);
 				TreeNode spectrumTraceTreeNode = new TreeNode(TraceName);
 				FTSGUIController.AutoSave.NodeTagDto trace = new FTSGUIController.AutoSave.NodeTagDto(TraceName, string.Empty, AutoSaveItemType.RawSpectrumTrace);
 				spectrumTraceTreeNode.Tag = trace;
@@ -413,7 +413,7 @@ namespace FTSGUI
 			List<TreeNode> colTreeNodes = new List<TreeNode>();
 			foreach(Trace currentTrace in this.m_interferogramTraces.NonEmptyTraces())
 			{
-				string TraceName = Trace.GetLetterStringFromIndex((uint)currentTrace.Index, DisplayView.InterferogramView);
+				string TraceName = Trace.GetLetterStringFromIndex((uint)currentTrace.Index, DisplayView.Interferogram);
 				TreeNode interferogramTraceTreeNode = new TreeNode(TraceName);
 				interferogramTraceTreeNode.Tag = new FTSGUIController.AutoSave.NodeTagDto(TraceName, string.Empty, AutoSaveItemType.InterferogramTrace);
 
@@ -437,7 +437,7 @@ namespace FTSGUI
 			List<TreeNode> colTreeNodes = new List<TreeNode>();
 			foreach(Trace currentTrace in this.m_spectrumTraces.NonEmptyTraces())
 			{
-				string TraceName = Trace.GetLetterStringFromIndex((uint)currentTrace.Index, DisplayView.SpectrumView);
+				string TraceName = Trace.GetLetterStringFromIndex((uint)currentTrace.Index, DisplayView.Spectrum);
 				TreeNode spectrumTraceTreeNode = new TreeNode(TraceName);
 				FTSGUIController.AutoSave.NodeTagDto trace = new FTSGUIController.AutoSave.NodeTagDto(TraceName, string.Empty, AutoSaveItemType.SpectrumTrace);
 				spectrumTraceTreeNode.Tag = trace;

@@ -48,8 +48,8 @@ namespace FTSGUI
         /// With an empty active trace the default span is 900–2500 nm in the current unit; Min/Max
         /// keep the order right where the conversion reverses it, as with wavenumbers.
         /// </summary>
-        public double GetDefaultXMin() { return (m_traces.ActiveTrace().Empty ? Math.Min(m_settings.xAxisUnit.ConvertValueTo(900.0, Unit.nanometer, double.MaxValue), m_settings.xAxisUnit.ConvertValueTo(2500.0, Unit.nanometer, double.MaxValue)) : m_traces.ActiveTrace().data.XMin); }
-        public double GetDefaultXMax() { return (m_traces.ActiveTrace().Empty ? Math.Max(m_settings.xAxisUnit.ConvertValueTo(900.0, Unit.nanometer, double.MaxValue), m_settings.xAxisUnit.ConvertValueTo(2500.0, Unit.nanometer, double.MaxValue)) : m_traces.ActiveTrace().data.XMax); }
+        public double GetDefaultXMin() { return (m_traces.ActiveTrace().Empty ? Math.Min(m_settings.xAxisUnit.ConvertValueTo(900.0, Unit.Create(Unit.nmVac), double.MaxValue), m_settings.xAxisUnit.ConvertValueTo(2500.0, Unit.Create(Unit.nmVac), double.MaxValue)) : m_traces.ActiveTrace().data.XMin); }
+        public double GetDefaultXMax() { return (m_traces.ActiveTrace().Empty ? Math.Max(m_settings.xAxisUnit.ConvertValueTo(900.0, Unit.Create(Unit.nmVac), double.MaxValue), m_settings.xAxisUnit.ConvertValueTo(2500.0, Unit.Create(Unit.nmVac), double.MaxValue)) : m_traces.ActiveTrace().data.XMax); }
 
 		#region IO with BlackbodyGenerator
 		public void SetXAxisDataOption_EvenSampling(double xMin, double xMax, uint nDataPoints)
@@ -138,7 +138,7 @@ namespace FTSGUI
 			m_outputTrace = (uint)dialog.SelectedTraceItem;
 			switch(dialog.XAxisOption)
 			{
-				case BlackBodySpectrumDialog.ESelection.EvenSampling:
+				case XAxisOptionForCalculation.Custom:
 					SetXAxisDataOption_EvenSampling(dialog.SelectedXAxis_Min, dialog.SelectedXAxis_Max, dialog.SelectedXAxis_Length);
 					break;
 				default:

@@ -131,7 +131,7 @@ namespace FTSGUI
 			}
 
 			// Special user experience mode
-			if ( settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.SingleChannelNoTraces )
+			if ( settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.NotDefined )
 			{
 				// GC.KeepAlive keeps this instance reachable until this point. It has no effect on
 				// the returned value.
@@ -203,7 +203,7 @@ namespace FTSGUI
 		public bool ShouldEnable_RawInterferogramView()
 		{
 			// Special user experience feature
-			if ( m_settings.UserExperienceLevel != RalleLin.Settings.UserExperienceLevel.Normal )
+			if ( m_settings.UserExperienceLevel != RalleLin.Settings.UserExperienceLevel.Service )
 			{
 				GC.KeepAlive( this );
 				return false;
@@ -287,7 +287,7 @@ namespace FTSGUI
 		public bool ShouldEnable_RawSpectrumView()
 		{
 			// Special user experience feature
-			if ( m_settings.UserExperienceLevel != RalleLin.Settings.UserExperienceLevel.Normal )
+			if ( m_settings.UserExperienceLevel != RalleLin.Settings.UserExperienceLevel.Service )
 			{
 				GC.KeepAlive( this );
 				return false;
@@ -331,7 +331,7 @@ namespace FTSGUI
 		public bool ShouldEnable_ComboBox()
 		{
 			// Special user experience feature
-			if ( m_settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.SingleChannelNoTraces )
+			if ( m_settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.NotDefined )
 			{
 				GC.KeepAlive( this );
 				return false;

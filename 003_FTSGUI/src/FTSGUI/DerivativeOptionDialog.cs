@@ -9,13 +9,9 @@ namespace FTSGUI
     using DataPlot;
     using FTSGUIController;
     using SelteTia;
-    using SelteTia.Display;
     using RalleLin;
     using RalleLin.Data;
-    using RalleLin.Display;
-    using RalleLin.NormalizationEditorControls;
     using RalleLin.TraceMath;
-    using Controller;
 
 
     /// <summary>

@@ -509,7 +509,7 @@ namespace FTSGUI
         /// </summary>
         private void tsbAddVirtual_Click(object sender, EventArgs e)
         {
-            int num = (int) new VirtualDeviceDialog_Logic(GlobalData.DeviceManager(), GlobalData.UserSettings()).ShowDialog();
+            new VirtualDeviceDialog_Logic(GlobalData.DeviceManager(), GlobalData.UserSettings()).ShowDialog();
             this.ScanUSB(false);
         }
 

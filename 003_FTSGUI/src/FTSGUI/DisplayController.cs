@@ -139,43 +139,43 @@ namespace FTSGUI
                     if (m_settings.IsShowingSpectrum && m_settings.SpectrumDisplay.serializeZoomArea)
                     {
                         System.Drawing.RectangleF loadArea = m_settings.SpectrumDisplay.ZoomArea;
-                        m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                        m_view.set_ZoomArea(PlotAxis.Left, loadArea);
 
                         m_settings.SpectrumDisplay.serializeZoomArea = false;
                     }
                     else if (m_settings.IsShowingInterferogram && m_settings.InterferogramDisplay.serializeZoomArea)
                     {
                         System.Drawing.RectangleF loadArea = m_settings.InterferogramDisplay.ZoomArea;
-                        m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                        m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                         m_settings.InterferogramDisplay.serializeZoomArea = false;
                     }
                     else if (m_settings.IsShowingRawInterferogram && m_settings.RawInterferogramDisplay.serializeZoomArea)
                     {
                         System.Drawing.RectangleF loadArea = m_settings.RawInterferogramDisplay.ZoomArea;
-                        m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                        m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                         m_settings.RawInterferogramDisplay.serializeZoomArea = false;
                     }
                     else if (m_settings.IsShowingOscilloscopeSampling && m_settings.OscilloscopeSamplingDisplay.serializeZoomArea)
                     {
                         System.Drawing.RectangleF loadArea = m_settings.OscilloscopeSamplingDisplay.ZoomArea;
-                        m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                        m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                         m_settings.OscilloscopeSamplingDisplay.serializeZoomArea = false;
                     }
                     else if (m_settings.IsShowingRawSpectrum && m_settings.RawSpectrumDisplay.serializeZoomArea)
                     {
                         System.Drawing.RectangleF loadArea = m_settings.RawSpectrumDisplay.ZoomArea;
-                        m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                        m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                         m_settings.RawSpectrumDisplay.serializeZoomArea = false;
                     }
 
                     // The X zoom range is converted as a whole range rather than as two separate
                     // values, so that a unit whose conversion reverses ordering still yields Low
                     // below High.
-                    double zoomRangeMax = m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.max;
-                    XAxisRange zoomRange = new XAxisRange(m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.min, zoomRangeMax, oldXAxisUnit);
+                    double zoomRangeMax = m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.max;
+                    XAxisRange zoomRange = new XAxisRange(m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.min, zoomRangeMax, oldXAxisUnit);
                     XAxisRange newZoomRange = newUnit.ConvertValueTo(zoomRange, excitationWavelength);
-                    m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.min = newZoomRange.Low;
-                    m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.max = newZoomRange.High;
+                    m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.min = newZoomRange.Low;
+                    m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.max = newZoomRange.High;
 
                     // Fade-out is switched off while the display is redrawn in the new unit, so
                     // traces in the old unit do not linger as persistence ghosts; the user's
@@ -186,8 +186,8 @@ namespace FTSGUI
                     // Copy the converted range before the redraw, since UpdateDataDisplay may
                     // change the stored zoom range; the bottom axis is then set back to the
                     // converted values.
-                    double min = m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.min;
-                    double max = m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.max;
+                    double min = m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.min;
+                    double max = m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.max;
 
                     UpdateDataDisplay(false, false, false);
                     m_view.EnableFadeOut = tempEnableFadeOut;
@@ -204,7 +204,7 @@ namespace FTSGUI
         public virtual void OnPrimaryYAxisUnitChange(Unit newUnit)
         {
             // The old unit is passed on as an int and cast back to Unit in the helpers.
-            Unit oldYAxisUnit = m_view.get_YAxisUnit(PlotAxis.LeftAxis);
+            Unit oldYAxisUnit = m_view.get_YAxisUnit(PlotAxis.Left);
 
             ushort markerIdx = 0;
 
@@ -222,13 +222,13 @@ namespace FTSGUI
 
             // Remember the lock state before the redraw, because UpdateDataDisplay with Y
             // rescaling may change it; it is restored at the end.
-            bool lockedY = m_view.get_LockedY(PlotAxis.LeftAxis);
+            bool lockedY = m_view.get_LockedY(PlotAxis.Left);
             // With auto zoom on an unlocked axis, the range is converted only if a min or max
             // limit is active, since auto zoom recomputes an unlimited range on redraw. Otherwise
             // the manually set range must be converted to stay in place.
-            if (m_view.m_displaySettings[PlotAxis.LeftAxis].autoZoom && !lockedY)
+            if (m_view.m_displaySettings[PlotAxis.Left].autoZoom && !lockedY)
             {
-                if (m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.isMinLimitOn || m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.isMaxLimitOn)
+                if (m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.isMinLimitOn || m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.isMaxLimitOn)
                 {
                     ChangeDisplayZoomRangeYAxisUnit_LimitedRange(newUnit, (int)oldYAxisUnit);
                 }
@@ -242,12 +242,12 @@ namespace FTSGUI
             // dropped.
             m_view.Annotations.Clear();
 
-            m_view.set_YAxisUnit(PlotAxis.LeftAxis, newUnit);
+            m_view.set_YAxisUnit(PlotAxis.Left, newUnit);
             UpdateDataDisplay(false, true, true);
             // Zoom history holds ranges in the old unit, so it is cleared after the unit switch.
             m_view.ClearHistory();
 
-            m_view.set_LockedY(PlotAxis.LeftAxis, lockedY);
+            m_view.set_LockedY(PlotAxis.Left, lockedY);
         }
 
         /// <summary>
@@ -258,14 +258,14 @@ namespace FTSGUI
         {
             // Unlike the primary axis, no markers or ranges are converted here; the axis is
             // temporarily unlocked so the redraw can rescale it, then its lock state is put back.
-            m_view.set_YAxisUnit(PlotAxis.RightAxis, newUnit);
+            m_view.set_YAxisUnit(PlotAxis.Right, newUnit);
 
-            bool lockedY = m_view.get_LockedY(PlotAxis.RightAxis); //Always unlock and lock YAxis if RankGreater or perspective.
-            m_view.set_LockedY(PlotAxis.RightAxis, false);
+            bool lockedY = m_view.get_LockedY(PlotAxis.Right); //Always unlock and lock YAxis if RankGreater or perspective.
+            m_view.set_LockedY(PlotAxis.Right, false);
             UpdateDataDisplay(false, true, true);
             m_view.ClearHistory();
 
-            m_view.set_LockedY(PlotAxis.RightAxis, lockedY);
+            m_view.set_LockedY(PlotAxis.Right, lockedY);
         }
 
         /// <summary>
@@ -292,43 +292,43 @@ namespace FTSGUI
             if (m_settings.IsShowingSpectrum && m_settings.SpectrumDisplay.serializeZoomArea)
             {
                 System.Drawing.RectangleF loadArea = m_settings.SpectrumDisplay.ZoomArea;
-                m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                 m_settings.SpectrumDisplay.serializeZoomArea = false;
             }
             else if (m_settings.IsShowingInterferogram && m_settings.InterferogramDisplay.serializeZoomArea)
             {
                 System.Drawing.RectangleF loadArea = m_settings.InterferogramDisplay.ZoomArea;
-                m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                 m_settings.InterferogramDisplay.serializeZoomArea = false;
             }
             else if (m_settings.IsShowingRawInterferogram && m_settings.RawInterferogramDisplay.serializeZoomArea)
             {
                 System.Drawing.RectangleF loadArea = m_settings.RawInterferogramDisplay.ZoomArea;
-                m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                 m_settings.RawInterferogramDisplay.serializeZoomArea = false;
             }
             else if (m_settings.IsShowingOscilloscopeSampling && m_settings.OscilloscopeSamplingDisplay.serializeZoomArea)
             {
                 System.Drawing.RectangleF loadArea = m_settings.OscilloscopeSamplingDisplay.ZoomArea;
-                m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                 m_settings.OscilloscopeSamplingDisplay.serializeZoomArea = false;
             }
             else if (m_settings.IsShowingRawSpectrum && m_settings.RawSpectrumDisplay.serializeZoomArea)
             {
                 System.Drawing.RectangleF loadArea = m_settings.RawSpectrumDisplay.ZoomArea;
-                m_view.set_ZoomArea(PlotAxis.LeftAxis, loadArea);
+                m_view.set_ZoomArea(PlotAxis.Left, loadArea);
                 m_settings.RawSpectrumDisplay.serializeZoomArea = false;
             }
 
             // The rectangle's Bottom is taken as the max and Top as the min, so the zoom area
             // stores Y with Top as the smaller value.
-            m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max = m_view.get_ZoomArea(PlotAxis.LeftAxis).Bottom;
-            m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min = m_view.get_ZoomArea(PlotAxis.LeftAxis).Top;
-            m_view.SetLeftAxis(m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min, m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max, true);
+            m_view.m_displaySettings[PlotAxis.Left].zoomRange.max = m_view.get_ZoomArea(PlotAxis.Left).Bottom;
+            m_view.m_displaySettings[PlotAxis.Left].zoomRange.min = m_view.get_ZoomArea(PlotAxis.Left).Top;
+            m_view.SetLeftAxis(m_view.m_displaySettings[PlotAxis.Left].zoomRange.min, m_view.m_displaySettings[PlotAxis.Left].zoomRange.max, true);
 
             // Reapply the current X range so the new settings are drawn without changing the
             // horizontal zoom.
-            m_view.SetBottomAxis(m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.min, m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.max, true);
+            m_view.SetBottomAxis(m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.min, m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.max, true);
             m_view.ForceUpdate();
 
             // Updating secondary display user settings
@@ -368,11 +368,11 @@ namespace FTSGUI
             m_view.ForceUpdate();
 
             // reset the zoom areas
-            System.Drawing.RectangleF FullArea = m_view.get_FullDisplayArea(PlotAxis.LeftAxis);
-            m_view.set_ZoomArea(PlotAxis.LeftAxis, FullArea);
+            System.Drawing.RectangleF FullArea = m_view.get_FullDisplayArea(PlotAxis.Left);
+            m_view.set_ZoomArea(PlotAxis.Left, FullArea);
 
-            FullArea = m_view.get_FullDisplayArea(PlotAxis.RightAxis);
-            m_view.set_ZoomArea(PlotAxis.RightAxis, FullArea);
+            FullArea = m_view.get_FullDisplayArea(PlotAxis.Right);
+            m_view.set_ZoomArea(PlotAxis.Right, FullArea);
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ namespace FTSGUI
                 // Set a lower bound for each Y axis: -100 for log units and -1 for normalized
                 // intensity in the spectrum view, otherwise float.MinValue, so unbounded axes are
                 // not clipped.
-                PlotAxis[] axes = new PlotAxis[] { PlotAxis.LeftAxis, PlotAxis.RightAxis };
+                PlotAxis[] axes = new PlotAxis[] { PlotAxis.Left, PlotAxis.Right };
                 for (int i = 0; i < axes.Length; ++i)
                 {
                     PlotAxis axis = axes[i];
@@ -411,7 +411,7 @@ namespace FTSGUI
                     {
                         m_view.set_DefaultMinY(axis, -100.0);
                     }
-                    else if (m_settings.IsShowingSpectrum && (m_settings.AxisUnit(axis) == Unit.NormalizedIntensity || m_settings.AxisUnit(axis) == Unit.InverseNormalizedIntensity))
+                    else if (m_settings.IsShowingSpectrum && (m_settings.AxisUnit(axis) == Unit.intensity || m_settings.AxisUnit(axis) == Unit.logIntensity))
                     {
                         m_view.set_DefaultMinY(axis, -1.0);
                     }
@@ -426,8 +426,8 @@ namespace FTSGUI
                 RegisterFixedMarkersWithDisplay();
                 RegisterAnalysisResultsWithDisplay();
                 m_view.ActiveChannel = m_traces.ActiveTraceIdx;
-                m_view.set_YAxisUnit(PlotAxis.LeftAxis, m_settings.PrimaryYAxisUnit);
-                m_view.set_YAxisUnit(PlotAxis.RightAxis, m_settings.SecondaryYAxisUnit);
+                m_view.set_YAxisUnit(PlotAxis.Left, m_settings.PrimaryYAxisUnit);
+                m_view.set_YAxisUnit(PlotAxis.Right, m_settings.SecondaryYAxisUnit);
                 // Count displayed arrays and curves before and after the update to detect the
                 // change from an empty graph to one with data.
                 uint prevNumOfDisplayed = m_view.DisplayedArrayNum + m_view.DisplayedCurveNum;
@@ -458,8 +458,8 @@ namespace FTSGUI
 
                 // Read the X range after the redraw so the overview highlight matches what the
                 // main plot now shows.
-                double max = m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.max;
-                double min = m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.min;
+                double max = m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.max;
+                double min = m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.min;
                 m_secondaryDisplayController.UpdateHighLight(min, max);
                 m_secondaryDisplayController.Update();
 
@@ -511,12 +511,12 @@ namespace FTSGUI
         {
             // Store the full and zoomed regions in the settings so they are saved, then move the
             // overview highlight to the new X range.
-            System.Drawing.RectangleF zoomArea = m_view.get_ZoomArea(PlotAxis.LeftAxis);
-            System.Drawing.RectangleF fullArea = m_view.get_FullDisplayArea(PlotAxis.LeftAxis);
+            System.Drawing.RectangleF zoomArea = m_view.get_ZoomArea(PlotAxis.Left);
+            System.Drawing.RectangleF fullArea = m_view.get_FullDisplayArea(PlotAxis.Left);
             m_settings.SetDisplayRegion(fullArea, zoomArea);
 
-            double max = m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.max;
-            double min = m_view.m_displaySettings[PlotAxis.XAxis].zoomRange.min;
+            double max = m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.max;
+            double min = m_view.m_displaySettings[PlotAxis.Bottom].zoomRange.min;
             m_secondaryDisplayController.UpdateHighLight(min, max);
         }
 
@@ -527,8 +527,8 @@ namespace FTSGUI
         public void OnVerticalScaleChange(PlotAxis axis)
         {
             // The axis argument is not used; the left axis region is always the one stored.
-            System.Drawing.RectangleF zoomArea = m_view.get_ZoomArea(PlotAxis.LeftAxis);
-            System.Drawing.RectangleF fullArea = m_view.get_FullDisplayArea(PlotAxis.LeftAxis);
+            System.Drawing.RectangleF zoomArea = m_view.get_ZoomArea(PlotAxis.Left);
+            System.Drawing.RectangleF fullArea = m_view.get_FullDisplayArea(PlotAxis.Left);
             m_settings.SetDisplayRegion(fullArea, zoomArea);
         }
 
@@ -654,12 +654,12 @@ namespace FTSGUI
                 }
                 catch (ConversionException)
                 {
-                    double placeHolder = m_view.MinY(PlotAxis.LeftAxis);
-                    double placeHolder2 = (m_view.MaxY(PlotAxis.LeftAxis) + placeHolder) * 0.5;
+                    double placeHolder = m_view.MinY(PlotAxis.Left);
+                    double placeHolder2 = (m_view.MaxY(PlotAxis.Left) + placeHolder) * 0.5;
                     convertedValue1 = (float)newUnit.ConvertValueTo(placeHolder2, (Unit)oldYAxisUnit, double.MaxValue);
                 }
 
-                m_view.m_levelMarker.op_Subscript(markerIdx).MoveTo(convertedValue1, PlotAxis.LeftAxis);
+                m_view.m_levelMarker.op_Subscript(markerIdx).MoveTo(convertedValue1, PlotAxis.Left);
             }
         }
 
@@ -674,24 +674,24 @@ namespace FTSGUI
             ChangeDisplayZoomRangeYAxisUnit(newUnit, oldYAxisUnit);
 
             // Convert Point Limits for Auto Zoom
-            double minLimit = ConvertValue(m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.min, newUnit, oldYAxisUnit, -99.9f);
-            m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.min = minLimit;
-            double maxLimit = ConvertValue(m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.max, newUnit, oldYAxisUnit, 99.9f);
-            m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.max = maxLimit;
+            double minLimit = ConvertValue(m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.min, newUnit, oldYAxisUnit, -99.9f);
+            m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.min = minLimit;
+            double maxLimit = ConvertValue(m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.max, newUnit, oldYAxisUnit, 99.9f);
+            m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.max = maxLimit;
 
             // keep fixed
-            if (m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min < m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.min)
+            if (m_view.m_displaySettings[PlotAxis.Left].zoomRange.min < m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.min)
             {
-                m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min = m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.min;
+                m_view.m_displaySettings[PlotAxis.Left].zoomRange.min = m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.min;
             }
 
-            if (m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max > m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.max)
+            if (m_view.m_displaySettings[PlotAxis.Left].zoomRange.max > m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.max)
             {
-                m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max = m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRangeLimit.max;
+                m_view.m_displaySettings[PlotAxis.Left].zoomRange.max = m_view.m_displaySettings[PlotAxis.Left].zoomRangeLimit.max;
             }
 
-            double max = m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max;
-            double min = m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min;
+            double max = m_view.m_displaySettings[PlotAxis.Left].zoomRange.max;
+            double min = m_view.m_displaySettings[PlotAxis.Left].zoomRange.min;
             m_view.SetLeftAxis(min, max, true);
         }
 
@@ -705,8 +705,8 @@ namespace FTSGUI
             ChangeDisplayZoomRangeYAxisUnit(newUnit, oldYAxisUnit);
 
             // Set Axis to new range
-            double max = m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max;
-            double min = m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min;
+            double max = m_view.m_displaySettings[PlotAxis.Left].zoomRange.max;
+            double min = m_view.m_displaySettings[PlotAxis.Left].zoomRange.min;
             m_view.SetLeftAxis(min, max, true);
         }
 
@@ -716,10 +716,10 @@ namespace FTSGUI
         /// </summary>
         private void ChangeDisplayZoomRangeYAxisUnit(Unit newUnit, int oldYAxisUnit)
         {
-            double min = ConvertValue(m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min, newUnit, oldYAxisUnit, -99.9f);
-            m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.min = min;
-            double max = ConvertValue(m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max, newUnit, oldYAxisUnit, 99.9f);
-            m_view.m_displaySettings[PlotAxis.LeftAxis].zoomRange.max = max;
+            double min = ConvertValue(m_view.m_displaySettings[PlotAxis.Left].zoomRange.min, newUnit, oldYAxisUnit, -99.9f);
+            m_view.m_displaySettings[PlotAxis.Left].zoomRange.min = min;
+            double max = ConvertValue(m_view.m_displaySettings[PlotAxis.Left].zoomRange.max, newUnit, oldYAxisUnit, 99.9f);
+            m_view.m_displaySettings[PlotAxis.Left].zoomRange.max = max;
         }
 
         /// <summary>
@@ -741,7 +741,7 @@ namespace FTSGUI
                 FixedMarkerData results = m_fixedMarkers.LastResult as FixedMarkerData;
                 if (results != null)
                 {
-                    foreach (FixedMarker marker in results)
+                    foreach (RalleLin.Analysis.FixedMarker marker in results)
                     {
                         {
                             uint traceIdx = marker.TraceIndex;
@@ -816,7 +816,7 @@ namespace FTSGUI
             {
                 foreach (IDrawableAnalysisOption graphOption in graphOptions)
                 {
-                    graphOption.CurrentDisplayedSettings = new RalleLin.DisplaySettings(m_view.XAxisUnit, m_view.get_YAxisUnit(PlotAxis.LeftAxis));
+                    graphOption.CurrentDisplayedSettings = new RalleLin.DisplaySettings(m_view.XAxisUnit, m_view.get_YAxisUnit(PlotAxis.Left));
                     drawablePointers.AddLast(graphOption);
                 }
             }

@@ -5,6 +5,9 @@ using RalleLin;
 
 using DataPlot;
 using GraphAxes;
+using DisplayRange = RalleLin.DisplayRange;
+using DisplaySettings = RalleLin.DisplaySettings;
+using MovableMarker = RalleLin.MovableMarker;
 
 namespace FTSGUI
 {
@@ -136,11 +139,11 @@ namespace FTSGUI
             // Any axis other than Y1, Y2 or X falls through to the ArgumentException below.
             switch (axis)
             {
-                case PlotAxis.Y1:
-                    return m_display.get_YAxisUnit(PlotAxis.Y1);
-                case PlotAxis.Y2:
-                    return m_display.get_YAxisUnit(PlotAxis.Y2);
-                case PlotAxis.X:
+                case PlotAxis.Left:
+                    return m_display.get_YAxisUnit(PlotAxis.Left);
+                case PlotAxis.Right:
+                    return m_display.get_YAxisUnit(PlotAxis.Right);
+                case PlotAxis.Bottom:
                     return m_display.XAxisUnit;
             }
             throw new System.ArgumentException("Invalid axis passed to DisplayWrapper.GetDisplayedUnit, the axis was: " + axis.ToString());
@@ -169,7 +172,7 @@ namespace FTSGUI
 
             Unit yAxisUnit;
             // Any axis other than Y1, including X, takes the secondary y-axis unit.
-            if (PlotAxis.Y1 == axis)
+            if (PlotAxis.Left == axis)
             {
                 yAxisUnit = GlobalData.UserSettings().PrimaryYAxisUnit;
             }
@@ -232,13 +235,13 @@ namespace FTSGUI
         /// </summary>
         public void EnableAutoZoomY(PlotAxis axis, bool enable)
         {
-            if (PlotAxis.Y1 == axis)
+            if (PlotAxis.Left == axis)
             {
-                m_display.m_displaySettings[PlotAxis.Y1].autoZoom = enable;
+                m_display.m_displaySettings[PlotAxis.Left].autoZoom = enable;
             }
-            else if (PlotAxis.Y2 == axis)
+            else if (PlotAxis.Right == axis)
             {
-                m_display.m_displaySettings[PlotAxis.Y2].autoZoom = enable;
+                m_display.m_displaySettings[PlotAxis.Right].autoZoom = enable;
             }
         }
 
@@ -320,9 +323,9 @@ namespace FTSGUI
         {
             switch (type)
             {
-                case MovableMarker.LineMarker:
+                case MovableMarker.Line:
                     return LineMarkers();
-                case MovableMarker.LevelMarker:
+                case MovableMarker.Level:
                     return LevelMarkers();
             }
             throw new System.ArgumentException("Invalid type or movable marker passed to Display: " + type.ToString());

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using FTSUserInterface.Controls;
-using FTSUserInterface.Controls.Dialogs;
 using SelteTia;
 using RalleLin;
 using RalleLin.Threading;
@@ -99,8 +98,8 @@ namespace FTSGUI
             try
             {
                 InitializeComponent();
-                m_setIconOf_tsbLbl_statusMessages = StatusMessageIcon.None;
-                m_setNotificationIcon = StatusBarNotificationIcon.None;
+                m_setIconOf_tsbLbl_statusMessages = StatusMessageIcon.NoIcon;
+                m_setNotificationIcon = StatusBarNotificationIcon.NoIcon;
                 m_statusErrorMessages = new List<ErrorMessage>();
                 m_softwareStatus = new FTSGUIController.FTSStatusBar_SoftwareStatus(this, autoSave);
                 wasUserOpeningDialog = false;
@@ -189,7 +188,7 @@ namespace FTSGUI
             if ((null != tsbLbl_statusMessages.Image))
             {
                 tsbLbl_statusMessages.Image = null;
-                m_setIconOf_tsbLbl_statusMessages = StatusMessageIcon.None;
+                m_setIconOf_tsbLbl_statusMessages = StatusMessageIcon.NoIcon;
             }
         }
         
@@ -205,6 +204,22 @@ namespace FTSGUI
             }
         }
         
+        /// <summary>
+        /// A click on the auto-save icon asks for the auto-save setup; on the update icon it runs
+        /// the action given with the icon.
+        /// </summary>
+        private void UserClickedOnNotificationIcon(object sender, EventArgs e)
+        {
+            if (StatusBarNotificationIcon.AutoSaveRunning == m_setNotificationIcon)
+            {
+                raise_OnAutoSave(this, EventArgs.Empty);
+            }
+            else
+            {
+                (tsbLbl_SoftwareStatus.Tag as FTSUserInterface.Controllers.IActionController)?.DoAction();
+            }
+        }
+
         public virtual void DisplayNotificationIcon(StatusBarNotificationIcon icon, object tag)
         {
             // Nothing is redrawn when the icon is unchanged. In that case the new tag is ignored
@@ -222,7 +237,7 @@ namespace FTSGUI
                 }
                 else
                 {
-                    if ((StatusBarNotificationIcon.AutoSave == icon))
+                    if ((StatusBarNotificationIcon.AutoSaveRunning == icon))
                     {
                         SetIcon_AutoSave(tsbLbl_SoftwareStatus);
                         tsbLbl_SoftwareStatus.ToolTipText = "Autosave is Enabled and Running";
@@ -369,7 +384,7 @@ namespace FTSGUI
             tsbLbl_SoftwareStatus.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif,
                                                                  10,
                                                                  System.Drawing.FontStyle.Bold);
-            m_curInstrumentStatusLabel = DeviceHealthLevel.Ok;
+            m_curInstrumentStatusLabel = DeviceHealthLevel.Good;
             // 
             // tsbLbl_statusMessages
             // 
@@ -504,10 +519,10 @@ namespace FTSGUI
                     // listed values is recorded but leaves the label as it was.
                     if ((this.m_curGainStatusLabel != gainStatus))
                     {
-                        if (((AutomaticGainStatus.Off != gainStatus) 
-                                    && (AutomaticGainStatus.Idle != gainStatus)))
+                        if (((AutomaticGainStatus.Unknown != gainStatus) 
+                                    && (AutomaticGainStatus.Settled != gainStatus)))
                         {
-                            if ((AutomaticGainStatus.MovingUp == gainStatus))
+                            if ((AutomaticGainStatus.Increasing == gainStatus))
                             {
                                 if (!(this.tsbLbl_InstrumentGainStatus.Visible))
                                 {
@@ -518,7 +533,7 @@ namespace FTSGUI
                             }
                             else
                             {
-                                if ((AutomaticGainStatus.MovingDown == gainStatus))
+                                if ((AutomaticGainStatus.Decreasing == gainStatus))
                                 {
                                     if (!(this.tsbLbl_InstrumentGainStatus.Visible))
                                     {
@@ -529,7 +544,7 @@ namespace FTSGUI
                                 }
                                 else
                                 {
-                                    if ((AutomaticGainStatus.Clipping == gainStatus))
+                                    if ((AutomaticGainStatus.NotSettled == gainStatus))
                                     {
                                         if (!(this.tsbLbl_InstrumentGainStatus.Visible))
                                         {
@@ -592,8 +607,8 @@ namespace FTSGUI
                             // InformationOnly, Error and Calibration are all counted as errors.
                             // Any other severity is counted in neither total and so leaves the
                             // label as if there were no problems.
-                            if (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.InformationOnly)
-                                || (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Error) || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Calibration)))
+                            if (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Info)
+                                || (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Error) || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.ErrorStillRunning)))
                             {
                                 num_errors = (num_errors + 1);
                             }
@@ -670,7 +685,7 @@ namespace FTSGUI
                 this.tsbLbl_InstrumentStatus.Text = string.Empty;
                 this.tsbLbl_InstrumentStatus.ToolTipText = string.Empty;
                 this.tsbLbl_InstrumentStatus.Image = null;
-                m_curInstrumentStatusLabel = DeviceHealthLevel.Ok;
+                m_curInstrumentStatusLabel = DeviceHealthLevel.Good;
             }
         }
         
@@ -814,9 +829,9 @@ namespace FTSGUI
             {
                 if ((((status != null)
                             && ((((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Warning) 
-                                    || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.InformationOnly)) 
+                                    || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Info)) 
                                     || (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Error) 
-                                    || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Calibration))))))
+                                    || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.ErrorStillRunning))))))
                 {
                     System.GC.KeepAlive(this);
                     return true;

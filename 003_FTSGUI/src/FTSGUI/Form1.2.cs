@@ -7,8 +7,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using DataPlot;
-using FastColoredTextBoxNS;
-using FileFormatException = FTSUserInterface.Data.FileFormatException;
 using Font = System.Drawing.Font;
 using Point = System.Drawing.Point;
 using Task = System.Threading.Tasks.Task;
@@ -23,6 +21,29 @@ namespace FTSGUI
 {
     internal partial class Form1:FTSUserInterface.Printing.PrintableForm,FTSGUIMainUserInterface,FTSUserInterface.MainWindow.ITraceFileIOInterface,RalleLin.IUserInterface
     {
+        /// <summary>
+        /// Renders the plot, the labels of the visible traces and the status text of the window
+        /// for printing and screenshots, titled with the active instrument.
+        /// </summary>
+        protected override Bitmap RenderScreenShotToGraphics(uint width, uint height)
+        {
+            var renderer = new ImageRenderer(display, (float)GlobalData.UserSettings().ScreenDPI, Location, Size, statusBarMessage);
+            var traceLabels = new List<ValueType>();
+            foreach (RalleLin.ITrace trace in m_traces.NonEmptyTraces())
+            {
+                if (!trace.Show)
+                    continue;
+                traceLabels.Add(new RalleLin.TraceLabelScreenshot { traceLetter = Data.Trace.GetLetterStringFromIndex((uint)trace.Index, GlobalData.UserSettings().DisplayView), traceLabelText = trace.data.Name, traceColor = trace.Color });
+            }
+            RalleLin.ISpectrumDevice device = ((RalleLin.IDeviceManager)GlobalData.DeviceManager()).GetActive<RalleLin.ISpectrumDevice>();
+            Bitmap bitmap = FTSUserInterface.Printing.PrintableForm.CreateBitmap(width, height);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                renderer.RenderScreenShot(graphics, width, height, 1f, traceLabels.ToArray(), device?.GetSeriesIdentifier() ?? string.Empty);
+            }
+            return bitmap;
+        }
+
         /// <summary>
         /// Replaces one trace slot of the chosen view and disposes the trace that was there before.
         /// The index must lie in [0, Number) of that view's collection, otherwise
@@ -598,7 +619,7 @@ namespace FTSGUI
          {
           if (null == movableMarkerPanel)
            movableMarkerPanel = CreateCursorPanel();
-          RectangleF zoomArea = display.get_ZoomArea(RalleLin.PlotAxis.Y);
+          RectangleF zoomArea = display.get_ZoomArea(RalleLin.PlotAxis.Left);
           double lineMarkerPosition = (zoomArea.Left + zoomArea.Right) * 0.5;
           display.m_lineMarker.EnableMarker(barIdx, lineMarkerPosition);
          }
@@ -625,8 +646,8 @@ namespace FTSGUI
            movableMarkerPanel = CreateCursorPanel();
           if (display.ShowSecondaryY)
           {
-           RectangleF zoomYar = display.get_ZoomArea(RalleLin.PlotAxis.Y);
-           RectangleF zoomY2ar = display.get_ZoomArea(RalleLin.PlotAxis.Y2);
+           RectangleF zoomYar = display.get_ZoomArea(RalleLin.PlotAxis.Left);
+           RectangleF zoomY2ar = display.get_ZoomArea(RalleLin.PlotAxis.Right);
            // Mid value of the zoom area, e.g. a range from -60 to -20 gives -40.
            double levelMarkerYPosition = (zoomYar.Bottom + zoomYar.Top) * 0.5;
            double levelMarkerY2Position = (zoomY2ar.Bottom + zoomY2ar.Top) * 0.5;
@@ -634,7 +655,7 @@ namespace FTSGUI
           }
           else
           {
-           RectangleF zoomAr = display.get_ZoomArea(RalleLin.PlotAxis.Y);
+           RectangleF zoomAr = display.get_ZoomArea(RalleLin.PlotAxis.Left);
            double levelMarkerYPosition = (zoomAr.Bottom + zoomAr.Top) * 0.5;
            display.m_levelMarker.EnableMarker(barIdx, levelMarkerYPosition, -1.0);
           }
@@ -703,7 +724,7 @@ namespace FTSGUI
          FTSUserInterface.Analysis.IAttachableAnalysisView newView = controller.View as FTSUserInterface.Analysis.IAttachableAnalysisView;
          // Views that ask to sit beside the graph get the analysis area and show themselves; all
          // others are added to the analysis area.
-         if (null != newView && FTSUserInterface.Analysis.ViewDefaultPosition.AttachedToSide == newView.DefaultAnalysisWindowPosition)
+         if (null != newView && FTSUserInterface.Analysis.ViewDefaultPosition.BelowGraph == newView.DefaultAnalysisWindowPosition)
          {
           FTSUserInterface.MainWindow.IDisplaySplitter splitter = graphAndAnalysisAreaContainer;
           newView.View.AnalysisArea = splitter.AnalysisArea;

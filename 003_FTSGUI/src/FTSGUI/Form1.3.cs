@@ -23,6 +23,7 @@ using RalleLin.FileIO;
 using RalleLin.LongTermTracking;
 using RalleLin.Threading;
 using ToolStripButton = System.Windows.Forms.ToolStripButton;
+using DeviceInitializationEventArgs = FTSUserInterface.DeviceInitializationEventArgs;
 
 namespace FTSGUI
 {
@@ -173,7 +174,7 @@ namespace FTSGUI
 			saveTraceController.UsedDisplayView = GlobalData.UserSettings().DisplayView;
 			if (null != fileNameAndPath)
 			{
-				saveTraceController.SetFileName(fileNameAndPath, SpectrumFileFormat.SpecDataFile);
+				saveTraceController.SetFileName(fileNameAndPath, SpectrumFileFormat.ThorlabsSPF2);
 			}
 			saveTraceController.Save(traceIndex);
 			GC.KeepAlive(this);
@@ -197,7 +198,7 @@ namespace FTSGUI
                 acquisitionDeviceList[ii].CancelAcquisition();
             }
             new DeviceLocator().StopAllRetrievalsOnGUIClose();
-            IUserSettings userSettings = GlobalData.UserSettings();
+            SoftwareSettings userSettings = GlobalData.UserSettings();
             // Each trace's current color is copied into the user settings before they are written
             // below, so the colors persist across sessions.
             for (uint num = 0u; num < m_traces.Number; num++)

@@ -26,7 +26,7 @@ namespace FTSGUI
 
             // Only one branch runs, chosen by the trace type. A trace whose view is already shown
             // stays where it is.
-            if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.SpectrumTrace) && !Spectrum_display)
+            if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.Spectrum) && !Spectrum_display)
             {
                 CurrentDisplayView = RalleLin.DisplayView.Spectrum;
                 //Check the other display options
@@ -47,7 +47,7 @@ namespace FTSGUI
                     traceIndex = MoveTraceBetweenTraceCollections(m_spectrumTraces, m_oscilloscopeSamplingTraces, traceIndex);
                 }
             }
-            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.InterferogramTrace) && !Interferogram_display)
+            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.Interferogram) && !Interferogram_display)
             {
                 CurrentDisplayView = RalleLin.DisplayView.Interferogram;
                 //Check the other display options
@@ -68,9 +68,9 @@ namespace FTSGUI
                     traceIndex = MoveTraceBetweenTraceCollections(m_interferogramTraces, m_oscilloscopeSamplingTraces, traceIndex);
                 }
             }
-            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.RawInterferogramTrace) && !Raw_Interferogram_display)
+            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.RawInterferogram) && !Raw_Interferogram_display)
             {
-                CurrentDisplayView = RalleLin.DisplayView.Raw_Interferogram;
+                CurrentDisplayView = RalleLin.DisplayView.RawInterferogram;
                 //Check the other display options
                 if (Spectrum_display)
                 {
@@ -89,9 +89,9 @@ namespace FTSGUI
                     traceIndex = MoveTraceBetweenTraceCollections(m_rawInterferogramTraces, m_oscilloscopeSamplingTraces, traceIndex);
                 }
             }
-            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.RawSpectralTrace) && !Raw_display)
+            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.RawSpectrum) && !Raw_display)
             {
-                CurrentDisplayView = RalleLin.DisplayView.Raw_Spectrum;
+                CurrentDisplayView = RalleLin.DisplayView.RawSpectrum;
                 if (Spectrum_display)
                 {
                     traceIndex = MoveTraceBetweenTraceCollections(m_rawSpectrumTraces, m_spectrumTraces, traceIndex);
@@ -109,9 +109,9 @@ namespace FTSGUI
                     traceIndex = MoveTraceBetweenTraceCollections(m_rawSpectrumTraces, m_oscilloscopeSamplingTraces, traceIndex);
                 }
             }
-            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.OscilloscopeTrace) && !Oscilloscope_display)
+            else if ((m_traces[traceIndex].TypeOfTrace == RalleLin.TraceType.OscilloscopeSampling) && !Oscilloscope_display)
             {
-                CurrentDisplayView = RalleLin.DisplayView.Oscilloscope;
+                CurrentDisplayView = RalleLin.DisplayView.OscilloscopeSampling;
                 if (Spectrum_display)
                 {
                     traceIndex = MoveTraceBetweenTraceCollections(m_oscilloscopeSamplingTraces, m_spectrumTraces, traceIndex);
@@ -139,7 +139,7 @@ namespace FTSGUI
                 // checked before the conversion below changes the unit.
                 if (9 == m_traces[traceIndex].data.GetXAxisUnit().ToInt())
                 {
-                    new FTSUserInterface.Dialogs.WarningBox("The unit 'Pixels' is used in the loaded file. Some analysis tools and math functions may not function properly when the unit 'Pixels' is used.").ShowDialog();
+                    new FTSUserInterface.Dialogs.FTSMessageBox("The unit 'Pixels' is used in the loaded file. Some analysis tools and math functions may not function properly when the unit 'Pixels' is used.", "Warning", FTSUserInterface.Dialogs.FTSMessageBoxIcon.Warning).ShowDialog();
                 }
                 // Units are compared by integer value. Conversion runs only when they differ, so
                 // an already matching trace is left untouched.
@@ -502,7 +502,7 @@ try {
         /// check runs before marshalling, so it applies on any thread.
         /// </summary>
         void OnDeviceSetupStart(object sender, RalleLin.Devices.DeviceSetupEventArgs args) {
-            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.CalibrateElectricDark && GlobalData.UserSettings().IgnoreAimingBeamStatus)
+            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.ExternalAlignment && GlobalData.UserSettings().IgnoreAimingBeamStatus)
                 return;
             if (!RalleLin.Threading.ThreadUtils.IsUiThread)
             {
@@ -521,7 +521,7 @@ try {
             }
             // Only dark calibration passes its setup type to the overlay. Other setup types show
             // the message alone.
-            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.CalibrateElectricDark)
+            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.ExternalAlignment)
             {
                 ShowWaitOverlay(args.Message, args.SetupType);
             }
@@ -537,7 +537,7 @@ try {
         }
 
         void OnDeviceSetupProgress(object sender, RalleLin.Devices.DeviceSetupEventArgs args) {
-            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.CalibrateElectricDark && GlobalData.UserSettings().IgnoreAimingBeamStatus)
+            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.ExternalAlignment && GlobalData.UserSettings().IgnoreAimingBeamStatus)
                 return;
             if (!RalleLin.Threading.ThreadUtils.IsUiThread)
             {
@@ -556,7 +556,7 @@ try {
         }
 
         void OnDeviceSetupDone(object sender, RalleLin.Devices.DeviceSetupEventArgs args) {
-            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.CalibrateElectricDark && GlobalData.UserSettings().IgnoreAimingBeamStatus)
+            if (args.SetupType == RalleLin.Devices.DeviceSetupEventType.ExternalAlignment && GlobalData.UserSettings().IgnoreAimingBeamStatus)
                 return;
             if (!RalleLin.Threading.ThreadUtils.IsUiThread)
             {

@@ -11,30 +11,22 @@ using FTSGUIController;
 using FTSUserInterface;
 using FTSUserInterface.Analysis;
 using FTSUserInterface.Controllers.AutomaticProcedures;
-using FTSUserInterface.Controllers.AutomaticProcedures.Calibration;
 using Common = RalleLin;
 using FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration;
 using FTSUserInterface.Controls;
 using FTSUserInterface.Dialogs;
 using FTSUserInterface.Printing;
-using SpectrumHelpFile;
-using FTSUserInterface.Tools;
-using FTSUserInterface.Models.Generic;
 using Settings = FTSUserInterface.Settings;
 using Microsoft.Win32;
 using System.Windows.Controls;
 using FTSUserInterface.MainWindow;
-using FTSUserInterface.Controllers.Scripting;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
 using RalleLin.FileIO;
 using RalleLin.Formatting;
-using RalleLin.Updates;
 using RalleLin.Devices;
 
-    using ScriptRunner = FTSUserInterface.Controllers.Scripting.ScriptRunner;
-    using SkipState = FTSUserInterface.Controllers.Scripting.SkipState;
 
     partial class Form1
     {
@@ -89,7 +81,7 @@ using RalleLin.Devices;
 
 
         #region Scripting
-        List<ScriptRunner> runningScripts = new List<ScriptRunner>();
+        List<OSAScript> runningScripts = new List<OSAScript>();
 
         private void tsbScript_Click(object sender, EventArgs e)
         {
@@ -387,9 +379,9 @@ using RalleLin.Devices;
 
             // Calibration works on the spectrum after point spacing correction, so the view is
             // switched before any trace is chosen.
-            if (CurrentDisplayView != DisplayView.SpectrumAfterPointSpacingCorrection)
+            if (CurrentDisplayView != DisplayView.Spectrum)
             {
-                CurrentDisplayView = DisplayView.SpectrumAfterPointSpacingCorrection;
+                CurrentDisplayView = DisplayView.Spectrum;
             }
 
             var dlg = WavelengthCalibrationDialogController.GetDialogController(device);
@@ -413,7 +405,7 @@ using RalleLin.Devices;
 
                 lbls[idx].menu_AverageNumber_Click(mnuDummy, new EventArgs());
 
-                ITrace t = m_dataCollection.GetTracesInView(DisplayView.SpectrumAfterPointSpacingCorrection)[idx];
+                ITrace t = m_dataCollection.GetTracesInView(DisplayView.Spectrum)[idx];
                 dlg.SetTraceForCalibration(t);
             }
             // The handler removes the calibration trace again when the calibrator closes.

@@ -4,7 +4,6 @@ using RalleLin;
 using RalleLin.Data;
 using RalleLin.Analysis;
 using RalleLin.LongTermTracking;
-using RalleLin.Process;
 using System.Timers;
 using System.Diagnostics;
 using DataPlot;
@@ -12,20 +11,11 @@ using System.Collections.Generic; // for Dictionary
 using System.IO.Ports;
 using FTSUserInterface;
 using FTSUserInterface.MainWindow;
-using FTSUserInterface.AutoSave;
-using FTSGUIService;
 using FTSGUIController;
 using FTSGUIController.AutoSave;
-using Thorlabs.Exceptions;
-using Thorlabs.Exceptions.Logging;
-using RalleLin.AdditionalInformation;
-using RalleLin.ChannelConfiguration;
-using FTSUserInterface.OperationQueue;
 using FTSUserInterface.Printing;
-using FTSUserInterface.Spectroscopy;
 using FTSGUIController.LongTermTracking;
 using FTSUserInterface.Dialogs;
-using FTSGUIController.Coherence;
 using FTSGUIController.Spectroscopy;
 
 namespace FTSGUI
@@ -150,7 +140,7 @@ namespace FTSGUI
             //query the user, if all traces have data in them
             QuerySelectionDialog selectDialog = new QuerySelectionDialog();
             selectDialog.Query = "Select which trace should store the result";
-            selectDialog.View = QuerySelectionDialog.Views.Buttons;
+            selectDialog.View = 1; // list of traces
             // Preselects the first trace.
             selectDialog.SelectedValue = 0;
             selectDialog.StartPosition = FormStartPosition.CenterParent;
@@ -361,6 +351,64 @@ namespace FTSGUI
                 MessageBox.Show("The current trace is not a spectrum, cannot convert", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
+        }
+
+        /// <summary>
+        /// Calculates the spectrum of the active interferogram trace and loads it in the spectrum
+        /// view.
+        /// </summary>
+        private void tsbCalculateSpectrum_Click(object sender, EventArgs e)
+        {
+            ITraceData traceData = m_traces.ActiveTrace().data;
+            if (!GlobalData.UserSettings().IsShowingInterferogram || !traceData.IsInterferogram())
+            {
+                MessageBox.Show("The current trace is not an interferogram, cannot convert", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            try
+            {
+                TraceData_Spectrum spectrum;
+                using (var conversion = new InterferogramToSpectrum())
+                {
+                    spectrum = conversion.Calculate(traceData);
+                }
+                CurrentDisplayView = DisplayView.Spectrum;
+                LoadTrace(new RalleLin.Data.Trace(spectrum));
+                traceLabelPanel.UpdateDisplay();
+                UpdateGraph(true, true);
+            }
+            catch (Exception generalException)
+            {
+                MessageBox.Show(String.Format("Failed to calculate spectrum: {0:S}", generalException.Message), "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        /// <summary>
+        /// Opens the pulsed measurement of the active instrument.
+        /// </summary>
+        private void tsbPulsedAcquisition_Click(object sender, EventArgs e)
+        {
+            var pulsedDevice = ((IDeviceManager)GlobalData.DeviceManager()).GetActive<RalleLin.Devices.IPulsedMeasuringDevice>();
+            if (null == pulsedDevice)
+                return;
+            var controller = new FTSUserInterface.Controllers.AutomaticProcedures.PulsedMode.PulsedController(pulsedDevice, GlobalData.DeviceManager(), m_spectrumTraces, Display, NumberOfTraces);
+            var window = new FTSUserInterface.Dialogs.Pulsed.PulsedMode(controller);
+            WindowsFormsUtil.SetOwnerOfWindow(this, window);
+            window.Show();
+        }
+
+        /// <summary>
+        /// Switches the background correction of the active instrument: the next spectra are the
+        /// difference to the background collected when it is switched on.
+        /// </summary>
+        private void tsbCollectBackground_Click(object sender, EventArgs e)
+        {
+            ISpectrumDevice device = ((IDeviceManager)GlobalData.DeviceManager()).GetActive<ISpectrumDevice>();
+            if (null == device)
+                return;
+            bool enable = !m_dataCollection.IsEnabledBackgroundCorrection(device);
+            m_dataCollection.EnableBackgroundCorrectionForDevice(device, GlobalData.DeviceManager().GetDefaultChannelIndexForActiveDevice(DisplayView.Spectrum), enable);
+            m_controller.UpdateMenu();
         }
 
         private void tsbCreateBlackBodySpectrum_Click(object sender, EventArgs e)
@@ -580,7 +628,7 @@ namespace FTSGUI
 
                         if (result == DialogResult.OK)
                         {
-                            UInt16 channelIndex = runAlignmentWithUI.ChannelIndexOfChosenSource;
+                            UInt16 channelIndex = (UInt16)runAlignmentWithUI.ChannelIndexOfChosenSource;
                             // The chosen channel must exist on the device before the routine
                             // starts.
                             if (channelIndex >= 0 && channelIndex < deviceAsSpectrum.NumberOfChannels)
@@ -611,6 +659,22 @@ namespace FTSGUI
         /// Returns the dialog result and passes back, through the ref argument, the XY voltage the
         /// user selected.
         /// </summary>
+        /// <summary>
+        /// Lets the user set the piezo alignment voltages of the active instrument by hand.
+        /// </summary>
+        private void tsbSetPiezoAlignment_Click(object sender, EventArgs e)
+        {
+            IDeviceWithPiezoAlignment piezoDevice = ((IDeviceManager)GlobalData.DeviceManager()).GetActive<IDeviceWithPiezoAlignment>();
+            if (null == piezoDevice)
+                return;
+            System.ValueType xyVoltage = null;
+            if (DialogResult.OK == OpenResetVoltagePiezoAlignmentDialog(piezoDevice, ref xyVoltage))
+            {
+                System.Drawing.Point voltage = (System.Drawing.Point)xyVoltage;
+                ResetXYPiezoAlignment(piezoDevice, voltage.X, voltage.Y);
+            }
+        }
+
         DialogResult OpenResetVoltagePiezoAlignmentDialog(IDeviceWithPiezoAlignment piezoDevice, ref System.ValueType xyVoltage)
         {
             ResetVoltagePiezoAlignment windowController = new ResetVoltagePiezoAlignment(piezoDevice);
@@ -728,7 +792,7 @@ namespace FTSGUI
                 }
                 else
                 {
-                    FTSUserInterface.Dialogs.WarningBox warningBox = new FTSUserInterface.Dialogs.WarningBox("Cannot delete the only remaining trace.");
+                    FTSUserInterface.Dialogs.FTSMessageBox warningBox = new FTSUserInterface.Dialogs.FTSMessageBox("Cannot delete the only remaining trace.", "Warning", FTSUserInterface.Dialogs.FTSMessageBoxIcon.Warning);
                     warningBox.ShowDialog();
                 }
             }

@@ -2,25 +2,15 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using RalleLin.Analysis;
-using RalleLin.MessageBoxHelper;
 using FTSUserInterface.MainWindow;
 using FTSUserInterface.Printing;
 using FTSUserInterface.Dialogs;
 using FTSUserInterface.Analysis;
 using FTSUserInterface.MainWindow.Views;
-using ServiceManager;
-using Thorlabs.Shared.ThreadProcessing;
 using RalleLin.Plugins;
 using RalleLin;
-using RalleLin.MathUtilities;
-using RalleLin.Analysis.FTSAnalysis;
-using RalleLin.Analysis.FTSAnalysis.AnalysisCommands;
-using RalleLin.Analysis.OSAAnalysis;
-using RalleLin.Calibration;
 using RalleLin.Devices;
 using RalleLin.Data;
-using RalleLin.TmpUtils;
-using RalleLin.Utilities;
 using RalleLin.Threading;
 using RalleLin.Settings;
 using FTSGUIController;
@@ -77,22 +67,22 @@ namespace FTSGUI
             // the power mode. Spectrum uses the units currently displayed.
             if (GlobalData.UserSettings().IsShowingInterferogram)
             {
-                m_traces.Update(args.TraceIndex, new DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
+                m_traces.Update(args.TraceIndex, new RalleLin.DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
                     GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode));
             }
             else if (GlobalData.UserSettings().IsShowingRawInterferogram)
             {
-                m_traces.Update(args.TraceIndex, new DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
+                m_traces.Update(args.TraceIndex, new RalleLin.DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
                     GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode));
             }
             else if (GlobalData.UserSettings().IsShowingOscilloscopeSampling)
             {
-                m_traces.Update(args.TraceIndex, new DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
+                m_traces.Update(args.TraceIndex, new RalleLin.DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
                     GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode));
             }
             else if (GlobalData.UserSettings().IsShowingRawSpectrum)
             {
-                m_traces.Update(args.TraceIndex, new DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
+                m_traces.Update(args.TraceIndex, new RalleLin.DisplaySettings(null, GlobalData.UserSettings().yAxisScaling,
                     GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode));
             }
             else
@@ -118,7 +108,7 @@ namespace FTSGUI
             var option = GlobalData.UserSettings().Graph.LegendOption;
             // Renaming a trace only changes the picture when the legend shows names or indices and
             // the trace is visible.
-            if(option == LegendShowOption.Indices || option == LegendShowOption.Legend )
+            if(option == LegendShowOption.Comment || option == LegendShowOption.Name )
             {
                 if(m_traces[args.TraceIndex].Show) // check if trace is shown, then the graph has to be updated when the name has changed
                 {
@@ -681,9 +671,26 @@ namespace FTSGUI
         private void UpdateUnitsOfDataDisplay(SoftwareSettings settings)
         {
             display.XAxisUnit = settings.xAxisUnit;
-            display.set_YAxisUnit(PlotAxis.Primary, settings.PrimaryYAxisUnit);
-            display.set_YAxisUnit(PlotAxis.Secondary, settings.SecondaryYAxisUnit);
+            display.set_YAxisUnit(PlotAxis.Left, settings.PrimaryYAxisUnit);
+            display.set_YAxisUnit(PlotAxis.Right, settings.SecondaryYAxisUnit);
 
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Shows the given view: the settings, the plot, the trace labels and the controllers
+        /// switch to the traces and units of that view.
+        /// </summary>
+        private void ConfigureDisplayForView(DisplayView view)
+        {
+            SoftwareSettings settings = GlobalData.UserSettings();
+            settings.DisplayView = view;
+            SetCurrentTraceCollection(settings);
+            display.Traces = m_traces;
+            UpdateUnitsOfDataDisplay(settings);
+            m_controller.RegisterTraces(m_traces);
+            traceLabelPanel.SetDisplayView(view);
+            UpdateGraph(true, true);
             GC.KeepAlive(this);
         }
 

@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Windows.Forms;
 using DataPlot;
-using FastColoredTextBoxNS;
 using FTSGUIController;
 using FTSGUIController.LongTermTracking;
 using FTSUserInterface;
@@ -23,6 +22,7 @@ using SelteTia;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
+using Trace = RalleLin.Data.Trace;
 using RalleLin.Devices;
 using RalleLin.LongTermTracking;
 using RalleLin.Settings;
@@ -74,6 +74,13 @@ namespace FTSGUI {
          OnFatalErrorInAcquisition(sender, args);
       }
       
+		/// <summary>
+		/// Keys pressed on the plot are handled as the shortcuts of the window.
+		/// </summary>
+		void OnProcessPressedKey(ref Message msg, Keys keyData) {
+			ProcessCmdKey(ref msg, keyData);
+		}
+
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData) {
          // Only key-down messages (0x100) and system key-down messages (0x104) are handled as
          // shortcuts; every other message goes straight to the base class, so a shortcut fires
@@ -148,13 +155,13 @@ namespace FTSGUI {
 					}
 				} else if(DisplayView.Interferogram == this.CurrentDisplayView) {
 					if(settingsBar.ShouldEnable_OscilloscopeSamplingView()) {
-                  this.CurrentDisplayView = DisplayView.Oscilloscope;
+                  this.CurrentDisplayView = DisplayView.OscilloscopeSampling;
                } else if(settingsBar.ShouldEnable_RawInterferogramView()) {
 						this.CurrentDisplayView = DisplayView.RawInterferogram;
 					} else {
 						this.CurrentDisplayView = DisplayView.Spectrum;
 					}
-				} else if(DisplayView.Oscilloscope == this.CurrentDisplayView) {
+				} else if(DisplayView.OscilloscopeSampling == this.CurrentDisplayView) {
 					// From Oscilloscope the view moves to RawSpectrum without checking
 					// ShouldEnable_RawSpectrumView, unlike the step from RawInterferogram.
 					this.CurrentDisplayView = DisplayView.RawSpectrum;
@@ -204,7 +211,7 @@ namespace FTSGUI {
 				// Ctrl+L toggles the scaling: Linear becomes Logarithmic, and any other setting
 				// becomes Linear.
 				if(AxisScaling.Linear == GlobalData.UserSettings().yAxisScaling) {
-					this.m_controller.OnUserChangeYAxisScaling(AxisScaling.Logarithmic);
+					this.m_controller.OnUserChangeYAxisScaling(AxisScaling.Log);
 				} else {
 					this.m_controller.OnUserChangeYAxisScaling(AxisScaling.Linear);
 				}
@@ -360,14 +367,14 @@ namespace FTSGUI {
             // Ctrl+Shift+M toggles between RegularUser and Service, each time after the user
             // confirms, and sets the window title to match. For any other experience level nothing
             // is switched, but the acquisition controls and the settings bar are still refreshed.
-            if (UserExperienceLevel.RegularUser == GlobalData.UserSettings().UserExperienceLevel) {
+            if (UserExperienceLevel.Basic == GlobalData.UserSettings().UserExperienceLevel) {
                if (DialogResult.OK == MessageBox.Show("You are about to enable Service mode.", "Enable Service mode", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning)) {
 					      GlobalData.UserSettings().UserExperienceLevel = UserExperienceLevel.Service;
 						   this.Text = "DortaLia (Service mode)";
                } 
             } else if (UserExperienceLevel.Service == GlobalData.UserSettings().UserExperienceLevel) {
 					if(DialogResult.OK == MessageBox.Show("You are about to disable Service mode.", "Disable Service mode", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning)) {
-						GlobalData.UserSettings().UserExperienceLevel = UserExperienceLevel.RegularUser;
+						GlobalData.UserSettings().UserExperienceLevel = UserExperienceLevel.Basic;
 						this.Text = "DortaLia";
 					}
             }
@@ -388,7 +395,7 @@ namespace FTSGUI {
          if((Keys.P | Keys.Control | Keys.Shift) == keyData) {
 				// Ctrl+Shift+P only shows the assistant for RegularUser or Service. For other
 				// levels the key is not handled here and falls through to the base class.
-				if(GlobalData.UserSettings().UserExperienceLevel == UserExperienceLevel.RegularUser ||
+				if(GlobalData.UserSettings().UserExperienceLevel == UserExperienceLevel.Basic ||
 					GlobalData.UserSettings().UserExperienceLevel == UserExperienceLevel.Service
 					) {
                this.m_controller.ShowCalibrationAssistant();
@@ -556,6 +563,19 @@ namespace FTSGUI {
          }
       }
 
+      /// <summary>
+      /// A trace label asks to clear its trace, all the others, or all traces.
+      /// </summary>
+      void traceCtrl_OnRequestClearTrace(object sender, TraceClearEventArgs e) {
+         if (TraceSelection.OnlyThisTrace == e.Selection) {
+            ClearTraceData(e.TraceIndex);
+         } else if (TraceSelection.AllButThisTrace == e.Selection) {
+            ClearAllTracesButWithUserConfirmation(e.TraceIndex);
+         } else {
+            ClearAllTracesWithUserConfirmation(sender, e);
+         }
+      }
+
       void ClearAllTracesWithUserConfirmation(object sender, EventArgs e) {
          this.traceCtrl_ClearAllTracesWithUserConfirmation(sender, new TraceBooleanEventArgs(0, true));
       }
@@ -645,7 +665,7 @@ namespace FTSGUI {
       }
       
       void OnKeyPressed_Delete() {
-         object focusedControl = this.FindFocusedControl(this.ActiveControl);
+         object focusedControl = FindFocusedControl(this.ActiveControl);
          // Delete in a spin box, text box or tool strip text box edits that control and does not
          // clear the active trace.
          if(null != focusedControl as UpDownBase) {

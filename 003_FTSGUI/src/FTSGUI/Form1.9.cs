@@ -18,7 +18,6 @@ using RalleLin.Data;
 using RalleLin.Threading;
 using RalleLin.Analysis;
 using FTSGUIController;
-using RalleLin.PersistentSettings;
 using FTSUserInterface.MainWindow.Views;
 using FTSUserInterface;
 
@@ -287,7 +286,7 @@ namespace FTSGUI
             // Unlike the check below, this one considers only non-empty traces that are shown.
             foreach (RalleLin.Data.Trace trace in m_traces.NonEmptyTraces())
             {
-                if (trace.Axis == PlotAxis.AMPLITUDE_MINUTE && trace.Show)
+                if (trace.Axis == PlotAxis.Right && trace.Show)
                 {
                     GC.KeepAlive(this);
                     return true;
@@ -301,7 +300,7 @@ namespace FTSGUI
         {
             foreach (RalleLin.Data.Trace trace in m_traces.AllTraces())
             {
-                if (trace.Axis == PlotAxis.AMPLITUDE_MINUTE)
+                if (trace.Axis == PlotAxis.Right)
                 {
                     GC.KeepAlive(this);
                     return true;
@@ -407,7 +406,7 @@ namespace FTSGUI
             }
 
             // The warning is modal, so the user must acknowledge it before continuing.
-            var warningBox = new FTSUserInterface.Dialogs.WarningBox("Some analysis modes and math function may not function properly when the unit 'Pixels' is used. Unclick the 'View Raw Data from Device' box in the Devices setup menu");
+            var warningBox = new FTSUserInterface.Dialogs.FTSMessageBox("Some analysis modes and math function may not function properly when the unit 'Pixels' is used. Unclick the 'View Raw Data from Device' box in the Devices setup menu", "Warning", FTSUserInterface.Dialogs.FTSMessageBoxIcon.Warning);
             warningBox.ShowDialog();
         }
 
@@ -606,7 +605,7 @@ namespace FTSGUI
                         // and slots remain. Extra devices are left without a trace.
                         if (spectralWriteIdx < this.m_spectrumTraces.Number && null != device as RalleLin.Devices.ISpectrumAcquisitionDevice)
                         {
-                            UInt16 spcectrumChannel = multipleResampling.GetDefaultWriteChannel(DisplayView.Spectral);
+                            UInt16 spcectrumChannel = multipleResampling.GetDefaultWriteChannel(DisplayView.Spectrum);
                             this.m_spectrumTraces[spectralWriteIdx].SetToWrite(device.GetSerial(), spcectrumChannel, multipleResampling.GetChannelIdentifier(spcectrumChannel), string.Empty);
                             this.m_spectrumTraces[spectralWriteIdx].Show = true;
                             ++spectralWriteIdx;

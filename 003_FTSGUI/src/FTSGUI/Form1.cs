@@ -22,17 +22,12 @@ using FTSUserInterface;
 using FTSUserInterface.Controllers.FileIO;
 
 using FTSUserInterface.Controls;
-using FTSUserInterface.Controllers.Analysis;
 using FTSUserInterface.Controllers;
 using FTSUserInterface.Dialogs;
 using FTSUserInterface.MainWindow;
-using FTSUserInterface.MainWindow.Controllers;
 
 using System.Windows.Forms.Integration;
-using FTSUserInterface.MainWindow.Components;
-using FTSUserInterface.MainWindow.Controllers.MainMenu;
 
-using FTSGUI.Controllers.BatchExecution;
 
 namespace FTSGUI
 {
@@ -202,7 +197,7 @@ namespace FTSGUI
             m_mainMenu.m_view.SetupOverlay(m_waitOverlay);
             ShowWaitOverlay("Starting the OSA application...");
 
-            TraceLogGUI.AddTrace(TraceLogLevel.INFO, GlobalData.SystemSettings().SoftwareVersion);
+            TraceLogGUI.AddTrace(TraceLogLevel.Information, GlobalData.SystemSettings().SoftwareVersion);
             SetupTraces();
 
             // Data, analysis and traces are registered before the view, and SetupTraces must run
@@ -293,8 +288,8 @@ namespace FTSGUI
                 // With no OSA present, the X2 axis zoom range is fixed to 0..10.
                 if (OSAs.Length == 0)
                 {
-                    this.display.m_displaySettings[PlotAxis.X2].zoomRange.min = 000;
-                    this.display.m_displaySettings[PlotAxis.X2].zoomRange.max = 10;
+                    this.display.m_displaySettings[PlotAxis.SecondaryXAxis].zoomRange.min = 000;
+                    this.display.m_displaySettings[PlotAxis.SecondaryXAxis].zoomRange.max = 10;
                 }
                 else
                 {
@@ -419,7 +414,7 @@ namespace FTSGUI
             (InitializeAnalysisMode(new OSNRAnalysis(), menu.tsbOSNR) as OSNRAnalysisController).SetPeakTrackController(m_controller.PeakTrack);
             InitializeAnalysisMode(new ORRAnalysis(), menu.tsbORR);
             ValleyTrackAnalysisController valleyController = InitializeAnalysisMode(new ValleyTrackAnalysis(), menu.tsbValleyTracking) as ValleyTrackAnalysisController;
-            InitializeAnalysisMode(new ColorAnalysis(), menu.tsbColor);
+            InitializeAnalysisMode(new RalleLin.Analysis.ColorAnalysis(), menu.tsbColor);
             InitializeAnalysisMode(new PassFailTestAnalysis(), menu.tsbPassFail);
             InitializeAnalysisMode(new FreeSpaceDetectorSignalAnalysis(), menu.tsbFreeSpaceAlign);
             // FixedMarkers is created last so the peak and valley tracking controllers already

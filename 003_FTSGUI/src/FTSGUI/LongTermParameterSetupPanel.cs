@@ -73,10 +73,10 @@ namespace FTSGUI
         {
             // The view depends on the unit of the available range, while the unit selector starts
             // on the selected range's unit. SetRange runs before InitUnitSelector.
-            RalleLin.DisplayView view = RalleLin.DisplayView.DO_Raw;
+            RalleLin.DisplayView view = RalleLin.DisplayView.Interferogram;
             if (RalleLin.UnitProperties.IsLegalSpectrumXaxisUnit(availableRange.Unit))
             {
-                view = RalleLin.DisplayView.DO_Spectrum;
+                view = RalleLin.DisplayView.Spectrum;
             }
             m_rangeInputController.SetRange(availableRange, selectedRange);
             m_rangeInputController.InitUnitSelector(selectedRange.Unit, view);

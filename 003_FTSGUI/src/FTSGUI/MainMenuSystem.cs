@@ -2,16 +2,12 @@ using System;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
-using ThorlabsOSA;
 using FTSUserInterface;
 using FTSUserInterface.Settings;
 using FTSUserInterface.Controls;
 using FTSUserInterface.Dialogs;
 using FTSUserInterface.MainWindow;
-using FTSUserInterface.FileSystem;
 using FTSUserInterface.Network;
-using FTSUserInterface.ThorlabsShareService;
-using Utilities = FTSUserInterface.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -506,7 +502,7 @@ namespace FTSGUI
             // 
             this.tsbSaveSingleTrace.Name = "tsbSaveSingleTrace";
             this.tsbSaveSingleTrace.Text = "Save\r\nTrace";
-            this.tsbSaveSingleTrace.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SaveTrace;
+            this.tsbSaveSingleTrace.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SaveSingle;
             this.tsbSaveSingleTrace.Enabled = false;
             this.tsbSaveSingleTrace.ToolTipText = "Save the Contents of the Active Trace to File (Ctrl+S)";
             this.tsbSaveSingleTrace.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
@@ -549,7 +545,7 @@ namespace FTSGUI
             // 
             this.tsbAutoSaveConfig.Name = "tsbAutoSaveConfig";
             this.tsbAutoSaveConfig.Text = "Auto\r\nSave";
-            this.tsbAutoSaveConfig.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.AutoSave;
+            this.tsbAutoSaveConfig.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.AutoSaveConfig;
             this.tsbAutoSaveConfig.Enabled = false;
             this.tsbAutoSaveConfig.ToolTipText = "Configure and Enable Automatically Storing Spectra/Interferograms as They Are Acquired";
             this.tsbAutoSaveConfig.Enabled = true;
@@ -559,7 +555,7 @@ namespace FTSGUI
             // 
             this.tsbReplay.Name = "tsbReplay";
             this.tsbReplay.Text = "Replay";
-            this.tsbReplay.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NotHideable;
+            this.tsbReplay.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NeverHidden;
             this.tsbReplay.ToolTipText = "Replays a Measurement Series Previously Saved Using Autosave";
             this.tsbReplay.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
 
@@ -568,7 +564,7 @@ namespace FTSGUI
             //
             this.tsbScript.Name = "tsbScript";
             this.tsbScript.Text = "Script";
-            this.tsbScript.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.CommandShell;
+            this.tsbScript.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Script;
             this.tsbScript.ToolTipText = "Run a Script";
             this.tsbScript.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -576,7 +572,7 @@ namespace FTSGUI
             //
             this.tsbSaveImage.Name = "tsbSaveImage";
             this.tsbSaveImage.Text = "Save\r\nImage";
-            this.tsbSaveImage.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SaveScreenshot;
+            this.tsbSaveImage.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SaveImage;
             this.tsbSaveImage.ToolTipText = "Save the Current View as an Image";
             this.tsbSaveImage.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -624,15 +620,15 @@ namespace FTSGUI
             // starts empty, so the text check inside SetButtonTo always applies the start state on
             // this first call.
             SetTSBRepeatToStartButton();
-            tsbRepeat.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.MultiAcquire;
+            tsbRepeat.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Repeat;
             SetTSBSingleToStartButton();
-            tsbSingle.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SingleAcquire;
+            tsbSingle.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Single;
             // 
             // tsbConnectDevices
             // 
             this.tsbConnectDevices.Name = "tsbConnectDevices";
             this.tsbConnectDevices.Text = "&Connect\r\nDevices";
-            this.tsbConnectDevices.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Connect;
+            this.tsbConnectDevices.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.ConnectDevices;
             this.tsbConnectDevices.ToolTipText = "Initialize All USB-Connected Devices (Removes Virtual OSAs)";
             this.tsbConnectDevices.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -640,7 +636,7 @@ namespace FTSGUI
             // 
             this.tsbViewDeviceDialog.Name = "tsbViewDeviceDialog";
             this.tsbViewDeviceDialog.Text = "De&vices";
-            this.tsbViewDeviceDialog.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.ChooseDevice;
+            this.tsbViewDeviceDialog.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Devices;
             this.tsbViewDeviceDialog.ToolTipText = "View Connected Devices or Add Virtual Device";
             this.tsbViewDeviceDialog.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -677,7 +673,7 @@ namespace FTSGUI
             // 
             this.tsbSaveAcquisitionSettings.Name = "tsbSaveAcquisitionSettings";
             this.tsbSaveAcquisitionSettings.Text = "Save\r\nSettings";
-            this.tsbSaveAcquisitionSettings.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NotHideable;
+            this.tsbSaveAcquisitionSettings.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NeverHidden;
             this.tsbSaveAcquisitionSettings.ToolTipText = "Saves the Currently Used Acquisition Settings";
             this.tsbSaveAcquisitionSettings.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -689,7 +685,7 @@ namespace FTSGUI
             // 
             this.tsbDetectorSignal.Name = "tsbDetectorSignal";
             this.tsbDetectorSignal.Text = "Signal";
-            this.tsbDetectorSignal.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.DetectorSignal;
+            this.tsbDetectorSignal.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SignalAnalysis;
             this.tsbDetectorSignal.ToolTipText = "Views the Interferogram Signal, Gain, and Filter Control";
             this.tsbDetectorSignal.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -697,7 +693,7 @@ namespace FTSGUI
             // 
             this.tsbPulsedAcquisition.Name = "tsbPulsedAcquisition";
             this.tsbPulsedAcquisition.Text = "&Pulsed";
-            this.tsbPulsedAcquisition.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.PulsedAcquisition;
+            this.tsbPulsedAcquisition.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Pulsed;
             this.tsbPulsedAcquisition.ToolTipText = "Run a Pulsed Measurement";
             this.tsbPulsedAcquisition.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -717,7 +713,7 @@ namespace FTSGUI
             // 
             this.tsbFreeSpaceAlign.Name = "tsbAlign";
             this.tsbFreeSpaceAlign.Text = "Free-Space\r\nAlignment";
-            this.tsbFreeSpaceAlign.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.DisplayFreeSpacePanel;
+            this.tsbFreeSpaceAlign.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.FreeSpaceAlign;
             this.tsbFreeSpaceAlign.ToolTipText = "Open the Window that Controls the Alignment Beam Exiting from the Free-space Port";
             this.tsbFreeSpaceAlign.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -725,7 +721,7 @@ namespace FTSGUI
             // 
             this.tsbSetPiezoAlignment.Name = "tsbSetPiezoAlignment";
             this.tsbSetPiezoAlignment.Text = "Set Piezo\r\nAlignment";
-            this.tsbSetPiezoAlignment.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.DisplayPiezoPanel;
+            this.tsbSetPiezoAlignment.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SetPiezo;
             this.tsbSetPiezoAlignment.ToolTipText = "Manually Set the Piezo Alignment";
             this.tsbSetPiezoAlignment.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -734,7 +730,7 @@ namespace FTSGUI
             this.tsbRedoPiezoAlignment.Name = "tsbRedoPiezoAlignment";
             this.tsbRedoPiezoAlignment.Text = "Redo Auto\r\nAlignment";
             this.tsbRedoPiezoAlignment.ToolTipText = "Rerun the Startup Automatic Piezo Alignment Algorithm";
-            this.tsbRedoPiezoAlignment.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.RedoPiezoAlignment;
+            this.tsbRedoPiezoAlignment.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.RedoPiezo;
             this.tsbRedoPiezoAlignment.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
             // sepWavelengthCalibration
@@ -745,7 +741,7 @@ namespace FTSGUI
             // 
             this.tsbWavelengthCalibration.Name = "tsbWavelengthCalibration";
             this.tsbWavelengthCalibration.Text = "Wavelength\r\nCalibration";
-            this.tsbWavelengthCalibration.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.DisplayCalibrationAssistant;
+            this.tsbWavelengthCalibration.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.WavelengthCalibration;
             this.tsbWavelengthCalibration.ToolTipText = "Open the Wavelength Calibration Assistant";
             this.tsbWavelengthCalibration.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             this.tsbWavelengthCalibration.Visible = true;
@@ -1116,7 +1112,7 @@ namespace FTSGUI
             // 
             this.tsbOSNR.Name = "tsbOSNR";
             this.tsbOSNR.Text = "OSNR";
-            this.tsbOSNR.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.SNR;
+            this.tsbOSNR.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.OSNR;
             this.tsbOSNR.ToolTipText = "Optical Signal to Noise Ratio determination in a Power Calibrated Spectrum";
 			this.tsbOSNR.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1133,7 +1129,7 @@ namespace FTSGUI
             // 
             this.tsbPeakTracking.Name = "tsbPeakTracking";
             this.tsbPeakTracking.Text = "Peak Track";
-            this.tsbPeakTracking.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.PeakTracking;
+            this.tsbPeakTracking.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.PeakTrack;
             this.tsbPeakTracking.ToolTipText = "Automatic Finding and Characterization of Peaks in Spectra";
             this.tsbPeakTracking.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1141,7 +1137,7 @@ namespace FTSGUI
             // 
             this.tsbValleyTracking.Name = "tsbPeakTracking";
             this.tsbValleyTracking.Text = "Valley Track";
-            this.tsbValleyTracking.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.ValleyTracking;
+            this.tsbValleyTracking.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.ValleyTrack;
             this.tsbValleyTracking.ToolTipText = "Automatic Finding and Characterization of Valleys in Spectra";
             this.tsbValleyTracking.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1165,7 +1161,7 @@ namespace FTSGUI
             // 
             this.tsbCurveFitAnalysis.Name = "tsbCurveFitAnalysis";
             this.tsbCurveFitAnalysis.Text = "Curve Fit";
-            this.tsbCurveFitAnalysis.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.CurveFitAnalysis;
+            this.tsbCurveFitAnalysis.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.CurveFit;
             this.tsbCurveFitAnalysis.ToolTipText = "Fits a Mathematical Function to a Trace";
             this.tsbCurveFitAnalysis.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1173,7 +1169,7 @@ namespace FTSGUI
             //
             this.tsbPower.Name = "tsbPower";
             this.tsbPower.Text = "Power";
-            this.tsbPower.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Power;
+            this.tsbPower.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.PowerAnalysis;
             this.tsbPower.ToolTipText = "Calculates the Power of a Power Calibrated Spectrum";
             this.tsbPower.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1181,7 +1177,7 @@ namespace FTSGUI
             // 
             this.tsbTimeSeries.Name = "tsbTimeSeries";
             this.tsbTimeSeries.Text = "Long\r\nTerm";
-            this.tsbTimeSeries.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NotHideable;
+            this.tsbTimeSeries.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NeverHidden;
             this.tsbTimeSeries.ToolTipText = "Turns on Long Term Measurement";
             this.tsbTimeSeries.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1189,7 +1185,7 @@ namespace FTSGUI
             // 
             this.tsbPassFail.Name = "tsbPassFail";
             this.tsbPassFail.Text = "Pass/Fail\r\nTest";
-            this.tsbPassFail.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.PassFail;
+            this.tsbPassFail.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NeverHidden;
             this.tsbPassFail.ToolTipText = "Tests if Spectrum is within Specific y-Limits";
             this.tsbPassFail.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1224,7 +1220,7 @@ namespace FTSGUI
             // 
             this.tsbSpectrumMath.Name = "tsbSpectrumMath";
             this.tsbSpectrumMath.Text = "Math";
-            this.tsbSpectrumMath.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.TraceMath;
+            this.tsbSpectrumMath.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Math;
             this.tsbSpectrumMath.ToolTipText = "Enter a Mathematical Expression to Calculate (Ctrl+M)";
             this.tsbSpectrumMath.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1232,7 +1228,7 @@ namespace FTSGUI
             // 
             this.tsbUnitConversion.Name = "tsbUnitConversion";
             this.tsbUnitConversion.Text = "Convert";
-            this.tsbUnitConversion.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NotHideable;
+            this.tsbUnitConversion.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NeverHidden;
             this.tsbUnitConversion.ToolTipText = "Converts Values Between Units";
             this.tsbUnitConversion.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1280,7 +1276,7 @@ namespace FTSGUI
             // 
             this.tsbAddNoise.Name = "tsbAddNoise";
             this.tsbAddNoise.Text = "Noise";
-            this.tsbAddNoise.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Noise;
+            this.tsbAddNoise.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.AddNoise;
             this.tsbAddNoise.ToolTipText = "Adds Noise to the Active Trace";
 			this.tsbAddNoise.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1300,7 +1296,7 @@ namespace FTSGUI
             // 
             this.tsbCalculateInterferogram.Name = "tsbCalculateInterferogram";
             this.tsbCalculateInterferogram.Text = "Spec→Int";
-            this.tsbCalculateInterferogram.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.IFT;
+            this.tsbCalculateInterferogram.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.CalculateInterferogram;
             this.tsbCalculateInterferogram.ToolTipText = "Converts the Current Spectrum Back to an Interferogram";
             this.tsbCalculateInterferogram.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1308,7 +1304,7 @@ namespace FTSGUI
             //
             this.tsbCreateBlackbody.Name = "tsbCreateBlackbody";
             this.tsbCreateBlackbody.Text = "Blackbody";
-            this.tsbCreateBlackbody.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.IFT;
+            this.tsbCreateBlackbody.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.CalculateInterferogram;
             this.tsbCreateBlackbody.ToolTipText = "Calculates a New Spectrum from an Ideal Blackbody Emitter";
             this.tsbCreateBlackbody.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1324,7 +1320,7 @@ namespace FTSGUI
             // 
             this.tsbCurveFit.Name = "tsbCurveFit";
             this.tsbCurveFit.Text = "Curve Fit";
-            this.tsbCurveFit.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.CurveFitting;
+            this.tsbCurveFit.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.MathCurveFit;
             this.tsbCurveFit.ToolTipText = "Fits a Curve to a Trace";
 			this.tsbCurveFit.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1332,7 +1328,7 @@ namespace FTSGUI
             // 
             this.tsbConvolveTrace.Name = "tsbConvolveTrace";
             this.tsbConvolveTrace.Text = "Convolution";
-            this.tsbConvolveTrace.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Convolution;
+            this.tsbConvolveTrace.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Convolve;
             this.tsbConvolveTrace.ToolTipText = "Calculates the Convolution between a Trace and a Kernel";
             this.tsbConvolveTrace.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1344,7 +1340,7 @@ namespace FTSGUI
             // 
             this.tsbCalculateSpectrum.Name = "tsbCalculateSpectrum";
             this.tsbCalculateSpectrum.Text = "Int→Spec";
-            this.tsbCalculateSpectrum.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.FFT;
+            this.tsbCalculateSpectrum.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.CalculateSpectrum;
             this.tsbCalculateSpectrum.ToolTipText = "Converts the Current Interferogram to a Spectrum";
             this.tsbCalculateSpectrum.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1352,7 +1348,7 @@ namespace FTSGUI
             // 
             this.tsbApodize.Name = "tsbApodize";
             this.tsbApodize.Text = "Apodize";
-            this.tsbApodize.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Apodization;
+            this.tsbApodize.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Apodize;
             this.tsbApodize.ToolTipText = "Performs an Apodization on an Interferogram";
 			this.tsbApodize.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1372,7 +1368,7 @@ namespace FTSGUI
             // 
             this.tsbUndo.Name = "tsbUndo";
             this.tsbUndo.Text = "Undo";
-            this.tsbUndo.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.UndoDataModifier;
+            this.tsbUndo.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Undo;
             this.tsbUndo.ToolTipText = "Undo the Last Operation (Ctrl+Z)";
 			this.tsbUndo.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1380,7 +1376,7 @@ namespace FTSGUI
             // 
             this.tsbRedo.Name = "tsbRedo";
             this.tsbRedo.Text = "Redo";
-            this.tsbRedo.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.RedoDataModifier;
+            this.tsbRedo.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Redo;
             this.tsbRedo.ToolTipText = "Redo the Last Operation (Ctrl+Y)";
 			this.tsbRedo.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
 
@@ -1403,7 +1399,7 @@ namespace FTSGUI
             // 
             this.tsbReferenceDatabase.Name = "tsbReferenceDatabase";
             this.tsbReferenceDatabase.Text = "References";
-            this.tsbReferenceDatabase.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NotHideable;
+            this.tsbReferenceDatabase.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.NeverHidden;
             this.tsbReferenceDatabase.ToolTipText = "Shows the Reference Database";
             this.tsbReferenceDatabase.Size = FTSUserInterface.Controls.TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1419,7 +1415,7 @@ namespace FTSGUI
             // 
             this.tsbBaseline.Name = "tsbBaseline";
             this.tsbBaseline.Text = "Baseline";
-            this.tsbBaseline.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.BaselineCorrection;
+            this.tsbBaseline.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.Baseline;
             this.tsbBaseline.ToolTipText = "Fits and Subtracts a Baseline from a Trace";
 			this.tsbBaseline.Size = FTSUserInterface.Controls.TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
             // 
@@ -1427,7 +1423,7 @@ namespace FTSGUI
             // 
             this.tsbMeasurementAssistant.Name = "tsbMeasurementAssistant";
             this.tsbMeasurementAssistant.Text = "Measurement\r\nAssistant";
-            this.tsbMeasurementAssistant.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.MeasurementAssistantDialog;
+            this.tsbMeasurementAssistant.ButtonHideTag = RalleLin.Plugins.ButtonHideIdentifier.MeasurementAssistant;
             this.tsbMeasurementAssistant.ToolTipText = "Runs a Transmission/Absorption Measurement";
             this.tsbMeasurementAssistant.Size = FTSUserInterface.Controls.TouchScreenMenuButton.ExtraWideSize(GlobalData.UserSettings().ScreenDPI);
             // 

@@ -3,11 +3,8 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using FTSGUIUTILS;
 
 using FTSUserInterface;
-using FTSUserInterface.Core;
-using FTSUserInterface.Documents;
 using FTSUserInterface.Dialogs;
 using FTSUserInterface.Printing;
 using FTSUserInterface.Scripting;
@@ -17,10 +14,7 @@ using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
 using RalleLin.Devices;
-using RalleLin.SiCoFramework.Concepts;
 using RalleLin.Settings;
-using RalleLin.ThorAnalysisWrap;
-using RalleLin.Scripting;
 
 using FTSGUIController;
 
@@ -344,8 +338,8 @@ namespace FTSGUI
 
             // Each axis is mapped separately. A null result means that axis's unit does not depend
             // on the power mode, and that axis is left alone.
-            Unit newPrimaryYAxisUnit = ChangeYAxisPowerMode_GetNewYAxisUnit(PlotAxis.Primary, GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode, GlobalData.UserSettings());
-            Unit newSecondaryYAxisUnit = ChangeYAxisPowerMode_GetNewYAxisUnit(PlotAxis.Secondary, GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode, GlobalData.UserSettings());
+            Unit newPrimaryYAxisUnit = ChangeYAxisPowerMode_GetNewYAxisUnit(PlotAxis.Left, GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode, GlobalData.UserSettings());
+            Unit newSecondaryYAxisUnit = ChangeYAxisPowerMode_GetNewYAxisUnit(PlotAxis.Right, GlobalData.UserSettings().SpectrumDisplay.YAxisPowerMode, GlobalData.UserSettings());
 
             if (newPrimaryYAxisUnit != null)
                 ApplyNewPrimaryYAxisUnit(newPrimaryYAxisUnit, GlobalData.UserSettings().SpectrumDisplay.PrimaryYAxisUnit);
@@ -411,13 +405,13 @@ namespace FTSGUI
             string wavelengthRange = string.Empty;
             if (multiDevice != null)
             {
-                activeChannel = multiDevice.GetDefaultWriteChannel(DisplayView.NormalSpectrumDisplay);
+                activeChannel = multiDevice.GetDefaultWriteChannel(DisplayView.Spectrum);
                 // The wavelength range is read only when the default write channel index lies
                 // within OSAChannels. Otherwise the range stays empty rather than throwing an
                 // index error.
-                if (multiDevice.OSAChannels.Length > multiDevice.GetDefaultWriteChannel(DisplayView.NormalSpectrumDisplay))
+                if (multiDevice.OSAChannels.Length > multiDevice.GetDefaultWriteChannel(DisplayView.Spectrum))
                 {
-                    int channelIndex = multiDevice.GetDefaultWriteChannel(DisplayView.NormalSpectrumDisplay);
+                    int channelIndex = multiDevice.GetDefaultWriteChannel(DisplayView.Spectrum);
                     wavelengthRange = ((ISpectrumChannel)multiDevice.OSAChannels[channelIndex]).GetWavelengthRange();
                 }
             }
@@ -435,7 +429,7 @@ namespace FTSGUI
 
             // Automatic trace wiring happens only at Beginner level. Other levels keep their
             // existing trace sources.
-            if (UserExperienceLevel.Beginner != GlobalData.UserSettings().UserExperienceLevel)
+            if (UserExperienceLevel.Basic != GlobalData.UserSettings().UserExperienceLevel)
                 return;
 
             ITraceCollection allTraces = m_dataCollection.GetInterferogramTraces();
@@ -493,7 +487,7 @@ namespace FTSGUI
             // Devices are reinitialised when no spectrometer is listed or when the given one
             // reports OperationFailed. A healthy, listed device returns true without any further
             // action.
-            if (existingOSAs.Length == 0 || osa.GetInstrumentHealth() == DeviceHealthLevel.OperationFailed)
+            if (existingOSAs.Length == 0 || osa.GetInstrumentHealth() == DeviceHealthLevel.Error)
             {
                 // Reinitialising while any device is still acquiring is refused. The caller gets
                 // false and no devices are touched.
@@ -1016,7 +1010,7 @@ namespace FTSGUI
             // mode maps two other codes back. A unit not covered by this mapping gives null, so
             // the caller keeps the existing unit.
             Unit axisUnit = settings.AxisUnit(axis);
-            if (newPowerMode == AxisPowerMode.Linear)
+            if (newPowerMode == AxisPowerMode.PowerDensity)
             {
                 if (axisUnit == 32773)
                 {
@@ -1045,6 +1039,35 @@ namespace FTSGUI
         {
             this.m_scriptDialog.Close();
             this.m_uiControllers.UpdateAcquisitionControls();
+        }
+
+        /// <summary>
+        /// Shows the dialog of a single-value device, one dialog per device serial: an open one is
+        /// brought to the front.
+        /// </summary>
+        public void ShowSingleValueDeviceDialog(ISingleValueDevice device)
+        {
+            foreach (SingleValueDeviceDialogController open in m_singleValueDeviceDialog)
+            {
+                if (open.DeviceSerial() == device.GetSerial() && open.IsShowing())
+                {
+                    open.BringToFront();
+                    return;
+                }
+            }
+            // Controllers whose dialog was closed are dropped before a new one is kept.
+            var closed = new List<SingleValueDeviceDialogController>();
+            foreach (SingleValueDeviceDialogController controller in m_singleValueDeviceDialog)
+            {
+                if (!controller.IsShowing())
+                    closed.Add(controller);
+            }
+            foreach (SingleValueDeviceDialogController controller in closed)
+                m_singleValueDeviceDialog.Remove(controller);
+
+            var newController = new SingleValueDeviceDialogController(device);
+            m_singleValueDeviceDialog.AddLast(newController);
+            newController.Show();
         }
 
         private void OnShowSingleValueDeviceDialog(object sender, EventArgs e)

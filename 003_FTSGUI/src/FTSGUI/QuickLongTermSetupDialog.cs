@@ -202,8 +202,8 @@ namespace FTSGUI
             }
             else
             {
-                m_analysisSetup.xAxisUnit = Unit.NotSet;
-                m_analysisSetup.yAxisUnit = Unit.Unknown;
+                m_analysisSetup.xAxisUnit = Unit.Create(Unit.unknownX);
+                m_analysisSetup.yAxisUnit = Unit.Create(Unit.unknownY);
             }
         }
 
@@ -434,7 +434,7 @@ namespace FTSGUI
                         {
                             m_analysisSetup.controller.Options.UpdateParameter(
                                 FTSAnalysisOptions.DataView, 
-                                (int)FTSAnalysisDataViewParameter.Interferogram);
+                                (int)DisplayView.Interferogram);
                             break;
                         }
 
@@ -442,15 +442,15 @@ namespace FTSGUI
                         {
                             m_analysisSetup.controller.Options.UpdateParameter(
                                 FTSAnalysisOptions.DataView, 
-                                (int)FTSAnalysisDataViewParameter.Spectrum);
+                                (int)DisplayView.Spectrum);
                             break;
                         }
 
-                    case DisplayView.Phase:
+                    case DisplayView.OscilloscopeSampling:
                         {
                             m_analysisSetup.controller.Options.UpdateParameter(
                                 FTSAnalysisOptions.DataView,
-                                (int)FTSAnalysisDataViewParameter.Phase);
+                                (int)DisplayView.OscilloscopeSampling);
                             break;
                         }
 
@@ -458,7 +458,7 @@ namespace FTSGUI
                         {
                             m_analysisSetup.controller.Options.UpdateParameter(
                                 FTSAnalysisOptions.DataView,
-                                (int)FTSAnalysisDataViewParameter.RawInterferogram);
+                                (int)DisplayView.RawInterferogram);
                             break;
                         }
 
@@ -466,7 +466,7 @@ namespace FTSGUI
                         {
                             m_analysisSetup.controller.Options.UpdateParameter(
                                 FTSAnalysisOptions.DataView,
-                                (int)FTSAnalysisDataViewParameter.RawSpectrum);
+                                (int)DisplayView.RawSpectrum);
                             break;
                         }
 

@@ -104,7 +104,7 @@ namespace FTSGUI
 
             for (uint i = 0; i < m_traces.Number; ++i)
             {       // then populate the combo box with the traces
-                cb_Traces.Items.Add("Load to trace " + Trace.GetLetterStringFromIndex(i, DisplayView.Series));
+                cb_Traces.Items.Add("Load to trace " + Trace.GetLetterStringFromIndex(i, DisplayView.Spectrum));
             }
             // Defaults to the first empty trace. If none is empty, nothing is selected and
             // LoadFile refuses to load until the user picks one.

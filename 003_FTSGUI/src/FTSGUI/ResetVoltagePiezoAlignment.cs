@@ -10,6 +10,17 @@ namespace FTSGUI
     public class ResetVoltagePiezoAlignment
     {
         /// <summary>
+        /// Reads the device's current voltages and those of its last automatic alignment.
+        /// </summary>
+        public ResetVoltagePiezoAlignment(RalleLin.IDeviceWithPiezoAlignment piezoDevice)
+        {
+            Tuple<int, int> current = piezoDevice.GetPiezoAlignmentCoordinates();
+            Tuple<int, int> lastAutomatic = piezoDevice.GetLastAutomaticPiezoAlignmentCoordinates();
+            xyVoltageCurrent = new System.Drawing.Point(current.Item1, current.Item2);
+            xyVoltageLastAutomaticAlignment = new System.Drawing.Point(lastAutomatic.Item1, lastAutomatic.Item2);
+            xyVoltageUserSelected = xyVoltageCurrent;
+        }
+        /// <summary>
         /// Returns the dialog's result only; the chosen voltages are not written back here.
         /// </summary>
         public DialogResult OpenResetVoltageDialog()

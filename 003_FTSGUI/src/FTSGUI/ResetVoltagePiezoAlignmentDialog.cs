@@ -237,6 +237,23 @@ namespace FTSGUI
             SetCurrentVoltageValues(controller.xyVoltageCurrent);
             GC.KeepAlive(this);
         }
+        /// <summary>
+        /// Shows an X/Y voltage pair (a Point) in the spin boxes, kept within their limits.
+        /// </summary>
+        private void SetCurrentVoltageValues(ValueType xyVoltage)
+        {
+            System.Drawing.Point voltage = (System.Drawing.Point)xyVoltage;
+            xVoltageNUP.Value = Math.Max(xVoltageNUP.Minimum, Math.Min(xVoltageNUP.Maximum, voltage.X));
+            yVoltageNUP.Value = Math.Max(yVoltageNUP.Minimum, Math.Min(yVoltageNUP.Maximum, voltage.Y));
+        }
+        /// <summary>
+        /// Hands the voltages in the spin boxes back to the controller.
+        /// </summary>
+        private void OkButton_Click(object sender, EventArgs e)
+        {
+            controller.xyVoltageUserSelected = new System.Drawing.Point((int)xVoltageNUP.Value, (int)yVoltageNUP.Value);
+            DialogResult = DialogResult.OK;
+        }
         private void ResetVoltagePiezoAlignmentDialog_Load(object sender, EventArgs e)
         {
             toolTipDialog.SetToolTip(xVoltageNUP, "X voltage for alignment");

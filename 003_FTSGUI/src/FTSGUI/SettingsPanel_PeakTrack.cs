@@ -72,7 +72,7 @@ namespace FTSGUI
             Value_threshold = (double)value;
 
             // update threshold if it is power
-            if (Unit_yAxis == RalleLin.Unit.Watt || Unit_yAxis == RalleLin.Unit.MilliWatt)
+            if (Unit_yAxis == RalleLin.Unit.mWNorm || Unit_yAxis == RalleLin.Unit.mW)
             {
                 // The combo index picks the scale to watts: 0 is pW (1e-9), 1 is nW (1e-6), 2 is
                 // µW (1e-3); index 3, mW, falls through unscaled. E.g. 250 with nW gives 2.5e-4.
@@ -125,7 +125,7 @@ namespace FTSGUI
             // threshold 
             try
             {
-                if (Unit_yAxis == RalleLin.Unit.Watt || Unit_yAxis == RalleLin.Unit.MilliWatt)
+                if (Unit_yAxis == RalleLin.Unit.mWNorm || Unit_yAxis == RalleLin.Unit.mW)
                 {
                     // Chooses the largest display unit that keeps the shown number at or above 1,
                     // mirroring the scaling in ReadValuesFromDialog. E.g. 2.5e-4 shows as 250 nW,
@@ -133,52 +133,52 @@ namespace FTSGUI
                     if (Value_threshold < 1e-6)
                     {
                         this.cb_thresholdUnit.SelectedIndex = 0;
-                        this.nud_threshold.SetValueOfNud((decimal)(Value_threshold*1e+9));
+                        RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_threshold, (decimal)(Value_threshold*1e+9));
                     }
                     else if (Value_threshold < 1e-3)
                     {
                         this.cb_thresholdUnit.SelectedIndex = 1;
-                        this.nud_threshold.SetValueOfNud((decimal)(Value_threshold * 1e+6));
+                        RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_threshold, (decimal)(Value_threshold * 1e+6));
                     }
                     else if (Value_threshold < 1)
                     {
                         this.cb_thresholdUnit.SelectedIndex = 2;
-                        this.nud_threshold.SetValueOfNud((decimal)(Value_threshold * 1e+3));
+                        RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_threshold, (decimal)(Value_threshold * 1e+3));
                     }
                     else
                     {
                         this.cb_thresholdUnit.SelectedIndex = 3;
-                        this.nud_threshold.SetValueOfNud((decimal)Value_threshold);
+                        RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_threshold, (decimal)Value_threshold);
                     }
                 }
                 else
                 {
-                    this.nud_threshold.SetValueOfNud((decimal)Value_threshold);
+                    RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_threshold, (decimal)Value_threshold);
                 }
             }
             catch (OverflowException)
             {
-                this.nud_threshold.SetValueOfNud((decimal)0);
+                RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_threshold, (decimal)0);
             }
 
             // minimum peak height [dB]
             try
             {
-                this.nud_minPeakHeight.SetValueOfNud((decimal)Value_minPeakHeight_dB);
+                RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_minPeakHeight, (decimal)Value_minPeakHeight_dB);
             }
             catch (OverflowException)
             {
-                this.nud_minPeakHeight.SetValueOfNud((decimal)0);
+                RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_minPeakHeight, (decimal)0);
             }
 
             // Wavelength interval
             this.m_xRangeController.SetRange(LimitRange, xAxisRange);
-            this.m_xRangeController.InitUnitSelector(Unit_xAxis);
+            this.m_xRangeController.InitUnitSelector(Unit_xAxis, GlobalData.UserSettings().DisplayView);
 
             // maximum number of peaks
             try
             {
-                this.nud_MaxPeakNum.SetValueOfNud((decimal)MaxPeakNum);
+                RalleLin.UserInterface.WinFormUtil.SetValueOfNud(this.nud_MaxPeakNum, (decimal)MaxPeakNum);
             }
             catch (OverflowException)
             {
@@ -198,7 +198,7 @@ namespace FTSGUI
 
         public void ReloadUnitSelector()
         {
-            m_xRangeController.InitUnitSelector(Unit_xAxis);
+            m_xRangeController.InitUnitSelector(Unit_xAxis, GlobalData.UserSettings().DisplayView);
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace FTSGUI
         {
             // dB units allow negative levels, so they get a signed range from -150 to 100 with a
             // fixed label and no unit combo.
-            if (Unit_yAxis == RalleLin.Unit.DBW || Unit_yAxis == RalleLin.Unit.DBm)
+            if (Unit_yAxis == RalleLin.Unit.dBmNorm || Unit_yAxis == RalleLin.Unit.dBm)
             {
                 this.nud_threshold.Minimum = -150m;
                 this.nud_threshold.Maximum = 100m;
@@ -216,7 +216,7 @@ namespace FTSGUI
                 this.lbl_thresholdUnit.Text = "dBm";
                 this.cb_thresholdUnit.Visible = false;
             }
-            else if (Unit_yAxis == RalleLin.Unit.Watt || Unit_yAxis == RalleLin.Unit.MilliWatt)
+            else if (Unit_yAxis == RalleLin.Unit.mWNorm || Unit_yAxis == RalleLin.Unit.mW)
             {
                 this.nud_threshold.Minimum = 0.00001m;
                 this.nud_threshold.Maximum = 1000000000m;

@@ -80,11 +80,12 @@ namespace FTSGUI
             }
         }
 
-        /// <summary>
-        /// This property is write-only. The chosen value is read elsewhere, not through this panel.
-        /// </summary>
         public virtual uint DeviceSleepTime_Minutes
         {
+            get
+            {
+                return (uint)m_availableSleepTimes[combo_SleepTime.SelectedIndex].Value.TotalMinutes;
+            }
             set
             {
                 int comboIndex = 0;
@@ -197,7 +198,7 @@ namespace FTSGUI
         {
             // The instrument-mode group is visible only at the ADVANCED level. Every other level
             // hides it.
-            if (this.userExpLevel != RalleLin.Settings.UserExperienceLevel.ADVANCED)
+            if (this.userExpLevel != RalleLin.Settings.UserExperienceLevel.Advanced)
             {
                 this.groupBox_InstrumentMode.Visible = false;
             }

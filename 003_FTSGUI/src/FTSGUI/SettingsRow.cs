@@ -652,7 +652,7 @@ namespace FTSGUI
 
         private void tsbd_QuickSelectLin_Click(object sender, EventArgs e)
         {
-            m_controller.SetDisplayScaling(AxisScaling.Lin);
+            m_controller.SetDisplayScaling(AxisScaling.Linear);
             GC.KeepAlive(this);
         }
 
@@ -698,7 +698,7 @@ namespace FTSGUI
 
         private void tsbd_QuickSelectAbsolutePower_Click(object sender, EventArgs e)
         {
-            m_controller.SetDisplayPowerMode(AxisPowerMode.Absolute);
+            m_controller.SetDisplayPowerMode(AxisPowerMode.AbsolutePower);
             GC.KeepAlive(this);
         }
 
@@ -706,7 +706,7 @@ namespace FTSGUI
 
         private void tsbd_QuickSelectPowerDensity_Click(object sender, EventArgs e)
         {
-            m_controller.SetDisplayPowerMode(AxisPowerMode.Density);
+            m_controller.SetDisplayPowerMode(AxisPowerMode.PowerDensity);
             GC.KeepAlive(this);
         }
 

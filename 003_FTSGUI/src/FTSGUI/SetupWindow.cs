@@ -925,7 +925,7 @@ namespace FTSGUI
                     {
                         isDeviceSetupPageSupported = false;
                     }
-                    if (null != (device as RalleLin.Cdi1))
+                    if (null != (device as RalleLin.ISingleChannelSpectrumDevice))
                     {
                         isDeviceSetupPageSupported = true;
                     }
@@ -948,7 +948,7 @@ namespace FTSGUI
                         btn_AdvBasicMode.Text = m_controller.GetUserXPLevelButtonText();
                         // Factory level disables the button, so the experience level cannot be
                         // toggled from this dialog.
-                        if (m_userSettings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Factory)
+                        if (m_userSettings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Service)
                         {
                             btn_AdvBasicMode.Enabled = false;
                         }
@@ -968,7 +968,7 @@ namespace FTSGUI
                     if (null != isOscilloscope)
                     {
                         btn_AdvBasicMode.Text = m_controller.GetUserXPLevelButtonText();
-                        if (m_userSettings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Factory)
+                        if (m_userSettings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Service)
                         {
                             btn_AdvBasicMode.Enabled = false;
                         }

@@ -1,4 +1,3 @@
-using FTSUserInterface.Panels;
 using FTSUserInterface.Settings;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using RalleLin;
 using RalleLin.Analysis;
-using RalleLin.Device;
 using RalleLin.Settings;
 
 namespace FTSGUI
@@ -31,7 +29,7 @@ namespace FTSGUI
                 // Default range is 1000 to 100000 1/cm converted to the processing unit; the
                 // excitation wavelength is passed for conversions that depend on it. On
                 // ConversionException the range stays in wavenumbers.
-                range_axis = m_settings.XAxisUnitIn(DisplayView.Processing).ConvertValueTo(range_axis, (double) options.ExcitationWavelength);
+                range_axis = m_settings.XAxisUnitIn(DisplayView.Spectrum).ConvertValueTo(range_axis, (double) options.ExcitationWavelength);
             }
             catch (ConversionException)
             {
@@ -57,7 +55,7 @@ namespace FTSGUI
                     range_axis = new XAxisRange(active.MaximumWavelength(), active.MinimumWavelength(), new NanometersVacuum()); //device range as a second choice
                     try
                     {
-                        range_axis = m_settings.XAxisUnitIn(DisplayView.Processing).ConvertValueTo(range_axis, double.MaxValue);
+                        range_axis = m_settings.XAxisUnitIn(DisplayView.Spectrum).ConvertValueTo(range_axis, double.MaxValue);
                     }
                     catch (ConversionException)
                     {

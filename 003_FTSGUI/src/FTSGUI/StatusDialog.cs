@@ -162,7 +162,7 @@ namespace FTSGUI
                     maxSeverity = childImageIndex;
             }
 
-            if ((int)AcquisitionErrorSeverityFlag.Ok == maxSeverity)
+            if ((int)AcquisitionErrorSeverityFlag.NoProblems == maxSeverity)
             {
                 parent.ImageIndex = (int)m_okPicIndex;
                 parent.SelectedImageIndex = (int)m_okPicIndex;
@@ -245,7 +245,7 @@ namespace FTSGUI
             // Image index 0 is the okay icon because SetupTreeView adds it first; the real group
             // icon is set afterwards.
             TreeNode parent = new TreeNode(identifier, 0, 0);
-            parent.Tag = AcquisitionErrorSeverityFlag.Ok;
+            parent.Tag = AcquisitionErrorSeverityFlag.NoProblems;
 
             return parent;
         }

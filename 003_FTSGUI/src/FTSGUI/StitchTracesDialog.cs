@@ -50,10 +50,10 @@ namespace FTSGUI
                     XElementParser parser = new XElementParser(value);
                     // Each missing or unparsable element leaves the matching field at its previous
                     // value.
-                    parser.TryGetUInt32Element("OutputTrace", ref SelectedOutputTrace);
-                    parser.TryGetUInt32Element("InputTrace_1", ref SelectedInputTrace_1);
-                    parser.TryGetUInt32Element("InputTrace_2", ref SelectedInputTrace_2);
-                    parser.TryGetUInt16Element("Option", ref SelectedOption);
+                    parser.TryGetUInt32Element("OutputTrace", out SelectedOutputTrace);
+                    parser.TryGetUInt32Element("InputTrace_1", out SelectedInputTrace_1);
+                    parser.TryGetUInt32Element("InputTrace_2", out SelectedInputTrace_2);
+                    parser.TryGetUInt16Element("Option", out SelectedOption);
                 }
                 UpdateValuesInDialog();
             }

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using FTSGUI.Properties;
 
-using FTSGUIController.Logging;
 using System.Drawing;
 
 using RalleLin;

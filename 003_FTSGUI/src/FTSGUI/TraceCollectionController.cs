@@ -52,7 +52,7 @@ namespace FTSGUI
             {
                 // Empty, function and interferogram traces keep their x axis. A failed conversion
                 // of one trace does not stop the others.
-                if (trace.TypeOfTrace != TraceType.Empty &&
+                if (!trace.Empty &&
                     trace.TypeOfTrace != TraceType.Function &&
                     trace.TypeOfTrace != TraceType.Interferogram &&
                     trace.TypeOfTrace != TraceType.RawInterferogram)
@@ -115,7 +115,7 @@ namespace FTSGUI
                     {
                         ITraceData data = m_traces[i].data;
                         Unit newUnit;
-                        if (newPowerMode == AxisPowerMode.Normalized)
+                        if (newPowerMode == AxisPowerMode.PowerDensity)
                         {
                             newUnit = UnitConversions.GetNormalizedEquivalent(data.GetYAxisUnit());
                         }

@@ -860,20 +860,20 @@ namespace FTSGUI {
 		}
 
 		private void menu_Clear_Click(object sender, EventArgs e) {
-			RequestClearTrace(TraceSelection.THIS);
+			RequestClearTrace(TraceSelection.OnlyThisTrace);
 			menu.Hide();
 		}
 
 		private void menu_ClearOnlyThis_Click(object sender, EventArgs e) {
-			RequestClearTrace(TraceSelection.THIS);
+			RequestClearTrace(TraceSelection.OnlyThisTrace);
 		}
 
 		private void menu_ClearAllButThis_Click(object sender, EventArgs e) {
-			RequestClearTrace(TraceSelection.ALL_BUT_THIS);
+			RequestClearTrace(TraceSelection.AllButThisTrace);
 		}
 
 		private void menu_ClearAll_Click(object sender, EventArgs e) {
-			RequestClearTrace(TraceSelection.ALL);
+			RequestClearTrace(TraceSelection.AllTraces);
 		}
 
 		private void menu_Active_Click(object sender, EventArgs e) {
@@ -1063,7 +1063,7 @@ namespace FTSGUI {
 							m_controller.SetAsSource(source);
 						}
 						else {
-							var cdi = GlobalData.DeviceManager().GetActive<Cdi1>();
+							var cdi = GlobalData.DeviceManager().GetActive<ISingleChannelSpectrumDevice>();
 							if (null != cdi) {
 								Source source = new Source(cdi.GetSerial(), 0, cdi.GetChannelIdentifier(0),string.Empty);
 								m_controller.SetAsSource(source);
@@ -1138,6 +1138,31 @@ namespace FTSGUI {
 			UpdateOrSetSourceFromActiveDevice();
 			m_controller.SetUpdateOptionEnvelope.Execute(null);
 			OnUpdateOptionChanged();
+		}
+
+		/// <summary>
+		/// Opens the information window of this trace, unless it is already open for the current
+		/// view.
+		/// </summary>
+		public virtual void ShowInfoWindow() {
+			if (m_traceInfoWindowController.ContainsKey(m_displayView) && m_traceInfoWindowController[m_displayView].IsShowing()) {
+				return;
+			}
+			var viewModel = new TraceInfoWindowViewModel(m_traces, m_controller.Number, m_displayView, GlobalData.UserSettings().UserExperienceLevel, GlobalData.DeviceManager());
+			viewModel.OnTracePropertyChanged += SpecInfoWindow_PropertyChanged;
+			var window = new TraceInfoWindow { Controller = viewModel };
+			viewModel.RegisterWindow(window);
+			window.CloseCallback += TraceInfoWindowClosing;
+			m_traceInfoWindowController[m_displayView] = viewModel;
+			window.Show();
+		}
+
+		/// <summary>
+		/// Shows the trace menu below the label.
+		/// </summary>
+		public virtual void ShowTraceMenu() {
+			CreateMenuItems();
+			menu.Show(this, new Point(0, Height));
 		}
 
 		private void menu_Info_Click(object sender, EventArgs e) {
@@ -1538,7 +1563,7 @@ namespace FTSGUI {
 				// Spectrum-view entries are rebuilt each time, using a simpler builder at Basic
 				// level. Interferogram and aux views, or envelope mode, use the cached
 				// interferogram list instead.
-				if (!m_controller.EnvelopeEnabled && m_displayView != DisplayView.InterferogramView && m_displayView != DisplayView.AuxInput)
+				if (!m_controller.EnvelopeEnabled && m_displayView != DisplayView.Interferogram && m_displayView != DisplayView.RawInterferogram)
 				{
 					var vm = m_controller;
 					switch (userExp) {
@@ -1555,7 +1580,7 @@ namespace FTSGUI {
 						if (null != dev) {
 							// Entries whose text contains "REF" are shown only at Developer
 							// experience level.
-							if (elements != (int)UserExperienceLevel.Developer && dev.Text.Contains("REF")) continue;
+							if (elements != (int)UserExperienceLevel.Service && dev.Text.Contains("REF")) continue;
 							menu_Source.DropDown.Items.Add(dev);
 						}
 					}
@@ -1569,7 +1594,7 @@ namespace FTSGUI {
 					var interferometers = menu_source_Elements_InterferogramView;
 					foreach (var dev in interferometers) {
 						if (null != dev) {
-							if (elements != (int)UserExperienceLevel.Developer && dev.Text.Contains("REF")) continue;
+							if (elements != (int)UserExperienceLevel.Service && dev.Text.Contains("REF")) continue;
 							menu_Source.DropDown.Items.Add(dev);
 						}
 					}
@@ -1723,7 +1748,7 @@ namespace FTSGUI {
 						m_controller.SetAsSource(new Source(ccs.GetSerial(), 0, ccs.GetChannelIdentifier(0),string.Empty));
 					}
 					else {
-						var cdi = GlobalData.DeviceManager().GetActive<Cdi1>();
+						var cdi = GlobalData.DeviceManager().GetActive<ISingleChannelSpectrumDevice>();
 						if (null != cdi) {
 							m_controller.SetAsSource(new Source(cdi.GetSerial(), 0, cdi.GetChannelIdentifier(0),string.Empty));
 						}

@@ -864,7 +864,7 @@ public partial class TraceLabelPanel : UserControl
 			{
 				ColumnStyle columnStyle = new ColumnStyle();
 				columnStyle.SizeType = SizeType.Absolute;
-				columnStyle.Width = m_layoutManager.WidthOfColumn(num3);
+				columnStyle.Width = (float)m_layoutManager.WidthOfColumn(num3);
 				itemLayoutPanel.ColumnStyles.Add(columnStyle);
 				num3++;
 			}

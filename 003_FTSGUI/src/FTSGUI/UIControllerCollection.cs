@@ -269,11 +269,11 @@ class UIControllerCollection : ControllerCollection
         if (TmpSettingsRowController_0 != null)
         {
             ITraceDataOwner traceOwner = (ITraceDataOwner)data;
-            TmpSettingsRowController_0.RegisterSpectrumTraces(traceOwner.GetTracesInView(DisplayView.SpectrumView));
-            TmpSettingsRowController_0.RegisterInterferogramTraces(traceOwner.GetTracesInView(DisplayView.InterferogramView));
-            TmpSettingsRowController_0.RegisterRawSpectrumTraces(traceOwner.GetTracesInView(DisplayView.RawSpectrumView));
-            TmpSettingsRowController_0.RegisterRawInterferogramTraces(traceOwner.GetTracesInView(DisplayView.RawInterferogramView));
-            TmpSettingsRowController_0.RegisterOscilloscopeTraces(traceOwner.GetTracesInView(DisplayView.OscilloscopeView));
+            TmpSettingsRowController_0.RegisterSpectrumTraces(traceOwner.GetTracesInView(DisplayView.Spectrum));
+            TmpSettingsRowController_0.RegisterInterferogramTraces(traceOwner.GetTracesInView(DisplayView.Interferogram));
+            TmpSettingsRowController_0.RegisterRawSpectrumTraces(traceOwner.GetTracesInView(DisplayView.RawSpectrum));
+            TmpSettingsRowController_0.RegisterRawInterferogramTraces(traceOwner.GetTracesInView(DisplayView.RawInterferogram));
+            TmpSettingsRowController_0.RegisterOscilloscopeTraces(traceOwner.GetTracesInView(DisplayView.OscilloscopeSampling));
         }
         GC.KeepAlive(this);
     }
@@ -333,7 +333,7 @@ class UIControllerCollection : ControllerCollection
     private void OnVerticalBarChanged(uint markerIndex)
     {
         MovableMarkerDisplayViewModel TmpMovableMarkerDisplayViewModel = m_cursorController;
-        TmpMovableMarkerDisplayViewModel.UpdateDisplay(RalleLin.MovableMarker.VerticalBar);
+        TmpMovableMarkerDisplayViewModel.UpdateDisplay(RalleLin.MovableMarker.Line);
         GC.KeepAlive(this);
     }
     /// <summary>
@@ -343,9 +343,9 @@ class UIControllerCollection : ControllerCollection
     private void OnHorizontalBarChanged(uint markerIndex)
     {
         MovableMarkerDisplayViewModel TmpMovableMarkerDisplayViewModel_0 = m_cursorController;
-        TmpMovableMarkerDisplayViewModel_0.UpdateDisplay(RalleLin.MovableMarker.HorizontalBar);
+        TmpMovableMarkerDisplayViewModel_0.UpdateDisplay(RalleLin.MovableMarker.Level);
         MovableMarkerDisplayViewModel TmpMovableMarkerDisplayViewModel_1 = m_cursorController;
-        double triggerlevel = TmpMovableMarkerDisplayViewModel_1.GetMarkerPosition(RalleLin.MovableMarker.HorizontalBar, (int)markerIndex);
+        double triggerlevel = TmpMovableMarkerDisplayViewModel_1.GetMarkerPosition(RalleLin.MovableMarker.Level, (int)markerIndex);
         SettingsRowController TmpSettingsRowController = m_settingsController;
         TmpSettingsRowController.UpdateOscilloscopeTriggerLevels(triggerlevel);
         GC.KeepAlive(this);

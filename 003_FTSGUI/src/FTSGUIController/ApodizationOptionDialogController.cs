@@ -18,7 +18,7 @@ namespace FTSGUIController
         : base(factory)
         {
             // Stays the base view until RegisterTraceCollection supplies the real one.
-            m_view = DisplayView.Base;
+            m_view = DisplayView.Interferogram;
         }
 
         private ComboBox m_comboMethod;
@@ -33,6 +33,25 @@ namespace FTSGUIController
             m_comboMethod.SelectedIndex = 0;
             GC.KeepAlive(this);
         }
+
+        /// <summary>
+
+        /// Lists the traces that this dialog accepts as input.
+
+        /// </summary>
+
+        public override void SetupInputSelector(Control gbTraces)
+
+        {
+
+            m_inputController = new TraceInputController(m_traces, m_view, gbTraces, IsOkInputTrace);
+
+            m_comboInputTrace = m_inputController.PopulateCombo();
+
+            m_comboInputTrace.SelectedIndexChanged += new EventHandler(OnMethodChange);
+
+        }
+
 
         public override void ShowDialog(IWin32Window parent)
         {

@@ -25,6 +25,25 @@ namespace FTSGUIController
       m_statusLabel = statusLabel;
     }
 
+    /// <summary>
+
+    /// Lists the traces that this dialog accepts as input.
+
+    /// </summary>
+
+    public override void SetupInputSelector(Control gbTraces)
+
+    {
+
+        m_inputController = new TraceInputController(m_traces, m_view, gbTraces, IsOkInputTrace);
+
+        m_comboInputTrace = m_inputController.PopulateCombo();
+
+        m_comboInputTrace.SelectedIndexChanged += new EventHandler(OnInputTraceChanged);
+
+    }
+
+
     public override void ShowDialog(IWin32Window parent)
     {
       CurveFitDialog dialog = new CurveFitDialog();
@@ -48,7 +67,7 @@ namespace FTSGUIController
       try
       {
         int inputIdx = m_comboInputTrace.SelectedIndex;
-        TraceDataWithArray input = m_inputController.GetTrace(inputIdx).data as TraceDataWithArray;
+        TraceDataWithArray input = m_inputController.GetTrace(inputIdx) as TraceDataWithArray;
         // Sets the shared y unit to the input's before the preview is drawn, so both traces share
         // one y axis.
         m_settings.PrimaryYAxisUnit = input.GetYAxisUnit();

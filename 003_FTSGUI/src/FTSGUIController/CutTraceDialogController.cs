@@ -16,6 +16,25 @@ namespace FTSGUIController
         {
         }
 
+        /// <summary>
+
+        /// Lists the traces that this dialog accepts as input.
+
+        /// </summary>
+
+        public override void SetupInputSelector(Control gbTraces)
+
+        {
+
+            m_inputController = new TraceInputController(m_traces, m_view, gbTraces, IsOkInputTrace);
+
+            m_comboInputTrace = m_inputController.PopulateCombo();
+
+            m_comboInputTrace.SelectedIndexChanged += new EventHandler(OnInputTraceChanged);
+
+        }
+
+
         public override void ShowDialog(IWin32Window parent)
         {
 			// The dialog is modeless, so this method returns at once and the caller cannot read a

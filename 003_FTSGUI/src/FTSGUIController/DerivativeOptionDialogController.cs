@@ -7,7 +7,6 @@ namespace FTSGUIController
     using FTSGUI;
     using System.Xml.Linq;
 
-    using Controller;
     using DataPlot;
     using SelteTia;
     using RalleLin;
@@ -48,6 +47,25 @@ namespace FTSGUIController
             GC.KeepAlive(this);
         }
 
+        /// <summary>
+
+        /// Lists the traces that this dialog accepts as input.
+
+        /// </summary>
+
+        public override void SetupInputSelector(Control gbTraces)
+
+        {
+
+            m_inputController = new TraceInputController(m_traces, m_view, gbTraces, IsOkInputTrace);
+
+            m_comboInputTrace = m_inputController.PopulateCombo();
+
+            m_comboInputTrace.SelectedIndexChanged += new EventHandler(OnMethodChange);
+
+        }
+
+
         public override void ShowDialog(IWin32Window parent)
         {
             DerivativeOptionDialog d = new DerivativeOptionDialog();
@@ -83,7 +101,7 @@ namespace FTSGUIController
                 
                 var p = m_preview.Traces[OutputTraceInPrevew];
                 p.Show = true;
-                p.Axis = PlotAxis.Secondary;
+                p.Axis = PlotAxis.Right;
                 p.data.Name = "Output";
                 p.data.ConvertXAxisDataTo( trace.GetXAxisUnit());
 

@@ -5,7 +5,6 @@ using RalleLin;
 using RalleLin.Plugins;
 using System.Drawing;
 using System.Windows.Forms;
-using RalleLin.Utils;
 
 namespace FTSGUIController
 {

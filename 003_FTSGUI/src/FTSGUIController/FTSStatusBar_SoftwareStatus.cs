@@ -26,13 +26,13 @@ namespace FTSGUIController
                 m_wasAutoSaveEnabled = m_autoSaveManager.IsAnyAutoSaveControllerRunning();
                 if (m_autoSaveManager.IsAnyAutoSaveControllerRunning())
                 {
-                    // While any auto-save controller runs, the disabled icon is shown; the normal
-                    // icon comes back when all stop.
-                    m_owner.DisplayNotificationIcon(FTSUserInterface.Controls.StatusBarNotificationIcon.DisabledIcon, null);
+                    // While any auto-save controller runs, the auto-save icon is shown; it goes
+                    // when all stop.
+                    m_owner.DisplayNotificationIcon(FTSUserInterface.Controls.StatusBarNotificationIcon.AutoSaveRunning, null);
                 }
                 else
                 {
-                    m_owner.DisplayNotificationIcon(FTSUserInterface.Controls.StatusBarNotificationIcon.NotificationIcon, null);
+                    m_owner.DisplayNotificationIcon(FTSUserInterface.Controls.StatusBarNotificationIcon.NoIcon, null);
                 }
             }
         }

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 
 using FTSGUI;
 using RalleLin;
-using RalleLin.RecentDevices;
 
 namespace FTSGUIController
 {

@@ -43,6 +43,53 @@ class MainMenuController : DataDependentUIController, ControllerCollection, IDis
     /// Upper bound on entries in the load-acquisition-settings drop-down.
     /// </summary>
     public const int MaximumNumberOfItemsInLoadAcquistionSettingDropDownMenu = 5;
+    /// <summary>
+    /// The menu view is built here; the sub-menus are set up by InitializeComponent once the
+    /// display and the data are registered.
+    /// </summary>
+    public MainMenuController(IDeviceManagerWithPlugins deviceManager, SoftwareSettings settings)
+    {
+        RegisterUserSettings(settings);
+        SoftwareState state = new SoftwareState();
+        state.RegisterDeviceManager(deviceManager);
+        state.RegisterSettings(settings);
+        m_state = state;
+        m_view = new MainMenuSystem();
+        IsMainMenuCollapsed = false;
+    }
+    /// <summary>
+    /// Creates one sub-menu controller per strip, ties each top-level button to its strip (Tag)
+    /// and each strip to its controller (Tag), and wires the top-level buttons.
+    /// </summary>
+    public void InitializeComponent()
+    {
+        IButtonStateManager buttonStateManager = new ButtonStateManager(m_state);
+        m_menuController = new Dictionary<MainMenuController.SubMenu, SubMenuController>();
+        AddSubMenu(MainMenuController.SubMenu.File, m_view.tsbFile, m_view.tb_File, new Main_FileMenuController(m_state, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Instrument, m_view.tsbInstrument, m_view.tb_Instrument, new Main_InstrumentMenuController(m_state, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Display, m_view.tsbDisplay, m_view.tb_Display, new Main_DisplayMenuController(m_state, m_settings, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Level, m_view.tsbLevel, m_view.tb_Level, new Main_LevelMenuController(m_state, m_settings, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Marker, m_view.tsbMarker, m_view.tb_Marker, new Main_MarkerMenuController(m_state, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Analysis, m_view.tsbAnalysis, m_view.tb_Analysis, new Main_AnalysisMenuController(m_state, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Math, m_view.tsbMath, m_view.tb_Math, new Main_MathMenuController(m_state, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Reference, m_view.tsbSpectroscopy, m_view.tb_Spectroscopy, new Main_ReferenceMenuController(m_state, buttonStateManager));
+        AddSubMenu(MainMenuController.SubMenu.Help, m_view.tsbHelp, m_view.tb_Help, new Main_HelpMenuController(m_state, buttonStateManager));
+        m_view.tsbCollapseMenu.Click += new System.EventHandler(tsbCollapseMenu_Click);
+        RegisterMenuConnections();
+        GC.KeepAlive(this);
+    }
+    private void AddSubMenu(MainMenuController.SubMenu subMenu, ToolStripButton button, ToolStrip strip, SubMenuController controller)
+    {
+        controller.RegisterView(m_view);
+        if (null != m_mainWindowDisplay)
+        {
+            controller.RegisterDisplay(m_mainWindowDisplay);
+        }
+        m_menuController[subMenu] = controller;
+        button.Tag = strip;
+        strip.Tag = controller;
+        button.Click += new System.EventHandler(OnTopLevelButtonClick);
+    }
     public void RegisterFixedMarkers(FixedMarkerAnalysisController m)
     {
         // The Marker entry must hold a Main_MarkerMenuController, or the cast throws

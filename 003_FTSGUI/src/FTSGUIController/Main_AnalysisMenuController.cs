@@ -3,8 +3,6 @@ using System.Linq;
 using FTSGUI;
 using FTSUserInterface.Controls;
 using RalleLin;
-using RalleLin.Messengers;
-using RalleLin.Messengers.MenuMessenger;
 using RalleLin.Settings;
 using System.Windows.Forms;
 using RalleLin.Plugins;
@@ -183,31 +181,31 @@ namespace FTSGUIController
         /// </summary>
         private void UpdateORRAnalysis(TouchScreenMenuButton button)
         {
-            ButtonState targetState;
+            RalleLin.Plugins.ButtonState targetState;
 
             if (this.IsInSpectrumView == false && IsInServiceMode == true)
             {
                 button.Visible = true;
                 button.Disable("this Analysis tool is only Available in Spectrum view");
-                targetState = ButtonState.ButtonStateDisabled;
+                targetState = RalleLin.Plugins.ButtonState.Disabled;
             }
             else if (this.ExistsData == false && IsInServiceMode == true)
             {
                 button.Visible = true;
                 button.Disable("no trace data exists");
-                targetState = ButtonState.ButtonStateDisabled;
+                targetState = RalleLin.Plugins.ButtonState.Disabled;
             }
             else if (IsInServiceMode == true)
             {
                 button.Visible = true;
                 button.Enabled = true;
-                targetState = ButtonState.ButtonStateEnabled;
+                targetState = RalleLin.Plugins.ButtonState.Enabled;
             }
             else
             {
                 button.Visible = false;
                 button.Enabled = false;
-                targetState = ButtonState.ButtonStateHidden;                
+                targetState = RalleLin.Plugins.ButtonState.Hidden;                
             }
 
             // The state is set explicitly here instead of being derived from the current view's

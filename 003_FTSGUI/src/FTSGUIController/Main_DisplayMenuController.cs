@@ -3,7 +3,6 @@ using FTSUserInterface.Controls;
 using FTSUserInterface.Services;
 using RalleLin;
 using System.Windows.Forms;
-using FileEventHandlers.FileCommands;
 using FTSGUI;
 
 namespace FTSGUIController
@@ -15,12 +14,12 @@ namespace FTSGUIController
         /// matched by index.
         /// </summary>
         ValueType[] xAxisUnitTag =  {
-                                       DataTypes.LengthInNanometers,
-                                       DataTypes.WaveNumberInOneCentimeter,
-                                       DataTypes.WaveNumberInMicrometers,
-                                       DataTypes.FrequencyInHertz,
-                                       DataTypes.FrequencyInTerahertz,
-                                       DataTypes.LengthInMillimeters
+                                       Unit.nmVac,
+                                       Unit.wavenumbers,
+                                       Unit.cm,
+                                       Unit.hz,
+                                       Unit.THz,
+                                       Unit.cm
                                    };
         string[]    xAxisUnitName;
 
@@ -161,18 +160,18 @@ namespace FTSGUIController
             // of the array is set before it is added to the drop-down.
             m_view.tsbLegend_QuickSetItem = new ToolStripMenuItem[nitems];
 
-            m_view.tsbLegend_QuickSetItem[0] = CreateToolstripMenuItem("Legend Off", LegendShowOption.kInvisible);
-            m_view.tsbLegend_QuickSetItem[1] = CreateToolstripMenuItem("Name", LegendShowOption.kName);
-            m_view.tsbLegend_QuickSetItem[2] = CreateToolstripMenuItem("Comment", LegendShowOption.kComment);
-            m_view.tsbLegend_QuickSetItem[3] = CreateToolstripMenuItem("File Name", LegendShowOption.kPath);
+            m_view.tsbLegend_QuickSetItem[0] = CreateToolstripMenuItem("Legend Off", LegendShowOption.Off);
+            m_view.tsbLegend_QuickSetItem[1] = CreateToolstripMenuItem("Name", LegendShowOption.Name);
+            m_view.tsbLegend_QuickSetItem[2] = CreateToolstripMenuItem("Comment", LegendShowOption.Comment);
+            m_view.tsbLegend_QuickSetItem[3] = CreateToolstripMenuItem("File Name", LegendShowOption.FileName);
             m_view.tsbLegend_QuickSetItem[0].ToolTipText = "No Legend will be displayed";
             m_view.tsbLegend_QuickSetItem[1].ToolTipText = "The Legend will display the Name of the Traces";
             m_view.tsbLegend_QuickSetItem[2].ToolTipText = "The Legend will display the Comment of the Traces";
             m_view.tsbLegend_QuickSetItem[3].ToolTipText = "The Legend will display the File Name of the Traces (if they have been loaded from file)";
             if (nitems > 4)
             {
-                m_view.tsbLegend_QuickSetItem[4] = CreateToolstripMenuItem("Sensitivity", LegendShowOption.kSensitivity);
-                m_view.tsbLegend_QuickSetItem[5] = CreateToolstripMenuItem("Resolution", LegendShowOption.kResolution);
+                m_view.tsbLegend_QuickSetItem[4] = CreateToolstripMenuItem("Sensitivity", LegendShowOption.SensitivityMode);
+                m_view.tsbLegend_QuickSetItem[5] = CreateToolstripMenuItem("Resolution", LegendShowOption.ResolutionMode);
                 m_view.tsbLegend_QuickSetItem[4].ToolTipText = "The Legend will display the Sensitivity setting used when measuring the Trace";
                 m_view.tsbLegend_QuickSetItem[5].ToolTipText = "The Legend will display the Resolution setting used when measuring the Trace";
             }

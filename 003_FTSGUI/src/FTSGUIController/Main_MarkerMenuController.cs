@@ -96,7 +96,7 @@ namespace FTSGUIController
             {
                 button.Disable("no trace data exists");
             }
-            else if (RalleLin.DisplayView.EspectrumView != m_display.CurrentDisplayView)
+            else if (RalleLin.DisplayView.Spectrum != m_display.CurrentDisplayView)
             {
                 button.Disable("this is only Available in Spectrum view");
             }
@@ -120,7 +120,7 @@ namespace FTSGUIController
             {
                 button.Disable("no trace data exists");
             }
-            else if (RalleLin.DisplayView.EspectrumView != m_display.CurrentDisplayView)
+            else if (RalleLin.DisplayView.Spectrum != m_display.CurrentDisplayView)
             {
                 button.Disable("this is only Available in Spectrum view");
             }

@@ -53,7 +53,7 @@ namespace FTSGUIController
             SoftwareSettings softwareSettings = this.m_settings = new SoftwareSettings(settings);
             // The legend setting goes into m_settings, which SetupPreview later passes to the
             // preview.
-            softwareSettings.Graph.LegendOption = LegendShowOption.All;
+            softwareSettings.Graph.LegendOption = LegendShowOption.Name;
             GC.KeepAlive(this);
         }
 

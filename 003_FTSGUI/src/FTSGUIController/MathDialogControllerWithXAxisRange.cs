@@ -128,6 +128,31 @@ namespace FTSGUIController
     }
 
     /// <summary>
+    /// Sets the operation range to the x range that the display shows.
+    /// </summary>
+    public virtual void GetRangeFromDisplay(NumericUpDown nud_From, NumericUpDown nud_To, ComboBox combo_RangeUnit)
+    {
+      try
+      {
+        this.m_nud_xMin.ValueChanged -= new EventHandler(this.OnXAxisRangeChange);
+        this.m_nud_xMax.ValueChanged -= new EventHandler(this.OnXAxisRangeChange);
+        System.Drawing.RectangleF shown = m_mainGraphZoom.get_ZoomArea(PlotAxis.Bottom);
+        this.SetOperationRange(nud_From, nud_To, combo_RangeUnit, shown.Left, shown.Right);
+        this.m_nud_xMin.ValueChanged += new EventHandler(this.OnXAxisRangeChange);
+        this.m_nud_xMax.ValueChanged += new EventHandler(this.OnXAxisRangeChange);
+        UpdatePreview();
+      }
+      catch (OverflowException)
+      {
+      }
+      catch (Exception e)
+      {
+        MessageBox.Show(("An exception occurred the range wasn\'t set to the displayed range. Error message given was: " + e.Message), "Sorry!", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+      }
+      GC.KeepAlive(this);
+    }
+
+    /// <summary>
     /// The preview display also serves as the marker and zoom source, so marker ranges and the
     /// displayed range are read from the preview, not the main window.
     /// </summary>
@@ -151,7 +176,7 @@ namespace FTSGUIController
     {
       get
       {
-        ValueType range = (ValueType)m_mainGraphZoom.get_ZoomArea(PlotAxis.X_Axis);
+        ValueType range = (ValueType)m_mainGraphZoom.get_ZoomArea(PlotAxis.Bottom);
         GC.KeepAlive(this);
         return range;
       }
@@ -163,7 +188,7 @@ namespace FTSGUIController
     /// </summary>
     virtual protected void OnInputTraceChanged(object sender, System.EventArgs e)
     {
-      TraceDataWithArray input = m_inputController.GetTrace(m_comboInputTrace.SelectedIndex).data as TraceDataWithArray;
+      TraceDataWithArray input = m_inputController.GetTrace(m_comboInputTrace.SelectedIndex) as TraceDataWithArray;
       Unit xUnit = input.GetXAxisUnit();
       XAxisRange inputRange = new XAxisRange(input.XMin, input.XMax, xUnit);
       this.m_xRangeController.SetRange(inputRange);

@@ -24,7 +24,7 @@ namespace FTSGUIController
         /// </summary>
         public void UpdateYAxisUnits()
         {
-            Unit primaryUnit = GetYAxisUnit(PlotAxis.Primary);
+            Unit primaryUnit = GetYAxisUnit(PlotAxis.Left);
             if (primaryUnit != null)
             {
                 m_settings.PrimaryYAxisUnit = primaryUnit;
@@ -34,7 +34,7 @@ namespace FTSGUIController
                 m_settings.PrimaryYAxisUnit = new NoUnit();
             }
 
-            Unit secondaryUnit = GetYAxisUnit(PlotAxis.Secondary);
+            Unit secondaryUnit = GetYAxisUnit(PlotAxis.Right);
             if (secondaryUnit != null)
             {
                 m_settings.SecondaryYAxisUnit = secondaryUnit;

@@ -82,7 +82,7 @@ namespace FTSGUIController
                 return; // user is in input mode
             }
 
-            DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+            DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
             double minValue = displayRange.YMin;
             double maxValue = displayRange.YMax;
             // The display range and the option index are both cached; a changed option alone
@@ -136,7 +136,7 @@ namespace FTSGUIController
             {
                 double yMin = Math.Min(markers[0].Position, markers[1].Position);
                 double yMax = Math.Max(markers[0].Position, markers[1].Position);
-                DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+                DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
 
                 DisplayRange newDisplayRange = new DisplayRange(displayRange.XMin, displayRange.XMax, yMin, yMax);
                 UpdateDisplayRange(newDisplayRange);
@@ -167,7 +167,7 @@ namespace FTSGUIController
             // x-axis unit.
             if (m_settings.PrimaryYAxisUnit.CanUseSIPrefix() && m_refLevelOrder != 0)
             {
-                if(m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.Power) 
+                if(m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.AbsolutePower) 
                 { 
                    unitString = Unit.GetSIPrefix(m_refLevelOrder) + m_settings.PrimaryYAxisUnit.ToStringWithoutPrefix() +"/" + m_settings.xAxisUnit;
                 }
@@ -178,7 +178,7 @@ namespace FTSGUIController
             }
             else
             {
-                if (m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.Power)
+                if (m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.AbsolutePower)
                 {
                     unitString = m_settings.PrimaryYAxisUnit.ToString() + "/" + m_settings.xAxisUnit;
                 }
@@ -237,7 +237,7 @@ namespace FTSGUIController
                         // the scaling in Update.
                         histValueABS = Math.Pow(10.0, m_refLevelOrder - m_settings.PrimaryYAxisUnit.PrefixOrder()) * histValueABS;
                     }
-                    DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+                    DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
 
                     double yMax;
 
@@ -254,7 +254,7 @@ namespace FTSGUIController
                     }
 
                     // Auto-zoom is turned off first, otherwise it would undo the manual range.
-                    m_display.EnableAutoZoomY(PlotAxis.Primary, false);
+                    m_display.EnableAutoZoomY(PlotAxis.Left, false);
                     DisplayRange newDisplayRange = new DisplayRange(displayRange.XMin, displayRange.XMax, displayRange.YMin, yMax);
 
                     UpdateDisplayRange(newDisplayRange);
@@ -281,7 +281,7 @@ namespace FTSGUIController
                         histValueABS = Math.Pow(10.0, m_refLevelOrder - m_settings.PrimaryYAxisUnit.PrefixOrder()) * histValueABS;
                     }
 
-                    DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+                    DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
 
                     double yMin;
                     double yMax;
@@ -300,7 +300,7 @@ namespace FTSGUIController
                         var recentRange = displayRange.YMax - displayRange.YMin;
                         yMax = recentRange + histValueABS;
                     }
-                    m_display.EnableAutoZoomY(PlotAxis.Primary, false);
+                    m_display.EnableAutoZoomY(PlotAxis.Left, false);
                     DisplayRange newDisplayRange = new DisplayRange(displayRange.XMin, displayRange.XMax, yMin, yMax);
                     UpdateDisplayRange(newDisplayRange);
                 }

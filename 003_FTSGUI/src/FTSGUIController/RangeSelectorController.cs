@@ -144,7 +144,7 @@ namespace FTSGUIController
         {
             // Only the primary axis range is set; the caller builds the whole range, x and y
             // together.
-            m_display.SetDisplayRange(PlotAxis.Primary, newRange);
+            m_display.SetDisplayRange(PlotAxis.Left, newRange);
             m_display.UpdateGraph(false, false);
         }
 
@@ -233,7 +233,7 @@ namespace FTSGUIController
                 return; // user is in input mode
             }
 
-            DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+            DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
             double xMin = displayRange.XMin;
             double xMax = displayRange.XMax;
             // The last range is cached so the boxes are only rewritten when the display range
@@ -271,8 +271,8 @@ namespace FTSGUIController
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope")]
         public void DisplayFullXAxisRange(object sender, EventArgs e)
         {
-            DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Primary);
-            DisplayRange fullDisplayRange = m_display.GetFullDisplayRange(PlotAxis.Primary);
+            DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
+            DisplayRange fullDisplayRange = m_display.GetFullDisplayRange(PlotAxis.Left);
             // Only x is reset to the full range; the current y range is kept.
             DisplayRange newDisplayRange = new DisplayRange(fullDisplayRange.XMin, fullDisplayRange.XMax, displayRange.YMin, displayRange.YMax);
 
@@ -293,7 +293,7 @@ namespace FTSGUIController
             {
                 double xMin = Math.Min(markers[0].Position, markers[1].Position);
                 double xMax = Math.Max(markers[0].Position, markers[1].Position);
-                DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+                DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
 
                 DisplayRange newDisplayRange = new DisplayRange(xMin, xMax, displayRange.YMin, displayRange.YMax);
                 UpdateDisplayRange(newDisplayRange);
@@ -315,7 +315,7 @@ namespace FTSGUIController
                 {
                     DisplayRange newDisplayRange;
 
-                    DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+                    DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Left);
                     // Typed values are in the displayed prefix and are converted back to the
                     // unit's own order before comparing with the display range.
                     xMin = ScaleValueToCurrentPrefixOrder(xMin);
@@ -324,7 +324,7 @@ namespace FTSGUIController
                     // inverts or collapses.
                     if (xMin < oldDisplayRange.XMax)
                     {
-                        DisplayRange displayRange = m_display.GetFullDisplayRange(PlotAxis.Primary);
+                        DisplayRange displayRange = m_display.GetFullDisplayRange(PlotAxis.Left);
                         // Clamped to the full range, so zooming out cannot go past the data.
                         xMin = Math.Max(xMin, displayRange.XMin);
 
@@ -354,7 +354,7 @@ namespace FTSGUIController
                 if (m_xMax.TryGetValue(ref xMax))
                 {
                     DisplayRange newDisplayRange;
-                    DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+                    DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Left);
 
                     xMax = ScaleValueToCurrentPrefixOrder(xMax);         
                     // A maximum at or below the current minimum is ignored; the value is then
@@ -362,7 +362,7 @@ namespace FTSGUIController
                     if (xMax > oldDisplayRange.XMin)
                     {
 
-                        DisplayRange displayRange = m_display.GetFullDisplayRange(PlotAxis.Primary);
+                        DisplayRange displayRange = m_display.GetFullDisplayRange(PlotAxis.Left);
                         xMax = Math.Min(xMax, displayRange.XMax);
 
                         if (xMax != oldDisplayRange.XMax)
@@ -385,7 +385,7 @@ namespace FTSGUIController
         /// </summary>
         private void tbXMax_LostFocus(object sender, EventArgs e)
         {            
-            DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Primary);           
+            DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Left);           
             var xMin = oldDisplayRange.XMin;
             var xMax = oldDisplayRange.XMax;
 
@@ -398,7 +398,7 @@ namespace FTSGUIController
 
         private void tbXMin_LostFocus(object sender, EventArgs e)
         {
-            DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Primary);
+            DisplayRange oldDisplayRange = m_display.GetDisplayRange(PlotAxis.Left);
             var xMin = oldDisplayRange.XMin;
             var xMax = oldDisplayRange.XMax;
             

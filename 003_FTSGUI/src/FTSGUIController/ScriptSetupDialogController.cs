@@ -191,7 +191,7 @@ namespace FTSGUIController
         {
             ScriptFile scriptFile = this.CurrentScriptFile();
             if (null == scriptFile)
-                return ScriptType.ScriptCS;
+                return ScriptType.CSharp;
             return scriptFile.ScriptType;
         }
 

@@ -34,6 +34,15 @@ namespace FTSGUIController
 
 
         #region Event Handlers for Toggle Buttons
+        /// <summary>
+        /// The view is made on first use (see InitializeComponent).
+        /// </summary>
+        public SettingsRowController(IDeviceManagerWithPlugins deviceManager, SoftwareSettings settings)
+        {
+            RegisterDeviceManager(deviceManager);
+            RegisterUserSettings(settings);
+        }
+
         public void RegisterDisplay(IDisplay display)
         {
             m_display = display;
@@ -172,7 +181,7 @@ namespace FTSGUIController
             return (uint)m_deviceMgr.GetNumberOfChannelsToProcess();
         }
         public bool GetOscilloscopeMasterSwitchEnabled() { return m_settings.OscilloscopeMasterSwitchEnabled; }
-        public bool GetIsServiceModeEnabled() { return (m_settings.UserExperienceLevel == Settings.UserExperienceLevel.Service); }
+        public bool GetIsServiceModeEnabled() { return (m_settings.UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Service); }
         public DisplayView GetDisplayView() { return m_settings.DisplayView; }
 
         /// <summary>
@@ -223,7 +232,7 @@ namespace FTSGUIController
             
             // Logarithmic scaling is refused for both interferogram views and the request is
             // ignored silently. Linear is always accepted.
-            if ((m_settings.IsShowingInterferogram || m_settings.IsShowingRawInterferogram) && newScalingMode == AxisScaling.Logarithmic )
+            if ((m_settings.IsShowingInterferogram || m_settings.IsShowingRawInterferogram) && newScalingMode == AxisScaling.Log )
             {
                 // log scaling not allowed for interferograms.
                 return ;
@@ -474,7 +483,7 @@ namespace FTSGUIController
             if ((!m_settings.OscilloscopeMasterSwitchEnabled && !m_settings.IsShowingInterferogram && !m_settings.IsShowingRawInterferogram))
             {
                 parent.Enabled = true;
-                if (m_settings.yAxisScaling == AxisScaling.Logarithmic)
+                if (m_settings.yAxisScaling == AxisScaling.Log)
                 {
                     parent.Text = "Log";
                     linMode.Checked = false;
@@ -571,22 +580,22 @@ namespace FTSGUIController
                 int xAxisUnit = m_settings.Graph.SecondaryXAxisOption;
                 switch (xAxisUnit)
                 {
-                    case ((int)SecondaryXAxisValues.Wavenumber):
+                    case (Unit.wavenumbers):
                         s = new Wavenumbers().ToString();
                         break;
-                    case ((int)SecondaryXAxisValues.Terahertz):
+                    case (Unit.THz):
                         s = "THz";
                         break;
-                    case ((int)SecondaryXAxisValues.Vacuum):
+                    case (Unit.nmVac):
                         s = "nm(vac)";
                         break;
-                    case ((int)SecondaryXAxisValues.Air):
+                    case (Unit.nmAir):
                         s = "nm(air)";
                         break;
-                    case ((int)SecondaryXAxisValues.ElectronVolts):
+                    case (Unit.eV):
                         s = "eV";
                         break;
-                    case ((int)SecondaryXAxisValues.RamanWavenumber):
+                    case (Unit.ramanShiftWavenumber):
                         s = new RamanWavenumber().ToString();
                         break;
                     // Any value not listed, including NoUnit, shows the off label.
@@ -598,7 +607,7 @@ namespace FTSGUIController
                 {
                     // Every item Tag must be a boxed int; any other Tag throws an
                     // InvalidCastException here.
-                    if ((int)SecondaryXAxisValues.RamanWavenumber == (int)item.Tag)
+                    if (Unit.ramanShiftWavenumber == (int)item.Tag)
                     {
                         item.Visible = ShouldEnable_ExcitationWavelengthRaman();
                     }
@@ -631,7 +640,7 @@ namespace FTSGUIController
             parent.Visible = enablePowerUnitToggle;
             if (enablePowerUnitToggle)
             {
-                if (m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.Absolute)
+                if (m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.AbsolutePower)
                 {
                     parent.Text = absMode.Text;
                     absMode.Checked = true;
@@ -678,7 +687,7 @@ namespace FTSGUIController
         public void ResetSecondaryXAxisUnit()
         {
             // NoUnit turns off the secondary axis; SecondaryXAxisUpdateDisplay does not reset it.
-            m_settings.Graph.SecondaryXAxisOption = (int)SecondaryXAxisValues.NoUnit;
+            m_settings.Graph.SecondaryXAxisOption = Unit.noUnit;
             m_display.UpdateGraph(false, false); // changing uints may have digits left or added right, need to update ticks.
         }
 
@@ -710,7 +719,7 @@ namespace FTSGUIController
 
             if (null != osaSingleDev)
             {
-                ITrace workTrace = m_spectrumTraces.GetTrace((int)WorkTrace.Write);
+                ITrace workTrace = m_spectrumTraces.GetTrace(0) /* trace A is the write trace */;
                 // Single-channel devices always write from channel 0 with an empty wavelength
                 // range.
                 Source newSource = new Source(osaSingleDev.GetSerial(), 0, osaSingleDev.GetChannelIdentifier(0), string.Empty);
@@ -721,7 +730,7 @@ namespace FTSGUIController
             {
                 DisplayView view = m_settings.DisplayView;
                 int defaultChannel = multiOSADev.GetDefaultWriteChannel(view);
-                ITrace workTrace = m_spectrumTraces.GetTrace((int)WorkTrace.Write);
+                ITrace workTrace = m_spectrumTraces.GetTrace(0) /* trace A is the write trace */;
                 string writeString = "Write";
                 // The write trace is moved to the new device only when it is in plain "Write"
                 // mode, or when it is an empty stitched trace. Otherwise it keeps its current
@@ -943,7 +952,7 @@ namespace FTSGUIController
                 // Rebuilds the panel when the active device changed, or when the existing panel
                 // was built for a different oscilloscope switch state or a different service-mode
                 // state. In raw spectrum view the panel is never rebuilt.
-                return !(null != m_activeDeviceOnLastUpdate && activeDevice.Equals(m_activeDeviceOnLastUpdate)) || ((null != panel) && ((panel.OscilloscopeMasterSwitchEnabled != isOscilloscopeMasterSwitchEnabled) || (((panel.userExpLevel == Settings.UserExperienceLevel.Service) != isServiceModeEnabled))));
+                return !(null != m_activeDeviceOnLastUpdate && activeDevice.Equals(m_activeDeviceOnLastUpdate)) || ((null != panel) && ((panel.OscilloscopeMasterSwitchEnabled != isOscilloscopeMasterSwitchEnabled) || (((panel.userExpLevel == RalleLin.Settings.UserExperienceLevel.Service) != isServiceModeEnabled))));
             }
             return false;
         }

@@ -29,6 +29,18 @@ namespace FTSGUIController
         private EventHandler ParameterValueChangedEvent;
 
         /// <summary>
+        /// The preview is calculated in the background; a change of a smoothing parameter
+        /// recalculates it.
+        /// </summary>
+        public SmoothOptionDialogController(ControllerFactory factory) : base(factory)
+        {
+            m_backgroundCalculator = new BackgroundWorker();
+            m_backgroundCalculator.DoWork += backgroundCalculator_DoWork;
+            m_backgroundCalculator.RunWorkerCompleted += backgroundCalculator_CalculationDone;
+            ParameterValueChangedEvent = OnMethodChange;
+        }
+
+        /// <summary>
         /// Creates a new trace input controller and populate the new created trace input controller using the given traces.
         /// </summary>
         /// <param name="gbTraces">group box that is the container for a set of check boxes that select traces</param>
@@ -202,7 +214,7 @@ namespace FTSGUIController
             RalleLin.TraceMath.SmoothTrace smoothOperation = new RalleLin.TraceMath.SmoothTrace(r);
             // The int index is cast straight to the wrapper's SmoothType, so the combo order must
             // match that enum.
-            smoothOperation.Method = (SelteTia.SmoothType)p.selectedType;
+            smoothOperation.Method = new SmoothType(p.selectedType, 0, 0);
             smoothOperation.Parameter1 = p.param1;
             smoothOperation.Parameter2 = p.param2;
             smoothOperation.SetInput((uint)p.indexOfInputTrace, m_view);

@@ -4,8 +4,6 @@ using RalleLin;
 using RalleLin.Data;
 using RalleLin.Devices;
 using RalleLin.Plugins;
-using RalleLin.Plugins.PluginsWithSettingsUI;
-using RalleLin.Script;
 using RalleLin.Settings;
 using FTSUserInterface.Services;
 using RalleLin.Data;
@@ -86,13 +84,13 @@ namespace FTSGUIController
         }
 
         /// <summary>
-        /// Returns Series.Unknown for a null device or one that is not an OSA.
+        /// Returns Series.UnknownSeries for a null device or one that is not an OSA.
         /// </summary>
         public virtual Series GetOSADeviceSerie(ISpectrumDevice A_0)
         {
             if (null == (A_0 as RalleLin.OSA))
             {
-                return Series.Unknown;
+                return Series.UnknownSeries;
             }
             Series result = (A_0 as RalleLin.OSA).DeviceSerie;
             GC.KeepAlive(this);

@@ -3,10 +3,8 @@ using System;
 using FTSGUI;
 using FTSUserInterface.Controls;
 using RalleLin;
-using RalleLin.Messengers.MenuMessenger;
 using RalleLin.Settings;
 using System.Diagnostics;
-using RalleLin.Messengers;
 using RalleLin.Plugins;
 using System.Windows.Forms;
 using FTSUserInterface.Services;
@@ -230,7 +228,7 @@ namespace FTSGUIController
             {
                 // Reads the global user settings, not the state manager, so changing the
                 // experience level takes effect on the next update.
-                bool returnvar = GlobalData.UserSettings().UserExperienceLevel == UserExperienceLevel.ServiceMode;
+                bool returnvar = GlobalData.UserSettings().UserExperienceLevel == UserExperienceLevel.Service;
                 GC.KeepAlive(this);
                 return  returnvar;
             } 

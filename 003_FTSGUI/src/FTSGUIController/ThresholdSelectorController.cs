@@ -209,8 +209,8 @@ namespace FTSGUIController
             if (null != (object)display)
             {
                 IDisplay ui_display = m_display;
-                YAxisScaling scaling = ui_display.GetYAxisScaling();
-                YAxisPowerMode mode = ui_display.GetYAxisPowerMode();
+                AxisScaling scaling = ui_display.GetYAxisScaling();
+                AxisPowerMode mode = ui_display.GetYAxisPowerMode();
                 Unit unitOfDisplay = UnitConversions.GetEquivalentUnit(value.unit, scaling, mode);
                 // Converts only when the display has a different unit the value can be converted
                 // to; otherwise the value is returned unchanged.

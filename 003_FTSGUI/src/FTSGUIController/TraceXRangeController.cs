@@ -123,7 +123,7 @@ namespace FTSGUIController
 
                 RamanWavenumber raman=unit as RamanWavenumber;
 
-                if ((null == raman)||!raman_mode )
+                if ((raman is null)||!raman_mode )
                 {
                     int index = combo_xUnit.Items.Add(unit);
                     if (unit.Equals(defaultUnit))

@@ -31,7 +31,7 @@ namespace FTSGUIController
             m_getFromDisplayRange.Click += GetXAxisRangeFromDisplay_Click;
             m_getFromMarkers.Click += GetXAxisRangeFromMarkers_Click;
             // Both buttons work in the time domain by default until ValidInDisplayView is set.
-            m_validInDisplayView = DisplayView.TimeDomain;
+            m_validInDisplayView = DisplayView.Interferogram;
         }
 
         public virtual void RegisterDisplay(IDisplay display)
@@ -119,7 +119,7 @@ namespace FTSGUIController
 
         private XAxisRange GetDisplayRange()
         {
-            RalleLin.DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.XAxis);
+            RalleLin.DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Bottom);
             Unit xAxisUnit = m_display.GetXAxisUnit();
             XAxisRange result = new XAxisRange(displayRange.XMin, displayRange.XMax, xAxisUnit);
             GC.KeepAlive(this);

@@ -11,6 +11,16 @@ namespace FTSGUIController
     [SuppressMessage("StyleCop.CSharp.ReadabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "This suppression was needed because the MC++ EDG actives C# alias syntax (C# 7.0) which produces an unnecessary warning 'VS Issue 239257'.")]
     internal class ZeroOutDialogController : MathDialogControllerWithXAxisRange
     {
+        /// <summary>
+        /// Lists the traces that this dialog accepts as input.
+        /// </summary>
+        public override void SetupInputSelector(Control gbTraces)
+        {
+            m_inputController = new TraceInputController(m_traces, m_view, gbTraces, IsOkInputTrace);
+            m_comboInputTrace = m_inputController.PopulateCombo();
+            m_comboInputTrace.SelectedIndexChanged += new EventHandler(OnInputTraceChanged);
+        }
+
         public override void ShowDialog(IWin32Window parent)
         {
             FTSGUI.ZeroOutDialog dialog = new FTSGUI.ZeroOutDialog();

@@ -146,9 +146,9 @@ namespace FTSGUIController.AutoSave
                     // everything otherwise.
                     if (((controller.Source as RalleLin.AutoSaveSource_Channel).device as RalleLin.IMultipleChannelDevice).NumberOfChannels > 1)
                     {
-                        (controller.Source as RalleLin.AutoSaveSource_Channel).isSavingSource = (newLevel == RalleLin.Settings.UserExperienceLevel.Beginner) ? false : true;
+                        (controller.Source as RalleLin.AutoSaveSource_Channel).isSavingSource = (newLevel == RalleLin.Settings.UserExperienceLevel.Basic) ? false : true;
                     }
-                    else if ( ((controller.Source as RalleLin.AutoSaveSource_Channel).view != RalleLin.DisplayView.Spectrum ) && (newLevel == RalleLin.Settings.UserExperienceLevel.Beginner))
+                    else if ( ((controller.Source as RalleLin.AutoSaveSource_Channel).view != RalleLin.DisplayView.Spectrum ) && (newLevel == RalleLin.Settings.UserExperienceLevel.Basic))
                     {
                         (controller.Source as RalleLin.AutoSaveSource_Channel).isSavingSource = false;
                     }
@@ -213,7 +213,7 @@ namespace FTSGUIController.AutoSave
             RalleLin.AutoSaveController cntrl;
             // The item is looked up by device model, item type and serial number, so each physical
             // device has its own entry.
-            RalleLin.AutoSaveData.AutoSaveItem item = m_settings.autoSaveSettings.GetItem(device.GetDeviceModel(), RalleLin.AutoSaveData.AutoSaveItemType.StitchedOrFirstChannel, device.GetSerial());
+            RalleLin.AutoSaveData.AutoSaveItem item = m_settings.autoSaveSettings.GetItem(device.GetDeviceModel(), RalleLin.AutoSaveData.AutoSaveItemType.Spectrum, device.GetSerial());
             if (null == item)
             {
                 //nothing to do
@@ -227,7 +227,7 @@ namespace FTSGUIController.AutoSave
                 RalleLin.AutoSaveSource_Stitched source = new RalleLin.AutoSaveSource_Stitched(device as RalleLin.IMultipleChannelSpectrumDevice, (ushort)((device as RalleLin.IMultipleChannelSpectrumDevice).OSAChannels.Length));
                 // The last flag tells the controller whether the user is a beginner, taken from
                 // the global user settings at creation time.
-                cntrl = new RalleLin.AutoSaveController(source, item, FTSGUI.GlobalData.UserSettings().UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Beginner);
+                cntrl = new RalleLin.AutoSaveController(source, item, FTSGUI.GlobalData.UserSettings().UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Basic);
                 // Units are fixed here when the controller is created; a later change of display
                 // units does not reach this controller.
                 SetupUnits(cntrl, RalleLin.DisplayView.Spectrum);
@@ -268,13 +268,13 @@ namespace FTSGUIController.AutoSave
             // Each view maps to one item type. Any other view throws, which stops the remaining
             // traces in SetupAutoSave as well.
             if (view == RalleLin.DisplayView.Spectrum)
-                type = RalleLin.AutoSaveData.AutoSaveItemType.FTSProcessedTrace;
+                type = RalleLin.AutoSaveData.AutoSaveItemType.SpectrumTrace;
             else if (view == RalleLin.DisplayView.Interferogram)
-                type = RalleLin.AutoSaveData.AutoSaveItemType.FTSInterferogram;
-            else if (view == RalleLin.DisplayView.RawFTSMeasurement)
-                type = RalleLin.AutoSaveData.AutoSaveItemType.RawFTSProcessedTrace;
-            else if (view == RalleLin.DisplayView.RawFTSMeasurementInterferogram)
-                type = RalleLin.AutoSaveData.AutoSaveItemType.RawFTSInterferogram;
+                type = RalleLin.AutoSaveData.AutoSaveItemType.InterferogramTrace;
+            else if (view == RalleLin.DisplayView.RawSpectrum)
+                type = RalleLin.AutoSaveData.AutoSaveItemType.RawSpectrumTrace;
+            else if (view == RalleLin.DisplayView.RawInterferogram)
+                type = RalleLin.AutoSaveData.AutoSaveItemType.RawInterferogramTrace;
             else if (view == RalleLin.DisplayView.OscilloscopeSampling)
                 type = RalleLin.AutoSaveData.AutoSaveItemType.OscilloscopeSampling;
             else
@@ -331,7 +331,7 @@ namespace FTSGUIController.AutoSave
             //Setup autoSave for raw data
             foreach (RalleLin.Data.Trace trace in m_rawInterferogramTraces.NonEmptyTraces())
             {
-                UpdateAutoSaveForTrace(m_rawInterferogramTraces, (UInt32)trace.Index, RalleLin.DisplayView.RawFTSMeasurementInterferogram);
+                UpdateAutoSaveForTrace(m_rawInterferogramTraces, (UInt32)trace.Index, RalleLin.DisplayView.RawInterferogram);
             }
             foreach (RalleLin.Data.Trace trace in m_oscilloscopeSamplingTraces.NonEmptyTraces())
             {
@@ -339,7 +339,7 @@ namespace FTSGUIController.AutoSave
             }
             foreach (RalleLin.Data.Trace trace in m_rawSpectrumTraces.NonEmptyTraces())
             {
-                UpdateAutoSaveForTrace(m_rawSpectrumTraces, (UInt32)trace.Index, RalleLin.DisplayView.RawFTSMeasurement);
+                UpdateAutoSaveForTrace(m_rawSpectrumTraces, (UInt32)trace.Index, RalleLin.DisplayView.RawSpectrum);
             }
         }     
 
@@ -362,11 +362,11 @@ namespace FTSGUIController.AutoSave
             }
 
             //Treat the CDI differently.
-            if (device as RalleLin.Cdi1 != null)
+            if (device as RalleLin.ISingleChannelSpectrumDevice != null)
             {
                 // A CDI uses the StitchedOrFirstChannel item type for its only channel.
                 RalleLin.AutoSaveData.AutoSaveItem item = m_settings.autoSaveSettings.GetItem(device.GetDeviceModel(), 
-                    RalleLin.AutoSaveData.AutoSaveItemType.StitchedOrFirstChannel, device.GetSerial());
+                    RalleLin.AutoSaveData.AutoSaveItemType.Spectrum, device.GetSerial());
                 if (null == item)
                 {
                     //nothing to do
@@ -378,7 +378,7 @@ namespace FTSGUIController.AutoSave
                     // channel count.
                     RalleLin.AutoSaveSource_Stitched cdiSave = new RalleLin.AutoSaveSource_Stitched(device as RalleLin.ISingleChannelSpectrumDevice);
                     RalleLin.AutoSaveController cntrl = new RalleLin.AutoSaveController(cdiSave, item, 
-                        FTSGUI.GlobalData.UserSettings().UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Beginner);
+                        FTSGUI.GlobalData.UserSettings().UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Basic);
                     SetupUnits(cntrl, RalleLin.DisplayView.Spectrum);
                     if (item.AutoSaveActivated)
                     {
@@ -413,9 +413,9 @@ namespace FTSGUIController.AutoSave
             {
                 UpdateAutoSaveChannelInView(device, channelIndex, RalleLin.DisplayView.Spectrum);
                 UpdateAutoSaveChannelInView(device, channelIndex, RalleLin.DisplayView.Interferogram);
-                UpdateAutoSaveChannelInView(device, channelIndex, RalleLin.DisplayView.RawFTSMeasurementInterferogram);
+                UpdateAutoSaveChannelInView(device, channelIndex, RalleLin.DisplayView.RawInterferogram);
                 UpdateAutoSaveChannelInView(device, channelIndex, RalleLin.DisplayView.OscilloscopeSampling);
-                UpdateAutoSaveChannelInView(device, channelIndex, RalleLin.DisplayView.RawFTSMeasurement);
+                UpdateAutoSaveChannelInView(device, channelIndex, RalleLin.DisplayView.RawSpectrum);
             }
         }
 

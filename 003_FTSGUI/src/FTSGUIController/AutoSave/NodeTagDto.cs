@@ -18,7 +18,7 @@ namespace FTSGUIController.AutoSave
             var brackets = ")";
             // Only Device and Plugin entries get a name, formatted as "Spectrometer (12345)";
             // every other source type leaves UserFriendlyName null until the setter assigns it.
-            if (RalleLin.AutoSaveData.AutoSaveItemType.Device == sourceType || RalleLin.AutoSaveData.AutoSaveItemType.Plugin == sourceType)
+            if (RalleLin.AutoSaveData.AutoSaveItemType.Spectrum == sourceType || RalleLin.AutoSaveData.AutoSaveItemType.Interferogram == sourceType)
             {
                 _userFriendlyName = sourceDevice + " (" + sourceSerial + brackets;
             }

@@ -441,7 +441,7 @@ namespace FTSGUIController.LongTermTracking
             }
             else
             {
-                return new XAxisRange(-1.0, -1.0, (Unit)Unit.Name.Pixel);
+                return new XAxisRange(-1.0, -1.0, Unit.Create(Unit.pixels));
             }
         }
 
@@ -454,7 +454,7 @@ namespace FTSGUIController.LongTermTracking
             // X unit.
             if (curTag.xAxisRange.IsEmpty)
             {
-                DisplayRange displayRange = m_mainWindowDisplay.GetFullDisplayRange(PlotAxis.X1);
+                DisplayRange displayRange = m_mainWindowDisplay.GetFullDisplayRange(PlotAxis.Bottom);
                 Unit unit = m_mainWindowDisplay.GetXAxisUnit();
                 return new XAxisRange(displayRange.XMin, displayRange.XMax, unit);
             }

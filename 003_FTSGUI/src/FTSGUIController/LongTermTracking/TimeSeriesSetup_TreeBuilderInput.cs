@@ -70,10 +70,10 @@ namespace FTSGUIController.LongTermTracking
         public virtual bool ControllerAcceptsInputTraceInDisplayView(IAnalysisController controller, DisplayView view, int traceIndex)
         {
             // Set the controller to use this input
-            controller.Options.Parameters[FTSAnalysisOptions.TraceIndex] = new PhysicalValue((Double)traceIndex);
+            controller.Options.Parameters[FTSAnalysisOptions.TraceIndex] = new PhysicalValue((Double)traceIndex, new NoUnit());
             // The trace index and view are written into the controller's options before
             // validation, so the caller's controller keeps them afterwards.
-            controller.Options.Parameters[FTSAnalysisOptions.DataView] = new PhysicalValue((Double)view);
+            controller.Options.Parameters[FTSAnalysisOptions.DataView] = new PhysicalValue((Double)view, new NoUnit());
 
             // Validates against the analysis manager's current input data.
             return controller.IsValidInput(m_analysisManager.GetInputData());
@@ -84,7 +84,7 @@ namespace FTSGUIController.LongTermTracking
         {
             // The device serial is used as the option key, with 0.0 as its value, to aim the
             // controller at that device before validation.
-            controller.Options.Parameters[device.GetSerial()] = new PhysicalValue(0.0);
+            controller.Options.Parameters[device.GetSerial()] = new PhysicalValue(0.0, new NoUnit());
 
             return controller.IsValidInput(m_analysisManager.GetInputData());
         }
@@ -109,13 +109,13 @@ namespace FTSGUIController.LongTermTracking
                     throw new Exception("No data of interferogram traces was set to the analysis manager. Cannot construct view with traceable parameters");
                 return input.InterferogramTraces;
             }
-            else if(DisplayView.RtmInterferogram == view)
+            else if(DisplayView.RawInterferogram == view)
             {
                 if(null == input.RawInterferogramTraces)
                     throw new Exception("No data of raw interferogram traces was set to the analysis manager. Cannot construct view with traceable parameters");
                 return input.RawInterferogramTraces;
             }
-            else if(DisplayView.OpticalSampling == view)
+            else if(DisplayView.OscilloscopeSampling == view)
             {
                 if(null == input.OscilloscopeSamplingTraces)
                     throw new Exception("No data of oscilloscope sampling traces was set to the analysis manager. Cannot construct view with traceable parameters");
@@ -223,17 +223,17 @@ namespace FTSGUIController.LongTermTracking
 
             if(parameters.Contains(FTSAnalysisOptions.TraceIndex))
             {
-                traceAnalysis.Options.Parameters[FTSAnalysisOptions.TraceIndex] = new PhysicalValue((Double)traceIndex);
+                traceAnalysis.Options.Parameters[FTSAnalysisOptions.TraceIndex] = new PhysicalValue((Double)traceIndex, new NoUnit());
             }
             if(parameters.Contains(FTSAnalysisOptions.DataView))
             {
-                traceAnalysis.Options.Parameters[FTSAnalysisOptions.DataView] = new PhysicalValue((Double)view);
+                traceAnalysis.Options.Parameters[FTSAnalysisOptions.DataView] = new PhysicalValue((Double)view, new NoUnit());
             }
 
             if(parameters.Contains(FTSAnalysisOptions.Average))
             {
                 // Avoid average
-                traceAnalysis.Options.Parameters[FTSAnalysisOptions.Average] = new PhysicalValue(1);
+                traceAnalysis.Options.Parameters[FTSAnalysisOptions.Average] = new PhysicalValue(1, new NoUnit());
             }
 
             if(parameters.Contains(FTSAnalysisOptions.XMin))

@@ -42,9 +42,9 @@ namespace FTSGUIController.MathDialog
 
             // All three combo boxes use the same unit list, so the SelectedIndex values below
             // refer to the same positions in each.
-            m_cbFromUnit.Items.AddRange(XAxisUnits.AllowedXUnitInView(DisplayView.Output));
-            m_cbToUnit.Items.AddRange(XAxisUnits.AllowedXUnitInView(DisplayView.Output));
-            m_cb_ResPositionUnit.Items.AddRange(XAxisUnits.AllowedXUnitInView(DisplayView.Output));
+            m_cbFromUnit.Items.AddRange(XAxisUnits.AllowedXUnitInView(DisplayView.Spectrum));
+            m_cbToUnit.Items.AddRange(XAxisUnits.AllowedXUnitInView(DisplayView.Spectrum));
+            m_cb_ResPositionUnit.Items.AddRange(XAxisUnits.AllowedXUnitInView(DisplayView.Spectrum));
 
             // Created before any handler or UpdateResult runs, because both conversion paths apply
             // it to SpectralResolution.

@@ -8,10 +8,8 @@ using FTSUserInterface.Controllers.Helpers;
 using FTSGUI;
 
 using RalleLin;
-using RalleLin.SoftwareTask;
 using RalleLin.Data;
 using RalleLin.Spectroscopy.Baseline;
-using FTSUserInterface.UiComponents.Spectroscopy;
 
 namespace FTSGUIController.Spectroscopy
 {
@@ -24,7 +22,7 @@ namespace FTSGUIController.Spectroscopy
             // Works on a copy of the given settings so that forcing smart legends here leaves the
             // caller's graph settings unchanged.
             m_settings = new SoftwareSettings(A_0);
-            m_settings.Graph.LegendOption = LegendShowOption.LEGENDSHOW_SMART;
+            m_settings.Graph.LegendOption = LegendShowOption.Name;
             GC.KeepAlive(this);
         }
 
@@ -264,8 +262,8 @@ namespace FTSGUIController.Spectroscopy
                     m_preview.SetTrace(2, GenerateCorrectedData(baselineTrace), correctedString);
                     // Autoscale is forced here because the input trace or method may have changed;
                     // a user's baseline drag keeps the current scale.
-                    m_preview.Display.UpdateDisplay(bForceDataConnect: false, bForceAutoscale: true);
-                    m_preview.Display.RedrawDisplay(bForce: true);
+                    m_preview.Display.UpdateDisplay(false, true);
+                    m_preview.Display.RedrawDisplay(true);
 
                 }
                 catch (System.Exception e)
@@ -586,8 +584,8 @@ namespace FTSGUIController.Spectroscopy
 
             string name = "Corrected";
             m_preview.SetTrace(2, GenerateCorrectedData(traceDataModifiableFunction), name);
-            m_preview.Display.UpdateDisplay(bForceDataConnect: false, bForceAutoscale: false);
-            m_preview.Display.RedrawDisplay(bForce: true);
+            m_preview.Display.UpdateDisplay(false, false);
+            m_preview.Display.RedrawDisplay(true);
             GC.KeepAlive(this);
         }
 
@@ -667,22 +665,22 @@ namespace FTSGUIController.Spectroscopy
             if (TraceContainsData(correctedIndex.TraceIndex) && TraceContainsData(baselineIndex.TraceIndex))
             {
                 string result = string.Format("This will replace the data in the selected output traces {0:S} and {1:S}. Proceed?",
-                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(correctedIndex.TraceIndex), RalleLin.DisplayView.DISPLAYVIEW_OUTPUT),
-                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(baselineIndex.TraceIndex), RalleLin.DisplayView.DISPLAYVIEW_OUTPUT));
+                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(correctedIndex.TraceIndex), RalleLin.DisplayView.Spectrum),
+                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(baselineIndex.TraceIndex), RalleLin.DisplayView.Spectrum));
                 GC.KeepAlive(this);
                 return result;
             }
             if (TraceContainsData(correctedIndex.TraceIndex))
             {
                 string result = string.Format("This will replace the data in the selected output trace {0:S}. Proceed?",
-                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(correctedIndex.TraceIndex), RalleLin.DisplayView.DISPLAYVIEW_OUTPUT));
+                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(correctedIndex.TraceIndex), RalleLin.DisplayView.Spectrum));
                 GC.KeepAlive(this);
                 return result;
             }
             if (TraceContainsData(baselineIndex.TraceIndex))
             {
                 string result = string.Format("This will replace the data in the selected output trace {0:S}. Proceed?",
-                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(baselineIndex.TraceIndex), RalleLin.DisplayView.DISPLAYVIEW_OUTPUT));
+                    RalleLin.Data.Trace.GetLetterStringFromIndex((uint)(baselineIndex.TraceIndex), RalleLin.DisplayView.Spectrum));
                 GC.KeepAlive(this);
                 return result;
             }
