@@ -15,7 +15,7 @@ namespace RalleLin.Plugins.CCT
 {
     #region Compact Spectrometer Plugin
 
-    public class CompactSpectrometerDevice : ICompactSpectrometerPlugin
+    public class CompactSpectrometerDevice : ICompactSpectrometerPlugin, ISingleChannelSpectrumDevice, ISingleChannelSpectrumAcquiringDevice, ISpectrumAcquisitionDevice, IWavelengthCalibratedDevice
     {
         private readonly SpectrometerCore _spectrometer;
         private IEnvironmentMeasuringDevice _externalEnvSensor;
@@ -131,7 +131,7 @@ namespace RalleLin.Plugins.CCT
             // ArgumentNullException kept as the inner exception so callers that catch either type
             // see the failure.
             if (spectrometer == null)
-                throw new Thorlabs.SpectraData.Exchange.SpectrometerException(errorCode: Thorlabs.SpectraData.Exchange.CodeSpectrometerException.NoCommunicationWithMasterUSBInterface, errorMessage: "Cannot initialize plugin for empty device", innerException: new ArgumentNullException(nameof(spectrometer)));
+                throw new Thorlabs.SpectraData.Exchange.SpectrometerException(code: Thorlabs.SpectraData.Exchange.CodeSpectrometerException.NoCommunicationWithMasterUSBInterface, message: "Cannot initialize plugin for empty device", inner: new ArgumentNullException(nameof(spectrometer)));
 
             _spectrometer = spectrometer;
 
@@ -318,7 +318,7 @@ namespace RalleLin.Plugins.CCT
 
         public DeviceHealthLevel GetInstrumentHealth()
         {
-            return DeviceHealthLevel.NoIssuesDetected;
+            return DeviceHealthLevel.Good;
         }
 
         public Dictionary<string, string> GetDeviceInformation()
@@ -490,12 +490,12 @@ namespace RalleLin.Plugins.CCT
 
             // The borders are the first and last dispersion values, so their order depends on the
             // order of the dispersion array.
-            return new CalibrationData(leftBorder: x[0],
-                                       rightBorder: x[x.Length - 1],
-                                       tracesInBorderUnit: Unit.nm,
-                                       tabulateInBorderUnit: Unit.pixel,
-                                       dataOfXValueLines: LineList,
-                                       indexToInstrumentUnitTransform: IndexTopixel);
+            return new CalibrationData(start: x[0],
+                                       end: x[x.Length - 1],
+                                       xAxisUnit: Unit.nmVac,
+                                       yAxisUnit: Unit.pixels,
+                                       points: LineList,
+                                       curve: IndexTopixel);
 
         }
 
@@ -549,10 +549,10 @@ namespace RalleLin.Plugins.CCT
         {
             if (error != null)
             {
-                var sev = AcquisitionErrorSeverityFlag.rcError;
+                var sev = AcquisitionErrorSeverityFlag.Error;
                 if(error.Kind == Thorlabs.ManagedClient.CompactSpectrograph.Data.ErrorCompactSpectrometer.StateError.OperationCanceled)
                 {
-                    sev = AcquisitionErrorSeverityFlag.rcAbort;
+                    sev = AcquisitionErrorSeverityFlag.ErrorStoppedCanContinue;
                 }
                 var ret = new ErrorMessage
                 {
@@ -592,7 +592,7 @@ namespace RalleLin.Plugins.CCT
 #region GND PlugIn
 namespace RalleLin.Plugins.CCT
 {
-    public class EthernetDiscovery : ICompactSpectrometerPlugin
+    public class EthernetDiscovery : ICompactSpectrometerPlugin, ISingleChannelSpectrumDevice, ISpectrumAcquisitionDevice
     {
         private readonly EthernetConnectivity _core;
         public EthernetConnectivity CoreDevice { get { return _core; } }
@@ -715,7 +715,7 @@ namespace RalleLin.Plugins.CCT
 
         public DeviceHealthLevel GetInstrumentHealth()
         {
-            return DeviceHealthLevel.Critical;
+            return DeviceHealthLevel.Error;
         }
 
         public string GetSerial()

@@ -67,58 +67,58 @@ namespace RalleLin.Plugins.CCT
         /// </summary>
         private readonly List<KeyValuePair<ButtonHideIdentifier, ButtonState>> _buttonList = new List<KeyValuePair<ButtonHideIdentifier, ButtonState>>()
         {
-            GenerateKeyValuePair(ButtonHideIdentifier.PreviewStart, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.AcquisitionStart, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.AcquisitionAbort, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.ZoomToFit, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.RetrieveLastMeasurement, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.LoadMeasurement, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.NextMeasurement, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.PreviousMeasurement, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.StartAlignment, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.StopAlignment, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Restart, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.ShutDown, ButtonState.Enable),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ChoppingSetup, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_WlMeasurements, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_DisplayUnits, ButtonState.Hide),
+            GenerateKeyValuePair(ButtonHideIdentifier.PreviewStart, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.AcquisitionStart, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.AcquisitionAbort, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.ZoomToFit, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.RetrieveLastMeasurement, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.LoadMeasurement, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.NextMeasurement, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.PreviousMeasurement, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.StartAlignment, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.StopAlignment, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Restart, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.ShutDown, ButtonState.Enabled),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ChoppingSetup, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_WlMeasurements, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_DisplayUnits, ButtonState.Hidden),
             //Optical spectrum analyzer parameters
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_params, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_params_TLB, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_MinWl, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_MaxWl, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ResRangeMax, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ResRangeMin, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_Resolution, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ApplyResolution, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_Num, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_W, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_mW, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_W_dbm, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgChoppingSpinner, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgSampling_num, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Align, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Measure, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_TempInfos, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Door, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Calibration, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Settings, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Export, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Import, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Reference, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Dark, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Averaging, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Trigger, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Integration, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Gain, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Shutter, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Lamp, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Log, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Info, ButtonState.Hide),
-            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Lamp, ButtonState.Hide)
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_params, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_params_TLB, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_MinWl, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_MaxWl, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ResRangeMax, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ResRangeMin, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_Resolution, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_ApplyResolution, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_Num, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_W, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_mW, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgTlb_W_dbm, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgChoppingSpinner, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.UiOSA_AvgSampling_num, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Align, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Measure, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_TempInfos, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Door, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Calibration, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Settings, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Export, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Import, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Reference, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Dark, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Averaging, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Trigger, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Integration, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Gain, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Shutter, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Lamp, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Log, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Info, ButtonState.Hidden),
+            GenerateKeyValuePair(ButtonHideIdentifier.Uix_Lamp, ButtonState.Hidden)
         };
 
         #endregion device specific buttons
@@ -206,7 +206,7 @@ namespace RalleLin.Plugins.CCT
             IExportFFT transitFFT = new TransitFFT();
             // Oversampling/resampling pipeline with a Gaussian RBF kernel. It is shared by every
             // SpectrometerCore created in CheckDeviceInCollection.
-            _resample = new OversamplingDouble(transitFFT, new InterpolateLinearDouble(_logger), new PeakWingsDetectorDouble(_logger), KernelRBF.GAUSS, _logger);
+            _resample = new OversamplingDouble(transitFFT, new InterpolateLinearDouble(_logger), new PeakWingsDetectorDouble(_logger), KernelRBF.Gauss, _logger);
             _startupHelperCct = new StartupHelperCompactSpectrometer(_logger)
             {
                 WithVirtual = true
@@ -359,10 +359,9 @@ namespace RalleLin.Plugins.CCT
         private void UpdateDevicesConfiguration(CommonSettings config)
         {
             if (config is null) { return; }
-            // The cast throws InvalidCastException if a connected entry is not a
-            // CompactSpectrometerDevice. EthernetDiscovery can enter the connected map via
+            // Only spectrometers are registered. EthernetDiscovery can enter the connected map via
             // AddVirtualDevice.
-            foreach (CompactSpectrometerDevice dev in OpenDevices)
+            foreach (CompactSpectrometerDevice dev in OpenDevices.OfType<CompactSpectrometerDevice>())
             {
                 config.RegisterDevice(dev?.GetSerial());
             }

@@ -140,7 +140,7 @@ namespace RalleLin.Plugins.CCT
 
     public DeviceHealthLevel GetInstrumentHealth()
     {
-      return DeviceHealthLevel.HEALTHY;
+      return DeviceHealthLevel.Good;
     }
 
     public string GetSerial()

@@ -5,7 +5,6 @@ namespace RalleLin.Plugins.CCT.Spectrum
   using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
   using SelteTia;
   using RalleLin.Data;
-  using RalleLin.PathUtilities;
   using RalleLin.Plugins.CCT.Properties;
 
   /// <summary>
@@ -106,15 +105,15 @@ namespace RalleLin.Plugins.CCT.Spectrum
     {
       return new SpectrumStruct(length, true)
       {
-        instrumentType = (byte)SpectrometerType.Grating,
+        instrumentType = (byte)InstrumentType.GratingWithCCD,
         instrument_model = 0, // deprecated
         InstrumentModel = Attributes.Default.DeviceModelDefaultCode,
         instrumentSeriesIdentifier = Attributes.Default.SeriesIdentifier,
         interferometerSerial = deviceName ?? "Unknown",
         type = (int)SpectrumType.EmissionSpectrum,
 
-        XAxisUnit = (int)XUnit.NM_VAC,
-        YAxisUnit = (amplCorr) ? (int)YUnit.DBM_PER_NM : (int)YUnit.DBM_RAW,
+        XAxisUnit = (int)Unit.nmVac,
+        YAxisUnit = (amplCorr) ? (int)Unit.dBmNorm : (int)Unit.dBm,
         TimeStamp = timestampUtc.ToLocalTime(),
 
         Length = length,

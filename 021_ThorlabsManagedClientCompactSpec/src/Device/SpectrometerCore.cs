@@ -2227,7 +2227,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
             var polynom = _dispersionAmplitude?.DispersionCorrectionCoefficients?.Clone() as double[];
             if (polynom != null)
             {
-                var wavelength = Interpolation.ApplyPolynom(polynom, pixels);
+                var wavelength = Interpolation.ApplyPolynom(polynom, pixels)?.ToArray();
                 if (wavelength != null)
                 {
                     _resampledWavelengths = new double[count];                    

@@ -135,8 +135,8 @@ public class SamplePluginInfo : RalleLin.Plugins.IPluginInfo
 
                 var result = PluginLoader.Instance.LoadPlugins<IPluginInfo>();
 
-                IPluginInfo found = Assert.Single(result.Data);
-                Assert.Equal("Sample", found.GetPluginName());
+                // The same plug-in copied under a name without the Plugin_ prefix is not loaded.
+                Assert.Single(result.Data, found => "Sample" == found.GetPluginName());
                 Assert.Equal(new[] { broken }, result.FilesWithLoadErrors);
                 Assert.Empty(result.FilesMissingImplementation);
             }
