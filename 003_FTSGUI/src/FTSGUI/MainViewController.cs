@@ -794,6 +794,26 @@ namespace FTSGUI
         }
 
         /// <summary>
+        /// Removes the fixed marker nearest to the given position; with none left the fixed-marker
+        /// analysis is disabled, as RemoveAllFixedMarkers does.
+        /// </summary>
+        /// <param name="xAxisPosition">The x axis position.</param>
+        public virtual void RemoveNearestFixedMarker(PhysicalValue xAxisPosition)
+        {
+            FixedMarker nearest = _fixedMarkerController.GetNearestMarker(xAxisPosition);
+            if (null == nearest)
+                return;
+
+            _fixedMarkerController.RemoveMarker(nearest);
+            if (0 == _fixedMarkerController.Markers.Number)
+                m_gui.DisableAnalysis(this, new AnalysisControllerEventArgs(_fixedMarkerController));
+            MainMenuController menu = m_uiControllers.GetMainMenuController();
+            menu.UpdateCurrentSubMenu();
+            ((StatusUpdateInterface)m_gui).ShowStatusMessage(string.Empty);
+            m_uiControllers.OnUpdateGraph(false, false, false);
+        }
+
+        /// <summary>
         /// This function removes all the fixed markers from the display.
         /// </summary>
         public virtual void RemoveAllFixedMarkers()

@@ -221,6 +221,39 @@ namespace FTSGUI
             Stop();
         }
 
+        private void btn_Next_Click(object sender, EventArgs e)
+        {
+            ShowFile(true);
+        }
+
+        private void btn_Previous_Click(object sender, EventArgs e)
+        {
+            ShowFile(false);
+        }
+
+        /// <summary>
+        /// Loads the next or the previous file; an empty name means there is no such file. A
+        /// failure stops the playback, LoadFile has already told the user why.
+        /// </summary>
+        private void ShowFile(bool next)
+        {
+            try
+            {
+                string fileName = next ? fileLoader.GetNextFileName() : fileLoader.GetPreviousFileName();
+                if (!string.IsNullOrEmpty(fileName))
+                {
+                    LoadFile(fileName);
+                    UpdateProgress();
+                }
+            }
+            catch (Exception)
+            {
+                Stop();
+                return;
+            }
+            UpdateStatusOfButtons();
+        }
+
         private void tb_prefixInput_Click(object sender, EventArgs e)
         {
             var test = sender as TextBox;

@@ -37,6 +37,20 @@ namespace FTSGUI
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Panel of a long-term window; all panels of the window share one settings object, and
+        /// only the one with showBottom set shows the time axis.
+        /// </summary>
+        public TimeSeriesPanel(bool showBottom, TimeSeriesPanelSettings settings)
+            : base()
+        {
+            m_controller = new TimeSeriesPanel_Controller(settings);
+            m_controller.ShowXAxis = showBottom;
+            InitializeComponent();
+            m_controller.RegisterDisplay(graphCtrl);
+            m_controller.RegisterGraphAxes(xAxisCtrl, yAxisCtrl);
+        }
+
         #region MultiThreadMessages
         /// <summary>
         /// Add data to the plot, assumes source has the same X values as current plot

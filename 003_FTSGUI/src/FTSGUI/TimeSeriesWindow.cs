@@ -535,6 +535,17 @@ namespace FTSGUI
 
 		#region Private Constructor
 		private readonly FTSGUIController.LongTermTracking.TimeSeriesWindowController m_controller;
+
+		/// <summary>
+		/// Window showing one panel per parameter of the running long-term test.
+		/// </summary>
+		public TimeSeriesWindow(ILongTermTest longTermTest, TimeSeriesController longTermController)
+		{
+			m_controller = new FTSGUIController.LongTermTracking.TimeSeriesWindowController();
+			m_controller.m_longTermTest = longTermTest;
+			m_controller.m_longTermController = longTermController;
+			InitializeComponent();
+		}
 		#endregion
 
 		#region On Time Series Showing Events

@@ -1162,6 +1162,7 @@ namespace FTSGUI {
 		/// </summary>
 		public virtual void ShowTraceMenu() {
 			CreateMenuItems();
+			SetupMenu();
 			menu.Show(this, new Point(0, Height));
 		}
 

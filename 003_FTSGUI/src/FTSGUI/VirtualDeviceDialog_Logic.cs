@@ -145,7 +145,7 @@ namespace FTSGUI
                 // Series A takes a plain text source string such as "Laser (1532.8323 nm)", or
                 // just the description when no wavelength is given. Other series take a computed
                 // peak configuration.
-                if (modelInfo.GetInstrumentSeries() == Series.OSA200)
+                if (modelInfo.GetInstrumentSeries() == Series.OSA300)
                 {
                     string sourceConfig = null;
                     if (sourceWavel.Equals("")) sourceConfig = sourceDescription;

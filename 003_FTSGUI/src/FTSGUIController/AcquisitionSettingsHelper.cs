@@ -62,6 +62,16 @@ namespace FTSGUIController
             }
         }
 
+        /// <summary>
+        /// Names a library file after its saved time, e.g. 2024-03-14 09:05:00 gives
+        /// "Settings_2024_03_14_09_05_00.sml", the form the library reads the saved time back from.
+        /// </summary>
+        public static string GenerateSmlFilename(DateTime savedTime)
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "Settings_{0:yyyy_MM_dd_HH_mm_ss}{1}",
+                                 savedTime, RalleLin.Settings.AcquisitionSettingsLibraryItem.LibraryItemFileEnding);
+        }
+
         #region local helpers
         private static System.Windows.Forms.TreeNode GetDisplaySection(System.Xml.Linq.XElement userSettings, string sectionString)
         {

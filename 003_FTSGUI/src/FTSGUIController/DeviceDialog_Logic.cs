@@ -75,6 +75,66 @@ namespace FTSGUIController
             return;
         }
         /// <summary>
+        /// Adds one branch for the spectrum devices: a node per device type holding a node per
+        /// connected device, tagged with its SpectrumDevice, e.g. Spectrometers > OSA > OSA203(M00123).
+        /// </summary>
+        private void PopulateDeviceListWithSpectrumDevices(TreeView treeView)
+        {
+            TreeNode root = new TreeNode("Spectrometers");
+            for (uint i = 0; i < m_deviceManager.SpectrumDeviceTypeNum; ++i)
+            {
+                ISpectrumDevicePlugin type = m_deviceManager.GetSpectrumDeviceType(i);
+                TreeNode typeNode = new TreeNode(type.Name);
+                foreach (SpectrumDevice device in m_specDevices)
+                {
+                    if (device.type != type)
+                        continue;
+                    SetIconOfDevice(device, treeView);
+                    TreeNode deviceNode = new TreeNode(device.device.GetDeviceModel() + "(" + device.device.GetSerial() + ")", device.iconIndex, device.iconIndex);
+                    deviceNode.Tag = device;
+                    typeNode.Nodes.Add(deviceNode);
+                }
+                if (typeNode.Nodes.Count > 0)
+                    root.Nodes.Add(typeNode);
+            }
+            treeView.Nodes.Add(root);
+            root.ExpandAll();
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Adds the branch of the single-value devices, built the same way from a fresh list; it
+        /// is left out when no such device is connected.
+        /// </summary>
+        private void PopulateDeviceListWithSVDevices(TreeView treeView)
+        {
+            RebuildSingleValueDeviceList();
+            TreeNode root = new TreeNode("Sensors");
+            for (uint i = 0; i < m_deviceManager.SingleValueDeviceTypeNum; ++i)
+            {
+                ISingleValueDevicePlugin type = m_deviceManager.GetSingleValueDeviceType(i);
+                TreeNode typeNode = new TreeNode(type.Name);
+                foreach (SingleValueDevice device in m_svDevices)
+                {
+                    if (device.type != type)
+                        continue;
+                    SetIconOfDevice(device, treeView);
+                    TreeNode deviceNode = new TreeNode(device.device.GetDeviceModel() + "(" + device.device.GetSerial() + ")", device.iconIndex, device.iconIndex);
+                    deviceNode.Tag = device;
+                    typeNode.Nodes.Add(deviceNode);
+                }
+                if (typeNode.Nodes.Count > 0)
+                    root.Nodes.Add(typeNode);
+            }
+            if (root.Nodes.Count > 0)
+            {
+                treeView.Nodes.Add(root);
+                root.ExpandAll();
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// The active device is matched by reference against each node's device; nothing is marked
         /// when no spectrum devices are listed or none is active.
         /// </summary>
@@ -341,7 +401,7 @@ namespace FTSGUIController
         {
             m_svDevices = new SingleValueDevice[m_deviceManager.SingleValueDeviceNum];
             uint index = 0;
-            for (uint i = 0; i < m_deviceManager.SingleValueDeviceNum; ++i)
+            for (uint i = 0; i < m_deviceManager.SingleValueDeviceTypeNum; ++i)
             {
                 foreach (ISingleValueDevice dev in m_deviceManager.GetSingleValueDeviceType(i).GetAllConnectedDevices())
                 {

@@ -85,6 +85,26 @@ namespace FTSGUIController
         }
 
         /// <summary>
+        /// Interferogram analyses read the interferogram traces whatever view is shown, so the
+        /// button only needs an interferogram holding data.
+        /// </summary>
+        private void UpdateInterferogramAnalysis(TouchScreenMenuButton button)
+        {
+            if (!this.ExistsInterferogram)
+            {
+                button.Disable("no Interferogram Data exists");
+            }
+            else
+            {
+                button.Enabled = true;
+            }
+
+            m_buttonStateManager.SetButtonToState(button, m_buttonStateManager.GetButtonStateForInterferogramTraces(button));
+
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// The checks run in order: view, then data, then power calibration, and the first one that
         /// fails gives the message shown.
         /// </summary>

@@ -82,6 +82,23 @@ namespace FTSGUIController
             }
         }
 
+        /// <summary>
+        /// One script runs at a time; the device plugins decide whether scripting is offered.
+        /// </summary>
+        private void UpdateScript(TouchScreenMenuButton button)
+        {
+            if (IsScriptRunning)
+            {
+                button.Disable("a Script is Running");
+            }
+            else
+            {
+                button.Enabled = true;
+            }
+
+            m_buttonStateManager.SetButtonToState(button, m_buttonStateManager.GetButtonStateForAllSpectrumDevices(button));
+        }
+
         private void UpdateAutoSave(TouchScreenMenuButton button)
         {
             if (!ExistsAttachedSpectrumDevices)

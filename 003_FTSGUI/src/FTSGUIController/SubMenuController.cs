@@ -586,6 +586,64 @@ namespace FTSGUIController
             
             GC.KeepAlive(this);
         }
+
+        /// <summary>
+        /// The interferogram twin of UpdateButtonOnAnySpectrumTrace: outside the interferogram view
+        /// the button is hidden. Returns whether the button ends up shown on its strip (Available,
+        /// since Visible also reads false while the strip itself is not shown).
+        /// </summary>
+        protected bool UpdateButtonOnAnyInterferogramTrace(TouchScreenMenuButton button, string strMessage)
+        {
+            if (!IsInInterferogramView)
+            {
+                button.Visible = false;
+                button.Enabled = false;
+            }
+            else
+            {
+                button.Visible = true;
+
+                // strMessage is shown as the reason when no interferogram holds data.
+                button.Enable(ExistsInterferogram, strMessage);
+            }
+
+            m_buttonStateManager.SetButtonToState(button, m_buttonStateManager.GetButtonStateForInterferogramTraces(button));
+
+            GC.KeepAlive(this);
+            return button.Available;
+        }
+
+        /// <summary>
+        /// Like an operation on the active array trace, but the active trace must be an
+        /// interferogram shown in the interferogram view.
+        /// </summary>
+        protected void UpdateMathOperationOnActiveInterferogramTrace(TouchScreenMenuButton button)
+        {
+            button.Visible = true;
+            if (!IsInInterferogramView)
+            {
+                button.Disable("this Math tool is only Available in Interferogram view");
+            }
+            else if (IsActiveDeviceBusy && (!(GetCurrentTraceCollection().ActiveTrace().IsFix())))
+            {
+                button.Disable("the Active Trace is Updating");
+            }
+            else if (ActiveTraceIsEmpty)
+            {
+                button.Disable("the Active Trace is Empty");
+            }
+            else if (!GetCurrentTraceCollection().ActiveTrace().data.IsInterferogram())
+            {
+                button.Disable("the Active Trace is not an Interferogram");
+            }
+            else
+            {
+                button.Enabled = true;
+            }
+
+            m_buttonStateManager.SetButtonToState(button, m_buttonStateManager.GetButtonStateForActiveTrace(button));
+            GC.KeepAlive(this);
+        }
         #endregion protected methods
 
     };

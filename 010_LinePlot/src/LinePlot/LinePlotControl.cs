@@ -26,6 +26,9 @@ namespace LinePlot
                 m_activeChannel = 0;
                 m_activeIsFunction = false;
                 m_curveData = new CurveData();
+                // The renderer reads the curves from the start, so clearing a graph that never got
+                // curves finds an empty set.
+                m_curveRenderer.RegisterCurves(m_curveData);
                 // m_data is built from m_properties and must exist before CreateExtentsCalculator,
                 // which hands it to the calculator.
                 m_data = new ArrayData(m_properties);

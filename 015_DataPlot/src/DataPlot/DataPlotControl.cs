@@ -364,6 +364,18 @@ namespace DataPlot
         {
             m_settings.Graph.LegendFontSizeInPoints = (float)legendFontSizeInPoints;
         }
+
+        /// <summary>
+        /// Opens the position dialog of the marker that the cursor panel asks for; the index
+        /// counts within the line markers or within the level markers.
+        /// </summary>
+        public void OnShowMovableMarkerDialog(object sender, MovableMarkerEventArgs e)
+        {
+            if (RalleLin.MovableMarker.Line == e.MarkerType)
+                OnShowLineMarkerDialog(e.MarkerIndex);
+            else
+                OnShowLevelMarkerDialog(e.MarkerIndex);
+        }
         #endregion
 
         protected override bool NoDataDisplayed()

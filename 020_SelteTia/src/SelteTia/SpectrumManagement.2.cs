@@ -8,13 +8,15 @@ namespace SelteTia;
 internal partial class SpectrumManagement
 {
     /// <summary>
-    /// Allocates a zeroed spectrum block with a value array and, when addX is set, an x array.
+    /// Allocates a zeroed spectrum block with room for size points in its value array and, when
+    /// addX is set, its x array; it holds no points until its length is set or data is copied in.
     /// </summary>
     public static unsafe spectrum_t* AllocateOneSpectrum(uint size, [MarshalAs(UnmanagedType.U1)] bool addX)
     {
         spectrum_t* spc = (spectrum_t*)Module1.calloc(1UL, (ulong)sizeof(spectrum_t));
         Module1.InitializeSpectrumHeader(spc);
         ResizeSpectrum(spc, size, addX);
+        spc->length = 0;
         return spc;
     }
 

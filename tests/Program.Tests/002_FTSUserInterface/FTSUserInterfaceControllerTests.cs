@@ -70,6 +70,7 @@ namespace Program.Tests.FTSUserInterfaceTests
         public static TraceDataWithArray Line(double slope, double offset)
         {
             var spectrum = new FTSpectrum(Length, false, false);
+            spectrum.Length = Length;
             spectrum.xAxisUnit = new Wavenumbers();
             spectrum.yAxisUnit = new MilliWatt();
             spectrum.XMin = 6000;

@@ -27,6 +27,7 @@ namespace Program.Tests.RalleLinTests
         public static FTSpectrum Line()
         {
             var spectrum = new FTSpectrum(Length, false, false);
+            spectrum.Length = Length;
             spectrum.xAxisUnit = new Wavenumbers();
             spectrum.yAxisUnit = new MilliWatt();
             spectrum.XMin = 6000;

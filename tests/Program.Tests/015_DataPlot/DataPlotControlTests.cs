@@ -29,6 +29,7 @@ namespace Program.Tests.DataPlotTests
         {
             var data = new TraceData_Spectrum(Points, false);
             var spectrum = data.GetSpectrum();
+            spectrum.Length = (uint)Points;
             for (int i = 0; i < Points; i++)
             {
                 spectrum.Value[i] = value(i);

@@ -15,6 +15,7 @@ namespace Program.Tests.SelteTiaTests
         private static SpectrumStruct MakeSpectrum(uint length)
         {
             SpectrumStruct spectrum = new SpectrumStruct(length);
+            spectrum.Length = length;
             spectrum.XAxisUnit = WaveNumberUnit;
             spectrum.x_min = 6000f;
             spectrum.x_max = 7000f;

@@ -419,6 +419,61 @@ namespace FTSGUIController.AutoSave
             }
         }
 
+        /// <summary>
+        /// Attaches an AutoSaveController for one detector channel in one view, using the device's
+        /// item of that view. Views the channel cannot deliver are skipped.
+        /// </summary>
+        void UpdateAutoSaveChannelInView(RalleLin.ISpectrumDevice device, ushort channelIndex, RalleLin.DisplayView view)
+        {
+            RalleLin.AutoSaveData.AutoSaveItemType type;
+            if (view == RalleLin.DisplayView.Spectrum)
+                type = RalleLin.AutoSaveData.AutoSaveItemType.Spectrum;
+            else if (view == RalleLin.DisplayView.Interferogram)
+                type = RalleLin.AutoSaveData.AutoSaveItemType.Interferogram;
+            else if (view == RalleLin.DisplayView.RawSpectrum)
+                type = RalleLin.AutoSaveData.AutoSaveItemType.RawSpectrum;
+            else if (view == RalleLin.DisplayView.RawInterferogram)
+                type = RalleLin.AutoSaveData.AutoSaveItemType.RawInterferogram;
+            else
+                type = RalleLin.AutoSaveData.AutoSaveItemType.OscilloscopeSampling;
+
+            RalleLin.AutoSaveData.AutoSaveItem item = m_settings.autoSaveSettings.GetItem(device.GetDeviceModel(), type, device.GetSerial());
+            if (null == item)
+            {
+                //nothing to do
+                return;
+            }
+            try
+            {
+                RalleLin.AutoSaveSource_Channel source = new RalleLin.AutoSaveSource_Channel(device as RalleLin.IMultipleChannelSpectrumDevice, channelIndex, view);
+                // The same rule as in UpdateUserLevel: channels of a multi-channel device are saved
+                // only for non-beginners, other views than the spectrum of a single channel too.
+                bool isBeginner = FTSGUI.GlobalData.UserSettings().UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Basic;
+                bool isSavingSource = (device.NumberOfChannels > 1) ? !isBeginner : !(isBeginner && view != RalleLin.DisplayView.Spectrum);
+                RalleLin.AutoSaveController cntrl = new RalleLin.AutoSaveController(source, item, isSavingSource);
+                SetupUnits(cntrl, view);
+                if (item.AutoSaveActivated)
+                {
+                    m_manager.Enable(cntrl);
+                }
+                else
+                {
+                    m_manager.Disable(cntrl);
+                    cntrl?.Dispose();
+                }
+            }
+            catch (ArgumentNullException e)
+            {
+                System.Console.WriteLine(e.Message);
+                return;
+            }
+            catch (ArgumentException e)
+            {
+                System.Console.WriteLine(e.Message);
+                return;
+            }
+        }
+
         void SetupStitchedChannel(RalleLin.ISpectrumDevice device)
         {
             // A device that exposes both single and multi-channel interfaces is left out here.

@@ -176,6 +176,27 @@ namespace FTSGUIController.LongTermTracking
             }
         }
 
+        /// <summary>
+        /// The counterpart of Deserialize: one ParameterGroup per category with its enabled
+        /// parameters.
+        /// </summary>
+        public XElement ToXML()
+        {
+            var result = new XElement(Name());
+            foreach (var category in m_configuration)
+            {
+                var group = new XElement(s_paramGroup,
+                    new XAttribute(s_type, category.Key),
+                    new XAttribute(s_enabled, category.Value.Enabled));
+                foreach (var param in category.Value.EnabledParameters)
+                {
+                    group.Add(new XElement(s_parameter, param));
+                }
+                result.Add(group);
+            }
+            return result;
+        }
+
         public static string Name()
         {
             return "LongTermMonitors";

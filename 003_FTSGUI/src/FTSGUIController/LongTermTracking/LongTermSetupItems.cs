@@ -31,6 +31,17 @@ namespace FTSGUIController.LongTermTracking
         public XAxisRange xAxisRange;
         public int Index;
 
+        /// <summary>
+        /// Item for the results of one analysis controller; all parameters the monitor can track
+        /// are offered.
+        /// </summary>
+        public LongTermSetup_AnalysisResult(IAnalysisController analysisController, IParameterMonitor monitor)
+        {
+            controller = analysisController;
+            parameterMonitor = monitor;
+            parameters = monitor.GetPossibleParameterList();
+        }
+
         public override string SerializedName
         {
             get

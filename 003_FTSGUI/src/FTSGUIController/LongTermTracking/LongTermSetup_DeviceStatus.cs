@@ -19,6 +19,16 @@ namespace FTSGUIController.LongTermTracking
 
         public string Source;
 
+        /// <summary>
+        /// Item for the status of one device; all parameters the monitor can track are offered.
+        /// </summary>
+        public LongTermSetup_DeviceStatus(IDevice statusDevice, DeviceStatusMonitor monitor)
+        {
+            device = statusDevice;
+            parameterMonitor = monitor;
+            parameters = monitor.GetPossibleParameterList();
+        }
+
         override public string SerializedName
         {
             get

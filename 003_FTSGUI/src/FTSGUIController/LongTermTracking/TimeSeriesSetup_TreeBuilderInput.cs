@@ -67,6 +67,18 @@ namespace FTSGUIController.LongTermTracking
 
 
 
+        /// <summary>
+        /// A trace-based mode without a data view option analyses the spectrum view only.
+        /// </summary>
+        public virtual bool AnalysisModeOperatesOnTracesInDisplayView(IAnalysisMode analysisMode, DisplayView view)
+        {
+            if(!AnalysisModeOperatesOnTraces(analysisMode))
+                return false;
+
+            HashSet<string> parameters = analysisMode.NewController().Options.ListAllParameters();
+            return parameters.Contains(FTSAnalysisOptions.DataView) || DisplayView.Spectrum == view;
+        }
+
         public virtual bool ControllerAcceptsInputTraceInDisplayView(IAnalysisController controller, DisplayView view, int traceIndex)
         {
             // Set the controller to use this input

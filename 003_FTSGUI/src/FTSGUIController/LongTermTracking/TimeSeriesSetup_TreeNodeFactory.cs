@@ -146,6 +146,37 @@ namespace FTSGUIController.LongTermTracking
         }
 
         /// <summary>
+        /// Node for one trace of a display view, e.g. "Interferogram Trace 2"; the controller is
+        /// set up to analyse that trace.
+        /// </summary>
+        public TreeNode NewNode(IAnalysisMode analysisMode, IAnalysisController controller, RalleLin.Data.Trace trace, DisplayView displayView)
+        {
+            string viewName;
+            switch (displayView)
+            {
+                case DisplayView.Interferogram: viewName = "Interferogram"; break;
+                case DisplayView.RawInterferogram: viewName = "Raw Interferogram"; break;
+                case DisplayView.RawSpectrum: viewName = "Raw Spectrum"; break;
+                case DisplayView.OscilloscopeSampling: viewName = "Oscilloscope Sampling"; break;
+                default: viewName = "Spectrum"; break;
+            }
+            string traceName = viewName + " Trace " + RalleLin.Data.Trace.GetLetterStringFromIndex((uint)trace.Index, displayView);
+            TreeNode result = new TreeNode(traceName);
+            m_input.SetupAnalysisControllerForTraceAnalysis(controller, displayView, (uint)trace.Index);
+
+            LongTermSetup_AnalysisResult longTermSetup_AnalysisResult = new LongTermSetup_AnalysisResult(controller, new AnalysisResultMonitor(analysisMode.NewResult(), controller, m_includeDebugParameters));
+            longTermSetup_AnalysisResult.Source = traceName;
+            longTermSetup_AnalysisResult.AnalyzedView = displayView;
+            longTermSetup_AnalysisResult.Index = trace.Index;
+            longTermSetup_AnalysisResult.xAxisUnit = trace.data.GetXAxisUnit();
+            longTermSetup_AnalysisResult.yAxisUnit = trace.data.GetYAxisUnit();
+            result.Tag = longTermSetup_AnalysisResult;
+            RestoreConfigurationOfNode(result);
+            m_numberOfNodesCreated = m_numberOfNodesCreated + 1;
+            return result;
+        }
+
+        /// <summary>
         /// Copies the saved enabled flag and parameters onto the node's setup item, keyed by its
         /// serialized name. Nodes whose Tag is not a LongTermSetupItem are left unchanged.
         /// </summary>

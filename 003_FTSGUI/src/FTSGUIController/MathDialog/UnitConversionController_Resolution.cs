@@ -86,6 +86,27 @@ namespace FTSGUIController.MathDialog
             UpdateResult();
         }
 
+        /// <summary>
+        /// Converts the input resolution into the target unit, passing through wavenumbers.
+        /// </summary>
+        public override void UpdateResult()
+        {
+            Unit from = m_cbFromUnit.SelectedItem as Unit;
+            Unit to = m_cbToUnit.SelectedItem as Unit;
+            Unit at = m_cb_ResPositionUnit.SelectedItem as Unit;
+            try
+            {
+                double resolutionInWavenumbers = ConvertResolutionToWavenumbers(from, at);
+                DisplayResult(ConvertResolutionFromWavenumbers(resolutionInWavenumbers, to, at));
+            }
+            // SpectralResolution refuses units it has no resolution formula for; the answer box
+            // then tells why.
+            catch (Exception ex) when (ex is ConversionException || ex is ArgumentException || ex is NotImplementedException)
+            {
+                m_lbl_Answer.Text = ex.Message;
+            }
+        }
+
         public double InputLocation
         {
             get

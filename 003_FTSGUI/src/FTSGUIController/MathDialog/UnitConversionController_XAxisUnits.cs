@@ -49,6 +49,14 @@ internal abstract class UnitConversionController_Helper
 		}
 	}
 
+	/// <summary>
+	/// Shows a converted value in the answer box, in a form that OutputValue reads back.
+	/// </summary>
+	protected void DisplayResult(double result)
+	{
+		m_lbl_Answer.Text = result.ToString("G10");
+	}
+
 	public virtual double InputValue
 	{
 		get
@@ -118,6 +126,25 @@ internal partial class UnitConversionController_XAxisUnits : UnitConversionContr
 		m_cbToUnit.SelectedIndexChanged += OnUnitChanged;
 		m_cb_AtmosphericConditions.SelectedIndexChanged += cb_AtmosphericConditions_SelectedIndexChanged;
 		UpdateResult();
+	}
+
+	/// <summary>
+	/// Converts the input from the selected unit into the target unit at the selected
+	/// atmospheric conditions and excitation wavelength.
+	/// </summary>
+	public virtual void UpdateResult()
+	{
+		Unit fromUnit = m_cbFromUnit.SelectedItem as Unit;
+		Unit toUnit = m_cbToUnit.SelectedItem as Unit;
+		try
+		{
+			DisplayResult(toUnit.ConvertValueTo(InputValue, fromUnit, m_environment, (double)m_nud_ExcitationWL.Value));
+		}
+		catch (ConversionException ex)
+		{
+			m_lbl_Answer.Text = ex.Message;
+		}
+		GC.KeepAlive(this);
 	}
 
 	private void m_cb_AtmosphericConditions_DrawItem(object sender, DrawItemEventArgs e)

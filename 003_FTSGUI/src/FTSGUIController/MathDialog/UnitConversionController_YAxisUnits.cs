@@ -48,6 +48,23 @@ namespace FTSGUIController.MathDialog
         }
 
         /// <summary>
+        /// Converts the input into the target unit and its extra prefix.
+        /// </summary>
+        public void Update()
+        {
+            UnitWithAdditionalPrefix from = m_cbFromUnit.SelectedItem as UnitWithAdditionalPrefix;
+            UnitWithAdditionalPrefix to = m_cbToUnit.SelectedItem as UnitWithAdditionalPrefix;
+            try
+            {
+                DisplayResult(to.m_unit.ConvertValueTo(InputValue, from.m_unit, double.MaxValue) / to.m_prefixFactor);
+            }
+            catch (ConversionException ex)
+            {
+                m_lbl_Answer.Text = ex.Message;
+            }
+        }
+
+        /// <summary>
         /// Scales the raw entry by the selected prefix factor, e.g. 5 entered with the 0.001 entry
         /// gives 0.005 in the base unit.
         /// </summary>

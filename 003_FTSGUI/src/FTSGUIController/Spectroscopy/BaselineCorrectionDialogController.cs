@@ -728,6 +728,28 @@ namespace FTSGUIController.Spectroscopy
         }
 
 
+        /// <summary>
+        /// The original trace of the preview with the baseline subtracted at each of its points.
+        /// A missing baseline gives null.
+        /// </summary>
+        private ITraceData GenerateCorrectedData(ITraceData baseline)
+        {
+            TraceDataWithArray original = m_preview.Traces[0].data as TraceDataWithArray;
+            if (null == baseline || null == original)
+            {
+                return null;
+            }
+
+            TraceDataWithArray corrected = original.Clone() as TraceDataWithArray;
+            ISpectrum spectrum = corrected.GetSpectrum();
+            for (int i = 0; i < spectrum.Length; ++i)
+            {
+                spectrum.Value[i] = (float)(spectrum.Value[i] - baseline.GetValueAtX(spectrum.GetXAtIndex(i)));
+            }
+            GC.KeepAlive(this);
+            return corrected;
+        }
+
         private ComboBox m_comboTraces;
         private Panel m_settingsPanel;
 
