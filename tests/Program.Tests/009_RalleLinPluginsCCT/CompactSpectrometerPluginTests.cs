@@ -74,6 +74,8 @@ namespace Program.Tests.PluginsCCTTests
             {
                 Assert.Equal(0, acquisition.StartSingleAcquisition());
                 Assert.True(retrieved.Task.Wait(TimeSpan.FromSeconds(30)), "no spectrum retrieved");
+                // The client core hands the spectrum on before it frees the device for the next start.
+                Assert.True(SpinWait.SpinUntil(() => !acquisition.IsRunningAcquisition(), TimeSpan.FromSeconds(10)));
             }
             finally
             {

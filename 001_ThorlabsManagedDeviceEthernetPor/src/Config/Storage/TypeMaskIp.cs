@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 
@@ -34,11 +35,25 @@ public class TypeMaskIp : IValidatableObject, ICloneable, IEquatable<TypeMaskIp>
     public string Address { get; set; }
 
     /// <summary>
-    /// Checks the text as an IP address; surrounding blanks are dropped from the result.
+    /// Reads four dotted decimal octets 0..255 into the form of <see cref="Pattern"/>; blanks and
+    /// leading zeros, as a masked entry "000.000.000.000" leaves them, are dropped.
     /// </summary>
     public static bool TryParseIntoAddress(string text, out string address) {
-        address = text?.Trim() ?? string.Empty;
-        return s_pattern.IsMatch(address);
+        address = string.Empty;
+        string[] parts = (text ?? string.Empty).Split('.');
+        if (parts.Length != 4) {
+            return false;
+        }
+        var octets = new string[4];
+        for (int i = 0; i < 4; i++) {
+            string part = parts[i].Trim();
+            if (part.Length == 0 || part.Length > 3 || !int.TryParse(part, NumberStyles.None, CultureInfo.InvariantCulture, out int octet) || octet > 255) {
+                return false;
+            }
+            octets[i] = octet.ToString(CultureInfo.InvariantCulture);
+        }
+        address = string.Join(".", octets);
+        return true;
     }
 
     public object Clone() {
