@@ -26,7 +26,10 @@ for f in glob.glob(sys.argv[1] + '/*.xml'):
 for f in glob.glob(sys.argv[1] + '/*.trx'):
     for c in ET.parse(f).getroot().iter('{http://microsoft.com/schemas/VisualStudio/TeamTest/2010}Counters'):
         passed += int(c.get('passed', 0)); failed += int(c.get('failed', 0)) + int(c.get('error', 0))
+# A suite that wrote no results counts as one failure.
 if not glob.glob(sys.argv[1] + '/*.xml'):
+    failed += 1
+if not glob.glob(sys.argv[1] + '/*.trx'):
     failed += 1
 print(f"{passed} passed, {failed} failed")
 sys.exit(1 if failed else 0)

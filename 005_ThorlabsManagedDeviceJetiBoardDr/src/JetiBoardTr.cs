@@ -118,7 +118,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
 
             // The board timer read together with the host time maps later measurement stamps to
             // wall time.
-            string tick = await GetControlInformationAsync(ControlCommand.TIMESTAMP, cancellationToken);
+            string tick = (await ControlCommandAsync(cancellationToken, ControlCommand.TIMESTAMP)).Response;
             ulong.TryParse(tick.Split(' ').FirstOrDefault(), NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong hwTimer);
             HandshakeSync = new KeyValuePair<DateTime, ulong>(DateTime.UtcNow, hwTimer);
 
@@ -179,12 +179,6 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
         #region Parameters
 
         public async Task<string> GetGeneralInformationAsync(GeneralCommand command, CancellationToken cancellationToken)
-        {
-            string request = _api.GenerateCommand(out ResponseType type, command, true, null);
-            return (await ExecuteCommandAsync(request, type, cancellationToken)).Response;
-        }
-
-        private async Task<string> GetControlInformationAsync(ControlCommand command, CancellationToken cancellationToken)
         {
             string request = _api.GenerateCommand(out ResponseType type, command, true, null);
             return (await ExecuteCommandAsync(request, type, cancellationToken)).Response;

@@ -27,10 +27,8 @@ namespace FTSCalibrationAssistant
         private void okButton_Click(object sender, EventArgs e)
         {
             double without, with;
-            if (!double.TryParse(powerWithoutFilter.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out without) || without <= 0
-                || !double.TryParse(powerWithFilter.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out with) || with <= 0)
+            if (!TryReadPositivePowers(powerWithoutFilter, powerWithFilter, out without, out with))
             {
-                MessageBox.Show("Both powers must be positive numbers.", "Invalid format", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
@@ -46,6 +44,22 @@ namespace FTSCalibrationAssistant
             {
                 MessageBox.Show("Failed to write the optical density: " + ex.Message, "Communication failure", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
+        }
+
+        /// <summary>
+        /// Reads two powers entered in invariant notation; unless both are positive numbers, the
+        /// user is told so and false is returned.
+        /// </summary>
+        internal static bool TryReadPositivePowers(TextBox first, TextBox second, out double firstPower, out double secondPower)
+        {
+            secondPower = 0;
+            if (!double.TryParse(first.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out firstPower) || firstPower <= 0
+                || !double.TryParse(second.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out secondPower) || secondPower <= 0)
+            {
+                MessageBox.Show("Both powers must be positive numbers.", "Invalid format", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return false;
+            }
+            return true;
         }
 
         private void InitializeComponent()

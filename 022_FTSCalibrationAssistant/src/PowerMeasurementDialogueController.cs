@@ -51,10 +51,8 @@ namespace FTSCalibrationAssistant
                 okButton.Click += delegate
                 {
                     double osaReading, referenceReading;
-                    if (!double.TryParse(osaPower.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out osaReading) || osaReading <= 0
-                        || !double.TryParse(referencePower.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out referenceReading) || referenceReading <= 0)
+                    if (!DialogCalculateOpticalDensity.TryReadPositivePowers(osaPower, referencePower, out osaReading, out referenceReading))
                     {
-                        MessageBox.Show("Both powers must be positive numbers.", "Invalid format", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
                     }
 

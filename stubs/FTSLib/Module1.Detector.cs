@@ -51,18 +51,4 @@ internal static unsafe partial class Module1
             return record;
         }
     }
-
-    internal static void ForgetDetectors(fts_instrument_t* block)
-    {
-        lock (s_detectors)
-        {
-            foreach (var key in new List<KeyValuePair<IntPtr, int>>(s_detectors.Keys))
-            {
-                if (key.Key == new IntPtr(block))
-                {
-                    s_detectors.Remove(key);
-                }
-            }
-        }
-    }
 }

@@ -2,7 +2,7 @@
 // instrument side. No real instrument is reachable through this replacement; an instrument
 // exists only when it is created as a simulated (virtual) one. A simulated instrument builds its
 // spectrum from its virtual source (lines or a black body), its interferogram by inverse Fourier
-// transform, and reports acquisitions through the stored callbacks. The option and instrument
+// transform, and reports acquisitions through the callback of each run. The option and instrument
 // blocks of indices 0 to 7 always exist (zeroed), also without an instrument.
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,8 @@ internal static unsafe partial class Module1
 
     internal const int StitchedChannelIndex = 6;
 
-    internal const int FINISHED = 0x124, SpectrometerBusy = 0x48, AcquisitionAlreadyRunning = 0x109, Cancel = 0x117;
+    internal const int FINISHED = (int)SelteTia.FTSFlag.FINISHED, AcquisitionAlreadyRunning = (int)SelteTia.FTSFlag.AcquisitionAlreadyRunning,
+        Cancel = (int)SelteTia.FTSFlag.Cancel;
 
     private const int OptionsBlockSize = 2896, InstrumentBlockSize = 20168;
 
@@ -43,7 +44,6 @@ internal static unsafe partial class Module1
         public ushort InterferogramSmoothType, InterferogramSmooth1, InterferogramSmooth2;
         public ushort DetectorTemperatureMode;
         public readonly Dictionary<int, IntPtr> Last = new Dictionary<int, IntPtr>();
-        public DateTime LastTime;
     }
 
     /// <summary>
@@ -65,13 +65,7 @@ internal static unsafe partial class Module1
         public ChannelState[] Channels;
         public volatile bool Acquiring;
         public volatile bool StopRequested;
-        public SelteTia.ContinuousProcessingCallback Callback;
     }
-
-    /// <summary>
-    /// Callbacks that the device interfaces registered, called after each acquisition step.
-    /// </summary>
-    internal static SelteTia.ContinuousProcessingMsgCallback InitializationCallback;
 
     private static SimulatedInstrument Instrument(ushort index)
     {
@@ -122,19 +116,17 @@ internal static unsafe partial class Module1
     {
         min = 0f;
         max = 0f;
-        for (ushort i = 0; i < MaxInstruments; i++)
+        int index = null == options ? -1 : Array.IndexOf(s_optionBlocks, new IntPtr(options));
+        if (index < 0)
         {
-            if (null != options && s_optionBlocks[i] == new IntPtr(options))
-            {
-                ChannelState state = Channel(i, Math.Min(channel, (ushort)0));
-                state = Channel(i, channel) ?? state;
-                if (null != state && state.MaxWaveNumber > state.MinWaveNumber)
-                {
-                    min = state.MinWaveNumber;
-                    max = state.MaxWaveNumber;
-                    return true;
-                }
-            }
+            return false;
+        }
+        ChannelState state = Channel((ushort)index, channel) ?? Channel((ushort)index, 0);
+        if (null != state && state.MaxWaveNumber > state.MinWaveNumber)
+        {
+            min = state.MinWaveNumber;
+            max = state.MaxWaveNumber;
+            return true;
         }
         return false;
     }
@@ -148,7 +140,6 @@ internal static unsafe partial class Module1
     /// </summary>
     public static int FTS_InitializeSpectrometers_ext(SelteTia.ContinuousProcessingMsgCallback progressCb)
     {
-        InitializationCallback = progressCb;
         return GetInstrumentNum();
     }
 
@@ -391,7 +382,6 @@ internal static unsafe partial class Module1
                 free((void*)old);
             }
             channel.Last[kind] = new IntPtr(spec);
-            channel.LastTime = DateTime.Now;
         }
     }
 
@@ -481,7 +471,6 @@ internal static unsafe partial class Module1
             }
             instrument.Acquiring = true;
             instrument.StopRequested = false;
-            instrument.Callback = callback;
         }
         Thread worker = new Thread(() =>
         {
@@ -574,16 +563,11 @@ internal static unsafe partial class Module1
         return SUCCESS;
     }
 
+    /// <summary>
+    /// Nothing to clear: each acquisition run keeps its own callback until it ends.
+    /// </summary>
     public static int FTS_ClearCallbacks()
     {
-        lock (s_instrumentLock)
-        {
-            foreach (SimulatedInstrument instrument in s_instruments.Where(i => null != i))
-            {
-                instrument.Callback = null;
-            }
-        }
-        InitializationCallback = null;
         return SUCCESS;
     }
 
@@ -669,16 +653,16 @@ internal static unsafe partial class Module1
         return SUCCESS;
     }
 
-    public static int FTS_GetLastInterferogram_ext(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, 1, spec); }
-    public static int FTS_GetLastSpectrum_ext(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, 2, spec); }
-    public static int FTS_GetLastRawInterferogram(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, 4, spec); }
-    public static int FTS_GetLastRawSpectrum(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, 5, spec); }
-    public static int FTS_GetLastOscilloscopeSampling(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, 6, spec); }
-    public static int FTS_ClearLastInterferogram_ext(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, 1); }
-    public static int FTS_ClearLastSpectrum_ext(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, 2); }
-    public static int FTS_ClearLastRawInterferogram(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, 4); }
-    public static int FTS_ClearLastRawSpectrum(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, 5); }
-    public static int FTS_ClearLastOscilloscopeSampling(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, 6); }
+    public static int FTS_GetLastInterferogram_ext(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.Interferogram, spec); }
+    public static int FTS_GetLastSpectrum_ext(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.Spectrum, spec); }
+    public static int FTS_GetLastRawInterferogram(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.RawInterferogram, spec); }
+    public static int FTS_GetLastRawSpectrum(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.RawSpectrum, spec); }
+    public static int FTS_GetLastOscilloscopeSampling(ushort specIdx, ushort ch, spectrum_t* spec, long reserved) { return CopyLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.OscilloscopeSampling, spec); }
+    public static int FTS_ClearLastInterferogram_ext(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.Interferogram); }
+    public static int FTS_ClearLastSpectrum_ext(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.Spectrum); }
+    public static int FTS_ClearLastRawInterferogram(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.RawInterferogram); }
+    public static int FTS_ClearLastRawSpectrum(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.RawSpectrum); }
+    public static int FTS_ClearLastOscilloscopeSampling(ushort specIdx, ushort ch) { return ClearLast(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.OscilloscopeSampling); }
 
     internal static uint LastLength(ushort specIdx, ushort ch, int kind)
     {
@@ -736,7 +720,7 @@ internal static unsafe partial class Module1
         }
         lock (channel)
         {
-            spectrum_t* last = Last(specIdx, ch, 2);
+            spectrum_t* last = Last(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.Spectrum);
             if (null == last || 0 == last->length)
             {
                 return false;
@@ -750,9 +734,9 @@ internal static unsafe partial class Module1
     public static bool FTS_GetLastInterferogramProperty_IsSaturated_ext(ushort specIdx, ushort ch) { return IsSaturated(specIdx, ch, 1); }
     public static bool FTS_GetLastRawInterferogramProperty_IsSaturated(ushort specIdx, ushort ch) { return IsSaturated(specIdx, ch, 4); }
     public static bool FTS_GetLastOscilloscopeSamplingProperty_IsSaturated(ushort specIdx, ushort ch) { return IsSaturated(specIdx, ch, 6); }
-    public static bool FTS_GetLastRawInterferogramProperty_IsSettled(ushort specIdx, ushort ch) { return null != Last(specIdx, ch, 4); }
+    public static bool FTS_GetLastRawInterferogramProperty_IsSettled(ushort specIdx, ushort ch) { return null != Last(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.RawInterferogram); }
     public static bool FTS_GetLastInterferogramProperty_IsBroadBand_ext(ushort specIdx, ushort ch) { return IsBroadband(specIdx, ch); }
-    public static bool FTS_GetLastInterferogramProperty_IsMonochromatic_ext(ushort specIdx, ushort ch) { return null != Last(specIdx, ch, 2) && !IsBroadband(specIdx, ch); }
+    public static bool FTS_GetLastInterferogramProperty_IsMonochromatic_ext(ushort specIdx, ushort ch) { return null != Last(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.Spectrum) && !IsBroadband(specIdx, ch); }
     public static double FTS_GetLastInterferogramProperty_MaxPeakToPeakSignal_ext(ushort specIdx, ushort ch) { return PeakToPeak(specIdx, ch, 1, false); }
     public static double FTS_GetLastInterferogramProperty_MaxPeakToPeakPosition_ext(ushort specIdx, ushort ch) { return PeakToPeak(specIdx, ch, 1, true); }
     public static double FTS_GetLastRawInterferogramProperty_MaxPeakToPeakSignal(ushort specIdx, ushort ch) { return PeakToPeak(specIdx, ch, 4, false); }
@@ -763,7 +747,7 @@ internal static unsafe partial class Module1
     /// </summary>
     public static double FTS_GetLastRawInterferogramProperty_InterferogramContrast(ushort specIdx, ushort ch)
     {
-        spectrum_t* last = Last(specIdx, ch, 4);
+        spectrum_t* last = Last(specIdx, ch, (int)SelteTia.AcquisitionUpdateFlag.RawInterferogram);
         if (null == last || 0 == last->length)
         {
             return 0.0;
@@ -912,12 +896,10 @@ internal static unsafe partial class Module1
 
     private static sbyte* s_emptyText = (sbyte*)calloc(1UL, 1UL);
 
-    internal static uint TraceLogFileID;
-
     public static ushort FTS_GetDebugLevel_std() { return s_debugLevel; }
     public static int FTS_SetDebugLevel_std(ushort debugLevel) { s_debugLevel = debugLevel; return SUCCESS; }
     public static sbyte* FTS_SetDebugAutoGain_std(bool debugAutoGain) { return s_emptyText; }
-    public static int FTS_StartWriteTraceLog(uint value) { TraceLogFileID = value; return SUCCESS; }
+    public static int FTS_StartWriteTraceLog(uint value) { return SUCCESS; }
 
     #endregion
 }

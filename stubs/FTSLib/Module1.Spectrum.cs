@@ -20,10 +20,13 @@ internal static unsafe partial class Module1
 
     internal const int SPEC_INTERFEROGRAM = 0, SPEC_EMISSION = 1, SPEC_TRANSMITTANCE = 2, SPEC_ABSORBANCE = 3, SPEC_RAW_INTERFEROGRAM = 10;
 
-    internal const int SUCCESS = 0, NotImplemented = 0x40, CommunicationNotOpened = 0x49, SpectrometerNotFound = 0x4A,
-        ParameterError = 0x100, DataError = 0x101, DimensionMismatch = 0x103, OutOfMemory = 0x104, FileIOError = 0x105,
-        FileError = 0x106, SpectrumNotFound = 0x107, Failure = 0x108, NoData = 0x10B, ConversionError = 0x10C,
-        FitFailure = 0x10E, UnitMismatch = 0x110, EndOfFile = 0x112;
+    internal const int SUCCESS = (int)SelteTia.FTSFlag.SUCCESS, NotImplemented = (int)SelteTia.FTSFlag.NotImplemented,
+        CommunicationNotOpened = (int)SelteTia.FTSFlag.CommunicationNotOpened, SpectrometerNotFound = (int)SelteTia.FTSFlag.SpectrometerNotFound,
+        ParameterError = (int)SelteTia.FTSFlag.ParameterError, DataError = (int)SelteTia.FTSFlag.DataError,
+        DimensionMismatch = (int)SelteTia.FTSFlag.DimensionMismatch, FileIOError = (int)SelteTia.FTSFlag.FileIOError,
+        FileError = (int)SelteTia.FTSFlag.FileError, SpectrumNotFound = (int)SelteTia.FTSFlag.SpectrumNotFound,
+        NoData = (int)SelteTia.FTSFlag.NoData, FitFailure = (int)SelteTia.FTSFlag.FitFailure,
+        UnitMismatch = (int)SelteTia.FTSFlag.UnitMismatch, EndOfFile = (int)SelteTia.FTSFlag.EndOfFile;
 
     /// <summary>
     /// Excitation wavelength [nm] of Raman shifts, shared by all spectra of the process.
@@ -199,10 +202,14 @@ internal static unsafe partial class Module1
     internal static double[] GetX(spectrum_t* spec)
     {
         uint n = spec->length;
+        if (HasXArray(spec))
+        {
+            return GetArray(spec->x, n);
+        }
         double[] x = new double[n];
         for (uint i = 0; i < n; i++)
         {
-            x[i] = HasXArray(spec) ? spec->x[i] : (n > 1 ? spec->x_min + (spec->x_max - (double)spec->x_min) * i / (n - 1) : spec->x_min);
+            x[i] = GetXAtIndex(spec, i);
         }
         return x;
     }

@@ -290,6 +290,7 @@ internal static unsafe partial class Module1
         double[] y = GetY(spec);
         double[] phi = HasPhi(spec) ? GetArray(spec->phi, n) : null;
         double[] newX = new double[n];
+        double[] sigmas = new double[n];
         for (uint i = 0; i < n; i++)
         {
             double sigma = ToWaveNumber(x[i], source, spec);
@@ -297,6 +298,7 @@ internal static unsafe partial class Module1
             {
                 return UnitMismatch;
             }
+            sigmas[i] = sigma;
             newX[i] = FromWaveNumber(sigma, target, spec);
         }
         if (normalize && (Y_UNIT_MW_NORM == spec->yAxisUnit || Y_UNIT_DBM_NORM == spec->yAxisUnit))
@@ -304,7 +306,7 @@ internal static unsafe partial class Module1
             const double h = 1.0e-6;
             for (uint i = 0; i < n; i++)
             {
-                double sigma = ToWaveNumber(x[i], source, spec);
+                double sigma = sigmas[i];
                 double dSource = Math.Abs((FromWaveNumber(sigma * (1 + h), source, spec) - FromWaveNumber(sigma * (1 - h), source, spec)));
                 double dTarget = Math.Abs((FromWaveNumber(sigma * (1 + h), target, spec) - FromWaveNumber(sigma * (1 - h), target, spec)));
                 double factor = dSource / dTarget;

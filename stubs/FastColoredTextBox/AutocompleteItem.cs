@@ -49,28 +49,12 @@ namespace FastColoredTextBoxNS
     }
 
     /// <summary>
-    /// A member entry: matched against the part of the fragment after its last dot.
+    /// A member entry; the program's subclass decides how it matches the fragment.
     /// </summary>
     public class MethodAutocompleteItem : AutocompleteItem
     {
         public MethodAutocompleteItem(string text) : base(text)
         {
-        }
-
-        public override CompareResult Compare(string fragmentText)
-        {
-            int dot = fragmentText.LastIndexOf('.');
-            if (dot < 0)
-                return CompareResult.Hidden;
-            string part = fragmentText.Substring(dot + 1);
-            if (Text.StartsWith(part, StringComparison.InvariantCultureIgnoreCase))
-                return CompareResult.VisibleAndSelected;
-            return CompareResult.Hidden;
-        }
-
-        public override string GetTextForReplace()
-        {
-            return Text;
         }
     }
 

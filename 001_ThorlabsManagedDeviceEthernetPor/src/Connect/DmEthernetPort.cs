@@ -1093,7 +1093,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
         /// <summary>
         /// Address the discovery message is sent to
         /// </summary>
-        public IPAddress DiscoveryAddress { get; set; } =
+        public IPAddress DiscoveryAddress { get; } =
             IPAddress.TryParse(Environment.GetEnvironmentVariable(DiscoveryAddressVariable) ?? string.Empty, out IPAddress? address) ? address : IPAddress.Broadcast;
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace FTSUserInterface.Settings
         {
             if (string.IsNullOrEmpty(item))
                 return;
-            m_items.RemoveAll(existing => string.Equals(existing, item, StringComparison.OrdinalIgnoreCase));
+            Remove(item);
             m_items.Insert(0, item);
             if (m_items.Count > MaximumCount)
                 m_items.RemoveRange(MaximumCount, m_items.Count - MaximumCount);
@@ -60,17 +60,7 @@ namespace FTSUserInterface.Settings
     {
         private const int MaximumNumberOfEntries = 10;
 
-        public ApplicationHistory()
-            : this(RalleLin.ApplicationData.GetApplicationDataFolder() + "ApplicationHistory.xml")
-        {
-        }
-
-        public ApplicationHistory(string fileName)
-        {
-            FileName = fileName;
-        }
-
-        public string FileName { get; set; }
+        public string FileName { get; } = RalleLin.ApplicationData.GetApplicationDataFolder() + "ApplicationHistory.xml";
 
         public RecentItemList RecentSpectrumFiles { get; } = new RecentItemList(MaximumNumberOfEntries);
 

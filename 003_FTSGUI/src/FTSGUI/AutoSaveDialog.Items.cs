@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using RalleLin;
 using RalleLin.AutoSaveData;
 using RalleLin.FileIO;
+using RalleLin.UserInterface;
 
 namespace FTSGUI
 {
@@ -146,22 +147,22 @@ namespace FTSGUI
 			}
 			radio_SplitFilesInSubDirectories.Checked = item.LimitFilesPerSubDirectory;
 			radio_AllFilesInSameDirectory.Checked = !item.LimitFilesPerSubDirectory;
-			SetValue(numericUpDown_filesPerDirecoryLimit, item.MaxFilesPerDirectory);
+			WinFormUtil.SetValueOfNud(numericUpDown_filesPerDirecoryLimit, item.MaxFilesPerDirectory);
 
 			radio_LimitSaveInterval.Checked = (AutoSaveInterval.Time == item.LimitTimeBetweenSaves);
 			radio_SaveEvery_Xth_Spectrum.Checked = (AutoSaveInterval.Updates == item.LimitTimeBetweenSaves);
 			radio_SaveEverySpectrum.Checked = (AutoSaveInterval.None == item.LimitTimeBetweenSaves);
-			SetValue(numericUpDown_timeBetweenSavesHours, item.LimitBetweenSavesHours);
-			SetValue(numericUpDown_timeBetweenSavesMinutes, item.LimitBetweenSavesMinutes);
-			SetValue(numericUpDown_timeBetweenSavesSeconds, (decimal)item.LimitBetweenSavesSeconds);
-			SetValue(numericUpDown_SaveEvery_Xth_Spectrum, item.LimitBetweenSavesUpdates);
+			WinFormUtil.SetValueOfNud(numericUpDown_timeBetweenSavesHours, item.LimitBetweenSavesHours);
+			WinFormUtil.SetValueOfNud(numericUpDown_timeBetweenSavesMinutes, item.LimitBetweenSavesMinutes);
+			WinFormUtil.SetValueOfNud(numericUpDown_timeBetweenSavesSeconds, (decimal)item.LimitBetweenSavesSeconds);
+			WinFormUtil.SetValueOfNud(numericUpDown_SaveEvery_Xth_Spectrum, item.LimitBetweenSavesUpdates);
 			radioButton_AverageSpectra.Checked = (SaveIntervalAction.Average == item.IntervalAction);
 			radioButton_DiscardSpectra.Checked = (SaveIntervalAction.Discard == item.IntervalAction);
 
 			radioButton_useCollectDataTimeLimitation.Checked = item.LimitTimeForAutoSaving;
 			radioButton_SaveUntilDisabled.Checked = !item.LimitTimeForAutoSaving;
-			SetValue(numericUpDown_collectDataForHours, item.LimitTimeForAutoSavingHours);
-			SetValue(numericUpDown_collectDataForMinutes, item.LimitTimeForAutoSavingMinutes);
+			WinFormUtil.SetValueOfNud(numericUpDown_collectDataForHours, item.LimitTimeForAutoSavingHours);
+			WinFormUtil.SetValueOfNud(numericUpDown_collectDataForMinutes, item.LimitTimeForAutoSavingMinutes);
 
 			OnUpdateFinalFileName(this, EventArgs.Empty);
 		}
@@ -185,14 +186,6 @@ namespace FTSGUI
 			item.SourceSerial = nodeInfo.SourceSerial;
 			item.SourceType = nodeInfo.SourceType;
 			return item;
-		}
-
-		/// <summary>
-		/// Values outside the range of the box are set to its nearest limit.
-		/// </summary>
-		private static void SetValue(NumericUpDown box, decimal value)
-		{
-			box.Value = Math.Max(box.Minimum, Math.Min(box.Maximum, value));
 		}
 	}
 }

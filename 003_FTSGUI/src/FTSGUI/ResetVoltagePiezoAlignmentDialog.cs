@@ -2,6 +2,7 @@ using System;
 using DiagnosticsNS = System.Diagnostics;
 using Microsoft.Win32;
 using RalleLin;
+using RalleLin.UserInterface;
 using System.Windows.Forms;
 
 namespace FTSGUI
@@ -243,8 +244,8 @@ namespace FTSGUI
         private void SetCurrentVoltageValues(ValueType xyVoltage)
         {
             System.Drawing.Point voltage = (System.Drawing.Point)xyVoltage;
-            xVoltageNUP.Value = Math.Max(xVoltageNUP.Minimum, Math.Min(xVoltageNUP.Maximum, voltage.X));
-            yVoltageNUP.Value = Math.Max(yVoltageNUP.Minimum, Math.Min(yVoltageNUP.Maximum, voltage.Y));
+            WinFormUtil.SetValueOfNud(xVoltageNUP, voltage.X);
+            WinFormUtil.SetValueOfNud(yVoltageNUP, voltage.Y);
         }
         /// <summary>
         /// Hands the voltages in the spin boxes back to the controller.

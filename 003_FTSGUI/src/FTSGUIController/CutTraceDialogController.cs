@@ -26,11 +26,7 @@ namespace FTSGUIController
 
         {
 
-            m_inputController = new TraceInputController(m_traces, m_view, gbTraces, IsOkInputTrace);
-
-            m_comboInputTrace = m_inputController.PopulateCombo();
-
-            m_comboInputTrace.SelectedIndexChanged += new EventHandler(OnInputTraceChanged);
+            SetupInputTraceCombo(gbTraces, IsOkInputTrace, OnInputTraceChanged);
 
         }
 

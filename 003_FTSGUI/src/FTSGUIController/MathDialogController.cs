@@ -71,6 +71,17 @@ namespace FTSGUIController
             m_gui = gui;
         }
 
+        /// <summary>
+        /// Lists the traces that pass isOkInputTrace in a new input combo inside gbTraces and
+        /// subscribes onInputTraceChanged to its selection changes.
+        /// </summary>
+        protected void SetupInputTraceCombo(Control gbTraces, Func<ITraceCollection, uint, bool> isOkInputTrace, EventHandler onInputTraceChanged)
+        {
+            m_inputController = new TraceInputController(m_traces, m_view, gbTraces, isOkInputTrace);
+            m_comboInputTrace = m_inputController.PopulateCombo();
+            m_comboInputTrace.SelectedIndexChanged += onInputTraceChanged;
+        }
+
         /// <summary>  Setup output selector. </summary>
         /// <param name="gbOutputTrace">  The gb output trace.</param>
         public virtual void SetupOutputSelector(Control gbOutputTrace)

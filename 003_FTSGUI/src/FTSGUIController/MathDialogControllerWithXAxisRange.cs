@@ -136,7 +136,7 @@ namespace FTSGUIController
       {
         this.m_nud_xMin.ValueChanged -= new EventHandler(this.OnXAxisRangeChange);
         this.m_nud_xMax.ValueChanged -= new EventHandler(this.OnXAxisRangeChange);
-        System.Drawing.RectangleF shown = m_mainGraphZoom.get_ZoomArea(PlotAxis.Bottom);
+        System.Drawing.RectangleF shown = (System.Drawing.RectangleF)DisplayedRange;
         this.SetOperationRange(nud_From, nud_To, combo_RangeUnit, shown.Left, shown.Right);
         this.m_nud_xMin.ValueChanged += new EventHandler(this.OnXAxisRangeChange);
         this.m_nud_xMax.ValueChanged += new EventHandler(this.OnXAxisRangeChange);

@@ -11,7 +11,6 @@ namespace FTSGUIController
     /// </summary>
     internal class PreviewController
     {
-        private readonly SoftwareSettings m_settings;
         private readonly ITraceCollection m_traces;
         private readonly DataPlotControl m_display;
 
@@ -20,7 +19,6 @@ namespace FTSGUIController
         /// </summary>
         public PreviewController(SoftwareSettings settings, ITraceCollection traces)
         {
-            m_settings = settings;
             m_traces = traces ?? new TraceCollection();
             m_display = new DataPlotControl(settings, m_traces);
             m_display.Dock = System.Windows.Forms.DockStyle.Fill;

@@ -16,9 +16,7 @@ namespace FTSGUIController
         /// </summary>
         public override void SetupInputSelector(Control gbTraces)
         {
-            m_inputController = new TraceInputController(m_traces, m_view, gbTraces, IsOkInputTrace);
-            m_comboInputTrace = m_inputController.PopulateCombo();
-            m_comboInputTrace.SelectedIndexChanged += new EventHandler(OnInputTraceChanged);
+            SetupInputTraceCombo(gbTraces, IsOkInputTrace, OnInputTraceChanged);
         }
 
         public override void ShowDialog(IWin32Window parent)

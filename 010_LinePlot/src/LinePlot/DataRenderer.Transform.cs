@@ -52,15 +52,10 @@ namespace LinePlot
                 {
                     // The finished column is written out, and the next one starts from its last
                     // row.
-                    if (count + 2 > (UInt32)scrX.Length)
+                    if (!AddColumn(scrX, scrY, ref count, column, top, bottom))
                     {
                         return count + 2;
                     }
-                    scrX[count] = column;
-                    scrY[count] = top;
-                    scrX[count + 1] = column;
-                    scrY[count + 1] = bottom;
-                    count += 2;
                     haveColumn = false;
                 }
                 if (!haveColumn)
@@ -75,20 +70,30 @@ namespace LinePlot
                 last = row;
                 haveLast = true;
             }
-            if (haveColumn)
+            if (haveColumn && !AddColumn(scrX, scrY, ref count, column, top, bottom))
             {
-                if (count + 2 > (UInt32)scrX.Length)
-                {
-                    return count + 2;
-                }
-                scrX[count] = column;
-                scrY[count] = top;
-                scrX[count + 1] = column;
-                scrY[count + 1] = bottom;
-                count += 2;
+                return count + 2;
             }
             GC.KeepAlive(this);
             return count;
+        }
+
+        /// <summary>
+        /// Writes the span of one column as two entries at count; false, with count unchanged,
+        /// when they do not fit.
+        /// </summary>
+        private static bool AddColumn(int[] scrX, int[] scrY, ref UInt32 count, int column, int top, int bottom)
+        {
+            if (count + 2 > (UInt32)scrX.Length)
+            {
+                return false;
+            }
+            scrX[count] = column;
+            scrY[count] = top;
+            scrX[count + 1] = column;
+            scrY[count + 1] = bottom;
+            count += 2;
+            return true;
         }
     }
 }

@@ -83,12 +83,12 @@ namespace RalleLin.TraceMath
 
             // Subtracting a percentage scales the trace instead of shifting it: 10 % gives a
             // factor of 1 - 10/100 = 0.9.
-            if (secondArgument.unit == Unit.Create((int)Unit.percent))
+            if (secondArgument.unit == Unit.percent)
             {
                 double percent = (1.0 - secondArgument.value / 100.0);
                 temp.SetFunction(new DortaTo.Multiplication(temp.GetFunction(), new Scalar(percent)));
             }
-            else if (secondArgument.unit == Unit.Create((int)Unit.dB))
+            else if (secondArgument.unit == Unit.dB)
             {
                 // Subtracting dB divides by the linear factor: 3 dB gives 1 / 10^0.3, about 0.501.
                 double linearPercent = 1.0 / Math.Pow(10.0, (0.1 * secondArgument.value));
@@ -208,8 +208,8 @@ namespace RalleLin.TraceMath
             {
                 // Percent and dB values are negated and then "added", which AddScalarToArray
                 // treats as multiplication; no unit conversion applies to them.
-                if (secondArgument.unit == Unit.Create((int)Unit.percent) ||
-                    secondArgument.unit == Unit.Create((int)Unit.dB))
+                if (secondArgument.unit == Unit.percent ||
+                    secondArgument.unit == Unit.dB)
                 {
                     TraceMathHelper.AddScalarToArray(firstArgument, secondArgument.Negate());
                 }
@@ -224,8 +224,8 @@ namespace RalleLin.TraceMath
             {
                 TraceDataWithArray copy = CopyDataToOutput(firstArgument) as TraceDataWithArray;
 
-                if (secondArgument.unit == Unit.Create((int)Unit.percent) ||
-                        secondArgument.unit == Unit.Create((int)Unit.dB))
+                if (secondArgument.unit == Unit.percent ||
+                        secondArgument.unit == Unit.dB)
                 {
                     TraceMathHelper.AddScalarToArray(copy, secondArgument.Negate());
                 }

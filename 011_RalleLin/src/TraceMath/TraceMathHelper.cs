@@ -39,13 +39,13 @@ namespace RalleLin.TraceMath
         {
 
             // 'adding' a percentage to a value means to multiply it
-            if (scalar.unit == Unit.Create((int)Unit.percent))
+            if (scalar.unit == Unit.percent)
             {
                 MultiplyArrayWithScalar(outputTrace, new PhysicalValue(1.0 + scalar.value / 100.0, (new NoUnit()) as Unit));
                 return;
             }
 
-            if (scalar.unit == Unit.Create((int)Unit.dB))
+            if (scalar.unit == Unit.dB)
             {
                 double factor = Math.Pow(10.0, 0.1 * scalar.value);
 

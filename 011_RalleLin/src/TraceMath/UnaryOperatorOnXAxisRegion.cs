@@ -79,7 +79,7 @@ namespace RalleLin.TraceMath
                 Region = UnitConversions.ReinterpretAsLength(Region, excitationWavelength);
             }
 
-            if (Region.Unit == Unit.ramanShiftWavenumber || Region.Unit == Unit.ramanShiftWavenumber)
+            if (Region.Unit == Unit.ramanShiftWavenumber)
             {
                 Region = new XAxisRange(Region.Low, Region.High, spectrumXAxisUnit);
                 return Region;

@@ -342,7 +342,6 @@ namespace DataPlot
             {
                 return;
             }
-            m_logic.m_lastModifiedNud = m_logic.m_curModifiedNud;
             m_logic.m_curModifiedNud = (NumericUpDown)sender;
             m_logic.UpdateMinMaxControls(nud_Min, nud_Max, nud_GridDensity, nud_Division);
         }

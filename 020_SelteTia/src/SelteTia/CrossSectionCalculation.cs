@@ -46,6 +46,7 @@ namespace SelteTia
             double T = State.Temperature_K;
             double p = State.Pressure_atm, ps = State.PartialPressure_atm;
             double mass_kg = State.MolecularMass_gPerMol * 1.66053906660e-27;
+            double ln2 = Math.Log(2.0);
             for (int l = 0; l < lines.Length; l++)
             {
                 if (null != Worker && Worker.CancellationPending)
@@ -59,16 +60,17 @@ namespace SelteTia
                     * (1.0 - Math.Exp(-SecondRadiationConstant_cmK * line.wavenumber / T)) / (1.0 - Math.Exp(-SecondRadiationConstant_cmK * line.wavenumber / ReferenceTemperature_K))
                     * Math.Pow(ReferenceTemperature_K / T, 1.0);
                 double lorentz = Math.Pow(ReferenceTemperature_K / T, line.airBroadeningCoefficient) * (line.airBroadenedHalfWidth * (p - ps) + line.selfBroadenedHalfWidth * ps);
-                double doppler = mass_kg > 0 ? centre / 299792458.0 * Math.Sqrt(2.0 * 1.380649e-23 * T * Math.Log(2.0) / mass_kg) : 0.0;
+                double doppler = mass_kg > 0 ? centre / 299792458.0 * Math.Sqrt(2.0 * 1.380649e-23 * T * ln2 / mass_kg) : 0.0;
                 double fl = 2 * lorentz, fg = 2 * doppler;
                 double f = Math.Pow(Math.Pow(fg, 5) + 2.69269 * Math.Pow(fg, 4) * fl + 2.42843 * Math.Pow(fg, 3) * fl * fl + 4.47163 * fg * fg * Math.Pow(fl, 3) + 0.07842 * fg * Math.Pow(fl, 4) + Math.Pow(fl, 5), 0.2);
                 double eta = f > 0 ? 1.36603 * (fl / f) - 0.47719 * Math.Pow(fl / f, 2) + 0.11116 * Math.Pow(fl / f, 3) : 1.0;
                 double hw = Math.Max(f / 2, 1e-9);
+                double gaussNorm = Math.Sqrt(ln2 / Math.PI) / hw;
                 for (uint i = 0; i < points; i++)
                 {
                     double d = WavenumberRange.Low + i * step - centre;
                     double lorentzian = hw / Math.PI / (d * d + hw * hw);
-                    double gaussian = Math.Sqrt(Math.Log(2.0) / Math.PI) / hw * Math.Exp(-Math.Log(2.0) * d * d / (hw * hw));
+                    double gaussian = gaussNorm * Math.Exp(-ln2 * d * d / (hw * hw));
                     sigma[i] += strength * (eta * lorentzian + (1 - eta) * gaussian);
                 }
                 if (0 == l % 100)

@@ -26,28 +26,25 @@ namespace SelteTia
         /// </summary>
         public virtual OperationResult ReadSpectraUsingTracesAynchronously(uint specNum, string fileNameAndPath, AsynchronousFileReadData asynchronousData)
         {
-            if (null == asynchronousData || string.IsNullOrEmpty(fileNameAndPath) || 0 == specNum || specNum > LibraryTrace.NumberOfTraceBuffers())
-            {
-                return new OperationResult(FTSFlag.ParameterError);
-            }
-            if (!File.Exists(fileNameAndPath))
-            {
-                return new OperationResult(FTSFlag.FileError);
-            }
-            asynchronousData.NumberOfTracesRead = 0;
-            asynchronousData.Run(data =>
-            {
-                uint read;
-                int rc = ReadIntoTraces(specNum, fileNameAndPath, data, out read);
-                asynchronousData.NumberOfTracesRead = read;
-                return rc;
-            });
-            return new OperationResult(0);
+            return ReadIntoTracesAsynchronously(specNum, fileNameAndPath, asynchronousData, read => asynchronousData.NumberOfTracesRead = read);
         }
 
         public virtual unsafe OperationResult ReadSpectraUsingTracesAynchronously(uint specNum, string fileNameAndPath, uint* spectraRead, AsynchronousFileIOData callback)
         {
-            if (null == callback || null == spectraRead || string.IsNullOrEmpty(fileNameAndPath) || 0 == specNum || specNum > LibraryTrace.NumberOfTraceBuffers())
+            if (null == spectraRead)
+            {
+                return new OperationResult(FTSFlag.ParameterError);
+            }
+            return ReadIntoTracesAsynchronously(specNum, fileNameAndPath, callback, read => *spectraRead = read);
+        }
+
+        /// <summary>
+        /// Checks the arguments, then reads in the background; setRead gets 0 at once and the
+        /// number of spectra read at the end.
+        /// </summary>
+        private OperationResult ReadIntoTracesAsynchronously(uint specNum, string fileNameAndPath, AsynchronousFileIOData callback, Action<uint> setRead)
+        {
+            if (null == callback || string.IsNullOrEmpty(fileNameAndPath) || 0 == specNum || specNum > LibraryTrace.NumberOfTraceBuffers())
             {
                 return new OperationResult(FTSFlag.ParameterError);
             }
@@ -55,12 +52,12 @@ namespace SelteTia
             {
                 return new OperationResult(FTSFlag.FileError);
             }
-            *spectraRead = 0;
+            setRead(0);
             callback.Run(data =>
             {
                 uint read;
                 int rc = ReadIntoTraces(specNum, fileNameAndPath, data, out read);
-                *spectraRead = read;
+                setRead(read);
                 return rc;
             });
             return new OperationResult(0);
@@ -75,10 +72,11 @@ namespace SelteTia
                 return -count;
             }
             uint total = Math.Min((uint)count, specNum);
+            sbyte* path = Module1.GetUTF8EncodedFileName(fileNameAndPath);
             for (uint i = 0; i < total && !data.IsCancelled; i++)
             {
                 LibraryTrace.Clear(i);
-                int rc = Module1.FTS_ReadSpectrum_indexed(Module1.FTS_Trace_Get(i), Module1.GetUTF8EncodedFileName(fileNameAndPath), i);
+                int rc = Module1.FTS_ReadSpectrum_indexed(Module1.FTS_Trace_Get(i), path, i);
                 if (0 != rc)
                 {
                     return rc;

@@ -27,18 +27,16 @@ namespace Program.Tests.FTSUserInterfaceTests
     {
         private readonly object _display;
         public int NumberOfTraces = 4;
-        public string LastError;
 
         private MainWindowStandIn(Type type, object display) : base(type)
         {
             _display = display;
         }
 
-        public static IUserInterface Create(out MainWindowStandIn host)
+        public static IUserInterface Create()
         {
             var display = (IDisplay)new MainWindowStandIn(typeof(IDisplay), null).GetTransparentProxy();
-            host = new MainWindowStandIn(typeof(IUserInterface), display);
-            return (IUserInterface)host.GetTransparentProxy();
+            return (IUserInterface)new MainWindowStandIn(typeof(IUserInterface), display).GetTransparentProxy();
         }
 
         public override IMessage Invoke(IMessage msg)
@@ -53,7 +51,7 @@ namespace Program.Tests.FTSUserInterfaceTests
                 case "get_NumberOfTraces": result = NumberOfTraces; break;
                 case "set_NumberOfTraces": NumberOfTraces = (int)call.Args[0]; result = null; break;
                 case "ShowStatusMessage": result = null; break;
-                case "ShowErrorMessage": LastError = (string)call.Args[0]; result = null; break;
+                case "ShowErrorMessage": result = null; break;
                 default: throw new NotSupportedException(call.MethodName);
             }
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
@@ -124,7 +122,7 @@ namespace Program.Tests.FTSUserInterfaceTests
         private static void ShowMathDialog(DataCollection data, TraceMathController controller)
         {
             controller.RegisterTraces(data, DisplayView.Spectrum);
-            controller.RegisterUserInterface(MainWindowStandIn.Create(out _));
+            controller.RegisterUserInterface(MainWindowStandIn.Create());
             controller.ShowDialog();
         }
 
@@ -189,7 +187,7 @@ namespace Program.Tests.FTSUserInterfaceTests
         {
             var dialog = new AdvancedMathWindow(null);
             controller = new RealTimeTraceMathController(dialog, 2, new DeviceManager(true), DisplayView.Spectrum);
-            controller.RegisterUserInterface(MainWindowStandIn.Create(out _));
+            controller.RegisterUserInterface(MainWindowStandIn.Create());
             controller.RegisterTraces(data.GetTracesInView(DisplayView.Spectrum), DisplayView.Spectrum);
             controller.ShowDialog();
             return dialog;

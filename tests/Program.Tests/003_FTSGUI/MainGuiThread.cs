@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.ExceptionServices;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using RalleLin.Threading;
@@ -77,6 +76,27 @@ namespace Program.Tests.FTSGUITests
         }
     }
 
+    /// <summary>
+    /// Runs a body on a new STA thread of its own, as WinForms controls need, and passes on what it
+    /// throws.
+    /// </summary>
+    internal static class StaThread
+    {
+        public static void Run(Action body)
+        {
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try { body(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null) throw new AggregateException(error);
+        }
+    }
+
     internal sealed class ControlContext : SynchronizationContext
     {
         private readonly Control _marshal;
@@ -99,34 +119,6 @@ namespace Program.Tests.FTSGUITests
         public override SynchronizationContext CreateCopy()
         {
             return this;
-        }
-    }
-
-    /// <summary>
-    /// Answers every message box shown on this thread with the given button, as the user would.
-    /// </summary>
-    internal sealed class MessageBoxAnswer : IDisposable
-    {
-        private readonly System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer { Interval = 100 };
-
-        public MessageBoxAnswer(string buttonText)
-        {
-            _timer.Tick += (sender, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    Shown++;
-                    box.Controls.OfType<Button>().Single(button => button.Text == buttonText).PerformClick();
-                }
-            };
-            _timer.Start();
-        }
-
-        public int Shown { get; private set; }
-
-        public void Dispose()
-        {
-            _timer.Dispose();
         }
     }
 }

@@ -69,10 +69,10 @@ namespace Program.Tests.FTSGUITests
                     WaitWhileDisabled(ok);
                     ((ComboBox)dialog.Controls.Find("combo_outputTrace", true).Single()).SelectedIndex = 1;
                     // Trace B is empty, so no question asks to replace its data.
-                    using (var answer = new MessageBoxAnswer("Yes"))
+                    using (var messages = new FTSCalibrationAssistantTests.MessageBoxWatcher())
                     {
                         ok.PerformClick();
-                        Assert.Equal(0, answer.Shown);
+                        Assert.Empty(messages.Shown);
                     }
                     Assert.Equal(DialogResult.OK, dialog.DialogResult);
                 }

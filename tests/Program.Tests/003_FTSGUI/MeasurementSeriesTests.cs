@@ -27,20 +27,10 @@ namespace Program.Tests.FTSGUITests
         /// </summary>
         public static TraceDataWithArray Line(float scale)
         {
-            var spectrum = new FTSpectrum(11, false, false);
-            spectrum.Length = 11;
-            spectrum.xAxisUnit = new Wavenumbers();
-            spectrum.yAxisUnit = new MilliWatt();
-            spectrum.XMin = 6000;
-            spectrum.XMax = 7000;
+            TraceDataWithArray line = FTSUserInterfaceTests.Spectra.Line(scale, 0);
             // One second apart, as spectra acquired one after another.
-            spectrum.TimeStamp = new DateTime(2026, 1, 1).AddSeconds(scale);
-            for (int i = 0; i < 11; i++)
-            {
-                spectrum.Value[i] = scale * (i + 1);
-            }
-            spectrum.UpdateYLimits();
-            return TraceDataWithArray.Wrap(spectrum);
+            line.TimeStamp = new DateTime(2026, 1, 1).AddSeconds(scale);
+            return line;
         }
 
         public static T Find<T>(Control parent, string name) where T : Control

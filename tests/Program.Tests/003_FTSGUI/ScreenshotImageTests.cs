@@ -34,13 +34,7 @@ namespace Program.Tests.FTSGUITests
             MainGuiThread.Run(() =>
             {
                 var traces = new TraceCollection(4);
-                var spectrum = new TraceData_Spectrum(101, false);
-                spectrum.GetSpectrum().Length = 101;
-                for (int i = 0; i < 101; i++)
-                    spectrum.GetSpectrum().Value[i] = i;
-                spectrum.GetSpectrum().XMin = 1000;
-                spectrum.GetSpectrum().XMax = 1100;
-                traces.SetData(0, spectrum);
+                traces.SetData(0, DataPlotTests.DataPlotControlTests.Spectrum(i => i));
                 traces[0].Color = TraceColor;
                 traces[0].Show = true;
 

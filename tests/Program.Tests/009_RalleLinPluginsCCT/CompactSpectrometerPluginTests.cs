@@ -12,7 +12,6 @@ using RalleLin.Settings;
 using Thorlabs.ManagedClient.CompactSpectrograph.Config;
 using Thorlabs.ManagedClient.CompactSpectrograph.Device;
 using Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls;
-using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
 using Xunit;
 
 namespace Program.Tests.PluginsCCTTests
@@ -158,7 +157,7 @@ namespace Program.Tests.PluginsCCTTests
 
             // The small setup panel, as the main window embeds it. (The full panel hosts charts,
             // which Mono's DataVisualization does not implement.)
-            RunOnStaThread(() =>
+            FTSGUITests.StaThread.Run(() =>
             {
                 IDeviceSetupPanel panel = spectrometer.GetSmallDeviceSetupPanel();
                 panel.RegisterUserSettings(new SoftwareSettings());
@@ -179,20 +178,6 @@ namespace Program.Tests.PluginsCCTTests
             var spectrum = Assert.IsAssignableFrom<IGratingSpectrum>(_fixture.AcquireIntoTrace().GetSpectrum());
             Assert.Equal(0.015, spectrum.IntegrationTimeInSeconds, 6);
         }
-
-        private static void RunOnStaThread(Action body)
-        {
-            Exception error = null;
-            var thread = new Thread(() =>
-            {
-                try { body(); }
-                catch (Exception e) { error = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (error != null) throw new AggregateException(error);
-        }
     }
 
     /// <summary>
@@ -209,19 +194,7 @@ namespace Program.Tests.PluginsCCTTests
         /// </summary>
         private static void MakeBoard(JetiBoardPeer peer)
         {
-            foreach (var value in new[] {
-                "*CONTR:CONNTYPE=2", "*PARA:SERN=4711", "*VERS=1.4.0", "*PARA:WRAN=2048", "*CONTR:TIMESTAMP=1000",
-                "*PARA:SPNUM=cct10", "*PARA:DEVNUM=0042", "*PARA:ETH:DHCP=1", "*PARA:ETH:MACADDR=98-27-82-D0-90-00",
-                "*PARA:ETH:IPADDR=127.0.0.1 1", "*PARA:ETH:GWADDR=127.0.0.1 1", "*PARA:ETH:SNMASK=255.0.0.0 1",
-                "*PARA:TINT=10", "*PARA:AVER=1", "*PARA:GAIN=1", "*PARA:OFFS=0", "*PARA:TRSL=0", "*PARA:TROUTDEL=0",
-                "*PARA:ADCR=16", "*MEAS:TEMPE=25.5", "*PARA:FIT0=400", "*PARA:FIT1=0.25", "*PARA:FIT2=0", "*PARA:FIT3=0", "*PARA:FIT4=0" })
-            {
-                var pair = value.Split('=');
-                peer.Values[pair[0]] = pair[1];
-            }
-            var amplitude = InstrumentCorrection.ConvertArrayToBinaryFiles(Enumerable.Repeat(2.0, 2048).ToArray(), null);
-            for (int file = 0; file < amplitude.Length; file++)
-                peer.Files[string.Format("ampcorrdata.{0:D2}", file)] = amplitude[file];
+            peer.MakeSpectrometerBoard();
             peer.Measure = args => Enumerable.Range(0, 2048).Select(i => (ushort)(100 + 5000 * Math.Exp(-Math.Pow((i - 1024) / 8.0, 2)))).ToArray();
         }
 

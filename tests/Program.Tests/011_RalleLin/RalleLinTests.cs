@@ -19,31 +19,15 @@ namespace Program.Tests.RalleLinTests
     /// </summary>
     internal static class KnownSpectra
     {
-        public const uint Length = 11;
+        public const uint Length = FTSUserInterfaceTests.Spectra.Length;
 
         /// <summary>
-        /// Values 1, 2, ... 11 from 6000 to 7000 cm-1 (min/max x axis).
+        /// Values 1, 2, ... 11 from 6000 to 7000 cm-1 (min/max x axis) in the first trace.
         /// </summary>
-        public static FTSpectrum Line()
-        {
-            var spectrum = new FTSpectrum(Length, false, false);
-            spectrum.Length = Length;
-            spectrum.xAxisUnit = new Wavenumbers();
-            spectrum.yAxisUnit = new MilliWatt();
-            spectrum.XMin = 6000;
-            spectrum.XMax = 7000;
-            for (int i = 0; i < Length; i++)
-            {
-                spectrum.Value[i] = i + 1;
-            }
-            spectrum.UpdateYLimits();
-            return spectrum;
-        }
-
         public static TraceCollection CollectionWithLineInFirstTrace()
         {
             var traces = new TraceCollection(4);
-            traces.SetData(0, TraceDataWithArray.Wrap(Line()));
+            traces.SetData(0, FTSUserInterfaceTests.Spectra.Line(1, 0));
             return traces;
         }
     }

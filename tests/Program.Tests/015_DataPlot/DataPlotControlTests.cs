@@ -25,7 +25,7 @@ namespace Program.Tests.DataPlotTests
         private static readonly Color ColorA = Color.FromArgb(255, 0, 0);
         private static readonly Color ColorB = Color.FromArgb(0, 0, 255);
 
-        private static TraceData_Spectrum Spectrum(Func<int, float> value)
+        internal static TraceData_Spectrum Spectrum(Func<int, float> value)
         {
             var data = new TraceData_Spectrum(Points, false);
             var spectrum = data.GetSpectrum();

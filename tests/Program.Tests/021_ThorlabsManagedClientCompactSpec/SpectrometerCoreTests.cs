@@ -36,19 +36,7 @@ namespace Program.Tests.ManagedClientTests
         /// </summary>
         internal static async Task<SpectrometerCore> CreateCoreAsync(JetiBoardPeer peer, StartupHelperCompactSpectrometer helper)
         {
-            foreach (var value in new[] {
-                "*CONTR:CONNTYPE=2", "*PARA:SERN=4711", "*VERS=1.4.0", "*PARA:WRAN=2048", "*CONTR:TIMESTAMP=1000",
-                "*PARA:SPNUM=cct10", "*PARA:DEVNUM=0042", "*PARA:ETH:DHCP=1", "*PARA:ETH:MACADDR=98-27-82-D0-90-00",
-                "*PARA:ETH:IPADDR=127.0.0.1 1", "*PARA:ETH:GWADDR=127.0.0.1 1", "*PARA:ETH:SNMASK=255.0.0.0 1",
-                "*PARA:TINT=10", "*PARA:AVER=1", "*PARA:GAIN=1", "*PARA:OFFS=0", "*PARA:TRSL=0", "*PARA:TROUTDEL=0",
-                "*PARA:ADCR=16", "*MEAS:TEMPE=25.5", "*PARA:FIT0=400", "*PARA:FIT1=0.25", "*PARA:FIT2=0", "*PARA:FIT3=0", "*PARA:FIT4=0" })
-            {
-                var pair = value.Split('=');
-                peer.Values[pair[0]] = pair[1];
-            }
-            var amplitude = InstrumentCorrection.ConvertArrayToBinaryFiles(Enumerable.Repeat(2.0, 2048).ToArray(), null);
-            for (int file = 0; file < amplitude.Length; file++)
-                peer.Files[string.Format("ampcorrdata.{0:D2}", file)] = amplitude[file];
+            peer.MakeSpectrometerBoard();
             peer.Measure = args => Enumerable.Range(0, 2048).Select(i => (ushort)(100 + i % 50)).ToArray();
 
             ICompactSpectrographDriver driver = null;

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Program.Tests.ManagedClientTests;
@@ -32,7 +31,7 @@ namespace Program.Tests.WinFormsControlsTests
             using (var helper = new StartupHelperCompactSpectrometer())
             using (var core = await SpectrometerCoreTests.CreateCoreAsync(peer, helper))
             {
-                RunOnStaThread(() =>
+                FTSGUITests.StaThread.Run(() =>
                 {
                     using (var form = new Form { Width = 900, Height = 80 })
                     {
@@ -52,20 +51,6 @@ namespace Program.Tests.WinFormsControlsTests
                 Assert.Equal(15f, core.Exposure);
                 Assert.Equal(15f, SpectrometerCoreTests.AcquireSingle(core).SensorExposureMs);
             }
-        }
-
-        private static void RunOnStaThread(System.Action body)
-        {
-            System.Exception error = null;
-            var thread = new Thread(() =>
-            {
-                try { body(); }
-                catch (System.Exception e) { error = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (error != null) throw new System.AggregateException(error);
         }
     }
 }

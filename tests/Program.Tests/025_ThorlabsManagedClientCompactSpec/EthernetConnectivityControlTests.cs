@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Program.Tests.Stack;
 using Thorlabs.ManagedClient.CompactSpectrograph.Device;
@@ -24,7 +23,7 @@ namespace Program.Tests.WinFormsControlsTests
             using (var model = new EthernetConnectivity("CCT Search-List", "Ethernet Discovery Settings", helper))
             {
                 string[] listed = null;
-                var thread = new Thread(() =>
+                FTSGUITests.StaThread.Run(() =>
                 {
                     using (var form = new Form { Width = 700, Height = 300 })
                     {
@@ -40,9 +39,6 @@ namespace Program.Tests.WinFormsControlsTests
                             .Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value?.ToString()).ToArray();
                     }
                 });
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-                thread.Join();
 
                 Assert.Contains("10.0.0.7", helper.EthernetDiscoveryIpAddresses);
                 // The second press replaces the entry instead of adding it twice.

@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
 
 namespace Program.Tests.Stack
 {
@@ -43,6 +44,29 @@ namespace Program.Tests.Stack
             Values.Clear();
             Files.Clear();
             Measure = args => new ushort[0];
+        }
+
+        /// <summary>
+        /// Makes this a spectrometer board CCT10-0042 on 127.0.0.1 with 2048 pixels, the factory
+        /// wavelength axis 400 + 0.25 * pixel and an amplitude correction of 2 on every pixel.
+        /// </summary>
+        public void MakeSpectrometerBoard()
+        {
+            foreach (var value in new[] {
+                "*CONTR:CONNTYPE=2", "*PARA:SERN=4711", "*VERS=1.4.0", "*PARA:WRAN=2048", "*CONTR:TIMESTAMP=1000",
+                "*PARA:SPNUM=cct10", "*PARA:DEVNUM=0042", "*PARA:ETH:DHCP=1", "*PARA:ETH:MACADDR=98-27-82-D0-90-00",
+                "*PARA:ETH:IPADDR=127.0.0.1 1", "*PARA:ETH:GWADDR=127.0.0.1 1", "*PARA:ETH:SNMASK=255.0.0.0 1",
+                "*PARA:TINT=10", "*PARA:AVER=1", "*PARA:GAIN=1", "*PARA:OFFS=0", "*PARA:TRSL=0", "*PARA:TROUTDEL=0",
+                "*PARA:ADCR=16", "*MEAS:TEMPE=25.5", "*PARA:FIT0=400", "*PARA:FIT1=0.25", "*PARA:FIT2=0", "*PARA:FIT3=0", "*PARA:FIT4=0" })
+            {
+                var pair = value.Split('=');
+                Values[pair[0]] = pair[1];
+            }
+            var amplitude = InstrumentCorrection.ConvertArrayToBinaryFiles(Enumerable.Repeat(2.0, 2048).ToArray(), null);
+            for (int file = 0; file < amplitude.Length; file++)
+            {
+                Files[string.Format("ampcorrdata.{0:D2}", file)] = amplitude[file];
+            }
         }
 
         public JetiBoardPeer()

@@ -245,18 +245,10 @@ namespace FTSUserInterface.Dialogs.Traces
             }
             traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.ResolutionMode, fTSpectrum.ResolutionMode.ToString(), PropertyGroupType.Acquisition));
             string sensitivityMode = fTSpectrum.SensitivityMode.ToString();
-            // When the sensitivity text contains " and", only the part before it is listed, under
-            // the RBW filter field. A match at index 0 leaves nothing before it, so the whole text
-            // goes under Sensitivity instead.
-            int and;
-            if ((and = sensitivityMode.IndexOf(" and")) <= 0)
-            {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SensitivityMode, fTSpectrum.SensitivityMode.ToString(), PropertyGroupType.Acquisition));
-            }
-            else
-            {
-                traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SensitivityMode, sensitivityMode.Substring(0, and), PropertyGroupType.Acquisition));
-            }
+            // When the sensitivity text contains " and", only the part before it is listed. A match
+            // at index 0 leaves nothing before it, so the whole text is listed instead.
+            int and = sensitivityMode.IndexOf(" and");
+            traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.SensitivityMode, and <= 0 ? sensitivityMode : sensitivityMode.Substring(0, and), PropertyGroupType.Acquisition));
             // Apodization is listed for every spectrum view, and for other views only when a
             // window other than None was applied.
             if (IsDisplayedAsSpectrum(fTSpectrum) || fTSpectrum.Apodization != ApodizationType.None)

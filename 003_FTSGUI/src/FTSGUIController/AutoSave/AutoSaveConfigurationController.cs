@@ -141,23 +141,24 @@ namespace FTSGUIController.AutoSave
                 Type type = (controller.Source as RalleLin.AutoSaveSource_Channel)?.GetType();
                 if (type != null)
                 {
-                    // Multi-channel devices save per channel only for non-beginners.
-                    // Single-channel devices stop saving non-spectrum views for beginners and save
-                    // everything otherwise.
-                    if (((controller.Source as RalleLin.AutoSaveSource_Channel).device as RalleLin.IMultipleChannelDevice).NumberOfChannels > 1)
-                    {
-                        (controller.Source as RalleLin.AutoSaveSource_Channel).isSavingSource = (newLevel == RalleLin.Settings.UserExperienceLevel.Basic) ? false : true;
-                    }
-                    else if ( ((controller.Source as RalleLin.AutoSaveSource_Channel).view != RalleLin.DisplayView.Spectrum ) && (newLevel == RalleLin.Settings.UserExperienceLevel.Basic))
-                    {
-                        (controller.Source as RalleLin.AutoSaveSource_Channel).isSavingSource = false;
-                    }
-                    else
-                    {
-                        (controller.Source as RalleLin.AutoSaveSource_Channel).isSavingSource = true;
-                    }
+                    var source = controller.Source as RalleLin.AutoSaveSource_Channel;
+                    source.isSavingSource = IsSavingSource((source.device as RalleLin.IMultipleChannelDevice).NumberOfChannels, source.view, newLevel);
                 }
             }
+        }
+
+        /// <summary>
+        /// Multi-channel devices save per channel only for non-beginners.
+        /// Single-channel devices stop saving non-spectrum views for beginners and save
+        /// everything otherwise.
+        /// </summary>
+        private static bool IsSavingSource(int channels, RalleLin.DisplayView view, RalleLin.Settings.UserExperienceLevel level)
+        {
+            if (channels > 1)
+            {
+                return level != RalleLin.Settings.UserExperienceLevel.Basic;
+            }
+            return !(view != RalleLin.DisplayView.Spectrum && level == RalleLin.Settings.UserExperienceLevel.Basic);
         }
 
         /// <summary>
@@ -446,10 +447,7 @@ namespace FTSGUIController.AutoSave
             try
             {
                 RalleLin.AutoSaveSource_Channel source = new RalleLin.AutoSaveSource_Channel(device as RalleLin.IMultipleChannelSpectrumDevice, channelIndex, view);
-                // The same rule as in UpdateUserLevel: channels of a multi-channel device are saved
-                // only for non-beginners, other views than the spectrum of a single channel too.
-                bool isBeginner = FTSGUI.GlobalData.UserSettings().UserExperienceLevel == RalleLin.Settings.UserExperienceLevel.Basic;
-                bool isSavingSource = (device.NumberOfChannels > 1) ? !isBeginner : !(isBeginner && view != RalleLin.DisplayView.Spectrum);
+                bool isSavingSource = IsSavingSource(device.NumberOfChannels, view, FTSGUI.GlobalData.UserSettings().UserExperienceLevel);
                 RalleLin.AutoSaveController cntrl = new RalleLin.AutoSaveController(source, item, isSavingSource);
                 SetupUnits(cntrl, view);
                 if (item.AutoSaveActivated)
