@@ -348,4 +348,18 @@ namespace Program.Tests.FTSUserInterfaceTests
             Assert.NotNull(host.Error);
         }
     }
+
+    public class SoftwareVersionTests
+    {
+        [Fact]
+        public void ServerWithTheProgramsOwnVersionIsNotNewer()
+        {
+            // The update check compares the server's x.y.z with the product version of FTSGUI.exe.
+            var program = typeof(FTSGUI.Form1).Assembly;
+            string productVersion = System.Reflection.CustomAttributeExtensions
+                .GetCustomAttribute<System.Reflection.AssemblyInformationalVersionAttribute>(program).InformationalVersion;
+            string serverVersion = program.GetName().Version.ToString(3);
+            Assert.False(FTSUserInterface.Network.SoftwareVersionManagement.IsHigherVersion(serverVersion, productVersion));
+        }
+    }
 }
