@@ -326,8 +326,8 @@ namespace RalleLin.Plugins.CCT
         }
         /// <summary>
         /// Getter merges live devices and Ethernet settings into the shared configuration before
-        /// serializing. Setter falls back to keeping or creating the existing configuration when
-        /// parsing fails.
+        /// serializing. Setter registers the saved Ethernet addresses for discovery, and falls back
+        /// to keeping or creating the existing configuration when parsing fails.
         /// </summary>
         public System.Xml.Linq.XElement Configuration
         {
@@ -345,6 +345,7 @@ namespace RalleLin.Plugins.CCT
                     {
                         _configuration = config;
                     }
+                    _startupHelperCct.UploadEthernetConfiguration(config.EthernetSettings);
                 }
                 else
                 {

@@ -141,6 +141,8 @@ namespace FTSCalibrationAssistant
                 currentChannel = existingDevice.IndexOf(currentDevice);
                 if (existingDevice.Contains(currentDevice))
                 {
+                    resultDb[currentChannel].Identifier = currentDevice;
+                    resultDb[currentChannel].Channel = -1;
                     if (isAttenuationTrue)
                     {
                         resultDb[currentChannel].PowerCalibrationAtten = newChannelCalib;

@@ -166,8 +166,10 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 			}, withReport: false);
 
 			// Cleared only after the dispatch, so a re-entrant slider event inside it is still
-			// seen as slider-driven.
+			// seen as slider-driven, and the box's priority does not outlast its change when the
+			// slider did not move.
 			_controlTrackBarExposurePriority = false;
+			_controlUpDownExposurePriority = false;
 		}
 		private void tsNumericUpDoHostExposure_ValueChanged(object sender, EventArgs e)
 		{

@@ -257,6 +257,8 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             // Only the first selected row is removed, even if several are selected.
             int selectedRowIndex = dataGridViewAddressIP.SelectedRows[0].Index;
 
+            // The address leaves discovery too, so Apply does not bring it back.
+            _model.RemoveAddress(_addresses[selectedRowIndex]?.Address?.ToString());
             _addresses.RemoveAt(selectedRowIndex);
 
             // After removal the row count has dropped by one, so an index equal to it means the

@@ -2,8 +2,8 @@
  * Replacement of the native FTS library (FTSLib), which is not part of this source tree: the
  * Fourier transform functions that are called directly through P/Invoke. Complex values are
  * pairs of floats (re, im). Lengths that are a power of two use a radix-2 FFT, others the direct
- * transform. The inverse transform is scaled by 1/n. Return codes: 0 success, 0x100 parameter
- * error, 0x102 invalid length (zero).
+ * transform. The inverse transform is unscaled (its callers scale by the length themselves).
+ * Return codes: 0 success, 0x100 parameter error, 0x102 invalid length (zero).
  */
 #include <math.h>
 #include <stdlib.h>
@@ -47,8 +47,8 @@ static void transform(const double *inRe, const double *inIm, complex_f *out, un
         }
     }
     for (i = 0; i < n; i++) {
-        out[i].re = (float)(inverse ? re[i] / n : re[i]);
-        out[i].im = (float)(inverse ? im[i] / n : im[i]);
+        out[i].re = (float)re[i];
+        out[i].im = (float)im[i];
     }
     free(re);
     free(im);

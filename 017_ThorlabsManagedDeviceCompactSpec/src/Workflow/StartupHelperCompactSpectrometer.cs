@@ -121,8 +121,16 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow
         /// <returns> True, if IP Address is valid and is added to list </returns>
         public bool RegisterEthernetIpAddress(string ipAddress) => _ethernetManager.RegisterDeviceIpAddress(ipAddress);
 
+        /// <summary> Unregister a Device IP Address, so Spectrometer is no longer searched at </summary>
+        /// <param name="ipAddress">IP Address string</param>
+        /// <returns> True, if IP Address was in list and is removed </returns>
+        public bool UnregisterEthernetIpAddress(string ipAddress) => _ethernetManager.UnregisterDeviceIpAddress(ipAddress);
+
         /// <summary> get Ethernet connect settings </summary>
         public ConnectSettings GetEthernetConfiguration() => _ethernetManager.GetConfiguration();
+
+        /// <summary> set Ethernet connect settings: their IP Addresses are added to search Spectrometer at </summary>
+        public bool UploadEthernetConfiguration(ConnectSettings settings) => _ethernetManager.UploadConfiguration(settings);
 
         /// <summary> Stop connection with indicated device and optionally re-run it in Recover mode </summary>
         /// <param name="deviceId"> Id of the Spectrometer </param>

@@ -80,6 +80,14 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
         }
 
         /// <summary>
+        /// Takes the address out of the discovery list; false when it was not there.
+        /// </summary>
+        public bool RemoveAddress(string address)
+        {
+            return this._startupHelper.UnregisterEthernetIpAddress(address);
+        }
+
+        /// <summary>
         /// This only records the flag; the startup helper is not called.
         /// </summary>
         public void Activate(bool onOff)

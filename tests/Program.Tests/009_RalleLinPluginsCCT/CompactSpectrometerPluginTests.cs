@@ -12,6 +12,7 @@ using RalleLin.Settings;
 using Thorlabs.ManagedClient.CompactSpectrograph.Config;
 using Thorlabs.ManagedClient.CompactSpectrograph.Device;
 using Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls;
+using Thorlabs.ManagedDevice.EthernetPortDriver.Config.Storage;
 using Xunit;
 
 namespace Program.Tests.PluginsCCTTests
@@ -151,6 +152,26 @@ namespace Program.Tests.PluginsCCTTests
         }
 
         [Fact]
+        public void EthernetSearchListOfASavedPluginConfigurationIsSearchedWhenTheConfigurationIsSetAgain()
+        {
+            var ethernet = new ConnectSettings();
+            ethernet.TargetAddressIp.Add(new TypeMaskIp("127.0.0.2"));
+            ethernet.TargetAddressIp.Add(new TypeMaskIp("127.0.0.3"));
+            var saved = new PluginsSettings();
+            saved.AddConfiguration(_fixture.Plugin.GetType().FullName, GenerateConfiguration.GetConfiguration(new CommonSettings { EthernetSettings = ethernet }));
+
+            // As the program hands the saved settings to its plug-ins when it starts.
+            _fixture.Manager.UpdatePluginConfigurations(saved);
+
+            var discovery = _fixture.PotentialVirtualDevice(device => device.GetDeviceModel() == LoadedPluginFixture.EthernetDiscoveryModel);
+            var searchList = (EthernetConnectivity)discovery.GetType().GetProperty("CoreDevice").GetValue(discovery);
+            Assert.Equal(new[] { "127.0.0.2", "127.0.0.3" }, searchList.GetListAddresses());
+            // Saved again, the configuration still holds both.
+            GenerateConfiguration.SetConfiguration(_fixture.Manager.GetConfigurationOfPlugins().GetConfiguration(_fixture.Plugin.GetType().FullName), out CommonSettings again);
+            Assert.Equal(new[] { "127.0.0.2", "127.0.0.3" }, again.EthernetSettings.TargetAddressIp.Select(address => address.Address));
+        }
+
+        [Fact]
         public void ExposureEnteredInTheSetupBarOfTheVirtualSpectrometerIsUsedForTheNextSpectrum()
         {
             var spectrometer = _fixture.ActivateVirtualSpectrometer();
@@ -230,6 +251,9 @@ namespace Program.Tests.PluginsCCTTests
                     Assert.InRange(resampled.GetXAtIndex(resampled.GetLength() - 1), 911, 912.1);
                     var peak = Enumerable.Range(0, (int)resampled.GetLength()).OrderByDescending(i => resampled.GetValueAtIndex(i)).First();
                     Assert.InRange(resampled.GetXAtIndex(peak), 655.5, 656.5);
+                    // The oversampled line keeps its height.
+                    double height = Enumerable.Range(0, 2048).Max(i => raw.GetValueAtIndex(i));
+                    Assert.InRange(resampled.GetValueAtIndex(peak), 0.99 * height, 1.01 * height);
                 }
             }
         }

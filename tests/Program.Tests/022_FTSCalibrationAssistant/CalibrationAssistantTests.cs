@@ -21,12 +21,34 @@ namespace Program.Tests.FTSCalibrationAssistantTests
             "1700\t1.020\r\n";
 
         /// <summary>
+        /// Two detectors, the second one with only its unattenuated table.
+        /// </summary>
+        private const string Osa300CalibrationFile =
+            "Detector=1\tAttenuator=false\r\n" +
+            "1000\t1.250\r\n" +
+            "1300\t1.100\r\n" +
+            "Detector=1\tAttenuator=true\r\n" +
+            "OD=500.00\r\n" +
+            "1000\t0.625\r\n" +
+            "1300\t0.550\r\n" +
+            "Detector=2\tAttenuator=false\r\n" +
+            "1550\t0.950\r\n" +
+            "1700\t1.020\r\n";
+
+        /// <summary>
         /// One virtual instrument for all tests of the class, since the library holds eight.
         /// </summary>
         private static readonly Lazy<OSA> s_virtualOsa200 = new Lazy<OSA>(() =>
         {
             var deviceManager = new DeviceManager(true);
             deviceManager.CreateVirtualOSA(InstrumentModel.VirtualOSA201C, Series.OSA200);
+            return deviceManager.GetActive<OSA>();
+        });
+
+        private static readonly Lazy<OSA> s_virtualOsa300 = new Lazy<OSA>(() =>
+        {
+            var deviceManager = new DeviceManager(true);
+            deviceManager.CreateVirtualOSA(InstrumentModel.VirtualRedstone305, Series.OSA300);
             return deviceManager.GetActive<OSA>();
         });
 
@@ -49,13 +71,17 @@ namespace Program.Tests.FTSCalibrationAssistantTests
             public readonly NumericUpDown MaxWavelength = new NumericUpDown { Minimum = 10, Maximum = 25000 };
             public readonly TextBox OpticalDensity = new TextBox();
             public readonly GroupBox Graph = new GroupBox();
+            public readonly DataGridView AttenuatedTable = new DataGridView { Name = "dataGridViewAttenuator", AllowUserToAddRows = false };
+            public readonly GroupBox AttenuatedGraph = new GroupBox();
 
             public AssistantControls(CalibrationAssistantController controller)
             {
-                Form.Controls.AddRange(new Control[] { Channels, Table, PowerOffset, MinWavelength, MaxWavelength, OpticalDensity, Graph });
+                Form.Controls.AddRange(new Control[] { Channels, Table, PowerOffset, MinWavelength, MaxWavelength, OpticalDensity, Graph, AttenuatedTable, AttenuatedGraph });
                 Form.Show();
-                controller.SetupGraphAtStartup(new[] { Graph });
+                controller.SetupGraphAtStartup(new[] { Graph, AttenuatedGraph });
                 controller.SetupDataGridView(0, Table);
+                if (controller.HasAttenuator)
+                    controller.SetupDataGridView(1, AttenuatedTable);
                 controller.SetupChannelComboBox(Channels);
                 controller.SetupChannelOpticalDensity(OpticalDensity);
                 controller.SetupPowerOffsetController(PowerOffset);
@@ -90,6 +116,34 @@ namespace Program.Tests.FTSCalibrationAssistantTests
                     controller.WriteNewCalibrationDataToFile(written);
 
                     Assert.Equal("Success", messages.Shown.Single().Item1);
+                }
+                Assert.Equal(File.ReadAllLines(original), File.ReadAllLines(written));
+            }
+            finally
+            {
+                File.Delete(original);
+                File.Delete(written);
+            }
+        }
+
+        [Fact]
+        public void Osa300TableOfTwoDetectorsReadFromFileIsSavedWithBoth()
+        {
+            OSA osa = s_virtualOsa300.Value;
+            var controller = new CalibrationAssistantController(osa, UserExperienceLevel.Advanced, PowerCalibrationService.GetService(osa));
+            string original = Path.GetTempFileName();
+            string written = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(original, Osa300CalibrationFile);
+                using (var controls = new AssistantControls(controller))
+                using (new MessageBoxWatcher())
+                {
+                    controller.ReadDataFromFile(original);
+                    controller.WriteNewCalibrationDataToFile(written);
+                    controller.ReadDataFromFile(written);
+
+                    Assert.Equal(2, controls.Channels.Items.Count);
                 }
                 Assert.Equal(File.ReadAllLines(original), File.ReadAllLines(written));
             }

@@ -52,5 +52,40 @@ namespace Program.Tests.WinFormsControlsTests
                 Assert.Equal(15f, SpectrometerCoreTests.AcquireSingle(core).SensorExposureMs);
             }
         }
+
+        [Fact]
+        public async Task SliderMovedAfterAnExposureTypedInTheBoxReachesTheSpectrometer()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            using (var core = await SpectrometerCoreTests.CreateCoreAsync(peer, helper))
+            {
+                float typed = 0;
+                FTSGUITests.StaThread.Run(() =>
+                {
+                    using (var form = new Form { Width = 900, Height = 80 })
+                    {
+                        var bar = new CompactSpectrometerBarControl { Dock = DockStyle.Fill };
+                        form.Controls.Add(bar);
+                        form.Show();
+                        bar.RegisterCoreDevice(core);
+                        Application.DoEvents();
+
+                        var strip = (ToolStrip)bar.Controls.Find("toolStripCompactSpectrometerBar", true).Single();
+                        var exposure = (NumericUpDownControlHost)strip.Items["tsNumericUpDoHostExposure"];
+                        var slider = (TrackBarLogarithmicControlHost)strip.Items["trackBarLogHostExposure"];
+                        // 15 ms moves the slider to 12 counts (log10 15 = 1.18); 16 ms leaves it there.
+                        exposure.Value = 15;
+                        exposure.Value = 16;
+                        typed = core.Exposure;
+                        slider.Value = 20;
+                        Application.DoEvents();
+                    }
+                });
+
+                Assert.Equal(16f, typed);
+                Assert.Equal(100f, core.Exposure);
+            }
+        }
     }
 }

@@ -45,5 +45,37 @@ namespace Program.Tests.WinFormsControlsTests
                 Assert.Single(listed);
             }
         }
+
+        [Fact]
+        public void AddressDeletedFromTheListIsNoLongerSearched()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            using (var model = new EthernetConnectivity("CCT Search-List", "Ethernet Discovery Settings", helper))
+            {
+                FTSGUITests.StaThread.Run(() =>
+                {
+                    using (var form = new Form { Width = 700, Height = 300 })
+                    {
+                        var control = new EthernetConnectivityControl { Dock = DockStyle.Fill };
+                        form.Controls.Add(control);
+                        form.Show();
+                        control.RegisterCoreDevice(model);
+                        var box = (MaskedTextBox)control.Controls.Find("maskedTextBoxIP", true).Single();
+                        var add = (Button)control.Controls.Find("buttonAddEdit", true).Single();
+                        box.Text = "127000000002";
+                        add.PerformClick();
+                        box.Text = "127000000003";
+                        add.PerformClick();
+                        var grid = (DataGridView)control.Controls.Find("dataGridViewAddressIP", true).Single();
+                        grid.ClearSelection();
+                        grid.Rows[0].Selected = true;
+                        ((Button)control.Controls.Find("buttonDelete", true).Single()).PerformClick();
+                        control.ApplySettings();
+                    }
+                });
+
+                Assert.Equal(new[] { "127.0.0.3" }, helper.EthernetDiscoveryIpAddresses);
+            }
+        }
     }
 }
