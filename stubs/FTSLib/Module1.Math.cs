@@ -383,13 +383,24 @@ internal static unsafe partial class Module1
     /// <summary>
     /// Smoothing types: 0 none, 1 binomial, 2 Savitzky-Golay, 3 Fourier low pass, 4 moving
     /// average, 5 Gauss. The first parameter is the window width in points (for Fourier: the
-    /// percentage of frequencies kept), the second the polynomial order of Savitzky-Golay.
-    /// Returns null for an unknown type or parameter.
+    /// percentage of frequencies kept), the second the polynomial order of Savitzky-Golay, the
+    /// filter type of Fourier (0 none, 1 sinc, 2 three-term Blackman-Harris: the weight of the
+    /// kept frequencies) and else the number of passes. Returns null for an unknown type or
+    /// parameter.
     /// </summary>
     internal static double[] Smooth(double[] data, int type, int param1, int param2)
     {
         int n = data.Length;
         int half = Math.Max(0, param1 / 2);
+        double[] Passes(double[] kernel)
+        {
+            double[] result = data;
+            for (int pass = 0; pass < Math.Max(1, param2); pass++)
+            {
+                result = Convolve(result, kernel);
+            }
+            return result;
+        }
         switch (type)
         {
             case 0:
@@ -401,7 +412,7 @@ internal static unsafe partial class Module1
                     {
                         kernel[k] = Binomial(2 * half, k);
                     }
-                    return Convolve(data, kernel);
+                    return Passes(kernel);
                 }
             case 2:
                 {
@@ -414,7 +425,7 @@ internal static unsafe partial class Module1
                 }
             case 3:
                 {
-                    if (param1 <= 0 || param1 > 100)
+                    if (param1 <= 0 || param1 > 100 || param2 < 0 || param2 > 2)
                     {
                         return null;
                     }
@@ -427,21 +438,23 @@ internal static unsafe partial class Module1
                     }
                     Fft(re, im, false);
                     int keep = (int)Math.Ceiling(size / 2.0 * param1 / 100.0);
-                    for (int k = keep + 1; k < size - keep; k++)
+                    for (int k = 0; k < size; k++)
                     {
-                        re[k] = 0;
-                        im[k] = 0;
+                        double r = Math.Min(k, size - k) / (keep + 1.0);
+                        double weight = r >= 1.0 ? 0.0 : (0 == param2 || 0 == r ? 1.0 : (1 == param2 ? Math.Sin(Math.PI * r) / (Math.PI * r) : ApodizationWeight(8, r)));
+                        re[k] *= weight;
+                        im[k] *= weight;
                     }
                     Fft(re, im, true);
                     return re.Take(n).ToArray();
                 }
             case 4:
-                return Convolve(data, Enumerable.Repeat(1.0, 2 * half + 1).ToArray());
+                return Passes(Enumerable.Repeat(1.0, 2 * half + 1).ToArray());
             case 5:
                 {
                     double sigma = Math.Max(0.5, param1 / 2.0);
                     int h = (int)Math.Ceiling(3 * sigma);
-                    return Convolve(data, Enumerable.Range(-h, 2 * h + 1).Select(k => Math.Exp(-0.5 * k * k / (sigma * sigma))).ToArray());
+                    return Passes(Enumerable.Range(-h, 2 * h + 1).Select(k => Math.Exp(-0.5 * k * k / (sigma * sigma))).ToArray());
                 }
             default:
                 return null;

@@ -16,7 +16,7 @@ namespace FTSGUI
 		: ManualTraceMathManipulationController_TraceXData
 	{
 		#region 2-Parameter interface
-		protected double m_temperature;
+		protected double m_temperature = 200;
         /// <summary>
         /// Clamped to 200..20000 K; e.g. 50 becomes 200 and 30000 becomes 20000.
         /// </summary>
@@ -174,7 +174,7 @@ namespace FTSGUI
 
 		#endregion
 
-		protected readonly BlackbodySpectrumGenerator m_generator;
+		protected readonly BlackbodySpectrumGenerator m_generator = new BlackbodySpectrumGenerator();
 		protected FTSUserInterface.Controllers.Helpers.OutputTraceSelector m_outputTraceHelper;
 		int m_scaleOutputToTrace;
 	}

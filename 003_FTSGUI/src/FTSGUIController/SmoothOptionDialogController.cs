@@ -37,7 +37,7 @@ namespace FTSGUIController
             m_backgroundCalculator = new BackgroundWorker();
             m_backgroundCalculator.DoWork += backgroundCalculator_DoWork;
             m_backgroundCalculator.RunWorkerCompleted += backgroundCalculator_CalculationDone;
-            ParameterValueChangedEvent = OnMethodChange;
+            ParameterValueChangedEvent = OnParametersChange;
         }
 
         /// <summary>

@@ -10,6 +10,22 @@ namespace SelteTia
     public partial class LibraryMath
     {
         /// <summary>
+        /// Smallest and largest value of a native array, seeded as the managed scan is.
+        /// </summary>
+        private unsafe OperationResult CalculateMinMax(ArrayWrapper data, ref float minValue, ref float maxValue)
+        {
+            float* values = data.ViewData();
+            minValue = float.MaxValue;
+            maxValue = float.MinValue;
+            for (uint i = 0; i < data.Length; i++)
+            {
+                minValue = Math.Min(minValue, values[i]);
+                maxValue = Math.Max(maxValue, values[i]);
+            }
+            return new OperationResult(0);
+        }
+
+        /// <summary>
         /// Discrete convolution of data with kernel. Same and Fast give data's length with the
         /// kernel centred, Full gives every overlap (length n + m - 1), CenterAtFirstPoint gives
         /// data's length with the kernel starting at the point itself.

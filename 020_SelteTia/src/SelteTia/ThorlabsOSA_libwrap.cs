@@ -569,6 +569,18 @@ namespace SelteTia
          this.channelIndex = -1;
       }
 
+      /// <summary>
+      /// A channel of a standalone instrument record, which stays its owner's.
+      /// </summary>
+      internal unsafe FTSDetectorSettings(fts_instrument_t* instrumentData, int channelIndex)
+         : base()
+      {
+         this.instrumentData = instrumentData;
+         ownsDetectorData = false;
+         this.instrumentIndex = -1;
+         this.channelIndex = channelIndex;
+      }
+
       public unsafe FTSDetectorSettings(int specIndex, int channelIndex)
          : base()
       {
@@ -703,12 +715,17 @@ namespace SelteTia
       public unsafe FTSInstrumentSettings()
          : base()
       {
-          // Owned, zeroed record of the same size as in FTSDetectorSettings. In this form
-          // detectorSettings stays null.
+          // Owned, zeroed record of the same size as in FTSDetectorSettings; its six channels
+          // view the same record.
           fts_instrument_t* fts_instrument_tPtr = (fts_instrument_t*)Module1.calloc(1UL, 20168UL);
          instrumentData = fts_instrument_tPtr;
          ownsInstrumentData = true;
          this.instrumentIndex = -1;
+         this.detectorSettings = new FTSDetectorSettings[6];
+         for (int channel = 0; channel < 6; channel++)
+         {
+            this.detectorSettings[channel] = new FTSDetectorSettings(fts_instrument_tPtr, channel);
+         }
       }
 
       public unsafe FTSInstrumentSettings(int specIndex)

@@ -28,7 +28,7 @@ namespace Program.Tests.FTSUserInterfaceTests
         private readonly object _display;
         public int NumberOfTraces = 4;
 
-        private MainWindowStandIn(Type type, object display) : base(type)
+        internal MainWindowStandIn(Type type, object display) : base(type)
         {
             _display = display;
         }

@@ -20,7 +20,7 @@ namespace Program.Tests.FTSGUITests
         /// <summary>
         /// A flat spectrum of 1 mW with one point of 11 mW in the middle.
         /// </summary>
-        private static TraceDataWithArray Spike()
+        internal static TraceDataWithArray Spike()
         {
             var spectrum = new FTSpectrum(21, false, false);
             spectrum.Length = 21;
@@ -34,7 +34,7 @@ namespace Program.Tests.FTSGUITests
             return TraceDataWithArray.Wrap(spectrum);
         }
 
-        private static void WaitWhileDisabled(Control control)
+        internal static void WaitWhileDisabled(Control control)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
             while (!control.Enabled && DateTime.Now < end)
