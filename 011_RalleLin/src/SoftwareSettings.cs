@@ -206,7 +206,7 @@ public class SoftwareSettings
             RawSpectrumDisplay = new RawSpectrumDisplaySettings();
             RawSpectrumDisplay.XAxisUnit = new Hertz();
             // Both y axes start in counts, for the left and the right axis.
-            _yAxisUnit = new []{ new Counts(), new Counts()};
+            _yAxisUnit = new Unit[]{ new Counts(), new Counts()};
 
             _spectrumToShow = DisplayView.Spectrum;
             Graph                = new GraphSettings();

@@ -498,8 +498,8 @@ using RalleLin.Devices;
 
         /// <summary>
         /// Index 0 hides the zoom panel, 1 shows a zoom-out spectrum and 2 shows a zoom-out
-        /// interferogram. Index 0 clears only the spectrum flag, and index 2 sets the interferogram
-        /// flag without clearing the spectrum one.
+        /// interferogram. The two flags are one state in the settings: setting one clears the
+        /// other, and setting either to false clears both.
         /// </summary>
         private void cbSplitView_SelectedIndexChanged(object sender, EventArgs e)
         {

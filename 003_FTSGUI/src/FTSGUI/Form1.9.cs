@@ -325,9 +325,13 @@ namespace FTSGUI
             {
                 foreach (string fn in cliChecker.ReadableSpectrumFiles)
                 {
-                    // Each file is loaded with -1 as the target trace, the same value a drop uses
-                    // when no label panel was targeted.
-                    this.LoadTraceFromFile(fn, -1);
+                    // Each file is read to its end and its traces handed over before the next read
+                    // starts; the traces go to the next free traces, as with a drop on no label.
+                    using (var reader = new FTSUserInterface.Controllers.FileIO.LoadTraceFromFileController(fn, this, this, System.Threading.SynchronizationContext.Current, GlobalData.UserSettings().UserExperienceLevel))
+                    {
+                        reader.Run(false);
+                    }
+                    GlobalData.ApplicationHistory().RecentSpectrumFiles.Add(fn);
                 }
             }
 

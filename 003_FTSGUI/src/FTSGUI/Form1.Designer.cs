@@ -26,7 +26,7 @@ namespace FTSGUI
             //
             // openSpecFileDialog
             //
-            this.openSpecFileDialog.Filter = "Spectrum files|*.spf2;*.spf2x;*.csv;*.txt;*.spc;*.jdx;*.xml|All files|*.*";
+            this.openSpecFileDialog.Filter = "Spectrum files|*.spf2;*.spf2x;*.csv;*.txt;*.jdx;*.xml|All files|*.*";
             this.openSpecFileDialog.Title = "Load Trace";
             //
             // saveDataFileDialog
@@ -59,6 +59,9 @@ namespace FTSGUI
             //
             this.traceLabelPanel.Dock = System.Windows.Forms.DockStyle.Left;
             this.traceLabelPanel.Name = "traceLabelPanel";
+            this.traceLabelPanel.SetFileIOInterface(this);
+            this.traceLabelPanel.SetUserInterface(this);
+            this.traceLabelPanel.ChangeTraceLabelNum((uint)GlobalData.UserSettings().trace.Number);
             this.traceLabelPanel.TraceChange += new System.EventHandler<RalleLin.TraceChangeEventArgs>(this.traceCtrl_OnChange);
             this.traceLabelPanel.OnTraceAxisChange += new System.EventHandler<RalleLin.TraceChangeEventArgs>(this.traceCtrl_OnAxisChanged);
             this.traceLabelPanel.OnTraceVisibilityChange += new System.EventHandler<RalleLin.TraceChangeEventArgs>(this.traceCtrl_OnVisibilityChanged);
@@ -90,7 +93,8 @@ namespace FTSGUI
             this.Name = "Form1";
             this.Text = "DortaLia";
             this.Shown += new System.EventHandler(this.Form1_Shown);
-            this.m_mainMenu.OnCollapseExpandMenus += new System.EventHandler(this.OnCollapseExpandMenus);
+            this.settingsBar.RegisterDisplay(this.Display);
+            this.settingsBar.OnSwitchIntSpecView += new System.EventHandler<RalleLin.DisplayViewChangeEventArgs>(this.OnUserRequestedDisplayViewChange);
             this.graphAndZoomOutGraphContainer.Panel1.ResumeLayout(false);
             this.graphAndZoomOutGraphContainer.Panel2.ResumeLayout(false);
             this.graphAndZoomOutGraphContainer.ResumeLayout(false);

@@ -258,6 +258,7 @@ namespace FTSGUI
                 // fields such as graphAndZoomOutGraphContainer and traceLabelPanel are null until
                 // Setup reaches this point.
                 InitializeComponent();
+                SetupMenuConnections();
 
                 timeIt.Stop();
                 Debug.WriteLine(String.Format("+++ Initializing the GUI components took: {0:N} ms", timeIt.GetElapsedMilliseconds()));

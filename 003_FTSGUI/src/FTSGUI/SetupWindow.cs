@@ -1069,6 +1069,7 @@ namespace FTSGUI
             m_controller.ToggleUserXPLevel();
             btn_AdvBasicMode.Text = m_controller.GetUserXPLevelButtonText();
             UpdateControlsVisibility();
+            AdvBasicModeButtonClicked?.Invoke(this, EventArgs.Empty);
             btn_AdvBasicMode.Enabled = true;
         }
 

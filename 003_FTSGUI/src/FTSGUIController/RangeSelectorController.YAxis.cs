@@ -163,11 +163,11 @@ namespace FTSGUIController
 
             string unitString;
 
-            // In Power mode the unit is shown per x unit, e.g. prefix plus unit plus "/" plus the
-            // x-axis unit.
+            // In power density mode the unit is shown per x unit, e.g. prefix plus unit plus "/"
+            // plus the x-axis unit.
             if (m_settings.PrimaryYAxisUnit.CanUseSIPrefix() && m_refLevelOrder != 0)
             {
-                if(m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.AbsolutePower) 
+                if(m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.PowerDensity) 
                 { 
                    unitString = Unit.GetSIPrefix(m_refLevelOrder) + m_settings.PrimaryYAxisUnit.ToStringWithoutPrefix() +"/" + m_settings.xAxisUnit;
                 }
@@ -178,7 +178,7 @@ namespace FTSGUIController
             }
             else
             {
-                if (m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.AbsolutePower)
+                if (m_settings.SpectrumDisplay.YAxisPowerMode == AxisPowerMode.PowerDensity)
                 {
                     unitString = m_settings.PrimaryYAxisUnit.ToString() + "/" + m_settings.xAxisUnit;
                 }

@@ -171,14 +171,6 @@ namespace FTSUserInterface.Controllers.FileIO
                 ReportError("The file " + _fileName + " holds no trace.");
                 return false;
             }
-            // Function traces are recalculated once all traces of the file are in place.
-            foreach (int index in loadedIndices)
-            {
-                if (index >= 0)
-                {
-                    _traceLoadInterface.OnRawTraceLoaded((uint)index);
-                }
-            }
             _traceLoadInterface.RefreshGraph(true, true);
             if (_userInteraction != null)
             {
