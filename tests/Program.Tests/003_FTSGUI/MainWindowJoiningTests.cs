@@ -224,6 +224,7 @@ namespace Program.Tests.FTSGUITests
             MainGuiThread.Run(() =>
             {
                 var warning = new ErrorMessage { errorString = "Low signal", errorSeverity = AcquisitionErrorSeverityFlag.Warning, isDeviceMessage = true };
+                using (var statusBar = new FTSStatusBar(null))
                 using (var dialog = new StatusDialog(new List<ErrorMessage> { warning }))
                 {
                     var tree = (TreeView)dialog.Controls.Find("tvDevicesAndTraces", true).Single();
@@ -231,7 +232,7 @@ namespace Program.Tests.FTSGUITests
                     TreeNode deviceHealth = tree.Nodes[0];
                     Assert.Equal("Low signal", deviceHealth.Nodes[0].Text);
                     Assert.Equal(deviceHealth.Nodes[0].ImageIndex, deviceHealth.ImageIndex);
-                    Assert.NotNull(new FTSStatusBar(null).GetImage("WarningIcon"));
+                    Assert.NotNull(statusBar.GetImage("WarningIcon"));
                 }
             });
         }
