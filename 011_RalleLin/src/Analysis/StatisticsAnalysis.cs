@@ -264,11 +264,11 @@ namespace RalleLin.Analysis
             bool containNaN = false;
 
             
-            // Both ends are rounded up and the end is exclusive. Indices 2.3 to 7.0 visit samples
-            // 3 to 6, so a sample sitting exactly on the upper edge is left out.
+            // The samples inside the range, both ends included. Indices 2.3 to 7.0 visit samples
+            // 3 to 7.
             int firstIndex = (int)Math.Ceiling( indexRange.Low );
-            int lastIndex = (int)Math.Ceiling(indexRange.High);
-            for (int i = firstIndex; i < lastIndex; i++)
+            int lastIndex = (int)Math.Floor(indexRange.High);
+            for (int i = firstIndex; i <= lastIndex; i++)
             {
                 double value = spec.GetValueAtIndex(i);
                 // The check runs on a float cast, so finite doubles beyond float range count as

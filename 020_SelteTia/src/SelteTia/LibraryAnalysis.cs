@@ -15,8 +15,29 @@ namespace SelteTia
             y = Module1.GetY(spec.Contents());
         }
 
+        private static bool IsLogarithmic(SpectrumStruct spec)
+        {
+            return Module1.Y_UNIT_DBM == spec.YAxisUnit || Module1.Y_UNIT_DBM_NORM == spec.YAxisUnit;
+        }
+
         /// <summary>
-        /// Power between xMin and xMax: the sum of the values times the bin widths (trapezoids).
+        /// The values in linear units: dBm as mW.
+        /// </summary>
+        private static double[] Linear(SpectrumStruct spec, double[] y)
+        {
+            return IsLogarithmic(spec) ? y.Select(v => Math.Pow(10.0, v / 10.0)).ToArray() : y;
+        }
+
+        /// <summary>
+        /// A spectral position in the x unit from converted to the x unit to.
+        /// </summary>
+        private static unsafe double Convert(SpectrumStruct spec, double value, int from, int to)
+        {
+            return Module1.FromWaveNumber(Module1.ToWaveNumber(value, from, spec.Contents()), to, spec.Contents());
+        }
+
+        /// <summary>
+        /// Power between xMin and xMax: the sum of the values, which hold the power of each bin.
         /// </summary>
         public virtual PowerAnalysisResult OpticalPower(SpectrumStruct spec, float xMin, float xMax)
         {
@@ -26,20 +47,14 @@ namespace SelteTia
             }
             double[] x, y;
             Data(spec, out x, out y);
-            double power = 0;
-            for (int i = 1; i < x.Length; i++)
-            {
-                if (x[i] >= xMin && x[i - 1] <= xMax)
-                {
-                    power += 0.5 * (y[i] + y[i - 1]) * Math.Abs(x[i] - x[i - 1]);
-                }
-            }
-            return new PowerAnalysisResult(0) { powerValue = power, powerUnit = spec.YAxisUnit, isResolutionLimited = false };
+            double[] linear = Linear(spec, y);
+            double power = Enumerable.Range(0, x.Length).Where(i => x[i] >= xMin && x[i] <= xMax).Sum(i => linear[i]);
+            return new PowerAnalysisResult(0) { powerValue = IsLogarithmic(spec) ? 10.0 * Math.Log10(power) : power, powerUnit = spec.YAxisUnit, isResolutionLimited = false };
         }
 
         /// <summary>
         /// Peaks: local maxima between startIndex and stopIndex that rise more than minPeakHeight
-        /// above the lower of their two neighbouring minima and lie above threshold; the highest
+        /// dB above the lower of their two neighbouring minima and lie above threshold; the highest
         /// maxPeakNum of them, with centroid and full width at half maximum.
         /// </summary>
         public virtual PeakTrackAnalysisResult PeakTrack(SpectrumStruct spec, double threshold, double minPeakHeight, int startIndex, int stopIndex, int maxPeakNum)
@@ -62,11 +77,11 @@ namespace SelteTia
             ValleyAnalysisResult[] data = valleys.Select(v => new ValleyAnalysisResult
             {
                 minimumLocation = v.peakPosition,
-                minimumLevel = -v.peakLevel,
+                minimumLevel = v.peakLevel,
                 centroidLocation = v.centroidPosition,
-                centroidLevel = -v.centroidLevel,
-                baselineLevel = -v.baselineLevel,
-                depth = v.peakLevel - v.baselineLevel,
+                centroidLevel = v.centroidLevel,
+                baselineLevel = v.baselineLevel,
+                depth = v.baselineLevel - v.peakLevel,
                 depth_dB = 10.0 * Math.Log10(Math.Abs(v.baselineLevel / v.peakLevel)),
                 halfWidth = v.FWHM,
                 Width = v.Width,
@@ -76,8 +91,8 @@ namespace SelteTia
                 RightPt_3dB = v.RightPt_3dB,
                 leftBaselinePoint = v.LeftPt,
                 rightBaselinePoint = v.RightPt,
-                leftBaselineLevel = -v.baselineLevel,
-                rightBaselineLevel = -v.baselineLevel,
+                leftBaselineLevel = v.baselineLevel,
+                rightBaselineLevel = v.baselineLevel,
             }).ToArray();
             return new ValleyTrackAnalysisResult(0) { Number = data.Length, data = data };
         }
@@ -90,6 +105,7 @@ namespace SelteTia
             }
             double[] x, y;
             Data(spec, out x, out y);
+            double[] linear = Linear(spec, y);
             y = y.Select(v => sign * v).ToArray();
             List<PeakAnalysisResult> found = new List<PeakAnalysisResult>();
             for (int i = startIndex + 1; i < stopIndex; i++)
@@ -108,7 +124,7 @@ namespace SelteTia
                     right++;
                 }
                 double baseline = Math.Max(y[left], y[right]);
-                if (y[i] - baseline < minHeight)
+                if (sign * 10.0 * Math.Log10(linear[i] / linear[y[left] < y[right] ? left : right]) < minHeight)
                 {
                     continue;
                 }
@@ -159,7 +175,8 @@ namespace SelteTia
 
         /// <summary>
         /// OSNR of the peak next to each position: its power over the noise interpolated from
-        /// the minima on both sides, scaled to the reference bandwidth Br (in x units).
+        /// the minima on both sides, scaled from the bin width to the reference bandwidth Br (in
+        /// nm). Power, noise and noise levels in dBm.
         /// </summary>
         public virtual OSNRAnalysisResult OSNR(SpectrumStruct spec, IEnumerable<double> positions, double Br)
         {
@@ -169,6 +186,7 @@ namespace SelteTia
             }
             double[] x, y;
             Data(spec, out x, out y);
+            y = Linear(spec, y);
             double bin = Math.Abs(x[x.Length - 1] - x[0]) / (x.Length - 1);
             List<OSNRPeakAnalysisResult> results = new List<OSNRPeakAnalysisResult>();
             foreach (double position in positions)
@@ -179,25 +197,28 @@ namespace SelteTia
                 int left = i, right = i;
                 while (left > 0 && y[left - 1] <= y[left]) left--;
                 while (right < y.Length - 1 && y[right + 1] <= y[right]) right++;
-                double noise = 0.5 * (y[left] + y[right]) * Br / bin;
+                double nm = Convert(spec, x[i], spec.XAxisUnit, Module1.X_UNIT_NM_VAC);
+                double band = Math.Abs(Convert(spec, nm + Br / 2, Module1.X_UNIT_NM_VAC, spec.XAxisUnit) - Convert(spec, nm - Br / 2, Module1.X_UNIT_NM_VAC, spec.XAxisUnit));
+                double noise = 0.5 * (y[left] + y[right]) * band / bin;
                 double power = (y[i] - 0.5 * (y[left] + y[right]));
                 results.Add(new OSNRPeakAnalysisResult
                 {
-                    Power = power,
-                    Noise = noise,
+                    Power = 10.0 * Math.Log10(power),
+                    Noise = 10.0 * Math.Log10(noise),
                     OSNR = 10.0 * Math.Log10(power / noise),
                     NoisePositionLeft = x[left],
                     NoisePositionRight = x[right],
-                    NoiseLevelLeft = y[left],
-                    NoiseLevelRight = y[right],
+                    NoiseLevelLeft = 10.0 * Math.Log10(y[left]),
+                    NoiseLevelRight = 10.0 * Math.Log10(y[right]),
                 });
             }
             return new OSNRAnalysisResult(0) { data = results.ToArray() };
         }
 
         /// <summary>
-        /// Optical rejection ratio: the level of the largest value against the largest value
-        /// outside startdistance and each of the distances from the peak.
+        /// Optical rejection ratio in dB: the level of the largest value against the largest value
+        /// between each of the distances and startdistance (in THz) from the peak. The lines and
+        /// the point are drawn in nm and linear units.
         /// </summary>
         public virtual ORRAnalysisResult ORR(SpectrumStruct spec, float startdistance, float[] distances)
         {
@@ -207,39 +228,42 @@ namespace SelteTia
             }
             double[] x, y;
             Data(spec, out x, out y);
+            y = Linear(spec, y);
+            double[] f = x.Select(v => Convert(spec, v, spec.XAxisUnit, Module1.X_UNIT_THZ)).ToArray();
+            Func<double, double> nm = THz => Convert(spec, THz, Module1.X_UNIT_THZ, Module1.X_UNIT_NM_VAC);
             int peak = Array.IndexOf(y, y.Max());
             List<float> levels = new List<float>();
             List<orr_line> lines = new List<orr_line>();
-            double inner = startdistance;
             foreach (float distance in distances)
             {
-                double level = Enumerable.Range(0, y.Length).Where(i => Math.Abs(x[i] - x[peak]) >= inner && Math.Abs(x[i] - x[peak]) <= distance).Select(i => y[i]).DefaultIfEmpty(double.NaN).Max();
-                levels.Add((float)(y[peak] / level));
-                lines.Add(new orr_line { start = x[peak] + inner, stop = x[peak] + distance, intensity = level });
-                inner = distance;
+                double inner = Math.Min(startdistance, distance), outer = Math.Max(startdistance, distance);
+                double level = Enumerable.Range(0, y.Length).Where(i => Math.Abs(f[i] - f[peak]) >= inner && Math.Abs(f[i] - f[peak]) <= outer).Select(i => y[i]).DefaultIfEmpty(double.NaN).Max();
+                levels.Add((float)(10.0 * Math.Log10(y[peak] / level)));
+                lines.Add(new orr_line { start = nm(f[peak] + inner), stop = nm(f[peak] + outer), intensity = level });
             }
             ORRAnalysisResult result = new ORRAnalysisResult(0);
             result.Levels = levels.ToArray();
             result.Plotlines = lines.ToArray();
-            result.Plotpoints = new[] { new orr_point { x = x[peak], y = y[peak] } };
+            result.Plotpoints = new[] { new orr_point { x = nm(f[peak]), y = y[peak] } };
             return result;
         }
 
         /// <summary>
-        /// Wavelength of a monochromatic interferogram between the indices: the number of
-        /// fringes (zero crossings / 2) over the path difference gives the wavenumber.
+        /// Wavelength of a monochromatic interferogram from startIdx up to stopIdx (exclusive):
+        /// the number of fringes (zero crossings / 2) over the path difference gives the
+        /// wavenumber.
         /// </summary>
         public virtual WavelengthMeterAnalysisResult WavelengthMeter(SpectrumStruct spec, uint startIdx, uint stopIdx)
         {
-            if (null == spec || startIdx >= stopIdx || stopIdx >= spec.Length || !(spec.samplingDistance_cm_vac > 0))
+            if (null == spec || startIdx >= stopIdx || stopIdx > spec.Length || !(spec.samplingDistance_cm_vac > 0))
             {
                 return new WavelengthMeterAnalysisResult((int)FTSFlag.ParameterError);
             }
             double[] x, y;
             Data(spec, out x, out y);
-            double mean = y.Skip((int)startIdx).Take((int)(stopIdx - startIdx + 1)).Average();
+            double mean = y.Skip((int)startIdx).Take((int)(stopIdx - startIdx)).Average();
             List<double> crossings = new List<double>();
-            for (uint i = startIdx; i < stopIdx; i++)
+            for (uint i = startIdx; i + 1 < stopIdx; i++)
             {
                 if ((y[i] - mean) * (y[i + 1] - mean) < 0)
                 {
@@ -280,12 +304,12 @@ namespace SelteTia
         }
 
         /// <summary>
-        /// Coherence length: the full width at half maximum of the interferogram's envelope, in cm
-        /// of path difference.
+        /// Coherence length: the full width at half maximum of the interferogram's envelope from
+        /// startIdx up to stopIdx (exclusive), in cm of path difference.
         /// </summary>
         public virtual CoherenceLengthAnalysisResult CoherenceLength(SpectrumStruct spec, uint startIdx, uint stopIdx)
         {
-            if (null == spec || startIdx >= stopIdx || stopIdx >= spec.Length)
+            if (null == spec || startIdx >= stopIdx || stopIdx > spec.Length)
             {
                 return new CoherenceLengthAnalysisResult((int)FTSFlag.ParameterError);
             }
@@ -299,12 +323,12 @@ namespace SelteTia
                 double[] x, y;
                 Data(envelope, out x, out y);
                 int peak = (int)startIdx;
-                for (int i = (int)startIdx; i <= stopIdx; i++)
+                for (int i = (int)startIdx; i < stopIdx; i++)
                 {
                     if (y[i] > y[peak]) peak = i;
                 }
                 double half = y[peak] / 2;
-                double width = Math.Abs(Crossing(x, y, peak, (int)stopIdx, half) - Crossing(x, y, peak, (int)startIdx, half));
+                double width = Math.Abs(Crossing(x, y, peak, (int)stopIdx - 1, half) - Crossing(x, y, peak, (int)startIdx, half));
                 double step = spec.samplingDistance_cm_vac > 0 ? spec.samplingDistance_cm_vac : Math.Abs(x[1] - x[0]);
                 double scale = spec.samplingDistance_cm_vac > 0 && x.Length > 1 ? step / Math.Abs(x[1] - x[0]) : 1.0;
                 return new CoherenceLengthAnalysisResult(0) { coherenceLength = width * scale, coherenceLengthError = step };

@@ -258,10 +258,15 @@ namespace SelteTia
             Module1.UpdateYLimits(Contents());
         }
 
-        public void UpdateYLimits(double yMin, double yMax)
+        /// <summary>
+        /// y limits of the points whose x lies between xLow and xHigh.
+        /// </summary>
+        public void UpdateYLimits(double xLow, double xHigh)
         {
-            Contents()->y_min = (float)yMin;
-            Contents()->y_max = (float)yMax;
+            double[] x = Module1.GetX(Contents()), y = Module1.GetY(Contents());
+            double[] inside = y.Where((v, i) => x[i] >= Math.Min(xLow, xHigh) && x[i] <= Math.Max(xLow, xHigh) && !double.IsNaN(v) && !double.IsInfinity(v)).ToArray();
+            Contents()->y_min = inside.Length > 0 ? (float)inside.Min() : 0f;
+            Contents()->y_max = inside.Length > 0 ? (float)inside.Max() : 0f;
         }
 
         public bool IsInterferogram()

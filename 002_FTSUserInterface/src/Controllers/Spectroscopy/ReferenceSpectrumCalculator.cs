@@ -116,9 +116,18 @@ namespace FTSUserInterface.Controllers.Spectroscopy
         /// </summary>
         private static void backgroundCalculator_DoWork(object sender, DoWorkEventArgs e)
         {
-            // The result is null when the worker is not a BackgroundWorker, and
-            // CalculateCrossSection then receives null for progress reporting.
-            var worker = sender as BackgroundWorker;
+            // The worker hands itself on as sender. The calculation reports to and polls a plain
+            // BackgroundWorker, so one passes its progress on and is cancelled with it.
+            var calculator = (RalleLin.Threading.IBackgroundWorker)sender;
+            var worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            worker.ProgressChanged += (s, progress) =>
+            {
+                calculator.ReportProgress(progress.ProgressPercentage);
+                if (calculator.CancellationPending)
+                {
+                    worker.CancelAsync();
+                }
+            };
             var parameters = (ReferenceCalculationParameters)e.Argument;
             var reference = parameters.Reference;
 
@@ -136,13 +145,23 @@ namespace FTSUserInterface.Controllers.Spectroscopy
             double temperatureInKelvin = parameters.Temperature;
             RalleLin.XAxisRange range = new RalleLin.Wavenumbers().ConvertValueTo(parameters.Range, double.MaxValue);
 
-            var result = reference.CalculateCrossSection(totalPressureInAtmonspheres.value,
+            Spectroscopy.CrossSection result;
+            try
+            {
+                result = reference.CalculateCrossSection(totalPressureInAtmonspheres.value,
                                                          absorberPartialPressureInAtmonspheres.value,
                                                          temperatureInKelvin,
                                                          range.Low,
                                                          range.High,
                                                          parameters.WavenumberResolution,
                                                          worker);
+            }
+            catch (RalleLin.TraceMath.CalculationFailureException) when (worker.CancellationPending)
+            {
+                // A cancelled calculation ends as cancelled, not as a failure.
+                e.Cancel = true;
+                return;
+            }
 
             // Transmission and absorbance scale the cross section by the number column, which is
             // the number density times the optical path length.
