@@ -218,6 +218,7 @@ internal static unsafe partial class Module1
                 {
                     block[k] = serial[k];
                 }
+                LogMessage(SUCCESS, "opened the simulated instrument " + instrument.Serial + " at index " + i);
                 return i;
             }
             return -1;
@@ -578,14 +579,14 @@ internal static unsafe partial class Module1
     {
         if (null == Instrument(specIdx))
         {
-            return SpectrometerNotFound;
+            return LogMessage(SpectrometerNotFound, "no instrument to close at index " + specIdx);
         }
         int result = FTS_StopContinuousAcquisition(specIdx);
         lock (s_instrumentLock)
         {
             s_instruments[specIdx] = null;
         }
-        return result;
+        return LogMessage(result, "closed the instrument at index " + specIdx);
     }
 
     #endregion
@@ -863,7 +864,7 @@ internal static unsafe partial class Module1
     /// </summary>
     private static int NoHardware(ushort specIdx)
     {
-        return null == Instrument(specIdx) ? SpectrometerNotFound : NotImplemented;
+        return LogMessage(null == Instrument(specIdx) ? SpectrometerNotFound : NotImplemented, "instrument " + specIdx + " has no such hardware function");
     }
 
     public static int FTS_ForceGainCalibration(ushort specIdx) { return NoHardware(specIdx); }
@@ -899,7 +900,62 @@ internal static unsafe partial class Module1
     public static ushort FTS_GetDebugLevel_std() { return s_debugLevel; }
     public static int FTS_SetDebugLevel_std(ushort debugLevel) { s_debugLevel = debugLevel; return SUCCESS; }
     public static sbyte* FTS_SetDebugAutoGain_std(bool debugAutoGain) { return s_emptyText; }
-    public static int FTS_StartWriteTraceLog(uint value) { return SUCCESS; }
+
+    /// <summary>
+    /// The file that the trace log is written to, once started.
+    /// </summary>
+    private static string s_traceLogFile;
+
+    /// <summary>
+    /// Writes the trace log to OperatorLibrary + "TraceLog_" + value + ".txt": the lines kept so
+    /// far, then every new line while LogTraceLogMessages stays set.
+    /// </summary>
+    public static int FTS_StartWriteTraceLog(uint value)
+    {
+        lock (TraceLog)
+        {
+            s_traceLogFile = OperatorLibrary + "TraceLog_" + value + ".txt";
+            LogTraceLogMessages = true;
+            try
+            {
+                System.IO.File.WriteAllLines(s_traceLogFile, Enumerable.Reverse(TraceLog).ToArray());
+            }
+            catch (Exception)
+            {
+                return FileError;
+            }
+        }
+        return SUCCESS;
+    }
+
+    /// <summary>
+    /// Keeps a message of the library in its trace log, and in the file while writing is on;
+    /// a failure code is named in front of it. Returns the code, so that an error is logged where
+    /// it is returned.
+    /// </summary>
+    internal static int LogMessage(int code, string message)
+    {
+        string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + "\t" + (SUCCESS == code ? string.Empty : "Error " + (SelteTia.FTSFlag)code + ": ") + message;
+        lock (TraceLog)
+        {
+            TraceLog.Insert(0, line);
+            if (TraceLog.Count > TraceLogLength)
+            {
+                TraceLog.RemoveAt(TraceLogLength);
+            }
+            if (LogTraceLogMessages && null != s_traceLogFile)
+            {
+                try
+                {
+                    System.IO.File.AppendAllText(s_traceLogFile, line + Environment.NewLine);
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+        return code;
+    }
 
     #endregion
 }
@@ -915,7 +971,13 @@ internal static partial class Module1
     internal static string OperatorLibrary = string.Empty;
     internal static uint InstrumentSleepTimeMinutes = 60;
     internal static bool LogTraceLogMessages;
+
+    /// <summary>
+    /// The library's trace log, newest line first, as its tail is read; the last TraceLogLength
+    /// lines are kept.
+    /// </summary>
     internal static readonly System.Collections.Generic.List<string> TraceLog = new System.Collections.Generic.List<string>();
+    internal const int TraceLogLength = 100;
 }
 
 internal static unsafe partial class Module1

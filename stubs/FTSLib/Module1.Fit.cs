@@ -385,7 +385,8 @@ internal static unsafe partial class Module1
 
     /// <summary>
     /// Fits the free parameters of the function to the points startIndex..stopIndex of the
-    /// spectrum and writes values and errors back into the function.
+    /// spectrum and writes values and errors back into the function. The free parameters of a
+    /// Gaussian or Lorentzian start from the peak guess of these points.
     /// </summary>
     internal static int FitFunction(FTSFUNC* function, spectrum_t* target, uint startIndex, uint stopIndex, out double rss, out double rSquare, out uint degreesOfFreedom)
     {
@@ -401,10 +402,15 @@ internal static unsafe partial class Module1
         int count = (int)function->numberOfParameters;
         double[] p = new double[count];
         bool[] freeParameter = new bool[count];
+        double[] guess = FTS_FUNC_GAUSSIAN == function->type || FTS_FUNC_LORENTZIAN == function->type ? PeakGuess(target, startIndex, stopIndex) : null;
+        if (FTS_FUNC_LORENTZIAN == function->type)
+        {
+            guess[2] *= 2.3548200450309493;
+        }
         for (int i = 0; i < count; i++)
         {
-            p[i] = function->parameters[i]->Value;
             freeParameter[i] = 0 == function->parameters[i]->fixedValue;
+            p[i] = null != guess && freeParameter[i] ? guess[i] : function->parameters[i]->Value;
         }
         int free = freeParameter.Count(f => f);
         if (x.Length <= free)

@@ -229,7 +229,7 @@ internal static unsafe partial class Module1
         return SUCCESS;
     }
 
-    private const int Y_UNIT_TRANSMITTANCE = 32799;
+    private const int Y_UNIT_TRANSMITTANCE = 32799, Y_UNIT_PERCENT = 32775;
 
     public static int FTS_CalculateTransmission_2(spectrum_t* sample, spectrum_t* background, spectrum_t* result)
     {
@@ -241,9 +241,13 @@ internal static unsafe partial class Module1
         return Derive2(sample, background, result, (s, b) => -Math.Log10(s / b), SPEC_ABSORBANCE, Y_UNIT_AU);
     }
 
+    /// <summary>
+    /// A = -log10(T), with a transmission in % divided by 100 first.
+    /// </summary>
     public static int FTS_CalculateAbsorbance_1(spectrum_t* transmissionSpectrum, spectrum_t* result)
     {
-        return Derive(transmissionSpectrum, result, t => -Math.Log10(t), SPEC_ABSORBANCE, Y_UNIT_AU);
+        double scale = null != transmissionSpectrum && Y_UNIT_PERCENT == transmissionSpectrum->yAxisUnit ? 100.0 : 1.0;
+        return Derive(transmissionSpectrum, result, t => -Math.Log10(t / scale), SPEC_ABSORBANCE, Y_UNIT_AU);
     }
 
     public static int FTS_CalculateTransmission_1(spectrum_t* absorbanceSpectrum, spectrum_t* result)
@@ -309,7 +313,8 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// factor times as many intervals over the same x range.
+    /// factor times as many points (rounded) over the same x range, the length that the resample
+    /// window shows.
     /// </summary>
     public static int FTS_ResampleSpectrum(spectrum_t* spectrum, double factor)
     {
@@ -317,7 +322,7 @@ internal static unsafe partial class Module1
         {
             return ParameterError;
         }
-        int count = (int)Math.Round((spectrum->length - 1) * factor) + 1;
+        int count = (int)Math.Round(spectrum->length * factor);
         if (count < 2)
         {
             return ParameterError;

@@ -153,12 +153,12 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// Air wavelength [nm] of a wavenumber at pressure [Pa], temperature [K] and humidity [%].
+    /// Air wavelength [nm] of a wavenumber at pressure [hPa], temperature [degC] and humidity [%].
     /// </summary>
     public static double FTS_Convert_WaveNumber_To_nm_air(double value, double pressure, double temperature, double humidity)
     {
         double vacuum = FTS_Convert_WaveNumber_To_nm_vac(value);
-        return vacuum / RefractiveIndexOfAirCiddor(vacuum, pressure, temperature, humidity);
+        return vacuum / RefractiveIndexOfAirCiddor(vacuum, pressure * 100.0, temperature + 273.15, humidity);
     }
 
     public static double FTS_Convert_nm_air_To_WaveNumber(double value, double pressure, double temperature, double humidity)
@@ -166,7 +166,7 @@ internal static unsafe partial class Module1
         double n = 1.0;
         for (int i = 0; i < 6; i++)
         {
-            n = RefractiveIndexOfAirCiddor(value * n, pressure, temperature, humidity);
+            n = RefractiveIndexOfAirCiddor(value * n, pressure * 100.0, temperature + 273.15, humidity);
         }
         return FTS_Convert_nm_vac_To_WaveNumber(value * n);
     }
@@ -191,7 +191,7 @@ internal static unsafe partial class Module1
     /// </summary>
     public static double FTS_ConvertResolution_WaveNumber_To_nm_air(double resolutionInWavenumbers, double wavelengthInNanometerAir, double atmPressure_hPa, double airTemp_c, double relativeHumididty_perc)
     {
-        double sigma = FTS_Convert_nm_air_To_WaveNumber(wavelengthInNanometerAir, atmPressure_hPa * 100.0, airTemp_c + 273.15, relativeHumididty_perc);
+        double sigma = FTS_Convert_nm_air_To_WaveNumber(wavelengthInNanometerAir, atmPressure_hPa, airTemp_c, relativeHumididty_perc);
         double n = 1.0e7 / sigma / wavelengthInNanometerAir;
         return FTS_ConvertResolution_WaveNumber_To_nm_vac(resolutionInWavenumbers, wavelengthInNanometerAir * n) / n;
     }
@@ -384,7 +384,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// y in mW (or mW normalized when normalize is set or the values are densities) from dBm.
+    /// y in mW from dBm, as power per bin, or as density (mW per x unit) when normalize is set.
     /// </summary>
     public static int FTS_ConvertSpectrum_To_mW(spectrum_t* spectrum, bool normalize)
     {
@@ -393,7 +393,7 @@ internal static unsafe partial class Module1
             return ParameterError;
         }
         int unit = spectrum->yAxisUnit;
-        bool density = normalize || Y_UNIT_DBM_NORM == unit || Y_UNIT_MW_NORM == unit;
+        bool density = Y_UNIT_DBM_NORM == unit || Y_UNIT_MW_NORM == unit;
         if (Y_UNIT_DBM == unit || Y_UNIT_DBM_NORM == unit)
         {
             for (uint i = 0; i < spectrum->length; i++)
@@ -407,7 +407,7 @@ internal static unsafe partial class Module1
         }
         spectrum->yAxisUnit = (ushort)(density ? Y_UNIT_MW_NORM : Y_UNIT_MW);
         UpdateYLimits(spectrum);
-        return SUCCESS;
+        return ScaleDensity(spectrum, normalize);
     }
 
     public static int FTS_ConvertSpectrum_To_dBm(spectrum_t* spectrum, bool normalize)
@@ -417,7 +417,7 @@ internal static unsafe partial class Module1
             return ParameterError;
         }
         int unit = spectrum->yAxisUnit;
-        bool density = normalize || Y_UNIT_DBM_NORM == unit || Y_UNIT_MW_NORM == unit;
+        bool density = Y_UNIT_DBM_NORM == unit || Y_UNIT_MW_NORM == unit;
         if (Y_UNIT_MW == unit || Y_UNIT_MW_NORM == unit)
         {
             for (uint i = 0; i < spectrum->length; i++)
@@ -431,7 +431,7 @@ internal static unsafe partial class Module1
         }
         spectrum->yAxisUnit = (ushort)(density ? Y_UNIT_DBM_NORM : Y_UNIT_DBM);
         UpdateYLimits(spectrum);
-        return SUCCESS;
+        return ScaleDensity(spectrum, normalize);
     }
 
     /// <summary>

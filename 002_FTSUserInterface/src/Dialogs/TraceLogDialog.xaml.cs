@@ -225,19 +225,20 @@ namespace FTSUserInterface.Dialogs
             }
             else
             {
-                var idx = logData.IndexOf(itemsGui.First.Value.Title);
+                // The GUI log comes oldest first, so everything after the newest known line is
+                // new; read forward, AddFirst keeps the newest line at the head. Duplicate titles
+                // are skipped through Contains, which compares by Title.
+                var idx = logData.LastIndexOf(itemsGui.First.Value.Title);
                 if (idx < 0)
                 {
                     return;
                 }
 
-                // Same prefix diff as for the library log. Duplicate titles are skipped through
-                // Contains, which compares by Title.
-                var newMessages = logData.Substring(0, idx);
+                var newMessages = logData.Substring(idx + itemsGui.First.Value.Title.Length);
 
                 var splitMessages = newMessages.Split('\n');
 
-                for (var i = splitMessages.Length - 1; i >= 0; i--)
+                for (var i = 0; i < splitMessages.Length; i++)
                 {
                     if (splitMessages[i].Length > 5)
                     {
@@ -253,7 +254,7 @@ namespace FTSUserInterface.Dialogs
                 {
                     using (var continuousLogSaver = new StreamWriter(fileNameForContinuouslySavedGUILog, true))
                     {
-                        // Written in snapshot order, unlike the list, which is filled backwards.
+                        // Written in snapshot order, oldest first, unlike the list.
                         for (var i = 0; i < splitMessages.Length; i++)
                         {
                             if (splitMessages[i].Length > 5)

@@ -51,7 +51,7 @@ namespace Program.Tests.SelteTiaTests
                 Assert.Equal(1f, spectrum.Value[0]);
             }
             Assert.Equal(1.0e7 / 1550.0, units.ConvertNanometerVacToWaveNumber(1550.0), 6);
-            double air = units.ConvertWaveNumberToNanometerAirCiddor(1.0e7 / 633.0, 101325, 293.15, 50);
+            double air = units.ConvertWaveNumberToNanometerAirCiddor(1.0e7 / 633.0, 1013.25, 20.0, 50);
             Assert.InRange(633.0 - air, 0.16, 0.19);
         }
 
@@ -84,8 +84,8 @@ namespace Program.Tests.SelteTiaTests
                 Assert.True(math.SmoothSpectrum(spectrum, 4, 3, 0, 0, 10).Success);
                 Assert.Equal((5f + 100f + 7f) / 3f, spectrum.Value[5], 4);
                 Assert.True(math.ResampleSpectrum(spectrum, 2.0).Success);
-                Assert.Equal(21u, spectrum.Length);
-                Assert.Equal(6050.0, spectrum.GetXAtIndex(1), 3);
+                Assert.Equal(22u, spectrum.Length);
+                Assert.Equal(6000.0 + 1000.0 / 21, spectrum.GetXAtIndex(1), 3);
                 Assert.Equal((spectrum.Value[0] + spectrum.Value[2]) / 2f, spectrum.Value[1], 4);
             }
         }

@@ -235,7 +235,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 
     private IEnumerable<ComboBoxValueItem<int>> _availableTemplateTraces;
 
-    internal IEnumerable<ComboBoxValueItem<int>> AvailableTemplateTraces {
+    public IEnumerable<ComboBoxValueItem<int>> AvailableTemplateTraces {
       get {
         return _availableTemplateTraces;
       }
