@@ -54,7 +54,7 @@ internal static unsafe partial class Module1
         {
             if (FILE_FORMAT_CSV == fileFormat || FILE_FORMAT_TXT == fileFormat)
             {
-                WriteText(spectra, path, FILE_FORMAT_CSV == fileFormat ? TextFileColumnSeparator : "\t");
+                WriteText(spectra, path, TextFileColumnSeparator);
             }
             else
             {

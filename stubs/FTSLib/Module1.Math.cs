@@ -179,16 +179,23 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// Running mean: spectrum1 holds the mean so far and moves by 1/specToAverageNum towards
-    /// the new spectrum2.
+    /// Running mean: spectrum1 holds the mean of its averageNum spectra and takes in spectrum2 as
+    /// one more, counting up to specToAverageNum; from then on it moves by 1/specToAverageNum
+    /// towards each new spectrum.
     /// </summary>
     public static int FTS_UpdateRollingSpectrumAverage(spectrum_t* spectrum1, spectrum_t* spectrum2, uint specToAverageNum)
     {
-        if (0 == specToAverageNum)
+        if (0 == specToAverageNum || null == spectrum1)
         {
             return ParameterError;
         }
-        return Combine(spectrum1, spectrum2, (mean, value) => mean + (value - mean) / specToAverageNum);
+        uint count = Math.Min(spectrum1->averageNum + 1, specToAverageNum);
+        int rc = Combine(spectrum1, spectrum2, (mean, value) => mean + (value - mean) / count);
+        if (SUCCESS == rc)
+        {
+            spectrum1->averageNum = count;
+        }
+        return rc;
     }
 
     private static int Derive(spectrum_t* source, spectrum_t* result, Func<double, double> operation, int type, int yUnit)

@@ -60,20 +60,27 @@ namespace FTSUserInterface.Printing
         /// <param name="formatOfImageFile">The image format in which to save the screenshot</param>
         public virtual void SaveScreenshot(string fileNameAndPath, ImageFileFormat formatOfImageFile)
         {
-            // The using disposes the bitmap kept by the parameterless overload, so each render can
-            // be written only once.
-            using (_bitmapImage)
+            // The bitmap handed over by the parameterless overload is written; a call of its own,
+            // as from a script, renders one first. The using disposes it, so each render is
+            // written once.
+            using (Bitmap bitmap = _bitmapImage ?? RenderScreenShotToGraphics(ScreenshotWidth, ScreenshotHeight))
             {
+                _bitmapImage = null;
                 // Convert from the RalleLin.ImageFileFormat to the System.Drawing.Imaging.ImageFormat
                 ImageFormat format = ConvertImageFormat(formatOfImageFile);
                 // Make sure the given directory exists
                 MakeSureDirectoryExists(FileSystem.GetDirectory(fileNameAndPath));
                 // Save the image to file
-                _bitmapImage.Save(fileNameAndPath, format);
+                bitmap.Save(fileNameAndPath, format);
             }
         }
 
         private Bitmap _bitmapImage;
+
+        // Saved screenshots use a fixed 4:3 size that does not depend on the window size. At 24
+        // bits per pixel, 4096 x 3072 is about 36 MB.
+        private const uint ScreenshotWidth = 4096;
+        private const uint ScreenshotHeight = 3072;
 
         /// <summary>
         /// Bring up dialog for choosing the file and name for the screenshot
@@ -87,18 +94,12 @@ namespace FTSUserInterface.Printing
         /// <exception cref="ObjectDisposedException">Shared image memory has been released. </exception>
         public virtual void SaveScreenshot()
         {
-            // Saved screenshots use a fixed 4:3 size that does not depend on the window size. At
-            // 24 bits per pixel, 4096 x 3072 is about 36 MB.
-            const uint width = 4096;
-            const uint height = 3072;
-            // Kept in a field so the overload taking a path can write it. It is disposed when this
-            // block ends.
-            _bitmapImage = RenderScreenShotToGraphics(width, height);
-            using (_bitmapImage)
+            // It is disposed when this block ends.
+            using (Bitmap bitmap = RenderScreenShotToGraphics(ScreenshotWidth, ScreenshotHeight))
             {
                 // The preview is sized from the form's own width and height, not from the 4096 x
                 // 3072 render.
-                Preview screenshotPreview = new Preview(_bitmapImage, Width, Height);
+                Preview screenshotPreview = new Preview(bitmap, Width, Height);
                 screenshotPreview.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
                 WindowsFormsUtil.SetOwnerOfWindow(this, screenshotPreview);
                 screenshotPreview.ShowDialog();
@@ -135,6 +136,8 @@ namespace FTSUserInterface.Printing
                             mediaType = ImageFileFormat.PNG;
                             break;
                     }
+                    // Handed over in the field, so the overload taking a path writes this render.
+                    _bitmapImage = bitmap;
                     SaveScreenshot(dialog.FileName, mediaType);
                 }
             }

@@ -49,6 +49,7 @@ namespace FTSGUI
 		private RalleLin.Settings.AutoSaveSettings m_autoSaveSettings;
 		private RalleLin.Settings.AutoSaveSettings m_tempAutoSaveSettings;
 		private FTSGUIController.AutoSave.NodeTagDto m_selectedNodeInfo;
+		private TreeNode m_selectedNode;
 		private System.Windows.Forms.RadioButton radio_SplitFilesInSubDirectories;
 		private System.Windows.Forms.RadioButton radio_AllFilesInSameDirectory;
 		private System.Windows.Forms.RadioButton radio_LimitSaveInterval;
@@ -599,6 +600,7 @@ namespace FTSGUI
 
 			// The as-cast leaves null for a node whose Tag is not a NodeTagDto.
 			m_selectedNodeInfo = e.Node.Tag as FTSGUIController.AutoSave.NodeTagDto;
+			m_selectedNode = e.Node;
 
 			UpdateUiFromItem();
 		}

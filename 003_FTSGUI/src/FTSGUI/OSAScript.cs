@@ -2,10 +2,14 @@ using System;
 using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using FTSUserInterface.Controllers;
 using FTSUserInterface.Scripting;
+using IronPython.Hosting;
 using Microsoft.CSharp;
+using Microsoft.Scripting;
+using Microsoft.Scripting.Hosting;
 using RalleLin;
 
 namespace FTSGUI
@@ -13,7 +17,9 @@ namespace FTSGUI
     /// <summary>
     /// A user script being run: the C# source of a script file is compiled in memory and its
     /// script class (a RalleLinScript or an IThorlabsOSAScript) is run on a background thread with
-    /// the user interface, the device manager, the trace math and this object as its engine.
+    /// the user interface, the device manager, the trace math and this object as its engine. A
+    /// Python script is compiled by IronPython and run the same way, with these objects as its
+    /// variables _gui, _deviceMgr, _math and _script.
     /// </summary>
     internal class OSAScript : IScriptEngine
     {
@@ -57,10 +63,11 @@ namespace FTSGUI
             m_context = SynchronizationContext.Current;
             CancellationPending = false;
 
-            if (m_file.ScriptType != ScriptType.CSharp)
+            if (m_file.ScriptType == ScriptType.Python)
             {
-                Output.WriteLine("Only C# scripts can be run.");
-                Raise(OnScriptCompilationError);
+                CompiledCode code = CompilePython();
+                if (null != code)
+                    Start(code, null);
                 return;
             }
 
@@ -90,10 +97,37 @@ namespace FTSGUI
                 return;
             }
 
-            object script = Activator.CreateInstance(scriptType);
+            Start(Activator.CreateInstance(scriptType), results.CompiledAssembly);
+        }
+
+        /// <summary>
+        /// Compiles a Python script with the program's assemblies loaded, so that it can import
+        /// RalleLin; a syntax error is written to the output and ends the run before it starts.
+        /// </summary>
+        private CompiledCode CompilePython()
+        {
+            ScriptEngine engine = Python.CreateEngine();
+            foreach (var assembly in new[] { typeof(RalleLinScript).Assembly, typeof(SelteTia.ErrorMessage).Assembly })
+                engine.Runtime.LoadAssembly(assembly);
+            engine.Runtime.IO.SetOutput(new PrintStream(this), Encoding.UTF8);
+            engine.Runtime.IO.SetErrorOutput(new PrintStream(this), Encoding.UTF8);
+            try
+            {
+                return engine.CreateScriptSourceFromString(m_file.ScriptContents, m_file.FullFileName, SourceCodeKind.File).Compile();
+            }
+            catch (Microsoft.Scripting.SyntaxErrorException error)
+            {
+                Output.WriteLine(string.Format("Line {0}: {1}", error.Line, error.Message));
+                Raise(OnScriptCompilationError);
+                return null;
+            }
+        }
+
+        private void Start(object script, System.Reflection.Assembly assembly)
+        {
             m_isRunning = true;
             Raise(OnScriptStarted);
-            var thread = new Thread(() => RunScript(script, results.CompiledAssembly)) { IsBackground = true, Name = "Script " + Name };
+            var thread = new Thread(() => RunScript(script, assembly)) { IsBackground = true, Name = "Script " + Name };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
         }
@@ -111,7 +145,16 @@ namespace FTSGUI
             try
             {
                 var math = new TraceMathWrapper();
-                if (script is RalleLinScript ralleLinScript)
+                if (script is CompiledCode python)
+                {
+                    ScriptScope scope = python.Engine.CreateScope();
+                    scope.SetVariable("_gui", m_gui);
+                    scope.SetVariable("_deviceMgr", m_deviceManager);
+                    scope.SetVariable("_script", this);
+                    scope.SetVariable("_math", math);
+                    python.Execute(scope);
+                }
+                else if (script is RalleLinScript ralleLinScript)
                 {
                     ralleLinScript.RegisterGUI(m_gui);
                     ralleLinScript.RegisterDeviceManager(m_deviceManager);
@@ -181,5 +224,35 @@ namespace FTSGUI
         }
 
         #endregion
+
+        /// <summary>
+        /// What a Python script prints: each line written to sys.stdout or sys.stderr goes to the
+        /// script's output as one WriteLine.
+        /// </summary>
+        private class PrintStream : Stream
+        {
+            private readonly OSAScript m_script;
+
+            public PrintStream(OSAScript script)
+            {
+                m_script = script;
+            }
+
+            public override bool CanRead => false;
+            public override bool CanSeek => false;
+            public override bool CanWrite => true;
+            public override long Length => throw new NotSupportedException();
+            public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            public override void Flush() { }
+            public override int Read(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+            public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+            public override void SetLength(long value) => throw new NotSupportedException();
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                foreach (string line in Encoding.UTF8.GetString(buffer, offset, count).TrimEnd('\n').Split('\n'))
+                    m_script.WriteLine(line.TrimEnd('\r'));
+            }
+        }
     }
 }

@@ -476,6 +476,7 @@ namespace FTSGUI
             this.tsb_Find.Text = "Find";
             this.tsb_Find.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
             this.tsb_Find.ToolTipText = "Find In File (Ctrl+F)";
+            this.tsb_Find.Click += new System.EventHandler(this.tsb_Find_Click);
             // 
             // toolStripSeparator3
             // 

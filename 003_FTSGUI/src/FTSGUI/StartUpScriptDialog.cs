@@ -30,11 +30,9 @@ namespace FTSGUI
                 m_controller.OnCompilationError += new System.EventHandler(this.OnCompilationError);
                 m_controller.OnRuntimeError += new System.EventHandler(this.OnRuntimeError);
 
-                // The script starts from the constructor, so it runs before the dialog is shown;
-                // the events below must be wired first or a fast stop or error would leave OK
-                // disabled.
-                RunScript();
-                
+                // The script is opened here, so that a missing file fails before the dialog is
+                // shown; it runs once the dialog is shown (OnShown).
+                m_controller.OpenFile(m_scriptToRun);
             }
             catch
             {
@@ -153,9 +151,7 @@ namespace FTSGUI
         /// </summary>
         private void RunScript()
         {
-            // The script must be opened before it is run; RunCurrentScript acts on whatever file
-            // the controller last opened.
-            m_controller.OpenFile(m_scriptToRun);
+            // RunCurrentScript acts on the file the constructor opened.
             m_controller.RunCurrentScript(m_gui);
 
             GC.KeepAlive(this);
@@ -221,6 +217,16 @@ namespace FTSGUI
         #endregion
 
         #region Window event handlers
+
+        /// <summary>
+        /// The script starts once the dialog is shown, so that the output box can take its first
+        /// lines.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            RunScript();
+        }
 
         private void btnOk_Click(object sender, System.EventArgs e)
         {

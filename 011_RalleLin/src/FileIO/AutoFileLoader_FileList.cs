@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace RalleLin.FileIO
 {
@@ -36,7 +37,9 @@ namespace RalleLin.FileIO
       if (DetermineFileType() == SpectrumFileFormat.Unknown)
         return false;
 
-      _fileList = base.ListFilesInDirectory();
+      // Sorted by name, which for time-stamped names is the order they were saved in; not every
+      // file system lists a folder sorted.
+      _fileList = base.ListFilesInDirectory().OrderBy(name => name, StringComparer.OrdinalIgnoreCase).ToList();
 
       // An empty directory fails initialization, so the other members can assume _fileList is
       // non-empty after a true return.
@@ -54,8 +57,8 @@ namespace RalleLin.FileIO
     /// <param name="index">The index.</param>
     public override void GotoFileIndex(uint index)
     {
-      // Jumping to an index is a no-op here; only sequential stepping moves through the list.
-      return;
+      // The next GetNextFileName returns the file at index, as Replay's rewind to 0 expects.
+      _nextIndex = index;
     }
 
     /// <summary>
@@ -102,8 +105,8 @@ namespace RalleLin.FileIO
     {
       if (ExistsNextFile())
       {
-        // Post-increment returns the file at the current index, then advances; with 3 files,
-        // indices 0 and 1 are returned by this method.
+        // Post-increment returns the file at the next index, then advances, so the index
+        // stays one past the file shown.
         return _fileList[(int)_nextIndex++];
       }
 
@@ -119,9 +122,9 @@ namespace RalleLin.FileIO
     {
       if (ExistsPreviousFile())
       {
-        // Pre-decrement steps back first, so the file returned is the one before the current
-        // index.
-        return _fileList[(int)--_nextIndex];
+        // The index is one past the file shown; stepping back by one leaves it one past the
+        // file before, which is returned.
+        return _fileList[(int)--_nextIndex - 1];
       }
 
       throw new ArgumentException("AutoFileLoader_FileList.GetPreviousFileName called passed the end of the array.");
@@ -133,7 +136,7 @@ namespace RalleLin.FileIO
     /// <returns>True if the previous file exists in the directory</returns>
     public override bool ExistsPreviousFile()
     {
-      return (_nextIndex != 0);
+      return (_nextIndex > 1);
     }
 
     /// <summary>
@@ -144,9 +147,8 @@ namespace RalleLin.FileIO
     /// </returns>
     public override bool ExistsNextFile()
     {
-      // The last entry is never reachable as "next"; with 3 files this is true only for indices 0
-      // and 1. Throws if Initialize was not called or failed.
-      return ((int)_nextIndex < _fileList.Count - 1);
+      // Throws if Initialize was not called or failed.
+      return ((int)_nextIndex < _fileList.Count);
     }
     
     /// <summary>
@@ -174,7 +176,8 @@ namespace RalleLin.FileIO
     {
       get
       {
-        return _nextIndex;
+        // The file shown is the one before the index.
+        return 0 == _nextIndex ? 0 : _nextIndex - 1;
       }
     }
   }

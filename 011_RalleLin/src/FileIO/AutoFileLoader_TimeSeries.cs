@@ -635,9 +635,9 @@ namespace RalleLin.FileIO
 
       if (_filesPerSubDir > 0)
       {
-        // With 100 files per folder, index 250 maps to subfolder 00002 and file number 50.
+        // With 100 files per folder, index 250 maps to subfolder 00002; the file number runs on
+        // across the folders, as auto-save numbers the files, so the name is 000000250.
         uint subDirectory = index / _filesPerSubDir;
-        index -= subDirectory * _filesPerSubDir;
         absoluteFileName.AppendFormat("{0:D5}\\", subDirectory);
       }
 
