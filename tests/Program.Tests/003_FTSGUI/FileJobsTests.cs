@@ -8,15 +8,18 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using FTSGUI;
 using FTSGUIController;
+using FTSUserInterface.Settings;
 using RalleLin;
 using RalleLin.AutoSaveData;
 using RalleLin.Data;
+using RalleLin.Settings;
 using Xunit;
 
 namespace Program.Tests.FTSGUITests
 {
     /// <summary>
-    /// Scripts and replay of auto-saved series, from the file menu's dialogs down to the files.
+    /// Scripts, auto-save and replay of auto-saved series, from the file menu's dialogs down to the
+    /// files.
     /// </summary>
     [Collection("RalleLin")]
     public class FileJobsTests
@@ -47,6 +50,17 @@ namespace Program.Tests.FTSGUITests
             }
         }
 
+        private static void WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddMinutes(1);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            Application.DoEvents();
+        }
+
         /// <summary>
         /// Runs the script file as the script window's Run does and returns its output lines once
         /// it has stopped or failed to compile.
@@ -74,13 +88,7 @@ namespace Program.Tests.FTSGUITests
 
                     controller.OpenFile(file);
                     controller.RunCurrentScript((IUserInterface)new ScriptedMainWindow(traces).GetTransparentProxy());
-                    DateTime end = DateTime.Now.AddMinutes(1);
-                    while (!ended && DateTime.Now < end)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(10);
-                    }
-                    Application.DoEvents();
+                    WaitFor(() => ended);
                     Assert.True(ended);
                     lines.AddRange(output.Items.Cast<string>());
                 }
@@ -104,10 +112,11 @@ namespace Program.Tests.FTSGUITests
                 "b.Spectrum = s",
                 "_gui.SetSpectrumTrace(1, b)",
                 "_script.WriteLine('B = 2 A + 1')",
+                "_script.WriteLine(_deviceMgr.GetType().Name + ' ' + _math.GetType().Name)",
                 "print('last', s.Value[s.Length - 1])",
                 ""), traces);
 
-            Assert.Equal(new[] { "B = 2 A + 1", "last 23.0" }, output);
+            Assert.Equal(new[] { "B = 2 A + 1", "DeviceManager TraceMathWrapper", "last 23.0" }, output);
             // Trace A holds 1 ... 11, so trace B 3 ... 23.
             Assert.Equal(Enumerable.Range(1, 11).Select(i => 2f * i + 1), traces[1].Spectrum.Value);
             Assert.Equal(11f, traces[0].Spectrum.Value[10]);
@@ -118,6 +127,56 @@ namespace Program.Tests.FTSGUITests
         {
             Assert.Equal(new[] { "Line 2: unexpected EOF while parsing" }, RunScript("x = (1,\n", new TraceCollection(4)));
             Assert.Equal(new[] { "before", "Script error: bad value" }, RunScript("_script.WriteLine('before')\nraise ValueError('bad value')\n", new TraceCollection(4)));
+        }
+
+        [Fact]
+        public void StartUpScriptShowsEveryLineItWrites()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "startup_" + Guid.NewGuid().ToString("N") + ".cs");
+            File.WriteAllText(file, "public class S : RalleLin.RalleLinScript { public override void Run() { _script.WriteLine(\"one\"); _script.WriteLine(\"two\"); _script.WriteLine(\"three\"); } }");
+            MainGuiThread.Run(() =>
+            {
+                using (var dialog = new StartUpScriptDialog(file, null))
+                {
+                    dialog.Show();
+                    Button ok = SeriesData.Find<Button>(dialog, "btnOk");
+                    WaitFor(() => ok.Enabled);
+                    Assert.Equal(new[] { "one", "two", "three" }, SeriesData.Find<ListBox>(dialog, "listBox1").Items.Cast<string>());
+                    dialog.Close();
+                }
+            });
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void AutoSaveRefusedForAMissingFolderStartsOnceTheFolderIsCorrected()
+        {
+            string folder = Path.GetTempPath();
+            string missing = Path.Combine(folder, "missing_" + Guid.NewGuid().ToString("N"));
+            var spectra = new TraceCollection(4);
+            spectra.SetData(1, SeriesData.Line(1));
+            var history = new ApplicationHistory();
+            history.RecentAutoSaveDirectories.Add(folder);
+            history.RecentAutoSaveDirectories.Add(missing);
+
+            using (var messages = new FTSCalibrationAssistantTests.MessageBoxWatcher())
+            using (var dialog = new AutoSaveDialog(new AutoSaveSettings(), spectra, new TraceCollection(4), new TraceCollection(4), new TraceCollection(4), new TraceCollection(4)))
+            {
+                dialog.LoadHistory(history);
+                dialog.Show();
+                Application.DoEvents();
+                TreeView tree = SeriesData.Find<TreeView>(dialog, "tvDevicesAndTraces");
+                tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Spectrum traces").Nodes.Cast<TreeNode>().Single(n => n.Text == "B").Checked = true;
+                ComboBox directory = SeriesData.Find<ComboBox>(dialog, "comboBox_saveDirectory");
+
+                directory.SelectedItem = missing;
+                Assert.False(dialog.ApplyAutoSaveSettingsIfValid());
+                directory.SelectedItem = folder;
+                Assert.True(dialog.ApplyAutoSaveSettingsIfValid());
+                Assert.Equal(folder, dialog.AutoSaveSettings.GetAllActivatedItems().Single().FileDirectory);
+                Assert.Equal(2, messages.Shown.Count);
+                dialog.Close();
+            }
         }
 
         /// <summary>
