@@ -10,7 +10,7 @@ namespace RalleLin {
 			/// Extends the base OSA device channel class to accommodate the features of an OSA30X device, including retrieving unprocessed data like oscilloscope samplings (unfiltered raw
 			/// interferograms) and raw interferograms (filtered but not random-access corrected), raw spectra (unfiltered), contrast of raw interferograms, etc.
 			/// </summary>
-			public class OSA300Channel : OSAChannelBase, IRawInterferogramAcquiringChannel, IChannelWithContrastOfMeasurements {
+			public class OSA300Channel : OSAChannelBase, IRawInterferogramAcquiringChannel, IChannelWithContrastOfMeasurements, ISignalOffsetChannel {
 				/// <summary>
 				/// The most recently read out oscilloscope sampling from this channel.
 				/// </summary> 
