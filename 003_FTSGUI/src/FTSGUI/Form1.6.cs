@@ -391,10 +391,10 @@ namespace FTSGUI
             var pulsedDevice = ((IDeviceManager)GlobalData.DeviceManager()).GetActive<RalleLin.Devices.IPulsedMeasuringDevice>();
             if (null == pulsedDevice)
                 return;
+            // One trace per sensitivity and the result trace after them.
+            NumberOfTraces = Math.Max(NumberOfTraces, pulsedDevice.SensitivityMode.ListAll().Length + 1);
             var controller = new FTSUserInterface.Controllers.AutomaticProcedures.PulsedMode.PulsedController(pulsedDevice, GlobalData.DeviceManager(), m_spectrumTraces, Display, NumberOfTraces);
-            var window = new FTSUserInterface.Dialogs.Pulsed.PulsedMode(controller);
-            WindowsFormsUtil.SetOwnerOfWindow(this, window);
-            window.Show();
+            controller.ShowPulsedWindow(this);
         }
 
         /// <summary>

@@ -50,6 +50,7 @@ namespace Program.Tests.FTSUserInterfaceTests
                 case "get_MaximumNumberOfTraces": result = 26; break;
                 case "get_NumberOfTraces": result = NumberOfTraces; break;
                 case "set_NumberOfTraces": NumberOfTraces = (int)call.Args[0]; result = null; break;
+                case "set_CurrentDisplayView": case "set_LegendOption": result = null; break;
                 case "ShowStatusMessage": result = null; break;
                 case "ShowErrorMessage": result = null; break;
                 default: throw new NotSupportedException(call.MethodName);
