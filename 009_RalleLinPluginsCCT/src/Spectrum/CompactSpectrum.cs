@@ -113,7 +113,7 @@ namespace RalleLin.Plugins.CCT.Spectrum
         type = (int)SpectrumType.EmissionSpectrum,
 
         XAxisUnit = (int)Unit.nmVac,
-        YAxisUnit = (amplCorr) ? (int)Unit.dBmNorm : (int)Unit.dBm,
+        YAxisUnit = (amplCorr) ? (int)Unit.calibratedIntensity : (int)Unit.counts,
         TimeStamp = timestampUtc.ToLocalTime(),
 
         Length = length,
@@ -163,7 +163,7 @@ namespace RalleLin.Plugins.CCT.Spectrum
     /// Transfers <paramref name="xAxis"/> and <paramref name="yAxis"/> data to the <paramref name="output"/> object.
     /// </summary>
     /// <param name="xAxis">Native result of the driver (wavelengt in vacuum)</param>
-    /// <param name="yAxis">Native amplitude result of the driver (dBm, NOT AMPLITUDE CORRECTED)</param>
+    /// <param name="yAxis">Native amplitude result of the driver (counts, or calibrated intensity when amplitude corrected)</param>
     /// <param name="output">Native object</param>
     internal unsafe static void TransferXYdata(SpectrumStruct output, float[] xAxis, float[] yAxis)
     {

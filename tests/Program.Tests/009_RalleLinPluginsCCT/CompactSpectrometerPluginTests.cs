@@ -137,6 +137,18 @@ namespace Program.Tests.PluginsCCTTests
         }
 
         [Fact]
+        public void TraceHoldsTheCountsTheVirtualSpectrometerGave()
+        {
+            var device = _fixture.ActivateVirtualSpectrometer();
+
+            var stored = _fixture.AcquireIntoTrace().GetSpectrum();
+
+            var core = (SpectrometerCore)device.GetType().GetProperty("CoreDevice").GetValue(device);
+            Assert.Equal(Unit.counts, stored.yAxisUnit.ToInt());
+            Assert.Equal(core.LastSpectrumXY.Intensity.Select(count => (float)count), stored.Value);
+        }
+
+        [Fact]
         public void EthernetDiscoveryIsAddedAsDeviceAndThePluginConfigurationIsStillSaved()
         {
             var discovery = _fixture.PotentialVirtualDevice(device => device.GetDeviceModel() == LoadedPluginFixture.EthernetDiscoveryModel);
