@@ -47,11 +47,13 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// A simulated instrument: model, source and the last data of each channel.
+    /// A simulated instrument: model, the name of the model it simulates (which its data carry),
+    /// source and the last data of each channel.
     /// </summary>
     internal class SimulatedInstrument
     {
         public ushort Model;
+        public string ModelName;
         public ushort Series;
         public string Serial;
         public float MinWaveNumber;
@@ -136,16 +138,21 @@ internal static unsafe partial class Module1
     #region Discovery and virtual instruments
 
     /// <summary>
-    /// Number of instruments: the simulated ones, as no real instrument is reachable.
+    /// A new search for instruments closes the simulated ones and finds none, as no real
+    /// instrument is reachable.
     /// </summary>
     public static int FTS_InitializeSpectrometers_ext(SelteTia.ContinuousProcessingMsgCallback progressCb)
     {
+        for (ushort i = 0; i < MaxInstruments; i++)
+        {
+            FTS_CloseSpectrometer(i);
+        }
         return GetInstrumentNum();
     }
 
     public static int FTS_InitializeSpectrometersWithoutAlignment_std()
     {
-        return GetInstrumentNum();
+        return FTS_InitializeSpectrometers_ext(null);
     }
 
     internal static int GetInstrumentNum()
@@ -157,48 +164,51 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// Wavenumber range [cm-1] of a model: 350-1100 nm for OSA201 variants, 600-1700 nm for
-    /// OSA202, 1000-2600 nm for OSA203, 1900-5500 nm for OSA205, 290-1100 nm for OSA206, 1000-5600
-    /// nm for Redstone305 and 1000-2600 nm otherwise.
+    /// Wavelength range [nm] of a model, as the program's model table gives it; 1000-2600 nm
+    /// for the OSA203B, OSA203C and unknown models.
     /// </summary>
     private static void ModelRange(ushort model, out double nmLow, out double nmHigh)
     {
-        switch (model & 0x0F)
+        switch ((SelteTia.InstrumentModel)model)
         {
-            case 1: nmLow = 350; nmHigh = 1100; break;
-            case 2: nmLow = 600; nmHigh = 1700; break;
-            case 5: nmLow = 1900; nmHigh = 5500; break;
-            case 6: nmLow = 290; nmHigh = 1100; break;
+            case SelteTia.InstrumentModel.OSA201: case SelteTia.InstrumentModel.OSA201B: nmLow = 350; nmHigh = 1000; break;
+            case SelteTia.InstrumentModel.OSA201C: nmLow = 350; nmHigh = 1100; break;
+            case SelteTia.InstrumentModel.OSA202: case SelteTia.InstrumentModel.OSA202C: nmLow = 600; nmHigh = 1700; break;
+            case SelteTia.InstrumentModel.OSA203: nmLow = 1000; nmHigh = 2500; break;
+            case SelteTia.InstrumentModel.OSA205: case SelteTia.InstrumentModel.OSA205C: case SelteTia.InstrumentModel.Redstone305: nmLow = 1000; nmHigh = 5600; break;
+            case SelteTia.InstrumentModel.OSA206: case SelteTia.InstrumentModel.OSA206C: nmLow = 3300; nmHigh = 8000; break;
+            case SelteTia.InstrumentModel.OSA207: case SelteTia.InstrumentModel.OSA207C: nmLow = 1000; nmHigh = 12000; break;
+            case SelteTia.InstrumentModel.OSA212C: nmLow = 350; nmHigh = 1700; break;
+            case SelteTia.InstrumentModel.Redstone302: nmLow = 250; nmHigh = 2500; break;
             default: nmLow = 1000; nmHigh = 2600; break;
-        }
-        if (0x2005 == (model & ~0x0100))
-        {
-            nmLow = 1000;
-            nmHigh = 5600;
         }
     }
 
     /// <summary>
-    /// Creates a simulated instrument of the model at the first free index; -1 when all are in
-    /// use. Redstone models (bit 13 and a Redstone number) are series 1 with the stitched
-    /// channel 6, the others series 0 with one channel.
+    /// Creates a simulated instrument of the model at the first free index below 7, the indices
+    /// that LibDeviceInterface takes; -1 when all are in use. It reports the virtual model of the
+    /// model (bit 8 set for a Redstone, the model's code in the upper byte for an OSA20x) where
+    /// InstrumentModel has one, with the model's range. Redstone models (bit 13 and a Redstone
+    /// number) are series 1 with the stitched channel 6, the others series 0 with one channel.
     /// </summary>
     internal static int CreateVirtualInstrument(ushort model)
     {
         lock (s_instrumentLock)
         {
-            for (ushort i = 0; i < MaxInstruments; i++)
+            for (ushort i = 0; i < MaxInstruments - 1; i++)
             {
                 if (null != s_instruments[i])
                 {
                     continue;
                 }
                 bool redstone = 0x2002 == (model & ~0x0100) || 0x2005 == (model & ~0x0100);
+                ushort virtualModel = (ushort)(redstone ? model | 0x0100 : model << 8);
                 double low, high;
                 ModelRange(model, out low, out high);
                 SimulatedInstrument instrument = new SimulatedInstrument
                 {
-                    Model = model,
+                    Model = Enum.IsDefined(typeof(SelteTia.InstrumentModel), (int)virtualModel) ? virtualModel : model,
+                    ModelName = ((SelteTia.InstrumentModel)model).ToString(),
                     Series = (ushort)(redstone ? 1 : 0),
                     Serial = string.Format("VIRTUAL{0:D3}", i),
                     MinWaveNumber = (float)(1.0e7 / high),
@@ -286,7 +296,8 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// The first spectrum of a file becomes the source of the simulated instrument.
+    /// The spectrum of the first (raw) interferogram of a file becomes the source of the
+    /// simulated instrument, which so replays the file's interferograms.
     /// </summary>
     public static int FTS_SetupVirtualRedstoneSourceFromSPF2(ushort specIdx, sbyte* ansiPath)
     {
@@ -299,11 +310,15 @@ internal static unsafe partial class Module1
         spectrum_t* spectrum = (spectrum_t*)calloc(1UL, (ulong)sizeof(spectrum_t));
         InitializeSpectrumHeader(spectrum);
         int rc = ReadSpectrum(spectrum, path, 0);
-        if (SUCCESS != rc || SUCCESS != ConvertXAxis(spectrum, X_UNIT_CM_1, false))
+        if (SUCCESS == rc)
+        {
+            rc = FTS_CalculateSpectrum_ext(spectrum, spectrum, null, null, 0L);
+        }
+        if (SUCCESS != rc)
         {
             FreeSpectrumArrays(spectrum);
             free(spectrum);
-            return SUCCESS != rc ? rc : UnitMismatch;
+            return rc;
         }
         lock (instrument)
         {
@@ -387,7 +402,9 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// One acquisition of one channel: spectrum, interferogram by inverse transform, raw data.
+    /// One acquisition of one channel at the resolution of the resolution mode (0.5 cm-1 in mode
+    /// 0, halved in each higher mode; lines no narrower than the step of at most 65536 points):
+    /// spectrum, interferogram by inverse transform, raw data.
     /// </summary>
     private static void Acquire(ushort index, ushort channelIndex, SimulatedInstrument instrument, Random random)
     {
@@ -399,11 +416,11 @@ internal static unsafe partial class Module1
             low = instrument.MinWaveNumber;
             high = instrument.MaxWaveNumber;
         }
-        double resolution = 0 == instrument.ResolutionMode ? 0.25 : 0.5 * (instrument.ResolutionMode + 1);
+        double resolution = 0.5 / (1 << instrument.ResolutionMode);
         int points = (int)Math.Min(65536, Math.Max(64, Math.Ceiling((high - low) / resolution) + 1));
         double step = (high - low) / (points - 1);
         double[] sigma = Enumerable.Range(0, points).Select(i => low + i * step).ToArray();
-        double[] y = SourceSpectrum(instrument, sigma, resolution, random);
+        double[] y = SourceSpectrum(instrument, sigma, Math.Max(resolution, step), random);
         if (channel.SpectrumSmoothType > 0)
         {
             y = Smooth(y, channel.SpectrumSmoothType, channel.SpectrumSmooth1, channel.SpectrumSmooth2) ?? y;
@@ -428,7 +445,7 @@ internal static unsafe partial class Module1
         spectrum->resolutionMode = instrument.ResolutionMode;
         spectrum->sensitivityMode = instrument.SensitivityMode;
         SelteTia.SpectrumStruct.SetText(spectrum->interferometerSerial, 32, instrument.Serial);
-        SelteTia.SpectrumStruct.SetText(spectrum->instr_model_str, 24, ((SelteTia.InstrumentModel)instrument.Model).ToString());
+        SelteTia.SpectrumStruct.SetText(spectrum->instr_model_str, 24, instrument.ModelName);
         spectrum->date = (uint)(now.Year * 10000 + now.Month * 100 + now.Day);
         spectrum->time = (uint)now.TimeOfDay.TotalMilliseconds;
         spectrum->gmtTime = (uint)now.ToUniversalTime().TimeOfDay.TotalMilliseconds;
@@ -507,8 +524,8 @@ internal static unsafe partial class Module1
             }
             finally
             {
-                instrument.Acquiring = false;
                 callback?.Invoke(index, 0, (uint)SelteTia.AcquisitionUpdateFlag.AcquisitionStopped, (uint)(instrument.StopRequested ? Cancel : FINISHED), 0);
+                instrument.Acquiring = false;
             }
         });
         worker.IsBackground = true;

@@ -55,11 +55,11 @@ namespace SelteTia
         }
 
         /// <summary>
-        /// "DUT1", "DUT2" ... for the channels of the instrument, "Unknown" for the others.
+        /// "D1", "D2" ... for the channels of the instrument, "Unknown" for the others.
         /// </summary>
         public virtual string GetDetectorIdentifier()
         {
-            return m_channelIndex < Module1.ChannelCount(m_spectrometerIndex) ? "DUT" + (m_channelIndex + 1) : "Unknown";
+            return m_channelIndex < Module1.ChannelCount(m_spectrometerIndex) ? "D" + (m_channelIndex + 1) : "Unknown";
         }
 
         public virtual double ReferenceWavelength

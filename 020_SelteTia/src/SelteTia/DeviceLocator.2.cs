@@ -54,25 +54,22 @@ namespace SelteTia
 
         /// <summary>
         /// The model name recorded in the first spectrum of the file, which must hold raw
-        /// interferograms; an empty string otherwise.
+        /// interferograms; a file that does not throws InvalidOperationException, a missing file
+        /// FileNotFoundException.
         /// </summary>
         public static string ValidateAndGetModelNameFromRawInterferogramsInSPF2(string fileFullPath)
         {
             if (string.IsNullOrEmpty(fileFullPath) || !File.Exists(fileFullPath))
             {
-                return string.Empty;
+                throw new FileNotFoundException("The file was not found.", fileFullPath);
             }
             FileIOInterface fileIO = new FileIOInterface();
             int count = fileIO.CountSpectraInFile(fileFullPath);
-            if (count <= 0)
-            {
-                return string.Empty;
-            }
             using (SpectrumStruct spectrum = new SpectrumStruct(1))
             {
-                if (fileIO.ReadSpectrum(spectrum, fileFullPath, 0).Failure || !spectrum.IsRawInterferogram())
+                if (count <= 0 || fileIO.ReadSpectrum(spectrum, fileFullPath, 0).Failure || !spectrum.IsRawInterferogram())
                 {
-                    return string.Empty;
+                    throw new InvalidOperationException("The file " + Path.GetFileName(fileFullPath) + " holds no raw interferograms.");
                 }
                 return spectrum.InstrumentModel;
             }

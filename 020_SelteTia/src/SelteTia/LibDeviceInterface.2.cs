@@ -64,7 +64,8 @@ public partial class LibDeviceInterface
 
     /// <summary>
     /// Auto-setup sets every channel to its default options and the full wavenumber range; it
-    /// reports progress and completion through OnAutoSetupProgress/OnAutoSetupDone.
+    /// reports progress through OnAutoSetupProgress and, as an instrument does once the run has
+    /// started, its completion from a worker thread through OnAutoSetupDone.
     /// </summary>
     public virtual unsafe OperationResult RunAutoSetup()
     {
@@ -83,7 +84,7 @@ public partial class LibDeviceInterface
             }
             OnAutoSetupCallback(m_spectrometerIndex, channel, 0, 0, (uint)FTSFlag.Progress, null);
         }
-        OnAutoSetupCallback(m_spectrometerIndex, 0, 0, 0, (uint)FTSFlag.FINISHED, null);
+        System.Threading.ThreadPool.QueueUserWorkItem(state => OnAutoSetupCallback(m_spectrometerIndex, 0, 0, 0, (uint)FTSFlag.FINISHED, null));
         return new OperationResult(0);
     }
 

@@ -1,0 +1,210 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using FTSGUI;
+using FTSGUIController;
+using FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration;
+using RalleLin;
+using RalleLin.Data;
+using RalleLin.Devices;
+using RalleLin.Devices.OSA30X;
+using SelteTia;
+using Xunit;
+
+namespace Program.Tests.RalleLinTests
+{
+    /// <summary>
+    /// The Instrument ▸ jobs on virtual instruments added through Instrument ▸ Devices ▸ Virtual
+    /// (the dialog's logic, or the bench that makes them as the dialog does).
+    /// </summary>
+    [Collection("RalleLin")]
+    public class VirtualInstrumentJobsTests
+    {
+        /// <summary>
+        /// Adds the dialog's row of the model with the source of the wavelength (the first source
+        /// when null), as the dialog's Add button does.
+        /// </summary>
+        private static bool AddThroughDialog(VirtualDeviceDialog_Logic dialog, string model, string wavelength)
+        {
+            using (var models = new ListView())
+            using (var sources = new ListView())
+            {
+                models.CreateControl();
+                dialog.PopulateDeviceList(models);
+                foreach (ListViewItem row in models.Items)
+                {
+                    row.Selected = model == row.Text;
+                }
+                dialog.PopulateSourceList(sources);
+                ListViewItem source = sources.Items.Cast<ListViewItem>().First(s => null == wavelength || wavelength == s.SubItems[1].Text);
+                return dialog.AddVirtualOSA(model, source.Text, source.SubItems[1].Text);
+            }
+        }
+
+        /// <summary>
+        /// A single acquisition, until the instrument is free again.
+        /// </summary>
+        private static void SingleAcquisition(OSA device)
+        {
+            Assert.Equal((int)FTSFlag.SUCCESS, device.StartSingleAcquisition());
+            Assert.True(VirtualOsaBench.WaitFor(() => !device.GetDeviceInterface().IsRunningAcquisition()), "the single acquisition did not end");
+        }
+
+        private static void WithDialog(Action<DeviceManager, VirtualDeviceDialog_Logic> test)
+        {
+            bool firstInstance = GlobalData.UserSettings().FirstInstance;
+            GlobalData.UserSettings().FirstInstance = true;
+            var manager = new DeviceManager(true);
+            try
+            {
+                test(manager, new VirtualDeviceDialog_Logic(manager, GlobalData.UserSettings()));
+            }
+            finally
+            {
+                manager.CleanupAllDevices();
+                GlobalData.UserSettings().FirstInstance = firstInstance;
+            }
+        }
+
+        [Fact]
+        public void EveryDialogRowGivesAVirtualInstrumentOfItsModelsRangeThatTheMenuRefuses()
+        {
+            WithDialog((manager, dialog) =>
+            {
+                var state = new SoftwareState();
+                state.RegisterDeviceManager(manager);
+                using (var models = new ListView())
+                {
+                    dialog.PopulateDeviceList(models);
+                    foreach (ListViewItem row in models.Items)
+                    {
+                        Assert.True(AddThroughDialog(dialog, row.Text, null), row.Text);
+                        var device = (OSA)manager.GetActive<ISpectrumDevice>();
+                        Assert.Equal("Virtual " + row.Text, device.GetDeviceModel());
+                        Assert.True(state.IsVirtualOSADevice(device));
+                        XAxisRange range = ((DeviceModel)row.Tag).WavelengthRange;
+                        Assert.Equal(range.Low, device.MinimumWavelength(), 1);
+                        Assert.Equal(range.High, device.MaximumWavelength(), 1);
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void AutoSetupEndsAndASingleFollowsThatEndsBeforeTheInstrumentIsFree()
+        {
+            using (var bench = new VirtualOsaBench("Redstone305", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (1532.8323 nm)")))
+            {
+                var autoSetup = (IAutoSetupDevice)bench.Device;
+                autoSetup.StartAutoSetupProcedure();
+                Assert.True(VirtualOsaBench.WaitFor(() => !autoSetup.IsRunningAutoSetup()), "the auto setup did not end");
+
+                // A Single pressed while the run reports its end must find the instrument busy.
+                IDeviceInterface instrument = ((OSA)bench.Device).GetDeviceInterface();
+                bool? busyAtEnd = null;
+                instrument.OnSingleAcquisition += (sender, e) =>
+                {
+                    if (AcquisitionUpdateFlag.AcquisitionStopped == e.CallbackMessage.LastDataTypeUpdateFlag)
+                    {
+                        busyAtEnd = instrument.IsRunningAcquisition();
+                    }
+                };
+                Assert.Equal((int)FTSFlag.SUCCESS, bench.Device.StartSingleAcquisition());
+                Assert.True(VirtualOsaBench.WaitFor(() => null != busyAtEnd), "the single acquisition did not end");
+                Assert.True(busyAtEnd);
+                Assert.True(bench.TraceUpdates > 0);
+                Assert.Null(bench.Failure);
+            }
+        }
+
+        [Fact]
+        public void ConnectDevicesClosesTheVirtualInstrumentsOfWhichTheDialogAddsSeven()
+        {
+            WithDialog((manager, dialog) =>
+            {
+                for (int i = 0; i < 7; i++)
+                {
+                    Assert.True(AddThroughDialog(dialog, "OSA202C", null));
+                }
+                Assert.False(AddThroughDialog(dialog, "OSA202C", null));
+                Assert.Equal(7u, manager.SpectrumDeviceNum);
+
+                Assert.Equal(0u, manager.InitializeDeviceList(GlobalData.UserSettings().Plugins));
+                Assert.Equal(0u, DeviceLocator.GetInstrumentNum());
+            });
+        }
+
+        [Fact]
+        public void ResolutionModesOfARedstoneGoFromCoarseToFine()
+        {
+            using (var bench = new VirtualOsaBench("Redstone305", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (1532.8323 nm)")))
+            {
+                var device = (OSA300Device)bench.Device;
+                var resolutions = new System.Collections.Generic.List<double>();
+                foreach (var mode in device.ResolutionMode.ListAll())
+                {
+                    device.ResolutionMode.Set(mode.value);
+                    SingleAcquisition(device);
+                    resolutions.Add(device.OSAChannels[0].LastSpectrum.Resolution);
+                }
+                Assert.Equal("Low Resolution", device.ResolutionMode.ListAll().First().ToString());
+                Assert.Equal(resolutions.OrderByDescending(r => r).Distinct(), resolutions);
+            }
+        }
+
+        /// <summary>
+        /// The first check of a Redstone's wavelength calibration finds its D1 detector, so it is
+        /// not interrupted, and reads the calibration wavelength from D1's spectrum.
+        /// </summary>
+        [Fact]
+        public void WavelengthCalibrationCheckOfARedstoneFindsD1AndItsCalibrationWavelength()
+        {
+            using (var bench = new VirtualOsaBench("Redstone302", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (632.9918 nm)")))
+            {
+                var device = (OSA)bench.Device;
+                var check = new QuickMeasureOfRefWavelength((IDeviceWithUserCalibratableWavelength)device, 4, bench.Traces.GetTrace(0));
+                Assert.Equal(0, check.indexDut1);
+                Assert.False(check.cancelRequest, check.OutputMessage);
+
+                SingleAcquisition(device);
+                Assert.Equal(632.9918, check.RefWavelength, 4);
+            }
+        }
+
+        [Fact]
+        public void RawInterferogramsOfAnSpf2FileBecomeAVirtualRedstoneAndAWrongFileIsReported()
+        {
+            string interferograms = Path.Combine(Path.GetTempPath(), "raw-interferograms.spf2");
+            string spectra = Path.Combine(Path.GetTempPath(), "spectra.spf2");
+            using (var bench = new VirtualOsaBench("Redstone305", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (1532.8323 nm)")))
+            {
+                var device = (OSA300Device)bench.Device;
+                SingleAcquisition(device);
+                ((SpectrumBase)device.OSA300Channels[0].LastRawInterferogram).Save(interferograms, SpectrumFileFormat.ThorlabsSPF2);
+                ((SpectrumBase)device.OSAChannels[0].LastSpectrum).Save(spectra, SpectrumFileFormat.ThorlabsSPF2);
+            }
+            try
+            {
+                WithDialog((manager, dialog) =>
+                {
+                    Assert.Throws<InvalidOperationException>(() => manager.ValidateAndGetModelNameFromRawInterferogramsInSPF2(spectra));
+                    Assert.Equal(0u, DeviceLocator.GetInstrumentNum());
+
+                    Assert.True(dialog.AddVirtualRedstoneFromSPF2(interferograms));
+                    var replay = (OSA)manager.GetActive<ISpectrumDevice>();
+                    Assert.Equal("Virtual Redstone305", replay.GetDeviceModel());
+                    SingleAcquisition(replay);
+                    ISpectrum spectrum = replay.OSAChannels[0].LastSpectrum;
+                    double peak = spectrum.GetXAtIndex(spectrum.Value.IndexOf(spectrum.Value.Max()));
+                    Assert.InRange(1.0e7 / peak, 1532.3, 1533.3);
+                });
+            }
+            finally
+            {
+                File.Delete(interferograms);
+                File.Delete(spectra);
+            }
+        }
+    }
+}
