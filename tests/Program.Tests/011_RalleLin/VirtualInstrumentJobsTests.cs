@@ -22,10 +22,10 @@ namespace Program.Tests.RalleLinTests
     public class VirtualInstrumentJobsTests
     {
         /// <summary>
-        /// Adds the dialog's row of the model with the source of the wavelength (the first source
-        /// when null), as the dialog's Add button does.
+        /// Adds the dialog's row of the model with its first source, as the dialog's Add button
+        /// does.
         /// </summary>
-        private static bool AddThroughDialog(VirtualDeviceDialog_Logic dialog, string model, string wavelength)
+        private static bool AddThroughDialog(VirtualDeviceDialog_Logic dialog, string model)
         {
             using (var models = new ListView())
             using (var sources = new ListView())
@@ -37,7 +37,7 @@ namespace Program.Tests.RalleLinTests
                     row.Selected = model == row.Text;
                 }
                 dialog.PopulateSourceList(sources);
-                ListViewItem source = sources.Items.Cast<ListViewItem>().First(s => null == wavelength || wavelength == s.SubItems[1].Text);
+                ListViewItem source = sources.Items[0];
                 return dialog.AddVirtualOSA(model, source.Text, source.SubItems[1].Text);
             }
         }
@@ -79,7 +79,7 @@ namespace Program.Tests.RalleLinTests
                     dialog.PopulateDeviceList(models);
                     foreach (ListViewItem row in models.Items)
                     {
-                        Assert.True(AddThroughDialog(dialog, row.Text, null), row.Text);
+                        Assert.True(AddThroughDialog(dialog, row.Text), row.Text);
                         var device = (OSA)manager.GetActive<ISpectrumDevice>();
                         Assert.Equal("Virtual " + row.Text, device.GetDeviceModel());
                         Assert.True(state.IsVirtualOSADevice(device));
@@ -125,9 +125,9 @@ namespace Program.Tests.RalleLinTests
             {
                 for (int i = 0; i < 7; i++)
                 {
-                    Assert.True(AddThroughDialog(dialog, "OSA202C", null));
+                    Assert.True(AddThroughDialog(dialog, "OSA202C"));
                 }
-                Assert.False(AddThroughDialog(dialog, "OSA202C", null));
+                Assert.False(AddThroughDialog(dialog, "OSA202C"));
                 Assert.Equal(7u, manager.SpectrumDeviceNum);
 
                 Assert.Equal(0u, manager.InitializeDeviceList(GlobalData.UserSettings().Plugins));
