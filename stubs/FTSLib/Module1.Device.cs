@@ -186,10 +186,11 @@ internal static unsafe partial class Module1
 
     /// <summary>
     /// Creates a simulated instrument of the model at the first free index below 7, the indices
-    /// that LibDeviceInterface takes; -1 when all are in use. It reports the virtual model of the
-    /// model (bit 8 set for a Redstone, the model's code in the upper byte for an OSA20x) where
-    /// InstrumentModel has one, with the model's range. Redstone models (bit 13 and a Redstone
-    /// number) are series 1 with the stitched channel 6, the others series 0 with one channel.
+    /// that LibDeviceInterface takes; -1 when all are in use. Of a model or its virtual model (bit
+    /// 8 set for a Redstone, the model's code in the upper byte for an OSA20x) it reports the
+    /// virtual model where InstrumentModel has one, with the model's range. Redstone models (bit
+    /// 13 and a Redstone number) are series 1 with the stitched channel 6, the others series 0
+    /// with one channel.
     /// </summary>
     internal static int CreateVirtualInstrument(ushort model)
     {
@@ -202,13 +203,14 @@ internal static unsafe partial class Module1
                     continue;
                 }
                 bool redstone = 0x2002 == (model & ~0x0100) || 0x2005 == (model & ~0x0100);
-                ushort virtualModel = (ushort)(redstone ? model | 0x0100 : model << 8);
+                ushort baseModel = (ushort)(redstone ? model & ~0x0100 : 0 == (model & 0xFF) ? model >> 8 : model);
+                ushort virtualModel = (ushort)(redstone ? baseModel | 0x0100 : baseModel << 8);
                 double low, high;
-                ModelRange(model, out low, out high);
+                ModelRange(baseModel, out low, out high);
                 SimulatedInstrument instrument = new SimulatedInstrument
                 {
                     Model = Enum.IsDefined(typeof(SelteTia.InstrumentModel), (int)virtualModel) ? virtualModel : model,
-                    ModelName = ((SelteTia.InstrumentModel)model).ToString(),
+                    ModelName = ((SelteTia.InstrumentModel)baseModel).ToString(),
                     Series = (ushort)(redstone ? 1 : 0),
                     Serial = string.Format("VIRTUAL{0:D3}", i),
                     MinWaveNumber = (float)(1.0e7 / high),
@@ -590,7 +592,8 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// Stops the simulated instrument and frees its index, so a later virtual instrument can take it.
+    /// Stops the simulated instrument and frees its index and detector records, so a later
+    /// virtual instrument can take them.
     /// </summary>
     public static int FTS_CloseSpectrometer(ushort specIdx)
     {
@@ -602,6 +605,13 @@ internal static unsafe partial class Module1
         lock (s_instrumentLock)
         {
             s_instruments[specIdx] = null;
+        }
+        lock (s_detectors)
+        {
+            foreach (var key in s_detectors.Keys.Where(k => k.Key == s_instrumentBlocks[specIdx]).ToList())
+            {
+                s_detectors.Remove(key);
+            }
         }
         return LogMessage(result, "closed the instrument at index " + specIdx);
     }

@@ -25,7 +25,7 @@ namespace Program.Tests.RalleLinTests
         /// Adds the dialog's row of the model with its first source, as the dialog's Add button
         /// does.
         /// </summary>
-        private static bool AddThroughDialog(VirtualDeviceDialog_Logic dialog, string model)
+        internal static bool AddThroughDialog(VirtualDeviceDialog_Logic dialog, string model)
         {
             using (var models = new ListView())
             using (var sources = new ListView())
@@ -51,7 +51,7 @@ namespace Program.Tests.RalleLinTests
             Assert.True(VirtualOsaBench.WaitFor(() => !device.GetDeviceInterface().IsRunningAcquisition()), "the single acquisition did not end");
         }
 
-        private static void WithDialog(Action<DeviceManager, VirtualDeviceDialog_Logic> test)
+        internal static void WithDialog(Action<DeviceManager, VirtualDeviceDialog_Logic> test)
         {
             bool firstInstance = GlobalData.UserSettings().FirstInstance;
             GlobalData.UserSettings().FirstInstance = true;
@@ -70,25 +70,30 @@ namespace Program.Tests.RalleLinTests
         [Fact]
         public void EveryDialogRowGivesAVirtualInstrumentOfItsModelsRangeThatTheMenuRefuses()
         {
+            string[] rows = null;
             WithDialog((manager, dialog) =>
             {
-                var state = new SoftwareState();
-                state.RegisterDeviceManager(manager);
                 using (var models = new ListView())
                 {
                     dialog.PopulateDeviceList(models);
-                    foreach (ListViewItem row in models.Items)
-                    {
-                        Assert.True(AddThroughDialog(dialog, row.Text), row.Text);
-                        var device = (OSA)manager.GetActive<ISpectrumDevice>();
-                        Assert.Equal("Virtual " + row.Text, device.GetDeviceModel());
-                        Assert.True(state.IsVirtualOSADevice(device));
-                        XAxisRange range = ((DeviceModel)row.Tag).WavelengthRange;
-                        Assert.Equal(range.Low, device.MinimumWavelength(), 1);
-                        Assert.Equal(range.High, device.MaximumWavelength(), 1);
-                    }
+                    rows = models.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray();
                 }
             });
+            foreach (string row in rows)
+            {
+                WithDialog((manager, dialog) =>
+                {
+                    Assert.True(AddThroughDialog(dialog, row), row);
+                    var device = (OSA)manager.GetActive<ISpectrumDevice>();
+                    Assert.Equal("Virtual " + row, device.GetDeviceModel());
+                    var state = new SoftwareState();
+                    state.RegisterDeviceManager(manager);
+                    Assert.True(state.IsVirtualOSADevice(device));
+                    XAxisRange range = VirtualDeviceDialog_Logic.GetModelFromTypeName(row).WavelengthRange;
+                    Assert.Equal(range.Low, device.MinimumWavelength(), 1);
+                    Assert.Equal(range.High, device.MaximumWavelength(), 1);
+                });
+            }
         }
 
         [Fact]
@@ -116,23 +121,6 @@ namespace Program.Tests.RalleLinTests
                 Assert.True(bench.TraceUpdates > 0);
                 Assert.Null(bench.Failure);
             }
-        }
-
-        [Fact]
-        public void ConnectDevicesClosesTheVirtualInstrumentsOfWhichTheDialogAddsSeven()
-        {
-            WithDialog((manager, dialog) =>
-            {
-                for (int i = 0; i < 7; i++)
-                {
-                    Assert.True(AddThroughDialog(dialog, "OSA202C"));
-                }
-                Assert.False(AddThroughDialog(dialog, "OSA202C"));
-                Assert.Equal(7u, manager.SpectrumDeviceNum);
-
-                Assert.Equal(0u, manager.InitializeDeviceList(GlobalData.UserSettings().Plugins));
-                Assert.Equal(0u, DeviceLocator.GetInstrumentNum());
-            });
         }
 
         [Fact]
@@ -188,8 +176,9 @@ namespace Program.Tests.RalleLinTests
             {
                 WithDialog((manager, dialog) =>
                 {
+                    uint instruments = DeviceLocator.GetInstrumentNum();
                     Assert.Throws<InvalidOperationException>(() => manager.ValidateAndGetModelNameFromRawInterferogramsInSPF2(spectra));
-                    Assert.Equal(0u, DeviceLocator.GetInstrumentNum());
+                    Assert.Equal(instruments, DeviceLocator.GetInstrumentNum());
 
                     Assert.True(dialog.AddVirtualRedstoneFromSPF2(interferograms));
                     var replay = (OSA)manager.GetActive<ISpectrumDevice>();
@@ -205,6 +194,38 @@ namespace Program.Tests.RalleLinTests
                 File.Delete(interferograms);
                 File.Delete(spectra);
             }
+        }
+    }
+
+    /// <summary>
+    /// Instrument ▸ Connect Devices closes every virtual instrument of the program, so it runs
+    /// alone, after the tests that keep virtual instruments of their own.
+    /// </summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class AllVirtualInstrumentsCollection
+    {
+        public const string Name = "All virtual instruments";
+    }
+
+    [Collection(AllVirtualInstrumentsCollection.Name)]
+    public class ConnectDevicesTests
+    {
+        [Fact]
+        public void ConnectDevicesClosesTheVirtualInstrumentsOfWhichTheDialogMakesSeven()
+        {
+            VirtualInstrumentJobsTests.WithDialog((manager, dialog) =>
+            {
+                uint added = 0;
+                while (VirtualInstrumentJobsTests.AddThroughDialog(dialog, "OSA202C"))
+                {
+                    added++;
+                }
+                Assert.Equal(7u, DeviceLocator.GetInstrumentNum());
+                Assert.Equal(added, manager.SpectrumDeviceNum);
+
+                Assert.Equal(0u, manager.InitializeDeviceList(GlobalData.UserSettings().Plugins));
+                Assert.Equal(0u, DeviceLocator.GetInstrumentNum());
+            });
         }
     }
 }
