@@ -64,8 +64,8 @@ public partial class LibDeviceInterface
 
     /// <summary>
     /// Auto-setup sets every channel to its default options and the full wavenumber range; it
-    /// reports progress through OnAutoSetupProgress and, as an instrument does once the run has
-    /// started, its completion from a worker thread through OnAutoSetupDone.
+    /// reports progress through OnAutoSetupProgress and, as an instrument does some time after the
+    /// run has started, its completion from a worker thread through OnAutoSetupDone.
     /// </summary>
     public virtual unsafe OperationResult RunAutoSetup()
     {
@@ -84,7 +84,11 @@ public partial class LibDeviceInterface
             }
             OnAutoSetupCallback(m_spectrometerIndex, channel, 0, 0, (uint)FTSFlag.Progress, null);
         }
-        System.Threading.ThreadPool.QueueUserWorkItem(state => OnAutoSetupCallback(m_spectrometerIndex, 0, 0, 0, (uint)FTSFlag.FINISHED, null));
+        new System.Threading.Thread(() =>
+        {
+            System.Threading.Thread.Sleep(50);
+            OnAutoSetupCallback(m_spectrometerIndex, 0, 0, 0, (uint)FTSFlag.FINISHED, null);
+        }) { IsBackground = true }.Start();
         return new OperationResult(0);
     }
 
