@@ -67,6 +67,7 @@ internal static unsafe partial class Module1
         public ChannelState[] Channels;
         public volatile bool Acquiring;
         public volatile bool StopRequested;
+        public Thread Worker;
     }
 
     private static SimulatedInstrument Instrument(ushort index)
@@ -531,6 +532,7 @@ internal static unsafe partial class Module1
             }
         });
         worker.IsBackground = true;
+        instrument.Worker = worker;
         worker.Start();
         return SUCCESS;
     }
@@ -565,6 +567,12 @@ internal static unsafe partial class Module1
             return SpectrometerNotFound;
         }
         instrument.StopRequested = true;
+        // The run has ended when the call returns, as on an instrument; a stop from the run's own
+        // callbacks cannot wait for it.
+        while (instrument.Acquiring && Thread.CurrentThread != instrument.Worker)
+        {
+            Thread.Sleep(5);
+        }
         return SUCCESS;
     }
 

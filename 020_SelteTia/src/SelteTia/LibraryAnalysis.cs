@@ -99,10 +99,13 @@ namespace SelteTia
 
         private static List<PeakAnalysisResult> FindExtrema(SpectrumStruct spec, double threshold, double minHeight, int startIndex, int stopIndex, int maxNumber, double sign)
         {
-            if (null == spec || startIndex < 0 || stopIndex >= spec.Length || startIndex >= stopIndex || maxNumber < 0)
+            if (null == spec || startIndex < 0 || stopIndex > spec.Length || startIndex >= stopIndex || maxNumber < 0)
             {
                 return null;
             }
+            // A stop index of Length (the end of the data, as the calibration's peak search gives
+            // it) is the last point.
+            stopIndex = Math.Min(stopIndex, (int)spec.Length - 1);
             double[] x, y;
             Data(spec, out x, out y);
             double[] linear = Linear(spec, y);

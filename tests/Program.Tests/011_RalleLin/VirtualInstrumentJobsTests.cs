@@ -142,21 +142,25 @@ namespace Program.Tests.RalleLinTests
         }
 
         /// <summary>
-        /// The first check of a Redstone's wavelength calibration finds its D1 detector, so it is
-        /// not interrupted, and reads the calibration wavelength from D1's spectrum.
+        /// Instrument ▸ wavelength calibration of a Redstone on the 632.99 nm source: every step of
+        /// the procedure (auto gain, the quick check that looks for D1, the accurate measurement)
+        /// succeeds and the measured wavelength is the source's. The steps are run one after
+        /// another as the procedure's DoStep runs them (DoStep itself touches WPF).
         /// </summary>
         [Fact]
-        public void WavelengthCalibrationCheckOfARedstoneFindsD1AndItsCalibrationWavelength()
+        public void WavelengthCalibrationOfARedstoneCompletesOnItsCalibrationSource()
         {
             using (var bench = new VirtualOsaBench("Redstone302", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (632.9918 nm)")))
             {
-                var device = (OSA)bench.Device;
-                var check = new QuickMeasureOfRefWavelength((IDeviceWithUserCalibratableWavelength)device, 4, bench.Traces.GetTrace(0));
-                Assert.Equal(0, check.indexDut1);
-                Assert.False(check.cancelRequest, check.OutputMessage);
-
-                SingleAcquisition(device);
-                Assert.Equal(632.9918, check.RefWavelength, 4);
+                var procedure = new ProcedureForWavelengthCalibration(
+                    (IDeviceWithUserCalibratableWavelength)bench.Device, bench.Traces.GetTrace(0));
+                foreach (var step in procedure.Steps)
+                {
+                    var run = System.Threading.Tasks.Task.Run(() => step.DoInstruction());
+                    Assert.True(run.Wait(60000) && run.Result, step.OutputMessage);
+                }
+                procedure.ProcedureCompleted();
+                Assert.Equal(632.9918, procedure.MeasuredWavelength, 0.01);
             }
         }
 
