@@ -22,11 +22,7 @@ namespace Program.Tests.FTSGUITests
         [Fact]
         public void PulsedStepsOfAVirtualOsa20xWriteTheResultTrace()
         {
-            var laser = new VirtualSpectrometerConfiguration(4);
-            laser.centerWavelength_nm[0] = 780.0;
-            laser.fwhm_nm[0] = 780.0 * 780.0 * 1e-10;
-            laser.peakAmplitude[0] = 1;
-            laser.peakNum = 1;
+            var laser = VirtualOsaBench.Laser780();
             using (var bench = new VirtualOsaBench("OSA202C", (manager, index) => manager.ConfigureVirtualOSA(index, laser)))
             {
                 var device = (IPulsedMeasuringDevice)bench.Device;

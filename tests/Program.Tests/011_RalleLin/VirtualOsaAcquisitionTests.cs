@@ -59,6 +59,19 @@ namespace Program.Tests.RalleLinTests
             }
         }
 
+        /// <summary>
+        /// One narrow laser line of amplitude 1 at 780 nm.
+        /// </summary>
+        public static VirtualSpectrometerConfiguration Laser780()
+        {
+            var laser = new VirtualSpectrometerConfiguration(4);
+            laser.centerWavelength_nm[0] = 780.0;
+            laser.fwhm_nm[0] = 780.0 * 780.0 * 1e-10;
+            laser.peakAmplitude[0] = 1;
+            laser.peakNum = 1;
+            return laser;
+        }
+
         public static bool WaitFor(Func<bool> condition)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
@@ -113,11 +126,7 @@ namespace Program.Tests.RalleLinTests
         [Fact]
         public void SingleAcquisitionOfAVirtualOsa20xLaserLandsInTheWriteTrace()
         {
-            var laser = new VirtualSpectrometerConfiguration(4);
-            laser.centerWavelength_nm[0] = 780.0;
-            laser.fwhm_nm[0] = 780.0 * 780.0 * 1e-10;
-            laser.peakAmplitude[0] = 1;
-            laser.peakNum = 1;
+            var laser = VirtualOsaBench.Laser780();
             using (var bench = new VirtualOsaBench("OSA202C", (manager, index) => manager.ConfigureVirtualOSA(index, laser)))
             {
                 Assert.Equal((int)FTSFlag.SUCCESS, bench.Device.StartSingleAcquisition());

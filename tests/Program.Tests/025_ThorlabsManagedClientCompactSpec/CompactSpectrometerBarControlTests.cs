@@ -24,6 +24,27 @@ namespace Program.Tests.WinFormsControlsTests
             System.Environment.SetEnvironmentVariable(DmEthernetPort.DiscoveryAddressVariable, "127.0.0.1");
         }
 
+        /// <summary>
+        /// Shows the bar bound to the core on a form, as the plug-in does, and hands its tool strip
+        /// to the user's action.
+        /// </summary>
+        private static void OnBar(Thorlabs.ManagedClient.CompactSpectrograph.Device.SpectrometerCore core, System.Action<ToolStrip> user)
+        {
+            FTSGUITests.StaThread.Run(() =>
+            {
+                using (var form = new Form { Width = 900, Height = 80 })
+                {
+                    var bar = new CompactSpectrometerBarControl { Dock = DockStyle.Fill };
+                    form.Controls.Add(bar);
+                    form.Show();
+                    bar.RegisterCoreDevice(core);
+                    Application.DoEvents();
+                    user((ToolStrip)bar.Controls.Find("toolStripCompactSpectrometerBar", true).Single());
+                    Application.DoEvents();
+                }
+            });
+        }
+
         [Fact]
         public async Task ExposureEnteredInTheBarReachesTheSpectrometer()
         {
@@ -31,21 +52,10 @@ namespace Program.Tests.WinFormsControlsTests
             using (var helper = new StartupHelperCompactSpectrometer())
             using (var core = await SpectrometerCoreTests.CreateCoreAsync(peer, helper))
             {
-                FTSGUITests.StaThread.Run(() =>
+                OnBar(core, strip =>
                 {
-                    using (var form = new Form { Width = 900, Height = 80 })
-                    {
-                        var bar = new CompactSpectrometerBarControl { Dock = DockStyle.Fill };
-                        form.Controls.Add(bar);
-                        form.Show();
-                        bar.RegisterCoreDevice(core);
-                        Application.DoEvents();
-
-                        var strip = (ToolStrip)bar.Controls.Find("toolStripCompactSpectrometerBar", true).Single();
-                        var exposure = (NumericUpDownControlHost)strip.Items["tsNumericUpDoHostExposure"];
-                        exposure.Value = 15;
-                        Application.DoEvents();
-                    }
+                    var exposure = (NumericUpDownControlHost)strip.Items["tsNumericUpDoHostExposure"];
+                    exposure.Value = 15;
                 });
 
                 Assert.Equal(15f, core.Exposure);
@@ -61,26 +71,15 @@ namespace Program.Tests.WinFormsControlsTests
             using (var core = await SpectrometerCoreTests.CreateCoreAsync(peer, helper))
             {
                 float typed = 0;
-                FTSGUITests.StaThread.Run(() =>
+                OnBar(core, strip =>
                 {
-                    using (var form = new Form { Width = 900, Height = 80 })
-                    {
-                        var bar = new CompactSpectrometerBarControl { Dock = DockStyle.Fill };
-                        form.Controls.Add(bar);
-                        form.Show();
-                        bar.RegisterCoreDevice(core);
-                        Application.DoEvents();
-
-                        var strip = (ToolStrip)bar.Controls.Find("toolStripCompactSpectrometerBar", true).Single();
-                        var exposure = (NumericUpDownControlHost)strip.Items["tsNumericUpDoHostExposure"];
-                        var slider = (TrackBarLogarithmicControlHost)strip.Items["trackBarLogHostExposure"];
-                        // 15 ms moves the slider to 12 counts (log10 15 = 1.18); 16 ms leaves it there.
-                        exposure.Value = 15;
-                        exposure.Value = 16;
-                        typed = core.Exposure;
-                        slider.Value = 20;
-                        Application.DoEvents();
-                    }
+                    var exposure = (NumericUpDownControlHost)strip.Items["tsNumericUpDoHostExposure"];
+                    var slider = (TrackBarLogarithmicControlHost)strip.Items["trackBarLogHostExposure"];
+                    // 15 ms moves the slider to 12 counts (log10 15 = 1.18); 16 ms leaves it there.
+                    exposure.Value = 15;
+                    exposure.Value = 16;
+                    typed = core.Exposure;
+                    slider.Value = 20;
                 });
 
                 Assert.Equal(16f, typed);
