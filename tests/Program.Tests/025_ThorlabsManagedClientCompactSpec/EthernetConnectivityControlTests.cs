@@ -16,6 +16,25 @@ namespace Program.Tests.WinFormsControlsTests
     [Collection(StackCollection.Name)]
     public class EthernetConnectivityControlTests
     {
+        /// <summary>
+        /// Shows the search list bound to the model on a form, as the plug-in does, and hands it
+        /// to the user's action.
+        /// </summary>
+        private static void OnControl(EthernetConnectivity model, System.Action<EthernetConnectivityControl> user)
+        {
+            FTSGUITests.StaThread.Run(() =>
+            {
+                using (var form = new Form { Width = 700, Height = 300 })
+                {
+                    var control = new EthernetConnectivityControl { Dock = DockStyle.Fill };
+                    form.Controls.Add(control);
+                    form.Show();
+                    control.RegisterCoreDevice(model);
+                    user(control);
+                }
+            });
+        }
+
         [Fact]
         public void AddressTypedIntoTheMaskedBoxJoinsTheDiscoveryList()
         {
@@ -23,21 +42,14 @@ namespace Program.Tests.WinFormsControlsTests
             using (var model = new EthernetConnectivity("CCT Search-List", "Ethernet Discovery Settings", helper))
             {
                 string[] listed = null;
-                FTSGUITests.StaThread.Run(() =>
+                OnControl(model, control =>
                 {
-                    using (var form = new Form { Width = 700, Height = 300 })
-                    {
-                        var control = new EthernetConnectivityControl { Dock = DockStyle.Fill };
-                        form.Controls.Add(control);
-                        form.Show();
-                        control.RegisterCoreDevice(model);
-                        // The mask 000.000.000.000 takes the digits as typed, with leading zeros.
-                        ((MaskedTextBox)control.Controls.Find("maskedTextBoxIP", true).Single()).Text = "010000000007";
-                        ((Button)control.Controls.Find("buttonAddEdit", true).Single()).PerformClick();
-                        ((Button)control.Controls.Find("buttonAddEdit", true).Single()).PerformClick();
-                        listed = ((DataGridView)control.Controls.Find("dataGridViewAddressIP", true).Single())
-                            .Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value?.ToString()).ToArray();
-                    }
+                    // The mask 000.000.000.000 takes the digits as typed, with leading zeros.
+                    ((MaskedTextBox)control.Controls.Find("maskedTextBoxIP", true).Single()).Text = "010000000007";
+                    ((Button)control.Controls.Find("buttonAddEdit", true).Single()).PerformClick();
+                    ((Button)control.Controls.Find("buttonAddEdit", true).Single()).PerformClick();
+                    listed = ((DataGridView)control.Controls.Find("dataGridViewAddressIP", true).Single())
+                        .Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value?.ToString()).ToArray();
                 });
 
                 Assert.Contains("10.0.0.7", helper.EthernetDiscoveryIpAddresses);
@@ -52,26 +64,19 @@ namespace Program.Tests.WinFormsControlsTests
             using (var helper = new StartupHelperCompactSpectrometer())
             using (var model = new EthernetConnectivity("CCT Search-List", "Ethernet Discovery Settings", helper))
             {
-                FTSGUITests.StaThread.Run(() =>
+                OnControl(model, control =>
                 {
-                    using (var form = new Form { Width = 700, Height = 300 })
-                    {
-                        var control = new EthernetConnectivityControl { Dock = DockStyle.Fill };
-                        form.Controls.Add(control);
-                        form.Show();
-                        control.RegisterCoreDevice(model);
-                        var box = (MaskedTextBox)control.Controls.Find("maskedTextBoxIP", true).Single();
-                        var add = (Button)control.Controls.Find("buttonAddEdit", true).Single();
-                        box.Text = "127000000002";
-                        add.PerformClick();
-                        box.Text = "127000000003";
-                        add.PerformClick();
-                        var grid = (DataGridView)control.Controls.Find("dataGridViewAddressIP", true).Single();
-                        grid.ClearSelection();
-                        grid.Rows[0].Selected = true;
-                        ((Button)control.Controls.Find("buttonDelete", true).Single()).PerformClick();
-                        control.ApplySettings();
-                    }
+                    var box = (MaskedTextBox)control.Controls.Find("maskedTextBoxIP", true).Single();
+                    var add = (Button)control.Controls.Find("buttonAddEdit", true).Single();
+                    box.Text = "127000000002";
+                    add.PerformClick();
+                    box.Text = "127000000003";
+                    add.PerformClick();
+                    var grid = (DataGridView)control.Controls.Find("dataGridViewAddressIP", true).Single();
+                    grid.ClearSelection();
+                    grid.Rows[0].Selected = true;
+                    ((Button)control.Controls.Find("buttonDelete", true).Single()).PerformClick();
+                    control.ApplySettings();
                 });
 
                 Assert.Equal(new[] { "127.0.0.3" }, helper.EthernetDiscoveryIpAddresses);
