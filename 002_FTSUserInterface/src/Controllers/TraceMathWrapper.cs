@@ -14,17 +14,17 @@ namespace FTSUserInterface.Controllers
     /// </summary>
     public class TraceMathWrapper : ITraceMath
     {
-        public ITrace Min(ITrace[] args)
+        public ITrace Min(params ITrace[] args)
         {
             return DoOperation((Comparison)new MinimumOfTraces(), args);
         }
 
-        public ITrace Max(ITrace[] args)
+        public ITrace Max(params ITrace[] args)
         {
             return DoOperation((Comparison)new MaximumOfTraces(), args);
         }
 
-        public ITrace Add(ITrace[] args)
+        public ITrace Add(params ITrace[] args)
         {
             return DoOperation(new Addition(), args);
         }

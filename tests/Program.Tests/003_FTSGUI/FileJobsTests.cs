@@ -130,6 +130,21 @@ namespace Program.Tests.FTSGUITests
         }
 
         [Fact]
+        public void PythonScriptAddsTracesThroughMathAsTheCompletionOffersIt()
+        {
+            var traces = new TraceCollection(4);
+            traces.SetData(0, SeriesData.Line(1));
+            traces.SetData(1, SeriesData.Line(2));
+            List<string> output = RunScript(string.Join("\n",
+                "a = _gui.GetSpectrumTrace(0)",
+                "b = _gui.GetSpectrumTrace(1)",
+                "print(_math.Add(a, b).Spectrum.Value[10], _math.Max(a, b).Spectrum.Value[10])",
+                ""), traces);
+
+            Assert.Equal(new[] { "33.0 22.0" }, output);
+        }
+
+        [Fact]
         public void StartUpScriptShowsEveryLineItWrites()
         {
             string file = Path.Combine(Path.GetTempPath(), "startup_" + Guid.NewGuid().ToString("N") + ".cs");
