@@ -84,8 +84,7 @@ namespace FTSGUI
 			}
 
 			AutoSaveItem item = GetOrAddItem(m_selectedNodeInfo);
-			// The tick of the item's node says whether it is active, also after a refused
-			// directory switched the item off.
+			// The tick of the item's node says whether it is active.
 			item.AutoSaveActivated = m_selectedNode.Checked;
 			string directory = comboBox_saveDirectory.SelectedItem as string;
 			item.FileDirectory = (null == directory) ? string.Empty : directory;

@@ -221,15 +221,14 @@ namespace FTSGUI
 		{
 			foreach (AutoSaveItem curAutoSaveItem in activatedItem)
 			{
-				// The checks stop at the first item whose directory does not exist. That item is
-				// switched off in the temporary settings and the rest are not examined.
+				// The checks stop at the first item whose directory does not exist; the rest are
+				// not examined.
 				if (false == System.IO.Directory.Exists(curAutoSaveItem.FileDirectory))
 				{
 					String message = "Auto saving can't be activated for '" + curAutoSaveItem.Name + "'. There is no valid directory specified.";
 					String caption = "Input error!";
 
 					MessageBox.Show(Form.ActiveForm, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-					curAutoSaveItem.AutoSaveActivated = false;
 					return false;
 				}
 			}

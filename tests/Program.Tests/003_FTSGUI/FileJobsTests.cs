@@ -194,6 +194,41 @@ namespace Program.Tests.FTSGUITests
             }
         }
 
+        [Fact]
+        public void AutoSaveRefusedForAMissingFolderStartsEveryTickedItemOnceTheFolderIsMade()
+        {
+            string folder = Path.GetTempPath();
+            string missing = Path.Combine(folder, "missing_" + Guid.NewGuid().ToString("N"));
+            var spectra = new TraceCollection(4);
+            spectra.SetData(1, SeriesData.Line(1));
+            spectra.SetData(2, SeriesData.Line(1));
+            var history = new ApplicationHistory();
+            history.RecentAutoSaveDirectories.Add(folder);
+            history.RecentAutoSaveDirectories.Add(missing);
+
+            using (var messages = new FTSCalibrationAssistantTests.MessageBoxWatcher())
+            using (var dialog = new AutoSaveDialog(new AutoSaveSettings(), spectra, new TraceCollection(4), new TraceCollection(4), new TraceCollection(4), new TraceCollection(4)))
+            {
+                dialog.LoadHistory(history);
+                dialog.Show();
+                Application.DoEvents();
+                TreeNode traces = SeriesData.Find<TreeView>(dialog, "tvDevicesAndTraces").Nodes.Cast<TreeNode>().Single(n => n.Text == "Spectrum traces");
+                ComboBox directory = SeriesData.Find<ComboBox>(dialog, "comboBox_saveDirectory");
+                traces.Nodes.Cast<TreeNode>().Single(n => n.Text == "B").Checked = true;
+                directory.SelectedItem = missing;
+                traces.Nodes.Cast<TreeNode>().Single(n => n.Text == "C").Checked = true;
+                directory.SelectedItem = folder;
+
+                // B's folder is refused; once it is made, B still shows ticked and starts with C.
+                Assert.False(dialog.ApplyAutoSaveSettingsIfValid());
+                Directory.CreateDirectory(missing);
+                Assert.True(dialog.ApplyAutoSaveSettingsIfValid());
+                Assert.Equal(new[] { missing, folder }, dialog.AutoSaveSettings.GetAllActivatedItems().Select(i => i.FileDirectory));
+                dialog.Close();
+            }
+            Directory.Delete(missing);
+        }
+
         /// <summary>
         /// Spectra 1 ... 5 of trace A auto-saved every update, split two to a folder or named by
         /// their time stamps, are replayed into trace C one after another and stepped back.
