@@ -48,7 +48,7 @@ namespace SelteTia
             double[] x, y;
             Data(spec, out x, out y);
             double[] linear = Linear(spec, y);
-            double power = Enumerable.Range(0, x.Length).Where(i => x[i] >= xMin && x[i] <= xMax).Sum(i => linear[i]);
+            double power = Enumerable.Range(0, x.Length).Where(i => (float)x[i] >= xMin && (float)x[i] <= xMax).Sum(i => linear[i]);
             return new PowerAnalysisResult(0) { powerValue = IsLogarithmic(spec) ? 10.0 * Math.Log10(power) : power, powerUnit = spec.YAxisUnit, isResolutionLimited = false };
         }
 

@@ -151,6 +151,20 @@ namespace Program.Tests.RalleLinTests
         }
 
         [Fact]
+        public void PowerKeepsABinOnTheUpperEdgeOfTheRange()
+        {
+            // 0.1 nm bins: 0.2 mW at 1545.0 nm and 0.3 mW at 1545.1 nm, nothing elsewhere.
+            FTSpectrum spectrum = AnalysisTraces.Spectrum(new NanometersVacuum(), new MilliWatt(), SpectrumType.EmissionSpectrum, 1544, 1546, 21,
+                i => 10 == i ? 0.2 : 11 == i ? 0.3 : 0);
+            IAnalysisController controller = AnalysisTraces.Controller(new PowerAnalysis(), spectrum);
+            AnalysisTraces.SetRange(controller, 1545.0, 1545.1, new NanometersVacuum());
+            var power = (PowerData)controller.Update();
+
+            Assert.True(string.IsNullOrEmpty(power.ErrorMessage), power.ErrorMessage);
+            Assert.Equal(0.5, power.Power.value, 5);
+        }
+
+        [Fact]
         public void OsnrIs20dBOnNanometreAndWavenumberTraces()
         {
             // 0.01 nm bins: a line of 0.1 mW at 1550 nm on 1e-4 mW of noise per bin, which is
