@@ -385,8 +385,8 @@ internal static unsafe partial class Module1
 
     /// <summary>
     /// Fits the free parameters of the function to the points startIndex..stopIndex of the
-    /// spectrum and writes values and errors back into the function. The free parameters of a
-    /// Gaussian or Lorentzian start from the peak guess of these points.
+    /// spectrum and writes values and errors back into the function. A Gaussian or Lorentzian
+    /// term whose start describes no peak in these points starts from the points' peak guess.
     /// </summary>
     internal static int FitFunction(FTSFUNC* function, spectrum_t* target, uint startIndex, uint stopIndex, out double rss, out double rSquare, out uint degreesOfFreedom)
     {
@@ -402,20 +402,23 @@ internal static unsafe partial class Module1
         int count = (int)function->numberOfParameters;
         double[] p = new double[count];
         bool[] freeParameter = new bool[count];
-        double[] guess = FTS_FUNC_GAUSSIAN == function->type || FTS_FUNC_LORENTZIAN == function->type ? PeakGuess(target, startIndex, stopIndex) : null;
-        if (FTS_FUNC_LORENTZIAN == function->type)
-        {
-            guess[2] *= 2.3548200450309493;
-        }
         for (int i = 0; i < count; i++)
         {
             freeParameter[i] = 0 == function->parameters[i]->fixedValue;
-            p[i] = null != guess && freeParameter[i] ? guess[i] : function->parameters[i]->Value;
+            p[i] = function->parameters[i]->Value;
         }
+        bool[] polynomial = new bool[count];
+        StartTerms(function, p, freeParameter, polynomial, 0, x, PeakGuess(target, startIndex, stopIndex));
         int free = freeParameter.Count(f => f);
         if (x.Length <= free)
         {
             return ParameterError;
+        }
+        if (FTS_FUNC_COMPOSITE == function->type)
+        {
+            // The polynomial of a sum first fits the points alone under the start of the other
+            // terms, so the whole fit starts near the points.
+            LevenbergMarquardt((q, v) => Evaluate(function, q, 0, v), x, y, p, polynomial, out rss);
         }
         double[] errors = LevenbergMarquardt((q, v) => Evaluate(function, q, 0, v), x, y, p, freeParameter, out rss);
         if (null == errors || p.Any(v => double.IsNaN(v) || double.IsInfinity(v)))
@@ -432,6 +435,39 @@ internal static unsafe partial class Module1
         rSquare = total > 0 ? 1.0 - rss / total : 1.0;
         degreesOfFreedom = (uint)(x.Length - free);
         return SUCCESS;
+    }
+
+    /// <summary>
+    /// The free parameters of each Gaussian or Lorentzian term, at offset in p, whose mean lies
+    /// outside x or whose width is not positive take the peak guess; those of each polynomial
+    /// term are marked in polynomial.
+    /// </summary>
+    private static void StartTerms(FTSFUNC* function, double[] p, bool[] free, bool[] polynomial, int offset, double[] x, double[] guess)
+    {
+        if (FTS_FUNC_COMPOSITE == function->type)
+        {
+            FTSFUNC** terms = (FTSFUNC**)function->func;
+            StartTerms(terms[0], p, free, polynomial, offset, x, guess);
+            StartTerms(terms[1], p, free, polynomial, offset + (int)terms[0]->numberOfParameters, x, guess);
+        }
+        else if (FTS_FUNC_POLYNOMIAL == function->type)
+        {
+            for (int i = 0; i < function->numberOfParameters; i++)
+            {
+                polynomial[offset + i] = free[offset + i];
+            }
+        }
+        else if ((FTS_FUNC_GAUSSIAN == function->type || FTS_FUNC_LORENTZIAN == function->type)
+            && !(p[offset + 1] >= x.Min() && p[offset + 1] <= x.Max() && p[offset + 2] > 0))
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                if (free[offset + i])
+                {
+                    p[offset + i] = FTS_FUNC_LORENTZIAN == function->type && 2 == i ? 2.3548200450309493 * guess[i] : guess[i];
+                }
+            }
+        }
     }
 
     /// <summary>

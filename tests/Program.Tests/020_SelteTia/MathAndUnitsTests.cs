@@ -10,9 +10,12 @@ using FTSUserInterface.Data;
 using FTSUserInterface.Dialogs;
 using Program.Tests.FTSGUITests;
 using Program.Tests.FTSUserInterfaceTests;
+using Program.Tests.RalleLinTests;
 using RalleLin;
+using RalleLin.Analysis;
 using RalleLin.Data;
 using RalleLin.Devices;
+using RalleLin.MathFunctions;
 using SelteTia;
 using Xunit;
 
@@ -98,6 +101,47 @@ namespace Program.Tests.SelteTiaTests
                 Assert.Equal(6480.0, fit["Mean"], 0);
                 Assert.InRange(Math.Abs(fit["Sigma"]), 38.0, 46.0);
             });
+        }
+
+        [Fact]
+        public void CurveFitAnalysisKeepsAGaussianStartTypedOnTheLowerOfTwoLines()
+        {
+            // Lines of 1 mW at 1530 nm and 3 mW at 1570 nm, 5 nm wide, in 0.1 nm steps.
+            FTSpectrum spectrum = AnalysisTraces.Spectrum(new NanometersVacuum(), new MilliWatt(), SpectrumType.EmissionSpectrum, 1500, 1600, 1001,
+                i => AnalysisTraces.Line(i, 300, 50) + 3 * AnalysisTraces.Line(i, 700, 50));
+            IAnalysisController controller = AnalysisTraces.Controller(new CurveFitAnalysis(), spectrum);
+            AnalysisTraces.SetRange(controller, 1500, 1600, new NanometersVacuum());
+
+            // As the function editor of the analysis panel hands over a Gaussian typed at 1530 nm.
+            var typed = new ModelFunction_Gaussian();
+            typed.Mean.Value = 1530.0;
+            typed.Sigma.Value = 3.0;
+            ((ICurveFitAnalysisOptions)controller.Options).ModelFunction = typed;
+
+            var fit = (ModelFunction_Gaussian)((CurveFitData)controller.LastResult).Function;
+            Assert.Equal(1530.0, fit.Mean.Value, 2);
+            Assert.Equal(1.0, fit.Amplitude.Value, 2);
+        }
+
+        [Fact]
+        public void CurveFitAnalysisFitsTheDefaultPolynomialPlusAGaussian()
+        {
+            // A 1 mW line at 1550 nm, 2 nm wide, on a sloping floor, in 0.1 nm steps.
+            FTSpectrum spectrum = AnalysisTraces.Spectrum(new NanometersVacuum(), new MilliWatt(), SpectrumType.EmissionSpectrum, 1500, 1600, 1001,
+                i => 0.1 + 2e-4 * i + AnalysisTraces.Line(i, 500, 20));
+            IAnalysisController controller = AnalysisTraces.Controller(new CurveFitAnalysis(), spectrum);
+            AnalysisTraces.SetRange(controller, 1500, 1600, new NanometersVacuum());
+
+            // The function editor's default polynomial with a Gaussian added, as its Add button
+            // builds it.
+            ((ICurveFitAnalysisOptions)controller.Options).ModelFunction =
+                new ModelFunction_Sum(new IModelFunction[] { new ModelFunction_Polynomial(2), new ModelFunction_Gaussian() });
+
+            var result = (CurveFitData)controller.LastResult;
+            Assert.NotNull(result.Function);
+            var gaussian = ((ModelFunction_Sum)result.Function).ListParts().OfType<ModelFunction_Gaussian>().Single();
+            Assert.Equal(1550.0, gaussian.Mean.Value, 2);
+            Assert.True(result.RSquare > 0.999);
         }
 
         [Fact]
