@@ -62,7 +62,8 @@ internal static unsafe partial class Module1
         public readonly List<double[]> Peaks = new List<double[]>();
         public double BlackBodyTemperature_K;
         public bool WaterAbsorption;
-        public IntPtr Replay;
+        public IntPtr[] Replay;
+        public uint Acquisitions;
         public ushort ResolutionMode, SensitivityMode, OscilloscopeTime, OscilloscopeRate, OscilloscopeTrigger;
         public ChannelState[] Channels;
         public volatile bool Acquiring;
@@ -260,7 +261,7 @@ internal static unsafe partial class Module1
                 instrument.Peaks.Add(new[] { centre_nm[i], fwhm_nm[i], amplitude[i] });
             }
             instrument.BlackBodyTemperature_K = 0.0;
-            instrument.Replay = IntPtr.Zero;
+            instrument.Replay = null;
         }
         return SUCCESS;
     }
@@ -288,7 +289,7 @@ internal static unsafe partial class Module1
                 lock (instrument)
                 {
                     instrument.Peaks.Clear();
-                    instrument.Replay = IntPtr.Zero;
+                    instrument.Replay = null;
                     instrument.BlackBodyTemperature_K = 1500.0;
                     instrument.WaterAbsorption = 4 == sourceCode;
                 }
@@ -299,8 +300,8 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>
-    /// The spectrum of the first (raw) interferogram of a file becomes the source of the
-    /// simulated instrument, which so replays the file's interferograms.
+    /// The spectra of the (raw) interferograms of a file become the sources of the simulated
+    /// instrument, which so replays the file's interferograms in turn, one an acquisition.
     /// </summary>
     public static int FTS_SetupVirtualRedstoneSourceFromSPF2(ushort specIdx, sbyte* ansiPath)
     {
@@ -310,24 +311,30 @@ internal static unsafe partial class Module1
             return SpectrometerNotFound;
         }
         string path = null == ansiPath ? null : new string(ansiPath);
-        spectrum_t* spectrum = (spectrum_t*)calloc(1UL, (ulong)sizeof(spectrum_t));
-        InitializeSpectrumHeader(spectrum);
-        int rc = ReadSpectrum(spectrum, path, 0);
-        if (SUCCESS == rc)
+        IntPtr[] replay = new IntPtr[Math.Max(1, CountSpectra(path))];
+        for (uint n = 0; n < replay.Length; n++)
         {
-            rc = FTS_CalculateSpectrum_ext(spectrum, spectrum, null, null, 0L);
-        }
-        if (SUCCESS != rc)
-        {
-            FreeSpectrumArrays(spectrum);
-            free(spectrum);
-            return rc;
+            spectrum_t* spectrum = (spectrum_t*)calloc(1UL, (ulong)sizeof(spectrum_t));
+            InitializeSpectrumHeader(spectrum);
+            int rc = ReadSpectrum(spectrum, path, n);
+            if (SUCCESS == rc)
+            {
+                rc = FTS_CalculateSpectrum_ext(spectrum, spectrum, null, null, 0L);
+            }
+            if (SUCCESS != rc)
+            {
+                FreeSpectrumArrays(spectrum);
+                free(spectrum);
+                return rc;
+            }
+            replay[n] = new IntPtr(spectrum);
         }
         lock (instrument)
         {
             instrument.Peaks.Clear();
             instrument.BlackBodyTemperature_K = 0.0;
-            instrument.Replay = new IntPtr(spectrum);
+            instrument.Replay = replay;
+            instrument.Acquisitions = 0;
         }
         return SUCCESS;
     }
@@ -371,9 +378,9 @@ internal static unsafe partial class Module1
                         }
                     }
                 }
-                if (IntPtr.Zero != instrument.Replay)
+                if (null != instrument.Replay)
                 {
-                    spectrum_t* replay = (spectrum_t*)instrument.Replay;
+                    spectrum_t* replay = (spectrum_t*)instrument.Replay[instrument.Acquisitions % instrument.Replay.Length];
                     value += GetValueAtIndex(replay, GetIndexAtX(replay, sigma[i]));
                 }
                 y[i] = value + 1.0e-6 * random.NextDouble();
@@ -406,7 +413,7 @@ internal static unsafe partial class Module1
 
     /// <summary>
     /// One acquisition of one channel at the resolution of the resolution mode (0.5 cm-1 in mode
-    /// 0, halved in each higher mode; lines no narrower than the step of at most 65536 points):
+    /// 0, halved in each higher mode; lines no narrower than the step of at most 2^20 points):
     /// spectrum, interferogram by inverse transform, raw data.
     /// </summary>
     private static void Acquire(ushort index, ushort channelIndex, SimulatedInstrument instrument, Random random)
@@ -420,7 +427,7 @@ internal static unsafe partial class Module1
             high = instrument.MaxWaveNumber;
         }
         double resolution = 0.5 / (1 << instrument.ResolutionMode);
-        int points = (int)Math.Min(65536, Math.Max(64, Math.Ceiling((high - low) / resolution) + 1));
+        int points = (int)Math.Min(1 << 20, Math.Max(64, Math.Ceiling((high - low) / resolution) + 1));
         double step = (high - low) / (points - 1);
         double[] sigma = Enumerable.Range(0, points).Select(i => low + i * step).ToArray();
         double[] y = SourceSpectrum(instrument, sigma, Math.Max(resolution, step), random);
@@ -522,6 +529,7 @@ internal static unsafe partial class Module1
                         Stitch(instrument);
                         callback?.Invoke(index, StitchedChannelIndex, (uint)SelteTia.AcquisitionUpdateFlag.Spectrum, FINISHED, 0);
                     }
+                    instrument.Acquisitions++;
                     Thread.Sleep(50);
                 }
             }

@@ -142,6 +142,32 @@ namespace Program.Tests.RalleLinTests
         }
 
         /// <summary>
+        /// Each resolution mode of a Redstone302 made by the dialog spans the model's whole range
+        /// at the step the mode names (0.5 cm-1, halved in each finer mode), which the spectrum
+        /// reports as its resolution, so each mode gives a length of its own.
+        /// </summary>
+        [Fact]
+        public void EachResolutionModeOfARedstoneGivesItsOwnLengthAtTheStepItNames()
+        {
+            WithDialog((manager, dialog) =>
+            {
+                Assert.True(AddThroughDialog(dialog, "Redstone302"));
+                var device = (OSA300Device)manager.GetActive<ISpectrumDevice>();
+                var lengths = new System.Collections.Generic.List<uint>();
+                foreach (var mode in device.ResolutionMode.ListAll())
+                {
+                    device.ResolutionMode.Set(mode.value);
+                    SingleAcquisition(device);
+                    ISpectrum spectrum = device.OSAChannels[0].LastSpectrum;
+                    Assert.Equal(0.5 / (1 << lengths.Count), spectrum.Resolution, 1e-6);
+                    Assert.Equal(spectrum.Resolution, (spectrum.XMax - spectrum.XMin) / (spectrum.Length - 1), 1e-4);
+                    lengths.Add(spectrum.Length);
+                }
+                Assert.Equal(lengths.Distinct(), lengths);
+            });
+        }
+
+        /// <summary>
         /// Instrument ▸ wavelength calibration of a Redstone on the 632.99 nm source: every step of
         /// the procedure (auto gain, the quick check that looks for D1, the accurate measurement)
         /// succeeds and the measured wavelength is the source's. The steps are run one after
@@ -197,6 +223,49 @@ namespace Program.Tests.RalleLinTests
             {
                 File.Delete(interferograms);
                 File.Delete(spectra);
+            }
+        }
+
+        /// <summary>
+        /// A Redstone made from an SPF2 file of two raw interferograms (4600 nm, then 1532.8 nm)
+        /// replays them in turn, one a Single, and starts again after the last.
+        /// </summary>
+        [Fact]
+        public void AnSpf2RedstoneReplaysTheFilesInterferogramsInTurn()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "two-raw-interferograms.spf2");
+            var files = new FileIOInterface();
+            var records = new System.Collections.Generic.List<SpectrumStruct>();
+            try
+            {
+                foreach (string source in new[] { "Laser (4600.0 nm)", "Laser (1532.8323 nm)" })
+                {
+                    using (var bench = new VirtualOsaBench("Redstone305", (manager, index) => manager.ConfigureVirtualOSA300(index, source)))
+                    {
+                        SingleAcquisition((OSA)bench.Device);
+                        ((SpectrumBase)((OSA300Device)bench.Device).OSA300Channels[0].LastRawInterferogram).Save(file, SpectrumFileFormat.ThorlabsSPF2);
+                    }
+                    records.Add(new SpectrumStruct(1));
+                    Assert.True(files.ReadSpectrum(records.Last(), file, 0).Success);
+                }
+                Assert.True(files.WriteSpectra(records, file, (int)FTSSpectrumFileFormat.SPF2File).Success);
+                WithDialog((manager, dialog) =>
+                {
+                    Assert.True(dialog.AddVirtualRedstoneFromSPF2(file));
+                    var replay = (OSA)manager.GetActive<ISpectrumDevice>();
+                    foreach (double line in new[] { 4600.0, 1532.8323, 4600.0 })
+                    {
+                        SingleAcquisition(replay);
+                        ISpectrum spectrum = replay.OSAChannels[0].LastSpectrum;
+                        double peak = spectrum.GetXAtIndex(spectrum.Value.IndexOf(spectrum.Value.Max()));
+                        Assert.InRange(1.0e7 / peak, line - 2, line + 2);
+                    }
+                });
+            }
+            finally
+            {
+                records.ForEach(record => record.Dispose());
+                File.Delete(file);
             }
         }
     }
