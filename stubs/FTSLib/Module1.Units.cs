@@ -2,6 +2,7 @@
 // conversions of values and spectra by their physical formulas. Wavenumbers are in cm-1,
 // wavelengths in nm, frequencies in THz and energies in eV.
 using System;
+using System.Linq;
 
 internal static unsafe partial class Module1
 {
@@ -315,11 +316,11 @@ internal static unsafe partial class Module1
         }
         if (n > 1 && newX[0] > newX[n - 1])
         {
-            Array.Reverse(newX);
-            Array.Reverse(y);
+            newX = newX.Reverse().ToArray();
+            y = y.Reverse().ToArray();
             if (null != phi)
             {
-                Array.Reverse(phi);
+                phi = phi.Reverse().ToArray();
             }
         }
         bool stayEven = !HasXArray(spec) && IsLinearInWaveNumber(source) && IsLinearInWaveNumber(target);
