@@ -164,37 +164,6 @@ namespace Program.Tests.FTSGUITests
         }
 
         [Fact]
-        public void AutoSaveRefusedForAMissingFolderStartsOnceTheFolderIsCorrected()
-        {
-            string folder = Path.GetTempPath();
-            string missing = Path.Combine(folder, "missing_" + Guid.NewGuid().ToString("N"));
-            var spectra = new TraceCollection(4);
-            spectra.SetData(1, SeriesData.Line(1));
-            var history = new ApplicationHistory();
-            history.RecentAutoSaveDirectories.Add(folder);
-            history.RecentAutoSaveDirectories.Add(missing);
-
-            using (var messages = new FTSCalibrationAssistantTests.MessageBoxWatcher())
-            using (var dialog = new AutoSaveDialog(new AutoSaveSettings(), spectra, new TraceCollection(4), new TraceCollection(4), new TraceCollection(4), new TraceCollection(4)))
-            {
-                dialog.LoadHistory(history);
-                dialog.Show();
-                Application.DoEvents();
-                TreeView tree = SeriesData.Find<TreeView>(dialog, "tvDevicesAndTraces");
-                tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Spectrum traces").Nodes.Cast<TreeNode>().Single(n => n.Text == "B").Checked = true;
-                ComboBox directory = SeriesData.Find<ComboBox>(dialog, "comboBox_saveDirectory");
-
-                directory.SelectedItem = missing;
-                Assert.False(dialog.ApplyAutoSaveSettingsIfValid());
-                directory.SelectedItem = folder;
-                Assert.True(dialog.ApplyAutoSaveSettingsIfValid());
-                Assert.Equal(folder, dialog.AutoSaveSettings.GetAllActivatedItems().Single().FileDirectory);
-                Assert.Equal(2, messages.Shown.Count);
-                dialog.Close();
-            }
-        }
-
-        [Fact]
         public void AutoSaveRefusedForAMissingFolderStartsEveryTickedItemOnceTheFolderIsMade()
         {
             string folder = Path.GetTempPath();
@@ -224,6 +193,7 @@ namespace Program.Tests.FTSGUITests
                 Directory.CreateDirectory(missing);
                 Assert.True(dialog.ApplyAutoSaveSettingsIfValid());
                 Assert.Equal(new[] { missing, folder }, dialog.AutoSaveSettings.GetAllActivatedItems().Select(i => i.FileDirectory));
+                Assert.Equal(2, messages.Shown.Count);
                 dialog.Close();
             }
             Directory.Delete(missing);
