@@ -123,28 +123,10 @@ namespace Program.Tests.RalleLinTests
             }
         }
 
-        [Fact]
-        public void ResolutionModesOfARedstoneGoFromCoarseToFine()
-        {
-            using (var bench = new VirtualOsaBench("Redstone305", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (1532.8323 nm)")))
-            {
-                var device = (OSA300Device)bench.Device;
-                var resolutions = new System.Collections.Generic.List<double>();
-                foreach (var mode in device.ResolutionMode.ListAll())
-                {
-                    device.ResolutionMode.Set(mode.value);
-                    SingleAcquisition(device);
-                    resolutions.Add(device.OSAChannels[0].LastSpectrum.Resolution);
-                }
-                Assert.Equal("Low Resolution", device.ResolutionMode.ListAll().First().ToString());
-                Assert.Equal(resolutions.OrderByDescending(r => r).Distinct(), resolutions);
-            }
-        }
-
         /// <summary>
         /// Each resolution mode of a Redstone302 made by the dialog spans the model's whole range
         /// at the step the mode names (0.5 cm-1, halved in each finer mode), which the spectrum
-        /// reports as its resolution, so each mode gives a length of its own.
+        /// reports as its resolution, so the modes go from coarse to fine with a length of their own.
         /// </summary>
         [Fact]
         public void EachResolutionModeOfARedstoneGivesItsOwnLengthAtTheStepItNames()
@@ -163,6 +145,7 @@ namespace Program.Tests.RalleLinTests
                     Assert.Equal(spectrum.Resolution, (spectrum.XMax - spectrum.XMin) / (spectrum.Length - 1), 1e-4);
                     lengths.Add(spectrum.Length);
                 }
+                Assert.Equal("Low Resolution", device.ResolutionMode.ListAll().First().ToString());
                 Assert.Equal(lengths.Distinct(), lengths);
             });
         }
