@@ -409,11 +409,16 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
 
             string? folder = Path.GetDirectoryName(configUri);
             // GetDirectoryName gives null for a root path; a bare file name gives an empty string,
-            // which CreateDirectory rejects by throwing.
+            // which stands for the current folder.
             if (folder == null)
             {
                 _logger?.LogInformation(TracedDeviceException.CombineHeaderWithMessage(header, "For device '" + deviceId + "' recognize directory component in destination Uri: " + configUri));
                 return false;
+            }
+
+            if (folder.Length == 0)
+            {
+                folder = ".";
             }
 
             Directory.CreateDirectory(folder);
@@ -664,10 +669,9 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver.Connect
                             // the responding device's address is learned.
                             var serverResponseData = udpClass.Receive(ref endPoint);
                             var serverResponse = Encoding.ASCII.GetString(serverResponseData);
-                            // String.Remove(n) keeps the first n characters and throws when the
-                            // reply is shorter than the prefix, which ends the scan through the
-                            // outer catch instead of skipping the reply.
-                            _logger?.LogDebug("UDP discovery: responce " + serverResponse.Remove(DISCOVERY_RESPONSE_PREFIX.Length));
+                            // Only the first characters, up to the prefix length, are logged;
+                            // shorter replies are logged whole and then skipped below.
+                            _logger?.LogDebug("UDP discovery: responce " + serverResponse.Substring(0, Math.Min(serverResponse.Length, DISCOVERY_RESPONSE_PREFIX.Length)));
                             if (serverResponse.StartsWith(DISCOVERY_RESPONSE_PREFIX, StringComparison.OrdinalIgnoreCase))
                             {
                                 // Use the IP address and port that you already have
