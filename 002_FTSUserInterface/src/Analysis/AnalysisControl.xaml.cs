@@ -163,7 +163,9 @@ namespace FTSUserInterface.Analysis {
 			CloseWindow();
 			TitleBar.ShowCloseButton = Visibility.Visible;
 			TitleBar.SetExpandIcon(true);
-			AnalysisArea.Add(this);
+			if (AnalysisArea != null) {
+				AnalysisArea.Add(this);
+			}
 		}
 	}
 
