@@ -45,7 +45,7 @@ namespace FTSUserInterface.Analysis
 
         public ICommand GetFromMarkers
         {
-            get { return new RelayCommand(GetCurrentRangeFromMarkers); }
+            get { return new RelayCommand(GetCurrentRangeFromMarkers, CanGetCurrentRangeFromMarkers); }
         }
 
         public ICommand GetFromDisplayRange
@@ -157,7 +157,7 @@ namespace FTSUserInterface.Analysis
 
         /// <summary>
         /// Needs at least one enabled marker, since the first one seeds the min and max; callers
-        /// reach this only when two or more are enabled.
+        /// reach this only when at least one is enabled.
         /// </summary>
         private void GetCurrentRangeFromMarkers()
         {
@@ -346,6 +346,11 @@ namespace FTSUserInterface.Analysis
         private bool CanGetCurrentRangeFromDisplay()
         {
             return _display != null;
+        }
+
+        private bool CanGetCurrentRangeFromMarkers()
+        {
+            return _display != null && _display.LineMarkers().NumberOfEnabledMarkers() > 0;
         }
 
         private void GetCurrentRangeFromAutoSetup()
