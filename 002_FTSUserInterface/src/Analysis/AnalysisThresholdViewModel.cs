@@ -109,7 +109,7 @@ namespace FTSUserInterface.Analysis
 
             // Units that take SI prefixes are shown scaled to a suitable prefix, and that prefix
             // is remembered so ThresholdValue can scale the number back.
-            if (parameterValue.unit.CanUseSIPrefix())
+            if (parameterValue.unit != null && parameterValue.unit.CanUseSIPrefix())
             {
                 var valueWithUnit = NumberFormat.FormatValueSeparateUnit(parameterValue);
                 var bestPrefix = NumberFormat.GetSuitablePrefixOrder(parameterValue.value, parameterValue.unit.PrefixOrder());
