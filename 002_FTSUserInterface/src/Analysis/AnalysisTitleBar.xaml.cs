@@ -215,6 +215,9 @@ namespace FTSUserInterface.Analysis {
 		  AnalysisTitleBar titleBar = source as AnalysisTitleBar;
 		  if(string.IsNullOrWhiteSpace(titleBar.Warning)) {
 			  titleBar.WarningVisibility = Visibility.Hidden;
+			  titleBar.TitleLabel.Visibility = Visibility.Visible;
+			  titleBar.TraceLabelFits = true;
+			  titleBar.NotifyPropertyChanged("TraceLabelVisibility");
 			}
 		  else {
 			  titleBar.WarningVisibility = Visibility.Visible;
