@@ -31,6 +31,11 @@ namespace FTSUserInterface.Analysis
         IAnalysisTitleBar _titleBar;
 
         /// <summary>
+        /// True when the constructor allowed the setup panel and attached the settings handler.
+        /// </summary>
+        bool _allowSetupPanel;
+
+        /// <summary>
         /// Default is BelowGraph, set in the constructor; subclasses may overwrite it after the
         /// base constructor runs.
         /// </summary>
@@ -83,6 +88,7 @@ namespace FTSUserInterface.Analysis
             }
             // Settings clicks reach ShowSettings only when the setup panel is allowed; otherwise
             // the button is collapsed and no handler is attached.
+            _allowSetupPanel = allowSetupPanel;
             if (allowSetupPanel)
             {
                 _titleBar.ShowSettingsButton = Visibility.Visible;
@@ -276,11 +282,13 @@ namespace FTSUserInterface.Analysis
             get { return _titleBar; }
             set
             {
-                // Only the time series handler is moved to the new title bar; the settings button
-                // handler stays on the bar given to the constructor.
+                // The time series handler is moved to the new title bar; the settings button
+                // handler is moved too when the setup panel was allowed.
                 if (_titleBar != null)
                 {
                     _titleBar.UserClickedStartTimeSeries -= new EventHandler(_titleBar_UserClickedStartTimeSeries);
+                    if (_allowSetupPanel)
+                        _titleBar.UserClickedSettingsButton -= new EventHandler(_titleBar_UserClickedSettingsButton);
                 }
 
                 _titleBar = value;
@@ -290,6 +298,8 @@ namespace FTSUserInterface.Analysis
                     // This subscribes even when time series tracking was not allowed in the
                     // constructor.
                     _titleBar.UserClickedStartTimeSeries += new EventHandler(_titleBar_UserClickedStartTimeSeries);
+                    if (_allowSetupPanel)
+                        _titleBar.UserClickedSettingsButton += new EventHandler(_titleBar_UserClickedSettingsButton);
                 }
             }
         }
