@@ -195,8 +195,8 @@ namespace FTSUserInterface.Analysis
             // its centre is near the point. For example, a width of 605, MaxXAxis 0.8 and X 0.3
             // give 605/0.8*0.3-8 ≈ 218.9.
             EllipseXAxis = (CanvasActualWidth / cie19xxPlot.MaxXAxis) * selectedColor.X - 8;
-            // Y is not flipped here; the top of the canvas matches Y = 0.
-            EllipseYAxis = (CanvasActualHeight / cie19xxPlot.MaxYAxis) * selectedColor.Y - 9;
+            // Y is flipped here; the bottom of the canvas matches Y = 0.
+            EllipseYAxis = CanvasActualHeight - (CanvasActualHeight / cie19xxPlot.MaxYAxis) * selectedColor.Y - 9;
         }
 
         /// <summary>
