@@ -98,7 +98,7 @@ namespace FTSUserInterface.Analysis.DataTable
                     if (rowNumber == 0)
                         contentArray[colIndex++] = 0.0;
                     else
-                        contentArray[colIndex++] = _columns[COLUMN_POSITION].PrefixFactorUsed * (_lastResult.MarkerPosition(rowNumber) - _lastResult.MarkerPosition(rowNumber - 1));
+                        contentArray[colIndex++] = _columns[COLUMN_DELTA_POSITION].PrefixFactorUsed * (_lastResult.MarkerPosition(rowNumber) - _lastResult.MarkerPosition(rowNumber - 1));
                 }
 
                 if (_columns[COLUMN_OFFSET].Showing)
@@ -158,7 +158,7 @@ namespace FTSUserInterface.Analysis.DataTable
                 positionValues[position++] = oneMarker.Position.value;
             }
 
-            // The position factor is also used to scale the delta position values when rows are
+            // The position factor is used to scale the position values when rows are
             // filled.
             _columns[(int)COLUMN_POSITION].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     positionValues, _lastResult.Number, _lastResult.GetXAxisUnit());
