@@ -173,7 +173,10 @@ namespace FTSUserInterface.Analysis
         private void CopyDisplaydDataToClipboard()
         {
             // Tab separators let the text paste into spreadsheet columns.
-            Clipboard.SetText(DataTable.FormatString("\t"));
+            Table table = DataTable;
+            if (table == null)
+                return;
+            Clipboard.SetText(table.FormatString("\t"));
         }
 
         private void CopySingleRowToClipboard()
