@@ -300,6 +300,11 @@ namespace FTSUserInterface.Analysis
 
         public override void ExecuteBeforeQuitting()
         {
+            if (ActiveDevice == null)
+            {
+                return;
+            }
+
             if (IsAlignmentOn)
             {
                 // Alignment mode is turned off before the channel settings are restored.
