@@ -191,12 +191,13 @@ namespace FTSUserInterface.Analysis
         internal void Update(IAnalysisResult result)
         {
             // clone the results.
-            _result = result.Clone() as DetectorSignalData;
+            DetectorSignalData data = result.Clone() as DetectorSignalData;
 
             // check that the update result is related to this channel.
-            if (_result.ChannelIndex != _channelInterface.IndexOfChannel ||
+            if (data.ChannelIndex != _channelInterface.IndexOfChannel ||
                 result == null)
                 return;
+            _result = data;
 
             _detectorMaxPeakToPeakSignal_percent = _result.MaxPeakToPeakSignal_percent;
             _detectorMaxPeakToPeakSignal_counts = _result.MaxPeakToPeakSignal_percent;
@@ -211,9 +212,9 @@ namespace FTSUserInterface.Analysis
             _isFilterAuto = _result.IsFilterAutomatic;
             ConvertChannel<IChannelWithAttenuator>();
 
-            // Once the filter state has been set it is kept, so measurement results only fill it
-            // while it is still null.
-            _isFilterOn = _isFilterOn ?? _result.IsFilterOn;
+            // Measurement results refresh the filter state, since automatic filtering may switch
+            // the attenuator.
+            _isFilterOn = _result.IsFilterOn;
 
             // An empty property name tells WPF bindings that every property of this object may
             // have changed.
