@@ -147,8 +147,8 @@ namespace FTSUserInterface.Analysis
                 UpdateNumberOfDigits(value);
                 NotifyPropertyChanged("NumberOfDigits");
                 // The cast is safe only because UpdateNumberOfDigits has already coerced the value
-                // to 0 to 12; the statistics take the raw value, not the stored one.
-                Statistics.DigitsInRange = (uint)value;
+                // to 0 to 12; the statistics take the stored value, not the raw one.
+                Statistics.DigitsInRange = (uint)_numberOfDigits;
             }
         }
 
