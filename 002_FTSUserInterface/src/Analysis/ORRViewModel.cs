@@ -146,14 +146,15 @@ namespace FTSUserInterface.Analysis {
             // a label starting at 200 GHz.
             double startFrequency = _result.StartDistance * 1000;
             // Each row spans from the common start to its own distance, not from the previous
-            // row's end. _resultTable has four rows, so more than four levels throws
-            // IndexOutOfRangeException.
+            // row's end. _resultTable is sized to hold one row per level.
+            Array.Resize(ref _resultTable, _result.Levels.Count);
             for (int i = 0; i < _result.Levels.Count; i++) {
                 double endFrequency = _result.Distances[i] * 1000;
                 // This overwrites the placeholder labels "A"–"D", so the later switch on label
                 // only matches the default case.
                 _resultTable[i].label = string.Format("{0:0.##} GHz - {1:0.##} GHz", startFrequency, endFrequency);
                 _resultTable[i].result = _result.Levels[i];
+                _resultTable[i].description = "dB";
             }
         }
 
