@@ -87,8 +87,11 @@ namespace FTSUserInterface.Analysis
 
         private void TogglePowerDifference()
         {
-            // Needs a result. Toggling before the first result is set would dereference a null
-            // _result.
+            // Needs a result. Toggling before the first result is set does nothing.
+            if (_result == null)
+            {
+                return;
+            }
             _powerValue.TogglePowerDifferenceDisplay(_result.Power);
             NotifyPropertyChanged("PowerValue");
             NotifyPropertyChanged("IsShowingDifference");
