@@ -245,7 +245,8 @@ namespace FTSUserInterface.Analysis
             // divisor is appended.
             Unit normalizedBy = _statisticData.yAxisUnit.IsNormalized() ? _statisticData.xAxisUnit : null;
             (_parameters[0].value, _parameters[0].tooltip) = ScaleToPrefix(_statisticData.mean, _statisticData.yAxisUnit, normalizedBy);
-            (_parameters[1].value, _parameters[1].tooltip)  = ScaleToPrefix(_statisticData.variance, _statisticData.yAxisUnit, normalizedBy);
+            var (scaledRoot, varianceUnit) = ScaleToPrefix(Math.Sqrt(_statisticData.variance), _statisticData.yAxisUnit, normalizedBy);
+            (_parameters[1].value, _parameters[1].tooltip) = (scaledRoot * scaledRoot, varianceUnit);
             // Variance has squared units, so the unit text is wrapped, e.g. "mW" becomes "(mW)²".
             _parameters[1].tooltip = "(" + _parameters[1].tooltip + ")²";
             (_parameters[2].value, _parameters[2].tooltip) = ScaleToPrefix(_statisticData.standardDeviation, _statisticData.yAxisUnit, normalizedBy);
