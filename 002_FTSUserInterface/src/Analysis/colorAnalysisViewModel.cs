@@ -27,6 +27,7 @@ namespace FTSUserInterface.Analysis
         private IChromaticityPlotControl _chromaticityPlot;
         private IListViewControlModel _listviewControlModel;
         private System.Timers.Timer timer;
+        private readonly System.Threading.SynchronizationContext _uiContext;
         /// <summary>
         /// The first three names are overwritten by ConvertResultFromColorData to match the
         /// selected color space, so this array is shared state and not a constant list.
@@ -61,8 +62,9 @@ namespace FTSUserInterface.Analysis
 
             FloatingWindowPrintScreenHeight = 500;
 
-            // The Elapsed handler runs on a thread-pool thread, not the UI thread, so everything
-            // UpdateResult touches is reached from that thread every 300 ms.
+            // The Elapsed handler runs on a thread-pool thread, not the UI thread, so it posts
+            // UpdateResult to the context captured here every 300 ms.
+            _uiContext = System.Threading.SynchronizationContext.Current;
             timer = new System.Timers.Timer(300.0); //Timer evaluates every 300ms
             timer.Elapsed += OnTimedEvent;
             timer.Start();
@@ -240,7 +242,17 @@ namespace FTSUserInterface.Analysis
         {
             // No refresh runs until a result has been set, because the conversion reads fields of
             // _result.
-            if (_result != null)
+            if (_uiContext != null)
+            {
+                _uiContext.Post(_ =>
+                {
+                    if (_result != null)
+                    {
+                        UpdateResult();
+                    }
+                }, null);
+            }
+            else if (_result != null)
             {
                 UpdateResult();
             }
