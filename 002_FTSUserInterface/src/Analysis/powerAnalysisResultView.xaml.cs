@@ -82,10 +82,10 @@ namespace FTSUserInterface.Analysis
                         else
                         {
                             // in embedded mode we use 1/4 of the width for the graph and 1/4 for the table
-                            Printing.ScreenshotUtil.DrawControlNew(this.AnalysisResultView, g, (uint)(printedPixelSize * plotWidth / 4.0), (uint)(halfHeightForGrid * printedPixelSize), (int)(plotWidth / 4), _viewModel.ScreenshotTitleHeight);
-                            // The properties go at half the width, right after the quarter-width
-                            // graph that starts at a quarter.
-                            Printing.ScreenshotUtil.DrawControlNew(this.PropertiesView, g, (uint)(printedPixelSize * plotWidth / 4.0), (uint)(halfHeightForGrid * printedPixelSize), (int)(plotWidth / 2), _viewModel.ScreenshotTitleHeight);
+                            Printing.ScreenshotUtil.DrawControlNew(this.AnalysisResultView, g, (uint)(printedPixelSize * plotWidth / 4.0), (uint)(halfHeightForGrid * printedPixelSize), 1, _viewModel.ScreenshotTitleHeight);
+                            // The properties go at a quarter of the width, right after the quarter-width
+                            // graph that starts at the left edge.
+                            Printing.ScreenshotUtil.DrawControlNew(this.PropertiesView, g, (uint)(printedPixelSize * plotWidth / 4.0), (uint)(halfHeightForGrid * printedPixelSize), (int)(plotWidth / 4), _viewModel.ScreenshotTitleHeight);
                         }
                     }
                 }
