@@ -114,7 +114,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.PulsedMode
         public void Interrupt()
         {
             _cancelRequest = true;
-            _helpStep.Interrupt();
+            _helpStep?.Interrupt();
             var numberOfTraces = _activeDevice.SensitivityMode.ListAll().Length;
             var lastUsedSensitivityRetrievedSpectra = _spectrumTraces[numberOfTraces].Spectrum.AverageNum;
 
