@@ -78,6 +78,11 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration
                 this.OutputMessage += "\nNot a Redstone.";
                 return false;
             }
+            if (this.indexDut1 == -1)
+            {
+                // No D1 channel: no spectrum would ever be counted.
+                return false;
+            }
             bool stopped = DoSomeAcquisitions(this.numberOfSweepsTillStableGain);
             if (!stopped)
             {
