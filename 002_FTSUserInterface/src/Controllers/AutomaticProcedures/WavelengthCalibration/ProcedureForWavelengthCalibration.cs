@@ -1,3 +1,4 @@
+using System.Linq;
 using RalleLin;
 
 namespace FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration
@@ -43,7 +44,7 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration
             // needsCalibration comes from the text of the final output message, so it depends on
             // the wording in AccurateMeasureOfRefWavelength.GetResultsString.
             this.needsCalibration = (OutputMessage != null && OutputMessage.Contains("needs to be calibrated"));
-            this.MeasuredWavelength = (Steps[2] as AccurateMeasureOfRefWavelength).MeasuredWavelength;
+            this.MeasuredWavelength = Steps.OfType<AccurateMeasureOfRefWavelength>().Last().MeasuredWavelength;
         }
 
         /// <summary>
