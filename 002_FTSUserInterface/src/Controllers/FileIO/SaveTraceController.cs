@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using RalleLin;
@@ -142,6 +143,7 @@ namespace FTSUserInterface.Controllers.FileIO
                 // event can reach a null dialog.
                 progressDialog = new FileIOProgressDialog(_writer, "Writing Trace.   ");
                 _writer.FileWriteProgress += progressDialog.OnFileProgress;
+                _writers[progressDialog] = _writer;
                 progressDialog.Closed += OnProgressDialogClosing;
                 progressDialog.Show();
                 _writer.Start();
@@ -251,10 +253,9 @@ namespace FTSUserInterface.Controllers.FileIO
                 }
                 else
                 {
-                    // Index 1 is CSV only in the two-entry single-trace save filter; in the
-                    // collection filter index 1 is the spectrum file, so this would pick CSV
-                    // there.
-                    if (saveSpecFileDialog.FilterIndex == 1)
+                    // Index 2 is CSV in the two-entry single-trace save filter; index 1 is
+                    // the spectrum file in every save filter.
+                    if (saveSpecFileDialog.FilterIndex == 2)
                     {
                         FileFormat = SpectrumFileFormat.CSV;
                     }
@@ -355,9 +356,11 @@ namespace FTSUserInterface.Controllers.FileIO
         private void OnProgressDialogClosing(object sender, EventArgs e)
         {
             var dialog = (FileIOProgressDialog)sender;
-            _writer.FileWriteProgress -= dialog.OnFileProgress;
+            var writer = _writers[dialog];
+            _writers.Remove(dialog);
+            writer.FileWriteProgress -= dialog.OnFileProgress;
             dialog.Closed -= OnProgressDialogClosing;
-            _writer.Dispose();
+            writer.Dispose();
             _writer = null;
         }
 
@@ -388,6 +391,8 @@ namespace FTSUserInterface.Controllers.FileIO
         }
 
         private AsynchronousTraceWriter _writer;
+
+        private readonly Dictionary<FileIOProgressDialog, AsynchronousTraceWriter> _writers = new Dictionary<FileIOProgressDialog, AsynchronousTraceWriter>();
 
         #endregion
     }
