@@ -26,7 +26,7 @@ namespace FTSUserInterface.Controllers.Helpers
 
             ISpectrumDevice activeDevice = deviceManager.GetActive<ISpectrumDevice>();
 
-            // Calls Equals on the active device, so a null active device throws here.
+            // Calls Equals on the active device; a null active device counts as not in the list.
             if (true == ExistsInList(activeDevice))
             {
                 SelectedDevice = activeDevice;
@@ -57,7 +57,7 @@ namespace FTSUserInterface.Controllers.Helpers
         {
             foreach (var haystack in _availableDevices)
             {
-                if (needle.Equals(haystack.SelectedValue))
+                if ((null != needle) && needle.Equals(haystack.SelectedValue))
                 {
                     return true;
                 }
