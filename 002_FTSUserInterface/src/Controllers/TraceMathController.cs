@@ -382,6 +382,7 @@ namespace FTSUserInterface.Controllers
             // Declared before the try so the catch blocks know whether an undo state was pushed
             // and must be popped.
             bool calculatesScalarValue = false;
+            bool undoPushed = false;
             if (string.IsNullOrWhiteSpace(usersExpression))
             {
                 DisplayErrorMessage("Please enter an expression to calculate", MessageBoxIcon.Hand);
@@ -411,6 +412,7 @@ namespace FTSUserInterface.Controllers
                     // The undo state is pushed before the output trace is changed, so a failed
                     // calculation can be rolled back with PopUndo.
                     PushUndo();
+                    undoPushed = true;
                     traces[selectedOutputTrace].SetToFix();
                     newExpression.DoOperation(_mathSettings);
                     NotifyGUIOfSuccess();
@@ -423,9 +425,9 @@ namespace FTSUserInterface.Controllers
                 if (incrementNumTraces)
                 {
                     string[] availableTraces = ListAvailableOutputTraces();
-                    // The new trace was appended, so it is the last entry; for example with traces
+                    // The new trace was appended at the selected index; for example with traces
                     // A and B plus the new C, index 2 is selected.
-                    int indexOfNewTrace = availableTraces.Length - 1;
+                    int indexOfNewTrace = (int)selectedOutputTrace;
                     _dialog.SetAvailableOutputTraces(availableTraces, indexOfNewTrace);
                 }
             }
@@ -436,7 +438,7 @@ namespace FTSUserInterface.Controllers
                 DisplayErrorMessage(StatusMessage, MessageBoxIcon.Hand);
                 // Scalar calculations never push an undo state, so popping one here would undo an
                 // earlier change.
-                if (!calculatesScalarValue)
+                if (undoPushed)
                 {
                     PopUndo();
                 }
@@ -445,7 +447,7 @@ namespace FTSUserInterface.Controllers
             {
                 StatusMessage = String.Format("Could not calculate, {0:S}", e.Message);
                 DisplayErrorMessage(StatusMessage, MessageBoxIcon.Hand);
-                if (!calculatesScalarValue)
+                if (undoPushed)
                 {
                     PopUndo();
                 }
@@ -454,7 +456,7 @@ namespace FTSUserInterface.Controllers
             {
                 StatusMessage = String.Format("Failed to calculate Expression: {0:S}", e.Message);
                 DisplayErrorMessage(StatusMessage, MessageBoxIcon.Hand);
-                if (!calculatesScalarValue)
+                if (undoPushed)
                 {
                     PopUndo();
                 }
