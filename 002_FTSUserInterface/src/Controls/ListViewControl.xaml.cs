@@ -44,8 +44,12 @@ namespace FTSUserInterface.Controls
         private void CopyAllValues_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             var propertiesList = new System.Text.StringBuilder(100);
-            // If SetList has never been called, UpdateListViewParameters is still null and this
-            // loop throws.
+            // If SetList has never been called, UpdateListViewParameters is still null and the
+            // clipboard is left untouched.
+            if (_viewModel.UpdateListViewParameters == null)
+            {
+                return;
+            }
             foreach (var item in _viewModel.UpdateListViewParameters)
             {
                 // Each property goes on its own line in the clipboard text, in list order; an
