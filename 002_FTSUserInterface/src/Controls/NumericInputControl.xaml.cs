@@ -104,7 +104,15 @@ namespace FTSUserInterface.Controls
             // straight away instead of waiting for Enter or loss of focus.
             if(HotTrack)
             {
-                ReadoutValue();
+                _isHotTracking = true;
+                try
+                {
+                    ReadoutValue();
+                }
+                finally
+                {
+                    _isHotTracking = false;
+                }
             }
         }
 
@@ -298,9 +306,8 @@ namespace FTSUserInterface.Controls
             // ignored, so retyping the displayed value does not reset Value.
             var maxRoundoffError = 0.5 * System.Math.Pow(10, -this.NumberOfDecimals);
 
-            // Value starts as NaN, so any comparison fails and the first parse never commits until
-            // Value is set from outside.
-            if(System.Math.Abs(newValue - this.Value) > maxRoundoffError)
+            // Value starts as NaN, so any comparison would fail; a NaN Value is always replaced.
+            if(double.IsNaN(this.Value) || System.Math.Abs(newValue - this.Value) > maxRoundoffError)
             {
                 this.Value = newValue;
             }
@@ -371,6 +378,8 @@ namespace FTSUserInterface.Controls
         private static void UpdateTextWithValue(DependencyObject element, double newValue)
         {
             var control = element as NumericInputControl;
+            if(control._isHotTracking)
+                return;
             var newText = newValue.ToString(control._formatString, control.Culture);
 
             // Writing only changed text avoids a TextChanged loop while HotTrack is on.
@@ -417,6 +426,7 @@ namespace FTSUserInterface.Controls
         private string _regularExpressionForDisallowedCharacters;
         private CultureInfo _culture;
         private string _formatString;
+        private bool _isHotTracking;
         #endregion Local data
     }
 }
