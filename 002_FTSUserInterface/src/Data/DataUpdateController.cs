@@ -174,7 +174,7 @@ namespace FTSUserInterface.Data
 		/// <param name="spectrumDevice"></param>
 		void DeregisterForDataUpdateEvents( ISpectrumDevice spectrumDevice )
 		{
-			var multiChannelDevice = spectrumDevice as IMultipleChannelResamplingAcquisitionDevice;
+			var multiChannelDevice = spectrumDevice as IMultipleChannelRawInterferogramAcquiringDevice;
 			if( multiChannelDevice != null )
 			{
 				multiChannelDevice.OnRetrievedOscilloscopeSampling -= OnAcquiredOscilloscopeSampling;
