@@ -83,6 +83,10 @@ namespace FTSUserInterface
       {
         TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to open dialog configuration file for writing: " + e.Message);
       }
+      catch (XmlException e)
+      {
+        TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to read dialog configuration file: " + e.Message);
+      }
     }
 
     private void WriteToDisk(Type dialogType)
