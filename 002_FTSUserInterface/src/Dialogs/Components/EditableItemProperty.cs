@@ -38,8 +38,8 @@ namespace FTSUserInterface.Dialogs.Components
 			set
 			{
 				// Value is compared first, so an unchanged input causes no write and no notice.
-				// The current property value must not be null.
-				if (Value.Equals(value))
+				// The current property value may be null.
+				if (string.Equals(Value, value))
 				{
 					return;
 				}
