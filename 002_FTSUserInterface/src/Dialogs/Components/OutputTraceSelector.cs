@@ -39,7 +39,7 @@ namespace FTSUserInterface.Dialogs.Components
 			_userInterface = userInterface;
 
 			// The list must be built before the initial selection, because the selection logic
-			// relies on the same null check that decides whether -1 appears in the list.
+			// relies on the same null and capacity check that decides whether -1 appears in the list.
 			GenerateListOfOutputTraces();
 			SetInitiallySelectedOutputTrace();
 		}
@@ -100,7 +100,7 @@ namespace FTSUserInterface.Dialogs.Components
 			}
 			else
 			{
-				DialogResult replace = _userInterface.ShowMessageBox_WF("This will replace the contents of trace " + Trace.GetLetterStringFromIndex(traceIndex, _displayView) + ". Proceed?", "Replace contents of trace.", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+				DialogResult replace = (_userInterface == null) ? DialogResult.Yes : _userInterface.ShowMessageBox_WF("This will replace the contents of trace " + Trace.GetLetterStringFromIndex(traceIndex, _displayView) + ". Proceed?", "Replace contents of trace.", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
 				// If the user declines, nothing changes and no undo entry is pushed.
 				if (replace == DialogResult.Yes)
 				{
@@ -158,7 +158,7 @@ namespace FTSUserInterface.Dialogs.Components
 				}
 			}
 
-			if (_userInterface != null)
+			if ((_userInterface != null) && (_traces.Number < _traces.MaximumCapacity))
 			{
 				SelectedTraceIndex = -1;
 			}
