@@ -158,7 +158,9 @@ namespace FTSUserInterface.Dialogs.Devices
       }
 
       try {
-        pleaseWaitOverlay.ShowPleaseWaitOverlay("Rebooting device, please wait.");
+        if (pleaseWaitOverlay != null) {
+          pleaseWaitOverlay.ShowPleaseWaitOverlay("Rebooting device, please wait.");
+        }
 
         TaskScheduler uiScheduler = TaskScheduler.FromCurrentSynchronizationContext();
         // ResetDevice runs off the UI thread so the overlay stays responsive. Hiding the overlay
@@ -167,7 +169,9 @@ namespace FTSUserInterface.Dialogs.Devices
           _device.ResetDevice();
           Thread.Sleep(500); // allow the device to more or less reset, else we might hide the overlay too soon.
          }).ContinueWith((rebootTask) => {
-           pleaseWaitOverlay.Hide();
+           if (pleaseWaitOverlay != null) {
+             pleaseWaitOverlay.Hide();
+           }
         }, uiScheduler);               
       } catch (System.InvalidOperationException e) {
         TraceLogGUI.AddTrace(TraceLogLevel.Warning, "An invalid context was used for synchronization in RebootCurrentDevice(). Error was: " + e.Message);
