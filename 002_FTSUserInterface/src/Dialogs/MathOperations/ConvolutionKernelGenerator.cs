@@ -83,8 +83,8 @@ namespace FTSUserInterface.Dialogs.MathOperations
 			if (spectrum != null)
 			{
 				// For an even length the lower of the two middle samples is chosen, e.g. length 10
-				// gives index 4; for length 9 the index is 4.5.
-				double middleIndex = spectrum.GetLength() / 2.0;
+				// gives index 4; for length 9 the index is 4.
+				double middleIndex = spectrum.GetLength() / 2;
 				if (spectrum.GetLength() % 2 == 0)
 					middleIndex--;
 
