@@ -340,7 +340,11 @@ namespace FTSUserInterface.Dialogs.MathOperations
       if (ResampleTraceOption.ScaleFactor == this.ResamplingType) {
         resamplingOperation = new SpectrumResamplingUsingScaling(this.ResamplingFactor);
       } else if (ResampleTraceOption.FromTrace == this.ResamplingType) {
-        // CurrentTemplateTrace is passed straight to GetTrace, including the -1 "None" value.
+        // The -1 "None" value selects no template trace, so nothing is resampled.
+        if (CurrentTemplateTrace < 0) {
+          System.Windows.Forms.MessageBox.Show("No template trace is selected.", "Error when resampling", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+          return;
+        }
         resamplingOperation = new SpectrumResamplingUsingTemplateSpectrum(_traces.GetTrace(CurrentTemplateTrace).Spectrum);
       } else {
         resamplingOperation = new SpectrumResamplingUsingDataPicking(ResamplingPointStart, ResamplingPointInterval);
