@@ -51,6 +51,7 @@ namespace FTSUserInterface.Dialogs
                 Type = spectrum.Type;
                 XAxisUnit = spectrum.xAxisUnit;
                 YAxisUnit = spectrum.yAxisUnit;
+                ExcitationWavelengthRaman = spectrum.ExcitationWavelengthRaman;
 
                 Name = spectrum.Name;
             }
@@ -60,6 +61,7 @@ namespace FTSUserInterface.Dialogs
                 spectrum.Type = Type;
                 spectrum.xAxisUnit = XAxisUnit;
                 spectrum.yAxisUnit = YAxisUnit;
+                spectrum.ExcitationWavelengthRaman = ExcitationWavelengthRaman;
 
                 spectrum.Name = Name;
             }
@@ -68,6 +70,7 @@ namespace FTSUserInterface.Dialogs
             public SpectrumType Type { get; private set; }
             public Unit XAxisUnit { get; private set; }
             public Unit YAxisUnit { get; private set; }
+            public double ExcitationWavelengthRaman { get; private set; }
 
             public string Name { get; private set; }
         }
@@ -349,7 +352,7 @@ namespace FTSUserInterface.Dialogs
             get { return _excitationWavelengthValue; }
             set 
             {
-                if (_spectrum.ExcitationWavelengthRaman == value) return;
+                if (_spectrum.ExcitationWavelengthRaman == value && _excitationWavelengthValue == value) return;
                 // Same sentinels as in the constructor: zero or below and double.MaxValue are
                 // ignored. Example: 532 goes to both field and spectrum, while -1 leaves both
                 // unchanged.
