@@ -112,7 +112,8 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
                         calculationSettings.OutputSpectrumType = (SpectrumType)extendedConfiguration.GetValue<int>( XML_OutputType );
                     }
 
-                    // Reassigning DataContext rebinds the controls to the updated parameters.
+                    // Clearing and reassigning DataContext rebinds the controls to the updated parameters.
+                    CalculationParameters = null;
                     CalculationParameters = calculationSettings;
                 }
                 catch ( ArgumentException )
@@ -155,6 +156,11 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
             // A cross-section result does not depend on path length, so the path-length row is
             // hidden. Hidden rather than Collapsed keeps the dialog size constant under
             // SizeToContent.
+            if ( CalculationParameters == null )
+            {
+                return;
+            }
+
             Visibility layoutVisibility = CalculationParameters.OutputSpectrumType == SpectrumType.CrossSection ? Visibility.Hidden : Visibility.Visible;
 
             PathLengthLabel.Visibility = layoutVisibility;
