@@ -649,9 +649,11 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.ReferenceFit
             // Updates the existing items in place, so their check states survive a range change.
             foreach (var reference in _availableReferences)
             {
-                reference.CanBeIncluded = reference.WavelengthRange.Contains(
+                reference.CanBeIncluded = !WavelengthRange.Value.IsEmpty
+                                          && WavelengthRange.Value.Unit.CanConvertTo(reference.Spectrum.xAxisUnit)
+                                          && reference.WavelengthRange.Contains(
                                                         WavelengthRange.Value,
-                                                        Double.MaxValue);
+                                                        reference.Spectrum.ExcitationWavelengthRaman);
             }
 
             NotifyPropertyChanged("AvailableReferences");
