@@ -50,6 +50,11 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
                 {
                     SelectedItem = GetFirstItem(_hitranReferences);
                 }
+                else
+                {
+                    ReferenceViewItem match = FindMatchingItem(_hitranReferences, _selectedItem) ?? FindMatchingItem(_spectrumReferences, _selectedItem);
+                    SelectedItem = match ?? GetFirstItem(_hitranReferences);
+                }
                 return _generatedItems;
             }
         }
@@ -155,7 +160,7 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
 
         /// <summary>
         /// Recursive. On a match it returns the title of the category that directly holds the
-        /// entry, prefixed by the titles of the nested categories below the starting one. It
+        /// entry, prefixed by the titles of the categories from the starting one down. It
         /// returns an empty string when the entry is not inside this category.
         /// </summary>
         private static string FindCategoryOfReference(ReferenceViewCategoryItem category, ReferenceSpectrumViewItem selectedReference)
@@ -170,9 +175,9 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
                     {
                         continue;
                     }
-                    // Example: a spectrum stored in B, which is inside A, gives BuildPath("B",
-                    // "B") when called on A. The starting category's own title is never included.
-                    return DatabasePath.BuildPath(subCategory.Title, catPath);
+                    // Example: a spectrum stored in B, which is inside A, gives BuildPath("A",
+                    // "B") when called on A.
+                    return DatabasePath.BuildPath(category.Title, catPath);
                 }
                 else
                 {
@@ -211,6 +216,29 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
                     }
                 }
             }
+        }
+
+        private static ReferenceViewItem FindMatchingItem(ReferenceViewCategoryItem category, ReferenceViewItem oldItem)
+        {
+            ReferenceSpectrumViewItem oldSpectrum = oldItem as ReferenceSpectrumViewItem;
+            ReferenceViewCategoryItem oldCategory = oldItem as ReferenceViewCategoryItem;
+            foreach (ReferenceViewItem item in category.SubItems)
+            {
+                ReferenceViewCategoryItem subCategory = item as ReferenceViewCategoryItem;
+                if (subCategory != null)
+                {
+                    if (oldCategory != null && subCategory.Title == oldCategory.Title) return subCategory;
+                    ReferenceViewItem found = FindMatchingItem(subCategory, oldItem);
+                    if (found != null) return found;
+                }
+                else
+                {
+                    ReferenceSpectrumViewItem spectrumItem = item as ReferenceSpectrumViewItem;
+                    if (spectrumItem != null && oldSpectrum != null && spectrumItem.ReferenceSpectrum == oldSpectrum.ReferenceSpectrum)
+                        return spectrumItem;
+                }
+            }
+            return null;
         }
 
         private static bool FindAndSelectReference(IReference newReference, ReferenceViewCategoryItem category)
@@ -289,10 +317,9 @@ namespace FTSUserInterface.Dialogs.Spectroscopy
                 {
                     ReferenceViewCategoryItem viewSubcategory = new ReferenceViewCategoryItem(entry.Name, false);
                     viewSubcategory.PropertyChanged += item_PropertyChanged;
-                    // The recursion passes displayedCategory rather than viewSubcategory. As a
-                    // result, entries from nested categories are added to the parent, and the
-                    // nested view category is added empty.
-                    ListReferencesInCategory(entry, ref displayedCategory, includeHITRAN);
+                    // The recursion passes viewSubcategory, so entries from nested categories
+                    // are added to their own nested view category.
+                    ListReferencesInCategory(entry, ref viewSubcategory, includeHITRAN);
                     displayedCategory.AddItem(viewSubcategory);
                 }
                 else if ((entry.TypeOfReference == typeof(HITRANReferenceSpectrum)) == includeHITRAN)
