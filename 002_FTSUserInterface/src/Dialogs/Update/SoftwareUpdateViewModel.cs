@@ -459,7 +459,21 @@ namespace FTSUserInterface.Dialogs.Update
             }
             else if (DownloadItem.UpdateDevicePlugin == DownloadStatus)
             {
-                System.Diagnostics.Process.Start(localFileName);
+                try
+                {
+                    System.Diagnostics.Process.Start(localFileName);
+                }
+                catch (System.IO.FileNotFoundException)
+                {
+                    System.Windows.Forms.MessageBox.Show
+                        (String.Format("Could not find the downloaded plugin installer, please try to start the following file manually {0:S}.", localFileName), "Sorry!" );
+                }
+                catch (System.ComponentModel.Win32Exception e)
+                {
+                    System.Windows.Forms.MessageBox.Show
+                        (String.Format("Failed to start the downloaded plugin installer, please try to start the following file manually {0:S}." +
+                                       " Error Message retrieved was {1:S}", localFileName, e.Message), "Sorry!" );
+                }
             }
             DownloadStatus = DownloadItem.Nothing;
         }
