@@ -111,7 +111,7 @@ namespace FTSUserInterface.MainWindow
                         columnWidths[col] = width;
                         return true;
                     }
-                    else
+                    else if (columnWidths.Count > 1)
                     {
                         // When widening would overflow the panel, the last column is dropped
                         // instead, which shifts every label to a new row and column.
@@ -156,6 +156,7 @@ namespace FTSUserInterface.MainWindow
                         // A changed column list moves every label to another cell, so all rows
                         // from the second on are checked again.
                         row = 1;//columns changed, check again from the second row
+                        rows = (int)Math.Ceiling((double)controlCount / (double)columnWidths.Count);
                     }
                     else
                     {
