@@ -88,7 +88,11 @@ namespace FTSUserInterface.Network
         /// <returns></returns>
         public double PercentProgress()
         {
-            // Example: 512 of 2048 bytes gives 25.
+            // Example: 512 of 2048 bytes gives 25. An unknown total (zero or less) gives 0.
+            if (TotalFileSize_Bytes <= 0)
+            {
+                return 0d;
+            }
             return 100d * BytesDownloaded / TotalFileSize_Bytes;
         }
 
