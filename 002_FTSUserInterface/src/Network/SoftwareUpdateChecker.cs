@@ -116,7 +116,19 @@
           {
               _automaticCheck = automatic;
               Task<bool> updateAvailableTask = new Task<bool>(IsUpdateAvailable);
-              updateAvailableTask.ContinueWith(antecedentTask => OnVersionCheckDone(antecedentTask.Result), TaskScheduler.FromCurrentSynchronizationContext());
+              updateAvailableTask.ContinueWith(antecedentTask =>
+              {
+                  if (null != antecedentTask.Exception)
+                  {
+                      TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to check for updates. Error was: " + antecedentTask.Exception.GetBaseException().Message);
+                      if (null != pleaseWait)
+                      {
+                          pleaseWait.HideOverlay();
+                      }
+                      return;
+                  }
+                  OnVersionCheckDone(antecedentTask.Result);
+              }, TaskScheduler.FromCurrentSynchronizationContext());
               if (!automatic && null != pleaseWait)
               {
                   pleaseWait.ShowPleaseWaitOverlay("Connecting to vendor.example ...");
@@ -430,7 +442,7 @@
           }
           private void OnDownloadDone(object sender, RunWorkerCompletedEventArgs e)
           {
-              if (e.Cancelled)
+              if (e.Cancelled || null != e.Error)
               {
                   _localFileInterface.DeleteFile(_curLocalFile);
                   _progressReceiver.OnDownloadFailed(e.Cancelled);
