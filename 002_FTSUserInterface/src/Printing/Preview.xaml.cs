@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using System.Runtime.InteropServices;
 
 namespace FTSUserInterface.Printing
 {
@@ -19,14 +20,25 @@ namespace FTSUserInterface.Printing
             // cannot show System.Drawing.Bitmap directly.
             PreviewImage = BitmapToBitmapSource(bitmap);
         }
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         private static System.Windows.Media.ImageSource BitmapToBitmapSource(System.Drawing.Bitmap source)
         {
-           // Int32Rect.Empty copies the whole bitmap, and IntPtr.Zero means no palette is given.
-           return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                          source.GetHbitmap(),
-                          IntPtr.Zero,
-                          Int32Rect.Empty,
-                          BitmapSizeOptions.FromEmptyOptions());
+           IntPtr hBitmap = source.GetHbitmap();
+           try
+           {
+               // Int32Rect.Empty copies the whole bitmap, and IntPtr.Zero means no palette is given.
+               return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                              hBitmap,
+                              IntPtr.Zero,
+                              Int32Rect.Empty,
+                              BitmapSizeOptions.FromEmptyOptions());
+           }
+           finally
+           {
+               DeleteObject(hBitmap);
+           }
         }
 
         private System.Windows.Media.ImageSource _previewImage;
