@@ -221,8 +221,8 @@ namespace FTSUserInterface.Printing
             // 6000 px.
             var formWidth = ev.MarginBounds.Width * 1.0f / 100;
             var formHeight = ev.MarginBounds.Height * 1.0f / 100;
-            var printerWidth = ev.PageSettings.PrinterResolution.X;
-            var printerHeight = ev.PageSettings.PrinterResolution.Y;
+            var printerWidth = ev.PageSettings.PrinterResolution.Kind == PrinterResolutionKind.Custom ? ev.PageSettings.PrinterResolution.X : ev.Graphics.DpiX;
+            var printerHeight = ev.PageSettings.PrinterResolution.Kind == PrinterResolutionKind.Custom ? ev.PageSettings.PrinterResolution.Y : ev.Graphics.DpiY;
 
             using (var bitmap = RenderScreenShotToGraphics((uint)(formWidth * printerWidth), (uint)(formHeight * printerHeight)))
             {
