@@ -41,7 +41,7 @@ namespace FTSUserInterface
       var instance = Get();
       if (instance._referenceDbDialogue == null)
       {
-        var viewModel = new ReferenceDatabaseViewModel(instance._referenceDatabase);
+        var viewModel = new ReferenceDatabaseViewModel(ReferenceDatabase());
         viewModel.TraceLoadInterface = instance._traceLoadInterface;
         instance._referenceDbDialogue = new ReferenceDatabaseWindow(viewModel);
         ElementHost.EnableModelessKeyboardInterop(instance._referenceDbDialogue);
