@@ -427,9 +427,13 @@ namespace FTSUserInterface.ViewModel
                 throw new ArgumentNullException( "afterReference", "Cannot move a reference to after a null reference." );
             }
 
-            // Reordering is done by removal followed by reinsertion after the target. If
-            // movedReference and afterReference are the same object, it is no longer present when
-            // it is reinserted.
+            if ( ReferenceEquals( movedReference, afterReference ) )
+            {
+                return;
+            }
+
+            // Reordering is done by removal followed by reinsertion after the target. A reference
+            // dropped onto itself keeps its place.
             database.RemoveReference( movedReference );
             database.InsertReferenceAfter( movedReference, afterReference );
         }
