@@ -128,8 +128,8 @@ namespace FTSUserInterface
     /// </summary>
     private static void MoveIntoView(ref WindowState state)
     {
-      if (state.Top + state.Height / 2.0 > SystemParameters.VirtualScreenHeight) state.Top = SystemParameters.VirtualScreenHeight - state.Height;
-      if (state.Left + state.Width / 2.0 > SystemParameters.VirtualScreenWidth) state.Left = SystemParameters.VirtualScreenWidth - state.Width;
+      if (state.Top + state.Height / 2.0 > SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight) state.Top = SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight - state.Height;
+      if (state.Left + state.Width / 2.0 > SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth) state.Left = SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth - state.Width;
       if (state.Top < SystemParameters.VirtualScreenTop) state.Top = SystemParameters.VirtualScreenTop;
       if (state.Left < SystemParameters.VirtualScreenLeft) state.Left = SystemParameters.VirtualScreenLeft;
     }
@@ -160,6 +160,10 @@ namespace FTSUserInterface
       catch (UnauthorizedAccessException e)
       {
         TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to open window configuration file for reading: " + e.Message);
+      }
+      catch (XmlException e)
+      {
+        TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to read window configuration file: " + e.Message);
       }
       finally
       {
