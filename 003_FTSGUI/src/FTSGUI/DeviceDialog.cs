@@ -151,7 +151,11 @@ namespace FTSGUI
                 // The "no spectrometer" warning appears only after an explicit initialize, not
                 // after the plain refresh done on load or after adding a virtual device. The stale
                 // setup panel is disposed because no device remains to own it.
-                if ((bool) e.Result && 0 == this.m_logic.GetSpectrumDeviceNum())
+                if (null != e.Error)
+                {
+                    int num2 = (int) MessageBox.Show(e.Error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
+                else if ((bool) e.Result && 0 == this.m_logic.GetSpectrumDeviceNum())
                 {
                     int num1 = (int) MessageBox.Show("No Spectrometer Found. Please Check the USB Connection and Try Again", "No Spectrometer", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     (this.panel_DeviceSettings.DeviceSetupPanel as IDisposable)?.Dispose();
