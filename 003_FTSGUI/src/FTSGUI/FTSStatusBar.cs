@@ -230,9 +230,9 @@ namespace FTSGUI
                 {
                     SetIcon_UpdateAvailable(tsbLbl_SoftwareStatus);
                     tsbLbl_SoftwareStatus.ToolTipText = "An Update to the DortaLia Software is Available";
-                    // Click handlers are added on every change between the two icons. Switching
-                    // from AutoSave to SoftwareUpdateAvailable leaves two subscriptions, and the
-                    // single removal below removes only one of them.
+                    // Any existing click handler is removed before one is added, so at most one
+                    // subscription exists and the single removal below removes it.
+                    tsbLbl_SoftwareStatus.Click -= new System.EventHandler(this.UserClickedOnNotificationIcon);
                     tsbLbl_SoftwareStatus.Click += new System.EventHandler(this.UserClickedOnNotificationIcon);
                 }
                 else
@@ -241,6 +241,7 @@ namespace FTSGUI
                     {
                         SetIcon_AutoSave(tsbLbl_SoftwareStatus);
                         tsbLbl_SoftwareStatus.ToolTipText = "Autosave is Enabled and Running";
+                        tsbLbl_SoftwareStatus.Click -= new System.EventHandler(this.UserClickedOnNotificationIcon);
                         tsbLbl_SoftwareStatus.Click += new System.EventHandler(this.UserClickedOnNotificationIcon);
                     }
                     else
