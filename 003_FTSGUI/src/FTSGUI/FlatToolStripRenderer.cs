@@ -63,9 +63,9 @@ namespace FTSGUI
             using (System.Drawing.SolidBrush brush
                 = new System.Drawing.SolidBrush(BackgroundColor))
             {
-                // Fills only the connected area, so any dropdown edge outside it keeps the default
-                // painting.
-                e.Graphics.FillRectangle(brush, e.ConnectedArea);
+                // Fills the whole affected area of the strip with the flat background
+                // colour.
+                e.Graphics.FillRectangle(brush, e.AffectedBounds);
             }
 
             GC.KeepAlive(this);
