@@ -664,7 +664,7 @@ namespace FTSGUI
          {
           display.m_levelMarker.DisableMarker(barIdx);
          }
-         display.m_levelMarker.op_Subscript(0).Unlock();
+         display.m_levelMarker.op_Subscript(barIdx).Unlock();
          // The marker panel is ensured whenever any line marker or level marker 0 or 1 is on.
          if (display.m_lineMarker.IsAnyEnabled() || display.m_levelMarker.op_Subscript(0).IsEnabled || display.m_levelMarker.op_Subscript(1).IsEnabled)
          {
@@ -759,6 +759,7 @@ namespace FTSGUI
          graphAndAnalysisAreaContainer.AnalysisArea.Remove(controller.View);
          controller.OnQuit -= new EventHandler<Analysis.AnalysisControllerEventArgs>(DisableAnalysis);
          controller.OnStartLongTermAnalysis -= new EventHandler<Analysis.AnalysisControllerEventArgs>(StartLongTermTestFromController);
+         controller.OnRequestToForm1 -= new EventHandler<Analysis.AnalysisEventArgs>(DoRequestFromAnalysisController);
          RalleLin.IDisplayAwareController displayAware = controller.View as RalleLin.IDisplayAwareController;
          if (null != displayAware)
           displayAware.RegisterDisplay(null);
