@@ -163,9 +163,9 @@ namespace FTSGUI
 
 		private void SaveTraceToFile(ITraceCollection traces, int traceIndex, string fileNameAndPath)
 		{
-			// Only indexes above zero are checked for an empty trace. Index 0 always reaches the
-			// save controller, even when that trace is empty.
-			if (traceIndex > 0 && traces[traceIndex].Empty)
+			// Every non-negative index is checked for an empty trace. An empty trace is not
+			// passed to the save controller.
+			if (traceIndex >= 0 && traces[traceIndex].Empty)
 			{
 				GC.KeepAlive(this);
 				return;
