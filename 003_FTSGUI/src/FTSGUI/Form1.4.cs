@@ -339,10 +339,8 @@ try {
                 }
             }
             RalleLin.Devices.IAcquisitionDevice device = e.Device as RalleLin.Devices.IAcquisitionDevice;
-            if (device != null)
-            {
-                bool isRunningContinuousAcquisition = device.IsRunningContinuousAcquisition();
-            }
+            bool isRunningContinuousAcquisition = device != null ? device.IsRunningContinuousAcquisition() : false;
+            UpdateDisplayWithNewData(isRunningContinuousAcquisition);
             GC.KeepAlive(this);
         }
 
