@@ -180,8 +180,11 @@ namespace FTSGUI
                 IInterferogramAcquisitionDevice interferogramDevice = device as IInterferogramAcquisitionDevice;
                 if (null != interferogramDevice) //if the device can measure interferogram
                 {
-                    // Handlers are added with += on every device-list change. A device that stays
-                    // listed across several changes gets each handler subscribed once per call.
+                    // Handlers are added with += on every device-list change. Each is removed first,
+                    // so a device that stays listed keeps one subscription per handler.
+                    interferogramDevice.OnSingleAcquisitionStarted -= OnSingleAcquisitionStarting;
+                    interferogramDevice.OnContinuousAcquisitionStarted -= OnContinuousAcquisitionStarting;
+                    interferogramDevice.OnAcquisitionStopped -= OnAcquisitionStopped;
                     interferogramDevice.OnSingleAcquisitionStarted += OnSingleAcquisitionStarting;
                     interferogramDevice.OnContinuousAcquisitionStarted += OnContinuousAcquisitionStarting;
                     interferogramDevice.OnAcquisitionStopped += OnAcquisitionStopped;
@@ -210,6 +213,9 @@ namespace FTSGUI
                         return;
                     }
 
+                    spectrumDevice.OnSingleAcquisitionStarted -= OnSingleAcquisitionStarting;
+                    spectrumDevice.OnContinuousAcquisitionStarted -= OnContinuousAcquisitionStarting;
+                    spectrumDevice.OnAcquisitionStopped -= OnAcquisitionStopped;
                     spectrumDevice.OnSingleAcquisitionStarted += OnSingleAcquisitionStarting;
                     spectrumDevice.OnContinuousAcquisitionStarted += OnContinuousAcquisitionStarting;
                     spectrumDevice.OnAcquisitionStopped += OnAcquisitionStopped;
@@ -218,12 +224,16 @@ namespace FTSGUI
                     CCS ccsDevice = device as CCS;
                     if (ccsDevice != null)
                     {
+                        ccsDevice.OnCCSPixel -= OnCCSPixel;
                         ccsDevice.OnCCSPixel += OnCCSPixel;
                     }
                 }
 
                 // Setup progress handlers are attached for every device kind, after the
                 // kind-specific hookups.
+                device.OnSetupStart -= OnDeviceSetupStart;
+                device.OnSetupProgress -= OnDeviceSetupProgress;
+                device.OnSetupDone -= OnDeviceSetupDone;
                 device.OnSetupStart += OnDeviceSetupStart;
                 device.OnSetupProgress += OnDeviceSetupProgress;
                 device.OnSetupDone += OnDeviceSetupDone;
