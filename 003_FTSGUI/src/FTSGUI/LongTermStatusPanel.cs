@@ -28,7 +28,7 @@ namespace FTSGUI
         public LongTermStatusPanel()
         {
             InitializeComponent();
-            m_wasPreviouslyRunning = false;
+            m_wasPreviouslyRunning = true;
             m_previousDirectory = null;
             m_previousUpdateInterval = null;
         }
@@ -74,9 +74,10 @@ namespace FTSGUI
                 }
                 else
                 {
-                    // The text is set only when the interval goes from null to a value, so a
-                    // changed interval string is not shown until it has been null in between.
-                    if (null == m_previousUpdateInterval && null != currentUpdateInterval)
+                    label_UpdateInterval.Visible = true;
+                    // The text is set only when the interval string differs from the previous
+                    // tick's value.
+                    if (currentUpdateInterval != m_previousUpdateInterval)
                     {
                         label_UpdateInterval.Text = currentUpdateInterval;
                     }
