@@ -276,8 +276,8 @@ namespace FTSGUI
                 if (rawInterf == -1)
                     break;
 
-                // Raw interferogram entries are counted and listed, but the selection handler has
-                // no branch for them. Picking one maps into the interferogram table instead.
+                // Raw interferogram entries are counted and listed, and the selection handler maps
+                // them back into the raw interferogram table.
                 rawInterferogram[i] = rawInterf;
 
                 var rawTrace = "Raw Interferogram Trace " + Trace.GetLetterStringFromIndex((UInt32)rawInterferogramTraceAll[i], DisplayView.RawInterferogram);
@@ -601,7 +601,7 @@ namespace FTSGUI
                     view = DisplayView.Spectrum;
                 }
             }
-            else
+            else if (combobox_Trace.SelectedIndex <= spectrumCount + interferogramCount)
             {
                 int i = combobox_Trace.SelectedIndex - spectrumCount - 1;
                 int index = interferogram[i];
@@ -609,6 +609,16 @@ namespace FTSGUI
                 {
                     traceIndex = index;
                     view = DisplayView.Interferogram;
+                }
+            }
+            else
+            {
+                int i = combobox_Trace.SelectedIndex - spectrumCount - interferogramCount - 1;
+                int index = rawInterferogram[i];
+                if (index != -1)
+                {
+                    traceIndex = index;
+                    view = DisplayView.RawInterferogram;
                 }
             }
         }
