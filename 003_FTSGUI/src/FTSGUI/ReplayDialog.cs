@@ -142,14 +142,19 @@ namespace FTSGUI
             {
                 fileLoader = new AutoFileLoader_TimeSeries();
             }
+            var loader = fileLoader;
+            if (!string.IsNullOrWhiteSpace(fileLoader.Directory))
+            {
+                loader = new AutoFileLoader_TimeSeries();
+            }
 
             // A time-series loader is tried first. If the folder does not fit that layout, a
             // file-list loader is tried in its place. If both fail, the previous directory and
             // controls stay as they were.
-            if(!fileLoader.Initialize(m_folderBrowserDlg.SelectedPath))
+            if(!loader.Initialize(m_folderBrowserDlg.SelectedPath))
             {
-                fileLoader = new AutoFileLoader_FileList();
-                if(!fileLoader.Initialize(m_folderBrowserDlg.SelectedPath))
+                loader = new AutoFileLoader_FileList();
+                if(!loader.Initialize(m_folderBrowserDlg.SelectedPath))
                 {
                     System.Windows.Forms.MessageBox.Show("Cannot find any autosaved files in the given directory. Please select another directory", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     GC.KeepAlive(this);
@@ -157,8 +162,7 @@ namespace FTSGUI
                 }
             }
 
-            var numFilesFound = fileLoader.TotalNumberOfMatchingFiles;
-            totalFileNum = numFilesFound;
+            var numFilesFound = loader.TotalNumberOfMatchingFiles;
             // Initialization can succeed and still match nothing, so a zero count is treated the
             // same as a failed initialization.
             if (numFilesFound == 0)
@@ -169,6 +173,8 @@ namespace FTSGUI
             }
             // The directory is stored only after files have been found, so the Configuration
             // getter never persists a folder that yielded nothing.
+            fileLoader = loader;
+            totalFileNum = numFilesFound;
             initiallySelectedDirectory = m_folderBrowserDlg.SelectedPath;
             lbl_Filesfound.Visible = true;
             lbl_Filesfound.Text = string.Format("{0:D} files found", totalFileNum);
