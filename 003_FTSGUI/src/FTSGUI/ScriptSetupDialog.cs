@@ -886,7 +886,16 @@ namespace FTSGUI
             }
             else
             {
-                this.m_controller.SaveCurrentScript();
+                try
+                {
+                    this.m_controller.SaveCurrentScript();
+                }
+                catch (Exception ex)
+                {
+                    string strTitle = "Failed to save file.";
+                    MessageBox.Show("Failed to save file: " + ex.Message, strTitle);
+                    return;
+                }
             }
 
             try
