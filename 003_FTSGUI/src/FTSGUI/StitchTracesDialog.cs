@@ -69,12 +69,12 @@ namespace FTSGUI
 
         protected virtual void ExtractValuesFromDialog()
         {
-            // SelectedIndex is -1 when nothing is selected; the unchecked cast turns that into the
-            // type's maximum value, which is then saved as is.
-            SelectedOutputTrace = (uint)combo_output.SelectedIndex;
-            SelectedInputTrace_1 = (uint)combo_input1.SelectedIndex;
-            SelectedInputTrace_2 = (uint)combo_input2.SelectedIndex;
-            SelectedOption = (ushort)combo_option.SelectedIndex;
+            // SelectedIndex is -1 when nothing is selected; such a combo leaves its field at the
+            // previous value.
+            if (combo_output.SelectedIndex >= 0) SelectedOutputTrace = (uint)combo_output.SelectedIndex;
+            if (combo_input1.SelectedIndex >= 0) SelectedInputTrace_1 = (uint)combo_input1.SelectedIndex;
+            if (combo_input2.SelectedIndex >= 0) SelectedInputTrace_2 = (uint)combo_input2.SelectedIndex;
+            if (combo_option.SelectedIndex >= 0) SelectedOption = (ushort)combo_option.SelectedIndex;
         }
 
         protected virtual void UpdateValuesInDialog()
