@@ -112,16 +112,15 @@ namespace FTSGUI
                 RowStyle rowStyleStatus = new RowStyle();
                 rowStyleStatus.SizeType = SizeType.Absolute;
                 rowStyleStatus.Height = (float)this.StatusBarHeight;
-                // When the style count equals RowCount there is no status row yet, so one is
-                // appended; otherwise the style at index RowCount is taken to be the status bar
-                // and replaced.
-                if (this.RowStyles.Count == this.RowCount)
+                // When the last style is not the Absolute status row there is no status row yet,
+                // so one is appended; otherwise the last style is the status bar and is replaced.
+                if (this.RowStyles.Count == 0 || this.RowStyles[this.RowStyles.Count - 1].SizeType != SizeType.Absolute)
                 {
                     this.RowStyles.Add(rowStyleStatus);
                 }
                 else
                 {
-                    this.RowStyles[this.RowCount] = rowStyleStatus;
+                    this.RowStyles[this.RowStyles.Count - 1] = rowStyleStatus;
                 }
             }
 
