@@ -405,9 +405,9 @@ namespace FTSGUI
 				}
 				try
 				{
-					// The file is opened with append set to true. Choosing an existing file
-					// therefore adds the data to the end instead of overwriting it.
-					using (StreamWriter writer = new StreamWriter(saveFileDialog.FileName, true))
+					// The file is opened with append set to false. Choosing an existing file
+					// therefore overwrites it with the collected data.
+					using (StreamWriter writer = new StreamWriter(saveFileDialog.FileName, false))
 					{
 						TextFileOptions options = exportOptionsDialog.Options;
 						m_controller.m_longTermTest.WriteToDisk(writer, options);
