@@ -36,7 +36,7 @@ namespace FTSGUI
                 return false;
 
             //culture specific parsing should work in any language
-            bool success = double.TryParse(this.Text, NumberStyles.Any, CultureInfo.InvariantCulture.NumberFormat, out value);
+            bool success = double.TryParse(this.Text, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture.NumberFormat, out value);
             if (!success)
             {
                 String cultureIdentfier = "sv-SE";
