@@ -490,20 +490,20 @@ public partial class TraceLabelPanel : UserControl
 		itemLayoutPanel.Controls.AddRange(traceLabel2);
 		// Buttons are 7 px shorter than labels and 5 px narrower than their layout slot.
 		int height2 = m_labelHeight - 7;
-		Size size2 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 1) - 5, height2);
+		Size size2 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum) - 5, height2);
 		AddTraceBtn.Size = size2;
 		AddTraceButton addTraceBtn2 = AddTraceBtn;
 		itemLayoutPanel.Controls.Add(addTraceBtn2);
 		// Add is enabled only while the controller allows another trace for this count.
 		AddTraceBtn.Enabled = m_controller.CanAddMoreTraces(labelNum);
 		int height3 = m_labelHeight - 7;
-		Size size3 = new Size((int)m_layoutManager.WidthOfItem((int)num2) - 5, height3);
+		Size size3 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 1) - 5, height3);
 		ClearAllBtn.Size = size3;
 		AddTraceButton clearAllBtn = ClearAllBtn;
 		itemLayoutPanel.Controls.Add(clearAllBtn);
 		ClearAllBtn.Enabled = true;
 		int height4 = m_labelHeight - 7;
-		Size size4 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 3) - 5, height4);
+		Size size4 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 2) - 5, height4);
 		ResetBtn.Size = size4;
 		AddTraceButton resetBtn = ResetBtn;
 		itemLayoutPanel.Controls.Add(resetBtn);
@@ -1080,8 +1080,7 @@ public partial class TraceLabelPanel : UserControl
 
 	/// <summary>
 	/// Returns the index of the control whose bounds contain the point. Because labels are added
-	/// first, indices 0..Length-1 are labels, and hits beyond them are rejected by the caller's
-	/// range check.
+	/// first, indices 0..Length-1 are labels, and hits beyond them, on the buttons, return -1.
 	/// </summary>
 	private int GetLabelAtPosition(int x, int y)
 	{
@@ -1100,7 +1099,7 @@ public partial class TraceLabelPanel : UserControl
 				if (rectangle.Contains(p))
 				{
 					GC.KeepAlive(this);
-					return num + 1;
+					return (num + 1 < m_traceLabel.Length) ? (num + 1) : (-1);
 				}
 				num++;
 			}
