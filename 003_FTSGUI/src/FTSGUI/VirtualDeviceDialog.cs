@@ -249,11 +249,18 @@ namespace FTSGUI
 				// both strings must match there exactly.
 				inputInfo[0] = "";
 				inputInfo[1] = "Read Raw Interferograms from File";
-				// If the file dialog is cancelled, inputInfo[2] keeps the source's wavelength
-				// text, or null with no source, and no file path is set.
+				// If the file dialog is cancelled, nothing is added and the dialog stays open.
 				if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
 					inputInfo[2] = ofd.FileName;
+				}
+				else
+				{
+					this.buttonAdd.Enabled = true;
+					this.buttonCancel.Enabled = true;
+					this.UseWaitCursor = false;
+					messagePleaseWait.Visible = false;
+					return;
 				}
 			}
 
@@ -271,8 +278,13 @@ namespace FTSGUI
 			this.buttonCancel.Enabled = true;
 			this.UseWaitCursor = false;
 			messagePleaseWait.Visible = false;
-			// Runs on the UI thread; the dialog closes whether or not the work threw, and any
-			// error in e.Error is not looked at here.
+			// Runs on the UI thread; if the work threw, the error is shown and the dialog stays
+			// open, otherwise it closes.
+			if (e.Error != null)
+			{
+				MessageBox.Show(this, e.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 			base.Close();
 		}
 		private void OnDoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
