@@ -48,9 +48,8 @@ namespace FTSGUIController.LongTermTracking
 
         public void LoadNewNode(LongTermSetup_DeviceStatus nodeTag, Panel optionsPanel)
         {
-            // nodeTag.Source is read before the null check below, so a null tag throws here rather
-            // than being skipped.
-            UpdateOptionsPanel(optionsPanel, nodeTag.Source);
+            // A null tag gives no source name, so only the panel is attached.
+            UpdateOptionsPanel(optionsPanel, null != nodeTag ? nodeTag.Source : null);
 
             if (null != nodeTag)
             {
@@ -69,8 +68,8 @@ namespace FTSGUIController.LongTermTracking
 
         public void LoadNewNode(LongTermSetup_AnalysisResult nodeTag, Panel optionsPanel)
         {
-            // As with the device overload, Source is dereferenced before the null check.
-            UpdateOptionsPanel(optionsPanel, nodeTag.Source);
+            // As with the device overload, a null tag gives no source name.
+            UpdateOptionsPanel(optionsPanel, null != nodeTag ? nodeTag.Source : null);
             if (null != nodeTag)
             {
                 IAnalysisController analyzer = nodeTag.controller;
@@ -176,6 +175,10 @@ namespace FTSGUIController.LongTermTracking
             // Markers are cleared and rebuilt from the panel list, so positions that were removed
             // there are dropped; each new marker is tied to this tag's trace index.
             FixedMarkerData markerData = tag.controller.LastResult as FixedMarkerData;
+            if (null == markerData)
+            {
+                return;
+            }
             markerData.Clear();
             foreach (var position in selectedPositions)
             {
