@@ -244,7 +244,7 @@ namespace FTSGUIController
             {
                 button.Disable("the Free-space Alignment window has to be closed first.");
             }
-            else
+            else if (FTSGUI.GlobalData.UserSettings().FirstInstance)
             {
                 button.Enabled = true;
             }
