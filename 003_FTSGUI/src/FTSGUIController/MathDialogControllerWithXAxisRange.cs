@@ -107,11 +107,17 @@ namespace FTSGUIController
         // the UpdatePreview below instead of after each box changes.
         this.m_nud_xMin.ValueChanged -= new EventHandler(this.OnXAxisRangeChange);
         this.m_nud_xMax.ValueChanged -= new EventHandler(this.OnXAxisRangeChange);
-        LineMarkerCollection markers = m_lineMarkers;
-        // Either marker may be the lower one; SetOperationRange orders the two values.
-        this.SetOperationRange(nud_From, nud_To, combo_RangeUnit, markers.op_Subscript(0).Position, markers.op_Subscript(1).Position);
-        this.m_nud_xMin.ValueChanged += new EventHandler(this.OnXAxisRangeChange);
-        this.m_nud_xMax.ValueChanged += new EventHandler(this.OnXAxisRangeChange);
+        try
+        {
+          LineMarkerCollection markers = m_lineMarkers;
+          // Either marker may be the lower one; SetOperationRange orders the two values.
+          this.SetOperationRange(nud_From, nud_To, combo_RangeUnit, markers.op_Subscript(0).Position, markers.op_Subscript(1).Position);
+        }
+        finally
+        {
+          this.m_nud_xMin.ValueChanged += new EventHandler(this.OnXAxisRangeChange);
+          this.m_nud_xMax.ValueChanged += new EventHandler(this.OnXAxisRangeChange);
+        }
         UpdatePreview();
       }
       catch (OverflowException)
@@ -247,7 +253,7 @@ namespace FTSGUIController
     }
 
     private void OnVerticalBarChanged(uint barIdx)
-    { m_button_GetFromMarkers.Enabled = EnableGetFromMarkers(); GC.KeepAlive(this); }
+    { if (null != m_button_GetFromMarkers) m_button_GetFromMarkers.Enabled = EnableGetFromMarkers(); GC.KeepAlive(this); }
 
     private void SetOperationRange(NumericUpDown nud_From, NumericUpDown nud_To, ComboBox combo_RangeUnit, double lowValue, double highValue)
     {
