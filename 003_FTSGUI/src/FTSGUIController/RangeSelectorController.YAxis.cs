@@ -138,6 +138,7 @@ namespace FTSGUIController
                 double yMax = Math.Max(markers[0].Position, markers[1].Position);
                 DisplayRange displayRange = m_display.GetDisplayRange(PlotAxis.Left);
 
+                m_display.EnableAutoZoomY(PlotAxis.Left, false);
                 DisplayRange newDisplayRange = new DisplayRange(displayRange.XMin, displayRange.XMax, yMin, yMax);
                 UpdateDisplayRange(newDisplayRange);
 
