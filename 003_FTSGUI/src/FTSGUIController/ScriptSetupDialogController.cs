@@ -97,7 +97,8 @@ namespace FTSGUIController
             if (null == m_tabControl && !m_isStartUpScript)
                 CreateTabControl();
             ScriptFile newFile = ScriptFile.DefaultScript(type);
-            AddScriptFileToTabControl(newFile);
+            if (!m_isStartUpScript)
+                AddScriptFileToTabControl(newFile);
         }
 
         /// <summary>
