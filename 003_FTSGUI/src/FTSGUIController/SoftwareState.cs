@@ -249,7 +249,7 @@ namespace FTSGUIController
         {
             foreach (var device in m_deviceManager.ListAll<ISpectrumDevice>())
             {
-                if (null != (device as RalleLin.Devices.IMultipleChannelResamplingAcquisitionDevice))
+                if (null != (device as RalleLin.Devices.IOscilloscopeSamplingAcquisitionDevice))
                 {
                     GC.KeepAlive(this);
                     return true;
