@@ -55,11 +55,11 @@ namespace FTSGUIController
 
         public void SetRange(XAxisRange allowedRange, XAxisRange selected)
         {
-            // A selection without a unit falls back to the previous allowed range, before the new
+            // A selection without a unit falls back to the new allowed range, before the new
             // allowed range is checked.
             if (null == selected.Unit)
             {
-                selected = m_allowedRange;
+                selected = allowedRange;
             }
             if (null == allowedRange.Unit)
             {
