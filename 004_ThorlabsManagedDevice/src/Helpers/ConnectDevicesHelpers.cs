@@ -60,8 +60,8 @@ namespace Thorlabs.ManagedDevice.Helpers
 
         /// <summary>
         /// Returns only top-level, still-connected devices: every device registered as someone's
-        /// component, and every device whose config says it is disconnected, is dropped. Any
-        /// exception yields an empty list.
+        /// component, and every device whose config says it is disconnected, is dropped. A device
+        /// whose lookup throws is skipped; any other exception yields an empty list.
         /// </summary>
         public static IEnumerable<IDeviceHierarchy<IManagedDevice>> BuildConnectedDevicesHierarchy(IEnumerable<IConnectDevices> allDms)
         {
@@ -76,13 +76,20 @@ namespace Thorlabs.ManagedDevice.Helpers
                 {
                     foreach (string deviceId in manager.KnownDevices)
                     {
-                        IDeviceHierarchy<string> deviceStructure = manager.GetDeviceHierarchyById(deviceId);
-                        if (deviceStructure != null)
+                        try
                         {
-                            // Throws if the manager cannot resolve the id, which the outer catch
-                            // turns into an empty result.
-                            ManagedDeviceHierarchy deviceHierarchy = new ManagedDeviceHierarchy(manager, deviceId);
-                            registeredDevices.Add(new KeyValuePair<ManagedDeviceHierarchy, IDeviceHierarchy<string>>(deviceHierarchy, deviceStructure), false);
+                            IDeviceHierarchy<string> deviceStructure = manager.GetDeviceHierarchyById(deviceId);
+                            if (deviceStructure != null)
+                            {
+                                // Throws if the manager cannot resolve the id; only that device
+                                // is then skipped.
+                                ManagedDeviceHierarchy deviceHierarchy = new ManagedDeviceHierarchy(manager, deviceId);
+                                registeredDevices.Add(new KeyValuePair<ManagedDeviceHierarchy, IDeviceHierarchy<string>>(deviceHierarchy, deviceStructure), false);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            continue;
                         }
                     }
                 }
@@ -170,8 +177,8 @@ namespace Thorlabs.ManagedDevice.Helpers
 
         /// <summary>
         /// Unlike BuildConnectedDevicesHierarchy, returns one tree per known device, so a component
-        /// appears both as its own root and inside its parent. An exception keeps whatever trees
-        /// were built so far.
+        /// appears both as its own root and inside its parent. A device whose lookup throws is
+        /// skipped; any other exception keeps whatever trees were built so far.
         /// </summary>
         public static IEnumerable<IDeviceHierarchy<IManagedDevice>> BuildAllConnectedDevicesHierarchy(this IEnumerable<IConnectDevices> allDms)
         {
@@ -185,20 +192,34 @@ namespace Thorlabs.ManagedDevice.Helpers
                 {
                     foreach (string deviceId in manager.KnownDevices)
                     {
-                        IDeviceHierarchy<string> deviceStructure = manager.GetDeviceHierarchyById(deviceId);
-                        if (deviceStructure != null)
+                        try
                         {
-                            testResult.Add(deviceStructure);
+                            IDeviceHierarchy<string> deviceStructure = manager.GetDeviceHierarchyById(deviceId);
+                            if (deviceStructure != null)
+                            {
+                                testResult.Add(deviceStructure);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            continue;
                         }
                     }
                 }
 
                 foreach (var structure in testResult)
                 {
-                    var dtest = FulfillManagedDeviceHierarchy(structure);
-                    if (dtest != null)
+                    try
                     {
-                        registeredDevices.Add(dtest);
+                        var dtest = FulfillManagedDeviceHierarchy(structure);
+                        if (dtest != null)
+                        {
+                            registeredDevices.Add(dtest);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        continue;
                     }
                 }
             }
