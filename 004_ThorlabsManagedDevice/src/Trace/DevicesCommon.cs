@@ -87,7 +87,7 @@ namespace Thorlabs.ManagedDevice.Trace
                 bool isInit = true;
 
                 // A logger that is already initialized is not initialized again.
-                if (!_logger.IsInitialized) _logger.Initialize();
+                if (!_logger.IsInitialized) isInit = _logger.Initialize();
 
                 _isInitialized = isInit;
                 return isInit;
