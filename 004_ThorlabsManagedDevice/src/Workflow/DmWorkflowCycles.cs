@@ -535,6 +535,10 @@ namespace Thorlabs.ManagedDevice.Workflow
                         // faulted.
                         timeoutCancelation.Cancel();
                         await taskCheckTimeout;
+                        if (workflowTask.IsCompleted)
+                        {
+                            await workflowTask;
+                        }
                         return true;
                     }
                 }
