@@ -36,8 +36,8 @@ namespace Thorlabs.ManagedDevice.Workflow
 
         /// <summary>
         /// Process-wide owner of the single allowed instance, holding the identity hash of the
-        /// owning object, or zero when free. It is reset only by a successful dispose, so a failed
-        /// dispose keeps blocking new instances.
+        /// owning object, or zero when free. It is reset by a successful dispose or a failed
+        /// construction, so a failed dispose keeps blocking new instances.
         /// </summary>
         private static int s_singleInstanceReference = DefaultSingleInstanceReference;
         private static readonly object s_lockSingleReference = new object();
@@ -128,7 +128,7 @@ namespace Thorlabs.ManagedDevice.Workflow
 
         /// <summary>
         /// Throws if another instance is alive. The single-instance slot is claimed before anything
-        /// else, so a later throw from a manager registration leaves the slot taken.
+        /// else and is released again if a manager registration throws.
         /// </summary>
         public StartupHelperWithCycles(IEnumerable<IConnectDevices> managers,
                                        ITrackUSBEvents trackUSB,
@@ -157,9 +157,20 @@ namespace Thorlabs.ManagedDevice.Workflow
             _workflowCycles.WorkflowRunFinished += WorkflowCyclesRunFinished;
             
             if (managers == null) { return; }
-            foreach (var manager in managers)
+            try
             {
-                RegisterConnectionManager(manager);
+                foreach (var manager in managers)
+                {
+                    RegisterConnectionManager(manager);
+                }
+            }
+            catch
+            {
+                lock (s_lockSingleReference)
+                {
+                    s_singleInstanceReference = DefaultSingleInstanceReference;
+                }
+                throw;
             }
         }
 
@@ -626,7 +637,7 @@ namespace Thorlabs.ManagedDevice.Workflow
                 }
                 // Blocks on the async close of all devices before unregistering managers; the
                 // result is not used.
-                var allDevsClosed = CloseManagedDevicesAsync(registered).Result;
+                var allDevsClosed = Task.Run(() => CloseManagedDevicesAsync(registered)).Result;
                 using (var mre = new ManualResetEvent(false))
                 {
                     foreach (var manager in registered)
