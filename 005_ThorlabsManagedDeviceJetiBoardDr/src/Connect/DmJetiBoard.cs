@@ -28,8 +28,8 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
         /// </summary>
         readonly Dictionary<string, ConfigJetiBoardDriver> _knownIds = new Dictionary<string, ConfigJetiBoardDriver>();
         /// <summary>
-        /// Maps a board id to the serial port device id it was found on. Entries are only ever
-        /// added, so the first port seen for a vendor id stays bound to it even after detach.
+        /// Maps a board id to the serial port device id it was found on. Entries are updated on
+        /// each scan, so a vendor id maps only to the port it is seen on now.
         /// </summary>
         readonly ConcurrentDictionary<string, string> _hierarchySerial = new ConcurrentDictionary<string, string>();
         /// <summary>
@@ -285,8 +285,8 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
             {
                 ConfigJetiBoardDriver status = null;
 
-                // A port only counts if its hierarchy mapping exists. TryAdd never overwrites, so
-                // a vendor id first seen on another port keeps its old port id here.
+                // A port only counts if its hierarchy mapping exists. The mapping holds the port
+                // the vendor id is seen on in this scan.
                 if (serialDevices.TryGetValue(deviceId, out bool withFirmware) && _hierarchySerial.TryGetValue(deviceId, out string hierarchyId))
                 {
                     status = new ConfigJetiBoardDriver(deviceId, true, SupportedMode.Default, withFirmware, hierarchyId ?? string.Empty);
@@ -347,10 +347,12 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                             // like any other enumeration error, into a traced exception that
                             // aborts the whole scan.
                             serialDevices.Add(sourceConfig.VendorId, false);
-                            _hierarchySerial.TryAdd(sourceConfig.VendorId, sourceConfig.DeviceId);
+                            _hierarchySerial[sourceConfig.VendorId] = sourceConfig.DeviceId;
                         }
                     }
                 }
+                foreach (var staleId in _hierarchySerial.Keys.Except(serialDevices.Keys).ToList())
+                    _hierarchySerial.TryRemove(staleId, out _);
             }
             catch (Exception ex)
             {
@@ -381,10 +383,12 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                             // The flag stored per board is true for Ethernet and false for serial.
                             // It is passed on as the withFirmware argument of the status.
                             ethernetDevices.Add(sourceConfig.VendorId, true);
-                            _hierarchyEthernet.TryAdd(sourceConfig.VendorId, sourceConfig.DeviceId);
+                            _hierarchyEthernet[sourceConfig.VendorId] = sourceConfig.DeviceId;
                         }
                     }
                 }
+                foreach (var staleId in _hierarchyEthernet.Keys.Except(ethernetDevices.Keys).ToList())
+                    _hierarchyEthernet.TryRemove(staleId, out _);
             }
             catch (Exception ex)
             {
