@@ -606,9 +606,9 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
         public bool Close()
         {
             _isOpen = false;
-            Closed?.Invoke(this, new OpenCloseEventArgs() { Result = _isOpen });
-            // Returns the new state, so a successful close returns false.
-            return _isOpen;
+            Closed?.Invoke(this, new OpenCloseEventArgs() { Result = !_isOpen });
+            // Returns whether the instance is now closed, so a successful close returns true.
+            return !_isOpen;
         }
 
         /// <summary>
@@ -638,7 +638,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
             // the call.
             this.Closed += handler;
             Close();
-            // Completes with Closed's Result, which is false after a close.
+            // Completes with Closed's Result, which is true after a close.
             bool result = await tcs.Task;
 
             this.Closed -= handler;
