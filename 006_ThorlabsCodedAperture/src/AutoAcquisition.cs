@@ -73,6 +73,11 @@ namespace Thorlabs.CodedAperture
                 throw new Runner.CodedApertureException(logger, Runner.CodeCodedApertureException.InvalidProperty, "Invalid amount of stages: amountMutiplySingleStage");
             }
 
+            if (Math.Pow(10, singleBoostStage * amountMutiplySingleStage) > ushort.MaxValue)
+            {
+                throw new Runner.CodedApertureException(logger, Runner.CodeCodedApertureException.InvalidProperty, "Boost exceeds supported range: singleBoostStage");
+            }
+
             // Defaults give a stage boost of 10^1 = 10 and a maximum boost of 10^(1*3) = 1000.
             this._stageBoost = (ushort)Math.Pow(10, singleBoostStage);
             this._maxBoost = (ushort)Math.Pow(10, singleBoostStage * amountMutiplySingleStage);
