@@ -397,9 +397,9 @@ namespace Thorlabs.CodedAperture.Calibration
                 // pixels for linear interpolation.
                 SrcIdxInt[o][0] = SrcIdx[o].Select(x => (int)Math.Floor(x)).ToArray();
                 SrcIdxInt[o][1] = SrcIdx[o].Select(x => (int)Math.Ceiling(x)).ToArray();
-                // Weight of the lower pixel is ceil - p and of the upper pixel p - floor; for p =
-                // 3.25 that is 0.75 and 0.25. For an integer p both weights are 0.
-                SrcIdxWgt[o][0] = SrcIdx[o].Zip(SrcIdxInt[o][1], (p, s) => s - p).ToArray();
+                // Weight of the lower pixel is 1 - (p - floor) and of the upper pixel p - floor; for p =
+                // 3.25 that is 0.75 and 0.25. For an integer p the weights are 1 and 0.
+                SrcIdxWgt[o][0] = SrcIdx[o].Zip(SrcIdxInt[o][0], (p, s) => 1 - (p - s)).ToArray();
                 SrcIdxWgt[o][1] = SrcIdx[o].Zip(SrcIdxInt[o][0], (p, s) => p - s).ToArray();
             }
 
