@@ -16,6 +16,6 @@ namespace Thorlabs.CodedAperture.Calibration
         /// Gives wavenumbers from nm. With laser 785, sign -1 and x 851.9, the result is about
         /// 1000.
         /// </summary>
-        public static Func<IEnumerable<double>, double, int, IEnumerable<double>> ConvertWavelenthsToWavenumbersChecked = (wavelengths, laser, sign) => wavelengths.Select(x => 10000000.0 / laser + sign * 10000000.0 / x);
+        public static Func<IEnumerable<double>, double, int, IEnumerable<double>> ConvertWavelenthsToWavenumbersChecked = (wavelengths, laser, sign) => wavelengths.Select(x => sign * (10000000.0 / x - 10000000.0 / laser));
     }
 }
