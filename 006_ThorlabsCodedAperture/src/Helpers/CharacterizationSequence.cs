@@ -93,14 +93,17 @@ namespace Thorlabs.CodedAperture.Helpers
         /// </summary>
         public IEnumerable<int> RowsBySorting(int index, bool decreasing = true)
         {
-            if (_sequence.Count == 0)
-                return new int[0];
-            var temp = _sequence.Where(x => x.Value != null && x.Value.ContainsKey(index)).ToList();
-            if (!temp.Any())
-                return new int[0];
-            temp.Sort((first, second) => first.Value[index].CompareTo(second.Value[index]));
-            if (decreasing) temp.Reverse();
-            return temp.Select(y => y.Key);
+            lock (_lockSequence)
+            {
+                if (_sequence.Count == 0)
+                    return new int[0];
+                var temp = _sequence.Where(x => x.Value != null && x.Value.ContainsKey(index)).ToList();
+                if (!temp.Any())
+                    return new int[0];
+                temp.Sort((first, second) => first.Value[index].CompareTo(second.Value[index]));
+                if (decreasing) temp.Reverse();
+                return temp.Select(y => y.Key).ToList();
+            }
         }
     }
 }
