@@ -403,6 +403,7 @@ namespace Thorlabs.CodedAperture.Helpers
             int last = coords.Count() - 1;
             peakLevel = empiric.ElementAt(index);
             double ratio;
+            if((index == 0 && shift < 0) || (index == last && shift > 0)) { return -1; }
             // The walk steps one sample at a time away from the peak until a value falls to half
             // the peak level or below, or until an end of the data is reached.
             do
