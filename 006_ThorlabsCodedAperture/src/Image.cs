@@ -280,8 +280,8 @@ namespace Thorlabs.CodedAperture
             if (alignment.IsAmendment)
             {
                 // Data above the 16-bit range lives only in the 32-bit array (see the
-                // constructor), so the array is chosen by DynamicRange.
-                if (DynamicRange > MaximumDynamicRange_16bit)
+                // constructor), so the array is chosen by which one holds the pixels.
+                if (_pixelData32bit != null)
                 {
                     _pixelData32bit = alignment.CorrectRawImage<uint>(_pixelData32bit);             // optical tilt correction
                 }
@@ -535,7 +535,7 @@ namespace Thorlabs.CodedAperture
             // is replaced.
             HotPixels = null;
 
-            if (DynamicRange > MaximumDynamicRange_16bit)
+            if (_pixelData32bit != null)
             {
                 // Neighbour values are read from a copy, so a replacement never feeds into the
                 // next pixel's repair.
@@ -582,9 +582,9 @@ namespace Thorlabs.CodedAperture
                     int hotMapCountShortOne = hotMapCount - 1;
                     int widthShortOne = Width - 1;
                     int pointer = 0;
-                    // Maps with fewer than two entries, or with as many entries as pixels, are
+                    // Empty maps, or maps with as many entries as pixels, are
                     // ignored, and no pixel is replaced.
-                    if ((hotMapCount > 1) && (hotMapCount < pixelCount))
+                    if ((hotMapCount > 0) && (hotMapCount < pixelCount))
                     {
                         while (pointer < hotMapCount)
                         {
@@ -681,15 +681,15 @@ namespace Thorlabs.CodedAperture
             // flag has been claimed under the lock.
             IEnumerable<int> intSubtract = null;
 
-            if (DynamicRange > MaximumDynamicRange_16bit)
+            if (_pixelData32bit != null)
             {
                 // Zip pairs the pixels by index, and the signed difference lets
                 // background-brighter pixels go negative before shifting.
-                intSubtract = _pixelData32bit.Zip(other._pixelData32bit, (s, b) => (int)((int)s - (int)b));
+                intSubtract = _pixelData32bit.Zip((IEnumerable<uint>)other._pixelData32bit ?? other._pixelData16bit.Select(x => (uint)x), (s, b) => (int)((int)s - (int)b));
             }
             else
             {
-                intSubtract = _pixelData16bit.Zip(other._pixelData16bit, (s, b) => (int)((int)s - (int)b));
+                intSubtract = _pixelData16bit.Zip((IEnumerable<uint>)other._pixelData32bit ?? other._pixelData16bit.Select(x => (uint)x), (s, b) => (int)((int)s - (int)b));
             }
 
             lock (_backgroundLock)
@@ -719,7 +719,7 @@ namespace Thorlabs.CodedAperture
                 _darkLevelOffset_backup = _darkLevelOffset;
                 RedefineDarkLevelOffset(offset);        // Offset is being defined as absolute value of the minimum data element
 
-                if (DynamicRange > MaximumDynamicRange_16bit)
+                if (_pixelData32bit != null)
                 {
                     // The raw pixels are backed up before they are overwritten, and
                     // GetEffectivePixelDataArray serves them for histograms.
@@ -772,6 +772,10 @@ namespace Thorlabs.CodedAperture
             {
                 RedefineDarkLevelOffset(roiCutTop: roiCutTop);
             }
+            else if ((darkLevel != 0) && !BackgroundImageSubtracted)
+            {
+                RedefineDarkLevelOffset(darkLevel);
+            }
 
             try
             {
@@ -816,7 +820,7 @@ namespace Thorlabs.CodedAperture
             {
                 IEnumerable<int> samples = null;
 
-                if (DynamicRange > MaximumDynamicRange_16bit)
+                if (_pixelData32bit != null)
                 {
                     samples = _pixelData32bit.Take(roiCutTop * Width).Select(x => (int)x);
                 }
@@ -953,6 +957,7 @@ namespace Thorlabs.CodedAperture
                 CameraModel = CameraModel,
                 CameraTemperature = CameraTemperature,
                 _darkLevelOffset = this._darkLevelOffset,
+                _alignmentCorrected = this.AlignmentCorrected,
                 DeviceId = DeviceId,
                 IlluminationMajorityLevel = IlluminationMajorityLevel,
                 IlluminationMedianLevel = IlluminationMedianLevel,
