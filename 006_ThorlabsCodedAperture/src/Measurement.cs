@@ -480,11 +480,11 @@ namespace Thorlabs.CodedAperture
 				Array.Copy(fp.WithBaseline, 0, intensitiesWithBaseline, 0, fp.WithBaseline.Length);
 				Array.Copy(hf.WithBaseline.Select(x => x * Calibration.LasersRatio).ToArray(), 0, intensitiesWithBaseline, cutPoint, hf.WithBaseline.Length);
 
-				// Both stitched arrays are built from WithBaseline, so the stitched Fingerprint
-				// holds the same values as its WithBaseline.
-				double[] intensities = new double[fp.WithBaseline.Length + hf.WithBaseline.Length];
-				Array.Copy(fp.WithBaseline, 0, intensities, 0, fp.WithBaseline.Length);
-				Array.Copy(hf.WithBaseline.Select(x => x * Calibration.LasersRatio).ToArray(), 0, intensities, cutPoint, hf.WithBaseline.Length);
+				// The stitched Fingerprint is built from the baseline corrected intensities of
+				// both ranges.
+				double[] intensities = new double[fp.Fingerprint.Length + hf.Fingerprint.Length];
+				Array.Copy(fp.Fingerprint, 0, intensities, 0, fp.Fingerprint.Length);
+				Array.Copy(hf.Fingerprint.Select(x => x * Calibration.LasersRatio).ToArray(), 0, intensities, cutPoint, hf.Fingerprint.Length);
 
 				Mixture item = new Mixture()
 				{
