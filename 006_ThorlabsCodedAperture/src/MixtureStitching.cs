@@ -644,6 +644,7 @@ namespace Thorlabs.CodedAperture
                 // Only components found in both ranges get a stitched amount; a component present
                 // in one range alone is left out of the stitched composition.
                 var intercect = forFP.Keys.Intersect(forHF.Keys);
+                _compositionStithed = new Dictionary<Guid, double>();
                 foreach (var item in intercect)
                 {
                     // Components and ComponentsAmount are indexed in parallel, so the index found
@@ -652,8 +653,8 @@ namespace Thorlabs.CodedAperture
                     int indexHF = MixtureHF.Components.FindIndex(x => x.GUID.Equals(item));
                     if (indexFP >= 0 && indexHF >= 0)
                     {
-                        // Add throws if the GUID is already in the dictionary, so repeating
-                        // stitching on the same instance without clearing it fails.
+                        // The dictionary is renewed before this loop, so each GUID is added
+                        // once per stitching run.
                         _compositionStithed.Add(item,
                                 DeviceWrapper.StitchCompoundsAmount(
                                             _outputFP.ComponentsAmount[indexFP],
