@@ -129,12 +129,12 @@ namespace Thorlabs.SpectraData.Analysis
                 results.Add(new ValidationResult("Wrong Spectral Range Definition, borders amount", new List<string> { "SpectralRange" }));
             }
             
-            if (SpectralRange.Length > 1 && SpectralRange[0] >= SpectralRange[1])
+            if (SpectralRange != null && SpectralRange.Length > 1 && SpectralRange[0] >= SpectralRange[1])
             {
                 results.Add(new ValidationResult("Wrong Spectral Range Definition, Fingerprint borders non valid", new List<string> { "SpectralRange" }));
             }
 
-            if (SpectralRange.Length > 3 && SpectralRange[2] >= SpectralRange[3])
+            if (SpectralRange != null && SpectralRange.Length > 3 && SpectralRange[2] >= SpectralRange[3])
             {
                 results.Add(new ValidationResult("Wrong Spectral Range Definition, High-Frequency borders non valid", new List<string> { "SpectralRange" }));
             }
