@@ -223,7 +223,7 @@ namespace Thorlabs.SpectraData.Analysis
             // cloned so that the two objects do not share buffers, but the Substance instances are
             // shared; only the list holding them is new.
             LibraryGUID = mixtureAnalysisOutput.GUID;
-            Identification = mixtureAnalysisOutput.Identification.CloneIdentification();
+            Identification = mixtureAnalysisOutput.Identification != null ? mixtureAnalysisOutput.Identification.CloneIdentification() : null;
             // The composition dictionary itself is shared by reference with the source object.
             _compositionByGuid = mixtureAnalysisOutput._compositionByGuid;
             Wavenumbers = mixtureAnalysisOutput.Wavenumbers.Clone() as int[];
