@@ -667,11 +667,12 @@ namespace Thorlabs.SpectraData.Analysis
                 return null;
             }
 
-            // Each present part adds two columns. For example, lamp plus fingerprint but no
+            // The column count reaches up to the last present part, since absent parts are written
+            // as zero placeholders. For example, lamp plus fingerprint but no
             // high-frequency data gives 4.
-            uint allColumns = (uint)((isLampPresent ? 2 : 0) + (isLaserFPPresent ? 2 : 0) + (isLaserHFPresent ? 2 : 0));
+            uint allColumns = (uint)(isLaserHFPresent ? 6 : (isLaserFPPresent ? 4 : 2));
             // A caller passing 0 gets back the natural column count through the ref parameter: 2,
-            // 4 or 6, depending on how many spectrum pairs are present.
+            // 4 or 6, depending on the last spectrum pair present.
             if (columns == 0)
             {
                 columns = allColumns;
@@ -1004,7 +1005,7 @@ namespace Thorlabs.SpectraData.Analysis
                 return null;
             }
 
-            uint allColumns = (uint)((isLampPresent ? 2 : 0) + (isLaserFPPresent ? 2 : 0) + (isLaserHFPresent ? 2 : 0));
+            uint allColumns = (uint)(isLaserHFPresent ? 6 : (isLaserFPPresent ? 4 : 2));
 
             string header = String.Join(delimiter, new string[] {
                 "Wavelengths",
