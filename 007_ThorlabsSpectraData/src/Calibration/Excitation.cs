@@ -291,12 +291,16 @@ namespace Thorlabs.SpectraData.Calibration
       /// </summary>
       /// <returns>Wavelength in nm of either primary or secondary excitation wavelength. Or zero if requested excitation source is not valid.</returns>
       public double GetExcitationSourceWavelengthByNumber(int number = 0) {
-         // Run for its side effect of updating Amount. The result does not depend on it: 0 returns
-         // the primary wavelength and any other number returns the secondary.
+         // Run for its side effect of updating Amount. 0 returns the primary wavelength and any
+         // other number returns the secondary, or zero if the secondary source is not set.
          this.UpdateAmount();
 
          if (number == 0) {
             return this.PrimaryWavelength;
+         }
+
+         if (this.SecondaryWavelength == 0.0 || this.SecondaryIntensityRatio == 0.0 || this.SecondaryPower == 0) {
+            return 0.0;
          }
 
          return this.SecondaryWavelength;
