@@ -164,7 +164,7 @@ namespace Thorlabs.SpectraData.Calibration {
       public double Intensity {
          get { return _intensity; }
          set {
-            _intensity = ToolValidation.ValidateDoubleNonZero(value, nameof(Intensity));
+            _intensity = ToolValidation.ValidateDouble(value, nameof(Intensity));
          }
       }
 
