@@ -592,12 +592,11 @@ namespace Thorlabs.SpectraData.Exchange
             {
                 return;
             }
-            // Min and Max throw on an empty intensity sequence. That throw is outside the try, so
-            // it escapes to the caller.
-            var dynMin = Math.Min(dynRgMin?.Min() ?? double.MaxValue,
-                dynRgMax?.Min() ?? double.MaxValue);
-            var dynMax = Math.Max(dynRgMin?.Max() ?? double.MinValue,
-                dynRgMax?.Max() ?? double.MinValue);
+            // An empty intensity sequence is treated as the zero seed, so Min and Max do not throw.
+            var dynMin = Math.Min(dynRgMin?.DefaultIfEmpty(0).Min() ?? double.MaxValue,
+                dynRgMax?.DefaultIfEmpty(0).Min() ?? double.MaxValue);
+            var dynMax = Math.Max(dynRgMin?.DefaultIfEmpty(0).Max() ?? double.MinValue,
+                dynRgMax?.DefaultIfEmpty(0).Max() ?? double.MinValue);
 
             var dynRange = new[] { dynMin, dynMax };
             if (_dynamicRange == null)
@@ -655,8 +654,8 @@ namespace Thorlabs.SpectraData.Exchange
             var itemIndex = e.ItemChanged;
             var tag = e.TagChanged;
 
-            // A clear, or an EndUpdate with tag -1, drops the whole table. It is rebuilt only as
-            // curves are added again.
+            // A clear, or an EndUpdate with tag -1, drops the whole table. It is then rebuilt from
+            // the curves still on the chart.
             if (Curves.Count == 0 || tag < 0)
             {
                 lock (_transposeLock)
@@ -664,6 +663,7 @@ namespace Thorlabs.SpectraData.Exchange
                     _transpose = null;
                     _transposeChanged = true;
                 }
+                Transpose_AllCurvesOnChart();
                 return;
             }
 
