@@ -155,7 +155,7 @@ namespace Thorlabs.SpectraData.Exchange
 				HResult = inner.HResult;
 				if (ReferenceSpectrometerException.TryExtractSpectrometerException(inner, out var dt, true))
                 {
-                    _registeredException = (ushort)dt.Code;
+                    _registeredException = ((SpectrometerException)dt)._registeredException;
                     _messageWithCode = dt.MessageWithCode;
                     return;
                 }
