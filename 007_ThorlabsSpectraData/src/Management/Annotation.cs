@@ -198,9 +198,8 @@ namespace Thorlabs.SpectraData.Management
 						break;
 					
 					case (int) TypeDataContent.TypeInt64:
-						// Casting to int drops the fraction and overflows for values beyond the
-						// Int32 range, despite the Int64 name.
-						content = string.Format("{0:D}", (int) ContentNumber);
+						// Casting to long drops the fraction.
+						content = string.Format("{0:D}", (long) ContentNumber);
 						break;
 
 					case (int) TypeDataContent.TypeDouble:
