@@ -120,9 +120,12 @@ namespace Thorlabs.SpectraData.Process
 
 			// The handler is attached before the start so a fast exit is not missed.
 			FinishedDetails += handler;
-			// If the start fails or the file is missing, no finish event is raised and the await
-			// never completes.
-			Process_Start();
+			// If the start is refused or fails, the task is failed here so the await does not hang.
+			if (!Process_Start())
+			{
+				FinishedDetails -= handler;
+				tcs.TrySetException(new SpectrometerException(_latestMessage ?? Unsuccess));
+			}
 			try
 			{
 				string result = await tcs.Task;
@@ -154,6 +157,7 @@ namespace Thorlabs.SpectraData.Process
 				}
 
 				IsBusy = true;
+				LatestException = null;
 			}
 
 			try
@@ -161,7 +165,7 @@ namespace Thorlabs.SpectraData.Process
 				// Prepare the process to run - external program w/ parameters
 				string file = Param.ExeUri;
 				string arguments = Param.Arguments;
-				// A missing file leaves IsBusy true, which blocks every later start.
+				// A missing file ends the run at once and raises the finish event.
 				if (File.Exists(file))
 				{
 #pragma warning disable HAA0502 // Explicit new reference type allocation
@@ -183,10 +187,16 @@ namespace Thorlabs.SpectraData.Process
 					{
 						_sortOutput.Clear();
 						_sortError.Clear();
+						_finishExit = false;
+						_finishOutput = false;
+						_finishError = false;
 
 						_process.StartInfo = startInfo;
-						// Handlers are added on every start, so reusing the instance subscribes
-						// them again and each event fires more than once.
+						// Handlers are removed before being added, so reusing the instance
+						// subscribes them only once.
+						_process.OutputDataReceived -= Process_DataReceived;
+						_process.ErrorDataReceived -= Process_ErrorReceived;
+						_process.Exited -= Process_Exited;
 						_process.OutputDataReceived += Process_DataReceived;
 						_process.ErrorDataReceived += Process_ErrorReceived;
 						_process.Exited += Process_Exited;
@@ -207,16 +217,29 @@ namespace Thorlabs.SpectraData.Process
 				else
 				{
 					_latestMessage = "External program not found: " + file;
+					Process_StartFailed();
 				}
 			}
 			catch (Exception e)
 			{
-				// A start exception goes into the error text, not into LatestException.
+				// A start exception goes into the error text and into LatestException.
 				_sortError.AppendLine(e.Message);
-				FinishedSuccessfully = false;
+				LatestException = e;
+				Process_StartFailed();
 			}
 
 			return result;
+		}
+
+		private void Process_StartFailed()
+		{
+			FinishedSuccessfully = false;
+			lock (_lockOutput)
+			{
+				IsBusy = false;
+			}
+
+			InvokeFinishedDetails();
 		}
 
 		private void Process_Finished(bool disposing)
@@ -266,7 +289,7 @@ namespace Thorlabs.SpectraData.Process
 			{
 				// A null Data reference indicates the end of the output stream
 				var endInput = e.Data == null;
-				// Once set for a run, the flags are never reset.
+				// The flags are reset at each start.
 				_finishOutput = endInput;
 				if (endInput)
 				{
