@@ -197,7 +197,7 @@ namespace Thorlabs.SpectraData
         #region ITexturalRepresentation
 
         /// <summary>
-        /// Fingerprint rows come first with a header, then high-frequency rows appended. columns is
+        /// Fingerprint rows come first, with a header if requested, then high-frequency rows appended. columns is
         /// shared between both calls so the wider range decides the column count for both blocks.
         /// </summary>
         public StringBuilder GetTextualRepresentation_CSV(bool withHeader, ref uint columns)
@@ -207,8 +207,8 @@ namespace Thorlabs.SpectraData
 
             if (MixtureFngrPrntR != null)
             {
-                // The fingerprint block always asks for a header, whatever withHeader says.
-                accumulator = MixtureFngrPrntR.GetTextualRepresentation_CSV(true, ref columns);
+                // The fingerprint block asks for a header only when withHeader says so.
+                accumulator = MixtureFngrPrntR.GetTextualRepresentation_CSV(withHeader, ref columns);
                 withFirstRange = accumulator != null && accumulator.Length > 0;
             }
 
@@ -225,7 +225,7 @@ namespace Thorlabs.SpectraData
                 if (withFirstRange && columns4read < columns)
                 {
                     //update accumulator if hf columns are bigger than those in fp
-                    accumulator = MixtureFngrPrntR.GetTextualRepresentation_CSV(true, ref columns);
+                    accumulator = MixtureFngrPrntR.GetTextualRepresentation_CSV(withHeader, ref columns);
                 }
 
                 // With no fingerprint text the high-frequency text, which may be null, is returned
