@@ -108,12 +108,12 @@ namespace Thorlabs.SpectraData.Spectrometer {
 		// Intensity after Smoothing
 		public double[] IntensitySmoothed {
 			get => _intensitySmoothed;
-			set => _intensitySmoothed = ToolValidation.ValidateArray(value, $"{nameof(IntensitySmoothed)} values");
+			set { _intensitySmoothed = ToolValidation.ValidateArray(value, $"{nameof(IntensitySmoothed)} values"); _datasetOrig = null; }
 		}
 		// Intensity corrected by Amplitude/normalization to 1 ms exposure
 		public double[] IntensityCorrected {
 			get => _intensityAmplitudeCorrected;
-			set => _intensityAmplitudeCorrected = ToolValidation.ValidateArray(value, $"{nameof(IntensityCorrected)}");
+			set { _intensityAmplitudeCorrected = ToolValidation.ValidateArray(value, $"{nameof(IntensityCorrected)}"); _datasetOrig = null; }
 		}
 		// Array of processed intensities
 		public double[] IntensityProcessed {
