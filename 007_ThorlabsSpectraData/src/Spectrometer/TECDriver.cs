@@ -59,10 +59,11 @@ namespace Thorlabs.SpectraData.Spectrometer
 				lock (_scanLock)
 				{
 					_currentControl = data.ToList();
+					_scanIndex.Clear();
 				}
 
-				// Rebuilds the index only while it is still empty; once filled, it is not rebuilt
-				// when the lists are replaced here.
+				// Rebuilds the index from the replaced lists when they are non-empty and of
+				// equal length.
 				RestoreWorkingDictionary();
 			}
 		}
@@ -76,6 +77,7 @@ namespace Thorlabs.SpectraData.Spectrometer
 				lock (_scanLock)
 				{
 					_powerOutput = data.ToList();
+					_scanIndex.Clear();
 				}
 
 				RestoreWorkingDictionary();
@@ -442,9 +444,8 @@ namespace Thorlabs.SpectraData.Spectrometer
 			}
 			else
 			{
-				// SequenceEqual throws ArgumentNullException when this list is set but the other
-				// one is null.
-				result &= _currentControl.SequenceEqual(other._currentControl);
+				// When this list is set but the other one is null, the lists are not equal.
+				result &= other._currentControl != null && _currentControl.SequenceEqual(other._currentControl);
 			}
 			if (_powerOutput == null)
 			{
@@ -452,7 +453,7 @@ namespace Thorlabs.SpectraData.Spectrometer
 			}
 			else
 			{
-				result &= _powerOutput.SequenceEqual(other._powerOutput);
+				result &= other._powerOutput != null && _powerOutput.SequenceEqual(other._powerOutput);
 			}
 			return result;
 		}
