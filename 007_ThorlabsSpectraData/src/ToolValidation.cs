@@ -757,9 +757,9 @@ namespace Thorlabs.SpectraData
 
             if (dataset is IValidatableObject target)
             {
-                // Results count only when Validate returns a List; another collection type becomes
-                // null and is taken as valid.
-                results = target.Validate(new ValidationContext(dataset)) as List<ValidationResult>;
+                // Results of any collection type are copied into a list; a null result is taken as
+                // valid.
+                results = target.Validate(new ValidationContext(dataset))?.ToList();
                 return results == null || results.Count == 0;
             }
 
