@@ -61,9 +61,9 @@ namespace LinePlot
         /// </summary>
         ~ArrayData()
         {
-            // CleanUp runs on the finalizer thread too, and disposes NativeDisplayData objects
-            // that may already have been finalized.
-            CleanUp();
+            // Managed NativeDisplayData objects are not disposed from the finalizer thread,
+            // since callers may still hold them.
+            Dispose(false);
         }
 
         /// <summary>
@@ -389,15 +389,14 @@ namespace LinePlot
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
         {
-            // Both branches do the same work, so the finalizer and Dispose release the same
-            // objects.
+            // Only an explicit Dispose releases the traces; the finalizer leaves managed objects
+            // to their own finalizers.
             if (disposing)
             {
                 CleanUp();
             }
             else
             {
-                CleanUp();
             }
         }
 
