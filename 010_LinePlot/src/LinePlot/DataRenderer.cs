@@ -191,12 +191,12 @@ namespace LinePlot
                                     data != null && data.HasDataToDraw() && !EmptyZoomRange_Y(data.Axis))
                                 {
                                     m_extentsCalculator.CalculateXIndexRange(data.m_xAxisData, 0, false);
-                                    // DataPointsPerPixel reads DisplayedData[0]'s axis with the
-                                    // index range of this fade-out item.
+                                    // DataPointsPerPixel reads this fade-out item's axis with
+                                    // the index range of this fade-out item.
                                     if (NoDataPointsToDraw(0))
                                         continue;
 
-                                    if (DataPointsPerPixel(0) > 2)
+                                    if (DataPointsPerPixel(data, 0) > 2)
                                     {
                                         using (SolidBrush dbrush = new SolidBrush(data.m_color))
                                         {
@@ -380,11 +380,16 @@ namespace LinePlot
         /// </summary>
         double DataPointsPerPixel(UInt32 channel)
         {
+            return DataPointsPerPixel(m_data.DisplayedData[channel], channel);
+        }
+
+        private double DataPointsPerPixel(NativeDisplayData data, UInt32 channel)
+        {
             double min = double.MaxValue;
 
             double diff = m_plotProperties.zoomRange[2, 1] - m_plotProperties.zoomRange[2, 0];
-            double xval0 = m_data.DisplayedData[channel].m_xAxisData.GetAt(m_plotProperties.indexZoomRange[channel, 0]);
-            double xval1 = m_data.DisplayedData[channel].m_xAxisData.GetAt(m_plotProperties.indexZoomRange[channel, 1]);
+            double xval0 = data.m_xAxisData.GetAt(m_plotProperties.indexZoomRange[channel, 0]);
+            double xval1 = data.m_xAxisData.GetAt(m_plotProperties.indexZoomRange[channel, 1]);
             double xvalDiff = xval1 - xval0;
             // Pixels covered by the channel's visible x span. Example: a plot 800 pixels wide, a
             // zoom width of 100 and an x span of 50 give 400.
@@ -397,8 +402,8 @@ namespace LinePlot
             {
                 double xval = (k * perPixSpacing) + xval0;
                 
-                UInt32 from = (UInt32)m_data.DisplayedData[channel].m_xAxisData.TryGetIndexAtValue(xval);
-                UInt32 next = (UInt32)m_data.DisplayedData[channel].m_xAxisData.TryGetIndexAtValue(xval + perPixSpacing);
+                UInt32 from = (UInt32)data.m_xAxisData.TryGetIndexAtValue(xval);
+                UInt32 next = (UInt32)data.m_xAxisData.TryGetIndexAtValue(xval + perPixSpacing);
                 
                 // When x decreases with index, next is below from and the unsigned subtraction
                 // wraps to a very large value.
