@@ -97,8 +97,10 @@ namespace LinePlot
                     this.m_plotProperties.fullPlotRange[2, 1] = Math.Max(this.m_plotProperties.fullPlotRange[2, 1], curveRight);
                 }
 
-                for (ch = 0; ch < this.m_arrayData.NumberOfChannels; ch++)
+                for (ch = 0; !this.NoArraysShown() && ch < this.m_arrayData.NumberOfChannels; ch++)
                 {
+                    if (this.m_arrayData.DisplayedData[ch] == null)
+                        continue;
                     double dataMin = this.m_arrayData.DisplayedData[ch].m_xAxisData.GetMinValue();
                     double data_max = this.m_arrayData.DisplayedData[ch].m_xAxisData.GetMaxValue();
                     this.m_plotProperties.fullPlotRange[2, 0] = Math.Min(this.m_plotProperties.fullPlotRange[2, 0], dataMin);
