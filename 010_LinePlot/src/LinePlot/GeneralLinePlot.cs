@@ -109,6 +109,34 @@ namespace LinePlot
                 components.Dispose();
                 components = null;
             }
+            if (m_repaintTimer != null)
+            {
+                m_repaintTimer.Dispose();
+                m_repaintTimer = null;
+            }
+            if (m_tooltip != null)
+            {
+                m_toolTipIsShowing = false;
+                m_tooltip.Dispose();
+                m_tooltip = null;
+            }
+
+            //dispose of the graphics canvases
+            if (mdcDsp != null)
+            {
+                mdcDsp.Dispose();
+                mdcDsp = null;
+            }
+            if (mdcGrid != null)
+            {
+                mdcGrid.Dispose();
+                mdcGrid = null;
+            }
+            if (mdcPlot != null)
+            {
+                mdcPlot.Dispose();
+                mdcPlot = null;
+            }
 
             //dispose of the bitmaps
             if (bmpDsp != null)
@@ -296,15 +324,15 @@ namespace LinePlot
         /// the image has been drawn when the function returns.</summary>
         public void ForceUpdate()
         {
-            // IsUiThread checks the thread name. Any thread not named "MainGUI", the UI thread
-            // included, takes the BeginInvoke path.
-            if ((false == IsUiThread))
+            // InvokeRequired is true only on threads other than the one that owns the control's
+            // handle. Those threads take the Invoke path.
+            if (this.InvokeRequired)
             {
                 try
                 {
-                    // BeginInvoke queues the call and returns at once, so this call returns before
-                    // the redraw has run. The queued call re-enters ForceUpdate on the UI thread.
-                    this.BeginInvoke(new System.Windows.Forms.MethodInvoker(ForceUpdate));
+                    // Invoke waits until the call has run. The call re-enters ForceUpdate on the
+                    // UI thread.
+                    this.Invoke(new System.Windows.Forms.MethodInvoker(ForceUpdate));
                     return;
                 }
                 catch (Exception)
@@ -748,7 +776,10 @@ namespace LinePlot
             {
                 // The trace index and the label text are both read from the same legend instance.
                 Legend curLeg = m_legend;
-                LegendUpdatedEvent(curLeg.LastEditedTraceIndex, leg.LastEditedLabelText);
+                if (null != LegendUpdatedEvent)
+                {
+                    LegendUpdatedEvent(curLeg.LastEditedTraceIndex, leg.LastEditedLabelText);
+                }
                 UpdateDisplay(true);
             }
         }
@@ -763,7 +794,10 @@ namespace LinePlot
         /// <param name="legendFontSizeInPoints">new legend font size in points</param>
         protected void OnLegendResizedEvent(double legendFontSizeInPoints)
         {
-            LegendResizedEvent(legendFontSizeInPoints);
+            if (null != LegendResizedEvent)
+            {
+                LegendResizedEvent(legendFontSizeInPoints);
+            }
             GC.KeepAlive(this);
         }
 
