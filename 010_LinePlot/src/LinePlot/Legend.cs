@@ -381,15 +381,16 @@ namespace LinePlot
             // Reading LegendFont here can itself rebuild the cached font toward the current target
             // before the candidate is computed.
             float newSizeCandidate = (float)(LegendFont.Size * legendHeightRatio);
-            if (autoSizeFont)
+            //check only the height, because the legend will not be higher than the original legend.
+            bool isResizeFactorValid = IsResizeFactorValid(legendHeightRatio);
+            if (autoSizeFont && isResizeFactorValid)
             {
                 // The target is floored at 0.01 so the font size never reaches zero or below; the
                 // LegendFont getter then clamps it into the min/max point range.
                 m_legendFontSizePointsTarget = Math.Max(0.01f, newSizeCandidate);
             }
 
-            //check only the height, because the legend will not be higher than the original legend.
-            if (IsResizeFactorValid(legendHeightRatio))
+            if (isResizeFactorValid)
             {
                 SizeF changedSize = new SizeF(newWidth, newHeight);
                 m_currentLegendSize = changedSize;
@@ -500,8 +501,8 @@ namespace LinePlot
 
         public bool IsResizeFactorValid(float resizeFactor)
         {
-            // The font limits are checked against the target, which may already have been updated
-            // by Resize before this call.
+            // The font limits are checked against the target, which Resize updates only after
+            // this call.
             if ((m_legendFontSizePointsTarget * resizeFactor < LegendMinFontSizeInPoints) || (m_legendFontSizePointsTarget * resizeFactor > LegendMaxFontSizeInPoints)) //prevent small values when using the bottom corner to resize
             {
                 return false;
