@@ -144,10 +144,9 @@ namespace LinePlot
             Point p1 = System.Windows.Forms.Cursor.Position;
             System.Windows.Forms.Control userEventHandlerParent = m_owner;
             int left = (userEventHandlerParent != null) ? m_owner.Bounds.Left : 0;
-            // Cursor.Position is in screen coordinates; only the owner's Bounds.Left is
-            // subtracted, so this is a plot-relative X only while those two coordinate spaces line
-            // up.
-            double cursorX = p1.X - left;
+            // Cursor.Position is in screen coordinates; it is converted to the owner's client
+            // coordinates so this is a plot-relative X.
+            double cursorX = (userEventHandlerParent != null) ? userEventHandlerParent.PointToClient(p1).X : p1.X - left;
             // This is a fixed 1% step per call, and the direction follows factor: above 1 shrinks
             // the scale (zooms out), at or below 1 grows it.
             if (factor > 1)
