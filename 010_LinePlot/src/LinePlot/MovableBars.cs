@@ -67,18 +67,20 @@ namespace LinePlot
         }
         /// <summary>
         /// Returns the enabled bar whose cached pixel lies strictly within maxDistance of
-        /// pixelPosition. When two bars qualify, the later index wins rather than the nearer bar.
+        /// pixelPosition. When two bars qualify, the nearer bar wins.
         /// It returns null if no bar qualifies.
         /// </summary>
         public virtual IBar GetClosestEnabledBar(int pixelPosition, double maxDistance)
         {
             IBar closestBar = null;
+            double closestDistance = maxDistance;
             for (int i = 0; i < Count(); i++)
             {
                 IBar bar = GetBar(i);
                 if (bar.Enabled &&
-                    Math.Abs((int)bar.Pixel - pixelPosition) < maxDistance)
+                    Math.Abs((int)bar.Pixel - pixelPosition) < closestDistance)
                 {
+                    closestDistance = Math.Abs((int)bar.Pixel - pixelPosition);
                     closestBar = bar;
                 }
             }
