@@ -96,9 +96,9 @@ namespace LinePlot
             foreach (var s in this.m_shapes)
             {
                 shapeT = s.GetType();
-                // Only the exact runtime type matches here, unlike Count, which also counts
+                // Like Count, this matches the exact runtime type as well as
                 // derived types and interface implementers.
-                if (funcType == shapeT)
+                if (funcType.IsAssignableFrom(shapeT))
                 {
                     retVal.Add(s as T);
                 }
