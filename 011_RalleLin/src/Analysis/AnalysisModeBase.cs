@@ -99,21 +99,27 @@ namespace RalleLin.Analysis
         /// <returns>true if they are equal.</returns>
         public bool Equals(IAnalysisMode other)
         {
-            // other is dereferenced without a check, so a direct call with null throws instead of
-            // returning false.
+            // A null other compares to false.
+            if (ReferenceEquals(other, null))
+            {
+                return false;
+            }
             return this.Name.Equals(other.Name);
         }
 
         public static bool operator ==(AnalysisModeBase value1, AnalysisModeBase value2)
         {
-            // value1 is dereferenced, so comparing a null left side with == throws instead of
-            // returning true or false.
+            // Two nulls are equal; a null on one side only is not.
+            if (ReferenceEquals(value1, null))
+            {
+                return ReferenceEquals(value2, null);
+            }
             return value1.Equals(value2);
         }
 
         public static bool operator !=(AnalysisModeBase value1, AnalysisModeBase value2)
         {
-            return !(value1.Equals(value2));
+            return !(value1 == value2);
         }
 
         public static bool operator ==(AnalysisModeBase value1, int value2)
