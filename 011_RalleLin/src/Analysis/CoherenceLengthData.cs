@@ -62,9 +62,10 @@ namespace RalleLin.Analysis
         public CoherenceLengthData(CoherenceLengthData other) : base(other)
         {
             // The copy shares coherenceLength and the history instance with the source, so
-            // UpdateValue on either object also affects the other. limitedByInterferometer is not
-            // copied and keeps its field default of false.
+            // UpdateValue on either object also affects the other. limitedByInterferometer is
+            // copied from the source.
             coherenceLength = other.coherenceLength;
+            limitedByInterferometer = other.limitedByInterferometer;
 
             averageNum = other.averageNum;
             AnalyzedDevice = other.AnalyzedDevice;
