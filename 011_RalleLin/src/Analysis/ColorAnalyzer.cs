@@ -241,10 +241,10 @@ namespace RalleLin.Analysis
             }
             var xAxisRange = new XAxisRange(testedSpectrum);
             var xAxisRangeNanometer = new NanometersAir().ConvertValueTo(xAxisRange, testedSpectrum.ExcitationWavelengthRaman);
-            // The limits use strict comparisons with 379 and 699 nm to accept spectra reaching 380
+            // The limits use strict comparisons with 381 and 699 nm to accept spectra reaching 380
             // and 700 nm despite rounding. Example: a spectrum from 380 to 700 nm passes, one from
-            // 379 to 700 nm fails.
-            if (!(xAxisRangeNanometer.Low < 379.0) || !(xAxisRangeNanometer.High > 699.0)) // Spectrum should cover the range from 380nm ... 700 nm
+            // 385 to 700 nm fails.
+            if (!(xAxisRangeNanometer.Low < 381.0) || !(xAxisRangeNanometer.High > 699.0)) // Spectrum should cover the range from 380nm ... 700 nm
             {
                 errorMessage = "Analyzed spectrum does not cover the entire visible range.";
                 return false;
