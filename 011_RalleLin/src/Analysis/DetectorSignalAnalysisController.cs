@@ -117,6 +117,7 @@ namespace RalleLin.Analysis
                 if (_activeDevice as IRawInterferogramAcquiringDevice != null)
                 {
                     ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedRawInterferogram -= new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
+                    ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedOscilloscopeSampling -= new EventHandler<NewMeasurementEventArgs>(OnUpdatedOscilloscopeSampling);
                 }
                 else if (_activeDevice != null)
                 {
@@ -318,10 +319,14 @@ namespace RalleLin.Analysis
             // unhook the update function of the old interferogram updated event
             if ( _activeDevice != null )
             {
-                if (_activeDevice != null)
+                if (_activeDevice as IRawInterferogramAcquiringDevice != null)
                 {
-                    // The old device is always unhooked through the plain event here, even if it
-                    // had been hooked through the raw one.
+                    ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedRawInterferogram -= new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
+                    ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedOscilloscopeSampling -= new EventHandler<NewMeasurementEventArgs>(OnUpdatedOscilloscopeSampling);
+                }
+                else if (_activeDevice != null)
+                {
+                    // The old device is unhooked through the same event it was hooked through.
                     _activeDevice.OnRetrievedInterferogram -= new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
                 }
                 else
