@@ -137,9 +137,9 @@ namespace RalleLin.Analysis
             {
                 throw new System.ArgumentException("Illegal argument passed to DetectorSignalAnalyzer.Run");
             }
-            // Run always analyzes the active device, without the serial lookup used by
+            // Run analyzes the device found by the same serial lookup used by
             // IsValidInput.
-            IDeviceWithInterferogramSignalAnalyzer device = _inputData.DeviceManager.GetActive<IDeviceWithInterferogramSignalAnalyzer>();
+            IDeviceWithInterferogramSignalAnalyzer device = GetDeviceToAnalyze(_inputData, opt);
             return DoAnalysis(device, opt);
         }
 
