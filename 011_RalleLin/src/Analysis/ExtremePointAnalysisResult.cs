@@ -38,8 +38,7 @@ namespace RalleLin.Analysis
 			if (other != null)
 			{
 				// Arrays are sized from Number before the values are copied, so the Array.Copy
-				// calls below fit only while the other result's arrays are no longer than its
-				// Number.
+				// calls below copy at most Number values from the other result's arrays.
 				AllocateArrays(other.Number);
 				this.m_number = other.m_number;
 				analyzedTrace.index = other.analyzedTrace.index;
@@ -48,11 +47,11 @@ namespace RalleLin.Analysis
 				this.DisplayPositionLines = other.DisplayPositionLines;
 				this.DisplayPositionPoints = other.DisplayPositionPoints;
 				if (other.Width != null)
-					Array.Copy(other.Width, this.Width, other.Width.Length);
+					Array.Copy(other.Width, this.Width, Math.Min(other.Width.Length, this.Width.Length));
 				if (other.LeftPt != null)
-					Array.Copy(other.LeftPt, this.LeftPt, other.LeftPt.Length);
+					Array.Copy(other.LeftPt, this.LeftPt, Math.Min(other.LeftPt.Length, this.LeftPt.Length));
 				if (other.RightPt != null)
-					Array.Copy(other.RightPt, this.RightPt, other.RightPt.Length);
+					Array.Copy(other.RightPt, this.RightPt, Math.Min(other.RightPt.Length, this.RightPt.Length));
 			}
 		}
 
