@@ -76,10 +76,12 @@ namespace RalleLin.Analysis
         {
             DataTable table = new DataTable();
             table.Columns.Add("ORR", typeof(PhysicalValue));
+            table.Columns.Add("Trace", typeof(object));
+            table.Columns.Add("TimeStamp", typeof(object));
             dBUnit unit = new dBUnit();
             for (int i = 0; i < Levels.Count; i++)
             {
-                // Each row passes three values while the table defines only the ORR column.
+                // Each row passes the ORR value, the trace index and the time stamp.
                 table.Rows.Add(new PhysicalValue(Levels[i], unit), analyzedTrace.index, TimeStamp);
             }
             return table;
