@@ -18,8 +18,10 @@ namespace RalleLin.Analysis
         private void SetupDefault()
         {
             // The default limits of ±1000 are wide enough that any finite dBm level passes.
-            _parameters.Add(FTSAnalysisOptions.YMin, new PhysicalValue(-1000.0d, new NoUnit()));
-            _parameters.Add(FTSAnalysisOptions.YMax, new PhysicalValue(1000.0d, new NoUnit()));
+            if (!_parameters.ContainsKey(FTSAnalysisOptions.YMin))
+                _parameters.Add(FTSAnalysisOptions.YMin, new PhysicalValue(-1000.0d, new NoUnit()));
+            if (!_parameters.ContainsKey(FTSAnalysisOptions.YMax))
+                _parameters.Add(FTSAnalysisOptions.YMax, new PhysicalValue(1000.0d, new NoUnit()));
             _name = "Pass/Fail Test Analysis";
         }
 
