@@ -217,10 +217,11 @@ namespace RalleLin.Analysis
             int startidx = (int)Math.Ceiling(indexRangeForAnalysis.Low);
             int endidx = (int)Math.Ceiling(indexRangeForAnalysis.High);
             // Both extremes start from the value at the fractional low index. That value takes
-            // part even if it is NaN or infinite, in which case comparisons with it never replace
-            // it.
-            double minValue = spectrumToAnalyze.GetValueAtIndex(indexRangeForAnalysis.Low);
-            double maxValue = spectrumToAnalyze.GetValueAtIndex(indexRangeForAnalysis.Low);
+            // part only if it is finite; otherwise the extremes start empty.
+            double firstValue = spectrumToAnalyze.GetValueAtIndex(indexRangeForAnalysis.Low);
+            bool firstIsFinite = !(float.IsNaN((float)firstValue) || float.IsInfinity((float)firstValue));
+            double minValue = firstIsFinite ? firstValue : double.PositiveInfinity;
+            double maxValue = firstIsFinite ? firstValue : double.NegativeInfinity;
             for (int i = startidx; i < endidx; i++)
             {
                 double spectrumValue = spectrumToAnalyze.GetValueAtIndex(i);
