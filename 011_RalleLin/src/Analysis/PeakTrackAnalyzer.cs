@@ -421,10 +421,10 @@ namespace RalleLin.Analysis
                 centroidLevel[i] = newUnit.ConvertValueTo(centroidLevel[i], yAxisUnit, excitationWavelength);
                 peakLevel[i] = newUnit.ConvertValueTo(peakLevel[i], yAxisUnit, excitationWavelength);
 
-                // Only positive baselines in a linear unit convert directly; otherwise the
-                // smallest positive double is converted so a log unit gets a finite very low floor
-                // instead of the log of zero.
-                if (baselineLevel[i] > 0 && yAxisUnit.IsLinear())
+                // Baselines in a log unit, and positive baselines in a linear unit, convert
+                // directly; otherwise the smallest positive double is converted so a log unit gets
+                // a finite very low floor instead of the log of zero.
+                if (baselineLevel[i] > 0 || !yAxisUnit.IsLinear())
                 {
                     baselineLevel[i] = newUnit.ConvertValueTo(baselineLevel[i], yAxisUnit, excitationWavelength);
                 }
