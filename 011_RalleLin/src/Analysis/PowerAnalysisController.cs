@@ -197,8 +197,9 @@ namespace RalleLin.Analysis
                 return;
             }
             
-            // Only a y-unit change converts the stored result; an x-unit change needs no
-            // conversion here because power is not tied to the x-axis unit in this controller.
+            // The x-axis unit of the stored result follows the displayed x-axis unit; a y-unit
+            // change converts the stored result as well.
+            _lastResult.SetXAxisUnit(xAxisUnit, excitationWavelength);
             if(!yAxisUnitOfActiveTrace.Equals(_lastResult.yAxisUnit))
             {
                 // The existing result is converted in place instead of rerunning the analysis.
