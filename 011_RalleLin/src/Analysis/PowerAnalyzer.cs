@@ -255,7 +255,7 @@ namespace RalleLin.Analysis
             // partly is clipped to the spectrum below.
             if ( integrationRange.Low > spec.XMax || integrationRange.High < spec.XMin )
                 throw new ArgumentException("Integration region passed to Power Analysis is outside of spectral range.");
-            if (!integrationRange.Contains(new XAxisRange(spec), spec.ExcitationWavelengthRaman))
+            if (!new XAxisRange(spec).Contains(integrationRange, spec.ExcitationWavelengthRaman))
             {
                 integrationRange = integrationRange.IntersectionWith(new XAxisRange(spec), spec.ExcitationWavelengthRaman);
                 // If clipping leaves nothing, the whole spectrum is integrated rather than
@@ -323,8 +323,8 @@ namespace RalleLin.Analysis
         }
 
         /// <summary>
-        /// The copy does not take the saturation, resolution-limited or interferogram offset
-        /// fields, so a clone reports them at their constructor defaults.
+        /// The copy takes the saturation, resolution-limited and interferogram offset fields
+        /// along with the other result values.
         /// </summary>
         public PowerData(PowerData other)
             : base(other)
@@ -332,6 +332,9 @@ namespace RalleLin.Analysis
             Power = other.Power;
             xAxisRange = other.xAxisRange;
             ApodizationPowerCompensation = other.ApodizationPowerCompensation;
+            saturatedInterferogram = other.saturatedInterferogram;
+            ResolutionLimitedSpectrum = other.ResolutionLimitedSpectrum;
+            InterferogramOffset = other.InterferogramOffset;
             analyzedTrace = new TraceInformation(other.analyzedTrace);
             analyzedView = other.analyzedView;
         }
