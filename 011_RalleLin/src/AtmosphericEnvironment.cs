@@ -183,7 +183,7 @@ namespace RalleLin
 		/// <value>The string.</value>
 		/// <returns></returns>
 		// ReSharper disable once InconsistentNaming
-		public string ToString()
+		public override string ToString()
 		{
 			// The private unit codes are cast to Unit so the formatter appends the matching unit
 			// text.
