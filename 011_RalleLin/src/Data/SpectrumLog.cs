@@ -145,9 +145,9 @@ namespace RalleLin.Data
             }
 
             SpectrumLogHelper spectrumAccessHelper = new SpectrumLogHelper(_parent.ViewData());
-            // Nothing is written when there is no configuration and the spectrum holds no log yet,
-            // so an empty log does not create log data.
-            if (Configuration == null && spectrumAccessHelper.SpectrumHasNoLogData())
+            // Nothing is written when there is no configuration, no properties and the spectrum
+            // holds no log yet, so an empty log does not create log data.
+            if (Configuration == null && (_properties == null || _properties.Empty()) && spectrumAccessHelper.SpectrumHasNoLogData())
             {
                 return;
             }
