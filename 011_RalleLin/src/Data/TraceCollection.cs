@@ -154,10 +154,11 @@ namespace RalleLin.Data {
       if ( ActiveTraceIdx >= capacity ) {
         ActiveTraceIdx = capacity - 1;
       }
-      // Only one of the two stacks is trimmed. Redo is trimmed only when undo is empty.
+      // Both stacks are trimmed of entries for the removed traces.
       if ( traceRemoved && UndoAvailable ( ) ) {
         _undoBuffer.RemoveIndices ( _numberOfTraces, originalCapacity );
-      } else if ( traceRemoved && RedoAvailable ( ) ) {
+      }
+      if ( traceRemoved && RedoAvailable ( ) ) {
         _redoBuffer.RemoveIndices ( _numberOfTraces, originalCapacity );
       }
     }
@@ -810,12 +811,11 @@ namespace RalleLin.Data {
         _indexOfActiveTrace = 0;
       }
       if ( UndoAvailable ( ) ) {
-        // The undo and redo stacks are given the new count, which matches the last index before
-        // the removal.
-        _undoBuffer.OnRemovedTraceIndex ( _numberOfTraces );
+        // The undo and redo stacks are given the index of the removed trace.
+        _undoBuffer.OnRemovedTraceIndex ( index );
       }
       if ( RedoAvailable ( ) ) {
-        _redoBuffer.OnRemovedTraceIndex ( _numberOfTraces );
+        _redoBuffer.OnRemovedTraceIndex ( index );
       }
 
       // Every trace from index upward now has a new index, so each one is reported as changed.
@@ -889,9 +889,11 @@ namespace RalleLin.Data {
         _trace[ i ].GetUpdateOption ( ).RearrangeTraceIndices ( newIndices );
       }
 
-      // Only the destination slot is reported as changed, although the traces in between also
-      // changed position.
-      NotifyTraceChange ( destination, true, true );
+      // Every slot between the two positions now holds a different trace, so each is reported as
+      // changed.
+      for ( uint i = Math.Min ( destination, from ); i <= Math.Max ( destination, from ); ++i ) {
+        NotifyTraceChange ( i, true, true );
+      }
       if ( _indexOfActiveTrace != previousValue ) {
         NotifyChangedActiveTrace ( ( int )previousValue, true );
       }
