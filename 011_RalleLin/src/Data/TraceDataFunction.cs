@@ -667,8 +667,8 @@ namespace RalleLin.Data
 
             XElement exci = new XElement("ExcitationWavelength");
             exci.SetAttributeValue("Name", "ExcitationWavelength");
-            // DeSerialize matches only Unit elements by their Name attribute, so this element is
-            // not read back, and on loading the excitation wavelength falls back to 0.
+            // DeSerialize reads this element back when no Unit element carries the excitation
+            // wavelength, and falls back to 0 when it is missing or cannot be parsed.
             exci.SetAttributeValue("Value", m_data.ExcitationWavelength.ToString());
             fn.Add(exci);
 
@@ -764,7 +764,17 @@ namespace RalleLin.Data
             }
             if (!errpresent)
             {
-                xBase.ExcitationWavelength = 0.0;
+                XElement exciEl = fn.Element("ExcitationWavelength");
+                double exciVal;
+                if (null != exciEl && null != exciEl.Attribute("Value")
+                    && double.TryParse(exciEl.Attribute("Value").Value, out exciVal))
+                {
+                    xBase.ExcitationWavelength = exciVal;
+                }
+                else
+                {
+                    xBase.ExcitationWavelength = 0.0;
+                }
             }
 
             // Name and comment are optional, and when they are absent the previous values stay.
