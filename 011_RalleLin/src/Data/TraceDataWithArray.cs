@@ -283,9 +283,9 @@ namespace RalleLin.Data
 
         public override void Clear()
         {
-            // The old spectrum is disposed before a new one is set up, so Clear never reallocates
-            // a shared object in place.
-            DisposeOfStoredSpectrum();
+            // The old spectrum is released without disposing before a new one is set up, because it
+            // may still be held elsewhere, so Clear never reallocates a shared object in place.
+            DeleteSpectrum();
             SetupSpectrum(DefaultSpectrumLength, false, false);
         }
 
