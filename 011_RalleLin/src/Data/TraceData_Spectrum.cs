@@ -409,16 +409,16 @@ namespace RalleLin.Data
             // and thus need to modify the visible range by this offset
             // NOTE: GetSpectrumType() does not work for this purpose, since raman is always based off an emission spectrum
             double ramanExcitationWavelength = 0;
-            if (this._displayedSpectrum != null)
+            if (GetDisplayedSpectrum() != null)
             {
-                ramanExcitationWavelength = this._displayedSpectrum.ExcitationWavelengthRaman;
+                ramanExcitationWavelength = GetDisplayedSpectrum().ExcitationWavelengthRaman;
             }
             
             // Since the valid range of contained values is known in nanometers, the range needs to be converted into the currently set unit.
             XAxisRange rangeOfSpectrum = vacuumWavelength.ConvertValueTo(new XAxisRange(this.XMin, this.XMax, this.GetXAxisUnit()),
                 ramanExcitationWavelength);
             // The range counts as visible, if it spans the whole region of visible light.
-            return rangeOfSpectrum.Low < 379d && rangeOfSpectrum.High > 699d;
+            return rangeOfSpectrum.Low < 381d && rangeOfSpectrum.High > 699d;
         }
 
         public override bool IsSpectrum()
