@@ -79,9 +79,9 @@ namespace RalleLin.Devices
                 // Start and done events are forwarded straight to this manager's subscribers, so
                 // the sender they see is the plugin. Progress goes through a callback that
                 // replaces the sender with this manager.
-                osaplug.OnInitializationDone += OnInstrumentInitializationDone;
+                osaplug.OnInitializationDone += (sender, args) => OnInstrumentInitializationDone(sender, args);
                 osaplug.OnInitializationProgress += OnInstrumentInitializationProgressCB;
-                osaplug.OnInitializationStart += OnInstrumentInitializationStarted;
+                osaplug.OnInitializationStart += (sender, args) => OnInstrumentInitializationStarted(sender, args);
             }
             _singleValueDevicePlugins = new List<ISingleValueDevicePlugin>();
             _pluginLoadFailures = new List<string>() { };
