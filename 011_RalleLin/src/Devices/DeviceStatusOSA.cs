@@ -39,7 +39,7 @@ namespace RalleLin.Devices {
 
         public bool AutoSetupRunning { get { return this.IsRunningAutoSetup; } set { this.IsRunningAutoSetup = value; if( value ) { this.IsAcquiringSingleSpec = false; this.IsAcquiringContinouslySpec = false; } } }
 
-        public bool IsAimingBeamOn => this.Statuses.StatusFlags.aimingBeamOn;
+        public bool IsAimingBeamOn => null != this.Statuses && this.Statuses.StatusFlags.aimingBeamOn;
 
         private bool IsAcquiringSingleSpec { get; set; }
 
@@ -97,7 +97,7 @@ namespace RalleLin.Devices {
                         isDeviceMessage = true,
                         channelIndex = 0,
                         errorString = MessageAutoSetupRunning,
-                        errorSeverity = AcquisitionErrorSeverityFlag.Error
+                        errorSeverity = AcquisitionErrorSeverityFlag.Info
                     }
                 };
 
