@@ -22,6 +22,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
 
         private int _currentGainIndex;
         private string _CurrentGainLevelDescription;
+        private List<double> _populatedGainLevels;
 
 
         public AcquisitionSettingsPanelViewModel(OSA device, UInt16 channelIndex)
@@ -268,14 +269,13 @@ namespace RalleLin.Devices.OSA20X.Configuration
             // currentGainIndex indexes the available list, not the allowed list.
             UpdateGainLevelLabel(availableGainLevels[currentGainIndex]);
 
-            // The list already holds "Automatic" plus one entry per allowed level, so it is not
-            // rebuilt. The selection is also left as it is, even if the level has changed.
-            if (AvailableGainLevels != null && AvailableGainLevels.Count() == 1 + allowedGainLevels.Count)
+            // The list holds "Automatic" plus one entry per allowed level, so it is only rebuilt
+            // when the allowed levels change. The selection is refreshed every time.
+            if (AvailableGainLevels == null || AvailableGainLevels.Count() != 1 + allowedGainLevels.Count
+                || _populatedGainLevels == null || !_populatedGainLevels.SequenceEqual(allowedGainLevels))
             {
-                return;
+                PopulateGainSelector(allowedGainLevels);
             }
-
-            PopulateGainSelector(allowedGainLevels);
 
             if (gain.Automatic)
             {
@@ -325,12 +325,13 @@ namespace RalleLin.Devices.OSA20X.Configuration
             }
 
             AvailableGainLevels = gainOptions;
+            _populatedGainLevels = allowedGainLevels.ToList();
         }
     }
 
     /// <summary>
-    /// Holds the state of one mode combo box. Every change raises PropertyChanged with the
-    /// selector's own name, not the name of the property that changed.
+    /// Holds the state of one mode combo box. Every change raises PropertyChanged with the name
+    /// of the property that changed.
     /// </summary>
     internal class DeviceModeSelector : INotifyPropertyChanged
     {
@@ -355,7 +356,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             {
                 _modeList = value;
                 // Raised on every assignment, even when the same list is assigned again.
-                PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                PropertyChanged(this, new PropertyChangedEventArgs("AvailableModes"));
             }
         }
 
@@ -369,7 +370,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
                 if (_selectedValue != value)
                 {
                     _selectedValue = value;
-                    PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                    PropertyChanged(this, new PropertyChangedEventArgs("SelectedValue"));
                 }
             }
         }
@@ -384,7 +385,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
                 if (_enabled != value)
                 {
                     _enabled = value;
-                    PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                    PropertyChanged(this, new PropertyChangedEventArgs("Enabled"));
                 }
             }
         }
@@ -398,7 +399,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
                 if (_visible != value)
                 {
                     _visible = value;
-                    PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                    PropertyChanged(this, new PropertyChangedEventArgs("Visible"));
                 }
             }
         }
