@@ -34,6 +34,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
             if (_settings != null)
             {
                 settingsPanel_spectrumCalculation.Controller = new OSA20XSpectrumCalculationSettingsPanelViewModel(settingsPanel_spectrumCalculation, _device, _settings);
+                settingsPanel_acquisition.OscilloscopeMasterSwitchEnabled = _settings.OscilloscopeMasterSwitchEnabled;
             }
             if (_settings != null)
             {
