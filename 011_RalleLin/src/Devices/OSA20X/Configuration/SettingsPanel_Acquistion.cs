@@ -261,14 +261,20 @@ namespace RalleLin.Devices.OSA20X.Configuration
                 this.UpdateGainLevelLabel(availableGainLevels[curGainLevelIndex]);
 
                 // The combo holds "Automatic" plus one entry per allowed level. If the count
-                // already matches, the list and selection are kept, and only the label is
-                // refreshed.
+                // already matches, the level texts are refreshed in place; the selection is
+                // always set again below.
                 if ((this.cb_gain.Items != null) && ((1 + allowedGainLevels.Count) == this.cb_gain.Items.Count))
                 {
-                    return; // Already populated
+                    // Already populated
+                    for (int i = 0; i < allowedGainLevels.Count; i++)
+                    {
+                        this.cb_gain.Items[i + 1] = NumberFormat.FormatGainLevel((float)allowedGainLevels[i]);
+                    }
                 }
-                
-                this.PopulateGainSelector(allowedGainLevels);
+                else
+                {
+                    this.PopulateGainSelector(allowedGainLevels);
+                }
                 if (gain.Automatic)
                 {
                     // Entry 0 always means automatic gain.
