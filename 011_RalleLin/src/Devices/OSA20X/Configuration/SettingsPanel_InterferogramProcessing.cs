@@ -77,6 +77,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
 			lbl_MinOPD_result.Text = FormatMinOPD(nudMaxOPD.Maximum);
 			
 			WinFormUtil.SetValueOfNud(nudMaxOPD, (decimal)currentCropRange.High);
+			nudMaxOPD_ValueChanged(nudMaxOPD, EventArgs.Empty);
 		}
 
 		/// <summary>
