@@ -33,6 +33,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
         /// </summary>
         private int _currentGainIndex;
         private string _CurrentGainLevelDescription;
+        private List<double> _populatedGainLevels;
 
         /// <summary>
         /// Builds a reference to an OSA30X, so the panel's behavior depends on all parameters.
@@ -345,7 +346,8 @@ namespace RalleLin.Devices.OSA30X.Configuration
             UpdateGainLevelLabel(availableGainLevels[currentGainIndex]);
 
             // Don't re-populate the list of gain levels unless it really has changed.
-            if ((AvailableGainLevels == null) || (AvailableGainLevels.Count() != (allowedGainLevels.Count + 1)))
+            if ((AvailableGainLevels == null) || (AvailableGainLevels.Count() != (allowedGainLevels.Count + 1))
+                || (_populatedGainLevels == null) || !_populatedGainLevels.SequenceEqual(allowedGainLevels))
             {
                 PopulateGainSelector(allowedGainLevels);
             }
@@ -402,6 +404,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
             }
 
             AvailableGainLevels = comboBoxLevels;
+            _populatedGainLevels = allowedGainLevels.ToList();
         }
     }
 }
