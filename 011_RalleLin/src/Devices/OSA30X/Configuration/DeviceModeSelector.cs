@@ -22,7 +22,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
         private Visibility _visible;
 
         /// <summary>
-        /// Stores the name of this property for the event handler.
+        /// Stores the name of this selector.
         /// </summary>
         private string _name;
 
@@ -45,9 +45,8 @@ namespace RalleLin.Devices.OSA30X.Configuration
             {
                 _modeList = value;
                 // This setter raises the event even when the value is unchanged. Every property
-                // reports its own name, _name, instead of the property name, so a binding
-                // listening for a specific property may not refresh.
-                PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                // reports its own property name.
+                PropertyChanged(this, new PropertyChangedEventArgs("AvailableModes"));
             }
         }
         /// <summary>
@@ -64,7 +63,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
                 if (_selectedValue != value)
                 {
                     _selectedValue = value;
-                    PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                    PropertyChanged(this, new PropertyChangedEventArgs("SelectedValue"));
                 }
             }
         }
@@ -83,7 +82,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
                 if (_enabled != value)
                 {
                     _enabled = value;
-                    PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                    PropertyChanged(this, new PropertyChangedEventArgs("Enabled"));
                 }
             }
         }
@@ -102,7 +101,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
                 if (_visible != value)
                 {
                     _visible = value;
-                    PropertyChanged(this, new PropertyChangedEventArgs(_name));
+                    PropertyChanged(this, new PropertyChangedEventArgs("Visible"));
                 }
             }
         }
