@@ -28,9 +28,9 @@ namespace RalleLin.Devices.OSA30X.Configuration
 		public string ApplySettings()
 		{
 			StringBuilder settingsChangeDescription = new StringBuilder(50);
-			// The branch tests EnableReadFromInstrument, whose getter returns whether "read from
+			// The branch tests ReadFromInstrument, which returns whether "read from
 			// instrument" is selected, not whether the sensor exists.
-			if (_dialog.Temperature.EnableReadFromInstrument) {
+			if (_dialog.Temperature.ReadFromInstrument) {
 				_device.TemperatureSensor().ManualOverride = false;
 				settingsChangeDescription.AppendLine("Set the device to read the temperature from the instrument itself.");
 			}
@@ -39,7 +39,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
 				_device.TemperatureSensor().Value = _dialog.Temperature.Value.value;
 				settingsChangeDescription.AppendLine(string.Format("Set the temperature to {0:S}", _dialog.Temperature.Value.ToString()));
 			}
-			if (_dialog.Pressure.EnableReadFromInstrument) {
+			if (_dialog.Pressure.ReadFromInstrument) {
 				_device.PressureSensor().ManualOverride = false;
 				settingsChangeDescription.AppendLine("Set the device to read the pressure from the instrument itself.");
 			}
@@ -47,7 +47,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
 				_device.PressureSensor().Value = _dialog.Pressure.Value.value;
 				settingsChangeDescription.AppendLine(string.Format("Set the pressure to {0:S}", _dialog.Pressure.Value.ToString()));
 			}
-			if (_dialog.Humidity.EnableReadFromInstrument) {
+			if (_dialog.Humidity.ReadFromInstrument) {
 				_device.HumiditySensor().ManualOverride = false;
 				settingsChangeDescription.AppendLine("Set the device to read the humidity from the instrument itself.");
 			}
