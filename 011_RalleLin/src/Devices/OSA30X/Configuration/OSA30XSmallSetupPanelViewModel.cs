@@ -253,7 +253,10 @@ namespace RalleLin.Devices.OSA30X.Configuration
             // The device's current edge is applied once through the click handler. This checks the
             // matching item and writes the value back, and it expects the index to exist in the
             // list.
-            OnUserChangeOscilloscopeTriggerEdge(selector.DropDownItems[(int)_lastUpdatedOscilloscopeTriggerEdge], null);
+            if (_device != null)
+            {
+                OnUserChangeOscilloscopeTriggerEdge(selector.DropDownItems[(int)_lastUpdatedOscilloscopeTriggerEdge], null);
+            }
         }
 
         public void RegisterLabel_OscilloscopeTrigLevel(ToolStripLabel selector)
@@ -314,9 +317,17 @@ namespace RalleLin.Devices.OSA30X.Configuration
             ToolStripTextBox text = sender as ToolStripTextBox;
             try
             {
-                // Each key is accepted only if the text with that character added to the end still
+                // Control keys and the start of a signed or fractional number are accepted. Any
+                // other key is accepted only if the text with that character added to the end still
                 // parses as a double in the current culture. Otherwise it is swallowed.
-                double result = double.Parse(text.Text + e.KeyChar.ToString(CultureInfo.CurrentCulture));
+                string candidate = text.Text + e.KeyChar.ToString(CultureInfo.CurrentCulture);
+                NumberFormatInfo nfi = NumberFormatInfo.CurrentInfo;
+                if (char.IsControl(e.KeyChar) || candidate == nfi.NegativeSign || candidate == nfi.PositiveSign ||
+                    candidate == nfi.NumberDecimalSeparator || candidate == nfi.NegativeSign + nfi.NumberDecimalSeparator)
+                {
+                    return;
+                }
+                double result = double.Parse(candidate);
             }
             catch
             {
