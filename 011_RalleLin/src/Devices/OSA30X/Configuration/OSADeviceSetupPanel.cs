@@ -67,9 +67,10 @@ namespace RalleLin.Devices.OSA30X.Configuration
             settingsPanel_environment.Controller = new OSA30XEnvironmentSettingsPanelViewModel(settingsPanel_environment, _device);
 
             settingsPanel_acquisition.RegisterDevice(_device);
-            // Only removes the auto setup handler; nothing here adds it, and removing an absent
-            // handler does nothing.
+            // The auto setup handler is removed before it is added, so registering again does not
+            // subscribe it twice.
             _device.OnSetupDone -= OnAutoSetupDone;
+            _device.OnSetupDone += OnAutoSetupDone;
         }
 
         public void RegisterUserSettings(SoftwareSettings newSettings)
