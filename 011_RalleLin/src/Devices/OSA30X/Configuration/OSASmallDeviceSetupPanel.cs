@@ -56,11 +56,11 @@ namespace RalleLin.Devices.OSA30X.Configuration
         /// </summary>
         public OSASmallDeviceSetupPanel()
         {
-            // The setter writes straight into m_controller, which is still null here; the
-            // controller must be built before the level is assigned.
-            userExpLevel = UserExperienceLevel.NotDefined;
             // The view model receives NotDefined as its starting level.
-            m_controller = new OSA30XSmallSetupPanelViewModel(userExpLevel);
+            m_controller = new OSA30XSmallSetupPanelViewModel(UserExperienceLevel.NotDefined);
+            // The setter writes straight into m_controller, so the controller is built before
+            // the level is assigned.
+            userExpLevel = UserExperienceLevel.NotDefined;
             InitializeComponent();
         }
 
