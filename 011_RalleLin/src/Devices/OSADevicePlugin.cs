@@ -211,15 +211,20 @@ namespace RalleLin.Devices
         public uint GetDeviceNum()
         {
             uint nInstruments = DeviceLocator.GetInstrumentNum();
-            // This reads _osaDevices.Count before the null check further down, so calling it
-            // before any scan or virtual device creation throws.
-            if (nInstruments != _osaDevices.Count)
+            // Before any scan or virtual device creation the list is null and is left untouched.
+            if (_osaDevices != null && nInstruments != _osaDevices.Count)
             {
-                // New entries are always wrapped as OSA200, whatever series the instrument is; idx
+                // New entries are wrapped by series as in InitializeDevices; idx
                 // continues from the current list length.
                 for(uint idx = (uint)_osaDevices.Count; nInstruments > _osaDevices.Count; ++idx)
                 {
-                    _osaDevices.Add(new OSA200Device(new LibDeviceInterface(idx)));
+                    if (DeviceLocator.GetInstrumentSeries((ushort)idx) == 0)
+                    {
+                        _osaDevices.Add(new OSA200Device(new LibDeviceInterface(idx)));
+                    } else
+                    {
+                        _osaDevices.Add(new OSA300Device(new LibDeviceInterface(idx)));
+                    }
                 }
 
                 while(nInstruments < _osaDevices.Count)
