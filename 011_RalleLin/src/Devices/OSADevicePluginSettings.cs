@@ -147,8 +147,9 @@ namespace RalleLin.Devices
         }
 
         /// <summary>
-        /// A null or empty serial becomes "NoSerial". Otherwise every character that is not a
-        /// letter or digit is removed, so "SN 12-34" becomes "SN1234".
+        /// A null or empty serial, or one with no letters or digits, becomes "NoSerial". Otherwise
+        /// every character that is not a letter or digit is removed, so "SN 12-34" becomes "SN1234",
+        /// and a result that starts with a digit is prefixed with "_".
         /// </summary>
         private static string VerifySerial(string serial)
         {
@@ -156,7 +157,12 @@ namespace RalleLin.Devices
             {
                 return @"NoSerial";
             }
-            return Regex.Replace(serial, @"[^A-Za-z0-9]+", @"");
+            var cleaned = Regex.Replace(serial, @"[^A-Za-z0-9]+", @"");
+            if (cleaned.Length < 1)
+            {
+                return @"NoSerial";
+            }
+            return char.IsDigit(cleaned[0]) ? "_" + cleaned : cleaned;
         }
 
         private void TrySetApodization(XElement apodization, OSA osaDevice)
