@@ -95,6 +95,7 @@ namespace RalleLin.Devices {
             }
 
             _totalNumberOfSpectraToAcquire = number;
+            _numberOfSpectraAcquiredSoFar = 0;
             // The event must exist before starting, because the start call may fire handlers or
             // fail and Set it immediately.
             _wait = new AutoResetEvent( false );
@@ -170,7 +171,7 @@ namespace RalleLin.Devices {
                 var output = "Acquired spectrum from " + _osa.GetSerial() + " using thread: " + Thread.CurrentThread.ManagedThreadId;
                 TraceLogGUI.AddTrace( TraceLogLevel.Error, output );
             }
-            if( _numberOfSpectraAcquiredSoFar >= _totalNumberOfSpectraToAcquire ) {
+            if( _numberOfSpectraAcquiredSoFar >= _totalNumberOfSpectraToAcquire && null != _wait ) {
                 _wait.Set();
             }
         }
@@ -182,7 +183,9 @@ namespace RalleLin.Devices {
         private void OnSpectrumAcquisitionFailed( object sender, DeviceExceptionEventArgs args ) {
             var output = "Acquisition failed permanently from " + _osa.GetSerial() + " using thread: " + Thread.CurrentThread.ManagedThreadId;
             TraceLogGUI.AddTrace( TraceLogLevel.Error, output );
-            _wait.Set();
+            if( null != _wait ) {
+                _wait.Set();
+            }
         }
 
         private void OnSpectrumAcquisitionFailedTemporarily( object sender, DeviceExceptionEventArgs args ) {
