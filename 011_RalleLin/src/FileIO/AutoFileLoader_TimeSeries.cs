@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace RalleLin.FileIO
 {
@@ -236,7 +237,7 @@ namespace RalleLin.FileIO
         return fileName;
       }
 
-      fileName = BuildFileName(--_nextIndex);
+      fileName = BuildFileName(_nextIndex > 0 ? --_nextIndex : 0);
       while (_nextIndex > 0 && !_fileFinder.DoesFileExist(fileName))
       {
         fileName = BuildFileName(--_nextIndex);
@@ -301,6 +302,7 @@ namespace RalleLin.FileIO
         _nMatchingFileNum = TotalNumberOfMatchingFiles;
       }
 
+      uint startIndex = _nextIndex;
       // Pre-increment moves to the following index before building the name.
       string fileName = BuildFileName(++_nextIndex);
 
@@ -310,11 +312,17 @@ namespace RalleLin.FileIO
       }
 
       fileName = BuildFileName(++_nextIndex);
-      // Gaps in numbering are skipped up to the cached count; past it, the last built name is
-      // returned even though it may not exist.
+      // Gaps in numbering are skipped up to the cached count; if no file is found, the index stays
+      // and the following name is returned even though it does not exist.
       while (_nextIndex < _nMatchingFileNum && !_fileFinder.DoesFileExist(fileName))
       {
         fileName = BuildFileName(++_nextIndex);
+      }
+
+      if (!_fileFinder.DoesFileExist(fileName))
+      {
+        _nextIndex = startIndex;
+        fileName = BuildFileName(startIndex + 1);
       }
 
       return fileName;
@@ -514,9 +522,9 @@ namespace RalleLin.FileIO
 
       char[] fileName_array = fileName.ToCharArray();
 
-      // The numeric block is taken to start at the first '0' in the name, so a prefix containing a
-      // zero is split wrongly.
-      int positionPrefix = fileName.IndexOf('0');
+      // The numeric block is taken to start at the first run of nine digits in the name.
+      Match digitRun = Regex.Match(fileName, "[0-9]{9}");
+      int positionPrefix = digitRun.Success ? digitRun.Index : fileName.IndexOf('0');
 
       int singleCharHolder = positionPrefix + 1;
 
