@@ -154,7 +154,7 @@ namespace FTSGUI
             double newValue;
             try
             {
-                newValue = double.Parse(this.Text, NumberFormatInfo.InvariantInfo);
+                newValue = double.Parse(this.Text, NumberStyles.Float, NumberFormatInfo.InvariantInfo);
                 VerifyNewValue(newValue);
             }
             catch (Exception)
