@@ -315,7 +315,9 @@ namespace LinePlot
 
         protected override void TriggerRepaint()
         {
-            if (!IsUiThread)
+            // An unnamed UI thread owns the handle and runs the block below. Other threads, and
+            // an unnamed thread while the control has no handle, take the BeginInvoke path.
+            if (!IsUiThread && (InvokeRequired || !IsHandleCreated))
             {
                 try
                 {
