@@ -26,17 +26,22 @@ namespace Program.Tests.FTSUserInterfaceTests
     internal sealed class MainWindowStandIn : RealProxy
     {
         private readonly object _display;
+        private readonly ITraceCollection _traces;
         public int NumberOfTraces = 4;
 
-        internal MainWindowStandIn(Type type, object display) : base(type)
+        internal MainWindowStandIn(Type type, object display, ITraceCollection traces = null) : base(type)
         {
             _display = display;
+            _traces = traces;
         }
 
-        public static IUserInterface Create()
+        /// <summary>
+        /// With traces given, a new number of traces resizes them, as the main window does.
+        /// </summary>
+        public static IUserInterface Create(ITraceCollection traces = null)
         {
             var display = (IDisplay)new MainWindowStandIn(typeof(IDisplay), null).GetTransparentProxy();
-            return (IUserInterface)new MainWindowStandIn(typeof(IUserInterface), display).GetTransparentProxy();
+            return (IUserInterface)new MainWindowStandIn(typeof(IUserInterface), display, traces).GetTransparentProxy();
         }
 
         public override IMessage Invoke(IMessage msg)
@@ -49,7 +54,11 @@ namespace Program.Tests.FTSUserInterfaceTests
                 case "get_CurrentDisplayView": result = DisplayView.Spectrum; break;
                 case "get_MaximumNumberOfTraces": result = 26; break;
                 case "get_NumberOfTraces": result = NumberOfTraces; break;
-                case "set_NumberOfTraces": NumberOfTraces = (int)call.Args[0]; result = null; break;
+                case "set_NumberOfTraces":
+                    NumberOfTraces = (int)call.Args[0];
+                    _traces?.SetCapacity((uint)NumberOfTraces);
+                    result = null;
+                    break;
                 case "set_CurrentDisplayView": case "set_LegendOption": result = null; break;
                 case "ShowStatusMessage": result = null; break;
                 case "ShowErrorMessage": result = null; break;
@@ -152,6 +161,40 @@ namespace Program.Tests.FTSUserInterfaceTests
                     Assert.Equal(2.0 * (1 + (x - 6000) / 100), spectrum.Value[i], 3);
                 }
                 Assert.Contains(dialog.UserInputHistory(), line => line.Contains("A") && line.Contains("B"));
+                dialog.CloseWindow();
+            }
+        }
+
+        [Fact]
+        public void ResultInTheNewTraceSlotStaysSelectedForTheNextCalculation()
+        {
+            DataCollection data = Spectra.TwoLines();
+            ITraceCollection traces = data.GetTracesInView(DisplayView.Spectrum);
+            using (var dialog = new AdvancedMathWindow(null))
+            {
+                var controller = new TraceMathController(dialog, -1, new DeviceManager(true), DisplayView.Spectrum);
+                controller.RegisterTraces(data, DisplayView.Spectrum);
+                controller.RegisterUserInterface(MainWindowStandIn.Create(traces));
+                controller.ShowDialog();
+                dialog.ExpressionToCalculate = "A - B";
+                // Traces A to D, then "New Trace".
+                Spectra.Choose(dialog, "cb_OutputTrace", 4);
+
+                Spectra.Click(dialog, "button_Calculate");
+
+                Assert.Equal(string.Empty, dialog.ErrorMessage);
+                Assert.Equal(5u, traces.Number);
+                var outputTraces = (ComboBox)dialog.Controls.Find("cb_OutputTrace", true).Single();
+                Assert.Equal("Trace E", outputTraces.SelectedItem);
+
+                // The next calculation goes into the new trace E instead of adding another one.
+                dialog.ExpressionToCalculate = "A + B";
+                Spectra.Click(dialog, "button_Calculate");
+
+                Assert.Equal(string.Empty, dialog.ErrorMessage);
+                Assert.Equal(5u, traces.Number);
+                ISpectrum sum = traces[4].data.GetSpectrum();
+                Assert.Equal(4.0 * (1 + (sum.GetXAtIndex(0) - 6000) / 100), sum.Value[0], 3);
                 dialog.CloseWindow();
             }
         }
