@@ -215,6 +215,43 @@ namespace Program.Tests.FTSGUITests
         }
 
         /// <summary>
+        /// A level pasted into the Level strip with a comma as decimal separator sets that level
+        /// on the plot.
+        /// </summary>
+        [Fact]
+        public void LevelPastedWithADecimalCommaSetsThatLevel()
+        {
+            MainGuiThread.Run(() =>
+            {
+                var settings = new SoftwareSettings();
+                settings.PrimaryYAxisUnit = new PowerdBm();
+                var range = new DisplayRange(1500, 1600, -60, 0);
+                IDisplay display = CallRecorder.Create<IDisplay>(out CallRecorder calls, call => call.MethodName == "GetDisplayRange" ? range : null);
+                var options = new ToolStripComboBox();
+                options.Items.AddRange(new object[] { "Min & Max", "Min & Division" });
+                options.SelectedIndex = 0;
+                var yMax = new ToolStripNumericInputBox();
+                var levels = new MainMenuYRangeSelectorController();
+                levels.RegisterSettings(settings);
+                levels.RegisterDisplay(display);
+                levels.RegisterUnitLabel(new ToolStripLabel());
+                levels.RegisterOptionSelector(options);
+                levels.RegisterYMinAndMaxButtons(new ToolStripNumericInputBox(), yMax);
+                levels.Update();
+
+                // Ctrl+V over the shown level.
+                typeof(ToolStripControlHost).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(yMax, new object[] { new KeyPressEventArgs((char)22) });
+                yMax.TextBox.SelectAll();
+                yMax.TextBox.Paste("-2,5");
+
+                var set = (DisplayRange)calls.CallsOf("SetDisplayRange").Last().GetArg(1);
+                Assert.Equal(-2.5, set.YMax, 9);
+                Assert.Equal(-60.0, set.YMin, 9);
+            });
+        }
+
+        /// <summary>
         /// A click on the instrument status of the status bar opens the status dialog, which
         /// marks each group with the icon of its worst message.
         /// </summary>

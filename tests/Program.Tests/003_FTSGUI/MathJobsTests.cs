@@ -193,5 +193,34 @@ namespace Program.Tests.FTSGUITests
             Assert.Equal(1, lines.Value[peaks[0]], 2);
             Assert.Equal(2, lines.Value[peaks[1]], 2);
         }
+
+        /// <summary>
+        /// A signal to noise ratio pasted with a comma as decimal separator into the query of the
+        /// Noise button is returned as that ratio.
+        /// </summary>
+        [Fact]
+        public void NoiseRatioPastedWithADecimalCommaIsTakenAsTyped()
+        {
+            MainGuiThread.Run(() =>
+            {
+                // Set up as NoiseGenerationController asks for the ratio.
+                using (var dialog = new QuerySelectionDialog())
+                {
+                    dialog.Query = "Select desired Signal to Noise Ratio [dB]";
+                    dialog.SelectedValue = 40;
+                    dialog.View = QueryView.PowerRatioDB;
+                    dialog.Show();
+                    Application.DoEvents();
+
+                    var ratio = (TextBox)dialog.Controls.Find("numericBox", true).Single();
+                    ratio.SelectAll();
+                    ratio.Paste("32,5");
+                    ((Button)dialog.Controls.Find("btn_OK", true).Single()).PerformClick();
+
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    Assert.Equal(32.5, dialog.SelectedValue, 9);
+                }
+            });
+        }
     }
 }
