@@ -44,6 +44,17 @@ namespace Program.Tests.CodedApertureTests
         }
 
         [Fact]
+        public void FwhmAreaOfAPeakOnTheFirstOrLastSampleIsRejected()
+        {
+            double[] x = Enumerable.Range(0, 20).Select(i => (double)i).ToArray();
+            double[] falling = x.Select(v => 100 * Gauss((int)v, 0, 4)).ToArray();
+            double[] rising = x.Select(v => 100 * Gauss((int)v, 19, 4)).ToArray();
+
+            Assert.Null(Interpolation.DetermineAreaFWHM_FromValue(x, falling, 0, out _, out _));
+            Assert.Null(Interpolation.DetermineAreaFWHM_FromValue(x, rising, 19, out _, out _));
+        }
+
+        [Fact]
         public void RollingBallSeparatesAPeakFromASlopedBaseline()
         {
             const int length = 1000;
