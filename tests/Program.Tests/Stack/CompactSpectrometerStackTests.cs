@@ -244,6 +244,21 @@ namespace Program.Tests.Stack
                 Assert.Equal(local.AmplitudeCorrection, custom.AmplitudeCorrection);
             }
         }
+
+        [Fact]
+        public async Task BoardSpectrometerRefusesAnAmplitudeCorrectionHoldingNaN()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await ConnectBoardAsync(helper);
+
+                var amplitude = Enumerable.Repeat(1.5, 2048).ToArray();
+                amplitude[100] = double.NaN;
+                var local = new InstrumentCorrection(2048, DateTime.UtcNow) { AmplitudeCorrection = amplitude };
+
+                Assert.False(driver.SetLocalAmplitudeCorrection(local));
+            }
+        }
     }
 
     internal sealed class ToleranceComparer : IEqualityComparer<double>
