@@ -117,6 +117,25 @@ namespace Program.Tests.RalleLinTests
         }
 
         [Fact]
+        public void PeakTrackOfADbmTraceKeepsItsBaselineWhenShownInMilliwatts()
+        {
+            // In dBm the floor of 0.1 mW next to the lines is -10 dBm; shown in mW it is 0.1 mW.
+            FTSpectrum inDbm = TwoLines();
+            new PowerdBm().ConvertSpectrumTo(inDbm);
+            IAnalysisController controller = AnalysisTraces.Controller(new PeakTrackAnalysis(), inDbm);
+            AnalysisTraces.SetRange(controller, 1500, 1600, new NanometersVacuum());
+            controller.Options.Parameters[FTSAnalysisOptions.Threshold] = new PhysicalValue(0.5, new MilliWatt());
+            var peaks = (PeakTrackData)controller.Update();
+            Assert.Equal(2, peaks.Number);
+            Assert.Equal(-10.0, peaks.baselineLevel[0], 2);
+
+            peaks.SetYAxisUnit(new MilliWatt());
+
+            Assert.Equal(0.1, peaks.baselineLevel[0], 4);
+            Assert.Equal(3.1, peaks.peakLevel[0], 3);
+        }
+
+        [Fact]
         public void ValleyTrackAutoSetupFindsADipWithItsDepth()
         {
             // A dip from 1 mW down to 0.1 mW at 1550 nm, 1 nm wide.
@@ -220,6 +239,40 @@ namespace Program.Tests.RalleLinTests
             var coherence = (CoherenceLengthData)AnalysisTraces.Controller(new CoherenceLengthAnalysis(), interferogram).Update();
             Assert.True(string.IsNullOrEmpty(coherence.ErrorMessage), coherence.ErrorMessage);
             Assert.Equal(envelope, coherence.coherenceLength.value, 4);
+        }
+
+        [Fact]
+        public void PassFailTestSkipsAMaskedFirstPointAndItsControllerClonesWithTheLimits()
+        {
+            // A ramp 1, 3, 5, ... over 101 points from 1000 to 1100 nm whose first point is masked.
+            FTSpectrum ramp = AnalysisTraces.Spectrum(new NanometersVacuum(), new MilliWatt(), SpectrumType.EmissionSpectrum, 1000, 1100, 101,
+                i => 0 == i ? double.NaN : 2 * i + 1);
+            IAnalysisController controller = AnalysisTraces.Controller(new PassFailTestAnalysis(), ramp);
+            AnalysisTraces.SetRange(controller, 1000, 1100, new NanometersVacuum());
+            controller.Options.Parameters[FTSAnalysisOptions.YMin] = new PhysicalValue(0, new NoUnit());
+            controller.Options.Parameters[FTSAnalysisOptions.YMax] = new PhysicalValue(10, new NoUnit());
+
+            // The smallest valid value, 3, lies between the limits 0 and 10 of the first test.
+            var result = (PassFailTestData)controller.Update();
+            Assert.True(string.IsNullOrEmpty(result.ErrorMessage), result.ErrorMessage);
+            Assert.True(result.MinMinYTestPassed);
+            Assert.True(result.MaxMinYTestPassed);
+
+            // The quick long-term setup works on a clone of the controller.
+            IAnalysisController clone = controller.Clone();
+            Assert.Equal(0.0, clone.Options.Parameters[FTSAnalysisOptions.YMin].value);
+            Assert.Equal(10.0, clone.Options.Parameters[FTSAnalysisOptions.YMax].value);
+        }
+
+        [Fact]
+        public void ColorAnalysisTakesASpectrumFrom380To780nm()
+        {
+            FTSpectrum white = AnalysisTraces.Spectrum(new NanometersVacuum(), new MilliWatt(), SpectrumType.EmissionSpectrum, 380, 780, 401, i => 1.0);
+            IAnalysisController controller = AnalysisTraces.Controller(new ColorAnalysis(), white);
+
+            Assert.True(((TraceData_Spectrum)TraceDataWithArray.Wrap(white)).IsVisibleSpectrum());
+            var color = (ColorData)controller.Update();
+            Assert.True(string.IsNullOrEmpty(color.ErrorMessage), color.ErrorMessage);
         }
 
         [Fact]

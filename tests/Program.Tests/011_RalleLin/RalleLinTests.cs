@@ -139,6 +139,51 @@ public class SamplePluginInfo : RalleLin.Plugins.IPluginInfo
     }
 
     [Collection("RalleLin")]
+    public class TraceUndoTests
+    {
+        /// <summary>
+        /// Traces A to D hold the lines 1, 2, 3 and 4 * (i + 1).
+        /// </summary>
+        private static TraceCollection FourLines()
+        {
+            var traces = new TraceCollection(4);
+            for (uint i = 0; i < 4; i++)
+            {
+                traces.SetData(i, FTSUserInterfaceTests.Spectra.Line(i + 1, 0));
+            }
+            return traces;
+        }
+
+        [Fact]
+        public void UndoAndRedoFollowTheTracesWhenTracesAreRemoved()
+        {
+            // C is overwritten, then A is removed: C moves to index 1, D to index 2.
+            TraceCollection traces = FourLines();
+            traces.PushUndo(2);
+            traces.SetData(2, FTSUserInterfaceTests.Spectra.Line(10, 0));
+            traces.RemoveTrace(0);
+
+            Assert.Equal(1, traces.Undo());
+            Assert.Equal(3.0, traces[1].Spectrum.Value[0], 4);
+            Assert.Equal(4.0, traces[2].Spectrum.Value[0], 4);
+
+            // A and D are overwritten and D's change undone; dropping C and D leaves nothing to
+            // redo, and A can still be undone.
+            traces = FourLines();
+            traces.PushUndo(0);
+            traces.SetData(0, FTSUserInterfaceTests.Spectra.Line(10, 0));
+            traces.PushUndo(3);
+            traces.SetData(3, FTSUserInterfaceTests.Spectra.Line(10, 0));
+            Assert.Equal(3, traces.Undo());
+            traces.SetCapacity(2);
+
+            Assert.Equal(-1, traces.Redo());
+            Assert.Equal(0, traces.Undo());
+            Assert.Equal(1.0, traces[0].Spectrum.Value[0], 4);
+        }
+    }
+
+    [Collection("RalleLin")]
     public class UnitConversionTests
     {
         [Fact]
