@@ -321,11 +321,11 @@ namespace RalleLin.FileIO
       int lastDirectorySeparatorChar = GetIndexOfLastDirectorySeparatorChar(fileNameAndPath);
       if (lastDirectorySeparatorChar < 0)
       {
-        return fileNameAndPath;
+        return string.Empty;
       }
 
-      // The directory part keeps its trailing separator; a name with no separator is returned
-      // whole.
+      // The directory part keeps its trailing separator; a name with no separator has an empty
+      // directory part.
       return fileNameAndPath.Substring(0, lastDirectorySeparatorChar + 1);
     }
 
