@@ -82,6 +82,13 @@ namespace RalleLin.FileIO
                 // soon as the writer is created.
                 _ioStream = new FileStream(FullFileName, FileMode.Create, FileAccess.Write, FileShare.None);
             }
+            else if (_ioStream.CanSeek && _ioStream.CanWrite)
+            {
+                // A stream kept open from an earlier write is rewound and cleared so that it
+                // holds a single document.
+                _ioStream.Position = 0;
+                _ioStream.SetLength(0);
+            }
             return XmlWriter.Create(_ioStream, xmlSettings);
         }
 
