@@ -75,10 +75,13 @@ namespace RalleLin.FileIO
                 }
                 finally
                 {
-                    // The stream is closed but not set to null, so a second read on the same
-                    // handler would use a closed stream.
+                    // The stream is closed and set to null, so a later read or write on the same
+                    // handler opens a fresh stream.
                     if (_ioStream != null)
+                    {
                         _ioStream.Close();
+                        _ioStream = null;
+                    }
                 }
             }
         }
