@@ -870,7 +870,7 @@ namespace RalleLin.Formatting
             string decimalFormatString = "";
             // Note: There are no decimals among zero's significant digits, 
             // since we assume no one was clever enough to set up a trace with magnitude 10^-  65 or less. 
-            decimalFormatString = String.Format(NumberFormatInfo.InvariantInfo, "F{0:D0}", (significantFigures - 1));
+            decimalFormatString = String.Format(NumberFormatInfo.InvariantInfo, "F{0:D0}", Math.Max(0, significantFigures - 1));
             return new FormattedValue(
                 value.ToString(decimalFormatString, NumberFormatInfo.InvariantInfo),
                 unit.ToString());
