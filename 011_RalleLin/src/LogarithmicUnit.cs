@@ -116,7 +116,7 @@ namespace RalleLin
 			         function.OutputUnit == mWNorm)
 			{
 				// Power unit
-				function.function = new Multiplication(new Log10(function.function), new Scalar(0.1));
+				function.function = new Multiplication(new Log10(function.function), new Scalar(10.0));
 				function.OutputUnit = Copy();
 			}
 			else
