@@ -314,6 +314,7 @@ namespace RalleLin.LongTermTracking
         {
 
             System.Reflection.PropertyInfo parameter = null;
+            int lengthCount = 0;
 
             System.Reflection.PropertyInfo[] properties = typeOfAnalysisResult.GetProperties();
             foreach (System.Reflection.PropertyInfo pi in properties)
@@ -324,6 +325,7 @@ namespace RalleLin.LongTermTracking
                     // Recorded before the debug filter, so a length property that is filtered out
                     // still lets arrays be found.
                     parameter = pi;
+                    lengthCount++;
                     AnalysisResultArrayLengthAttribute description = (AnalysisResultArrayLengthAttribute)(attributes[0]);
                     if (ShouldIncludeThisParameter(description))
                     {
@@ -335,7 +337,7 @@ namespace RalleLin.LongTermTracking
             }
 
             // Should be only one array length, if not abort.
-            if (pList.Count != 1)
+            if (lengthCount != 1)
                 return null;
 
             return parameter;
