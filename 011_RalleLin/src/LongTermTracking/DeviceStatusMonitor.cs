@@ -61,9 +61,8 @@ namespace RalleLin.LongTermTracking
                 object[] dataArray = new object[parameters.Length];
                 for (int index = 0; index < parameters.Length; index++)
                 {
-                    // Values are read by property name only. A status field found in setup has no
-                    // matching property, so reading it throws and the sample is skipped with a log
-                    // entry.
+                    // Values are read by property name, or by field name when no property of that
+                    // name exists.
                     dataArray[index] = GetParameterValue(device, parameters[index].ParameterName);
                 }
                 // Store data immobily
@@ -165,7 +164,10 @@ namespace RalleLin.LongTermTracking
 
         private static object GetParameterValue(IDevice source, string propertyName)
         {
-            return source.GetType().GetProperty(propertyName).GetValue(source, null);
+            System.Reflection.PropertyInfo pi = source.GetType().GetProperty(propertyName);
+            if (pi != null)
+                return pi.GetValue(source, null);
+            return source.GetType().GetField(propertyName).GetValue(source);
         }
 
 
