@@ -60,7 +60,7 @@ namespace RalleLin.LongTermTracking.IO
             }
 
             // Continues from the saved line count, and series[0] sets the number of rows. A series
-            // that is shorter than series[0] makes Value read past its end.
+            // that is shorter than series[0] gets empty cells for its missing rows.
             for (uint lineNumber = _stream.GetNumberOfLinesWrittenToFile(updatedMonitor); lineNumber < series[0].Length; ++lineNumber)
             {
                 writer.Write(WriteTimeInfo(series[0], lineNumber));
@@ -69,7 +69,10 @@ namespace RalleLin.LongTermTracking.IO
                     for (uint dim = 0; dim < timeSeries.GetMaximumDimension(); ++dim)
                     {
                         writer.Write(this.FileOptions.ColumnSeparator);
-                        writer.Write(FormatValue(timeSeries.Value(dim, lineNumber), timeSeries.OriginalDataType()));
+                        if (lineNumber < timeSeries.Length)
+                        {
+                            writer.Write(FormatValue(timeSeries.Value(dim, lineNumber), timeSeries.OriginalDataType()));
+                        }
                     }
                 }
                 writer.Write(this.FileOptions.NewLine);
