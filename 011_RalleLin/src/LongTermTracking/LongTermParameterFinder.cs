@@ -63,8 +63,8 @@ namespace RalleLin.LongTermTracking
             {
                 return null;
             }
-            // Returns null when neither device kind is present. If only one list is null, the
-            // foreach over it below throws.
+            // Returns null when neither device kind is present. If only one list is null, it is
+            // skipped below.
             ISpectrumDevice[] devices1 = m_deviceManager.ListAll<ISpectrumDevice>();
             ISingleValueDevice[] devices2 = m_deviceManager.ListAll<ISingleValueDevice>();
             if ((devices1 == null || devices1.Length == 0) && (devices2 == null || devices2.Length == 0))
@@ -75,11 +75,11 @@ namespace RalleLin.LongTermTracking
             Dictionary<IDevice, DeviceStatusMonitor> monitor = new Dictionary<IDevice, DeviceStatusMonitor>();
             // A device that implements both interfaces is keyed once, and the single-value monitor
             // overwrites the spectrum one.
-            foreach (ISpectrumDevice device in devices1)
+            foreach (ISpectrumDevice device in devices1 ?? new ISpectrumDevice[0])
             {
                 monitor[device] = new DeviceStatusMonitor(device, addDebugParameters);
             }
-            foreach (ISingleValueDevice device in devices2)
+            foreach (ISingleValueDevice device in devices2 ?? new ISingleValueDevice[0])
             {
                 monitor[device] = new DeviceStatusMonitor(device, addDebugParameters);
             }
