@@ -191,9 +191,8 @@ namespace RalleLin.LongTermTracking
                     Enum enumType = multiDimensionalData[j] as Enum;
                     TypeCode typeCode = enumType.GetTypeCode();
                     object convertedValue = Convert.ChangeType(enumType, typeCode);
-                    // Enum values are stored through ToUInt32, so negative or over-large
-                    // underlying values throw OverflowException.
-                    newUpdate.Values[j] = Convert.ToUInt32(convertedValue);
+                    // Enum values are stored through their underlying value converted to double.
+                    newUpdate.Values[j] = Convert.ToDouble(convertedValue);
                 }
             }
 
