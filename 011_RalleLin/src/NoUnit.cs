@@ -111,7 +111,7 @@ namespace RalleLin
 			         function.OutputUnit == dBmNorm)
 			{
 				// Power unit
-				function.function = new Multiplication(new Pow10(function.function), new Scalar(0.1));
+				function.function = new Pow10(new Multiplication(function.function, new Scalar(0.1)));
 				function.OutputUnit = Copy();
 			}
 			else
