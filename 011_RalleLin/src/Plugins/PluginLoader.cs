@@ -111,7 +111,7 @@ namespace RalleLin.Plugins
                             foreach (Type type in allTypes)
                             {
                                 // Look for the plugins that implement the correct interface (T).
-                                if (type.GetInterface(typeof(T).Name) != null)
+                                if (!type.IsAbstract && type.GetInterface(typeof(T).Name) != null)
                                 {
                                     // Exported plugin found.
                                     T validImplementation = (T)loadFormataFrom.CreateInstance(type.ToString());
