@@ -139,6 +139,7 @@ namespace RalleLin.Settings
             LegendOption = other.LegendOption;
             LegendFontSizeInPoints = other.LegendFontSizeInPoints;
             DarkRoomModeActive = other.DarkRoomModeActive;
+            SecondaryXAxisOption = other.SecondaryXAxisOption;
         }
         #endregion
 
@@ -283,7 +284,7 @@ namespace RalleLin.Settings
                 LegendOption = (LegendShowOption) deserializer;
             }
 
-            _ = xhookup.TryGetFloatElement("LegendFontSizeInPoints", out LegendFontSizeInPoints);
+            if (xhookup.TryGetFloatElement("LegendFontSizeInPoints", out float readLegendFontSize)) LegendFontSizeInPoints = readLegendFontSize;
         }
         #endregion
     }
