@@ -69,9 +69,9 @@ namespace RalleLin.Settings
         public override object Clone()
         {
             OscilloscopeSamplingDisplaySettings returnMe = new OscilloscopeSamplingDisplaySettings();
-            _xAxisUnit = new Second();
-            PrimaryYAxisUnit = new Counts();
-            SecondaryYAxisUnit = new Percent();
+            returnMe._xAxisUnit = new Second();
+            returnMe.PrimaryYAxisUnit = new Counts();
+            returnMe.SecondaryYAxisUnit = new Percent();
             returnMe.SetTo(this);
 
             // These three properties are not covered by the base SetTo, so each one is copied
