@@ -56,9 +56,9 @@ namespace RalleLin.Settings
         public override object Clone()
         {
             RawInterferogramDisplaySettings returnMe = new RawInterferogramDisplaySettings();
-            _xAxisUnit = new Second();
-            PrimaryYAxisUnit = new Counts();
-            SecondaryYAxisUnit = new Percent();
+            returnMe._xAxisUnit = new Second();
+            returnMe.PrimaryYAxisUnit = new Counts();
+            returnMe.SecondaryYAxisUnit = new Percent();
 
             returnMe.SetTo(this);
 
