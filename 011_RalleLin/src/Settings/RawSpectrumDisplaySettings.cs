@@ -66,9 +66,9 @@ namespace RalleLin.Settings
         public override object Clone()
         {
             RawSpectrumDisplaySettings returnMe = new RawSpectrumDisplaySettings();
-            _xAxisUnit = new Hertz();
-            PrimaryYAxisUnit = new Counts();
-            SecondaryYAxisUnit = new Counts();
+            returnMe._xAxisUnit = new Hertz();
+            returnMe.PrimaryYAxisUnit = new Counts();
+            returnMe.SecondaryYAxisUnit = new Counts();
 
             returnMe.SetTo(this);
 
