@@ -63,8 +63,8 @@ namespace RalleLin.Settings
         }
 
         /// <summary>
-        /// Always writes at least one Trace element, because the do-while runs its body before
-        /// checking the index.
+        /// Writes one Trace element per trace, and none when Number is zero, because the loop
+        /// checks the index before each pass.
         /// </summary>
         public XElement Serialize()
         {
@@ -73,7 +73,7 @@ namespace RalleLin.Settings
             // Walks from the last index down to zero and uses AddFirst, so the Trace elements end
             // up in ascending index order.
             int i = this.Number - 1;
-            do
+            while (i >= 0)
             {
                 XElement trace = new XElement("Trace");
                 trace.SetAttributeValue("Index", i.ToString("D", CultureInfo.InvariantCulture));
@@ -82,7 +82,7 @@ namespace RalleLin.Settings
                 trace.Add(new XElement("Color", this.TraceColor(i).ToArgb().ToString("D", CultureInfo.InvariantCulture)));
                 serialization.AddFirst(trace);
                 --i;
-            } while (i >= 0);
+            }
 
             // TraceNum is added last with AddFirst, so it becomes the first child and comes before
             // every Trace element.
