@@ -81,8 +81,8 @@ namespace RalleLin.Spectroscopy
         /// <returns>True if a default constructed value.</returns>
         public bool IsEmpty()
         {
-            // Any empty part counts as empty, and IsValid accepts empty values.
-            return string.IsNullOrEmpty(this.firstPart) || string.IsNullOrEmpty(this.secondPart) || string.IsNullOrEmpty(this.controlDigit);
+            // Only a value with every part empty counts as empty, and IsValid accepts empty values.
+            return string.IsNullOrEmpty(this.firstPart) && string.IsNullOrEmpty(this.secondPart) && string.IsNullOrEmpty(this.controlDigit);
         }
 
         /// <summary>
