@@ -261,9 +261,15 @@ namespace RalleLin.Spectroscopy.Database
         if (!Directory.Exists(userRefIO.ReferenceDirectory))
             return;
       }
+      byte[] metaData;
+      using (MemoryStream buffer = new MemoryStream())
+      {
+        Write(database, buffer);
+        metaData = buffer.ToArray();
+      }
       using (FileStream metaStream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None))
       {
-        Write(database, metaStream);
+        metaStream.Write(metaData, 0, metaData.Length);
       }
     }
     private void Write(IReferenceDatabase database, Stream ioStream)
@@ -286,7 +292,7 @@ namespace RalleLin.Spectroscopy.Database
 
       settings.Indent = true;
       settings.Encoding = Encoding.UTF8;
-      // CloseOutput means disposing the writer also closes the metadata file stream.
+      // CloseOutput means disposing the writer also closes the stream it writes to.
       settings.CloseOutput = true;
       return XmlWriter.Create(ioStream, settings);
     }
@@ -591,7 +597,7 @@ namespace RalleLin.Spectroscopy.Baseline
         if (workSpectrum.Length < MinRemainingPoints)
           break;
         //Check if the number of points haven't not decreased during the iteration, if it hasn't decreased we have reached the input data and are done here
-        if (workSpectrum.Length > numberOfPointsInSpectrum)
+        if (workSpectrum.Length >= numberOfPointsInSpectrum)
           break;
         //We store the number of points in order to know when to stop
         numberOfPointsInSpectrum = workSpectrum.Length;
