@@ -269,7 +269,7 @@ namespace RalleLin.Spectroscopy
             MoleculeInfo OH = new MoleculeInfo(oh);
             OH.HITRANIndex = 13;
             OH.Formula = texParser.ToUnicodeString("OH");
-            OH.Name = "Hydroxyl radica";
+            OH.Name = "Hydroxyl radical";
             OH.CASNumber = (CASRegistryNumber)"3352-57-6";
             molecules.Add(OH);
 
@@ -292,7 +292,7 @@ namespace RalleLin.Spectroscopy
             hclIsotopologues.Add(4, new IsotopologueInfo(27, 3.7735E-05, 464.12, 12.0, 38.979904));
             MoleculeInfo hcl = new MoleculeInfo(hclIsotopologues);
             hcl.HITRANIndex = 15;
-            hcl.Formula = texParser.ToUnicodeString("HC");
+            hcl.Formula = texParser.ToUnicodeString("HCl");
             hcl.Name = "Hydrogen chloride";
             hcl.CASNumber = (CASRegistryNumber)"7647-01-0";
             molecules.Add(hcl);
@@ -360,7 +360,7 @@ namespace RalleLin.Spectroscopy
             hocIsotopologues.Add(2, new IsotopologueInfo(167, 0.241683, 19616.0, 8.0, 53.968644));
             MoleculeInfo hoc = new MoleculeInfo(hocIsotopologues);
             hoc.HITRANIndex = 21;
-            hoc.Formula = texParser.ToUnicodeString("HOC");
+            hoc.Formula = texParser.ToUnicodeString("HOCl");
             hoc.Name = "Hypochlorous acid";
             hoc.CASNumber = (CASRegistryNumber)"7790-92-3";
             molecules.Add(hoc);
@@ -391,7 +391,7 @@ namespace RalleLin.Spectroscopy
             ch3clIsotopologues.Add(2, new IsotopologueInfo(217, 0.239491, 58834.0, 4.0, 51.989379));
             MoleculeInfo ch3cl = new MoleculeInfo(ch3clIsotopologues);
             ch3cl.HITRANIndex = 24;
-            ch3cl.Formula = texParser.ToUnicodeString("CH_3C");
+            ch3cl.Formula = texParser.ToUnicodeString("CH_3Cl");
             ch3cl.Name = "Chloromethane";
             ch3cl.CASNumber = (CASRegistryNumber)"74-87-3";
             molecules.Add(ch3cl);
@@ -481,7 +481,7 @@ namespace RalleLin.Spectroscopy
             MoleculeInfo HO2 = new MoleculeInfo(ho2);
             HO2.HITRANIndex = 33;
             HO2.Formula = texParser.ToUnicodeString("HO_2");
-            HO2.Name = "Hydroperoxyl radica";
+            HO2.Name = "Hydroperoxyl radical";
             HO2.CASNumber = (CASRegistryNumber)"3170-83-0";
             molecules.Add(HO2);
 
@@ -544,7 +544,7 @@ namespace RalleLin.Spectroscopy
             MoleculeInfo ch3oh = new MoleculeInfo(ch3ohIsotopologues);
             ch3oh.HITRANIndex = 39;
             ch3oh.Formula = texParser.ToUnicodeString("CH_3OH");
-            ch3oh.Name = "Methyl Alcoho";
+            ch3oh.Name = "Methyl Alcohol";
             ch3oh.CASNumber = (CASRegistryNumber)"67-56-1";
             molecules.Add(ch3oh);
 
