@@ -337,6 +337,7 @@ namespace RalleLin.Spectroscopy
             result.metaData.MinimumWavenumber = serialization.MinimumWavenumber;
             result.metaData.MaximumWavenumber = serialization.MaximumWavenumber;
             result.metaData.NumberOfLines = serialization.NumberOfLines;
+            result.metaData.HITRANMoleculeNumber = moleculeIndex;
             // Marks the instance as not yet loaded; the first calculation or data query calls Load
             // on FileName.
             result.IsDelayLoaded = true;
