@@ -253,6 +253,7 @@ namespace RalleLin.Spectroscopy
 
 			// Restore the metadata which was just overwritten.
 			MetaDescription = currentMetaDescription; 
+			IsDelayLoaded = false;
 			return true;
 		}
 
