@@ -117,6 +117,7 @@ namespace RalleLin.Spectroscopy
 
             // reset the partial pressure and name of the result of the operation
             output.PartialPressure_hPa = transmittanceSpectrum.PartialPressure_hPa;
+            output.PathLength_cm = transmittanceSpectrum.PathLength_cm;
             output.IsUserAdded = true;
             output.yAxisUnit = new ArbitraryUnit();
             output.ChemicalInformation = transmittanceSpectrum.ChemicalInformation;

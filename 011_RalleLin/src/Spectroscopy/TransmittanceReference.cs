@@ -99,6 +99,7 @@ namespace RalleLin.Spectroscopy
             }
 
             result.PartialPressure_hPa = absorbanceSpectrum.PartialPressure_hPa;
+            result.PathLength_cm = absorbanceSpectrum.PathLength_cm;
             result.IsUserAdded = true;
             result.yAxisUnit = new Percent();
             result.ChemicalInformation = absorbanceSpectrum.ChemicalInformation;
