@@ -33,6 +33,7 @@ namespace RalleLin
             AddTrace(systemLogLevel, Thread.CurrentThread.ManagedThreadId, message);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void AddTrace(TraceLogLevel systemLogLevel, int threadId, String message)
         {
             // Lazy init lets AddTrace be called before InitTraceGUI.
@@ -67,9 +68,9 @@ namespace RalleLin
             // at 1024 or more the text is trimmed.
             if ((curStr.Length - curStr.Replace("\n\r\n", "").Length) / 3 >= 1024)
             {
-                // The trim removes the text before the first separator, dropping the oldest entry
-                // to keep the log size bounded.
-                strFTSGui = new StringBuilder(curStr.Remove(0, indexOfSeparator));
+                // The trim removes the text up to and including the first separator, dropping the
+                // oldest entry to keep the log size bounded.
+                strFTSGui = new StringBuilder(curStr.Remove(0, indexOfSeparator + 3));
             }
         }
 
