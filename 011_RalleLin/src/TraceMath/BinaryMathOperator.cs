@@ -71,7 +71,7 @@ namespace RalleLin.TraceMath
 					// matched.
 					TraceMathHelper.SetXAxisRangeOfTrace(firstArgument, xRange, Settings);
 					TraceMathHelper.SetXAxisRangeOfTrace(temporarySecondInput, xRange, Settings);
-					if (firstArgument.GetSpectrum().Length > secondArgument.GetSpectrum().Length)
+					if (firstArgument.GetSpectrum().Length > temporarySecondInput.GetSpectrum().Length)
 					{
 						TraceMathHelper.SetLengthOfTrace(temporarySecondInput, firstArgument.GetSpectrum(), Settings);
 					}
