@@ -77,7 +77,8 @@ namespace RalleLin.TraceMath
             {
                 // The result has the first trace's length; the false arguments create it without x
                 // or phase arrays.
-                SpectrumBase difftrace = new FTSpectrum(ft1.Length, false, false);
+                using (SpectrumBase difftrace = new FTSpectrum(ft1.Length, false, false))
+                {
                 OperationResult result = MathLib.DifferenceInOPD(difftrace.ViewData(), ft1.ViewData(), ft2.ViewData(), this.calculateFFT);
                 // Any failure throws before the output is touched.
                 this.CheckResultForFailure(result);
@@ -86,6 +87,7 @@ namespace RalleLin.TraceMath
                 using (TraceDataWithArray output = TraceDataWithArray.CreateWithCopyOfSpectrum(difftrace))
                 {
                     this.CopyDataToOutput(output);
+                }
                 }
             }
         }
