@@ -235,12 +235,9 @@ namespace RalleLin.TraceMath
 				for (int t = 0; t < (long)spectrum.Length; ++t)
 					spectrum.Value[t] = (float)(dvalue / (double)spectrum.Value[t]);
 
-				var tempYMax = spectrum.YMax;
-				var tempYMin = spectrum.YMin;
-				// Dividing reverses the order of values for a positive scalar, so the old maximum
-				// gives the new minimum and the old minimum the new maximum.
-				spectrum.YMin = dvalue / tempYMax;
-				spectrum.YMax = dvalue / tempYMin;
+				// The range is taken from the divided values, since the order of values depends on
+				// the sign of the scalar and of each point.
+				spectrum.UpdateYLimits();
 			}
 			else
 			{
@@ -252,10 +249,7 @@ namespace RalleLin.TraceMath
 				for (int t = 0; t < (long)spectrum.Length; ++t)
 					spectrum.Value[t] = (float)(dvalue / (double)spectrum.Value[t]);
 
-				var tempYMax = spectrum.YMax;
-				var tempYMin = spectrum.YMin;
-				spectrum.YMin = dvalue / tempYMax;
-				spectrum.YMax = dvalue / tempYMin;
+				spectrum.UpdateYLimits();
 			}
 		}
 		#endregion Methods

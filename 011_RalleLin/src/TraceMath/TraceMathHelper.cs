@@ -88,13 +88,13 @@ namespace RalleLin.TraceMath
             // multiplying means to multiply all entries
             System.Collections.Generic.IList<float> values = OutputSpectrum.Value;
 
-            // Scaling by a negative value would swap the min and max, and this method does not
-            // swap them back.
             for (int index = 0; index < OutputSpectrum.Length; index++) { values[index] = (float)(values[index] * value); }
 
-            // set y min/max to new value
-            OutputSpectrum.YMin = OutputSpectrum.YMin * value;
-            OutputSpectrum.YMax = OutputSpectrum.YMax * value;
+            // set y min/max to new value; a negative value swaps them
+            double yMin = OutputSpectrum.YMin * value;
+            double yMax = OutputSpectrum.YMax * value;
+            OutputSpectrum.YMin = Math.Min(yMin, yMax);
+            OutputSpectrum.YMax = Math.Max(yMin, yMax);
         }
 
         public static void SetXAxisRangeOfTrace(TraceDataWithArray outputArgument, XAxisRange setRange, ITraceMathSettings settings)
