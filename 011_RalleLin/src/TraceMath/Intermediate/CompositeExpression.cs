@@ -92,8 +92,8 @@ namespace RalleLin.TraceMath.Intermediate
                 {
                     return false;
                 }
-                // ret starts false and is only ANDed, so this loop always yields false.
-                bool ret = false;
+                // ret starts true and is ANDed, so the result is scalar only if all arguments are.
+                bool ret = true;
                 foreach (var argument in arguments)
                 {
                     ret = ret && argument.IsScalar;
