@@ -225,7 +225,7 @@ namespace RalleLin.TraceMath
             get
             {
                 // Asking about the type may run the operation; if that run produced no trace, the
-                // type getters below throw on a null cachedTrace.
+                // type getters below report false.
                 UpdateCache();
                 return cachedValue != null;
             }
@@ -239,7 +239,7 @@ namespace RalleLin.TraceMath
                 {
                     return false;
                 }
-                return cachedTrace.TypeOfTrace == TraceType.Function;
+                return cachedTrace != null && cachedTrace.TypeOfTrace == TraceType.Function;
             }
         }
 
@@ -251,7 +251,7 @@ namespace RalleLin.TraceMath
                 {
                     return false;
                 }
-                return cachedTrace.TypeOfTrace == TraceType.Spectrum;
+                return cachedTrace != null && cachedTrace.TypeOfTrace == TraceType.Spectrum;
             }
         }
 
@@ -263,7 +263,7 @@ namespace RalleLin.TraceMath
                 {
                     return false;
                 }
-                return cachedTrace.TypeOfTrace == TraceType.RawSpectrum;
+                return cachedTrace != null && cachedTrace.TypeOfTrace == TraceType.RawSpectrum;
             }
         }
 
@@ -275,7 +275,7 @@ namespace RalleLin.TraceMath
                 {
                     return false;
                 }
-                return cachedTrace.TypeOfTrace == TraceType.Interferogram;
+                return cachedTrace != null && cachedTrace.TypeOfTrace == TraceType.Interferogram;
             }
         }
 
@@ -287,7 +287,7 @@ namespace RalleLin.TraceMath
                 {
                     return false;
                 }
-                return cachedTrace.TypeOfTrace == TraceType.RawInterferogram;
+                return cachedTrace != null && cachedTrace.TypeOfTrace == TraceType.RawInterferogram;
             }
         }
 
