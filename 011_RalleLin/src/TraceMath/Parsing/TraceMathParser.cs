@@ -374,9 +374,6 @@ namespace RalleLin.TraceMath.Parsing
                                                     };
                     return negatedConstParam;
                 }
-                throw new MathParseException(
-                    "Found invalid operator: '" + op + "' in string. Cannot create an expression. ",
-                    this.tokenizer.StringToParse);
             }
 
             foreach (var argument in arguments)
@@ -627,6 +624,15 @@ namespace RalleLin.TraceMath.Parsing
             }
 
             //countgeneralArgs
+            if (wereValues.Count == 0)
+            {
+                throw new MathParseException(
+                    "Mismatched " + token,
+                    this.tokenizer.StringToParse,
+                    this.tokenizer.CurrentPosition,
+                    "If the intent was a decimal mark, please use a full-stop (.) instead.");
+            }
+
             if (wereValues.Pop())
             {
                 int currentNumberOfFunctionArgs = functionArgumentCounter.Pop();
