@@ -199,9 +199,8 @@ namespace RalleLin.TraceMath
                 {
                     TraceMathHelper.SetXAxisRangeOfTrace(firstArgument, mergedXRange, this.Settings);
                     TraceMathHelper.SetXAxisRangeOfTrace(newSecondArgument, mergedXRange, this.Settings);
-                    // The length is compared using the unclipped secondArgument, not the clone
-                    // after clipping.
-                    if (firstArgument.GetSpectrum().Length > secondArgument.GetSpectrum().Length)
+                    // The length is compared using the clone after clipping.
+                    if (firstArgument.GetSpectrum().Length > newSecondArgument.GetSpectrum().Length)
                     {
                         TraceMathHelper.SetLengthOfTrace(newSecondArgument, firstArgument.GetSpectrum(), this.Settings);
                     }
