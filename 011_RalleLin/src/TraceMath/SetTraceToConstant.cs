@@ -21,7 +21,7 @@ namespace RalleLin.TraceMath
         {
             // The "R" format round-trips the double, so parsing this string gives back exactly the
             // same constant.
-            return this.ConstantValue.ToString("R");
+            return this.ConstantValue.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public double ConstantValue { get; set; }
