@@ -122,18 +122,19 @@ namespace RalleLin.TraceMath
             {
                 // The output is allocated for every point of both inputs, as the largest length
                 // the stitch can produce.
-                SpectrumBase output = CreateOuputSpectrum(firstSpectrum.Length + secondSpectrum.Length, (InstrumentType)firstSpectrum.ViewData().instrumentType);
-
-                // The enum value is passed as its integer: 0 keeps the original points where the
-                // ranges overlap, 1 averages them.
-                OperationResult result = MathLib.StitchSpectra(output.ViewData(), firstSpectrum.ViewData(), secondSpectrum.ViewData(), (int)this.OverlapRegionOption);
-                CheckResultForFailure(result);
-
-                // The output is copied into the output trace, and the temporary array is disposed
-                // after the copy.
-                using (TraceDataWithArray outputArray = TraceDataWithArray.CreateWithCopyOfSpectrum(output))
+                using (SpectrumBase output = CreateOuputSpectrum(firstSpectrum.Length + secondSpectrum.Length, (InstrumentType)firstSpectrum.ViewData().instrumentType))
                 {
-                    this.CopyDataToOutput(outputArray);
+                    // The enum value is passed as its integer: 0 keeps the original points where the
+                    // ranges overlap, 1 averages them.
+                    OperationResult result = MathLib.StitchSpectra(output.ViewData(), firstSpectrum.ViewData(), secondSpectrum.ViewData(), (int)this.OverlapRegionOption);
+                    CheckResultForFailure(result);
+
+                    // The output is copied into the output trace, and the temporary array is disposed
+                    // after the copy.
+                    using (TraceDataWithArray outputArray = TraceDataWithArray.CreateWithCopyOfSpectrum(output))
+                    {
+                        this.CopyDataToOutput(outputArray);
+                    }
                 }
             }
         }
