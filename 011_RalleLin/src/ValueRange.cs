@@ -156,8 +156,8 @@ namespace RalleLin
 			ValueRange other = (ValueRange) obj;
 			// Double.Epsilon is the smallest denormal, so this is in practice an exact compare;
 			// ranges that are equal here always give the same hash.
-			return (Math.Abs(other.lowerEdge - lowerEdge) < double.Epsilon) &&
-			       (Math.Abs(other.upperEdge - upperEdge) < double.Epsilon);
+			return (other.lowerEdge == lowerEdge || Math.Abs(other.lowerEdge - lowerEdge) < double.Epsilon) &&
+			       (other.upperEdge == upperEdge || Math.Abs(other.upperEdge - upperEdge) < double.Epsilon);
 		}
 
 		/// <summary>
@@ -167,8 +167,8 @@ namespace RalleLin
 		/// <returns>Whether they are equal or not</returns>
 		public bool Equals(ValueRange other)
 		{
-			return (Math.Abs(other.lowerEdge - lowerEdge) < double.Epsilon) &&
-			       (Math.Abs(other.upperEdge - upperEdge) < double.Epsilon);
+			return (other.lowerEdge == lowerEdge || Math.Abs(other.lowerEdge - lowerEdge) < double.Epsilon) &&
+			       (other.upperEdge == upperEdge || Math.Abs(other.upperEdge - upperEdge) < double.Epsilon);
 		}
 
 		/// <summary>

@@ -435,8 +435,8 @@ namespace RalleLin
 			try
 			{
 				XAxisRange otherRange = GetOtherRangeInThisUnit(other, excitationWavelength);
-				return (Math.Abs(otherRange.Low - Low) < tolerance) &&
-				       (Math.Abs(otherRange.High - High) < tolerance);
+				return (otherRange.Low == Low || Math.Abs(otherRange.Low - Low) < tolerance) &&
+				       (otherRange.High == High || Math.Abs(otherRange.High - High) < tolerance);
 			}
 			catch (ArgumentException)
 			{
