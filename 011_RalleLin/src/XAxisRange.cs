@@ -389,9 +389,9 @@ namespace RalleLin
 		{
 			unchecked
 			{
-				// Unit.GetHashCode is called on the unit directly, so a null Unit throws here.
+				// A null Unit contributes zero to the hash.
 				return ((19 * Low.GetHashCode() * 23) + High.GetHashCode()) * 31 +
-					Unit.GetHashCode();
+					(Unit == null ? 0 : Unit.GetHashCode());
 			}
 		}
 
