@@ -240,9 +240,13 @@ namespace RalleLin.XML
                     }
                     else
                     {
-                        // Unlike the rest of this class, Int32.Parse throws on a non-numeric unit
-                        // instead of returning false.
-                        elementValue.unit = Unit.Create((int)Int32.Parse(unitAttribute.Value, System.Globalization.NumberFormatInfo.InvariantInfo));
+                        // Like the rest of this class, a non-numeric unit returns false.
+                        int unitValue;
+                        if (!Int32.TryParse(unitAttribute.Value, System.Globalization.NumberStyles.Integer, System.Globalization.NumberFormatInfo.InvariantInfo, out unitValue))
+                        {
+                            return false;
+                        }
+                        elementValue.unit = Unit.Create(unitValue);
                     }
                 }
                 else
