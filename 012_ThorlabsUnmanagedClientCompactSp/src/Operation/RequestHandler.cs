@@ -101,10 +101,18 @@ public class RequestHandler: IRequestHandler
                     // add device through its unique ID
                     if (_discoveredDevices.TryAdd(devId, null))
                     {
-                        // If the handle constructor throws, the null reservation stays, and later
-                        // discoveries skip that ID.
-                        var newHandle = new SpectrometerHandle(Interlocked.Increment(ref _nextId), device);
-                        _discoveredDevices[devId] = newHandle;
+                        // If the handle constructor throws, the null reservation is removed, so later
+                        // discoveries can try that ID again.
+                        try
+                        {
+                            var newHandle = new SpectrometerHandle(Interlocked.Increment(ref _nextId), device);
+                            _discoveredDevices[devId] = newHandle;
+                        }
+                        catch
+                        {
+                            _discoveredDevices.TryRemove(devId, out _);
+                            throw;
+                        }
                     }
                 }
                 catch (Exception ex)
