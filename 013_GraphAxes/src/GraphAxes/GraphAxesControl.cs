@@ -61,6 +61,7 @@ namespace GraphAxes
             {
                 // Each assignment builds a fresh renderer, even when the orientation is unchanged.
                 m_renderer = GraphAxesClassFactory.CreateRenderer(m_properties, value);
+                OnControlResize(this, EventArgs.Empty);
                 GC.KeepAlive(this);
             }
         }
