@@ -321,7 +321,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver.Connect
                 requiredID = MockDeviceDefaultID;
                 // Add to the dictionary internally:
                 devicesDiscovered.Add(requiredID,
-                    new ConfigSerialPortDriver(requiredID, true, Mode) { IsMock = false });
+                    new ConfigSerialPortDriver(requiredID, true, Mode) { IsMock = true });
                 MockDeviceID = requiredID;
             }
 
