@@ -63,7 +63,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
         /// <summary>
         /// Is Hardware connection closed ?
         /// </summary>
-        public bool IsOffline => _serialPort?.IsOpen ?? true;
+        public bool IsOffline => !(_serialPort?.IsOpen ?? false);
 
         /// <summary>
         /// Actual OS handle exists (Serial Port does not account for this)
@@ -417,9 +417,9 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
                         if (portRefit.IsOpen) {
 
-                            StartReceive();
-
                             _serialPort = portRefit;
+
+                            StartReceive();
 
                             _state = States.Open;
 
@@ -559,7 +559,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
             // The failed-handle branch reopens only while the driver is logically open.
             // CloseSerialPort has just set the state to Created whenever it closed something.
             if (IsOpen & keepExistingOpen) {
-                if (SystemHandleFailState) {
+                if (SystemHandleFailState || _serialPort == null) {
 
                     OpenSerialPort();
                 }
@@ -751,7 +751,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
         /// <summary>
         /// Any previous read task is waited on first. A cancelled token source is replaced, so the
-        /// new read loop gets an uncancelled token. Called inside _lockSerialPort before
+        /// new read loop gets an uncancelled token. Called inside _lockSerialPort after
         /// _serialPort is assigned.
         /// </summary>
         private void StartReceive()
@@ -777,9 +777,8 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
             }
 
-            // The read loop tests SystemHandleIsOpen before each read. Because it starts before
-            // _serialPort is set, it can exit at once if it runs first, which leaves the port open
-            // with no reader.
+            // The read loop tests SystemHandleIsOpen before each read. It starts after
+            // _serialPort is set.
             _queueIO = Task.Run(async () => await SerialPort_ContinuousIO(_bufferLength, cancellationToken), cancellationToken);
         }
 
@@ -1026,7 +1025,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
             var length = data.Length;
 
-            for (ushort i = recursiveOffset; i < length; i++) {
+            for (int i = recursiveOffset; i < length; i++) {
 
                 var val = data[i];
 
@@ -1315,13 +1314,14 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
         {
             var tcs = new TaskCompletionSource<KeyValuePair<ulong, byte[]>>();
 
-            // Unlike RequestBinaryAsync, no PushToParsing is called and there is no timeout here.
-            // The returned task completes only when a binary message is circulated. timeout_ms is
-            // not used.
+            // Unlike RequestBinaryAsync, no PushToParsing is called. The returned task completes
+            // when a binary message is circulated, or is cancelled after timeout_ms.
             lock (_currentReadLock) {
 
                 _currentRead = new SerialBinaryMessage(format, _lineSplit, false);
             }
+
+            var timeoutCancellation = new CancellationTokenSource(timeout_ms);
 
             void action()
             {
@@ -1329,6 +1329,8 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
                 _readingModeTextual = true;
                 _readingModeBinary = false;
+
+                timeoutCancellation.Dispose();
             }
 
             void completion(object o, KeyValuePair<ulong, byte[]> e)
@@ -1337,6 +1339,17 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
                 tcs.TrySetResult(e);
             }
+
+            timeoutCancellation.Token.Register(() => {
+
+                action();
+
+                tcs.TrySetCanceled();
+
+                var labelTimeout = $" of {timeout_ms} ms expired when reading response from Serial Port: {ToString()} -  by command: {command}";
+                _common?.WriteDeviceLog("Error Serial Port IO", "Timeout" + labelTimeout, ToString());
+
+            }, useSynchronizationContext: false);
 
             _readingModeTextual = false;
             _readingModeBinary = true;
