@@ -397,11 +397,10 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                         fs.Open();
                         if (fs.IsOpen)
                         {
-                            // StartReceive runs before _serialPort is assigned, but the read loop
-                            // only touches the port after checking SystemHandleIsOpen, so it may
-                            // exit at once if it starts too early.
-                            StartReceive();
+                            // _serialPort is assigned before StartReceive, because the read loop
+                            // only touches the port after checking SystemHandleIsOpen.
                             _serialPort = fs;
+                            StartReceive();
                             _state = States.Online;
                             HandshakingTimestamp = DateTime.UtcNow;
                             result = true;
@@ -992,6 +991,8 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 throw new SerialPortDriverTracedException(_logger, ToString(), "Cannot read from Textual Stream: buffer is disposed.");
 
             var commandBytes = System.Text.Encoding.ASCII.GetBytes(command + ((char)_lineSplit).ToString());
+            // Replies left over from earlier requests are dropped before the new command is sent.
+            while (_textualBuffers.TryTake(out _)) { }
             if (!await WriteCommandAsync(commandBytes, command, SupportedMessageType.Textual))
                 throw new SerialPortDriverTracedException(_logger, ToString(), $"Error communicating with Serial Port:\nCannot send Command:\n{command}");
 
@@ -1019,6 +1020,8 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
             {
                 if (_binaryBuffers.IsCompleted)
                     throw new SerialPortDriverTracedException(_logger, ToString(), "Cannot read from binary stream: buffer is disposed.");
+                // Replies left over from earlier requests are dropped before the new request.
+                while (_binaryBuffers.TryTake(out _)) { }
 
                 // With no command, the parser is armed for a reply that is already expected, and
                 // PushToParsing skips its header.
@@ -1049,6 +1052,9 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
             if (format != SupportedMessageType.Skip && _binaryBuffers.IsCompleted)
                 throw new SerialPortDriverTracedException(_logger, ToString(), "Cannot read from binary stream: buffer is disposed.");
+            // Replies left over from earlier requests are dropped before the new command is sent.
+            if (format != SupportedMessageType.Skip)
+                while (_binaryBuffers.TryTake(out _)) { }
 
             if (command != null)
             {
