@@ -48,7 +48,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
         /// <summary>
         /// True also when there is no handle at all.
         /// </summary>
-        public bool IsOffline { get { return _serialPort?.IsOpen ?? true; } }
+        public bool IsOffline { get { return !(_serialPort?.IsOpen ?? false); } }
         public bool SystemHandleIsOpen { get { return _serialPort != null && _serialPort.IsOpen; } }
         public bool SystemHandleFailState { get { return _serialPort != null && !_serialPort.IsOpen; } }
 
@@ -482,11 +482,13 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
             bool resultOk;
             if (offlineMode)
             {
-                resultOk = SystemHandleFailState;
+                // Cleared first, so the listening timer does not reopen the port while offline.
+                _serialPortInUse = false;
+                resultOk = IsOffline;
                 if (!resultOk)
                 {
-                    await Task.Run(() => { CloseSerialPort(true); });
-                    resultOk = SystemHandleFailState;
+                    await Task.Run(() => { CloseSerialPort(false); });
+                    resultOk = IsOffline;
                 }
             }
             else
@@ -494,8 +496,14 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 resultOk = SystemHandleIsOpen;
                 if (!resultOk)
                 {
+                    _serialPortInUse = true;
                     await Task.Run(() => { CheckSerialPort(); });
                     resultOk = SystemHandleIsOpen;
+                    // The listening loop ends while the port is not in use, so it is started again.
+                    if (resultOk)
+                    {
+                        _timerPortListeningLoop.Start();
+                    }
                 }
             }
             return resultOk;
@@ -944,7 +952,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                     textToParse += Encoding.ASCII.GetString(_streamBuffer, 0, _streamBufferLine);
                     _timerCommandResponseTimeout.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
                     InvokeParsedTextFromBuffer(null, textToParse);
-                    _streamBufferLine = stringTerminatorIndex;
+                    _streamBufferLine = _streamBufferStart;
                 }
             }
         }
