@@ -91,8 +91,8 @@ namespace DataPlot
         #region Setup
         public void SetAxisLimits(double axisMinLimit, double axisMaxLimit)
         {
-            // Limits are scaled into display units only when a prefix is used, whereas AxisMin and
-            // AxisMax always scale by m_order.
+            // Limits are scaled into display units by m_order in both branches, the same as AxisMin
+            // and AxisMax.
             if (m_fUsePrefix)
             {
                 m_axisMinLimit = m_order * axisMinLimit;
@@ -100,8 +100,8 @@ namespace DataPlot
             }
             else
             {
-                m_axisMinLimit = axisMinLimit;
-                m_axisMaxLimit = axisMaxLimit;
+                m_axisMinLimit = m_order * axisMinLimit;
+                m_axisMaxLimit = m_order * axisMaxLimit;
             }
         }
 
@@ -162,7 +162,7 @@ namespace DataPlot
         /// <summary>
         /// The uint is stored as int, so values above int.MaxValue wrap to negative.
         /// </summary>
-        public uint DivisionNum { set { m_axisDivNum = (int)value; } get { return (uint)m_axisDivNum; } }
+        public uint DivisionNum { set { m_axisDivNum = (int)value; m_divisionInv = (m_axisDivNum == 0) ? 1m : (decimal)(1.0f / (float)m_axisDivNum); m_divisionDec = (m_axisDivNum == 0) ? 1m : (decimal)m_axisDivNum; } get { return (uint)m_axisDivNum; } }
 
         public double CurrentOrderOfMagnitude
         {
