@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 
 using System.Windows.Forms;
 
@@ -44,6 +45,13 @@ namespace DataPlot {
 			newString = newString.Replace( ',', '.' );
 			( (TextBox)Controls[1] ).Text = newString;
 			
+			decimal parsed;
+			if ( !Hexadecimal && decimal.TryParse( newString, NumberStyles.Number, CultureInfo.InvariantCulture, out parsed ) ) {
+				UserEdit = false;
+				Value = Math.Max( Minimum, Math.Min( Maximum, parsed ) );
+				UpdateEditText();
+				return;
+			}
 			base.ValidateEditText();
 		}
 	}
