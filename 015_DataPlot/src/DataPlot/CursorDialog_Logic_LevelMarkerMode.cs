@@ -233,8 +233,9 @@ namespace DataPlot
         /// <param name="refLevelOrder">The reference level order</param>
         protected void SetUnitLabelText(Label lblUnit, int refLevelOrder)
         {
-            // The prefix is added to a watt unit whatever Y1AxisUnit is.
-            lblUnit.Text = "[" + Unit.GetSIPrefix(refLevelOrder) + "W]";
+            // The prefix is added to the ampere or volt unit of Y1AxisUnit, otherwise to a watt unit.
+            string unitSymbol = (Y1AxisUnit == Unit.Ampere) ? "A" : ((Y1AxisUnit == Unit.Volt) ? "V" : "W");
+            lblUnit.Text = "[" + Unit.GetSIPrefix(refLevelOrder) + unitSymbol + "]";
         }
 
         #endregion // Protected Functions
