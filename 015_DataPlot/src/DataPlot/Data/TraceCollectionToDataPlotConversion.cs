@@ -359,9 +359,9 @@ namespace DataPlot.Data {
 
 					int beginBracketPos = update.IndexOf("(");
 					int firstSpacePos = update.IndexOf(":");
-					// Substring throws if the ":" comes before the "(". Only the case where either
-					// character is missing falls back to the full text.
-					if (beginBracketPos >= 0 && firstSpacePos >= 0) {
+					// When either character is missing, or the ":" comes before the "(", the
+					// full text is used.
+					if (beginBracketPos >= 0 && firstSpacePos > beginBracketPos) {
 						postfix = string.Format("{0}({1})", prefix, update.Substring(beginBracketPos + 1, firstSpacePos - beginBracketPos - 1));
 					} else {
 						postfix = string.Format("{0} {1}", prefix, update);
