@@ -6,8 +6,6 @@ using LinePlot;
 namespace DataPlot
 {
     #region Movable Markers
-    public delegate void MovableLineMarkerValueChanged(double value);
-    public delegate void MovableLevelMarkerValueChanged(double value, double secondaryValue);
 
     /// <summary>
     /// Represents a user settable and movable Marker. The marker can be moved by the user
