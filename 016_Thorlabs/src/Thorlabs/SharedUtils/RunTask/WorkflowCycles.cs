@@ -26,6 +26,7 @@ namespace Thorlabs.SharedUtils.RunTask
         private bool _continuousRuns = true;
         public bool ContinuousRuns => _continuousRuns;
         private bool _workflowIsRunning;
+        private bool _workflowRunEndSignaled;
         private static int _workflowRunNumber = -1;
         private AutoResetEvent _workflowRunResetEvent = new AutoResetEvent(false);
         private AutoResetEvent _workflowRunTerminateEvent = new AutoResetEvent(false);
@@ -97,6 +98,7 @@ namespace Thorlabs.SharedUtils.RunTask
             if (_continuousRuns && !_workflowIsRunning)
             {
                 _workflowIsRunning = true;
+                _workflowRunEndSignaled = false;
                 _workflowRunNumber++;
                 // Continuous runs are switched off as soon as a run starts, so later ticks cannot
                 // start another run on top of it; only Start or a changed task list switches them
@@ -143,7 +145,7 @@ namespace Thorlabs.SharedUtils.RunTask
         {
             // While a task is active, each tick only polls its result; the next task is taken once
             // WorkflowTask_Control clears the active flag.
-            if (_workflowIsRunning)
+            if (_workflowIsRunning && !_workflowRunEndSignaled)
                 if (_workflowCycleIsActive)
                 {
                     TickTask_CheckResult();
@@ -173,6 +175,7 @@ namespace Thorlabs.SharedUtils.RunTask
                     {
                         // The end of the list was reached and the index was reset to -1, which
                         // releases the run thread.
+                        _workflowRunEndSignaled = true;
                         _workflowRunResetEvent.Set();
                     }
                 }
@@ -443,8 +446,9 @@ namespace Thorlabs.SharedUtils.RunTask
                             // elapsed, its TimeoutException surfaces here and makes this Task
                             // faulted.
                             await taskCheckTimeout;
-                            // A task that finishes normally is reported as true whatever it
-                            // produced.
+                            // The task's own exception is passed on; a task that finishes
+                            // normally is reported as true.
+                            await taskAsyncRun;
                             return true;
                         }
                     }
