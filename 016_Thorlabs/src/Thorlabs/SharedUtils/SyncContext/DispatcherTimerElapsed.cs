@@ -122,13 +122,12 @@ namespace Thorlabs.SharedUtils.SyncContext
             {
                 if (ex != null && ex.InnerException != null)
                 {
-                    // Returns a result object holding the inner error instead of throwing, so
-                    // callers get that object as the return value.
-                    return new DispatcherAsyncResult(ex.InnerException, null);
+                    // Throws the inner error so callers see the delegate's own exception.
+                    throw ex.InnerException;
                 }
                 else
                 {
-                    return new DispatcherAsyncResult(null);
+                    throw;
                 }
             }
             catch (Exception)
