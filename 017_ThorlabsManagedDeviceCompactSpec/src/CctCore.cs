@@ -698,11 +698,13 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             {
                 _postponedValidation = true;
                 CarboxHardware = ave;
+                HwAverage = ave;
                 return true;
             }
 
             var readback = await _boardHw.GetParameterAsFloatValueAsync(cancellationToken, ParameterCommand.AVER);
             CarboxHardware = (int)readback;
+            HwAverage = CarboxHardware;
             // The readback is truncated to int, so the call succeeds only if the device holds the
             // exact requested count.
             return ave == CarboxHardware;
@@ -1044,17 +1046,16 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             var measureSequence = measured.Key;
             // The sequence difference times 10 gives ticks. With 100 ns ticks, each sequence unit
             // is 1 µs, so a difference of 2,000,000 adds 2 s to the handshake time. If the
-            // sequence is lower than the sync value, the unsigned subtraction wraps to a huge
-            // value.
-            var measureTicksAbsolute = (measureSequence - sync.Value) * 10;
+            // sequence is lower than the sync value, the difference is taken as signed and the
+            // offset is negative.
+            var measureTicksAbsolute = unchecked((long)(measureSequence - sync.Value)) * 10;
             var customOverflow = measureTicksAbsolute > long.MaxValue;
-            // The offset is capped at long.MaxValue ticks before conversion, because a larger
-            // ulong value cannot be cast to long safely.
+            // The offset is capped at long.MaxValue ticks before conversion.
             var measuredTimestamp = sync.Key.AddTicks(customOverflow ? long.MaxValue : (long)measureTicksAbsolute);
             if (customOverflow)
             {
                 var overflow = (long)measureTicksAbsolute - long.MaxValue;
-                measuredTimestamp.AddTicks(overflow);
+                measuredTimestamp = measuredTimestamp.AddTicks(overflow);
             }
 
             var received = measured.Value;
