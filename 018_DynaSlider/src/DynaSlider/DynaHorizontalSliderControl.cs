@@ -161,9 +161,9 @@ namespace DynaSlider
 		/// </summary>
 		protected override void CalculateThumbRectangle()
 		{
-			// Screen start is taken as the begin button's height, which is the scroll bar height
-			// only while that button is square.
-			m_graphicLogicConverter.ScreenBegin = beginArrowRect.Height;
+			// Screen start is taken as the begin button's width, which is the scroll bar height
+			// for any control height.
+			m_graphicLogicConverter.ScreenBegin = beginArrowRect.Width;
 			m_graphicLogicConverter.ScreenEnd = scrEnd;
 			m_graphicLogicConverter.ZoomFactorByUser = ZoomFactorUserInput;
 			thumbStartPos = (int)m_graphicLogicConverter.GetScreenPosition(m_valueMin);
