@@ -22,14 +22,14 @@ namespace DynaSlider
 		public double RangeLow
 		{
 			get { return m_minAllowedValue; }
-			set{SetRange(value, 0);}
+			set{SetRange(value, m_maxAllowedValue);}
 		}
 
 		[Category("Layout"),Description("High range of scrollbar.")]
 		public double RangeHigh
 		{
 			get { return m_maxAllowedValue; }
-			set{SetRange(0, value);}
+			set{SetRange(m_minAllowedValue, value);}
 		}
 
 		[Category("Layout"),Description("Low range of thumb position.")]
@@ -144,7 +144,8 @@ namespace DynaSlider
 			Point pos = new Point(0, 0);
 			Bitmap bmp = bmpDsp;
 			// Everything is drawn to bmpDsp first and then copied to the screen in one step.
-			this.CreateGraphics().DrawImage(bmp, pos);
+			using (Graphics screen = this.CreateGraphics())
+				screen.DrawImage(bmp, pos);
 		}
 
 		/// <summary>
