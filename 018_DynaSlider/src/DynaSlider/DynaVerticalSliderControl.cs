@@ -138,7 +138,7 @@ namespace DynaSlider
 		{
 			// The converter is refreshed from the current layout before every thumb calculation,
 			// so changes to the size take effect.
-			m_graphicLogicConverter.ScreenBegin = beginArrowRect.Width;
+			m_graphicLogicConverter.ScreenBegin = beginArrowRect.Height;
 			m_graphicLogicConverter.ScreenEnd = scrEnd;
 			thumbStartPos = (int)m_graphicLogicConverter.GetScreenPosition((double)m_valueMin);
 			int thumbTail = (int)m_graphicLogicConverter.GetScreenPosition((double)m_valueMax);
