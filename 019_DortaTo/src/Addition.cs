@@ -15,8 +15,11 @@ namespace DortaTo
 
     public override MathFunction Clone()
     {
-      // Passes the same term objects to the new list, so the copy shares its terms with this one.
-      var addition = new Addition(this.m_terms);
+      // Clones each term into the new list, so the copy does not share its terms with this one.
+      var terms = new List<MathFunction>();
+      foreach (var term in this.m_terms)
+        terms.Add(term.Clone());
+      var addition = new Addition(terms);
       addition.xMin = xMin;
       addition.m_xMax = m_xMax;
       return addition;

@@ -23,9 +23,8 @@ namespace DortaTo
 
         public override MathFunction Clone()
         {
-            // The new operator receives the same term objects, so the clone shares its terms with
-            // this instance rather than deep-copying them.
-            var retValue = new Subtraction(m_terms);
+            // Each term is cloned too, so the clone shares no term with this instance.
+            var retValue = new Subtraction(m_terms.ConvertAll(term => term.Clone()));
             retValue.xMin = xMin;
             retValue.m_xMax = m_xMax;
             return retValue;
@@ -77,9 +76,8 @@ namespace DortaTo
 
         public override MathFunction Clone()
         {
-            // Terms are passed through as-is, so the clone and the original share the same term
-            // objects.
-            var retValue = new Multiplication(m_terms);
+            // Each term is cloned too, so the clone and the original share no term object.
+            var retValue = new Multiplication(m_terms.ConvertAll(term => term.Clone()));
             retValue.xMin = xMin;
             retValue.m_xMax = m_xMax;
             return retValue;
@@ -130,7 +128,7 @@ namespace DortaTo
 
         public override MathFunction Clone()
         {
-            var retValue = new Min(m_terms);
+            var retValue = new Min(m_terms.ConvertAll(term => term.Clone()));
             retValue.m_xMin = m_xMin;
             retValue.m_xMax = m_xMax;
             return retValue;
@@ -182,7 +180,7 @@ namespace DortaTo
 
         public override MathFunction Clone()
         {
-            var retValue = new Max(m_terms);
+            var retValue = new Max(m_terms.ConvertAll(term => term.Clone()));
             retValue.m_xMin = m_xMin;
             retValue.m_xMax = m_xMax;
             return retValue;
