@@ -42,15 +42,15 @@ namespace DortaTo
         return;
       // Deep-copies the arrays so the copy and the source never share storage; the BasisPoint
       // objects themselves are shared.
-      var arrayCopy = new BasisPoint[A_0.m_basisPoints.Length];
+      var arrayCopy = A_0.m_basisPoints == null ? null : new BasisPoint[A_0.m_basisPoints.Length];
       m_basisPoints = arrayCopy;
-      A_0.m_basisPoints.CopyTo(arrayCopy, 0);
-      var doubleArray1 = new double[A_0.m_x.Length];
+      A_0.m_basisPoints?.CopyTo(arrayCopy, 0);
+      var doubleArray1 = A_0.m_x == null ? null : new double[A_0.m_x.Length];
       m_x = doubleArray1;
-      var doubleArray2 = new double[A_0.m_y.Length];
+      var doubleArray2 = A_0.m_y == null ? null : new double[A_0.m_y.Length];
       m_y = doubleArray2;
-      A_0.m_x.CopyTo(doubleArray1, 0);
-      A_0.m_y.CopyTo(doubleArray2, 0);
+      A_0.m_x?.CopyTo(doubleArray1, 0);
+      A_0.m_y?.CopyTo(doubleArray2, 0);
       var length = A_0.m_length;
       m_length = length;
       var doubleArray3 = new double[4];
@@ -349,6 +349,16 @@ namespace DortaTo
       m_continuity = num3;
       m_x = numArray1;
       m_y = numArray2;
+      if (length > 4U)
+      {
+        m_basisPoints = new BasisPoint[(int)length - 4];
+        for (var index = 0; index < (int)length - 4; ++index)
+        {
+          m_basisPoints[index] = new BasisPoint(numArray1[index + 2], numArray2[index + 2]);
+        }
+        xMin = numArray1[2];
+        xMax = numArray1[(int)length - 3];
+      }
       m_lastLoIndex = -1;
       m_lastHiIndex = -1;
       UpdateShapeParameters();
