@@ -54,7 +54,7 @@ namespace DortaTo
         }
 
         /// <summary>
-        /// Returns the first element rather than scanning, and 0 for an empty buffer.
+        /// Returns the smallest element, and 0 for an empty buffer.
         /// </summary>
         public unsafe Double GetMinValue()
         {
@@ -68,6 +68,13 @@ namespace DortaTo
                 else
                 {
                     result = *values;
+                    for (UInt32 i = 1; i < length; i++)
+                    {
+                        if (values[i] < result)
+                        {
+                            result = values[i];
+                        }
+                    }
                 }
                 GC.KeepAlive(this);
                 return result;
