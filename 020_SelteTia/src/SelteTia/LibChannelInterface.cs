@@ -75,8 +75,8 @@ namespace SelteTia
 			m_lastRawInterferogramSignalOffset = 0U;
 			m_lastOscilloscopeSamplingGainLevel = 0;
 			m_lastOscilloscopeSamplingGainIndex = 0;
-			// The settings objects capture the indices now, so later changes to
-			// IndexOfSpectrometer or IndexOfChannel do not reach them.
+			// The settings objects capture the indices now; the IndexOfSpectrometer and
+			// IndexOfChannel setters create them anew.
 			m_channelAcquisitionSettings = new ChannelAcquisitionSettings(m_spectrometerIndex, m_channelIndex);
 			m_detectorSettings = new DetectorProperties(m_spectrometerIndex, m_channelIndex);
 			// Auto-store options are per spectrometer, not per channel.
@@ -101,6 +101,9 @@ namespace SelteTia
 					throw new ArgumentException("The spectrometer index must be smaller than eight.");
 				}
 				m_spectrometerIndex = (ushort)value;
+				m_channelAcquisitionSettings = new ChannelAcquisitionSettings(m_spectrometerIndex, m_channelIndex);
+				m_detectorSettings = new DetectorProperties(m_spectrometerIndex, m_channelIndex);
+				m_autoStoreOptions = new AutomaticFileStoreOptions(m_spectrometerIndex);
 			}
 		}
 
@@ -118,6 +121,8 @@ namespace SelteTia
 					throw new ArgumentException("The channel index must be smaller than six.");
 				}
 				m_channelIndex = (ushort)value;
+				m_channelAcquisitionSettings = new ChannelAcquisitionSettings(m_spectrometerIndex, m_channelIndex);
+				m_detectorSettings = new DetectorProperties(m_spectrometerIndex, m_channelIndex);
 			}
 		}
 

@@ -237,6 +237,12 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
                 throw new ArgumentException("The spectrometer index must be smaller than eight.");
             }
             m_spectrometerIndex = (ushort)value;
+            m_instrumentSettings = new DeviceProperties(m_spectrometerIndex);
+            m_deviceAcquisitionSettings = new DeviceAcquisitionSettings(m_spectrometerIndex);
+            foreach (IChannelInterface channelInterface in m_channelInterfaces)
+            {
+                channelInterface.IndexOfSpectrometer = value;
+            }
         }
     }
 
