@@ -123,6 +123,11 @@ internal partial class SpectrumXMLLog : ISpectrumLog
             return m_configuration;
         }
 
+        if (m_configuration.Name == m_propertyIdentifier)
+        {
+            return m_configuration;
+        }
+
         var section = m_configuration.Element(m_propertyIdentifier);
         if (null != section)
         {
