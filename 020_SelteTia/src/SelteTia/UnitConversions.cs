@@ -359,7 +359,7 @@ public class UnitConversions : ILibUnitConversions
     /// <returns>Returns value in Wave Number for corresponding value in NanoMeter Air.</returns>
     public virtual double ConvertNanometerAirToWaveNumber(double value, double pressure, double temperature, double humidity)
     {
-        return ConvertNanometerAirPeckAndReederToWaveNumber(value);
+        return ConvertNanometerAirCiddorToWaveNumber(value, pressure, temperature, humidity);
     }
 
     /// <summary>
