@@ -53,8 +53,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
         {
             _connectionItem.Circulate = isOffline;
             // The connection entry is reused for forced disable by switching its kind; ClearErrors
-            // keeps it because the filter below also keeps Connection, but ForcedDisable is not in
-            // that filter.
+            // keeps it because the filter below keeps both Connection and ForcedDisable.
             _connectionItem.Kind = forcedDisable ? ErrorCompactSpectrometer.StateError.ForcedDisable : ErrorCompactSpectrometer.StateError.Connection;
             _connectionItem.Message = "Spectrometer " + _deviceId + " is " 
                 + (forcedDisable ? "disabled. Enable the device via Instrument → Devices → Ethernet/USB Connection." : "disconnected.");
@@ -75,10 +74,11 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
         {
             try
             {
-                // Removes every transient entry; only entries whose kind is Saturation or
-                // Connection survive.
+                // Removes every transient entry; only entries whose kind is Saturation,
+                // Connection or ForcedDisable survive.
                 _register.RemoveAll(r => r.Kind != ErrorCompactSpectrometer.StateError.Saturation 
-                                      && r.Kind != ErrorCompactSpectrometer.StateError.Connection);
+                                      && r.Kind != ErrorCompactSpectrometer.StateError.Connection
+                                      && r.Kind != ErrorCompactSpectrometer.StateError.ForcedDisable);
             }
             catch
             { }
