@@ -91,7 +91,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
                     if (columns != null && columns.Length == 2)
                     {
                         totalIn++;
-                        if (double.TryParse(columns[1], NumberStyles.Number, CultureInfo.InvariantCulture, out var value))
+                        if (double.TryParse(columns[1], NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out var value))
                         {
                             elements.Add(value);
                         }
