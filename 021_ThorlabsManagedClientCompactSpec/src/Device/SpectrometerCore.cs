@@ -1070,6 +1070,10 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
 
                 if (!LoadModel(RunningType.Single))
                 {
+                    lock (_ethernetSettingsLock)
+                    {
+                        _ethernetSettingsChanged = true;
+                    }
                     message = "Cannot change Ethernet Settings during running operation, Spectroemter is busy.";
                     return false;
                 }
@@ -1220,6 +1224,12 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
             {
                 OnFinishedRestoreFactory(-33, "Operation cancelled");
             }
+
+            if (e.PropertyName == nameof(_settingFlagTask.ErrorMessage) && !string.IsNullOrEmpty(_settingFlagTask.ErrorMessage))
+            {
+                ExtractErrorMessages();
+                OnFinishedRestoreFactory(-32, "Cannot restore Factory settings");
+            }
         }
         #endregion
 
@@ -1297,6 +1307,12 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
             if (e.PropertyName == nameof(_settingFlagTask.IsCanceled))
             {
                 OnFinishedSoftReset(-33, "Operation cancelled");
+            }
+
+            if (e.PropertyName == nameof(_settingFlagTask.ErrorMessage) && !string.IsNullOrEmpty(_settingFlagTask.ErrorMessage))
+            {
+                ExtractErrorMessages();
+                OnFinishedSoftReset(-32, "Cannot make SoftReset");
             }
         }
         #endregion  
@@ -2146,6 +2162,12 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
             {
                 OnFinishedAcquireBackgroundSpectrum(-33, true,
                     "Operation cancelled");
+            }
+
+            if (e.PropertyName == nameof(_settingFlagTask.ErrorMessage) && !string.IsNullOrEmpty(_settingFlagTask.ErrorMessage))
+            {
+                ExtractErrorMessages();
+                OnFinishedAcquireBackgroundSpectrum(-30, true, "Background Spectrum acquisition did not finished properly");
             }
         }        
         
