@@ -914,9 +914,9 @@ namespace FTSCalibrationAssistant
                 string caption = "Error reading file";
                 MessageBox.Show("Failed to read file. Error message: " + ex + "\r\n", caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 // After a failed file read, the instrument data is reloaded so the view doesn't
-                // stay on partial file data. This call sits outside the try, so an exception from
-                // it leaves this handler.
-                m_controller.ReadDataFromInstrument();
+                // stay on partial file data. This reuses the read menu handler, so a failed reload
+                // shows a message box instead of leaving this handler.
+                this.readFromInstrumentToolStripMenuItem_Click(sender, e);
             }
         }
 
