@@ -349,13 +349,14 @@ public partial class CalibrationAssistantController
 	public void BindData(List<ChannelCalibrationAndWorkset> database)
 	{
 		m_datasource = database;
+		int previousSlot = (comboBoxForm.DataSource != null) ? Math.Max(comboBoxForm.SelectedIndex, 0) : 0;
 		comboBoxForm.DataSource = database;
 
 		if(m_datasource != null)
 		{
 			// Keep the previously selected detector when the new list still has it. If the list
 			// shrinks, clamp the index to the last entry.
-			int selectedSlot = (comboBoxForm.DataSource != null) ? comboBoxForm.SelectedIndex : 0;
+			int selectedSlot = previousSlot;
 			// An empty list gives -1 here, which makes SelectedIndex -1 (no selection).
 			int maxSlot = database.Count - 1; // Will equal 0 if there are no detectors.
 			comboBoxForm.SelectedIndex = Math.Min(selectedSlot, maxSlot);
