@@ -257,12 +257,12 @@ namespace FTSCalibrationAssistant
     
         protected override bool NoDataDisplayed()	
         {
-        	return ( m_workSet.PointNum != 0 );
+        	return ( m_workSet.PointNum == 0 );
         }
     
     	protected override bool NoXAxisData()	
         {
-        	return ( m_workSet.PointNum != 0 );
+        	return ( m_workSet.PointNum == 0 );
         }
     #endregion    
         
@@ -362,6 +362,11 @@ namespace FTSCalibrationAssistant
     		{
                 // Any click other than the right button replaces the active point, or clears it
                 // when nothing is within 6 pixels.
+                if( null == m_workSet )
+                {
+                    base.OnMouseDown( sender, e );
+                    return;
+                }
                 m_workSet.m_curActivePoint = GetNearestWorkingSetPoint(e.Location);
     
                 WorkSetPoint activePoint = m_workSet.m_curActivePoint;
