@@ -150,6 +150,7 @@ namespace FTSCalibrationAssistant
                 pt.originalY = item.originalY;
                 m_data.Add(pt);
             }
+            powerOffset = inWorkSet.powerOffset;
             UpdateInterpolation();
         }
 
@@ -319,6 +320,7 @@ namespace FTSCalibrationAssistant
                     numDeleted+=1;
                 }
             }
+            m_data.Sort((a, b) => a.originalIdx.CompareTo(b.originalIdx));
             UpdateInterpolation();
         }
 
@@ -404,12 +406,12 @@ namespace FTSCalibrationAssistant
                         break;
                     }
                 }
-                this.UpdateInterpolation();
                 WorkSetPoint temp = this.m_data[index];
                 // The walk counted the point's own old slot, so removing it first and then
                 // inserting at newIndex lands it in the right place.
                 this.m_data.RemoveAt(index);
                 this.m_data.Insert(newIndex, temp);
+                this.UpdateInterpolation();
             }
             return newIndex;
         }
