@@ -53,7 +53,7 @@ namespace FTSCalibrationAssistant
             if (numberSpectrometers > 0 && m_specIndex < numberSpectrometers)
             {
                 //Open the spectrometer
-                Module1.FTS_OpenSpectrometer_std((UInt16)(numberSpectrometers));
+                Module1.FTS_OpenSpectrometer_std(m_specIndex);
                 m_opened = true;
             }
             else
