@@ -158,8 +158,8 @@ namespace OSACalibrationTool
 
         /// <summary>
         /// A broadband source reports the averaged integrated power in milliwatts. A narrow source
-        /// reports the averaged peak level, labelled with the peak result's y unit, although the
-        /// values were converted to milliwatts before averaging. This throws through
+        /// reports the averaged peak level in milliwatts, the unit the values were converted to
+        /// before averaging. This throws through
         /// IsBroadBandSource while no peak result exists.
         /// </summary>
         public virtual PhysicalValue PowerValue()
@@ -179,7 +179,7 @@ namespace OSACalibrationTool
                 {
                     return new PhysicalValue(0.0, new RalleLin.MilliWatt());
                 }
-                return new PhysicalValue(_peakLevelStat.GetMean(), _peakTrackData.yAxisUnit);
+                return new PhysicalValue(_peakLevelStat.GetMean(), new RalleLin.MilliWatt());
             }
             
         }
@@ -208,11 +208,12 @@ namespace OSACalibrationTool
 
             string str = "Power Value: " + RalleLin.Formatting.NumberFormat.FormatValue(PowerValue());
 
-            // _powerMeterData is read here without a null check, because PowerValue has already
-            // thrown if there is no peak result.
+            // PowerValue has already thrown if there is no peak result, but the power result may
+            // still be missing, so the range is only added when it exists.
             if (IsBroadBandSource())
             {
-                str += $" ({_powerMeterData.xAxisRange.Low:N2} to {_powerMeterData.xAxisRange.High:N2} nm)";
+                if (_powerMeterData != null)
+                    str += $" ({_powerMeterData.xAxisRange.Low:N2} to {_powerMeterData.xAxisRange.High:N2} nm)";
             }
             else
             {
@@ -239,9 +240,8 @@ namespace OSACalibrationTool
                 return false;
             }
 
-            // Only a wavemeter reading more than 2.0 above the centroid fails. A reading below it
-            // passes whatever the gap.
-            if (_wavemeterData.wavelengthMeterValue.value - _peakTrackData.centroidPosition[0] > 2.0)
+            // A wavemeter reading more than 2.0 above or below the centroid fails.
+            if (Math.Abs(_wavemeterData.wavelengthMeterValue.value - _peakTrackData.centroidPosition[0]) > 2.0)
             {
                 return false;
             }
