@@ -106,10 +106,9 @@ namespace OSACalibrationTool
         {
             _analyzer.SetSpectrumData(_osaDevice.OSAChannels[_channelIndex].LastSpectrum);
             _numberOfSpectraCollected++;
-            // The count reaches its target one spectrum early: with the default target of 10,
-            // collection stops when the ninth counted spectrum arrives. The spectrum that triggers
-            // the stop is not checked for a peak.
-            if (_numberOfSpectraCollected == _numberOfSpectraToCollect - 1)
+            // Collection stops when the counted spectrum that reaches the target arrives. The
+            // spectrum that triggers the stop must contain a peak.
+            if (_numberOfSpectraCollected == _numberOfSpectraToCollect && _analyzer.FoundPeakInSpectrum())
             {
                 // Handlers are removed before cancelling so that spectra still arriving do not
                 // push the count past the target and miss the equality test.
