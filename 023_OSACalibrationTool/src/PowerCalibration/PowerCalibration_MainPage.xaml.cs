@@ -108,11 +108,13 @@ namespace OSACalibrationTool.PowerCalibration
                 CalibrationReviewPage review = new CalibrationReviewPage(_mainWindow, _osaDevice, _existingCalibration, _userCalibration, newCalibration);
                 _mainWindow.GotoNextPage(review);
             }
-            catch (System.ArgumentException)
+            catch (System.ArgumentException ex)
             {
+                MessageBox.Show(ex.Message, "Calibration Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
             }
-            catch (System.InvalidOperationException)
+            catch (System.InvalidOperationException ex)
             {
+                MessageBox.Show(ex.Message, "Calibration Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
             }
         }
 
