@@ -120,12 +120,11 @@ namespace OSACalibrationTool.WavelengthCalibration
 
 
         /// <summary>
-        /// Valid when the source is a narrow line, or when the analyzer still reports the input as
-        /// valid despite being broadband.
+        /// Valid when the source is a narrow line and the analyzer reports the input as valid.
         /// </summary>
         public override bool IsReadoutValid()
         {
-            return !this._analyzer.IsBroadBandSource() || this._analyzer.IsValidInput();
+            return !this._analyzer.IsBroadBandSource() && this._analyzer.IsValidInput();
         }
 
 
