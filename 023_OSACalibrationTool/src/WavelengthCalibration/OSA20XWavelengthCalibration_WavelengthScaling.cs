@@ -63,7 +63,7 @@ namespace OSACalibrationTool.WavelengthCalibration
         public override double ActualWavelength(double nominalWavelength_nm_vac)
         {
             double C1 = OSA20X_WavelengthCalibrationGenerator.GetC1(this);
-            return nominalWavelength_nm_vac / C1;
+            return (nominalWavelength_nm_vac - _C2) / C1;
         }
         
         public override XElement Serialize()
