@@ -38,6 +38,8 @@ namespace OSACalibrationTool.WavelengthCalibration
             _newCalibration = newCalibration;
 
             InitializeComponent();
+            // A virtual device has no existing calibration to save.
+            SaveOld.IsEnabled = (oldCalibration != null);
         }
 
         private void Button_Back_Click(object sender, RoutedEventArgs e)

@@ -36,13 +36,16 @@ namespace OSACalibrationTool.WavelengthCalibration
                 newCalibration = GenerateNewCalibration_FromOld();
             }
 
-            // Set after generation so these fields always come from the old calibration, whichever
-            // branch ran.
+            // Set after generation so these fields come from the old calibration, when there is one,
+            // whichever branch ran.
             newCalibration.TimeStamp = DateTime.Now;
             newCalibration.IsReadOut = false;
-            newCalibration.Serial = _existingCalibration.Serial;
-            newCalibration.MinimumWavelength = _existingCalibration.MinimumWavelength;
-            newCalibration.MaximumWavelength = _existingCalibration.MaximumWavelength;
+            if (_existingCalibration != null)
+            {
+                newCalibration.Serial = _existingCalibration.Serial;
+                newCalibration.MinimumWavelength = _existingCalibration.MinimumWavelength;
+                newCalibration.MaximumWavelength = _existingCalibration.MaximumWavelength;
+            }
 
             return newCalibration;
         }
