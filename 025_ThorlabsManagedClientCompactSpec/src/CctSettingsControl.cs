@@ -1010,7 +1010,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
         /// <summary>
         /// Fires for both the unchecked and the checked button of a change. radioButtonInterpOnly
-        /// is not tested, so it leaves the default SI_RAW_16. The note updates only if the device
+        /// is taken only when it raised the event itself. The note updates only if the device
         /// accepts the value.
         /// </summary>
         private void radioButtonPostProcessing_CheckedChanged(object sender, EventArgs e)
@@ -1024,6 +1024,9 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             }
             if (radioButtonResampleSmartInterpWindow.Checked) {
                 post = Config.TypeSpectrumRepresentation.SI_FFT_INTERPOLATION_32;
+            }
+            if (sender == radioButtonInterpOnly && radioButtonInterpOnly.Checked) {
+                post = Config.TypeSpectrumRepresentation.SI_RAW_THEN_INTERPOLATION;
             }
             if (_device != null && _device.SetPostProcessing(post)) {
                 labelPostProcessing_note.Text = GetPostProcessingText(post);
@@ -1190,9 +1193,9 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 if (results) {
                     return true;
                 }
-                // Starting the update failed, so the handler is removed. pending stays true, which
-                // means no UpdateData runs here.
+                // Starting the update failed, so the handler is removed and nothing is pending.
                 _device.FinishedUpdateEthernetSettings -= Device_FinishedUpdateEthernetSettings;
+                pending = false;
             }
             if (!pending) {
                 UpdateData();
