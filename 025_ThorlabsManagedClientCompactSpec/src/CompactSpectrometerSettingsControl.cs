@@ -356,7 +356,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
             UpdateData();
 
-            return scheduled;
+            return false;
         }
 
         /// <summary>
