@@ -244,7 +244,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
             // Every add or replace sends the whole list to the device at once, without waiting for
             // ApplySettings.
-            _model.TransferListAddresses((IEnumerable<AddressIpData>)_addresses);
+            _model?.TransferListAddresses((IEnumerable<AddressIpData>)_addresses);
         }
 
         private void Remove_Button_Handler()
@@ -258,7 +258,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             int selectedRowIndex = dataGridViewAddressIP.SelectedRows[0].Index;
 
             // The address leaves discovery too, so Apply does not bring it back.
-            _model.RemoveAddress(_addresses[selectedRowIndex]?.Address?.ToString());
+            _model?.RemoveAddress(_addresses[selectedRowIndex]?.Address?.ToString());
             _addresses.RemoveAt(selectedRowIndex);
 
             // After removal the row count has dropped by one, so an index equal to it means the
