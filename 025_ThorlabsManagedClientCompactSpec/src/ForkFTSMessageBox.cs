@@ -189,7 +189,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             this.tableLayoutPanel_Main.ColumnCount = 1;
             this.tableLayoutPanel_Main.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50f));
             this.tableLayoutPanel_Main.Controls.Add(this.panel_Info, 0, 0);
-            this.tableLayoutPanel_Main.Controls.Add(this.flowLayoutPanel_Buttons, 2, 1);
+            this.tableLayoutPanel_Main.Controls.Add(this.flowLayoutPanel_Buttons, 0, 1);
             this.tableLayoutPanel_Main.Dock = DockStyle.Fill;
             this.tableLayoutPanel_Main.Location = new Point(0, 0);
             this.tableLayoutPanel_Main.Margin = new Padding(0);
