@@ -924,7 +924,10 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             // stays in range.
             PointOnDataseries_X = Math.Max(0,
                 Math.Min(valDbl, NUM_PIXELS - 1));
-            PointOnDataseries_Y = Convert.ToDouble(m_pAmplitudeData[Convert.ToInt32(PointOnDataseries_X)]);
+            if (m_pAmplitudeData != null)
+            {
+                PointOnDataseries_Y = Convert.ToDouble(m_pAmplitudeData[Convert.ToInt32(PointOnDataseries_X)]);
+            }
 
             // Check status of Add/Update button
             CheckAddUpdateButtonStatus();
@@ -954,17 +957,16 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 // Round interval delta along exponents.
                 double roundedExpDelta = Math.Truncate(rawDelta);
                 // Round interval delta along mantissas (1,2 or 5)
-                double roundedDelta = Math.Pow(10, roundedExpDelta);
+                double roundedDelta = Math.Pow(10, rawDelta - roundedExpDelta);
                 // Removing the shift again gives the decade of the step: a raw value of 502.3
                 // gives exponent 2 and scale 100, and a raw value of 499.7 gives exponent -1 and
                 // scale 0.1.
-                int exponent = (int)(rawDelta - EXPONENT_SHIFTER);
+                int exponent = (int)(roundedExpDelta - EXPONENT_SHIFTER);
                 double scale = Math.Pow(10, exponent);
                 // Each threshold is the geometric mean of two neighbouring mantissas (about 1.414,
                 // 3.162, 7.071), so the nearest of 1, 2, 5 or 10 is picked on a log scale. The
-                // comparison uses roundedDelta, which is 10 raised to the shifted whole exponent
-                // and therefore huge, so as written the branch that ends with 10 times the scale
-                // is the one taken.
+                // comparison uses roundedDelta, which holds the mantissa of the raw step, a value
+                // from 1 up to 10.
                 if (roundedDelta < INTERVAL_1_2_THRESHOLD)
                 {
                     roundedDelta = INTERVAL_1 * scale;
