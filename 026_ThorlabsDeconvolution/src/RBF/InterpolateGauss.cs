@@ -246,10 +246,10 @@ namespace Thorlabs.Deconvolution.RBF
                     return NoResult(length, out fit);
                 }
 
-                _solver.Solve(_coeffs, data, out fit, nnlsOffset);
+                bool solved = _solver.Solve(_coeffs, data, out fit, nnlsOffset);
                 // A solver result of the wrong length or null counts as failure even without an
                 // exception.
-                return fit is not null && fit.Length == length;
+                return solved && fit is not null && fit.Length == length;
             }
             catch (Exception ex)
             {

@@ -131,8 +131,8 @@ namespace Thorlabs.Deconvolution.RBF
 
                 // The solver receives the offset, and ApplyFit1D subtracts the same offset
                 // afterwards, so both calls must be given the same value.
-                _solver.Solve(_coeffs, data, out fit, nnlsOffset);
-                return fit is not null && fit.Length == dataLength;
+                bool solved = _solver.Solve(_coeffs, data, out fit, nnlsOffset);
+                return solved && fit is not null && fit.Length == dataLength;
             }
             catch (Exception ex)
             {
