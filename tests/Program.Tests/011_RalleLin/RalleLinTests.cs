@@ -96,10 +96,10 @@ public class SamplePluginInfo : RalleLin.Plugins.IPluginInfo
         /// <summary>
         /// Compiles a small assembly that holds one plug-in.
         /// </summary>
-        private static void CompilePlugin(string path)
+        private static void CompilePlugin(string path, string source = PluginSource)
         {
             var parameters = new System.CodeDom.Compiler.CompilerParameters(new[] { typeof(IPluginInfo).Assembly.Location }, path);
-            var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, PluginSource);
+            var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
             Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Output.Cast<string>()));
         }
 
@@ -130,6 +130,44 @@ public class SamplePluginInfo : RalleLin.Plugins.IPluginInfo
                 File.Delete(plugin);
                 File.Delete(broken);
                 File.Delete(other);
+                if (!existed)
+                {
+                    Directory.Delete(folder);
+                }
+            }
+        }
+
+        [Fact]
+        public void PluginDerivedFromAnAbstractPluginClassIsLoaded()
+        {
+            string folder = PluginLoader.GetPluginsDirectory();
+            bool existed = Directory.Exists(folder);
+            Directory.CreateDirectory(folder);
+            string plugin = Path.Combine(folder, "Plugin_DerivedForTests.dll");
+            try
+            {
+                // The abstract base class shared by the plug-ins comes first in the file.
+                CompilePlugin(plugin, @"
+public abstract class SamplePluginBase : RalleLin.Plugins.IPluginInfo
+{
+    public abstract string GetPluginName();
+    public RalleLin.Plugins.CoreVersion GetOSACoreCompatibilityVersion() { return new RalleLin.Plugins.CoreVersion(); }
+    public string GetPluginVersion() { return ""1.0""; }
+    public string GetPluginUpdateURL() { return string.Empty; }
+}
+public class DerivedPluginInfo : SamplePluginBase
+{
+    public override string GetPluginName() { return ""Derived""; }
+}");
+
+                var result = PluginLoader.Instance.LoadPlugins<IPluginInfo>();
+
+                Assert.Single(result.Data, found => "Derived" == found.GetPluginName());
+                Assert.Empty(result.FilesWithLoadErrors);
+            }
+            finally
+            {
+                File.Delete(plugin);
                 if (!existed)
                 {
                     Directory.Delete(folder);
@@ -202,6 +240,34 @@ public class SamplePluginInfo : RalleLin.Plugins.IPluginInfo
             Assert.Equal(6.0, displayed.GetValueAtX(1.0e7 / 6500), 3);
             // The stored data keep their own unit.
             Assert.Equal(Unit.wavenumbers, data.GetSpectrum().xAxisUnit.ToInt());
+        }
+
+        [Fact]
+        public void PowerFunctionInLogUnitsMatchesAPowerSpectrumInLogUnits()
+        {
+            // 100 mW as the first sample of a spectrum and as a function trace.
+            ITraceData spectrum = FTSUserInterfaceTests.Spectra.Line(100, 0);
+            TraceDataFunction function = TraceDataFunction.Create(new DortaTo.Scalar(100));
+            function.ReinterpretXAxisUnit(new Wavenumbers());
+            function.ReinterpretYAxisUnit(new MilliWatt());
+
+            spectrum.ConvertYAxisDataTo(new LogarithmicUnit());
+            function.ConvertYAxisDataTo(new LogarithmicUnit());
+
+            Assert.Equal(spectrum.GetDisplayedSpectrum().Value[0], function.GetValueAtX(6000), 4);
+        }
+
+        [Fact]
+        public void DbmFunctionWithoutUnitGivesItsPower()
+        {
+            TraceDataFunction function = TraceDataFunction.Create(new DortaTo.Scalar(20));
+            function.ReinterpretXAxisUnit(new Wavenumbers());
+            function.ReinterpretYAxisUnit(new PowerdBm());
+
+            function.ConvertYAxisDataTo(new NoUnit());
+
+            // 20 dBm is 100 mW.
+            Assert.Equal(100.0, function.GetValueAtX(6500), 6);
         }
     }
 
