@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Xml.Linq;
 using RalleLin;
 using Xunit;
 
@@ -20,6 +22,45 @@ namespace Program.Tests.RalleLinTests
             Assert.Equal(AxisScaling.Log, settings.yAxisScaling);
             Assert.Equal(Unit.logCounts, settings.PrimaryYAxisUnit.ToInt());
             Assert.Equal(Unit.logCounts, settings.SecondaryYAxisUnit.ToInt());
+        }
+
+        /// <summary>
+        /// Loading an element of the settings library copies the live settings and sets them back;
+        /// the units and the secondary x axis the user chose stay on both.
+        /// </summary>
+        [Fact]
+        public void CopiedSettingsKeepTheUnitsAndSecondaryXAxisTheUserChose()
+        {
+            var live = new SoftwareSettings();
+            live.OscilloscopeSamplingDisplay.PrimaryYAxisUnit = new Percent();
+            live.RawInterferogramDisplay.SecondaryYAxisUnit = new Counts();
+            live.RawSpectrumDisplay.PrimaryYAxisUnit = new Percent();
+            live.Graph.SecondaryXAxisOption = Unit.wavenumbers;
+
+            var copy = new SoftwareSettings(live);
+
+            foreach (SoftwareSettings settings in new[] { live, copy })
+            {
+                Assert.Equal(Unit.percent, settings.OscilloscopeSamplingDisplay.PrimaryYAxisUnit.ToInt());
+                Assert.Equal(Unit.counts, settings.RawInterferogramDisplay.SecondaryYAxisUnit.ToInt());
+                Assert.Equal(Unit.percent, settings.RawSpectrumDisplay.PrimaryYAxisUnit.ToInt());
+            }
+            Assert.Equal(Unit.wavenumbers, copy.Graph.SecondaryXAxisOption);
+        }
+
+        /// <summary>
+        /// Settings stored with no traces are read and saved again.
+        /// </summary>
+        [Fact]
+        public void SettingsWithNoTracesAreSavedAgain()
+        {
+            XElement stored = new SoftwareSettings().Serialize();
+            stored.Descendants("Traces").Single().ReplaceAll(new XElement("TraceNum", 0));
+
+            XElement saved = new SoftwareSettings(stored).Serialize();
+
+            Assert.Equal("0", saved.Descendants("Traces").Single().Element("TraceNum").Value);
+            Assert.Empty(saved.Descendants("Trace"));
         }
     }
 }
