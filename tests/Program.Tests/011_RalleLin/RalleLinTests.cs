@@ -56,6 +56,56 @@ namespace Program.Tests.RalleLinTests
         }
 
         [Fact]
+        public void NegatedScalarFunctionIsParsedAndEvaluated()
+        {
+            IOperation expression = CreateExpression("-max(A)", 1);
+            expression.Settings = new TraceMathSettings(KnownSpectra.CollectionWithLineInFirstTrace(), DisplayView.Spectrum);
+            expression.DoOperation(expression.Settings);
+
+            Assert.Equal(-11.0, ((PhysicalValue)expression.GetValue()).value, 9);
+        }
+
+        [Theory]
+        [InlineData("A+B")]
+        [InlineData("A^B")]
+        public void CoarserTraceOverAWiderRangeIsResampledToTheFirstTrace(string expression)
+        {
+            // B has 16 points from 5000 to 8000 cm-1, so only 6 of them lie within A's 11 points.
+            TraceCollection traces = KnownSpectra.CollectionWithLineInFirstTrace();
+            var wide = new FTSpectrum(16, false, false);
+            wide.Length = 16;
+            wide.xAxisUnit = new Wavenumbers();
+            wide.yAxisUnit = new MilliWatt();
+            wide.XMin = 5000;
+            wide.XMax = 8000;
+            for (int i = 0; i < 16; i++)
+            {
+                wide.Value[i] = 1;
+            }
+            wide.UpdateYLimits();
+            traces.SetData(1, TraceDataWithArray.Wrap(wide));
+            IOperation operation = CreateExpression(expression, 2);
+            operation.Settings = new TraceMathSettings(traces, DisplayView.Spectrum) { XAxisRangeOption = TraceMathExtrapolation.CutToIntersection };
+            operation.DoOperation(operation.Settings);
+
+            Assert.Equal(KnownSpectra.Length, traces[2].data.GetSpectrum().Length);
+        }
+
+        [Theory]
+        [InlineData("-2/A")]
+        [InlineData("A/(-2)")]
+        public void DivisionWithANegativeScalarKeepsTheMinimumBelowTheMaximum(string expression)
+        {
+            TraceCollection traces = KnownSpectra.CollectionWithLineInFirstTrace();
+            IOperation operation = CreateExpression(expression, 1);
+            operation.Settings = new TraceMathSettings(traces, DisplayView.Spectrum);
+            operation.DoOperation(operation.Settings);
+
+            ISpectrum result = traces[1].data.GetSpectrum();
+            Assert.True(result.YMin < result.YMax, result.YMin + " to " + result.YMax);
+        }
+
+        [Fact]
         public void TraceExpressionWritesItsResultIntoTheOutputTrace()
         {
             TraceCollection traces = KnownSpectra.CollectionWithLineInFirstTrace();
@@ -75,6 +125,7 @@ namespace Program.Tests.RalleLinTests
         [InlineData("2*(3+")]
         [InlineData("A+*B")]
         [InlineData("nosuchfunction(A)")]
+        [InlineData("(1,5)")]
         public void SyntaxErrorIsReported(string expression)
         {
             Assert.Throws<MathParseException>(() => new TraceMathParser().Parse(expression, DisplayView.Spectrum));
