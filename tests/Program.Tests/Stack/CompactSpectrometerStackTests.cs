@@ -189,6 +189,23 @@ namespace Program.Tests.Stack
         }
 
         [Fact]
+        public async Task BoardSpectrometerAcquiresASpectrumStampedBeforeItsHandshakeTime()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                _peer.MakeSpectrometerBoard();
+                // The board timer read at the handshake is past the stamp (1000) of its measurements.
+                _peer.Values["*CONTR:TIMESTAMP"] = "5000";
+                var driver = await DiscoverAsync(helper, BoardSpectrometerId);
+                _peer.Measure = args => Enumerable.Repeat((ushort)100, 2048).ToArray();
+
+                var spectrum = await driver.AcquireSingleSpectrumAsync(CancellationToken.None);
+
+                Assert.All(spectrum.Intensity, counts => Assert.Equal(100.0, counts));
+            }
+        }
+
+        [Fact]
         public async Task BoardSpectrometerSubtractsDarkAndBackgroundSpectra()
         {
             using (var helper = new StartupHelperCompactSpectrometer())
