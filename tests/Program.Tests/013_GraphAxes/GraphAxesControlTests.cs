@@ -81,6 +81,23 @@ namespace Program.Tests.GraphAxesTests
             }
         }
 
+        [Fact]
+        public void AxisDrawsWhenTheOrientationIsSetLast()
+        {
+            // The control already has its size when the orientation is set, so no resize follows.
+            using (var axis = new GraphAxesControl(1) { IsHorizontal = true })
+            {
+                axis.SetAxisUnit("nm", "Wavelength", false, 0);
+                axis.UpdateGridPoints(1500, 1600);
+
+                using (var bitmap = new Bitmap(axis.Width, axis.Height))
+                {
+                    axis.DrawToBitmap(bitmap, new Rectangle(0, 0, axis.Width, axis.Height));
+                    Assert.True(CountDarkPixels(bitmap) > 0, "the axis labels should be drawn");
+                }
+            }
+        }
+
         private static int CountDarkPixels(Bitmap bitmap)
         {
             int count = 0;

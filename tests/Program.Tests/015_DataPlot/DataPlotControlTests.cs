@@ -2,12 +2,16 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using DataPlot;
+using DataPlot.Data;
+using LinePlot;
 using RalleLin;
 using RalleLin.Data;
+using RalleLin.Settings;
 using RalleLin.Threading;
 using Xunit;
 
@@ -255,6 +259,64 @@ namespace Program.Tests.DataPlotTests
                 Assert.Equal(60.0, plot.m_levelMarker[1].Value1, 6);
                 Assert.Equal(60.0, levels[levels.Count - 1], 6);
             });
+        }
+
+        [Fact]
+        public void BasicLegendKeepsAnUpdateOptionWithAColonBeforeTheBracket()
+        {
+            var traces = new TraceCollection(10);
+            traces.SetData(0, Spectrum(i => i));
+            traces[0].Show = true;
+            traces[0].data.LastRealTimeUpdateOption = "S123:2-Average(S123:2, 4)";
+
+            using (var conversion = new TraceCollectionToDataPlotConversion(traces))
+            {
+                List<DisplayedLegendInfo> legends = conversion.GetDataForPlot_Legends(
+                    UserExperienceLevel.Basic, DisplayView.Spectrum, LegendShowOption.Comment, true);
+
+                Assert.Single(legends);
+                Assert.Equal("Write S123:2-Average(S123:2, 4)", legends[0].placeholderLabel);
+            }
+        }
+
+        [Fact]
+        public void TypedDecimalCommaIsReadAsTheDecimalSeparator()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var nud = new CultureInvariantNumericUpDown { DecimalPlaces = 4, Maximum = 100 })
+                {
+                    nud.Text = "1,5";
+                    Assert.Equal(1.5m, nud.Value);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AxisDialogShowsTheRangeWithinScaledLimits()
+        {
+            // An axis without SI prefix whose display unit is 10^-3 of the input unit.
+            var logic = new AxisOptionDialog_Logic(0, -3, false, 10);
+            logic.AxisMin = 0.001;
+            logic.AxisMax = 0.004;
+            logic.SetAxisLimits(0, 0.005);
+
+            using (var min = new NumericUpDown { DecimalPlaces = 4 })
+            using (var max = new NumericUpDown { DecimalPlaces = 4 })
+            using (var div = new NumericUpDown { DecimalPlaces = 4 })
+            {
+                logic.RegisterMinMaxSelectors(min, max, div);
+
+                Assert.Equal(1m, min.Value);
+                Assert.Equal(4m, max.Value);
+                Assert.Equal(5m, max.Maximum);
+            }
         }
     }
 }
