@@ -56,6 +56,14 @@ namespace Program.Tests.SelteTiaTests
         }
 
         [Fact]
+        public void AirWavelengthAtGivenConditionsConvertsBackToItsWaveNumber()
+        {
+            UnitConversions units = new UnitConversions();
+            double air = units.ConvertWaveNumberToNanometerAirCiddor(1.0e7 / 633.0, 900.0, 35.0, 80);
+            Assert.Equal(1.0e7 / 633.0, units.ConvertNanometerAirToWaveNumber(air, 900.0, 35.0, 80), 3);
+        }
+
+        [Fact]
         public void AddsLogsAndTakesMinimumAndMaximumOfTraces()
         {
             LibraryMath math = new LibraryMath();

@@ -108,6 +108,43 @@ namespace Program.Tests.ManagedClientTests
         }
 
         [Fact]
+        public async Task FailedBackgroundAcquisitionLeavesTheDeviceFreeForTheNextAcquisition()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            using (var core = await CreateCoreAsync(peer, helper))
+            {
+                var measure = peer.Measure;
+                peer.Measure = args => new ushort[0];
+                var finished = new TaskCompletionSource<OperationResultNotify>();
+                core.FinishedAcquireBackgroundSpectrum += (sender, report) => finished.TrySetResult(report);
+
+                Assert.True(core.AcquireBackgroundSpectrum_Start(false));
+                Assert.True(finished.Task.Wait(TimeSpan.FromSeconds(30)), "background acquisition never finished");
+                Assert.NotEqual(0, finished.Task.Result.ResultCode);
+
+                peer.Measure = measure;
+                Assert.Equal(2048, AcquireSingle(core).Intensity.Length);
+            }
+        }
+
+        [Fact]
+        public void CsvWithVerySmallIntensitiesReadsBack()
+        {
+            var spectrum = new SpectrumXY { Wavelength = new[] { 500.0, 500.25 }, Intensity = new[] { 1.5e-7, 0.25 } };
+            string csv = Path.Combine(Path.GetTempPath(), "sct-" + Guid.NewGuid().ToString("N") + ".csv");
+            try
+            {
+                Assert.True(TextualIO.SerializeCsv(csv, spectrum, out string message), message);
+                Assert.Equal(spectrum.Intensity, TextualIO.DeserializeCsv(csv, out message));
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+        }
+
+        [Fact]
         public async Task WavelengthCalibrationPointsSetThroughTheCoreGiveTheNewWavelengthAxis()
         {
             using (var peer = new JetiBoardPeer())
