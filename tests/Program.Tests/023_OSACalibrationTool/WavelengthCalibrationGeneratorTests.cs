@@ -56,6 +56,28 @@ namespace Program.Tests.OSACalibrationToolTests
         }
 
         [Fact]
+        public void VirtualDeviceWithoutStoredCalibrationGetsTheScalingOfItsLaserLine()
+        {
+            // The main page leaves the existing calibration null for a virtual device.
+            var generator = new OSA20X_WavelengthCalibrationGenerator(null, LaserReadings(1310.0, 1310.0131));
+
+            DeviceWavelengthCalibration generated = generator.GenerateNewCalibration();
+
+            Assert.Equal(2001, generated.ParameterValue(33));
+        }
+
+        [Fact]
+        public void ExpectedReadingOfAScalingWithOffsetIsCorrectedBackToTheNominalWavelength()
+        {
+            // Parameter 34 = 500 is an offset of 0.5 nm on top of the scaling.
+            DeviceWavelengthCalibration calibration = DeviceWavelengthCalibration.CreateCalibration("M00412345", 600.0, 1700.0, 2001, 500, 0, 0);
+
+            double reading = calibration.ActualWavelength(1550.0);
+
+            Assert.Equal(1550.0, calibration.CorrectWavelength(reading), 4);
+        }
+
+        [Fact]
         public void NoLaserReadingGivesNoCalibration()
         {
             DeviceWavelengthCalibration existing = DeviceWavelengthCalibration.CreateCalibration("M00412345", 600.0, 1700.0, 24, 2500, 0, 0);
