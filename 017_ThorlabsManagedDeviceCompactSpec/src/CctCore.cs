@@ -1049,14 +1049,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             // sequence is lower than the sync value, the difference is taken as signed and the
             // offset is negative.
             var measureTicksAbsolute = unchecked((long)(measureSequence - sync.Value)) * 10;
-            var customOverflow = measureTicksAbsolute > long.MaxValue;
-            // The offset is capped at long.MaxValue ticks before conversion.
-            var measuredTimestamp = sync.Key.AddTicks(customOverflow ? long.MaxValue : (long)measureTicksAbsolute);
-            if (customOverflow)
-            {
-                var overflow = (long)measureTicksAbsolute - long.MaxValue;
-                measuredTimestamp = measuredTimestamp.AddTicks(overflow);
-            }
+            var measuredTimestamp = sync.Key.AddTicks(measureTicksAbsolute);
 
             var received = measured.Value;
             var recorded = received?.Length ?? 0;
