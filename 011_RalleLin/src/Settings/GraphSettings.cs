@@ -284,7 +284,7 @@ namespace RalleLin.Settings
                 LegendOption = (LegendShowOption) deserializer;
             }
 
-            if (xhookup.TryGetFloatElement("LegendFontSizeInPoints", out float readLegendFontSize)) LegendFontSizeInPoints = readLegendFontSize;
+            _ = xhookup.TryGetFloatElement("LegendFontSizeInPoints", out LegendFontSizeInPoints);
         }
         #endregion
     }
