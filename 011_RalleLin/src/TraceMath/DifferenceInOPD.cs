@@ -79,15 +79,15 @@ namespace RalleLin.TraceMath
                 // or phase arrays.
                 using (SpectrumBase difftrace = new FTSpectrum(ft1.Length, false, false))
                 {
-                OperationResult result = MathLib.DifferenceInOPD(difftrace.ViewData(), ft1.ViewData(), ft2.ViewData(), this.calculateFFT);
-                // Any failure throws before the output is touched.
-                this.CheckResultForFailure(result);
-                // The output receives a copy, so the temporary wrapper can be disposed right
-                // after.
-                using (TraceDataWithArray output = TraceDataWithArray.CreateWithCopyOfSpectrum(difftrace))
-                {
-                    this.CopyDataToOutput(output);
-                }
+                    OperationResult result = MathLib.DifferenceInOPD(difftrace.ViewData(), ft1.ViewData(), ft2.ViewData(), this.calculateFFT);
+                    // Any failure throws before the output is touched.
+                    this.CheckResultForFailure(result);
+                    // The output receives a copy, so the temporary wrapper can be disposed right
+                    // after.
+                    using (TraceDataWithArray output = TraceDataWithArray.CreateWithCopyOfSpectrum(difftrace))
+                    {
+                        this.CopyDataToOutput(output);
+                    }
                 }
             }
         }
