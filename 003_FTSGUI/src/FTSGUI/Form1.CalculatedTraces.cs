@@ -478,8 +478,8 @@ namespace FTSGUI
 
             // The settings bar goes 2 px below the instrument bar. For example, with height 24 and
             // an instrument bar of 25, it is placed at y = 51.
-            Point location2 = new Point(0, m_mainMenu.m_view.tb_Instrument.Height + Convert.ToInt32(height) + 2);
-            settingsBar.Location = location2;
+            Point settingsBarLocation = new Point(0, m_mainMenu.m_view.tb_Instrument.Height + Convert.ToInt32(height) + 2);
+            settingsBar.Location = settingsBarLocation;
             GC.KeepAlive(this);
         }
 
@@ -500,8 +500,8 @@ namespace FTSGUI
 
                 int mainMenuHeight = m_mainMenu.m_view.tb_MainMenu.Height;
                 int menusHeights = m_mainMenu.m_view.tb_Instrument.Height + mainMenuHeight;
-                Point location2 = new Point(0, settingsBar.Height + menusHeights + 4);
-                graphAndTraceLabelPanelContainer.Location = location2;
+                Point containerLocation = new Point(0, settingsBar.Height + menusHeights + 4);
+                graphAndTraceLabelPanelContainer.Location = containerLocation;
 
             }
             else
@@ -512,8 +512,8 @@ namespace FTSGUI
                 settingsBar.Location = location;
 
                 int mainMenuHeight = m_mainMenu.m_view.tb_MainMenu.Height;
-                Point location2 = new Point(0, settingsBar.Height + mainMenuHeight + 4);
-                graphAndTraceLabelPanelContainer.Location = location2;
+                Point containerLocation = new Point(0, settingsBar.Height + mainMenuHeight + 4);
+                graphAndTraceLabelPanelContainer.Location = containerLocation;
             }
 
             // The graph container stretches down to the top of the status bar. The status bar must
@@ -829,7 +829,7 @@ namespace FTSGUI
                 {
                     // The base class is disposed in the finally block, so its resources are
                     // released even if this cleanup step throws.
-                    this.oo();
+                    this.SaveSettingsAndReleaseResources();
                 }
                 finally
                 {

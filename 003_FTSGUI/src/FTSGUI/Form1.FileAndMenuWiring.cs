@@ -51,12 +51,12 @@ namespace FTSGUI
                     {
                         try
                         {
-                            object[] array = new object[1] { value };
+                            object[] args = new object[1] { value };
                             // Calls from a worker thread are re-sent to the UI thread through this
                             // same setter, so the view change and the settings notification run
                             // only on the UI thread. An exception from Invoke, such as when the
                             // form handle is gone, is dropped and the view stays as it was.
-                            this.Invoke(new Action<DisplayView>(view => CurrentDisplayView = view), array);
+                            this.Invoke(new Action<DisplayView>(view => CurrentDisplayView = view), args);
                             return;
                         }
                         catch (Exception)
@@ -79,8 +79,7 @@ namespace FTSGUI
 			IAnalysisManager analysisManagerForTimeSeries = GetAnalysisManagerForTimeSeries();
 			LongTermTest longTermTest = new LongTermTest();
 			ITraceCollection traces = m_traces;
-			MainViewController controller2 = m_controller;
-			TimeSeriesSetupController timeSeriesSetupController = new TimeSeriesSetupController(analysisManagerForTimeSeries, GlobalData.DeviceManager(), GlobalData.UserSettings(), controller2.FixedMarkers, new TimeSeriesSetupController_ParameterSelection(new LongTermParameterSetupPanel(traces)));
+			TimeSeriesSetupController timeSeriesSetupController = new TimeSeriesSetupController(analysisManagerForTimeSeries, GlobalData.DeviceManager(), GlobalData.UserSettings(), m_controller.FixedMarkers, new TimeSeriesSetupController_ParameterSelection(new LongTermParameterSetupPanel(traces)));
 			timeSeriesSetupController.RegisterLongTermTest(longTermTest);
 			// Settings from the last confirmed setup are loaded before the dialog opens, so the
 			// user starts from them.
@@ -150,9 +149,9 @@ namespace FTSGUI
 			{
 				// The current synchronization context is passed in, so this must be called from
 				// the UI thread for the results to come back there.
-				LoadTraceFromFileController loadTraceFromFileController2 = new LoadTraceFromFileController(fileName, this, this, SynchronizationContext.Current, GlobalData.UserSettings().UserExperienceLevel);
-				m_traceReadController = loadTraceFromFileController2;
-				loadTraceFromFileController2.PreferredOutputTrace = preferredTraceIndex;
+				LoadTraceFromFileController newReadController = new LoadTraceFromFileController(fileName, this, this, SynchronizationContext.Current, GlobalData.UserSettings().UserExperienceLevel);
+				m_traceReadController = newReadController;
+				newReadController.PreferredOutputTrace = preferredTraceIndex;
 				m_traceReadController.Run();
 				// The file is added to the history once the read has started, not after it
 				// succeeds.
@@ -184,7 +183,7 @@ namespace FTSGUI
             SaveTraceToFile(m_traces, traceIndex, fileName);
         }
 
-        private void oo()
+        private void SaveSettingsAndReleaseResources()
         {
             if (null != components)
             {
@@ -201,10 +200,10 @@ namespace FTSGUI
             SoftwareSettings userSettings = GlobalData.UserSettings();
             // Each trace's current color is copied into the user settings before they are written
             // below, so the colors persist across sessions.
-            for (uint num = 0u; num < m_traces.Number; num++)
+            for (uint traceIndex = 0u; traceIndex < m_traces.Number; traceIndex++)
             {
-                System.Drawing.Color color = m_traces[(int)num].Color;
-                userSettings.trace.SetColorOfTrace((int)num, color);
+                System.Drawing.Color color = m_traces[(int)traceIndex].Color;
+                userSettings.trace.SetColorOfTrace((int)traceIndex, color);
             }
             // Analysis and plugin settings must be stored in userSettings before WriteSettings, or
             // they would be missing from the written file.
@@ -247,15 +246,13 @@ namespace FTSGUI
 
         private void RunStartupScript()
         {
-            StartUpScriptDialog startUpScriptDialog = null;
             // The script runs only once. Both the flag and the file are cleared after the dialog
             // closes, so a later device initialization does not run it again.
             if (m_isScriptToRun && !(null == m_scriptFileToRun))
             {
-                using (StartUpScriptDialog startUpScriptDialog2 = new StartUpScriptDialog(m_scriptFileToRun, this))
+                using (StartUpScriptDialog startUpScriptDialog = new StartUpScriptDialog(m_scriptFileToRun, this))
                 {
-                    startUpScriptDialog = startUpScriptDialog2;
-                    startUpScriptDialog2.ShowDialog();
+                    startUpScriptDialog.ShowDialog();
                     m_isScriptToRun = false;
                     m_scriptFileToRun = null;
                 }
@@ -296,23 +293,23 @@ namespace FTSGUI
 
         private void ShowNumberOfDevicesInStatusBar(IDeviceManager deviceManager)
         {
-            int num = deviceManager.ListAll<ISpectrumDevice>().Length;
+            int deviceCount = deviceManager.ListAll<ISpectrumDevice>().Length;
             // Example: 0 shows "No spectrometer found", 1 shows "One spectrometer found", 3 shows
             // "3 spectrometers found".
-            if (num == 0)
+            if (deviceCount == 0)
             {
                 string message = "No spectrometer found";
                 statusBar.StatusBar.ShowInstrumentStatusMessage(message);
             }
-            else if (num == 1)
+            else if (deviceCount == 1)
             {
-                string message2 = "One spectrometer found";
-                statusBar.StatusBar.ShowInstrumentStatusMessage(message2);
+                string message = "One spectrometer found";
+                statusBar.StatusBar.ShowInstrumentStatusMessage(message);
             }
             else
             {
                 string format = "{0:D} spectrometers found";
-                statusBar.StatusBar.ShowInstrumentStatusMessage(string.Format(format, num));
+                statusBar.StatusBar.ShowInstrumentStatusMessage(string.Format(format, deviceCount));
             }
             GC.KeepAlive(this);
         }
@@ -412,8 +409,8 @@ namespace FTSGUI
 				// takes the display and settings bar, so those must already exist.
 				if (null == m_OSAController)
 				{
-					OSADeviceController oSADeviceController = (m_OSAController = new OSADeviceController(GlobalData.UserSettings(), m_dataCollection, Display, settingsBar, this));
-					oSADeviceController.UIControl = this;
+					m_OSAController = new OSADeviceController(GlobalData.UserSettings(), m_dataCollection, Display, settingsBar, this);
+					m_OSAController.UIControl = this;
 				}
 				return m_OSAController;
 			}
@@ -433,8 +430,8 @@ namespace FTSGUI
                 }
                 catch (Exception e)
                 {
-                    string caption2 = "Failed to invoke show wait overlay, error was: ";
-                    TraceLogGUI.AddTrace(TraceLogLevel.Error, caption2 + e.ToString());
+                    string errorPrefix = "Failed to invoke show wait overlay, error was: ";
+                    TraceLogGUI.AddTrace(TraceLogLevel.Error, errorPrefix + e.ToString());
                     return;
                 }
             }
@@ -454,8 +451,8 @@ namespace FTSGUI
                 }
                 catch (Exception e)
                 {
-                    string caption2 = "Failed to invoke show wait overlay, error was: ";
-                    TraceLogGUI.AddTrace(TraceLogLevel.Error, caption2 + e.ToString());
+                    string errorPrefix = "Failed to invoke show wait overlay, error was: ";
+                    TraceLogGUI.AddTrace(TraceLogLevel.Error, errorPrefix + e.ToString());
                     return;
                 }
             }

@@ -86,7 +86,7 @@ namespace FTSGUI
         /// Handles requests that an analysis controller cannot carry out itself. Only "UpdateGui"
         /// is recognised; any other action is logged as an error and nothing else is done.
         /// </summary>
-        private void DoRequestFromAnalysisController(object __unnamed000, AnalysisEventArgs e)
+        private void DoRequestFromAnalysisController(object sender, AnalysisEventArgs e)
         {
             String action = (e as AnalysisNeedsForm1EventArgs).NeededAction;
 
