@@ -35,7 +35,7 @@ namespace FTSGUI
                     continue;
                 traceLabels.Add(new RalleLin.TraceLabelScreenshot { traceLetter = Data.Trace.GetLetterStringFromIndex((uint)trace.Index, GlobalData.UserSettings().DisplayView), traceLabelText = trace.data.Name, traceColor = trace.Color });
             }
-            RalleLin.ISpectrumDevice device = ((RalleLin.IDeviceManager)GlobalData.DeviceManager()).GetActive<RalleLin.ISpectrumDevice>();
+            RalleLin.ISpectrumDevice device = GlobalData.DeviceManager().GetActive<RalleLin.ISpectrumDevice>();
             Bitmap bitmap = FTSUserInterface.Printing.PrintableForm.CreateBitmap(width, height);
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
@@ -189,7 +189,7 @@ namespace FTSGUI
          // Clamps the requested size to [1, MAX_CAPACITY]. A negative size becomes a huge uint
          // through the cast and so clamps to MAX_CAPACITY; zero becomes 1. With MAX_CAPACITY 8,
          // size -3 gives 8 and size 0 gives 1.
-         uint capacity = (uint)Math.Min((uint)size, RalleLin.Data.TraceCollection.MAX_CAPACITY);
+         uint capacity = Math.Min((uint)size, RalleLin.Data.TraceCollection.MAX_CAPACITY);
          capacity = Math.Max(1u, capacity);
          GC.KeepAlive(this);
          return new RalleLin.Data.TraceCollection(capacity);
