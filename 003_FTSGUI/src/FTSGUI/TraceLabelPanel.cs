@@ -108,14 +108,14 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_TraceChange(object value0, TraceChangeEventArgs value1)
+	protected void raise_TraceChange(object sender, TraceChangeEventArgs e)
 	{
 		// Copying the delegate to a local means a handler removed during the call cannot turn the
 		// invocation into a null call.
 		EventHandler<TraceChangeEventArgs> eventHandler = m_traceChangeHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -136,12 +136,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_OnTraceAxisChange(object value0, TraceChangeEventArgs value1)
+	protected void raise_OnTraceAxisChange(object sender, TraceChangeEventArgs e)
 	{
 		EventHandler<TraceChangeEventArgs> eventHandler = m_traceAxisChangeHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -162,12 +162,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_OnTraceVisibilityChange(object value0, TraceChangeEventArgs value1)
+	protected void raise_OnTraceVisibilityChange(object sender, TraceChangeEventArgs e)
 	{
 		EventHandler<TraceChangeEventArgs> eventHandler = m_traceVisibilityChangeHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -188,12 +188,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_OnRequestClearTrace(object value0, TraceClearEventArgs value1)
+	protected void raise_OnRequestClearTrace(object sender, TraceClearEventArgs e)
 	{
 		EventHandler<TraceClearEventArgs> eventHandler = m_requestClearTraceHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -214,12 +214,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_OnTraceUpdateOptionChange(object value0, TraceChangeEventArgs value1)
+	protected void raise_OnTraceUpdateOptionChange(object sender, TraceChangeEventArgs e)
 	{
 		EventHandler<TraceChangeEventArgs> eventHandler = m_traceUpdateOptionChangeHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -240,12 +240,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_AddRemoveTrace(object value0, TraceBooleanEventArgs value1)
+	protected void raise_AddRemoveTrace(object sender, TraceBooleanEventArgs e)
 	{
 		EventHandler<TraceBooleanEventArgs> eventHandler = m_addRemoveTraceHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -266,12 +266,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_ResetAllTraces(object value0, TraceBooleanEventArgs value1)
+	protected void raise_ResetAllTraces(object sender, TraceBooleanEventArgs e)
 	{
 		EventHandler<TraceBooleanEventArgs> eventHandler = m_resetAllTracesHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -292,12 +292,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_ClearAllTraces(object value0, TraceBooleanEventArgs value1)
+	protected void raise_ClearAllTraces(object sender, TraceBooleanEventArgs e)
 	{
 		EventHandler<TraceBooleanEventArgs> eventHandler = m_clearAllTracesHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -318,12 +318,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_OnChangeActiveTrace(object value0, TraceUpdateEventArgs value1)
+	protected void raise_OnChangeActiveTrace(object sender, TraceUpdateEventArgs e)
 	{
 		EventHandler<TraceUpdateEventArgs> eventHandler = m_changeActiveTraceHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -344,12 +344,12 @@ public partial class TraceLabelPanel : UserControl
 	}
 
 	[SpecialName]
-	protected void raise_OnTracePropertyChanged(object value0, TraceChangeEventArgs value1)
+	protected void raise_OnTracePropertyChanged(object sender, TraceChangeEventArgs e)
 	{
 		EventHandler<TraceChangeEventArgs> eventHandler = m_tracePropertyChangedHandler;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -359,7 +359,7 @@ public partial class TraceLabelPanel : UserControl
 	/// </summary>
 	public TraceLabelPanel(IDataCollection data, double screenResolutionDPI)
 	{
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
 			if (null == data)
@@ -375,11 +375,11 @@ public partial class TraceLabelPanel : UserControl
 			m_labelHeight = (int)(screenResolutionDPI * 28.0 / SoftwareSettings.DefaultScreenDPI);
 			// -1 means no trace is selected for writing.
 			m_traceToWrite = -1;
-			flag = true;
+			constructed = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
 				base.Dispose(true);
 			}
@@ -394,56 +394,56 @@ public partial class TraceLabelPanel : UserControl
 	public void ChangeTraceLabelNum(uint labelNum)
 	{
 		TraceLabelControl[] traceLabel = m_traceLabel;
-		int num;
+		int oldCount;
 		if (traceLabel == null || traceLabel.Length != (int)labelNum)
 		{
 			if (null == traceLabel)
 			{
-				num = 0;
+				oldCount = 0;
 			}
 			else
 			{
 				traceLabel = m_traceLabel;
-				num = traceLabel.Length;
+				oldCount = traceLabel.Length;
 			}
 			// The new array is filled entirely before it replaces m_traceLabel, so the old array
 			// stays readable while surplus controls are closed.
-			TraceLabelControl[] array = new TraceLabelControl[labelNum];
-			if (labelNum > (uint)num)
+			TraceLabelControl[] newLabels = new TraceLabelControl[labelNum];
+			if (labelNum > (uint)oldCount)
 			{
-				int num2 = 0;
-				if (0 < num)
+				int keptIndex = 0;
+				if (0 < oldCount)
 				{
 					do
 					{
-						array[num2] = m_traceLabel[num2];
-						num2++;
+						newLabels[keptIndex] = m_traceLabel[keptIndex];
+						keptIndex++;
 					}
-					while (num2 < num);
+					while (keptIndex < oldCount);
 				}
-				for (uint num3 = (uint)num; num3 < labelNum; num3++)
+				for (uint newIndex = (uint)oldCount; newIndex < labelNum; newIndex++)
 				{
-					array[num3] = CreateNewTraceLabelControl();
+					newLabels[newIndex] = CreateNewTraceLabelControl();
 				}
 			}
 			else
 			{
-				uint num4 = 0u;
+				uint keptIndex = 0u;
 				if (0u < labelNum)
 				{
 					do
 					{
-						array[num4] = m_traceLabel[num4];
-						num4++;
+						newLabels[keptIndex] = m_traceLabel[keptIndex];
+						keptIndex++;
 					}
-					while (num4 < labelNum);
+					while (keptIndex < labelNum);
 				}
-				for (int num5 = (int)labelNum; num5 < num; num5++)
+				for (int surplusIndex = (int)labelNum; surplusIndex < oldCount; surplusIndex++)
 				{
-					CloseTraceLabelControl(m_traceLabel[num5]);
+					CloseTraceLabelControl(m_traceLabel[surplusIndex]);
 				}
 			}
-			m_traceLabel = array;
+			m_traceLabel = newLabels;
 			SetupTraceLabelPanel(labelNum);
 		}
 	}
@@ -458,55 +458,35 @@ public partial class TraceLabelPanel : UserControl
 		m_traceControls = new ITraceLabelControl[labelNum + 3];
 		TraceLabelControl[] traceLabel = m_traceLabel;
 		traceLabel.CopyTo(m_traceControls, 0);
-		uint num = labelNum;
-		ITraceLabelControl[] traceControls = m_traceControls;
-		AddTraceButton addTraceBtn = AddTraceBtn;
-		traceControls[num] = addTraceBtn;
+		m_traceControls[labelNum] = AddTraceBtn;
 		m_traceControls[labelNum + 1] = ClearAllBtn;
-		uint num2 = labelNum + 2;
-		traceControls = m_traceControls;
-		addTraceBtn = ResetBtn;
-		traceControls[num2] = addTraceBtn;
+		m_traceControls[labelNum + 2] = ResetBtn;
 		m_controller.SetTraceLabelControls(m_traceLabel);
 		m_controller.SetDataOfTraceLabels();
 		// Clearing first and then adding labels before buttons keeps itemLayoutPanel.Controls in
 		// trace-index order, which the drag hit tests rely on.
 		itemLayoutPanel.Controls.Clear();
 		SetupColumnsAndRows();
-		for (uint num3 = 0u; num3 < labelNum; num3++)
+		for (uint labelIndex = 0u; labelIndex < labelNum; labelIndex++)
 		{
-			Color backColor = SystemColors.Control;
-			m_traceLabel[num3].BackColor = backColor;
-			Point location = new Point(0, 0);
-			m_traceLabel[num3].Location = location;
-			m_traceLabel[num3].Name = "traceCtrl_k";
-			int height = m_labelHeight;
-			Size size = new Size((int)m_layoutManager.WidthOfItem((int)num3), height);
-			m_traceLabel[num3].Size = size;
-			m_traceLabel[num3].TabIndex = 14;
-			m_traceLabel[num3].Visible = true;
+			m_traceLabel[labelIndex].BackColor = SystemColors.Control;
+			m_traceLabel[labelIndex].Location = new Point(0, 0);
+			m_traceLabel[labelIndex].Name = "traceCtrl_k";
+			m_traceLabel[labelIndex].Size = new Size((int)m_layoutManager.WidthOfItem((int)labelIndex), m_labelHeight);
+			m_traceLabel[labelIndex].TabIndex = 14;
+			m_traceLabel[labelIndex].Visible = true;
 		}
-		TraceLabelControl[] traceLabel2 = m_traceLabel;
-		itemLayoutPanel.Controls.AddRange(traceLabel2);
+		itemLayoutPanel.Controls.AddRange(m_traceLabel);
 		// Buttons are 7 px shorter than labels and 5 px narrower than their layout slot.
-		int height2 = m_labelHeight - 7;
-		Size size2 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum) - 5, height2);
-		AddTraceBtn.Size = size2;
-		AddTraceButton addTraceBtn2 = AddTraceBtn;
-		itemLayoutPanel.Controls.Add(addTraceBtn2);
+		AddTraceBtn.Size = new Size((int)m_layoutManager.WidthOfItem((int)labelNum) - 5, m_labelHeight - 7);
+		itemLayoutPanel.Controls.Add(AddTraceBtn);
 		// Add is enabled only while the controller allows another trace for this count.
 		AddTraceBtn.Enabled = m_controller.CanAddMoreTraces(labelNum);
-		int height3 = m_labelHeight - 7;
-		Size size3 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 1) - 5, height3);
-		ClearAllBtn.Size = size3;
-		AddTraceButton clearAllBtn = ClearAllBtn;
-		itemLayoutPanel.Controls.Add(clearAllBtn);
+		ClearAllBtn.Size = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 1) - 5, m_labelHeight - 7);
+		itemLayoutPanel.Controls.Add(ClearAllBtn);
 		ClearAllBtn.Enabled = true;
-		int height4 = m_labelHeight - 7;
-		Size size4 = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 2) - 5, height4);
-		ResetBtn.Size = size4;
-		AddTraceButton resetBtn = ResetBtn;
-		itemLayoutPanel.Controls.Add(resetBtn);
+		ResetBtn.Size = new Size((int)m_layoutManager.WidthOfItem((int)labelNum + 2) - 5, m_labelHeight - 7);
+		itemLayoutPanel.Controls.Add(ResetBtn);
 		ResetBtn.Enabled = true;
 		GC.KeepAlive(this);
 	}
@@ -548,11 +528,11 @@ public partial class TraceLabelPanel : UserControl
 		if (null != traceLabel && null != traceLabel[0])
 		{
 			SetupColumnsAndRows();
-			TraceLabelControl[] array = m_traceLabel;
+			TraceLabelControl[] labels = m_traceLabel;
 			int i = 0;
-			for (int num = array.Length; i < num; i++)
+			for (int count = labels.Length; i < count; i++)
 			{
-				TraceLabelControl traceLabelControl = array[i];
+				TraceLabelControl traceLabelControl = labels[i];
 				traceLabelControl.UpdateDisplay();
 			}
 			GC.KeepAlive(this);
@@ -838,11 +818,11 @@ public partial class TraceLabelPanel : UserControl
 		itemLayoutPanel.SuspendLayout();
 		// Each row takes the label height plus a margin above and below. For example, 3 rows of 28
 		// px give Height = 3*(28+1+1) = 90.
-		int num = m_labelHeight + TraceLabelPanel.ElementMargin + TraceLabelPanel.ElementMargin;
-		Height = m_layoutManager.NumberOfRows * num;
+		int rowHeight = m_labelHeight + TraceLabelPanel.ElementMargin + TraceLabelPanel.ElementMargin;
+		Height = m_layoutManager.NumberOfRows * rowHeight;
 		itemLayoutPanel.RowCount = m_layoutManager.NumberOfRows;
 		itemLayoutPanel.RowStyles.Clear();
-		int num2 = 0;
+		int row = 0;
 		if (0 < m_layoutManager.NumberOfRows)
 		{
 			do
@@ -851,24 +831,24 @@ public partial class TraceLabelPanel : UserControl
 				rowStyle.SizeType = SizeType.Absolute;
 				rowStyle.Height = m_labelHeight;
 				itemLayoutPanel.RowStyles.Add(rowStyle);
-				num2++;
+				row++;
 			}
-			while (num2 < m_layoutManager.NumberOfRows);
+			while (row < m_layoutManager.NumberOfRows);
 		}
 		itemLayoutPanel.ColumnCount = m_layoutManager.NumberOfColumns;
 		itemLayoutPanel.ColumnStyles.Clear();
-		int num3 = 0;
+		int column = 0;
 		if (0 < m_layoutManager.NumberOfColumns)
 		{
 			do
 			{
 				ColumnStyle columnStyle = new ColumnStyle();
 				columnStyle.SizeType = SizeType.Absolute;
-				columnStyle.Width = (float)m_layoutManager.WidthOfColumn(num3);
+				columnStyle.Width = (float)m_layoutManager.WidthOfColumn(column);
 				itemLayoutPanel.ColumnStyles.Add(columnStyle);
-				num3++;
+				column++;
 			}
-			while (num3 < m_layoutManager.NumberOfColumns);
+			while (column < m_layoutManager.NumberOfColumns);
 		}
 		itemLayoutPanel.ResumeLayout(performLayout: true);
 		GC.KeepAlive(this);
@@ -982,23 +962,23 @@ public partial class TraceLabelPanel : UserControl
 	/// </summary>
 	private ReferenceSpectrum GetDraggedSpectrum(DragEventArgs e)
 	{
-		object data = e.Data.GetData(typeof(CrossSection));
-		if (null != data)
+		object crossSection = e.Data.GetData(typeof(CrossSection));
+		if (null != crossSection)
 		{
 			GC.KeepAlive(this);
-			return data as CrossSection;
+			return crossSection as CrossSection;
 		}
-		object data2 = e.Data.GetData(typeof(TransmittanceReference));
-		if (null != data2)
+		object transmittance = e.Data.GetData(typeof(TransmittanceReference));
+		if (null != transmittance)
 		{
 			GC.KeepAlive(this);
-			return data2 as TransmittanceReference;
+			return transmittance as TransmittanceReference;
 		}
-		object data3 = e.Data.GetData(typeof(AbsorbanceReference));
-		if (null != data3)
+		object absorbance = e.Data.GetData(typeof(AbsorbanceReference));
+		if (null != absorbance)
 		{
 			GC.KeepAlive(this);
-			return data3 as AbsorbanceReference;
+			return absorbance as AbsorbanceReference;
 		}
 		return null;
 	}
@@ -1011,13 +991,13 @@ public partial class TraceLabelPanel : UserControl
 	/// Maps a screen point to the slot the dragged trace should move into. Controls are walked in
 	/// the order they were added, so labels come first, by trace index. A hit in the left half of a
 	/// control points to the slot before it. When dragging toward lower indices
-	/// (m_traceLabelBeingDragged &gt; num), the result is shifted up by one. For example, dragging
+	/// (m_traceLabelBeingDragged &gt; slot), the result is shifted up by one. For example, dragging
 	/// trace 3 onto the right half of label 1 gives 1, then 2. Results outside 0..Length-1, such as
 	/// a drop on the buttons, return -1.
 	/// </summary>
 	private int GetDragDestinationLabel(int x, int y)
 	{
-		int num = 0;
+		int slot = 0;
 		Point point = new Point(x, y);
 		Point c = m_traceLabel[0].Parent.PointToClient(point);
 		IEnumerator enumerator = itemLayoutPanel.Controls.GetEnumerator();
@@ -1029,34 +1009,29 @@ public partial class TraceLabelPanel : UserControl
 				Point location = control.Location;
 				if (c.Y >= location.Y)
 				{
-					Point location2 = control.Location;
-					int num2 = control.Height + location2.Y;
-					if (c.Y <= num2)
+					int bottom = control.Height + control.Location.Y;
+					if (c.Y <= bottom)
 					{
-						Point location3 = control.Location;
-						if (c.X < location3.X)
+						if (c.X < control.Location.X)
 						{
-							num--;
+							slot--;
 							break;
 						}
-						Point location4 = control.Location;
-						int num3 = control.Width + location4.X;
-						if (c.X <= num3)
+						int right = control.Width + control.Location.X;
+						if (c.X <= right)
 						{
-							Point location5 = control.Location;
 							// Compares doubled values to avoid a division: c.X is in the left half
 							// when 2*c.X < 2*Left + Width.
-							int num4 = location5.X * 2;
-							int num5 = control.Width + num4;
-							if (c.X * 2 < num5)
+							int doubledCenter = control.Width + control.Location.X * 2;
+							if (c.X * 2 < doubledCenter)
 							{
-								num--;
+								slot--;
 							}
 							break;
 						}
 					}
 				}
-				num++;
+				slot++;
 			}
 		}
 		finally
@@ -1067,15 +1042,15 @@ public partial class TraceLabelPanel : UserControl
 			}
 		}
 		// Dragging backward lands after the label under the pointer, not before it.
-		if (m_traceLabelBeingDragged > num)
+		if (m_traceLabelBeingDragged > slot)
 		{
-			num++;
+			slot++;
 		}
-		if (num < 0 || num > m_traceLabel.Length - 1)
+		if (slot < 0 || slot > m_traceLabel.Length - 1)
 		{
 			return -1;
 		}
-		return num;
+		return slot;
 	}
 
 	/// <summary>
@@ -1084,7 +1059,7 @@ public partial class TraceLabelPanel : UserControl
 	/// </summary>
 	private int GetLabelAtPosition(int x, int y)
 	{
-		int num = -1;
+		int index = -1;
 		Point point = new Point(x, y);
 		Point p = m_traceLabel[0].Parent.PointToClient(point);
 		IEnumerator enumerator = itemLayoutPanel.Controls.GetEnumerator();
@@ -1099,9 +1074,9 @@ public partial class TraceLabelPanel : UserControl
 				if (rectangle.Contains(p))
 				{
 					GC.KeepAlive(this);
-					return (num + 1 < m_traceLabel.Length) ? (num + 1) : (-1);
+					return (index + 1 < m_traceLabel.Length) ? (index + 1) : (-1);
 				}
-				num++;
+				index++;
 			}
 		}
 		finally
@@ -1111,11 +1086,11 @@ public partial class TraceLabelPanel : UserControl
 				disposable.Dispose();
 			}
 		}
-		if (num < 0 || num > m_traceLabel.Length - 1)
+		if (index < 0 || index > m_traceLabel.Length - 1)
 		{
 			return -1;
 		}
-		return num;
+		return index;
 	}
 
 	/// <summary>
