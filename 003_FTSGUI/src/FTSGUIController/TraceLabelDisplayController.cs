@@ -47,11 +47,11 @@ internal class TraceLabelDisplayController
 	/// </summary>
 	private void UpdateFontSize()
 	{
-		double num = Math.Max(3.0, (float)m_controlHeight - m_traceSectionMargin);
+		double fontSize = Math.Max(3.0, (float)m_controlHeight - m_traceSectionMargin);
 		Font traceSectionFont = m_traceSectionFont;
-		if (null == traceSectionFont || (double)traceSectionFont.Size != num)
+		if (null == traceSectionFont || (double)traceSectionFont.Size != fontSize)
 		{
-			m_traceSectionFont = new Font(FontFamily.GenericSansSerif, (float)num);
+			m_traceSectionFont = new Font(FontFamily.GenericSansSerif, (float)fontSize);
 		}
 	}
 
@@ -251,12 +251,11 @@ internal class TraceLabelDisplayController
 		SizeF sizeF = imageBuffer.MeasureString(m_traceName, traceSectionFont);
 		// Padding is half the vertical space left over by the text, used on both sides
 		// horizontally. For example, a height of 18 with text 12 high gives 3 px per side.
-		float num = Math.Max(1f, (float)((float)m_controlHeight - sizeF.Height) * 0.5f);
-		double num2 = sizeF.Width + (double)(num * 2f);
-		float num3 = Math.Max(m_controlHeight, (float)num2);
-		SizeF size = new SizeF(num3, m_controlHeight);
-		PointF location2 = location;
-		RectangleF result = new RectangleF(location2, size);
+		float padding = Math.Max(1f, (float)((float)m_controlHeight - sizeF.Height) * 0.5f);
+		double paddedTextWidth = sizeF.Width + (double)(padding * 2f);
+		float width = Math.Max(m_controlHeight, (float)paddedTextWidth);
+		SizeF size = new SizeF(width, m_controlHeight);
+		RectangleF result = new RectangleF(location, size);
 		using SolidBrush brush = new SolidBrush(TraceSectionBackgroundColor());
 		imageBuffer.FillRectangle(brush, result);
 		using (SolidBrush brush2 = new SolidBrush(TraceSectionForegroundColor()))
@@ -269,40 +268,40 @@ internal class TraceLabelDisplayController
 
 	public SizeF TraceSectionSizeF()
 	{
-		float num;
-		float num2;
+		float widthFactor;
+		float height;
 		// A one-character name gets a square box; longer names get a width of 1.4 times the
 		// height, whatever their length.
 		if (m_traceName.Length == 1)
 		{
-			num = 1f;
-			num2 = m_controlHeight;
+			widthFactor = 1f;
+			height = m_controlHeight;
 		}
 		else
 		{
-			num = 1.4f;
-			num2 = m_controlHeight;
+			widthFactor = 1.4f;
+			height = m_controlHeight;
 		}
-		SizeF result = new SizeF((float)((double)num2 * (double)num), num2);
+		SizeF result = new SizeF((float)((double)height * (double)widthFactor), height);
 		GC.KeepAlive(this);
 		return result;
 	}
 
 	public Size TraceSectionSize()
 	{
-		float num;
-		int num2;
+		float widthFactor;
+		int height;
 		if (m_traceName.Length == 1)
 		{
-			num = 1f;
-			num2 = m_controlHeight;
+			widthFactor = 1f;
+			height = m_controlHeight;
 		}
 		else
 		{
-			num = 1.4f;
-			num2 = m_controlHeight;
+			widthFactor = 1.4f;
+			height = m_controlHeight;
 		}
-		Size result = new Size((int)((float)num2 * (double)num), num2);
+		Size result = new Size((int)((float)height * (double)widthFactor), height);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -361,9 +360,9 @@ internal class TraceLabelDisplayController
 		}
 		else
 		{
-			Color color2 = Color.Black;
-			int alpha2 = ((!m_traceIsShown) ? 128 : 255);
-			result = Color.FromArgb(alpha2, color2);
+			Color color = Color.Black;
+			int alpha = ((!m_traceIsShown) ? 128 : 255);
+			result = Color.FromArgb(alpha, color);
 			GC.KeepAlive(this);
 		}
 		return result;
@@ -390,13 +389,13 @@ internal class TraceLabelDisplayController
 		}
 		if (m_isActiveTrace)
 		{
-			Color result2 = s_backgroundColorOfActiveTrace;
+			Color activeColor = s_backgroundColorOfActiveTrace;
 			GC.KeepAlive(this);
-			return result2;
+			return activeColor;
 		}
-		Color result3 = SystemColors.Control;
+		Color normalColor = SystemColors.Control;
 		GC.KeepAlive(this);
-		return result3;
+		return normalColor;
 	}
 
 	public Color UpdateSectionEdgeColor()
@@ -409,13 +408,13 @@ internal class TraceLabelDisplayController
 		}
 		if (m_isActiveTrace)
 		{
-			Color result2 = s_edgeColorOfActiveTrace;
+			Color activeColor = s_edgeColorOfActiveTrace;
 			GC.KeepAlive(this);
-			return result2;
+			return activeColor;
 		}
-		Color result3 = SystemColors.Control;
+		Color normalColor = SystemColors.Control;
 		GC.KeepAlive(this);
-		return result3;
+		return normalColor;
 	}
 }
 /// <summary>
@@ -511,17 +510,16 @@ public class TraceLabelPanelController
 		{
 			return;
 		}
-		uint num = 0u;
+		uint traceIndex = 0u;
 		foreach (FTSUserInterface.MainWindow.ITraceLabelControl control in controls)
 		{
-			control.SetData(data, num, displayView);
+			control.SetData(data, traceIndex, displayView);
 			FTSUserInterface.MainWindow.TraceLabelControlViewModel controller = control.Controller;
 			if (null != controller)
 			{
-				FTSUserInterface.MainWindow.ITraceFileIOInterface fileIOInterface = m_fileIOInterface;
-				controller.FileIOInterface = fileIOInterface;
+				controller.FileIOInterface = m_fileIOInterface;
 			}
-			num++;
+			traceIndex++;
 		}
 		GC.KeepAlive(this);
 	}
