@@ -113,10 +113,7 @@ namespace FTSGUI
             DoLayoutCalculation();
             RenderComponents(traceLabelArray, deviceModel);
             destination.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
-            uint height1 = totalHeight;
-            uint width1 = totalWidth;
-            Color lightGray = Color.White;
-            destination.FillRectangle(new SolidBrush(lightGray), 0, 0, (int)(width1), (int)(height1));
+            destination.FillRectangle(new SolidBrush(Color.White), 0, 0, (int)(totalWidth), (int)(totalHeight));
             MergeComponents(destination);
         }
 
@@ -150,22 +147,22 @@ namespace FTSGUI
 
                     SizeF letterStrMeasure = gImg.MeasureString(traceLabel.traceLetter, mainFont);
 
-                    int height1 = (int)(letterStrMeasure.Height);
-                    int width2 = (int)(letterStrMeasure.Width);
+                    int letterHeight = (int)(letterStrMeasure.Height);
+                    int letterWidth = (int)(letterStrMeasure.Width);
 
 
-                    Rectangle letterBoxRect = new Rectangle(tempMaxLabelLength, rectangle.Top, width2, height1); // Letter only
+                    Rectangle letterBoxRect = new Rectangle(tempMaxLabelLength, rectangle.Top, letterWidth, letterHeight); // Letter only
 
                     letterRect = letterBoxRect;
 
                     SizeF measureString = gImg.MeasureString(traceLabel.traceLabelText, mainFont);
-                    int height2 = (int)(measureString.Height);
+                    int textHeight = (int)(measureString.Height);
                     // The text box is widened by 5% beyond its measured width so glyph overhang is
                     // not clipped, and the next label does not touch it.
-                    int num3 = (int)(measureString.Width * 1.05);
+                    int textWidth = (int)(measureString.Width * 1.05);
 
 
-                    Rectangle textBoxRect = new Rectangle(letterRect.Right, letterRect.Top, num3, height2);// Trace Text only
+                    Rectangle textBoxRect = new Rectangle(letterRect.Right, letterRect.Top, textWidth, textHeight);// Trace Text only
 
 
                     boxRect = textBoxRect;
@@ -173,14 +170,14 @@ namespace FTSGUI
                     tempMaxLabelLength += boxRect.Width + letterRect.Width;
                 }
 
-                bool flag = false;
+                bool lettersOnly = false;
 
                 // When the labels overflow the width, the drawing pass below draws only the
                 // coloured letter boxes and drops the descriptive text, so every trace still gets
                 // a marker.
                 if ((float)tempMaxLabelLength > width)
                 {
-                    flag = true;
+                    lettersOnly = true;
                 }
 
                 // The drawing pass starts again at the same left margin as the measuring pass.
@@ -192,11 +189,11 @@ namespace FTSGUI
                     TraceLabelScreenshot traceLabel = (TraceLabelScreenshot)traceLabelArray[j];
 
                     SizeF letterStrMeasure = gImg.MeasureString(traceLabel.traceLetter, mainFont);
-                    int height1 = (int)(letterStrMeasure.Height);
-                    int width2 = (int)(letterStrMeasure.Width);
+                    int letterHeight = (int)(letterStrMeasure.Height);
+                    int letterWidth = (int)(letterStrMeasure.Width);
 
 
-                    Rectangle letterBoxRect = new Rectangle(maxLabelPosition, rectangle.Top, width2, height1); // Letter only
+                    Rectangle letterBoxRect = new Rectangle(maxLabelPosition, rectangle.Top, letterWidth, letterHeight); // Letter only
 
                     letterRect = letterBoxRect;
 
@@ -218,14 +215,14 @@ namespace FTSGUI
 
                     maxLabelPosition += letterRect.Width;
 
-                    if (!flag)
+                    if (!lettersOnly)
                     {
                         SizeF measureString = gImg.MeasureString(traceLabel.traceLabelText, mainFont);
-                        int height2 = (int)(measureString.Height);
-                        int num3 = (int)(measureString.Width * 1.05);
+                        int textHeight = (int)(measureString.Height);
+                        int textWidth = (int)(measureString.Width * 1.05);
 
 
-                        Rectangle textBoxRect = new Rectangle(letterRect.Right, letterRect.Top, num3, height2);// Trace Text only
+                        Rectangle textBoxRect = new Rectangle(letterRect.Right, letterRect.Top, textWidth, textHeight);// Trace Text only
 
 
                         boxRect = textBoxRect;
