@@ -27,7 +27,7 @@ namespace FTSGUI
         public virtual void Close()
         {
         }
-        public virtual void SetData(IDataCollection A_0, uint A_1, DisplayView A_2)
+        public virtual void SetData(IDataCollection data, uint index, DisplayView view)
         {
         }
         public virtual void ShowInfoWindow()
@@ -42,7 +42,7 @@ namespace FTSGUI
         public virtual void SetToCustomAverage()
         {
         }
-        public virtual void SetToCustomAverage(bool A_0)
+        public virtual void SetToCustomAverage(bool fixWhenAverageIsComplete)
         {
         }
         public virtual void ShowTraceMenu()

@@ -16,15 +16,15 @@ namespace FTSGUI
     /// </summary>
     public interface ControllerCollection
     {
-        void OnNewSpectrumArrived(ISpectrumDevice A_0);
+        void OnNewSpectrumArrived(ISpectrumDevice device);
 
         void OnTraceChange();
 
         void OnPlotAxisChange();
 
-        void RegisterLevelMarkers(LevelMarkerCollection A_0);
+        void RegisterLevelMarkers(LevelMarkerCollection markers);
 
-        void RegisterLineMarkers(LineMarkerCollection A_0);
+        void RegisterLineMarkers(LineMarkerCollection markers);
 
         void OnXAxisUnitChange(Unit newUnit);
 
@@ -44,7 +44,7 @@ namespace FTSGUI
         /// <summary>
         /// Called when the user switches which instrument is active.
         /// </summary>
-        void OnActiveInstrumentChange(ISpectrumDevice A_0);
+        void OnActiveInstrumentChange(ISpectrumDevice device);
 
         void RestoreDefaultSettings();
     }

@@ -3,5 +3,5 @@ namespace FTSGUI
     /// <summary>
     /// Raised with the panel whose horizontal scale changed.
     /// </summary>
-    public delegate void LongTermPanelHorizontalScaleChange(TimeSeriesPanel A_0);
+    public delegate void LongTermPanelHorizontalScaleChange(TimeSeriesPanel panel);
 }

@@ -18,6 +18,6 @@ namespace FTSGUI
     /// </summary>
     public interface StatusUpdateInterface
     {
-        void ShowStatusMessage(string A_0);
+        void ShowStatusMessage(string message);
     }
 }

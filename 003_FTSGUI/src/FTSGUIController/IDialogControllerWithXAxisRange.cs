@@ -16,9 +16,9 @@ namespace FTSGUIController
     /// </summary>
     internal interface IDialogControllerWithXAxisRange
     {
-        void RegisterMainDisplay(DataPlotControl A_0);
+        void RegisterMainDisplay(DataPlotControl display);
 
-        void RegisterDisplayArea(IZoomableControl A_0);
+        void RegisterDisplayArea(IZoomableControl displayArea);
 
         void SetupGetFromMarkersButton(Button button_GetFromMarkers);
 

@@ -13,6 +13,6 @@ namespace FTSGUIController
     /// </summary>
     internal interface ISingleValueDeviceOwner
     {
-        void ShowSingleValueDeviceDialog(ISingleValueDevice A_0);
+        void ShowSingleValueDeviceDialog(ISingleValueDevice device);
     }
 }
