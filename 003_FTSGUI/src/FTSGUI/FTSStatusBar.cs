@@ -893,11 +893,11 @@ namespace FTSGUI
         /// Clean up any resources being used.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
             // components are disposed first and the base always afterwards, even if disposing
             // components throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

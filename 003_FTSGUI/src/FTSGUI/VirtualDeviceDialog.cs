@@ -36,12 +36,12 @@ namespace FTSGUI
 
 		#region Destructor
 		/// <summary>
-		/// A_0 is the standard disposing flag: true disposes the designer components before the
+		/// disposing is the standard flag: true disposes the designer components before the
 		/// base form, false only lets the base release unmanaged state.
 		/// </summary>
-		protected override void Dispose(bool A_0)
+		protected override void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
