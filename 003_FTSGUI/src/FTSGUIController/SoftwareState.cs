@@ -32,9 +32,9 @@ namespace FTSGUIController
         /// below return these cached references and never query m_data again, so they stay null
         /// until this runs. A collection the data object replaces later is not seen by them.
         /// </summary>
-        public virtual void RegisterData(IDataCollection A_0)
+        public virtual void RegisterData(IDataCollection dataCollection)
         {
-            m_data = A_0;
+            m_data = dataCollection;
             // The Exists…InTraceCollection methods do not use these fields; they call
             // GetTracesInView each time.
             m_spectrumTraces = m_data.GetTracesInView(DisplayView.Spectrum);
@@ -86,13 +86,13 @@ namespace FTSGUIController
         /// <summary>
         /// Returns Series.UnknownSeries for a null device or one that is not an OSA.
         /// </summary>
-        public virtual Series GetOSADeviceSerie(ISpectrumDevice A_0)
+        public virtual Series GetOSADeviceSerie(ISpectrumDevice device)
         {
-            if (null == (A_0 as RalleLin.OSA))
+            if (null == (device as RalleLin.OSA))
             {
                 return Series.UnknownSeries;
             }
-            Series result = (A_0 as RalleLin.OSA).DeviceSerie;
+            Series result = (device as RalleLin.OSA).DeviceSerie;
             GC.KeepAlive(this);
             return result;
         }
@@ -100,11 +100,11 @@ namespace FTSGUIController
         /// <summary>
         /// A null device or one that is not an OSA is never reported as virtual.
         /// </summary>
-        public virtual bool IsVirtualOSADevice(ISpectrumDevice A_0)
+        public virtual bool IsVirtualOSADevice(ISpectrumDevice device)
         {
-            if (null != (A_0 as RalleLin.OSA))
+            if (null != (device as RalleLin.OSA))
             {
-                bool result = (A_0 as RalleLin.OSA).IsVirtual;
+                bool result = (device as RalleLin.OSA).IsVirtual;
                 GC.KeepAlive(this);
                 return result;
             }
@@ -362,11 +362,11 @@ namespace FTSGUIController
         /// with at least one point. A null or empty trace, another ITrace type, or non-array data
         /// gives false.
         /// </summary>
-        public virtual bool IsTraceFromOSA(ITrace A_0)
+        public virtual bool IsTraceFromOSA(ITrace trace)
         {
-            if (null != A_0 && !A_0.Empty)
+            if (null != trace && !trace.Empty)
             {
-                var tobj = A_0 as RalleLin.Data.Trace;
+                var tobj = trace as RalleLin.Data.Trace;
 
                 if (null == tobj)
                 {
@@ -394,15 +394,15 @@ namespace FTSGUIController
         /// Scans by index from 0 to Number - 1 and stops at the first non-empty trace. A null or
         /// empty collection gives false.
         /// </summary>
-        public virtual bool ExistsDataInTraceCollection(ITraceCollection A_0)
+        public virtual bool ExistsDataInTraceCollection(ITraceCollection traceCollection)
         {
-            if (null == A_0)
+            if (null == traceCollection)
             {
                 return false;
             }
-            for (uint index = 0u; index < A_0.Number; index++)
+            for (uint index = 0u; index < traceCollection.Number; index++)
             {
-                if (!A_0.GetTrace(index).Empty)
+                if (!traceCollection.GetTrace(index).Empty)
                 {
                     return true;
                 }
@@ -415,13 +415,13 @@ namespace FTSGUIController
         /// Unlike ExistsDataInTraceCollection, this skips function traces. Only a non-empty trace
         /// with IsFunction false makes it return true.
         /// </summary>
-        public virtual bool ExistsArrayDataInTraceCollection(ITraceCollection A_0)
+        public virtual bool ExistsArrayDataInTraceCollection(ITraceCollection traceCollection)
         {
-            if (null == A_0)
+            if (null == traceCollection)
             {
                 return false;
             }
-            foreach (var iter in A_0.NonEmptyTraces())
+            foreach (var iter in traceCollection.NonEmptyTraces())
             {
                 var tr = (ITrace)iter;
                 if ((!tr.Empty && !tr.IsFunction))
@@ -606,13 +606,13 @@ namespace FTSGUIController
         /// A null trace gives false. So does trace data that is not spectrum data, which is checked
         /// before IsVisibleSpectrum is asked.
         /// </summary>
-        public virtual bool TraceCoversVisibleRange(ITrace A_0)
+        public virtual bool TraceCoversVisibleRange(ITrace trace)
         {
-            if (null == A_0)
+            if (null == trace)
             {
                 return false;
             }
-            var tobj = A_0 as RalleLin.Data.Trace;
+            var tobj = trace as RalleLin.Data.Trace;
             var tData = tobj.data as TraceData_Spectrum;
             if (null == tData)
             {
@@ -629,14 +629,14 @@ namespace FTSGUIController
         /// A missing displayed Y-axis unit counts as not power-calibrated. The null test runs
         /// first, so IsPowerUnit is never given a null unit.
         /// </summary>
-        public virtual bool TraceIsPowerCalibrated(ITrace A_0)
+        public virtual bool TraceIsPowerCalibrated(ITrace trace)
         {
-            if (null == A_0)
+            if (null == trace)
             {
                 return false;
             }
             bool value;
-            if ((Unit)null != A_0.DisplayedYAxisUnit() && UnitProperties.IsPowerUnit(A_0.DisplayedYAxisUnit()))
+            if ((Unit)null != trace.DisplayedYAxisUnit() && UnitProperties.IsPowerUnit(trace.DisplayedYAxisUnit()))
             {
                 value = true;
             }
@@ -651,13 +651,13 @@ namespace FTSGUIController
         /// <summary>
         /// Only a null trace is handled here. A null unit is passed to IsCalibratedUnit as it is.
         /// </summary>
-        public virtual bool TraceIsCalibrated(ITrace A_0)
+        public virtual bool TraceIsCalibrated(ITrace trace)
         {
-            if (null == A_0)
+            if (null == trace)
             {
                 return false;
             }
-            bool result = UnitProperties.IsCalibratedUnit(A_0.DisplayedYAxisUnit());
+            bool result = UnitProperties.IsCalibratedUnit(trace.DisplayedYAxisUnit());
             GC.KeepAlive(this);
             return result;
         }
@@ -681,15 +681,15 @@ namespace FTSGUIController
         /// A device counts as busy when it is acquiring or running auto setup. Acquisition is
         /// tested first, and a device that supports neither interface is never busy.
         /// </summary>
-        private bool IsBusyDevice(ISpectrumDevice A_0)
+        private bool IsBusyDevice(ISpectrumDevice spectrumDevice)
         {
-            var device = A_0 as IAcquisitionDevice;
+            var device = spectrumDevice as IAcquisitionDevice;
             if (device != null && device.IsRunningAcquisition())
             {
                 GC.KeepAlive(this);
                 return true;
             }
-            var autoSetup = A_0 as IAutoSetupDevice;
+            var autoSetup = spectrumDevice as IAutoSetupDevice;
             if (autoSetup != null && autoSetup.IsRunningAutoSetup())
             {
                 GC.KeepAlive(this);
