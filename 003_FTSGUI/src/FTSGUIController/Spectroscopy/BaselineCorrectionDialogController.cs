@@ -17,18 +17,18 @@ namespace FTSGUIController.Spectroscopy
     {
 
 
-        public void RegisterSettings(SoftwareSettings A_0)
+        public void RegisterSettings(SoftwareSettings settings)
         {
             // Works on a copy of the given settings so that forcing smart legends here leaves the
             // caller's graph settings unchanged.
-            m_settings = new SoftwareSettings(A_0);
+            m_settings = new SoftwareSettings(settings);
             m_settings.Graph.LegendOption = LegendShowOption.Name;
             GC.KeepAlive(this);
         }
 
-        public void RegisterGUI(IUserInterface A_0)
+        public void RegisterGUI(IUserInterface gui)
         {
-            m_gui = A_0;
+            m_gui = gui;
         }
 
         public void RegisterTraces(ITraceCollection traces, DisplayView view)
@@ -187,12 +187,12 @@ namespace FTSGUIController.Spectroscopy
         /// The parameter controls may already exist here, so their tooltips are set now; the Setup
         /// methods cover the reverse order.
         /// </summary>
-        public void RegisterTooltips(ToolTip A_0)
+        public void RegisterTooltips(ToolTip tooltip)
         {
-            m_tooltip = A_0;
+            m_tooltip = tooltip;
             if (m_nudSplinePointNum != null)
             {
-                A_0.SetToolTip(m_nudSplinePointNum, "The number of baseline points to fit the Cubic Hermite Spline to.\r\nThese are initially equally distributed over the input Trace\r\nbut can be moved freely using the mouse cursor. ");
+                tooltip.SetToolTip(m_nudSplinePointNum, "The number of baseline points to fit the Cubic Hermite Spline to.\r\nThese are initially equally distributed over the input Trace\r\nbut can be moved freely using the mouse cursor. ");
             }
             if (m_combo_PolynomialOrder != null)
             {
@@ -416,7 +416,7 @@ namespace FTSGUIController.Spectroscopy
         }
 
 
-        private void OnDataChange(object A_0, EventArgs A_1)
+        private void OnDataChange(object sender, EventArgs e)
         {
             UpdatePreview();
         }
@@ -578,7 +578,7 @@ namespace FTSGUIController.Spectroscopy
             GC.KeepAlive(this);
         }
 
-        private void OnUserMovedBaseline(object obj, EventArgs __unnamed001)
+        private void OnUserMovedBaseline(object obj, EventArgs e)
         {
             TraceDataModifiableFunction traceDataModifiableFunction = obj as TraceDataModifiableFunction;
 
@@ -704,11 +704,11 @@ namespace FTSGUIController.Spectroscopy
                 }
                 else
                 {
-                    BaselineCorrectionUsingSpline method2 = selectedMethod as BaselineCorrectionUsingSpline;
-                    if (method2 != null && m_nudSplinePointNum.Visible) 
+                    BaselineCorrectionUsingSpline splineMethod = selectedMethod as BaselineCorrectionUsingSpline;
+                    if (splineMethod != null && m_nudSplinePointNum.Visible) 
                     {
                         decimal value = m_nudSplinePointNum.Value;
-                        method2.NumberOfBasePoints = (uint)value;
+                        splineMethod.NumberOfBasePoints = (uint)value;
                     }
                 }
 
