@@ -42,12 +42,12 @@ namespace FTSGUIController
             }
         }
 
-        public ZeroOutDialogController(ControllerFactory A_0)
-            : base(A_0)
+        public ZeroOutDialogController(ControllerFactory factory)
+            : base(factory)
         {
         }
 
-        protected override void OnMethodChange(object A_0, EventArgs A_1)
+        protected override void OnMethodChange(object sender, EventArgs e)
         {
             UpdatePreview();
         }
@@ -101,7 +101,7 @@ namespace FTSGUIController
             }
         }
 
-        protected override void OnXAxisRangeChange(object A_0, EventArgs A_1)
+        protected override void OnXAxisRangeChange(object sender, EventArgs e)
         {
             // Skips the preview while the range controller is changing both bounds, so it is not
             // rebuilt for each one.
@@ -131,7 +131,7 @@ namespace FTSGUIController
             }
         }
 
-        private void OnParametersChange(object A_0, EventArgs A_1)
+        private void OnParametersChange(object sender, EventArgs e)
         {
             UpdatePreview();
         }
