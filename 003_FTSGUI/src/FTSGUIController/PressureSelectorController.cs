@@ -68,13 +68,13 @@ namespace FTSGUIController
             return m_selectedUnit;
         }
 
-        public void SelectUnit(PressureUnit A_0)
+        public void SelectUnit(PressureUnit wantedUnit)
         {
             foreach (PressureUnit unit in m_unitCombo.Items)
             {
                 // Matching uses Unit.Equals, so an equal unit instance from elsewhere still
                 // selects the item in the list; an unknown unit leaves the selection unchanged.
-                if (((Unit)A_0).Equals((Unit)unit))
+                if (((Unit)wantedUnit).Equals((Unit)unit))
                 {
                     m_unitCombo.SelectedItem = unit;
                     GC.KeepAlive(this);
@@ -91,14 +91,10 @@ namespace FTSGUIController
             {
                 PressureUnit[] units = new PressureUnit[4];
                 {
-                    HectoPascals value = new HectoPascals();
-                    units[0] = value;
-                    AtmospherePressure value0 = new AtmospherePressure();
-                    units[1] = value0;
-                    TorrPressure value1 = new TorrPressure();
-                    units[2] = value1;
-                    PsiPressure value2 = new PsiPressure();
-                    units[3] = value2;
+                    units[0] = new HectoPascals();
+                    units[1] = new AtmospherePressure();
+                    units[2] = new TorrPressure();
+                    units[3] = new PsiPressure();
                 }
 
                 m_unitCombo.Items.AddRange(units);
@@ -111,7 +107,7 @@ namespace FTSGUIController
             GC.KeepAlive(this);
         }
 
-        private void OnUnitChanged(object A_0, System.EventArgs A_1)
+        private void OnUnitChanged(object sender, System.EventArgs e)
         {
             PressureUnit oldUnit = m_selectedUnit;
             PressureUnit newUnit = (PressureUnit)m_unitCombo.SelectedItem;
