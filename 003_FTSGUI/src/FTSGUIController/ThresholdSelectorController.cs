@@ -55,26 +55,24 @@ namespace FTSGUIController
             m_updateNudEvent = nud_Threshold_ValueChanged;
         }
 
-        public void RegisterThresholdSelector(System.Windows.Forms.NumericUpDown A_0)
+        public void RegisterThresholdSelector(System.Windows.Forms.NumericUpDown thresholdSelector)
         {
-            m_nud_Threshold = A_0;
-            decimal value = (decimal)-1000000.0;
-            m_nud_Threshold.Minimum = value;
-            decimal value0 = (decimal)1000000.0;
-            m_nud_Threshold.Maximum = value0;
+            m_nud_Threshold = thresholdSelector;
+            m_nud_Threshold.Minimum = (decimal)-1000000.0;
+            m_nud_Threshold.Maximum = (decimal)1000000.0;
             m_nud_Threshold.DecimalPlaces = 5;
             m_nud_Threshold.ValueChanged += m_updateNudEvent;
             GC.KeepAlive(this);
         }
 
-        public void RegisterThresholdUnitLabel(System.Windows.Forms.Label A_0)
+        public void RegisterThresholdUnitLabel(System.Windows.Forms.Label thresholdUnitLabel)
         {
-            m_lbl_ThresholdUnit = A_0;
+            m_lbl_ThresholdUnit = thresholdUnitLabel;
         }
 
-        public void RegisterGetThresholdFromMarkerButton(System.Windows.Forms.Button A_0)
+        public void RegisterGetThresholdFromMarkerButton(System.Windows.Forms.Button getThresholdFromMarkerButton)
         {
-            m_btnGetThresholdFromMarker = A_0;
+            m_btnGetThresholdFromMarker = getThresholdFromMarkerButton;
             m_btnGetThresholdFromMarker.Click += btnGetThresholdFromMarker_Click;
             UpdateGetThresholdFromMarkerButton();
         }
