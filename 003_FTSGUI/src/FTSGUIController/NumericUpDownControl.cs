@@ -10,9 +10,9 @@ namespace FTSGUIController
     {
         private System.Windows.Forms.NumericUpDown m_nud;
 
-        public NumericUpdownControl(System.Windows.Forms.NumericUpDown A_0)
+        public NumericUpdownControl(System.Windows.Forms.NumericUpDown numericUpDown)
         {
-            m_nud = A_0;
+            m_nud = numericUpDown;
         }
 
         public virtual double Minimum
@@ -30,8 +30,7 @@ namespace FTSGUIController
                 {
                     // A double beyond the decimal range (about ±7.9e28), or NaN, makes this cast
                     // throw OverflowException.
-                    decimal value0 = (decimal)value;
-                    m_nud.Minimum = value0;
+                    m_nud.Minimum = (decimal)value;
                 }
                 catch (System.OverflowException)
                 {
@@ -57,8 +56,7 @@ namespace FTSGUIController
             {
                 try
                 {
-                    decimal value0 = (decimal)value;
-                    m_nud.Maximum = value0;
+                    m_nud.Maximum = (decimal)value;
                 }
                 catch (System.OverflowException)
                 {
@@ -93,15 +91,14 @@ namespace FTSGUIController
             {
                 try
                 {
-                    decimal value0 = (decimal)value;
+                    decimal decimalValue = (decimal)value;
                     // Values at or beyond either bound are pinned to that bound, so the control
                     // never raises ArgumentOutOfRangeException for them here.
-                    if (value0 < m_nud.Maximum)
+                    if (decimalValue < m_nud.Maximum)
                     {
-                        if (value0 > m_nud.Minimum)
+                        if (decimalValue > m_nud.Minimum)
                         {
-                            decimal value1 = new decimal(value);
-                            m_nud.Value = value1;
+                            m_nud.Value = new decimal(value);
                         }
                         else
                         {
@@ -130,8 +127,8 @@ namespace FTSGUIController
                 {
                     // This path is taken when the control rejects the value anyway; anything below
                     // Maximum is treated as too low and set to Minimum.
-                    decimal value0 = new decimal(value);
-                    if (value0 < m_nud.Maximum)
+                    decimal decimalValue = new decimal(value);
+                    if (decimalValue < m_nud.Maximum)
                     {
                         m_nud.Value = m_nud.Minimum;
                     }
