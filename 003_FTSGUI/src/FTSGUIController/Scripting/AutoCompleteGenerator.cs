@@ -35,9 +35,9 @@ namespace FTSGUIController.Scripting
             return Methods_n_Properties;
         }
 
-        public String[] ListTypesInAssembly(Assembly A_0)
+        public String[] ListTypesInAssembly(Assembly assembly)
         {
-            Type[] Types = A_0.GetExportedTypes();
+            Type[] Types = assembly.GetExportedTypes();
             LinkedList<String> List = new LinkedList<String>();
 
             for (int i = 0; i < Types.Length; i++)
