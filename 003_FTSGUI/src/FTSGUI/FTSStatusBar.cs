@@ -62,14 +62,14 @@ namespace FTSGUI
         }
         
         private EventHandler onAutoSaveHandlers;
-        protected void raise_OnAutoSave(object value0, EventArgs value1)
+        protected void raise_OnAutoSave(object sender, EventArgs e)
         {
             // The delegate is copied to a local so a concurrent unsubscribe cannot null it between
             // the check and the call.
             EventHandler invocationList = this.onAutoSaveHandlers;
             if ((null != invocationList))
             {
-                invocationList.Invoke(value0, value1);
+                invocationList.Invoke(sender, e);
             }
         }
         
@@ -724,8 +724,8 @@ namespace FTSGUI
             }
             // statusForm is read into a local because the dialog's Closed handler sets the field
             // to null.
-            StatusDialog myForm2 = statusForm;
-            myForm2?.UpdateStatuses(m_statusErrorMessages);
+            StatusDialog openDialog = statusForm;
+            openDialog?.UpdateStatuses(m_statusErrorMessages);
             System.GC.KeepAlive(this);
         }
         
