@@ -267,7 +267,7 @@ namespace FTSGUI
 
         #region Unit changes
 
-        protected void raise_OnXAxisUnitChange(object value0, UnitChangeEventArgs value1)
+        protected void raise_OnXAxisUnitChange(object sender, UnitChangeEventArgs e)
         {
             // The delegate is copied to a local first, so that an unsubscription between the null
             // check and the call cannot cause a null invocation.
@@ -275,29 +275,29 @@ namespace FTSGUI
 
             if (tmp != null)
             {
-                tmp(value0, value1);
+                tmp(sender, e);
             }
 
         }
 
-        protected void raise_OnPrimaryYAxisUnitChange(object value0, UnitChangeEventArgs value1)
+        protected void raise_OnPrimaryYAxisUnitChange(object sender, UnitChangeEventArgs e)
         {
             EventHandler<UnitChangeEventArgs> tmp = this.OnPrimaryYAxisUnitChange;
 
             if (tmp != null)
             {
-                tmp(value0, value1);
+                tmp(sender, e);
             }
 
         }
 
-        protected void raise_OnSecondaryYAxisUnitChange(object value0, UnitChangeEventArgs value1)
+        protected void raise_OnSecondaryYAxisUnitChange(object sender, UnitChangeEventArgs e)
         {
             EventHandler<UnitChangeEventArgs> tmp = this.OnSecondaryYAxisUnitChange;
 
             if (tmp != null)
             {
-                tmp(value0, value1);
+                tmp(sender, e);
             }
 
         }
