@@ -47,16 +47,16 @@ namespace FTSGUI
         /// <summary>
         /// Raises the CloseCallback event.
         /// </summary>
-        /// <param name="value0">Event sender.</param>
-        /// <param name="value1">Event arguments.</param>
-        protected void raise_CloseCallback(object value0, EventArgs value1)
+        /// <param name="sender">Event sender.</param>
+        /// <param name="e">Event arguments.</param>
+        protected void raise_CloseCallback(object sender, EventArgs e)
         {
             // The delegate is copied first so a handler removed between the check and the call
             // cannot lead to a null call.
             EventHandler handler = CloseCallback;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 
