@@ -939,10 +939,10 @@ namespace FTSGUI
 		[Category("Action")]
 		public event EventHandler CloseCallback;
 
-		protected void raise_CloseCallback(object value0, EventArgs value1)
+		protected void raise_CloseCallback(object sender, EventArgs e)
 		{
 			if (CloseCallback != null)
-				CloseCallback(value0, value1);
+				CloseCallback(sender, e);
 		}
 		#endregion CloseCallback
 		#endregion Dispose Methods
