@@ -808,10 +808,10 @@ namespace FTSGUI {
 				// The label text is placed vertically by taking away a tenth of an inch at screen
 				// DPI from the height and halving the result. For example, at 96 DPI and a height
 				// of 24 this gives (24 - 9.6) / 2 = 7.2.
-				float num2 = (float)((height - GlobalData.UserSettings().ScreenDPI * 0.1) * 0.5);
-				float num3 = rectTextTrace.Right + 2;
+				float textY = (float)((height - GlobalData.UserSettings().ScreenDPI * 0.1) * 0.5);
+				float textX = rectTextTrace.Right + 2;
 				Font textLabelFont = m_TraceLabelTextFont;
-				mdcDsp.DrawString(m_controller.TraceLabelText, textLabelFont, brushf, num3, num2);
+				mdcDsp.DrawString(m_controller.TraceLabelText, textLabelFont, brushf, textX, textY);
 				m_controller.UpdateTooltip();
 				Bitmap drawingBuffer = bmpDsp;
 				e.Graphics.DrawImage(drawingBuffer, textPosition);
@@ -923,15 +923,15 @@ namespace FTSGUI {
 			if (null == m_controller) {
 				return false;
 			}
-			Source source1 = m_controller.GetCurrentSource();
-			if (Source.IsEmptySource(source1)) {
+			Source currentSource = m_controller.GetCurrentSource();
+			if (Source.IsEmptySource(currentSource)) {
 				return false;
 			}
 			// The selected source is rebuilt from the same four parts the menu item carries, so
 			// equality depends on serial, channel index, channel identifier and wavelength range
 			// all matching.
-			Source source2 = new Source(serial, channelIndex, channelIdentifier, wavelengthRange);
-			bool status = source1.Equals(source2);
+			Source selectedSource = new Source(serial, channelIndex, channelIdentifier, wavelengthRange);
+			bool status = currentSource.Equals(selectedSource);
 			return status;
 		}
 
@@ -1655,8 +1655,8 @@ namespace FTSGUI {
 		}
 
 		private double GetDraggedDistance(Point p1) {
-			double num1 = Math.Abs(p1.X - m_lastMouseDownPosition.X);
-			return num1;
+			double distance = Math.Abs(p1.X - m_lastMouseDownPosition.X);
+			return distance;
 		}
 
 		/// <summary>
