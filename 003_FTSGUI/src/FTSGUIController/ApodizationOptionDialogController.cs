@@ -90,9 +90,9 @@ namespace FTSGUIController
                 // The combo index is cast straight to the enum, so the combo items must follow
                 // ApodizationType order.
                 ApodizationType newType = (ApodizationType)m_comboMethod.SelectedIndex;
-                Trace trace2 = (m_preview.Traces.GetTrace(OutputTraceInPrevew) as Trace);
-                trace2.Show = true;
-                trace2.data.Name = newType.ToString();
+                Trace outputTrace = (m_preview.Traces.GetTrace(OutputTraceInPrevew) as Trace);
+                outputTrace.Show = true;
+                outputTrace.data.Name = newType.ToString();
                 m_preview.UpdateDisplay(false, true);
                 m_preview.RedrawDisplay(true);
             }
