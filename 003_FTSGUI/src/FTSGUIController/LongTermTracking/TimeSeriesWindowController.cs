@@ -49,11 +49,11 @@ namespace FTSGUIController.LongTermTracking
                 int index;
                 FTSGUI.TimeSeriesPanel display;
 
-                FTSGUI.TimeSeriesPanel[] array = displays;
-                if (null != array)
+                FTSGUI.TimeSeriesPanel[] panels = displays;
+                if (null != panels)
                 {
-                    int num = array.Length;
-                    if (num > 0)
+                    int panelCount = panels.Length;
+                    if (panelCount > 0)
                     {
                         index = 0;
                         do
@@ -121,11 +121,11 @@ namespace FTSGUIController.LongTermTracking
                 {
                     m_showStatistics = value;
 
-                    int num;
-                    FTSGUI.TimeSeriesPanel[] _l = displays;
-                    for (num = 0; num < _l.Length; num++)
+                    int index;
+                    FTSGUI.TimeSeriesPanel[] panels = displays;
+                    for (index = 0; index < panels.Length; index++)
                     {
-                        _l[num].ShowStatistics = m_showStatistics;
+                        panels[index].ShowStatistics = m_showStatistics;
                     }
 
                     GC.KeepAlive(this);
@@ -219,23 +219,21 @@ namespace FTSGUIController.LongTermTracking
             displays = new FTSGUI.TimeSeriesPanel[m_longTermTest.ParameterNum];
 
             TimeSeriesPanelSettings settings = new TimeSeriesPanelSettings();
-            // ParameterNum reads m_longTermTest.ParameterNum again; if it is zero, num10 is -1 and
-            // no panel is built, leaving an empty array.
-            int num10 = (int)ParameterNum - 1;
+            // ParameterNum reads m_longTermTest.ParameterNum again; if it is zero, lastIndex is -1
+            // and no panel is built, leaving an empty array.
+            int lastIndex = (int)ParameterNum - 1;
             int index = 0;
 
-            while (index <= num10)
+            while (index <= lastIndex)
             {
                 // Only the last panel shows the bottom part, so the stacked panels share one
                 // visible time axis label area.
-                bool showBottom = (index == num10);
+                bool showBottom = (index == lastIndex);
                 this.displays[index] = new FTSGUI.TimeSeriesPanel(showBottom, settings);
 
-                FTSGUI.TimeSeriesPanel num2 = displays[index];
+                FTSGUI.TimeSeriesPanel panel = displays[index];
 
-                RalleLin.LongTermTracking.ILongTermTest longTermTest = m_longTermTest;
-
-                num2.Controller.DataType = longTermTest.GetParameter((uint)index).OriginalDataType();
+                panel.Controller.DataType = m_longTermTest.GetParameter((uint)index).OriginalDataType();
                 RalleLin.LongTermTracking.ITimeSeries timeSeries = m_longTermTest.GetParameter((uint)index);
                 // Enum parameters are plotted as integers and the Y axis is limited to the lowest
                 // and highest enum value, so the range cannot be scaled past the valid states.
