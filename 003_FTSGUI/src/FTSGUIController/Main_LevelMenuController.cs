@@ -53,18 +53,18 @@ namespace FTSGUIController
 		{
 			m_yRangeController.Update();
 
-            byte tempIf2;
+            byte bothMarkersEnabled;
             // Both level markers are needed, because the Y range is taken from the span between
             // them.
             if (m_display.LevelMarkers().GetMarker(0).IsEnabled && m_display.LevelMarkers().GetMarker(1).IsEnabled)
             {
-                tempIf2 = 1;
+                bothMarkersEnabled = 1;
             }
             else
             {
-                tempIf2 = 0;
+                bothMarkersEnabled = 0;
             }
-            this.m_view.tsbGetYRangeFromMarkers.Enabled = tempIf2 != 0;
+            this.m_view.tsbGetYRangeFromMarkers.Enabled = bothMarkersEnabled != 0;
 			System.GC.KeepAlive( this );
 		}
 	}
