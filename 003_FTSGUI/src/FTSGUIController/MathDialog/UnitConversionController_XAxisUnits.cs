@@ -61,13 +61,13 @@ internal abstract class UnitConversionController_Helper
 	{
 		get
 		{
-			double num = (double)m_nud_Input.Value;
+			double value = (double)m_nud_Input.Value;
 			// Truncates the input to the control's decimal places. For example, 1.23456 with 3
 			// places gives 1.234.
-			double num2 = Math.Floor(Math.Pow(10.0, m_nud_Input.DecimalPlaces) * num);
-			num = Math.Pow(10.0, -m_nud_Input.DecimalPlaces) * num2;
+			double scaledValue = Math.Floor(Math.Pow(10.0, m_nud_Input.DecimalPlaces) * value);
+			value = Math.Pow(10.0, -m_nud_Input.DecimalPlaces) * scaledValue;
 			GC.KeepAlive(this);
-			return num;
+			return value;
 		}
 	}
 }
@@ -206,12 +206,12 @@ internal partial class UnitConversionController_XAxisUnits : UnitConversionContr
 	private void OnUnitChanged(object sender, EventArgs e)
 	{
 		UpdateVisibilityOfAtmosphericConditions();
-		Unit other = m_cbFromUnit.SelectedItem as Unit;
-		Unit other2 = m_cbToUnit.SelectedItem as Unit;
-		RamanWavenumber rhs = new RamanWavenumber();
+		Unit fromUnit = m_cbFromUnit.SelectedItem as Unit;
+		Unit toUnit = m_cbToUnit.SelectedItem as Unit;
+		RamanWavenumber ramanShift = new RamanWavenumber();
 		// The Raman settings are shown when either side is a Raman shift, since the excitation
 		// wavelength is then needed.
-		m_pnl_RamanShiftSettings.Visible = other.Equals(rhs) || other2.Equals(rhs);
+		m_pnl_RamanShiftSettings.Visible = fromUnit.Equals(ramanShift) || toUnit.Equals(ramanShift);
 		UpdateResult();
 	}
 
@@ -240,15 +240,15 @@ internal partial class UnitConversionController_XAxisUnits : UnitConversionContr
 
 	private void UpdateVisibilityOfAtmosphericConditions()
 	{
-		Unit other = m_cbFromUnit.SelectedItem as Unit;
-		Unit other2 = m_cbToUnit.SelectedItem as Unit;
-		NanometersAir rhs = new NanometersAir();
-		bool flag = other.Equals(rhs);
-		bool flag2 = other2.Equals(rhs);
+		Unit fromUnit = m_cbFromUnit.SelectedItem as Unit;
+		Unit toUnit = m_cbToUnit.SelectedItem as Unit;
+		NanometersAir airWavelength = new NanometersAir();
+		bool fromIsAir = fromUnit.Equals(airWavelength);
+		bool toIsAir = toUnit.Equals(airWavelength);
 		// Atmospheric conditions matter only when exactly one side is air wavelength. Air-to-air
 		// needs no conversion, so the choice is disabled and hidden then.
-		m_cb_AtmosphericConditions.Enabled = flag != flag2;
-		m_pnl_AtmosphericSettings.Visible = flag != flag2;
+		m_cb_AtmosphericConditions.Enabled = fromIsAir != toIsAir;
+		m_pnl_AtmosphericSettings.Visible = fromIsAir != toIsAir;
 		GC.KeepAlive(this);
 	}
 }
