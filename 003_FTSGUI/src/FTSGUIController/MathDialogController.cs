@@ -113,8 +113,7 @@ namespace FTSGUIController
 
             // Three slots. By default slot 0 holds the input and slot 1 holds the result.
             preview.SetTraceNum(3u);
-            PreviewController preview2 = m_preview;
-            gbPreview.Controls.Add(preview2.Display);
+            gbPreview.Controls.Add(m_preview.Display);
             GC.KeepAlive(this);
         }
 
@@ -163,12 +162,9 @@ namespace FTSGUIController
         {
             // The operation reads and writes only the preview traces, so m_traces is untouched
             // until Apply. An operation that is not an IUnaryOperator fails the cast here.
-            DisplayView view = m_view;
-            ((IUnaryOperator)operation).SetInput(InputTraceInPrevew, view);
-            DisplayView view2 = m_view;
-            ((IUnaryOperator)operation).SetOutput(OutputTraceInPrevew, view2);
-            DisplayView view3 = m_view;
-            ((IUnaryOperator)operation).DoOperation(new TraceMathSettings(m_preview.Traces, view3));
+            ((IUnaryOperator)operation).SetInput(InputTraceInPrevew, m_view);
+            ((IUnaryOperator)operation).SetOutput(OutputTraceInPrevew, m_view);
+            ((IUnaryOperator)operation).DoOperation(new TraceMathSettings(m_preview.Traces, m_view));
             GC.KeepAlive(this);
         }
 
