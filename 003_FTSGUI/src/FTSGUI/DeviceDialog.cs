@@ -43,21 +43,21 @@ namespace FTSGUI
         public DeviceDialog(PleaseWaitOverlay overlay)
           : this()
         {
-            bool flag = false;
+            bool constructed = false;
             try {
                 this.m_waitOverlay = overlay;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     this.Dispose();
             }
         }
 
         public DeviceDialog()
         {
-            bool flag = false;
+            bool constructed = false;
             try {
                 this.m_logic = (DeviceDialog_Logic) ControllerFactory.Instance().GetDeviceDialogLogic();
                 this.InitializeComponent();
@@ -65,12 +65,12 @@ namespace FTSGUI
                 this.tsbViewInfo.Size = TouchScreenMenuButton.WideSize(GlobalData.UserSettings().ScreenDPI);
                 this.tsbAddVirtual.Size = TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
                 this.tsbSelectActive.Size = TouchScreenMenuButton.DefaultSize(GlobalData.UserSettings().ScreenDPI);
-                GC.KeepAlive((object) this);
-                flag = true;
+                GC.KeepAlive(this);
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     base.Dispose(true);
             }
         }
@@ -102,7 +102,7 @@ namespace FTSGUI
             IContainer components = this.components;
             if (components != null)
                 components.Dispose();
-            GC.KeepAlive((object) this);
+            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -114,13 +114,13 @@ namespace FTSGUI
         private void initializeDevices_DoWork(object sender, DoWorkEventArgs e)
         {
             if (ThreadUtils.IsUiThread)
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             else {
                 Thread.CurrentThread.Name = "initializeDevices_DoWork";
                 if ((bool) e.Argument)
                     this.m_logic.InitializeDevices();
                 e.Result = e.Argument;
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             }
         }
 
@@ -132,20 +132,15 @@ namespace FTSGUI
         private void initializeDevices_Done(object sender, RunWorkerCompletedEventArgs e)
         {
             if (!ThreadUtils.IsUiThread)
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             else {
-                int num;
                 this.m_logic.PopulateDeviceList(this.deviceList);
                 this.m_logic.MarkActiveDeviceInTree(this.deviceList);
                 this.m_logic.SelectActiveDeviceInTree(this.deviceList);
-                TouchScreenMenuButton screenMenuButton1 = this.tsbViewInfo;
                 // Both buttons depend on having at least one spectrometer; with zero they are
                 // disabled and show the given reason.
-                int index = 0 < this.m_logic.GetSpectrumDeviceNum() ? 1 : 0;
-                screenMenuButton1.Enable(index != 0, "no Device Detected");
-                TouchScreenMenuButton screenMenuButton2 = this.tsbSelectActive;
-                num = 0 < this.m_logic.GetSpectrumDeviceNum() ? 1 : 0;
-                screenMenuButton2.Enable(num != 0, "no Device Detected");
+                this.tsbViewInfo.Enable(0 < this.m_logic.GetSpectrumDeviceNum(), "no Device Detected");
+                this.tsbSelectActive.Enable(0 < this.m_logic.GetSpectrumDeviceNum(), "no Device Detected");
                 this.m_waitOverlay?.HideOverlay();
                 this.tsbScanUSB.Enabled = true;
                 // The "no spectrometer" warning appears only after an explicit initialize, not
@@ -153,15 +148,15 @@ namespace FTSGUI
                 // setup panel is disposed because no device remains to own it.
                 if (null != e.Error)
                 {
-                    int num2 = (int) MessageBox.Show(e.Error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(e.Error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
                 else if ((bool) e.Result && 0 == this.m_logic.GetSpectrumDeviceNum())
                 {
-                    int num1 = (int) MessageBox.Show("No Spectrometer Found. Please Check the USB Connection and Try Again", "No Spectrometer", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("No Spectrometer Found. Please Check the USB Connection and Try Again", "No Spectrometer", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     (this.panel_DeviceSettings.DeviceSetupPanel as IDisposable)?.Dispose();
                     this.panel_DeviceSettings.DeviceSetupPanel = null;
                 }
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             }
         }
 
@@ -396,8 +391,8 @@ namespace FTSGUI
             // the acquisition first.
             if (GlobalData.DeviceManager().AnyExistingDeviceIsRunningAcquisition())
             {
-                int num = (int) MessageBox.Show("Cannot Initialize the Device List while an Acquisition is Running. Please Stop the Acquisition and Try Again.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                GC.KeepAlive((object) this);
+                MessageBox.Show("Cannot Initialize the Device List while an Acquisition is Running. Please Stop the Acquisition and Try Again.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                GC.KeepAlive(this);
             }
             else
                 this.ScanUSB(true);
@@ -408,7 +403,7 @@ namespace FTSGUI
             SpectrumDevice spectrumDevice = this.m_logic.GetSelectedSpectrumDevice(this.deviceList);
             if (null != spectrumDevice)
             {
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
                 this.ViewInfoOnSpectrometer(spectrumDevice);
             }
             else
@@ -467,7 +462,7 @@ namespace FTSGUI
 
         private void viewInfoToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.btn_ViewInfo_Click((object) null, (EventArgs) null);
+            this.btn_ViewInfo_Click(null, null);
         }
 
         /// <summary>
@@ -481,7 +476,7 @@ namespace FTSGUI
             if (null != spectrumDevice)
             {
                 this.deviceListContextMenu.Device = spectrumDevice.device;
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             }
             else
             {
@@ -489,7 +484,7 @@ namespace FTSGUI
                 if (null == valueDevice)
                     return;
                 this.deviceListContextMenu.Device = valueDevice.device;
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             }
         }
 
@@ -503,7 +498,7 @@ namespace FTSGUI
             WindowsFormsUtil.SetOwnerOfWindow((Control) this, (System.Windows.Window) informationDialog);
             informationDialog.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
             informationDialog.Show();
-            GC.KeepAlive((object) this);
+            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -521,7 +516,7 @@ namespace FTSGUI
         {
             SpectrumDevice tag = e.Node.Tag as SpectrumDevice;
             if (null == tag)
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             else
                 this.ViewInfoOnSpectrometer(tag);
         }
@@ -545,14 +540,14 @@ namespace FTSGUI
         {
             if (e.SelectedDevice == null)
             {
-                GC.KeepAlive((object) this);
+                GC.KeepAlive(this);
             }
             else
             {
                 IEnvironmentMeasuringDevice e1 = e.SelectedDevice as IEnvironmentMeasuringDevice;
                 if (null == (object) e1)
                 {
-                    GC.KeepAlive((object) this);
+                    GC.KeepAlive(this);
                 }
                 else
                 {
@@ -563,7 +558,7 @@ namespace FTSGUI
                         if (null != (object) device)
                             device.ExternalEnvironmentSource = e1;
                     }
-                    GC.KeepAlive((object) this);
+                    GC.KeepAlive(this);
                 }
             }
         }
@@ -575,19 +570,19 @@ namespace FTSGUI
         /// </summary>
         private void SelectCurrentSpectrumDevice()
         {
-            SpectrumDevice spectrumDevice1 = this.m_logic.GetSelectedSpectrumDevice(this.deviceList);
-            if (null == spectrumDevice1)
+            SpectrumDevice selectedDevice = this.m_logic.GetSelectedSpectrumDevice(this.deviceList);
+            if (null == selectedDevice)
                 return;
             try
             {
-                this.m_logic.SetAsActiveDevice(spectrumDevice1);
+                this.m_logic.SetAsActiveDevice(selectedDevice);
                 this.m_logic.MarkActiveDeviceInTree(this.deviceList);
             }
             catch (ArgumentException)
             {
-                ISpectrumDevice spectrumDevice2 = spectrumDevice1.device;
-                string text = string.Format("The device {0:S}({1:S}) cannot be found by the system. Please check the spectrometer and the USB-link and try again.", (object) ((IDevice) spectrumDevice2).GetDeviceModel(), (object) ((IDevice) spectrumDevice2).GetSerial());
-                int num = (int) MessageBox.Show((IWin32Window) this, text, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                ISpectrumDevice device = selectedDevice.device;
+                string text = string.Format("The device {0:S}({1:S}) cannot be found by the system. Please check the spectrometer and the USB-link and try again.", ((IDevice) device).GetDeviceModel(), ((IDevice) device).GetSerial());
+                MessageBox.Show(this, text, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -603,16 +598,16 @@ namespace FTSGUI
             try
             {
                 this.tsbScanUSB.Enabled = false;
-                this.m_initializeDevicesBackgroundWorker.RunWorkerAsync((object) doInitialize);
+                this.m_initializeDevicesBackgroundWorker.RunWorkerAsync(doInitialize);
                 if (!doInitialize)
                     return;
                 this.m_waitOverlay?.ShowPleaseWaitOverlay("Initializing Devices, Please Wait");
             }
             catch (Exception ex)
             {
-                int num = (int) MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            GC.KeepAlive((object) this);
+            GC.KeepAlive(this);
         }
     }
 }
