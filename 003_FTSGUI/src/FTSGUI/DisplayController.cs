@@ -573,8 +573,7 @@ namespace FTSGUI
         /// </summary>
         private void Display_HorizontalGridDensityChange()
         {
-            uint num = m_view.GridDensityX;
-            m_settings.Graph.gridDensityX = (int)num;
+            m_settings.Graph.gridDensityX = (int)m_view.GridDensityX;
             EventArgs eventArgs = EventArgs.Empty;
             EventHandler handler = ModifiedUserSettings;
             if (handler != null)
@@ -585,8 +584,7 @@ namespace FTSGUI
 
         private void Display_VerticalGridDensityChange()
         {
-            uint num = m_view.GridDensityY;
-            m_settings.Graph.gridDensityY = (int)num;
+            m_settings.Graph.gridDensityY = (int)m_view.GridDensityY;
             EventArgs eventArgs = EventArgs.Empty;
             EventHandler handler = ModifiedUserSettings;
             if (handler != null)
@@ -654,9 +652,9 @@ namespace FTSGUI
                 }
                 catch (ConversionException)
                 {
-                    double placeHolder = m_view.MinY(PlotAxis.Left);
-                    double placeHolder2 = (m_view.MaxY(PlotAxis.Left) + placeHolder) * 0.5;
-                    convertedValue1 = (float)newUnit.ConvertValueTo(placeHolder2, (Unit)oldYAxisUnit, double.MaxValue);
+                    double minY = m_view.MinY(PlotAxis.Left);
+                    double middleY = (m_view.MaxY(PlotAxis.Left) + minY) * 0.5;
+                    convertedValue1 = (float)newUnit.ConvertValueTo(middleY, (Unit)oldYAxisUnit, double.MaxValue);
                 }
 
                 m_view.m_levelMarker.op_Subscript(markerIdx).MoveTo(convertedValue1, PlotAxis.Left);
