@@ -230,10 +230,9 @@ namespace FTSGUI
 
             // set all device settings back to default
             ISpectrumDevice[] allSpecDevices = deviceManager.ListAll<ISpectrumDevice>();
-            ISpectrumDevice[] array = allSpecDevices;
             for(int i = 0; i < allSpecDevices.Length; i++)
             {
-                ISpectrumDevice specDevice = array[i];
+                ISpectrumDevice specDevice = allSpecDevices[i];
                 // A device that fails to reset is logged as a warning, and the loop goes on to the
                 // rest.
                 try
