@@ -461,8 +461,8 @@ namespace FTSGUI
 		{
 			foreach(ISpectrumDevice device in GlobalData.DeviceManager().ListAll<ISpectrumDevice>())
 			{
-				TreeNode device1 = MakeNodeForDevice(device);
-				tvDevicesAndTraces.Nodes.Add(device1);
+				TreeNode deviceNode = MakeNodeForDevice(device);
+				tvDevicesAndTraces.Nodes.Add(deviceNode);
 			}
 		}
 
