@@ -437,11 +437,11 @@ namespace FTSGUI
             {
                 ISpectrumDevice device = spectrumDevice.device;
                 IDeviceSetupPanel setupPanel;
-                if (device is ISingleChannelSpectrumDevice spectrumDevice1)
-                    setupPanel = spectrumDevice1.GetDeviceSetupPanel();
-                else if (device is IMultipleChannelSpectrumDevice spectrumDevice2)
+                if (device is ISingleChannelSpectrumDevice singleChannelDevice)
+                    setupPanel = singleChannelDevice.GetDeviceSetupPanel();
+                else if (device is IMultipleChannelSpectrumDevice multipleChannelDevice)
                 {
-                    setupPanel = spectrumDevice2.GetDeviceSetupPanel();
+                    setupPanel = multipleChannelDevice.GetDeviceSetupPanel();
                 }
                 else
                 {
@@ -544,8 +544,8 @@ namespace FTSGUI
             }
             else
             {
-                IEnvironmentMeasuringDevice e1 = e.SelectedDevice as IEnvironmentMeasuringDevice;
-                if (null == (object) e1)
+                IEnvironmentMeasuringDevice environmentDevice = e.SelectedDevice as IEnvironmentMeasuringDevice;
+                if (null == environmentDevice)
                 {
                     GC.KeepAlive(this);
                 }
@@ -555,8 +555,8 @@ namespace FTSGUI
                     if (null != spectrumDevice)
                     {
                         ISpectrumDevice device = spectrumDevice.device;
-                        if (null != (object) device)
-                            device.ExternalEnvironmentSource = e1;
+                        if (null != device)
+                            device.ExternalEnvironmentSource = environmentDevice;
                     }
                     GC.KeepAlive(this);
                 }
