@@ -469,7 +469,7 @@ using RalleLin.Devices;
             {
                 mmc.m_view.tsbCollapseMenu.ToolTipText = "Expand the Menu";
                 m_mainMenu.m_view.tsbCollapseMenu.Image = (System.Drawing.Image)(resources.GetObject("icon_expand"));
-                this.SetMainMenuHeight((uint)(int)TouchScreenMenuButton.CollapsedButtonHeight());
+                this.SetMainMenuHeight((uint)TouchScreenMenuButton.CollapsedButtonHeight());
                 this.ShowSecondaryMenu(false);
             }
             mmc.IsMainMenuCollapsed = !mmc.IsMainMenuCollapsed;
