@@ -226,9 +226,9 @@ namespace FTSGUI
 
 
                         boxRect = textBoxRect;
-                        RectangleF rect1 = (RectangleF)boxRect;
+                        RectangleF textRect = (RectangleF)boxRect;
                         StringFormat format = new StringFormat();
-                        gImg.DrawString(traceLabel.traceLabelText, mainFont, new SolidBrush(Color.Black), rect1, format);
+                        gImg.DrawString(traceLabel.traceLabelText, mainFont, new SolidBrush(Color.Black), textRect, format);
                         maxLabelPosition += boxRect.Width;
                     }
                 }
