@@ -257,8 +257,7 @@ namespace FTSGUI
             //
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            var child1 = this.tableLayoutPanel;
-            this.Controls.Add(child1);
+            this.Controls.Add(this.tableLayoutPanel);
             this.Name = "TimeSeriesStatisticsPanel";
             this.Size = new Size(323, 247);
             this.tableLayoutPanel.ResumeLayout(false);
@@ -317,8 +316,7 @@ namespace FTSGUI
                     Name = "xAxisCtrl",
                     TabIndex = 1
                 };
-                var child1 = this.xAxisCtrl;
-                this.tableLayoutPanel.Controls.Add(child1, 0, 1);
+                this.tableLayoutPanel.Controls.Add(this.xAxisCtrl, 0, 1);
             }
             GC.KeepAlive(this);
         }
