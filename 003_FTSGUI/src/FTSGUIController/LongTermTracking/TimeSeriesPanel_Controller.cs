@@ -252,9 +252,8 @@ namespace FTSGUIController.LongTermTracking
         public virtual void SetFullXAxisRange(IDataDisplay graph)
         {
             var graphData = m_settings;
-            var graph1 = this.m_display;
             // Uses the registered display, not the argument passed in.
-            this.m_display.SetBottomAxis(graph1.FullPlotMinX, graphData.MaximumXValue, true);
+            this.m_display.SetBottomAxis(this.m_display.FullPlotMinX, graphData.MaximumXValue, true);
             GC.KeepAlive(this);
         }
 
