@@ -258,9 +258,9 @@ internal class TraceLabelDisplayController
 		RectangleF result = new RectangleF(location, size);
 		using SolidBrush brush = new SolidBrush(TraceSectionBackgroundColor());
 		imageBuffer.FillRectangle(brush, result);
-		using (SolidBrush brush2 = new SolidBrush(TraceSectionForegroundColor()))
+		using (SolidBrush textBrush = new SolidBrush(TraceSectionForegroundColor()))
 		{
-			imageBuffer.DrawString(m_traceName, traceSectionFont, brush2, result, m_traceSectionStringFormat);
+			imageBuffer.DrawString(m_traceName, traceSectionFont, textBrush, result, m_traceSectionStringFormat);
 			GC.KeepAlive(this);
 		}
 		return result;
