@@ -77,7 +77,7 @@ internal partial class Module1 {
     [STAThread]
     internal static int Main(string[] args) {
         //Exit code
-        int exitCode0 = 0;
+        int exitCode = 0;
 
         // The named mutex tells whether another copy is already running; createdNew is false for
         // every later copy.
@@ -194,7 +194,7 @@ internal partial class Module1 {
         finally {
             mutex.Dispose();
         }
-        return exitCode0;
+        return exitCode;
     }
 
     /// <summary>
