@@ -239,8 +239,7 @@ namespace FTSGUI
                 controller.SetInitialMarkerRange(range);
             }
 
-            var currentTrace = m_traces;
-            controller.RegisterTraceCollection(currentTrace, GlobalData.UserSettings().DisplayView);
+            controller.RegisterTraceCollection(m_traces, GlobalData.UserSettings().DisplayView);
             controller.RegisterSettings(GlobalData.UserSettings());
             controller.RegisterGUI(this);
             controller.ShowDialog(this);
@@ -250,8 +249,7 @@ namespace FTSGUI
         {
             FTSGUIController.ZeroOutDialogController zeroOutController = new FTSGUIController.ZeroOutDialogController(FTSGUIController.ControllerFactory.Instance());
 
-            var currentTrace = m_traces;
-            zeroOutController.RegisterTraceCollection(currentTrace, GlobalData.UserSettings().DisplayView);
+            zeroOutController.RegisterTraceCollection(m_traces, GlobalData.UserSettings().DisplayView);
             zeroOutController.RegisterSettings(GlobalData.UserSettings());
             zeroOutController.RegisterGUI(this);
             zeroOutController.ShowDialog(this);
@@ -261,8 +259,7 @@ namespace FTSGUI
         {
             FTSGUIController.SmoothOptionDialogController smoothController = new FTSGUIController.SmoothOptionDialogController(FTSGUIController.ControllerFactory.Instance());
 
-            var currentTrace = m_traces;
-            smoothController.RegisterTraceCollection(currentTrace, GlobalData.UserSettings().DisplayView);
+            smoothController.RegisterTraceCollection(m_traces, GlobalData.UserSettings().DisplayView);
             smoothController.RegisterSettings(GlobalData.UserSettings());
             smoothController.RegisterGUI(this);
             smoothController.ShowDialog(this);
@@ -272,8 +269,7 @@ namespace FTSGUI
         {
             FTSGUIController.DerivativeOptionDialogController derivativeController = new FTSGUIController.DerivativeOptionDialogController(FTSGUIController.ControllerFactory.Instance());
 
-            var currentTrace = m_traces;
-            derivativeController.RegisterTraceCollection(currentTrace, GlobalData.UserSettings().DisplayView);
+            derivativeController.RegisterTraceCollection(m_traces, GlobalData.UserSettings().DisplayView);
             derivativeController.RegisterSettings(GlobalData.UserSettings());
             derivativeController.RegisterGUI(this);
             derivativeController.ShowDialog(this);
@@ -425,8 +421,7 @@ namespace FTSGUI
         {
             FTSGUIController.CurveFitDialogController curveFitController = new FTSGUIController.CurveFitDialogController(FTSGUIController.ControllerFactory.Instance());
 
-            var currentTrace = m_traces;
-            curveFitController.RegisterTraceCollection(currentTrace, GlobalData.UserSettings().DisplayView);
+            curveFitController.RegisterTraceCollection(m_traces, GlobalData.UserSettings().DisplayView);
             curveFitController.RegisterSettings(GlobalData.UserSettings());
             curveFitController.RegisterGUI(this);
             curveFitController.ShowDialog(this);
@@ -464,8 +459,7 @@ namespace FTSGUI
         {
             FTSGUIController.ApodizationOptionDialogController apodizationController = new FTSGUIController.ApodizationOptionDialogController(ControllerFactory.Instance());
 
-            var currentTrace = m_traces;
-            apodizationController.RegisterTraceCollection(currentTrace, GlobalData.UserSettings().DisplayView);
+            apodizationController.RegisterTraceCollection(m_traces, GlobalData.UserSettings().DisplayView);
             apodizationController.RegisterSettings(GlobalData.UserSettings());
             apodizationController.RegisterGUI(this);
             apodizationController.ShowDialog(this);
@@ -575,8 +569,7 @@ namespace FTSGUI
         private void tsbBaseline_Click(object sender, EventArgs e)
         {
             BaselineCorrectionDialogController baselineDialogueController = new BaselineCorrectionDialogController();
-            var currentTrace = m_traces;
-            baselineDialogueController.RegisterTraces(currentTrace, GlobalData.UserSettings().DisplayView);
+            baselineDialogueController.RegisterTraces(m_traces, GlobalData.UserSettings().DisplayView);
             baselineDialogueController.RegisterSettings(GlobalData.UserSettings());
             baselineDialogueController.RegisterGUI(this);
             baselineDialogueController.ShowDialog(this);
