@@ -346,8 +346,7 @@ namespace FTSGUI
 
                 this.WindowState = FormWindowState.Maximized;
 
-                var controllerObj = m_controller;
-                ControllerFactory.Instance().RegisterSingleValueDeviceOwner(controllerObj);
+                ControllerFactory.Instance().RegisterSingleValueDeviceOwner(m_controller);
 
                 timeIt.Stop();
                 Debug.WriteLine(String.Format("+++ Finalizing the setup took: {0:N} ms", timeIt.GetElapsedMilliseconds()));
