@@ -56,8 +56,7 @@ namespace FTSGUI
                     // RowStyles is appended to, never cleared, so each toggle adds more styles;
                     // only the first RowCount entries shape the layout.
                     this.tableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
-                    var child = this.label_Statistics;
-                    this.tableLayoutPanel.Controls.Add(child, 0, 0);
+                    this.tableLayoutPanel.Controls.Add(this.label_Statistics, 0, 0);
                 }
                 else
                 {
@@ -68,10 +67,9 @@ namespace FTSGUI
                     this.tableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
                     this.tableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 35f));
                     this.tableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 50f));
-                    var child = this.label_Statistics;
                     // The plot and axis are not added here; CreatePlot adds them lazily, on Load
                     // or on the first UpdateDisplay.
-                    this.tableLayoutPanel.Controls.Add(child, 0, 2);
+                    this.tableLayoutPanel.Controls.Add(this.label_Statistics, 0, 2);
                 }
             }
         }
@@ -230,8 +228,7 @@ namespace FTSGUI
             this.tableLayoutPanel.ColumnCount = 1;
             this.tableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
             this.tableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 20f));
-            var child = this.label_Statistics;
-            this.tableLayoutPanel.Controls.Add(child, 0, 2);
+            this.tableLayoutPanel.Controls.Add(this.label_Statistics, 0, 2);
             this.tableLayoutPanel.Dock = DockStyle.Fill;
             this.tableLayoutPanel.Location = new Point(0, 0);
             this.tableLayoutPanel.Name = "tableLayoutPanel";
@@ -299,9 +296,8 @@ namespace FTSGUI
                     Zoomable = false,
                     LineWidth = 2,
                 };
-                var child = this.histogramPlot;
                 // Row 0 is the stretching row, row 1 the fixed axis strip.
-                this.tableLayoutPanel.Controls.Add(child, 0, 0);
+                this.tableLayoutPanel.Controls.Add(this.histogramPlot, 0, 0);
 
                 // GridDivisions 0 leaves grid spacing to UpdateGridPoints with explicit limits.
                 this.xAxisCtrl = new GraphAxesControl(1)
