@@ -251,9 +251,8 @@ namespace FTSGUIController.LongTermTracking
         /// <param name="graph">The graph</param>
         public virtual void SetFullXAxisRange(IDataDisplay graph)
         {
-            var graphData = m_settings;
             // Uses the registered display, not the argument passed in.
-            this.m_display.SetBottomAxis(this.m_display.FullPlotMinX, graphData.MaximumXValue, true);
+            this.m_display.SetBottomAxis(this.m_display.FullPlotMinX, m_settings.MaximumXValue, true);
             GC.KeepAlive(this);
         }
 
@@ -331,11 +330,9 @@ namespace FTSGUIController.LongTermTracking
                 var yAxis = m_yAxis;
                 if ((null != yAxis) && yAxis.DoesUsePrefix())
                 {
-                    var unit = m_yAxisUnit;
-                    var axis = m_yAxis;
                     // With prefixes the current SI prefix is rebuilt, e.g. order 3 with unit m
                     // could read [km].
-                    result.Append(" [" + Unit.GetSIPrefix(axis.GetCurrentPrefixOrder()) + unit.ToStringWithoutPrefix() + "]");
+                    result.Append(" [" + Unit.GetSIPrefix(m_yAxis.GetCurrentPrefixOrder()) + m_yAxisUnit.ToStringWithoutPrefix() + "]");
                 }
                 else
                 {
