@@ -319,21 +319,19 @@ using RalleLin.Devices;
             m_mainMenu.m_view.tsbLoadAcquisitionSettings.DropDownItems.Clear();
 
             // Count() is taken as uint, so the literal 5u keeps Math.Min in unsigned arithmetic.
-            uint num = Math.Min( 5u, GlobalData.AcquisitionSettingsLibrary().Count());
-            if (0 == num)
+            uint itemCount = Math.Min( 5u, GlobalData.AcquisitionSettingsLibrary().Count());
+            if (0 == itemCount)
                 return;
 
-            m_mainMenu.m_view.tsbLoadAcquisitionSettings_QuickSetItem = new ToolStripMenuItem[ num];
-            for (uint i = 0u; i < num; ++i)
+            m_mainMenu.m_view.tsbLoadAcquisitionSettings_QuickSetItem = new ToolStripMenuItem[ itemCount];
+            for (uint i = 0u; i < itemCount; ++i)
             {
                 m_mainMenu.m_view.tsbLoadAcquisitionSettings_QuickSetItem[i] = new ToolStripMenuItem();
                 m_mainMenu.m_view.tsbLoadAcquisitionSettings_QuickSetItem[i].Name = "tsbLoadAcquisitionSettings_QuickSetItem" + i.ToString();
                 m_mainMenu.m_view.tsbLoadAcquisitionSettings_QuickSetItem[i].Text = GlobalData.AcquisitionSettingsLibrary().GetItem(i).Description();
                 m_mainMenu.m_view.tsbLoadAcquisitionSettings_QuickSetItem[i].Click += new EventHandler( tsbLoadAcquisitionSettings_QuickSetItem_Click);
             }
-            var menuView = m_mainMenu.m_view;
-            ToolStripMenuItem[] quickSetItems = menuView.tsbLoadAcquisitionSettings_QuickSetItem;
-            menuView.tsbLoadAcquisitionSettings.DropDownItems.AddRange((ToolStripItem[])quickSetItems);
+            m_mainMenu.m_view.tsbLoadAcquisitionSettings.DropDownItems.AddRange(m_mainMenu.m_view.tsbLoadAcquisitionSettings_QuickSetItem);
 
         }
         /// <summary>
