@@ -299,15 +299,15 @@ namespace FTSGUI
 
         private bool AnanlysisWindowsPresent()
         {
-            bool temp;
+            bool present;
             // True when at least one analysis panel was added, whether it is floating or docked.
             if (analysisElementList != null && analysisElementList.Count > 0)
-                temp = true;
+                present = true;
             else
-                temp = false;
+                present = false;
 
             GC.KeepAlive(this);
-            return temp;
+            return present;
         }
 
         private bool ShowCursorPanel()
