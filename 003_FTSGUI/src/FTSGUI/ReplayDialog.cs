@@ -322,10 +322,10 @@ namespace FTSGUI
 
         private void tb_suffixInput_Click(object sender, EventArgs e)
         {
-            var temp = sender as TextBox;
-            if (temp != null)
+            var textBox = sender as TextBox;
+            if (textBox != null)
             {
-                var suffix = temp.Text;
+                var suffix = textBox.Text;
                 if (null == fileLoader)
                 {
                     fileLoader = new AutoFileLoader_TimeSeries();
@@ -380,10 +380,10 @@ namespace FTSGUI
 
         private void tb_pathInput_TextChanged(object sender, EventArgs e)
         {
-            var temp = sender as TextBox;
-            if (temp != null)
+            var textBox = sender as TextBox;
+            if (textBox != null)
             {
-                var selectedPath = temp.Text;
+                var selectedPath = textBox.Text;
                 if (null == fileLoader)
                 {
                     fileLoader = new AutoFileLoader_TimeSeries();
