@@ -286,8 +286,7 @@ namespace FTSGUIController.LongTermTracking
                 // does not give a meaningful count.
                 if (value.value >= 0)
                 {
-                    uint val = (uint)value.value;
-                    m_userInterfacePanel.SelectedAverageNum = val;
+                    m_userInterfacePanel.SelectedAverageNum = (uint)value.value;
                 }
                 else
                 {
