@@ -82,8 +82,7 @@ namespace FTSGUI
             }
             catch (ConversionException conversionException)
             {
-                string error = "Error converting units: ";
-                RalleLin.TraceLogGUI.AddTrace(TraceLogLevel.Error, error + conversionException.ToString());
+                RalleLin.TraceLogGUI.AddTrace(TraceLogLevel.Error, "Error converting units: " + conversionException.ToString());
             }
             // The controller is told only when the updated trace is the active one, so it can
             // refresh whatever depends on the active trace.

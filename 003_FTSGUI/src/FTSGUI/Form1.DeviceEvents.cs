@@ -278,8 +278,7 @@ try {
                         {
                             if (value.UpdateSource.Serial == currentTrace.UpdateSource.Serial && value.UpdateSource.ChannelIndex != currentTrace.UpdateSource.ChannelIndex)
                             {
-                                string fixedString = "Fixed";
-                                canDisplayNoUpdateWarning |= value.GetUpdateOptionString().Contains(fixedString) ? false : true;
+                                canDisplayNoUpdateWarning |= value.GetUpdateOptionString().Contains("Fixed") ? false : true;
                             }
                         }
 

@@ -136,8 +136,7 @@ namespace FTSGUI
 			// so the stale entry cannot be picked again.
 			if (!File.Exists(fileName))
 			{
-				string caption = "Cannot Find File";
-				MessageBox.Show(this, $"Oops, the file you tried to open can no longer be found. Please make sure the file still exists: {fileName}", caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(this, $"Oops, the file you tried to open can no longer be found. Please make sure the file still exists: {fileName}", "Cannot Find File", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				if (GlobalData.ApplicationHistory().RecentSpectrumFiles.Contains(fileName))
 				{
 					GlobalData.ApplicationHistory().RecentSpectrumFiles.Remove(fileName);
@@ -298,18 +297,15 @@ namespace FTSGUI
             // "3 spectrometers found".
             if (deviceCount == 0)
             {
-                string message = "No spectrometer found";
-                statusBar.StatusBar.ShowInstrumentStatusMessage(message);
+                statusBar.StatusBar.ShowInstrumentStatusMessage("No spectrometer found");
             }
             else if (deviceCount == 1)
             {
-                string message = "One spectrometer found";
-                statusBar.StatusBar.ShowInstrumentStatusMessage(message);
+                statusBar.StatusBar.ShowInstrumentStatusMessage("One spectrometer found");
             }
             else
             {
-                string format = "{0:D} spectrometers found";
-                statusBar.StatusBar.ShowInstrumentStatusMessage(string.Format(format, deviceCount));
+                statusBar.StatusBar.ShowInstrumentStatusMessage(string.Format("{0:D} spectrometers found", deviceCount));
             }
             GC.KeepAlive(this);
         }
@@ -430,8 +426,7 @@ namespace FTSGUI
                 }
                 catch (Exception e)
                 {
-                    string errorPrefix = "Failed to invoke show wait overlay, error was: ";
-                    TraceLogGUI.AddTrace(TraceLogLevel.Error, errorPrefix + e.ToString());
+                    TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to invoke show wait overlay, error was: " + e.ToString());
                     return;
                 }
             }
@@ -451,8 +446,7 @@ namespace FTSGUI
                 }
                 catch (Exception e)
                 {
-                    string errorPrefix = "Failed to invoke show wait overlay, error was: ";
-                    TraceLogGUI.AddTrace(TraceLogLevel.Error, errorPrefix + e.ToString());
+                    TraceLogGUI.AddTrace(TraceLogLevel.Error, "Failed to invoke show wait overlay, error was: " + e.ToString());
                     return;
                 }
             }

@@ -639,8 +639,7 @@ using RalleLin.Devices;
             }
             catch (InvalidOperationException ex)
             {
-                string text = "Please perform a Peak Search first. ";
-                statusBar.ShowStatusMessage(text + ex.Message);
+                statusBar.ShowStatusMessage("Please perform a Peak Search first. " + ex.Message);
             }
             catch (Exception ex)
             {
@@ -673,8 +672,7 @@ using RalleLin.Devices;
             }
             catch (InvalidOperationException ex)
             {
-                string text = "Please perform a Peak Search first. ";
-                statusBar.ShowStatusMessage(text + ex.Message);
+                statusBar.ShowStatusMessage("Please perform a Peak Search first. " + ex.Message);
             }
             catch (Exception ex)
             {

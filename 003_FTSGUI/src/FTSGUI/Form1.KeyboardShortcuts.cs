@@ -686,11 +686,8 @@ namespace FTSGUI {
 				// Intervals above 10000 ms need the user to confirm them; answering No cancels the
 				// acquisition. Devices that are not OSA pass this check without any test.
 				if (osa.AcquisitionInterval > 10000) {
-					string title = "Verify settings";
-
-					string statementSufficientIntervalForChannelSwitchingCorrectionEnabled = "The settings specify an acquisition interval of {0:D} milli seconds, is this ok?";
 					if (DialogResult.No == MessageBox.Show(
-						String.Format(statementSufficientIntervalForChannelSwitchingCorrectionEnabled, osa.AcquisitionInterval), title, MessageBoxButtons.YesNo
+						String.Format("The settings specify an acquisition interval of {0:D} milli seconds, is this ok?", osa.AcquisitionInterval), "Verify settings", MessageBoxButtons.YesNo
 						)
 					 ) {
 						GC.KeepAlive(this);

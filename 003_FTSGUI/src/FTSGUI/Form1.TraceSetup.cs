@@ -97,10 +97,9 @@ namespace FTSGUI
 
         private void traceCtrl_OnPropertyChange(object sender, TraceChangeEventArgs args)
         {
-            var unitProperty = "Unit";
             // A unit change always redraws, whatever the legend option is, and skips the tooltip
             // refresh.
-            if (args.ChangedProperty.Contains(unitProperty))
+            if (args.ChangedProperty.Contains("Unit"))
             {
                 UpdateGraph(false, false);
                 return;
@@ -366,10 +365,9 @@ namespace FTSGUI
             }
             int channel = multiSpectrum.GetDefaultWriteChannel(Display.CurrentDisplayView);
             ITrace trace = m_spectrumTraces.GetTrace(0);
-            string write = "Write";
             // The default channel is bound only while trace 0 is in plain Write mode, or is an
             // empty Stitched trace. Any other update mode the user chose on trace 0 is kept.
-            if (!(trace.GetUpdateOptionString().Equals(write) || (trace.data.IsEmpty() && trace.GetUpdateOptionString().Contains("Stitched"))))
+            if (!(trace.GetUpdateOptionString().Equals("Write") || (trace.data.IsEmpty() && trace.GetUpdateOptionString().Contains("Stitched"))))
             {
                 GC.KeepAlive(this);
                 return;

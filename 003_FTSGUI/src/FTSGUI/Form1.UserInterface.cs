@@ -379,8 +379,7 @@ namespace FTSGUI
           }
           catch (ArgumentOutOfRangeException e)
           {
-           string strCaption = "Failed to change number of traces";
-           MessageBox.Show("Failed to change number of traces. Error given: " + e.Message,strCaption,MessageBoxButtons.OK,MessageBoxIcon.Error);
+           MessageBox.Show("Failed to change number of traces. Error given: " + e.Message,"Failed to change number of traces",MessageBoxButtons.OK,MessageBoxIcon.Error);
           }
           GC.KeepAlive(this);
          }

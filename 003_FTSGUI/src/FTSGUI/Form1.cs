@@ -460,8 +460,7 @@ namespace FTSGUI
                     catch (TargetInvocationException exception)
                     {
                         Debug.WriteLine(string.Format("+++ Problem loading analysis settings for {0:S}. Error was: {1:S}", name, exception.Message));
-                        string caption = "Couldn't read user settings";
-                        System.Windows.Forms.MessageBox.Show(String.Format("There was a problem reading the saved user settings. The corrupt setting (in {0:s}) was skipped, but if the problem persists, try deleting the UserSettings.xml file in the AppData folder.", name), caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        System.Windows.Forms.MessageBox.Show(String.Format("There was a problem reading the saved user settings. The corrupt setting (in {0:s}) was skipped, but if the problem persists, try deleting the UserSettings.xml file in the AppData folder.", name), "Couldn't read user settings", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                 }
             }
@@ -584,8 +583,7 @@ namespace FTSGUI
                 case DisplayView.Spectrum:
                     if (index < 0 || index >= this.m_spectrumTraces.Number)
                     {
-                        string message = "Invalid number passed to GetTrace. The number of traces is currently set to ";
-                        throw new ArgumentOutOfRangeException("index", message + this.m_spectrumTraces.Number);
+                        throw new ArgumentOutOfRangeException("index", "Invalid number passed to GetTrace. The number of traces is currently set to " + this.m_spectrumTraces.Number);
                     }
 
                     var spectrumTrace = this.m_spectrumTraces[index];
@@ -595,8 +593,7 @@ namespace FTSGUI
                 case DisplayView.Interferogram:
                     if (index < 0 || index >= this.m_interferogramTraces.Number)
                     {
-                        string message = "Invalid number passed to GetTrace. The number of traces is currently set to ";
-                        throw new ArgumentOutOfRangeException("index", message + this.m_interferogramTraces.Number);
+                        throw new ArgumentOutOfRangeException("index", "Invalid number passed to GetTrace. The number of traces is currently set to " + this.m_interferogramTraces.Number);
                     }
 
                     var interferogramTrace = this.m_interferogramTraces[index];
@@ -606,8 +603,7 @@ namespace FTSGUI
                 case DisplayView.RawInterferogram:
                     if (index < 0 || index >= this.m_rawInterferogramTraces.Number)
                     {
-                        string message = "Invalid number passed to GetTrace. The number of traces is currently set to ";
-                        throw new ArgumentOutOfRangeException("index", message + this.m_rawInterferogramTraces.Number);
+                        throw new ArgumentOutOfRangeException("index", "Invalid number passed to GetTrace. The number of traces is currently set to " + this.m_rawInterferogramTraces.Number);
                     }
 
                     var rawInterferogramTrace = this.m_rawInterferogramTraces[index];
@@ -617,8 +613,7 @@ namespace FTSGUI
                 case DisplayView.OscilloscopeSampling:
                     if (index < 0 || index >= this.m_oscilloscopeSamplingTraces.Number)
                     {
-                        string message = "Invalid number passed to GetTrace. The number of traces is currently set to ";
-                        throw new ArgumentOutOfRangeException("index", message + this.m_oscilloscopeSamplingTraces.Number);
+                        throw new ArgumentOutOfRangeException("index", "Invalid number passed to GetTrace. The number of traces is currently set to " + this.m_oscilloscopeSamplingTraces.Number);
                     }
 
                     var oscilloscopeSamplingTrace = this.m_oscilloscopeSamplingTraces[index];
@@ -628,8 +623,7 @@ namespace FTSGUI
                 case DisplayView.RawSpectrum:
                     if (index < 0 || index >= this.m_rawSpectrumTraces.Number)
                     {
-                        string message = "Invalid number passed to GetTrace. The number of traces is currently set to ";
-                        throw new ArgumentOutOfRangeException("index", message + this.m_rawSpectrumTraces.Number);
+                        throw new ArgumentOutOfRangeException("index", "Invalid number passed to GetTrace. The number of traces is currently set to " + this.m_rawSpectrumTraces.Number);
                     }
 
                     var rawSpectrumTrace = this.m_rawSpectrumTraces[index];
