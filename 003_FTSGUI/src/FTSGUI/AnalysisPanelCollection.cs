@@ -25,8 +25,7 @@ namespace FTSGUI
             if (null == view)
             {
                 string msg = string.Format("Invalid type of analysis controller passed to AnalysisPanelCollection.CreateWindowsFormsView. Type was {0:S}", analysisController.GetType());
-                string param = "analysisController";
-                throw new ArgumentException(msg, param);
+                throw new ArgumentException(msg, "analysisController");
             }
 
             // Only set after a non-null view is confirmed, so a controller never receives a null
