@@ -212,9 +212,8 @@ namespace FTSGUI
 			message.Append("- Spectra will be stored on the next retrieval.\r\n");
 			message.Append("- To stop saving, open this dialog again and uncheck the items in the list to the left.");
 
-			String caption = "Starting Autosave";
 
-			MessageBox.Show(Form.ActiveForm, message.ToString(), caption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+			MessageBox.Show(Form.ActiveForm, message.ToString(), "Starting Autosave", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
 		}
 
 		public bool ValidateSettingsOfAutoSaveItems(List<AutoSaveItem> activatedItem)
@@ -226,9 +225,8 @@ namespace FTSGUI
 				if (false == System.IO.Directory.Exists(curAutoSaveItem.FileDirectory))
 				{
 					String message = "Auto saving can't be activated for '" + curAutoSaveItem.Name + "'. There is no valid directory specified.";
-					String caption = "Input error!";
 
-					MessageBox.Show(Form.ActiveForm, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					MessageBox.Show(Form.ActiveForm, message, "Input error!", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return false;
 				}
 			}
@@ -254,8 +252,7 @@ namespace FTSGUI
 										 + Module1.FormatItemForUser(item1) + "' and '"
 										 + Module1.FormatItemForUser(item2) +
 										 "' have the same settings. These two options will overwrite each other. Change their output directories, file prefixes or file suffixes to make sure the don't produce the same file names.";
-						String caption = "Input error!";
-						MessageBox.Show(Form.ActiveForm, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+						MessageBox.Show(Form.ActiveForm, message, "Input error!", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						return false;
 					}
 				}
