@@ -162,8 +162,7 @@ namespace FTSGUI
 
 		protected override void GenerateFailureStatusMessage(Exception e)
 		{
-			string format = "Blackbody spectrum generation failed: {0:S}.";
-			m_statusMessage = string.Format(format, e.Message);
+			m_statusMessage = string.Format("Blackbody spectrum generation failed: {0:S}.", e.Message);
 		}
 
 		protected override Operation GetOperator()
