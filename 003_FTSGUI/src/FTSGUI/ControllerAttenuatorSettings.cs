@@ -80,10 +80,8 @@ namespace FTSGUI
 			}
 			catch (Exception excep)
 			{
-				string strCaption = "Error in Settings";
-				string strNextLine = "\n";
-				MessageBox.Show("One or more attenuators failed to be set: " + excep.Message + strNextLine + excep.StackTrace,
-					strCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show("One or more attenuators failed to be set: " + excep.Message + "\n" + excep.StackTrace,
+					"Error in Settings", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;
 			}
 			return true;
