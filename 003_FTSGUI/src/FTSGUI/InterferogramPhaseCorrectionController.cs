@@ -82,8 +82,7 @@ namespace FTSGUI
 
 		protected override void GenerateFailureStatusMessage(Exception e)
 		{
-			string format = "Interferogram phase correction failed: {0:S}.";
-			m_statusMessage = string.Format(format, e.Message);
+			m_statusMessage = string.Format("Interferogram phase correction failed: {0:S}.", e.Message);
 		}
 
 		protected override Operation GetOperator()
