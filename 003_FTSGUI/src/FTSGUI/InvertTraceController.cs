@@ -33,8 +33,7 @@ namespace FTSGUI
 
 		protected override void GenerateFailureStatusMessage(Exception e)
 		{
-			string format = "Spectrum inversion failed: {0:S}.";
-			m_statusMessage = string.Format(format, e.Message);
+			m_statusMessage = string.Format("Spectrum inversion failed: {0:S}.", e.Message);
 		}
 
 		protected override Operation GetOperator()
