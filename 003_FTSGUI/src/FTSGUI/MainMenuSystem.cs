@@ -1847,8 +1847,7 @@ namespace FTSGUI
 			}
 			catch (Exception expt)
 			{
-				var title = "Sorry!";
-				MessageBox.Show(string.Format("Failed to open web browser, please open a web browser and visit https://www.lumeno.example. Error Message retrieved was {0:S}", expt.Message), title, MessageBoxButtons.OK);
+				MessageBox.Show(string.Format("Failed to open web browser, please open a web browser and visit https://www.lumeno.example. Error Message retrieved was {0:S}", expt.Message), "Sorry!", MessageBoxButtons.OK);
 			}
 		}
 
