@@ -704,8 +704,7 @@ namespace FTSGUI
             }
             catch (Exception ex)
             {
-                string caption = "Error running script";
-                MessageBox.Show("Failed to run script. Error returned was: " + ex.Message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Failed to run script. Error returned was: " + ex.Message, "Error running script", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 if (this.m_scriptDialog != null)
                 {
                     this.m_scriptDialog.Close();
@@ -731,8 +730,7 @@ namespace FTSGUI
             // The count is compared for equality, so the limit is expected never to be exceeded.
             if (_fixedMarkerController.Markers.Number == FixedMarkerAnalysis.MAX_MARKER_NUM)
             {
-                string title = "Max Fixed Markers";
-                MessageBox.Show(string.Format("The number of fixed markers is limited to {0:D}", FixedMarkerAnalysis.MAX_MARKER_NUM), title, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(string.Format("The number of fixed markers is limited to {0:D}", FixedMarkerAnalysis.MAX_MARKER_NUM), "Max Fixed Markers", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             else
             {
