@@ -489,10 +489,9 @@ namespace FTSGUI
             }
             catch (Exception ex)
             {
-                var caption = "Error";
                 MessageBox.Show(
                     ex.Message, 
-                    caption, 
+                    "Error", 
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Exclamation);
                 return;
