@@ -26,8 +26,7 @@ namespace FTSGUI
                 // directory. Otherwise the XML holds just the empty configuration.
                 if ((localFileLoader != null) && (string.IsNullOrWhiteSpace(localFileLoader.Directory) == false))
                 {
-                    string key = "Directory";
-                    dialogConfiguration.Add(key, fileLoader.Directory);
+                    dialogConfiguration.Add("Directory", fileLoader.Directory);
                 }
                 var result = dialogConfiguration.ToXML();
                 GC.KeepAlive(this);
