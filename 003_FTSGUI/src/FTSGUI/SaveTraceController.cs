@@ -124,9 +124,8 @@ namespace FTSGUI
          }
          catch (Exception ex)
          {
-            string caption = "Error";
             MessageBox.Show("Failed to write file. Error given was: " + ex.Message, 
-               caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+               "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
          }
       }
 
@@ -150,9 +149,8 @@ namespace FTSGUI
          }
          catch (Exception ex)
          {
-            string caption = "Error";
             MessageBox.Show("Failed to write file. Error given was: " + ex.Message, 
-               caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+               "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
          }
       }
 
