@@ -631,8 +631,7 @@ namespace FTSGUI
             }
             catch (Exception ex)
             {
-                string strTitle = "Failed to save file.";
-                MessageBox.Show("Failed to save file: " + ex.Message, strTitle);
+                MessageBox.Show("Failed to save file: " + ex.Message, "Failed to save file.");
             }
         }
 
@@ -676,8 +675,7 @@ namespace FTSGUI
             }
             catch (System.Exception ex)
             {
-                string title = "Sorry!";
-                MessageBox.Show(String.Format("Failed to open the Manual. Error Message retrieved was {0:S}", ex.Message), title, MessageBoxButtons.OK);
+                MessageBox.Show(String.Format("Failed to open the Manual. Error Message retrieved was {0:S}", ex.Message), "Sorry!", MessageBoxButtons.OK);
             }
 
             GC.KeepAlive(this);
@@ -753,8 +751,7 @@ namespace FTSGUI
             }
             catch (System.Exception ex)
             {
-                string strTitle = "Failed to open file.";
-                MessageBox.Show("Failed to open file: " + ex.Message, strTitle);
+                MessageBox.Show("Failed to open file: " + ex.Message, "Failed to open file.");
             }
             GC.KeepAlive(this);
         }
@@ -787,8 +784,7 @@ namespace FTSGUI
             }
             catch (Exception e)
             {
-                string strTitle = "Failed to save file.";
-                MessageBox.Show("Failed to save file: " + e.Message, strTitle);
+                MessageBox.Show("Failed to save file: " + e.Message, "Failed to save file.");
             }
             GC.KeepAlive(this);
             return false;
@@ -892,8 +888,7 @@ namespace FTSGUI
                 }
                 catch (Exception ex)
                 {
-                    string strTitle = "Failed to save file.";
-                    MessageBox.Show("Failed to save file: " + ex.Message, strTitle);
+                    MessageBox.Show("Failed to save file: " + ex.Message, "Failed to save file.");
                     return;
                 }
             }
@@ -904,8 +899,7 @@ namespace FTSGUI
             }
             catch (Exception e)
             {
-                string strResult = "Failed";
-                MessageBox.Show("Script failed: " + e.Message, strResult);
+                MessageBox.Show("Script failed: " + e.Message, "Failed");
             }
 
             GC.KeepAlive(this);
