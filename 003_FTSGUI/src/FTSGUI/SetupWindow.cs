@@ -1277,8 +1277,7 @@ namespace FTSGUI
             }
             catch( Exception ex )
             {
-                string caption = "Error in settings";
-                MessageBox.Show($"Failed to apply settings: {ex.Message}", caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show($"Failed to apply settings: {ex.Message}", "Error in settings", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 
