@@ -241,8 +241,7 @@ namespace FTSGUI
                 }
                 catch (Exception)
                 {
-                    string str = "Failed to reset to default settings on the device {0} ";
-                    TraceLogGUI.AddTrace(TraceLogLevel.Warning, string.Format(str, specDevice.GetSerial()));
+                    TraceLogGUI.AddTrace(TraceLogLevel.Warning, string.Format("Failed to reset to default settings on the device {0} ", specDevice.GetSerial()));
                 }
             }
             ISingleValueDevice[] singleValueDevices = deviceManager.ListAll<ISingleValueDevice>();
