@@ -231,8 +231,7 @@ namespace FTSGUI
             specDevice = GlobalData.DeviceManager().GetActive<ISpectrumDevice>();
             if (specDevice != null)
             {
-                string txt = "Status Messages for {0}";
-                Text = string.Format(txt, specDevice.GetSerial());
+                Text = string.Format("Status Messages for {0}", specDevice.GetSerial());
             }
             else
             {
