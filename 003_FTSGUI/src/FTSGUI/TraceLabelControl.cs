@@ -1226,8 +1226,7 @@ namespace FTSGUI {
 				}
 			}
 			catch (Exception ex) {
-				string caption = "Failed to change update option";
-				MessageBox.Show("Failed to set update option. Error given was: " + ex.Message, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show("Failed to set update option. Error given was: " + ex.Message, "Failed to change update option", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
 			OnUpdateOptionChanged();
