@@ -890,8 +890,7 @@ public partial class TraceLabelPanel : UserControl
 	{
 		m_traceLabelBeingDragged = (int)e.TraceIndex;
 		m_traceLabelDraggedTo = (int)e.TraceIndex;
-		string format = "{0:D}";
-		DoDragDrop(string.Format(format, e.TraceIndex), DragDropEffects.Move);
+		DoDragDrop(string.Format("{0:D}", e.TraceIndex), DragDropEffects.Move);
 		GC.KeepAlive(this);
 	}
 
