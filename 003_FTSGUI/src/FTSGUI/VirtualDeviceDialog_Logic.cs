@@ -68,8 +68,7 @@ namespace FTSGUI
                 if (GlobalData.UserSettings().ServiceModeEnabled)
                 {
                     var item = new ListViewItem("Redstone from SPF2");
-                    var empty = "";
-                    item.SubItems.Add(empty);
+                    item.SubItems.Add("");
                     listview.Items.Add(item);
                 }
                 foreach (var device in m_deviceMgr.GetAllAvailableVirtualSpectrumDevices())
@@ -181,14 +180,12 @@ namespace FTSGUI
             }
             catch (InvalidOperationException ex)
             {
-                var msgCaption = "Error Initializing Virtual Redstone";
-                MessageBox.Show(ex.Message, msgCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
+                MessageBox.Show(ex.Message, "Error Initializing Virtual Redstone", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
                 return false;
             }
             catch (Exception ex)
             {
-                var msgCaption = "Unexpected Error Initializing Virtual Redstone";
-                MessageBox.Show(ex.Message, msgCaption, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
+                MessageBox.Show(ex.Message, "Unexpected Error Initializing Virtual Redstone", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
                 return false;
             }
 
@@ -386,8 +383,7 @@ namespace FTSGUI
         private string GetWavelengthRange(ISpectrumDevice model)
         {
             // Shown without decimals, e.g. min 600.4 and max 1100.6 give "600 - 1101 nm".
-            var s = "{0:F0} - {1:F0} nm";
-            var str = string.Format(CultureInfo.InvariantCulture, s, model.MinimumWavelength(), model.MaximumWavelength());
+            var str = string.Format(CultureInfo.InvariantCulture, "{0:F0} - {1:F0} nm", model.MinimumWavelength(), model.MaximumWavelength());
             GC.KeepAlive(this); 
             return str;
         }
