@@ -82,8 +82,7 @@ namespace FTSGUIController
             {
                 // If the trace is not a TraceDataWithArray, `as` gives null and null is passed on.
                 TraceDataWithArray arg = (m_inputController.GetTrace(m_comboInputTrace.SelectedIndex) as TraceDataWithArray);
-                string name = "Input";
-                m_preview.SetTrace(InputTraceInPrevew, arg, name);
+                m_preview.SetTrace(InputTraceInPrevew, arg, "Input");
                 // The input must be in its preview slot first, because the operation reads it from
                 // m_preview.Traces.
                 DoApodization();
@@ -100,8 +99,7 @@ namespace FTSGUIController
             {
                 // Errors are shown in a message box rather than rethrown, because this runs from
                 // UI event handlers.
-                string caption = "Failure";
-                MessageBox.Show("UpdatePreview() failed: " + ex.Message + ex.StackTrace, caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show("UpdatePreview() failed: " + ex.Message + ex.StackTrace, "Failure", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             GC.KeepAlive(this);
         }
@@ -113,8 +111,7 @@ namespace FTSGUIController
                 return false;
             }
             ITraceData data = traces[idx].data;
-            string value = "GOT_OSA200_SERIES";
-            if (!data.GetSpectrum().SeriesIdentifier.Equals(value))
+            if (!data.GetSpectrum().SeriesIdentifier.Equals("GOT_OSA200_SERIES"))
             {
                 return false;
             }
@@ -133,8 +130,7 @@ namespace FTSGUIController
             }
             catch (Exception ex)
             {
-                string caption = "Failure";
-                MessageBox.Show("Derivative creation failed: " + ex.Message + ex.StackTrace, caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show("Derivative creation failed: " + ex.Message + ex.StackTrace, "Failure", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             GC.KeepAlive(this);
         }
