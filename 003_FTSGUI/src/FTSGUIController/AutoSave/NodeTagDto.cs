@@ -15,12 +15,11 @@ namespace FTSGUIController.AutoSave
             _sourceSerial = sourceSerial;
             SourceType = sourceType;
 
-            var brackets = ")";
             // Only Device and Plugin entries get a name, formatted as "Spectrometer (12345)";
             // every other source type leaves UserFriendlyName null until the setter assigns it.
             if (RalleLin.AutoSaveData.AutoSaveItemType.Spectrum == sourceType || RalleLin.AutoSaveData.AutoSaveItemType.Interferogram == sourceType)
             {
-                _userFriendlyName = sourceDevice + " (" + sourceSerial + brackets;
+                _userFriendlyName = sourceDevice + " (" + sourceSerial + ")";
             }
             GC.KeepAlive(this);
         }
