@@ -90,10 +90,9 @@ namespace FTSGUIController
                 m_preview.UpdateDisplay(resetDisplay, true);
                 m_preview.RedrawDisplay(true);
 
-                String unknown = "";
                 // An empty input name falls back to "Cut Trace"; otherwise the output takes the
                 // input's name, replacing the "Output" label set above.
-                if (inputTrace.Name != unknown)
+                if (inputTrace.Name != "")
                 {
                     outputTrace.data.Name = inputTrace.Name;
                 }
@@ -103,8 +102,7 @@ namespace FTSGUIController
                     outputTrace.data.Name = traceString;
                 }
 
-                string blank = "";
-                if (inputTrace.Comment != blank)
+                if (inputTrace.Comment != "")
                 {
                     outputTrace.data.Comment = inputTrace.Comment;
                 }
