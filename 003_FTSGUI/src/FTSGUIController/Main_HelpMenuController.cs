@@ -143,8 +143,7 @@ namespace FTSGUIController
             }
             catch (Exception error)
             {
-                string title = "Sorry!";
-                System.Windows.Forms.MessageBox.Show(String.Format("Failed to open {0:S}. Error Message recieved was {1:S}", pdfLink, error.Message), title, MessageBoxButtons.OK);
+                System.Windows.Forms.MessageBox.Show(String.Format("Failed to open {0:S}. Error Message recieved was {1:S}", pdfLink, error.Message), "Sorry!", MessageBoxButtons.OK);
             }
         }
 
