@@ -40,9 +40,7 @@ internal abstract class UnitConversionController_Helper
 			}
 			else
 			{
-				string oldValue = ",";
-				string newValue = ".";
-				result = double.Parse(m_lbl_Answer.Text.Replace(oldValue, newValue), System.Globalization.CultureInfo.InvariantCulture);
+				result = double.Parse(m_lbl_Answer.Text.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
 				GC.KeepAlive(this);
 			}
 			return result;
