@@ -131,11 +131,9 @@ namespace FTSGUIController
             {
                 if (TraceContainsData(selectedIndex))
                 {
-                    string caption = "Replacing data in output trace";
-                    string format = "This will replace the data in the selected output trace {0:S}. Proceed?";
                     // Only Yes goes on. Any other answer returns false and leaves the output trace
                     // unchanged.
-                    if (DialogResult.Yes != MessageBox.Show(string.Format(format, RalleLin.Data.Trace.GetLetterStringFromIndex((uint)selectedIndex, m_view)), caption, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation))
+                    if (DialogResult.Yes != MessageBox.Show(string.Format("This will replace the data in the selected output trace {0:S}. Proceed?", RalleLin.Data.Trace.GetLetterStringFromIndex((uint)selectedIndex, m_view)), "Replacing data in output trace", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation))
                     {
                         GC.KeepAlive(this);
                         return false;
