@@ -36,8 +36,7 @@ namespace FTSGUIController
             }
             catch (System.Exception E)
             {
-                var caption = "Error in Settings";
-                MessageBox.Show("Some error occurred: " + E, caption, MessageBoxButtons.OK,
+                MessageBox.Show("Some error occurred: " + E, "Error in Settings", MessageBoxButtons.OK,
                    MessageBoxIcon.Error);
                 throw;
             }
