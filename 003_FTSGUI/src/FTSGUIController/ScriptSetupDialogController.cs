@@ -319,10 +319,9 @@ namespace FTSGUIController
             ScriptEditorTabPage tabPage = sender as ScriptEditorTabPage;
             if (tabPage.HasUnsavedContents)
             {
-                string text = "Save Changes";
                 string message = "Save changes to " + tabPage.Script.NameOfFile + " before closing?";
                 
-                DialogResult dialogResult = MessageBox.Show(message, text, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+                DialogResult dialogResult = MessageBox.Show(message, "Save Changes", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
                 // Cancel keeps the tab open. Yes saves and then closes. No closes without saving.
                 if (DialogResult.Cancel == dialogResult)
                     return;
