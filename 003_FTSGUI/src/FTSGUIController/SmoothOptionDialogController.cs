@@ -223,8 +223,7 @@ namespace FTSGUIController
             ITrace inputTrace = m_preview.Traces[InputTraceInPrevew];
 
             outputTrace.Show = true;
-            string name = "Output";
-            outputTrace.data.Name = name;
+            outputTrace.data.Name = "Output";
             // The name and comment set here are replaced on the UI thread once the calculation is
             // done.
             outputTrace.data.Comment = inputTrace.data.Comment;
