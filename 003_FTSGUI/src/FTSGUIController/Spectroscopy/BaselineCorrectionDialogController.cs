@@ -268,8 +268,7 @@ namespace FTSGUIController.Spectroscopy
                 }
                 catch (System.Exception e)
                 {
-                    string caption = "Failure";
-                    MessageBox.Show("UpdatePreview() failed: " + e.Message + e.StackTrace, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("UpdatePreview() failed: " + e.Message + e.StackTrace, "Failure", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 GC.KeepAlive(this);
             }
@@ -347,8 +346,7 @@ namespace FTSGUIController.Spectroscopy
             {
                 if (userInterface != null)
                 {
-                    string caption = "Error";
-                    userInterface.ShowMessageBox_WF("Failed to apply baseline correction. Error given was: " + e.Message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    userInterface.ShowMessageBox_WF("Failed to apply baseline correction. Error given was: " + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 return false;
             }
@@ -582,8 +580,7 @@ namespace FTSGUIController.Spectroscopy
         {
             TraceDataModifiableFunction traceDataModifiableFunction = obj as TraceDataModifiableFunction;
 
-            string name = "Corrected";
-            m_preview.SetTrace(2, GenerateCorrectedData(traceDataModifiableFunction), name);
+            m_preview.SetTrace(2, GenerateCorrectedData(traceDataModifiableFunction), "Corrected");
             m_preview.Display.UpdateDisplay(false, false);
             m_preview.Display.RedrawDisplay(true);
             GC.KeepAlive(this);
@@ -719,8 +716,7 @@ namespace FTSGUIController.Spectroscopy
             }
             catch (System.Exception e)
             {
-                string caption = "Failure";
-                MessageBox.Show("Baseline creation failed: " + e.Message + e.StackTrace, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("Baseline creation failed: " + e.Message + e.StackTrace, "Failure", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             // A failed baseline gives null, which is passed on to the preview and to
             // GenerateCorrectedData.
