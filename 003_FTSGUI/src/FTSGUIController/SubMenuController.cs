@@ -549,10 +549,9 @@ namespace FTSGUIController
             }
             else if (!ExistsArrayData)
             {
-                string str = "no Non-Functional Trace Data exists";
                 // ExistsArrayData is false here, so this disables the button with the given
                 // reason.
-                button.Enable(ExistsArrayData, str);
+                button.Enable(ExistsArrayData, "no Non-Functional Trace Data exists");
             }
             else
             {
