@@ -62,8 +62,7 @@ namespace FTSGUIController
                 m_settings.PrimaryYAxisUnit = input.GetYAxisUnit();
                 {
                     uint inputIndex = InputTraceInPrevew;
-                    string name = "Input";
-                    m_preview.SetTrace(inputIndex, input, name);
+                    m_preview.SetTrace(inputIndex, input, "Input");
                 }
 
                 // Fills the output trace in the preview, which is read back on the next line.
