@@ -96,8 +96,7 @@ internal partial class Module1 {
                 AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CustomExceptionHandler.OnUnhandledException);
                 RalleLin.TraceLogGUI.InitTraceGUI();
 
-                string threadName = "MainGUI";
-                Thread.CurrentThread.Name = threadName;
+                Thread.CurrentThread.Name = "MainGUI";
 
                 // Must run before the first form is created, or the setting does not take effect.
                 Application.EnableVisualStyles();
@@ -185,10 +184,9 @@ internal partial class Module1 {
                 GlobalData.DeviceManager().CleanupAllDevices();
             }
             catch (Exception exception) {
-                string caption = "Error with the application";
                 // Any startup or run failure ends in a message box, and the exit code stays 0
                 // regardless.
-                MessageBox.Show(string.Format("An unusual bug was caught. Please contact Example Optics with the following information and try to restart the software:         \nError: {0} \n         \nStack: {1}", exception.Message, exception.StackTrace), caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(string.Format("An unusual bug was caught. Please contact Example Optics with the following information and try to restart the software:         \nError: {0} \n         \nStack: {1}", exception.Message, exception.StackTrace), "Error with the application", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
         finally {
@@ -257,8 +255,7 @@ internal partial class Module1 {
             analysisController.InitializeSettings((DisplayRange?)value);
         }
         catch (NullReferenceException ex) {
-            string text = "A null reference exception happened while setting up: ";
-            TraceLogGUI.AddTrace(TraceLogLevel.Error, text + ex.StackTrace);
+            TraceLogGUI.AddTrace(TraceLogLevel.Error, "A null reference exception happened while setting up: " + ex.StackTrace);
         }
     }
 
