@@ -337,9 +337,9 @@ namespace FTSGUI
 			}
 		}
 
-		private void SetupFileFormatCombo(ComboBox p1)
+		private void SetupFileFormatCombo(ComboBox combo)
 		{
-			p1.Items.AddRange(
+			combo.Items.AddRange(
 				new object[] {
 							SpectrumFileFormat.CSV,
 							SpectrumFileFormat.SPC,
@@ -349,7 +349,7 @@ namespace FTSGUI
 							SpectrumFileFormat.Text});
 			// Index 2 is ThorlabsSPF2, the default format of an auto-save item; reordering the list
 			// changes the default format.
-			p1.SelectedIndex = 2;
+			combo.SelectedIndex = 2;
 		}
 
 		private void MakeRawInterferogramTracesNode()
