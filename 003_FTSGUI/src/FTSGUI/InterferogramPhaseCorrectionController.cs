@@ -62,13 +62,13 @@ namespace FTSGUI
 				//we protect against values in the wrong order by unconditionally
 				//making minWavenumber < maxWavenumber in this block.
 				{
-					double temp = m_minWavenumber;
-					double temp2 = m_maxWavenumber;
-					if (temp > temp2)
+					double minimum = m_minWavenumber;
+					double maximum = m_maxWavenumber;
+					if (minimum > maximum)
 					{
 						//swap the values.
-						double swap = temp;
-						m_minWavenumber = temp2;
+						double swap = minimum;
+						m_minWavenumber = maximum;
 						m_maxWavenumber = swap;
 					}
 				}
