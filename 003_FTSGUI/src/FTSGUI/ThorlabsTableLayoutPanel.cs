@@ -80,10 +80,10 @@ namespace FTSGUI
                 this.RowStyles.Clear();
                 for(int i=rowNum; i>0; i--) 
                 {
-                    RowStyle rowStyle1 = new RowStyle();
-                    rowStyle1.SizeType = SizeType.Percent;
-                    rowStyle1.Height = height;
-                    this.RowStyles.Add(rowStyle1);
+                    RowStyle rowStyle = new RowStyle();
+                    rowStyle.SizeType = SizeType.Percent;
+                    rowStyle.Height = height;
+                    this.RowStyles.Add(rowStyle);
                 }
                 // add a status bar 
                 if(this.ShowStatusBar) {
@@ -97,10 +97,10 @@ namespace FTSGUI
                 this.ColumnStyles.Clear();
                 for(uint i=colNum; i>0; i--) 
                 {
-                    ColumnStyle columnStyle1 = new ColumnStyle();
-                    columnStyle1.SizeType = SizeType.Percent;
-                    columnStyle1.Width = width;
-                    this.ColumnStyles.Add(columnStyle1);
+                    ColumnStyle columnStyle = new ColumnStyle();
+                    columnStyle.SizeType = SizeType.Percent;
+                    columnStyle.Width = width;
+                    this.ColumnStyles.Add(columnStyle);
                 }
             }
          }
