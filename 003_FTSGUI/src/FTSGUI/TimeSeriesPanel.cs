@@ -258,21 +258,21 @@ namespace FTSGUI
                     graphCtrl.VerticalBarChanged -= new BarDragHandler(this.OnGraph_VBarChanged);
                     graphCtrl.VerticalChanged -= new VerticalChangedHandler(this.OnGraph_VerticalChanged);
                     graphCtrl.HorizontalBarChanged -= new BarDragHandler(this.OnGraph_HBarChanged);
-                    LinePlot.LinePlotControl toDispose1 = graphCtrl;
-                    if (null != toDispose1)
-                        toDispose1.Dispose();
+                    LinePlot.LinePlotControl graphToDispose = graphCtrl;
+                    if (null != graphToDispose)
+                        graphToDispose.Dispose();
                     graphCtrl = null;
                 }
-                GraphAxes.GraphAxesControl toDispose2 = xAxisCtrl;
-                if (null != toDispose2)
+                GraphAxes.GraphAxesControl xAxisToDispose = xAxisCtrl;
+                if (null != xAxisToDispose)
                 {
-                    toDispose2.Dispose();
+                    xAxisToDispose.Dispose();
                     xAxisCtrl = null;
                 }
-                GraphAxes.GraphAxesControl toDispose3 = yAxisCtrl;
-                if (null != toDispose3)
+                GraphAxes.GraphAxesControl yAxisToDispose = yAxisCtrl;
+                if (null != yAxisToDispose)
                 {
-                    toDispose3.Dispose();
+                    yAxisToDispose.Dispose();
                     yAxisCtrl = null;
                 }
                 DestructorCleanUp();
@@ -562,14 +562,14 @@ namespace FTSGUI
             Font labelFont = new Font("MS Reference Sans Serif", yLabelHeight*.5f, FontStyle.Bold, GraphicsUnit.Pixel, 0);
             ScreenshotUtil.DrawString(GetTitle(), g, titleRect, labelFont, StringAlignment.Center);
 
-            Pen p1 = new Pen(Color.Black, 2f);
+            Pen framePen = new Pen(Color.Black, 2f);
             try
             {
                 // The frame is drawn last so it lies over the plot edges.
-                g.DrawRectangle(p1, statsX, yLabelHeight, plotW, plotYSize);
+                g.DrawRectangle(framePen, statsX, yLabelHeight, plotW, plotYSize);
                 GC.KeepAlive(this);
             }
-            finally { IDisposable disposeable = p1; disposeable.Dispose(); }
+            finally { IDisposable disposeable = framePen; disposeable.Dispose(); }
         }
 
         public virtual Point GetPosition(Point position, Size size)
