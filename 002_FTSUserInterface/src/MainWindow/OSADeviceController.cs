@@ -100,10 +100,10 @@ namespace FTSUserInterface.MainWindow
 			{
 				return true;
 			}
-			for (uint num = 0u; num < allTraces.Number; num++)
+			for (uint traceIndex = 0u; traceIndex < allTraces.Number; traceIndex++)
 			{
 				// Skipping the trace's own index avoids recursing into itself on a self-reference.
-				if (num != singleTrace.Index && updateOption.DependsOn(num) && IsTraceDirectlyUpdated(allTraces[num] as Trace, allTraces, serialOfDevice, channelIndex, depth + 1))
+				if (traceIndex != singleTrace.Index && updateOption.DependsOn(traceIndex) && IsTraceDirectlyUpdated(allTraces[traceIndex] as Trace, allTraces, serialOfDevice, channelIndex, depth + 1))
 				{
 					return true;
 				}
@@ -121,33 +121,31 @@ namespace FTSUserInterface.MainWindow
 			{
 				return;
 			}
-			OSA oSA = sender as OSA;
-			if (oSA == null)
+			OSA osa = sender as OSA;
+			if (osa == null)
 			{
 				return;
 			}
-			string text = oSA.GetSerial();
-			bool flag = false;
-			DisplayView[] array = (DisplayView[])Enum.GetValues(typeof(DisplayView));
-			foreach (DisplayView displayView in array)
+			string serial = osa.GetSerial();
+			bool anyCleared = false;
+			foreach (DisplayView displayView in (DisplayView[])Enum.GetValues(typeof(DisplayView)))
 			{
 				// Processing-only settings leave non-current views untouched.
 				if (!ViewChangeAffects(args, displayView))
 				{
 					continue;
 				}
-				foreach (OSAChannel oSAChannel in oSA.OSAChannels)
+				foreach (OSAChannel channel in osa.OSAChannels)
 				{
-					bool flag2 = ClearDependentTracesInView(displayView, text, oSAChannel.ChannelIndex);
-					flag |= flag2;
+					anyCleared |= ClearDependentTracesInView(displayView, serial, channel.ChannelIndex);
 				}
 				// The default write channel is checked as well, because it may not appear among
 				// OSAChannels.
-				flag = (ClearDependentTracesInView(displayView, text, oSA.GetDefaultWriteChannel(DisplayView.Spectrum)) || flag);
+				anyCleared = (ClearDependentTracesInView(displayView, serial, osa.GetDefaultWriteChannel(DisplayView.Spectrum)) || anyCleared);
 			}
 			// The graph is redrawn only when at least one trace was cleared, and it is frozen
 			// empty so it does not show stale data.
-			if (flag)
+			if (anyCleared)
 			{
 				_display.FreezeEmptyGraph = true;
 				_display.UpdateGraph(false, false);
@@ -206,21 +204,19 @@ namespace FTSUserInterface.MainWindow
 			// setting is not consulted.
 			if (DeviceSetupEventType.AutoSetup == args.SetupType)
 			{
-				OSA oSA = sender as OSA;
-				if (oSA != null)
+				OSA osa = sender as OSA;
+				if (osa != null)
 				{
-					string text = oSA.GetSerial();
-					bool flag = false;
-					DisplayView[] array = (DisplayView[])Enum.GetValues(typeof(DisplayView));
-					foreach (DisplayView view in array)
+					string serial = osa.GetSerial();
+					bool anyCleared = false;
+					foreach (DisplayView view in (DisplayView[])Enum.GetValues(typeof(DisplayView)))
 					{
-						foreach (OSAChannel oSAChannel in oSA.OSAChannels)
+						foreach (OSAChannel channel in osa.OSAChannels)
 						{
-							bool flag2 = ClearDependentTracesInView(view, text, oSAChannel.ChannelIndex);
-							flag |= flag2;
+							anyCleared |= ClearDependentTracesInView(view, serial, channel.ChannelIndex);
 						}
 					}
-					if (flag)
+					if (anyCleared)
 					{
 						_display.FreezeEmptyGraph = true;
 						_display.UpdateGraph(false, false);
