@@ -491,12 +491,12 @@ namespace FTSUserInterface.Data {
         /// Get the number of spectra collected from this device.
         /// </summary>
         public UInt64 NumberOfCollectedSpectra(ISpectrumDevice device, UInt16 channelIndex) {
-            UInt64 num = 0;
+            UInt64 count = 0;
             // A device or channel that was never read reports 0.
-            if (!this._collectedSpectrumNum.TryGetValue(Tuple.Create(device.GetSerial(), channelIndex), out num)) {
+            if (!this._collectedSpectrumNum.TryGetValue(Tuple.Create(device.GetSerial(), channelIndex), out count)) {
                 return 0;
             }
-            return num;
+            return count;
         }
 
         private void ConvertSpectrumToDisplayedUnits(TraceData_Spectrum spectrumToConvert) {
