@@ -176,7 +176,7 @@ namespace FTSUserInterface.Dialogs.Traces
                 {
                     // Full scale of the ADC. For example, with 16 bits it is 65535, so an
                     // interferogram span of 32767.5 gives a dynamic range of 50 %.
-                    double maxAdcValue = Math.Pow(2, (double)ftSpectrum.ADCBitCount) - 1;
+                    double maxAdcValue = Math.Pow(2, ftSpectrum.ADCBitCount) - 1;
                     double dynamicRange = 100 * (ftSpectrum.MaxInterferogram - ftSpectrum.MinInterferogram) / maxAdcValue;
                     // Values under 0.5 % are printed with one digit and larger ones with two.
                     string strFreeDR = NumberFormat.FormatValue(dynamicRange, new RalleLin.Percent(), (dynamicRange < 0.5 ? 1 : 2));
@@ -351,7 +351,7 @@ namespace FTSUserInterface.Dialogs.Traces
             // scale, as in the validity group.
             if (IsDisplayedAsInterferogram(ftSpectrum) || IsDisplayedAsRawInterferogram(ftSpectrum))
             {
-                double maxAdcValue = Math.Pow(2, (double)ftSpectrum.ADCBitCount) - 1;
+                double maxAdcValue = Math.Pow(2, ftSpectrum.ADCBitCount) - 1;
                 double dynamicRange = 100 * (ftSpectrum.YMax - ftSpectrum.YMin) / maxAdcValue;
                 string strFreeDR = NumberFormat.FormatValue(dynamicRange, new RalleLin.Percent(), (dynamicRange < 0.5 ? 1 : 2));
                 traceInfoPropertyEntries.Add(new TraceInfoPropertyEntry(TraceInfoFieldIdentifier.Signal, strFreeDR, PropertyGroupType.Properties));
