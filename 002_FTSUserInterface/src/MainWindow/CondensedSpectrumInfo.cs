@@ -175,7 +175,7 @@ namespace FTSUserInterface.MainWindow
       OSA osa = _device as OSA;
       if (osa != null)
       {
-        Double gainBits = Math.Pow(2, (double)osa.OSAChannels[_channelIndex].ChannelInterface.ChannelDescription.GetAdcBits()) - 1;
+        Double gainBits = Math.Pow(2, osa.OSAChannels[_channelIndex].ChannelInterface.ChannelDescription.GetAdcBits()) - 1;
         Double gainPTP = osa.OSAChannels[_channelIndex].ChannelInterface.GetLastInterferogramMaxPeakToPeakSignal();
 
         String gainType = osa.OSAChannels[_channelIndex].Gain.Automatic ? "Auto Gain " : "Fixed Gain ";
