@@ -142,7 +142,7 @@ namespace FTSUserInterface.Analysis
         public void PrintDisplay(System.Drawing.Graphics g, uint plotWidth, uint plotHeight, ScreenShotOptions screenshotOptions)
         {
             // Draw the title / notes.
-            using (System.Drawing.Bitmap titleBmp = new System.Drawing.Bitmap((int)plotWidth, (int)_viewModel.ScreenshotTitleHeight))
+            using (System.Drawing.Bitmap titleBmp = new System.Drawing.Bitmap((int)plotWidth, _viewModel.ScreenshotTitleHeight))
             {
                 using (System.Drawing.Graphics titleG = System.Drawing.Graphics.FromImage(titleBmp))
                 {
@@ -161,14 +161,14 @@ namespace FTSUserInterface.Analysis
                         // in device-specific pixels. So we must divide the width by 96.0 (the device independent
                         // dpi). The effects is to scale the width by a factor so that the aspect ratio is preserved, 
                         // relevant to the screen shot dpi.
-                        double factor = (96.0 / (double)screenshotOptions.dpi);
+                        double factor = 96.0 / screenshotOptions.dpi;
 
                         // The title and threshold range bands are taken from the plot height
                         // before scaling.
                         double processPlotHeight = (long)plotHeight - _viewModel.ScreenshotTitleHeight - _viewModel.ScreenshotThresholdRangeHeight;
                         
                         FTSUserInterface.Printing.ScreenshotUtil.DrawControlNew(this.MainSignalWindow,
-                            g, (uint)(plotWidth * factor), (uint)(processPlotHeight * factor), 1, (int)_viewModel.ScreenshotTitleHeight);
+                            g, (uint)(plotWidth * factor), (uint)(processPlotHeight * factor), 1, _viewModel.ScreenshotTitleHeight);
                     }
                 }
             }
