@@ -42,7 +42,7 @@ namespace FTSUserInterface.Dialogs
 
         public void PrintDisplay(Graphics g, uint plotWidth, uint plotHeight, ScreenShotOptions screenshotOptions)
         {
-            using (var bmpTitleHeader = new Bitmap((int)plotWidth, (int)this._viewModel.ScreenshotTitleHeight))
+            using (var bmpTitleHeader = new Bitmap((int)plotWidth, this._viewModel.ScreenshotTitleHeight))
             using (var gTitleHeader = Graphics.FromImage(bmpTitleHeader))
             using (var emphasizedFont = new Font(screenshotOptions.fontFamily, screenshotOptions.titleFontSize))
             {
@@ -68,15 +68,15 @@ namespace FTSUserInterface.Dialogs
                 // starting at plotWidth / 2.
                 if (this._viewModel.AnalysisIsFloatingWindow)
                 {
-                    Printing.ScreenshotUtil.DrawControlNew(this.PassFailTestResultView, g, (uint)(conversionFactor * plotWidth), (uint)(WPFmodelBorder * conversionFactor), 1, (int)this._viewModel.ScreenshotTitleHeight);
+                    Printing.ScreenshotUtil.DrawControlNew(this.PassFailTestResultView, g, (uint)(conversionFactor * plotWidth), (uint)(WPFmodelBorder * conversionFactor), 1, this._viewModel.ScreenshotTitleHeight);
                 }
                 else
                 {
-                    Printing.ScreenshotUtil.DrawControlNew(this.PassFailTestResultView, g, (uint)(conversionFactor * plotWidth / 2), (uint)(WPFmodelBorder * conversionFactor), (int)plotWidth / 2, (int)this._viewModel.ScreenshotTitleHeight);
+                    Printing.ScreenshotUtil.DrawControlNew(this.PassFailTestResultView, g, (uint)(conversionFactor * plotWidth / 2), (uint)(WPFmodelBorder * conversionFactor), (int)plotWidth / 2, this._viewModel.ScreenshotTitleHeight);
                 }
             }
                 
-            using (var bmpRangeHeader = new Bitmap((int)plotWidth, (int)this._viewModel.ScreenshotThresholdRangeHeight))
+            using (var bmpRangeHeader = new Bitmap((int)plotWidth, this._viewModel.ScreenshotThresholdRangeHeight))
             using (var gRangeHeader = Graphics.FromImage(bmpRangeHeader))
             using (var normalFont = new Font(screenshotOptions.fontFamily, screenshotOptions.textFontSize))
             {
