@@ -20,13 +20,13 @@ namespace FTSUserInterface.Analysis.DataTable
             // The constructor uses constants declared below it. That is fine in C# because
             // constants are fixed at compile time.
             _columns = new DataTableColumn[NUMBER_OF_COLUMNS];
-            _columns[(int)COLUMN_NUMBER] = new DataTableColumn("Number", "Number", "The index of the analyzed mode.", typeof(int));
-            _columns[(int)COLUMN_POSITION] = new DataTableColumn("Position", "Wavelength [nm(air)]", "The center wavelength of the mode.", typeof(double));
-            _columns[(int)COLUMN_OFFSET] = new DataTableColumn("Offset", "Offset [nm(air)]", "The difference in position between this mode and the first.", typeof(double));
-            _columns[(int)COLUMN_LEVEL] = new DataTableColumn("Level", "Level [dBm]", "The maximum intensity of the mode.", typeof(double));
-            _columns[(int)COLUMN_OFFSET_LEVEL] = new DataTableColumn("Offset_Level", "Offset Level [dB]", "The difference in intensity between this mode and the first.", typeof(double));
-            _columns[(int)COLUMN_NOISE] = new DataTableColumn("Noise", "Noise [dBm]", "The estimated noise at the center wavelength of the mode.", typeof(double));
-            _columns[(int)COLUMN_OSNR] = new DataTableColumn("OSNR", "OSNR [dB]", "The calculated OSNR (in dB) of this mode.", typeof(double));
+            _columns[COLUMN_NUMBER] = new DataTableColumn("Number", "Number", "The index of the analyzed mode.", typeof(int));
+            _columns[COLUMN_POSITION] = new DataTableColumn("Position", "Wavelength [nm(air)]", "The center wavelength of the mode.", typeof(double));
+            _columns[COLUMN_OFFSET] = new DataTableColumn("Offset", "Offset [nm(air)]", "The difference in position between this mode and the first.", typeof(double));
+            _columns[COLUMN_LEVEL] = new DataTableColumn("Level", "Level [dBm]", "The maximum intensity of the mode.", typeof(double));
+            _columns[COLUMN_OFFSET_LEVEL] = new DataTableColumn("Offset_Level", "Offset Level [dB]", "The difference in intensity between this mode and the first.", typeof(double));
+            _columns[COLUMN_NOISE] = new DataTableColumn("Noise", "Noise [dBm]", "The estimated noise at the center wavelength of the mode.", typeof(double));
+            _columns[COLUMN_OSNR] = new DataTableColumn("OSNR", "OSNR [dB]", "The calculated OSNR (in dB) of this mode.", typeof(double));
         }
 
         // Fixed number of columns for OSNR results:
@@ -56,32 +56,32 @@ namespace FTSUserInterface.Analysis.DataTable
 
             // The first mode's scaled position and level are taken once as the reference for the
             // offset columns.
-            double postionOfFirstMode = _columns[(int)COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[firstRow];
+            double postionOfFirstMode = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[firstRow];
             double derpOfFirstMode = _lastResult.Power_dBm[firstRow];
 
             for (int rowNumber = 0; rowNumber < _lastResult.Number; rowNumber++)
             {
                 int colIndex = 0;
 
-                if (_columns[(int)COLUMN_NUMBER].Showing)
+                if (_columns[COLUMN_NUMBER].Showing)
                     contentArray[colIndex++] = GetColumnContents_Number(rowNumber);
 
-                if (_columns[(int)COLUMN_POSITION].Showing)
-                    contentArray[colIndex++] = _columns[(int)COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[rowNumber];
+                if (_columns[COLUMN_POSITION].Showing)
+                    contentArray[colIndex++] = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[rowNumber];
 
-                if (_columns[(int)COLUMN_OFFSET].Showing)
-                    contentArray[colIndex++] = _columns[(int)COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[rowNumber] - postionOfFirstMode;
+                if (_columns[COLUMN_OFFSET].Showing)
+                    contentArray[colIndex++] = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[rowNumber] - postionOfFirstMode;
 
-                if (_columns[(int)COLUMN_LEVEL].Showing)
-                    contentArray[colIndex++] = _columns[(int)COLUMN_LEVEL].PrefixFactorUsed * _lastResult.Power_dBm[rowNumber];
+                if (_columns[COLUMN_LEVEL].Showing)
+                    contentArray[colIndex++] = _columns[COLUMN_LEVEL].PrefixFactorUsed * _lastResult.Power_dBm[rowNumber];
 
-                if (_columns[(int)COLUMN_OFFSET_LEVEL].Showing)
-                    contentArray[colIndex++] = _columns[(int)COLUMN_LEVEL].PrefixFactorUsed * (_lastResult.Power_dBm[rowNumber] - derpOfFirstMode);
+                if (_columns[COLUMN_OFFSET_LEVEL].Showing)
+                    contentArray[colIndex++] = _columns[COLUMN_LEVEL].PrefixFactorUsed * (_lastResult.Power_dBm[rowNumber] - derpOfFirstMode);
 
-                if (_columns[(int)COLUMN_NOISE].Showing)
+                if (_columns[COLUMN_NOISE].Showing)
                     contentArray[colIndex++] = _lastResult.Noise_dBm[rowNumber];
 
-                if (_columns[(int)COLUMN_OSNR].Showing)
+                if (_columns[COLUMN_OSNR].Showing)
                     contentArray[colIndex++] = _lastResult.OSNR_dB[rowNumber];
 
                 newTable.Rows.Add(contentArray);
@@ -128,52 +128,52 @@ namespace FTSUserInterface.Analysis.DataTable
 
         private void GenerateColumn_Position()
         {
-            _columns[(int)COLUMN_POSITION].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_POSITION].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     _lastResult.Position, _lastResult.Number, _lastResult.xAxisUnit);
 
-            string posUnitString = GetXAxisUnitString(_lastResult.xAxisUnit, _columns[(int)COLUMN_POSITION].PrefixFactorUsed);
+            string posUnitString = GetXAxisUnitString(_lastResult.xAxisUnit, _columns[COLUMN_POSITION].PrefixFactorUsed);
 
-            _columns[(int)COLUMN_POSITION].Title = String.Format(@"{0:S} [{1:S}]", _lastResult.xAxisUnit.Description(), posUnitString);
+            _columns[COLUMN_POSITION].Title = String.Format(@"{0:S} [{1:S}]", _lastResult.xAxisUnit.Description(), posUnitString);
         }
 
         private void GenerateColumn_PositionOffset()
         {
             // The offset factor is chosen from the absolute positions, not from the offsets
             // themselves.
-            _columns[(int)COLUMN_OFFSET].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_OFFSET].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     _lastResult.Position, _lastResult.Number, _lastResult.xAxisUnit);
 
-            string posUnitString = GetXAxisUnitString(_lastResult.xAxisUnit, _columns[(int)COLUMN_OFFSET].PrefixFactorUsed);
+            string posUnitString = GetXAxisUnitString(_lastResult.xAxisUnit, _columns[COLUMN_OFFSET].PrefixFactorUsed);
 
-            _columns[(int)COLUMN_OFFSET].Title = String.Format(@"Offset {0:S} [{1:S}]", _lastResult.xAxisUnit.Description(), posUnitString);
+            _columns[COLUMN_OFFSET].Title = String.Format(@"Offset {0:S} [{1:S}]", _lastResult.xAxisUnit.Description(), posUnitString);
         }
 
         private void GenerateColumn_Level()
         {
-            _columns[(int)COLUMN_LEVEL].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_LEVEL].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     _lastResult.Power_dBm, _lastResult.Number, _lastResult.yAxisUnit);
 
             // The level title is always labelled dBm, whatever the y axis unit.
             string levelUnitString = "dBm";
 
-            _columns[(int)COLUMN_LEVEL].Title = string.Format(@"Level [{0:S}]", levelUnitString);
+            _columns[COLUMN_LEVEL].Title = string.Format(@"Level [{0:S}]", levelUnitString);
         }
 
         private void GenerateColumn_LevelOffset()
         {
-            _columns[(int)COLUMN_OFFSET_LEVEL].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_OFFSET_LEVEL].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     _lastResult.Power_dBm, _lastResult.Number, _lastResult.yAxisUnit);
         }
 
         private void GenerateColumn_Noise()
         {
-            _columns[(int)COLUMN_NOISE].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_NOISE].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     _lastResult.Noise_dBm, _lastResult.Number, _lastResult.xAxisUnit);
         }
 
         private void GenerateColumn_OSNR()
         {
-            _columns[(int)COLUMN_OSNR].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_OSNR].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     _lastResult.OSNR_dB, _lastResult.Number, _lastResult.xAxisUnit);
         }
 
