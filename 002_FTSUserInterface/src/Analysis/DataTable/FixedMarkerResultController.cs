@@ -80,13 +80,13 @@ namespace FTSUserInterface.Analysis.DataTable
 
                 // Each shown column takes the next free slot, so the check order here must match
                 // the column order in GenerateColumns.
-                if (_columns[(int)COLUMN_NUMBER].Showing)
+                if (_columns[COLUMN_NUMBER].Showing)
                     contentArray[colIndex++] = GetColumnContents_Number(rowNumber);
 
-                if (_columns[(int)COLUMN_TRACE].Showing)
+                if (_columns[COLUMN_TRACE].Showing)
                     contentArray[colIndex++] = Trace.GetLetterStringFromIndex(oneMarker.TraceIndex, oneMarker.View);
 
-                if (_columns[(int)COLUMN_POSITION].Showing)
+                if (_columns[COLUMN_POSITION].Showing)
                     contentArray[colIndex++] = _columns[COLUMN_POSITION].PrefixFactorUsed * oneMarker.Position.value;
 
                 if (_columns[COLUMN_LEVEL].Showing)
@@ -160,12 +160,12 @@ namespace FTSUserInterface.Analysis.DataTable
 
             // The position factor is used to scale the position values when rows are
             // filled.
-            _columns[(int)COLUMN_POSITION].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_POSITION].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     positionValues, _lastResult.Number, _lastResult.GetXAxisUnit());
 
             string posUnitString = GetXAxisUnitString(_lastResult.GetXAxisUnit(), _columns[COLUMN_POSITION].PrefixFactorUsed);
 
-            _columns[(int)COLUMN_POSITION].Title = String.Format(@"Position [{0:S}]", posUnitString);
+            _columns[COLUMN_POSITION].Title = String.Format(@"Position [{0:S}]", posUnitString);
         }
 
         /// <summary>
@@ -184,9 +184,9 @@ namespace FTSUserInterface.Analysis.DataTable
             _columns[COLUMN_LEVEL].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     levelValues, _lastResult.Number, _lastResult.GetYAxisUnit());
 
-            string levelUnitString = GetYAxisUnitString(_lastResult.GetXAxisUnit(), _lastResult.GetYAxisUnit(), _columns[(int)COLUMN_LEVEL].PrefixFactorUsed);
+            string levelUnitString = GetYAxisUnitString(_lastResult.GetXAxisUnit(), _lastResult.GetYAxisUnit(), _columns[COLUMN_LEVEL].PrefixFactorUsed);
 
-            _columns[(int)COLUMN_LEVEL].Title = String.Format(@"Level [{0:S}]", levelUnitString);
+            _columns[COLUMN_LEVEL].Title = String.Format(@"Level [{0:S}]", levelUnitString);
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace FTSUserInterface.Analysis.DataTable
             // otherwise be read with no marker present.
             if(_lastResult.Number == 0)
             {
-                _columns[(int)COLUMN_OFFSET].Title = String.Format("Offset [{0:S}]", _lastResult.GetXAxisUnit());
+                _columns[COLUMN_OFFSET].Title = String.Format("Offset [{0:S}]", _lastResult.GetXAxisUnit());
                 return;
             }
             
@@ -217,12 +217,12 @@ namespace FTSUserInterface.Analysis.DataTable
                 m_offsetsInLastResult[arrayPosition++] = oneMarker.Position.value - position_firstMarker;
             }
 
-            _columns[(int)COLUMN_OFFSET].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_OFFSET].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     m_offsetsInLastResult, m_offsetsInLastResult.Length, _lastResult.GetXAxisUnit());
 
-            string offsetUnitString = GetXAxisUnitString(_lastResult.GetXAxisUnit(), _columns[(int)COLUMN_OFFSET].PrefixFactorUsed);
+            string offsetUnitString = GetXAxisUnitString(_lastResult.GetXAxisUnit(), _columns[COLUMN_OFFSET].PrefixFactorUsed);
 
-            _columns[(int)COLUMN_OFFSET].Title = String.Format(@"Offset [{0:S}]", offsetUnitString);
+            _columns[COLUMN_OFFSET].Title = String.Format(@"Offset [{0:S}]", offsetUnitString);
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace FTSUserInterface.Analysis.DataTable
         {
             if (_lastResult.Number == 0)
             {
-                _columns[(int)COLUMN_DELTA_POSITION].Title = String.Format("ΔPosition [{0:S}]", _lastResult.GetXAxisUnit());
+                _columns[COLUMN_DELTA_POSITION].Title = String.Format("ΔPosition [{0:S}]", _lastResult.GetXAxisUnit());
                 return;
             }
 
@@ -260,12 +260,12 @@ namespace FTSUserInterface.Analysis.DataTable
                 lastPosition = oneMarker.Position.value;
             }
 
-            _columns[(int)COLUMN_DELTA_POSITION].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_DELTA_POSITION].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     m_dPositionsInLastResult, m_dPositionsInLastResult.Length, _lastResult.GetXAxisUnit());
 
-            string deltaPositionUnitString = GetXAxisUnitString(_lastResult.GetXAxisUnit(), _columns[(int)COLUMN_DELTA_POSITION].PrefixFactorUsed);
+            string deltaPositionUnitString = GetXAxisUnitString(_lastResult.GetXAxisUnit(), _columns[COLUMN_DELTA_POSITION].PrefixFactorUsed);
 
-            _columns[(int)COLUMN_DELTA_POSITION].Title = String.Format(@"ΔPosition [{0:S}]", deltaPositionUnitString);
+            _columns[COLUMN_DELTA_POSITION].Title = String.Format(@"ΔPosition [{0:S}]", deltaPositionUnitString);
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace FTSUserInterface.Analysis.DataTable
         {
             if (_lastResult.Number == 0)
             {
-                _columns[(int)COLUMN_DELTA_LEVEL].Title = String.Format("ΔLevel [{0:S}]", _lastResult.GetYAxisUnit());
+                _columns[COLUMN_DELTA_LEVEL].Title = String.Format("ΔLevel [{0:S}]", _lastResult.GetYAxisUnit());
                 return;
             }
 
@@ -301,12 +301,12 @@ namespace FTSUserInterface.Analysis.DataTable
                 lastLevel = oneMarker.Level.value;
             }
 
-            _columns[(int)COLUMN_DELTA_LEVEL].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
+            _columns[COLUMN_DELTA_LEVEL].PrefixFactorUsed = GetBestPrefixFactorForPrettyPrinting(
                     m_dLevelsInLastResult, m_dLevelsInLastResult.Length, _lastResult.GetYAxisUnit());
 
-            string deltaLevelUnitString = GetYAxisUnitString(_lastResult.GetXAxisUnit(), _lastResult.GetYAxisUnit(), _columns[(int)COLUMN_DELTA_LEVEL].PrefixFactorUsed);
+            string deltaLevelUnitString = GetYAxisUnitString(_lastResult.GetXAxisUnit(), _lastResult.GetYAxisUnit(), _columns[COLUMN_DELTA_LEVEL].PrefixFactorUsed);
 
-            _columns[(int)COLUMN_DELTA_LEVEL].Title = String.Format(@"ΔLevel [{0:S}]", deltaLevelUnitString);
+            _columns[COLUMN_DELTA_LEVEL].Title = String.Format(@"ΔLevel [{0:S}]", deltaLevelUnitString);
         }
 
         private void UpdateLastResult(IAnalysisResult result)
