@@ -227,7 +227,7 @@ namespace FTSUserInterface.Analysis
         /// </summary>
         protected override void OnInterferogramTraceVisibilityChanged(object sender, RalleLin.Data.TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index)
             {
                 UpdateTitleBar();
             }

@@ -57,7 +57,7 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnSpectrumTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && DisplayView.Spectrum == AnalyzedView)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && DisplayView.Spectrum == AnalyzedView)
             {
                 UpdateTitleBar();
             }
@@ -65,7 +65,7 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnInterferogramTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && DisplayView.Interferogram == AnalyzedView)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && DisplayView.Interferogram == AnalyzedView)
             {
                 UpdateTitleBar();
             }
@@ -73,7 +73,7 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnOscilloscopeSamplingTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && DisplayView.OscilloscopeSampling == AnalyzedView)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && DisplayView.OscilloscopeSampling == AnalyzedView)
             {
                 UpdateTitleBar();
             }
@@ -81,14 +81,14 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnRawInterferogramTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && DisplayView.RawInterferogram == AnalyzedView)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && DisplayView.RawInterferogram == AnalyzedView)
             {
                 UpdateTitleBar();
             }
         }
         protected override void OnRawSpectrumTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && DisplayView.RawSpectrum == AnalyzedView)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && DisplayView.RawSpectrum == AnalyzedView)
             {
                 UpdateTitleBar();
             }

@@ -112,7 +112,7 @@ namespace FTSUserInterface.Analysis
         {
             // Only the trace this result was computed from refreshes the title bar. Other trace
             // indexes are ignored.
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index)
             {
                 UpdateTitleBar();
             }
@@ -135,7 +135,7 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnRawSpectrumTraceVisibilityChanged(Object sender, RalleLin.Data.TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index)
             {
                 UpdateTitleBar();
             }

@@ -86,7 +86,7 @@ namespace FTSUserInterface.Analysis
         {
             // Only a visibility change of the analyzed trace in the view being analyzed affects
             // the title bar; other traces and views are ignored.
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && DisplayView.Spectrum == AnalyzedView)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && DisplayView.Spectrum == AnalyzedView)
             {
                 UpdateTitleBar();
             }
@@ -94,7 +94,7 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnInterferogramTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index &&
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index &&
                 AnalyzedView == DisplayView.Interferogram)
             {
                 UpdateTitleBar();
@@ -103,7 +103,7 @@ namespace FTSUserInterface.Analysis
         
         protected override void OnOscilloscopeSamplingTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && DisplayView.OscilloscopeSampling == AnalyzedView)
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && DisplayView.OscilloscopeSampling == AnalyzedView)
             {
                 UpdateTitleBar();
             }
@@ -111,7 +111,7 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnRawInterferogramTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index && 
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index && 
                 DisplayView.RawInterferogram == AnalyzedView)
             {
                 UpdateTitleBar();
@@ -120,7 +120,7 @@ namespace FTSUserInterface.Analysis
 
         protected override void OnRawSpectrumTraceVisibilityChanged(object sender, TraceUpdateEventArgs e)
         {
-            if (e.Index == (long)TraceAnalysisResult.analyzedTrace.index &&
+            if (e.Index == TraceAnalysisResult.analyzedTrace.index &&
                 DisplayView.RawSpectrum == AnalyzedView)
             {
                 UpdateTitleBar();
