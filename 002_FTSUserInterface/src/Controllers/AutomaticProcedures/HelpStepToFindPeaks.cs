@@ -22,14 +22,14 @@ namespace FTSUserInterface.Controllers.AutomaticProcedures
                 return false;
             }
             //fixing our input reference wavelength
-            SpectrumBase spectrum2 = (SpectrumBase)spectrum.Clone();
-            PhysicalValue refValue = new PeakTrackAnalysisAutoSetup().AutoSetupForGivenSpectrum(spectrum2);
+            SpectrumBase spectrumCopy = (SpectrumBase)spectrum.Clone();
+            PhysicalValue refValue = new PeakTrackAnalysisAutoSetup().AutoSetupForGivenSpectrum(spectrumCopy);
 
             double prominence = 3.01; //Hardcoded
 
             LibraryAnalysis libraryAnalysis = new LibraryAnalysis();
 
-            Results = libraryAnalysis.PeakTrack(spectrum2.ViewData(), refValue.value, prominence, 1, (int)spectrum2.Length, 10);
+            Results = libraryAnalysis.PeakTrack(spectrumCopy.ViewData(), refValue.value, prominence, 1, (int)spectrumCopy.Length, 10);
 
             if (Results != null && Results.Number > 0)
             {
