@@ -66,7 +66,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 					sum += y;
 			}
 
-			const double epsilon = 1.401298464324817e-45;
+			const double epsilon = float.Epsilon;
 			// A sum of about zero would blow the values up, so the kernel is then left unscaled.
 			if (Math.Abs(sum) < epsilon)
 				return;
