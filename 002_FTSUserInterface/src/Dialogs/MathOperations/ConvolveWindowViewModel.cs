@@ -241,7 +241,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 			_traces.SetData(InputTraceIndex, inputTrace.data.Clone());
 			_traces[InputTraceIndex].Show = true;
 			_traces[InputTraceIndex].Name = "Input";
-			_traces[InputTraceIndex].Color = ColorController.DefaultTraceColor(0);
+			_traces[InputTraceIndex].Color = ColorController.DefaultTraceColor(InputTraceIndex);
 		}
 
 		private void DisplayKernelTrace(TraceData kernel, ITrace inputTrace)
@@ -251,7 +251,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 			_traces[KernelTraceIndex].Show = ShowKernel;
 			_traces[KernelTraceIndex].Axis = PlotAxis.Left;
 			_traces[KernelTraceIndex].Name = "Kernel";
-			_traces[KernelTraceIndex].Color = ColorController.DefaultTraceColor(2);
+			_traces[KernelTraceIndex].Color = ColorController.DefaultTraceColor(KernelTraceIndex);
 		}
 
 		private void DisplayResultTrace(ITrace inputTrace)
@@ -262,7 +262,7 @@ namespace FTSUserInterface.Dialogs.MathOperations
 			_traces[OutputTraceIndex].data.ConvertUnits(inputTrace.DisplayedXAxisUnit(), inputTrace.DisplayedYAxisUnit().Scaling, inputTrace.DisplayedYAxisUnit().PowerMode);
 			_traces[OutputTraceIndex].data.ConvertYAxisDataTo(inputTrace.DisplayedYAxisUnit());
 			_traces[OutputTraceIndex].Name = "Result";
-			_traces[OutputTraceIndex].Color = ColorController.DefaultTraceColor(1);
+			_traces[OutputTraceIndex].Color = ColorController.DefaultTraceColor(OutputTraceIndex);
 		}
 
 		private void SaveConvolutionResult()
