@@ -107,8 +107,7 @@ namespace FTSUserInterface.Dialogs
 
         private void OnProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            int progressPercentage = (int)e.ProgressPercentage;
-            DisplayPercentDone(progressPercentage);
+            DisplayPercentDone(e.ProgressPercentage);
         }
 
         private void DisplayPercentDone(int percentDone)
