@@ -57,7 +57,7 @@ namespace FTSUserInterface.Analysis.DataTable
             // The first mode's scaled position and level are taken once as the reference for the
             // offset columns.
             double postionOfFirstMode = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[firstRow];
-            double derpOfFirstMode = _lastResult.Power_dBm[firstRow];
+            double levelOfFirstMode = _lastResult.Power_dBm[firstRow];
 
             for (int rowNumber = 0; rowNumber < _lastResult.Number; rowNumber++)
             {
@@ -76,7 +76,7 @@ namespace FTSUserInterface.Analysis.DataTable
                     contentArray[colIndex++] = _columns[COLUMN_LEVEL].PrefixFactorUsed * _lastResult.Power_dBm[rowNumber];
 
                 if (_columns[COLUMN_OFFSET_LEVEL].Showing)
-                    contentArray[colIndex++] = _columns[COLUMN_LEVEL].PrefixFactorUsed * (_lastResult.Power_dBm[rowNumber] - derpOfFirstMode);
+                    contentArray[colIndex++] = _columns[COLUMN_LEVEL].PrefixFactorUsed * (_lastResult.Power_dBm[rowNumber] - levelOfFirstMode);
 
                 if (_columns[COLUMN_NOISE].Showing)
                     contentArray[colIndex++] = _lastResult.Noise_dBm[rowNumber];
