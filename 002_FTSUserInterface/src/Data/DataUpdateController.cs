@@ -252,7 +252,7 @@ namespace FTSUserInterface.Data
 				}
 				// Listeners are told even when the ID is zero. Only spectrum updates carry the
 				// channel index.
-				SpectraUpdated( this, new DataUpdateEventArgs( device, internalMeasurementID, (uint)args.ChannelIndex ) );
+				SpectraUpdated( this, new DataUpdateEventArgs( device, internalMeasurementID, args.ChannelIndex ) );
 			}
 			catch( ArgumentException e )
 			{
