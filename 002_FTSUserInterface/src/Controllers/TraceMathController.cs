@@ -468,9 +468,9 @@ namespace FTSUserInterface.Controllers
             const int DigitsToShow = 9;
 
             newExpression.DoOperation(_mathSettings);
-            // Boxing through object lets the generic value be cast to PhysicalValue; any other
-            // value type throws InvalidCastException.
-            PhysicalValue scalar = (PhysicalValue)(object)newExpression.GetValue();
+            // The boxed value is unboxed as PhysicalValue; a value of any other type throws
+            // InvalidCastException.
+            PhysicalValue scalar = (PhysicalValue)newExpression.GetValue();
             // A unitless value stores only the number part of the formatted text; a value with a
             // unit keeps the unit in its text.
             if (scalar.HasNoUnit())
