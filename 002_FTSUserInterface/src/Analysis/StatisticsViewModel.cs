@@ -254,7 +254,7 @@ namespace FTSUserInterface.Analysis
             (_parameters[4].value, _parameters[4].tooltip) = ScaleToPrefix(_statisticData.weightedAverage, _statisticData.xAxisUnit);
             (_parameters[5].value, _parameters[5].tooltip)  = ScaleToPrefix(_statisticData.minValue, _statisticData.yAxisUnit, normalizedBy);
             (_parameters[6].value, _parameters[6].tooltip) = ScaleToPrefix(_statisticData.maxValue, _statisticData.yAxisUnit, normalizedBy);
-            (_parameters[7].value, _parameters[7].tooltip) = ((double)_statisticData.numberOfValues, "-");
+            (_parameters[7].value, _parameters[7].tooltip) = (_statisticData.numberOfValues, "-");
             (_parameters[8].value, _parameters[8].tooltip) = (_statisticData.containsNaN == true ? 1 : 0, string.Empty);
             (_parameters[9].value, _parameters[9].tooltip) = (_statisticData.containsInf == true ? 1 : 0, string.Empty);
         }
@@ -273,7 +273,7 @@ namespace FTSUserInterface.Analysis
 
             var valueAndUnit = NumberFormat.FormatValueSeparateUnit(inputFormatted);
 
-            var suitablePrefix = NumberFormat.GetSuitablePrefixOrder(inputFormatted.value, (double)inputFormatted.unit.PrefixOrder());
+            var suitablePrefix = NumberFormat.GetSuitablePrefixOrder(inputFormatted.value, inputFormatted.unit.PrefixOrder());
 
             var valueScaled = NumberFormat.ScaleValueToNewPrefixOrder(inputFormatted, suitablePrefix);
 
