@@ -978,7 +978,7 @@ public class SoftwareSettings
         /// </summary>
         /// <remarks>
         /// <para>Whether control system will persevere in analysis of saturated light which stemming from the sensor becoming defective at some point in its life
-        /// or being exposed to too much light due to the saturation level becoming a function of temperature. (Issue 1765)</para>
+        /// or being exposed to too much light due to the saturation level becoming a function of temperature.</para>
         /// </remarks>
         public bool KeepSaturatedEnabled
         {
