@@ -359,8 +359,8 @@ namespace RalleLin.Devices.OSA20X.Configuration
             IReadOnlyList<double>  allowedGainLevels, IReadOnlyList<double> availableGainLevels)
         {
             double desiredLevel = availableGainLevels[gainIndex];
-            int num = allowedGainLevels.Count;
-            for (int i = 0; i< num; i++)
+            int count = allowedGainLevels.Count;
+            for (int i = 0; i< count; i++)
             {
                 if (Math.Abs(allowedGainLevels[i] - desiredLevel) < 0.1)
                 {
@@ -378,8 +378,8 @@ namespace RalleLin.Devices.OSA20X.Configuration
             IReadOnlyList<double> allowedGainLevels, IReadOnlyList<double> availableGainLevels)
         {
             double desiredLevel = allowedGainLevels[allowedGainIndex];
-            int num = availableGainLevels.Count;
-            for (int i = 0; i< num; i++)
+            int count = availableGainLevels.Count;
+            for (int i = 0; i< count; i++)
             {
                 if (Math.Abs(availableGainLevels[i] - desiredLevel) < 0.1)
                 {
