@@ -65,12 +65,12 @@ namespace RalleLin.Analysis
         {
             ISpectrum firstSpec = interferograms[0];
    
-            PhysicalValue num;
-            // With no Average parameter the count defaults to 1, but num is not read again, so
+            PhysicalValue average;
+            // With no Average parameter the count defaults to 1, but average is not read again, so
             // averageNum below is always 1.
-            if (!options.Parameters.TryGetValue(FTSAnalysisOptions.Average, out num))
+            if (!options.Parameters.TryGetValue(FTSAnalysisOptions.Average, out average))
             {
-                num.value = 1;
+                average.value = 1;
             }
             WavelengthMeterAnalysisResult result;
 
