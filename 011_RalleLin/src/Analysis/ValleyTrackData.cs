@@ -248,11 +248,10 @@ namespace RalleLin.Analysis
 
         protected override DrawableItem[] GetPoints()
         {
-            int num = m_number;
             // There are two markers per valley: the minimum at index 2i and the baseline point at
             // the same x at index 2i+1.
-            DrawablePoint[] point = new DrawablePoint[2 * num];
-            for (int i = 0; i < num; ++i)
+            DrawablePoint[] point = new DrawablePoint[2 * m_number];
+            for (int i = 0; i < m_number; ++i)
             {
                 DrawablePoint p = new DrawablePoint();
                 p.X = minimumLocation[i];
