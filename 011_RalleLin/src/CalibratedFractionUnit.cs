@@ -45,7 +45,7 @@ namespace RalleLin
 			{
 				spectrum.YAxisUnit = (Int32) this;
 			}
-			else if (spectrum.YAxisUnit == (Int32) Unit.calibratedIntensity)
+			else if (spectrum.YAxisUnit == Unit.calibratedIntensity)
 			{
 				LibraryMath math = new LibraryMath();
 				// On failure the spectrum may be partly changed, and its unit tag is not updated.
@@ -55,7 +55,7 @@ namespace RalleLin
 				}
 				spectrum.YAxisUnit = (Int32) this;
 			}
-			else if (spectrum.YAxisUnit == (Int32) Unit.calibratedLogIntensity)
+			else if (spectrum.YAxisUnit == Unit.calibratedLogIntensity)
 			{
 				LibraryMath math = new LibraryMath();
 				if (math.PowSpectrum(spectrum, 10.0).Failure)

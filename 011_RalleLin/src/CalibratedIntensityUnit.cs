@@ -13,7 +13,7 @@ namespace RalleLin
 		/// <returns>The Int32 value describing this Unit</returns>
 		public override Int32 ToInt()
 		{
-			return (Int32)Unit.calibratedIntensity;
+			return Unit.calibratedIntensity;
 		}
 
 		public override Unit GetEquivalentLogUnit()

@@ -16,7 +16,7 @@ namespace RalleLin
 		/// <returns>The Int32 representation</returns>
 		public override Int32 ToInt()
 		{
-			return (Int32) Unit.intensity;
+			return Unit.intensity;
 		}
 
 		/// <summary>
@@ -48,8 +48,8 @@ namespace RalleLin
 			{
 				spectrum.YAxisUnit = (Int32) this;
 			}
-			else if (spectrum.YAxisUnit == (Int32)dB ||
-			         spectrum.YAxisUnit == (Int32)logIntensity)
+			else if (spectrum.YAxisUnit == dB ||
+			         spectrum.YAxisUnit == logIntensity)
 			{
 				LibraryMath math = new LibraryMath();
 				if (math.PowSpectrum(spectrum, 10.0).Failure)
@@ -58,7 +58,7 @@ namespace RalleLin
 				}
 				spectrum.YAxisUnit = (Int32) this;
 			}
-			else if (spectrum.YAxisUnit == (Int32)percent)
+			else if (spectrum.YAxisUnit == percent)
 			{
 				LibraryMath math = new LibraryMath();
 				// The factor is passed as a float, so percent data is scaled with single

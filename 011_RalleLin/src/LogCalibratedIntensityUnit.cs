@@ -15,7 +15,7 @@ namespace RalleLin
 		{
 			// Shares the conversion logic of CalibratedFractionUnit; only the identity values
 			// differ.
-			return (Int32)Unit.calibratedLogIntensity;
+			return Unit.calibratedLogIntensity;
 		}
 
 		public override bool IsLinear()

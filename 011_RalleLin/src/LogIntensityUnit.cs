@@ -16,7 +16,7 @@ namespace RalleLin
 		/// <returns>The Int32 value describing this Unit</returns>
 		public override Int32 ToInt()
 		{
-			return (Int32)Unit.logIntensity;
+			return Unit.logIntensity;
 		}
 
 		protected override double ConvertValueToImpl(double value, Unit previousUnit, double excitationWavelength)
@@ -55,12 +55,12 @@ namespace RalleLin
 			// changed.
 			if (spectrum.YAxisUnit == (Int32) this ||
 			    Unit.IsNoUnit(spectrum.YAxisUnit) ||
-			    spectrum.YAxisUnit == (Int32)dB ||
-			    spectrum.YAxisUnit == (Int32)logIntensity)
+			    spectrum.YAxisUnit == dB ||
+			    spectrum.YAxisUnit == logIntensity)
 			{
 				spectrum.YAxisUnit = (Int32) this;
 			}
-			else if (spectrum.YAxisUnit == (Int32)intensity)
+			else if (spectrum.YAxisUnit == intensity)
 			{
 				LibraryMath math = new LibraryMath();
 				if (math.SpectrumUnaryMath(spectrum, SpectrumMathOperator.MATH_LOG10).Failure)
@@ -69,7 +69,7 @@ namespace RalleLin
 				}
 				spectrum.YAxisUnit = (Int32) this;
 			}
-			else if (spectrum.YAxisUnit == (Int32)percent)
+			else if (spectrum.YAxisUnit == percent)
 			{
 				LibraryMath math = new LibraryMath();
 				// Order matters: the scale to a fraction comes first, then the log; the reverse

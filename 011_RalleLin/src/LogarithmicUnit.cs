@@ -56,13 +56,13 @@ namespace RalleLin
  			// dBm and dBmNorm are taken as already logarithmic and are left unchanged, without
  			// relabelling.
  			if (spectrum.YAxisUnit == (Int32) this ||
- 			    spectrum.YAxisUnit == (Int32) dBm ||
- 			    spectrum.YAxisUnit == (Int32) dBmNorm)
+ 			    spectrum.YAxisUnit == dBm ||
+ 			    spectrum.YAxisUnit == dBmNorm)
 			{
 				// Already in the wanted Unit - do nothing
 				return;
 			}
-			if (spectrum.YAxisUnit == (Int32) mW)
+			if (spectrum.YAxisUnit == mW)
 			{
 				// Power unit
 				if (UnitConvertor.ConvertSpectrumTodBm(spectrum, false).Failure)
@@ -71,7 +71,7 @@ namespace RalleLin
 				}
 				spectrum.YAxisUnit = (Int32) this;
 			}
-			else if (spectrum.YAxisUnit == (Int32) mWNorm)
+			else if (spectrum.YAxisUnit == mWNorm)
 			{
 				// Normalized power unit
 				if (UnitConvertor.ConvertSpectrumTodBm(spectrum, true).Failure)
@@ -100,8 +100,8 @@ namespace RalleLin
 		public override void ConvertFunctionTo(IFunction function)
 		{
 			if (function.OutputUnit == (Int32) this ||
-			    function.OutputUnit == (Int32) dBm ||
-			    function.OutputUnit == (Int32) dBmNorm)
+			    function.OutputUnit == dBm ||
+			    function.OutputUnit == dBmNorm)
 			{
 				return;
 			}
@@ -131,7 +131,7 @@ namespace RalleLin
 		/// <returns>The Int32 value describing this Unit</returns>
 		public override Int32 ToInt()
 		{
-			return (Int32) logUnit;
+			return logUnit;
 		}
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace RalleLin
 		/// <returns>The Int32 value describing this Unit</returns>
 		public override Int32 ToInt()
 		{
-			return (Int32) mixedUnits;
+			return mixedUnits;
 		}
 
 		/// <summary>

@@ -58,15 +58,15 @@ namespace RalleLin
 		{
 			// mW and mWNorm are relabelled to no unit, and their data is left as it is.
 			if (spectrum.YAxisUnit == (Int32) this ||
-			    spectrum.YAxisUnit == (Int32)mW ||
-			    spectrum.YAxisUnit == (Int32)mWNorm)
+			    spectrum.YAxisUnit == mW ||
+			    spectrum.YAxisUnit == mWNorm)
 			{
 				// Already in the wanted Unit - do nothing
 				spectrum.YAxisUnit = (Int32) this;
 			}
 			else
 			{
-				if (spectrum.YAxisUnit == (Int32)logUnit)
+				if (spectrum.YAxisUnit == logUnit)
 				{
 					// One of the Log Units
 					LibraryMath math = new LibraryMath();
@@ -94,8 +94,8 @@ namespace RalleLin
 		public override void ConvertFunctionTo(IFunction function)
 		{
 			if (function.OutputUnit == (Int32) this ||
-			    function.OutputUnit == (Int32) mW ||
-			    function.OutputUnit == (Int32) mWNorm)
+			    function.OutputUnit == mW ||
+			    function.OutputUnit == mWNorm)
 			{
 				// Already in the wanted Unit - do nothing
 				return;

@@ -42,7 +42,7 @@ namespace RalleLin
 				// The no-unit case is handled by the base helper, not by relabelling here.
 				ConvertSpectrumFromNoUnit(spectrum);
 			}
-			else if (spectrum.YAxisUnit == (Int32)intensity)
+			else if (spectrum.YAxisUnit == intensity)
 			{
 				LibraryMath math = new LibraryMath();
 				if (math.MultiplyScalar(spectrum, 100).Failure)
@@ -51,8 +51,8 @@ namespace RalleLin
 				}
 				spectrum.YAxisUnit = (Int32)this;
 			}
-			else if (spectrum.YAxisUnit == (Int32)logIntensity ||
-				 spectrum.YAxisUnit == (Int32)dB)
+			else if (spectrum.YAxisUnit == logIntensity ||
+				 spectrum.YAxisUnit == dB)
 			{
 				LibraryMath math = new LibraryMath();
 				// The power of ten comes first and the scale by 100 second; swapping them would
@@ -103,7 +103,7 @@ namespace RalleLin
 		/// <returns>The Int32 value describing this Unit</returns>
 		public override Int32 ToInt()
 		{
-			return (Int32)Unit.percent;
+			return Unit.percent;
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ namespace RalleLin
 		/// </summary>
 		public override Int32 ToInt()
 		{
-			return (Int32) Unit.percentagePoints;
+			return Unit.percentagePoints;
 		}
 
 		public override String ToString() 

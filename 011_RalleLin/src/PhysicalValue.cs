@@ -138,7 +138,7 @@ namespace RalleLin
             _error = XMLUtil.ParseDoubleAttribute(document, "Error", 0.0);
             // The unit is restored from its integer code, matching what Serialize writes with
             // ToInt.
-            _unit = (Unit)XMLUtil.ParseInt32Attribute(document, "Unit", (int)Unit.noUnit);
+            _unit = (Unit)XMLUtil.ParseInt32Attribute(document, "Unit", Unit.noUnit);
         }
 
         /// <summary>

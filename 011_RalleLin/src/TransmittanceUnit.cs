@@ -12,7 +12,7 @@ namespace RalleLin
 		/// </summary>
 		public override Int32 ToInt()
 		{
-			return (Int32) Unit.transmittance;
+			return Unit.transmittance;
 		}
 
 		public override String ToString() 

@@ -40,7 +40,7 @@ namespace RalleLin
 		/// <returns>The Int32 value describing this Unit</returns>
 		public override Int32 ToInt()
 		{
-			return (Int32) unknownY;
+			return unknownY;
 		}
 
 		/// <summary>

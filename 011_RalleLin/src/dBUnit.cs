@@ -15,7 +15,7 @@ namespace RalleLin
 		{
 			// Inherits the conversions of LogIntensityUnit, so dB values here are handled as
 			// base-10 logs of intensity.
-			return (Int32)dB;
+			return dB;
 		}
 
 		/// <summary>
