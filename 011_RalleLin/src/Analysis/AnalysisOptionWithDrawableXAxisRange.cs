@@ -27,7 +27,7 @@ namespace RalleLin.Analysis
             _displayedRegion = new DrawableHorizontalRegion();
             // The Tag points back at this option so a drag on the region can be routed to
             // OnParameterChanged.
-            _displayedRegion.Tag = (IDrawableAnalysisOption)this;
+            _displayedRegion.Tag = this;
             _displayedRegion.IsUserMovable = true;
             _displayedRegion.Name = GetType().Name + "_Region"; // Exclusively for IDrawableAnalysisResult.OnParameterChanged()-call. Does not show up in GUI.
             // Defaults to a linear wavenumber view until the GUI assigns the settings it is really

@@ -21,7 +21,7 @@ namespace RalleLin.Analysis
         private void SetupThreshold()
         {
             _thresholdLine = new DrawableLine(DrawableItem.DragDirection.VerticalOnly);
-            _thresholdLine.Tag = (IDrawableAnalysisOption)this;
+            _thresholdLine.Tag = this;
             _thresholdLine.IsUserMovable = true;
             _thresholdLine.AllowedDragDirection = DrawableItem.DragDirection.VerticalOnly;
             _thresholdLine.Tooltip = _tooltip;

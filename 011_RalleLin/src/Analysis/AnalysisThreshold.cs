@@ -38,7 +38,7 @@ namespace RalleLin.Analysis
         {
             // The threshold is written back in the displayed y unit, so the next call finds it
             // already in that unit.
-            PhysicalValue thresholdValueInSsmYUnit = (PhysicalValue)displayedYAxisUnitOfSpectrumToAnalyze.ConvertValueTo(newThresholdValue, double.MaxValue);
+            PhysicalValue thresholdValueInSsmYUnit = displayedYAxisUnitOfSpectrumToAnalyze.ConvertValueTo(newThresholdValue, double.MaxValue);
             options.Parameters[FTSAnalysisOptions.Threshold] = thresholdValueInSsmYUnit;
         }
 

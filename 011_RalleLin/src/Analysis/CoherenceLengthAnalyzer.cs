@@ -144,13 +144,13 @@ namespace RalleLin.Analysis
 
                 // The length of the first spectrum is used for all of them, so the interferograms
                 // are assumed to be equal in length.
-                result = _libInterface.CoherenceLengthOnMultipleSpectrums(data, 0, (uint)spectrums[0].Length);
+                result = _libInterface.CoherenceLengthOnMultipleSpectrums(data, 0, spectrums[0].Length);
             }
             else
             {
                 SpectrumBase selectedSpectrum = InputData.GetTraceToAnalyze(_inputData, options).GetSpectrum() as SpectrumBase;
 
-                result = _libInterface.CoherenceLength(selectedSpectrum.ViewData(), 0, (uint)selectedSpectrum.Length);
+                result = _libInterface.CoherenceLength(selectedSpectrum.ViewData(), 0, selectedSpectrum.Length);
             }
             
             CoherenceLengthData analysisResult = CreateCoherenceLengthData(result);

@@ -210,15 +210,15 @@ namespace RalleLin.Analysis
             var analysisResult = _libInterface.ORR(spec.ViewData(), startDistance, Distances);
 
             //SelteTia.OperationError
-            if ((int)analysisResult.ReturnCode == 256)
+            if (analysisResult.ReturnCode == 256)
             {
                 result.ErrorMessage = "Error in Analysis Setup.";
             }
-            else if ((int)analysisResult.ReturnCode == 264)
+            else if (analysisResult.ReturnCode == 264)
             {
                 result.ErrorMessage = "ORR Analysis Failed.";
             }
-            else if ((int)analysisResult.ReturnCode == 257)
+            else if (analysisResult.ReturnCode == 257)
             {
                 result.ErrorMessage = "ORR Analysis Failed, Error in Data.";
             }

@@ -179,17 +179,17 @@ namespace RalleLin.Analysis
             var analysisResult = _libInterface.OSNR(sb.ViewData(), result.Position, result.Br);
 
             //SelteTia.OperationError
-            if ((int)analysisResult.ReturnCode == 0x100)
+            if (analysisResult.ReturnCode == 0x100)
             {
                 result.Number = 0;
                 result.ErrorMessage = "Error in Analysis Setup.";
             }
-            else if ((int)analysisResult.ReturnCode == 0x108)
+            else if (analysisResult.ReturnCode == 0x108)
             {
                 result.Number = 0;
                 result.ErrorMessage = "OSNR Analysis Failed.";
             }
-            else if ((int)analysisResult.ReturnCode == 0x101)
+            else if (analysisResult.ReturnCode == 0x101)
             {
                 result.Number = 0;
                 result.ErrorMessage = "OSNR Analysis Failed, Error in Data.";

@@ -19,7 +19,7 @@ namespace RalleLin.Analysis
             // Defaults: threshold -1, minimum peak strength 3 dB, and at most 20 peaks.
             _parameters.Add(FTSAnalysisOptions.Threshold, new PhysicalValue(-1.0d, new NoUnit()));
             _parameters.Add(FTSAnalysisOptions.MinStrength, new PhysicalValue(3, new dBUnit()));
-            _parameters.Add(FTSAnalysisOptions.MaxNumber, new PhysicalValue(20, (Unit)null));
+            _parameters.Add(FTSAnalysisOptions.MaxNumber, new PhysicalValue(20, null));
             _name = "PeakTrackAnalysis";
         }
 

@@ -27,7 +27,7 @@ namespace RalleLin.Analysis.AutoSetup
         /// </summary>
         protected override ValueRange GetIndexesInSpectrum(ISpectrum analyzedSpectrum, ValueRange allowedIndexRange)
         {
-            int indexOfPeak = ((ISpectrumInspector)new SpectrumInspector(analyzedSpectrum)).IndexOfHighestValue(allowedIndexRange);
+            int indexOfPeak = new SpectrumInspector(analyzedSpectrum).IndexOfHighestValue(allowedIndexRange);
             double peakValue = analyzedSpectrum.Value[indexOfPeak];
             double minimumWidth = analyzedSpectrum.Resolution * 32.0;
 
