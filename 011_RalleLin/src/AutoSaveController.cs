@@ -583,11 +583,11 @@ namespace RalleLin
 					// This number is already one less than the number
 					// of the next update because the base trace was averaged
 					// once anyway when it was created.
-					averageFunction.NumberOfAverages = (uint)m_options.SaveInterval_updates;
+					averageFunction.NumberOfAverages = m_options.SaveInterval_updates;
 				}
 				else
 				{
-					averageFunction.NumberOfAverages = (uint)(m_averagedTrace.Spectrum.AverageNum + 1);
+					averageFunction.NumberOfAverages = m_averagedTrace.Spectrum.AverageNum + 1;
 				}
 
 				// A copy of the input is averaged so the source spectrum is not altered.

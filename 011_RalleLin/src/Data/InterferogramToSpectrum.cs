@@ -151,7 +151,7 @@ namespace RalleLin.Data
 
             // The coefficient count is set before the per-index coefficients are written, so those
             // indices are valid.
-            _instrument.ChannelProperties[_channelIndex].SetCalibrationCoefficientNum((uint)interferogramData.CalibrationCoefficientNum);
+            _instrument.ChannelProperties[_channelIndex].SetCalibrationCoefficientNum(interferogramData.CalibrationCoefficientNum);
             _instrument.ChannelProperties[_channelIndex].SetAdcBits(interferogramData.adcBits);
             for (uint idx = 0; idx < interferogramData.CalibrationCoefficientNum; ++idx)
             {

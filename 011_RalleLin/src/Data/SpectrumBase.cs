@@ -835,7 +835,7 @@ namespace RalleLin.Data
             // A failed writer result becomes an IOException carrying the result text.
             if (result.Failure)
             {
-                throw new System.IO.IOException(string.Format("Failed to write spectrum to file, {0:S}", ((OperationResult)result).ToString() ));
+                throw new System.IO.IOException(string.Format("Failed to write spectrum to file, {0:S}", result.ToString() ));
             }
         }
 

@@ -102,7 +102,7 @@ namespace RalleLin.Data
         /// </summary>
         private TraceData_Spectrum CreateExtendedSpectrum(TraceData_Spectrum originalSpectrum, uint fullSpectrumLength, int minIdx, int maxIdx)
         {
-            TraceData_Spectrum extendedSpectrum = new TraceData_Spectrum((uint)fullSpectrumLength+512, false);
+            TraceData_Spectrum extendedSpectrum = new TraceData_Spectrum(fullSpectrumLength+512, false);
             FTSpectrum extendedBuffer = extendedSpectrum.GetFTSpectrum();
             SpectrumBase oldSpectrum = originalSpectrum.GetSpectrum() as SpectrumBase;
             if (null == oldSpectrum)
@@ -116,7 +116,7 @@ namespace RalleLin.Data
                 throw new Exception("Failed to copy spectrum in Spectrum.Load(). ");
             }
             // Length must be set before the loops, because they fill only up to this count.
-            extendedBuffer.Length = (uint)fullSpectrumLength;
+            extendedBuffer.Length = fullSpectrumLength;
             for (int idx = 0; idx < minIdx; idx++)
             {
                 extendedBuffer.Value[idx] = 0.0f;

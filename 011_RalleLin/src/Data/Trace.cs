@@ -641,11 +641,11 @@ namespace RalleLin.Data
             // collection. An unowned trace is addressed by object reference.
             if (0 <= Index)
             {
-                (newOperation as IUnaryOperator).SetOutput((uint)Index, DisplayedInView);
+                newOperation.SetOutput((uint)Index, DisplayedInView);
             }
             else
             {
-                (newOperation as IUnaryOperator).SetOutput(this);
+                newOperation.SetOutput(this);
             }
         }
 

@@ -409,7 +409,7 @@ namespace RalleLin.Data {
         for ( uint i = 0; i < _numberOfTraces; ++i ) {
           // The first pass handles only traces fed straight from this spectrum's instrument serial
           // and channel, so traces derived from them see the fresh values in the second pass.
-          if ( ( ( IRealTimeOption )_trace[ i ].GetUpdateOption ( ) ).IsDirectlyUpdated ( newData.InstrumentSerial, newData.ChannelIndex ) ) {
+          if ( _trace[ i ].GetUpdateOption ( ).IsDirectlyUpdated ( newData.InstrumentSerial, newData.ChannelIndex ) ) {
             // The false argument suppresses the per-trace event here; notifications are collected
             // in indices and raised after the lock is released.
             if ( UpdateTrace ( i, data, displaySettings, false ) ) {
@@ -474,7 +474,7 @@ namespace RalleLin.Data {
       MakeSureIsValidTraceIndex ( index );
       // Directly updated and fixed traces are never recalculated from expressions; only derived
       // traces pass this check.
-      if ( ( ( IRealTimeOption )_trace[ index ].GetUpdateOption ( ) ).IsDirectlyUpdated ( ) || _trace[ index ].IsFix ( ) ) {
+      if ( _trace[ index ].GetUpdateOption ( ).IsDirectlyUpdated ( ) || _trace[ index ].IsFix ( ) ) {
         return false;
       }
       _lastUsedDisplaySettings = displaySettings;

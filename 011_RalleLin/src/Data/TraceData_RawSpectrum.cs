@@ -209,7 +209,7 @@ namespace RalleLin.Data
                     return;
                 }
                 // first time to cache
-                ISpectrum rawSpectrum = base.GetSpectrum() as ISpectrum ;
+                ISpectrum rawSpectrum = base.GetSpectrum();
                 SetDisplayedRawSpectrum(rawSpectrum.Clone());
                 // The conversion runs on the cached copy, so the stored data stay in their
                 // original units.
