@@ -942,11 +942,11 @@ namespace RalleLin.Devices
             List<IDevicePlugin> retval = new List<IDevicePlugin>();
             foreach (ISpectrumDevicePlugin spectrumDp in _spectrumDevicePlugins)
             {
-                retval.Add(spectrumDp as IDevicePlugin);
+                retval.Add(spectrumDp);
             }
             foreach (ISingleValueDevicePlugin powerDp in _singleValueDevicePlugins)
             {
-                retval.Add(powerDp as IDevicePlugin);
+                retval.Add(powerDp);
             }
             return retval;
         }

@@ -808,7 +808,7 @@ namespace RalleLin.Devices
 		
 		protected override int ReadCurrentValue()
 		{
-			return (int)_deviceInterface.GetCurrentDetectorTemperatureMode(_channelIndex);
+			return _deviceInterface.GetCurrentDetectorTemperatureMode(_channelIndex);
 		}
 
 		protected override OperationResult SetCurrentValue(int newValue)

@@ -250,7 +250,7 @@ namespace RalleLin.Devices
             {
                 foreach (var osa in _osaDevices)
                 {
-                    spectrumList.Add((ISpectrumDevice)osa);
+                    spectrumList.Add(osa);
                 }
             }
 

@@ -668,7 +668,7 @@ namespace RalleLin.Devices.OSA30X
 				NotifyOfDataUse(true);
 			}
 			
-			return (int)openResult.ReturnCode;
+			return openResult.ReturnCode;
 		}
 
 		public int StartContinuousOscilloscopeSamplingAcquisition()
@@ -685,7 +685,7 @@ namespace RalleLin.Devices.OSA30X
 			{
 				NotifyUserThatContinuousAcquistionHasStarted();
 			}
-			return (int)openResult.ReturnCode;
+			return openResult.ReturnCode;
 		}
 
 		public int StartContinuousOscilloscopeSamplingAcquisition(int numberOfSpectraToAcquire)
@@ -704,7 +704,7 @@ namespace RalleLin.Devices.OSA30X
 				// The remaining count is set only after a successful start.
 				_status.RemainingAcquisitions = numberOfSpectraToAcquire;
 			}
-			return (int)openResult.ReturnCode;
+			return openResult.ReturnCode;
 		}
 		
 		#region ISingleSidedInterferogramAcquiringDevice Members - Read below!

@@ -208,7 +208,7 @@ namespace RalleLin.Devices.OSA20X.Configuration
 			double lowResThreshold = 1.0;
 			double hiResThreshold = 4.0;
 
-			string maximumOPDValueText = (((decimal)nudMaxOPD.Value)).ToString("0.000");
+			string maximumOPDValueText = nudMaxOPD.Value.ToString("0.000");
 
 			if (!cbCutInterferogram.Checked)
 				return "Resolution valid for High Resolution setting which is when +" + hiResThreshold.ToString("0.000") + " cm OPD is available.";

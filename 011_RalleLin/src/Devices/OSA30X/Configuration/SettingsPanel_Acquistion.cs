@@ -749,7 +749,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
                 catch (ArgumentException ex)
                 {
                     MessageBox.Show("Offset problems: " + ex.Message);
-                    MessageBox.Show("Values: [" + (Int32)tb_offsets[0].Value + ", " + (Int32)tb_offsets[1].Value + ", " + (Int32)tb_offsets[2].Value + ", " + (Int32)tb_offsets[3].Value + "]");
+                    MessageBox.Show("Values: [" + tb_offsets[0].Value + ", " + tb_offsets[1].Value + ", " + tb_offsets[2].Value + ", " + tb_offsets[3].Value + "]");
                 }
             }
         }

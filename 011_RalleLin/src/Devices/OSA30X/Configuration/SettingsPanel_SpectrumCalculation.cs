@@ -305,10 +305,10 @@ namespace RalleLin.Devices.OSA30X.Configuration
             try
             {
                 decimal inputValue = decimal.Parse(txtCtrl.Text);
-                if (inputValue > (decimal)nud_zeroFill.Maximum || inputValue < (decimal)nud_zeroFill.Minimum)
+                if (inputValue > nud_zeroFill.Maximum || inputValue < nud_zeroFill.Minimum)
                 {
                     txtCtrl.Select(0, txtCtrl.Text.Length);
-                    ballon_inputError.Show(Resources.OSA200_ERROR_ZeroFillCanOnlyBeZeroThroughTwo, (IWin32Window)nud_zeroFill, 5000);
+                    ballon_inputError.Show(Resources.OSA200_ERROR_ZeroFillCanOnlyBeZeroThroughTwo, nud_zeroFill, 5000);
                 }
             }
             catch (System.FormatException)
@@ -370,7 +370,7 @@ namespace RalleLin.Devices.OSA30X.Configuration
                 {
                     txtCtrl.Select(0, txtCtrl.Text.Length);
                     var errorTxt = Resources.OSA200_ERROR_SpectrumCanOnlyBeCroppedWithin + FullMeasurableXAxisRange.ToString();
-                    ballon_inputError.Show(errorTxt, (IWin32Window)nudControl, 5000);
+                    ballon_inputError.Show(errorTxt, nudControl, 5000);
                 }
             }
             catch (System.FormatException)
