@@ -121,7 +121,7 @@ namespace RalleLin.TraceMath
                 // are passed to the math library with the second term first, so it is the array
                 // that gets modified.
                 ConvertUnitsOfTrace(secondArgument, firstArgument);
-                XAxisRange xRange = ((XAxisRange)secondArgument.GetXAxisRange()).IntersectionWith(firstArgument.GetXAxisRange(), firstArgument.ExcitationWavelengthRaman);
+                XAxisRange xRange = secondArgument.GetXAxisRange().IntersectionWith(firstArgument.GetXAxisRange(), firstArgument.ExcitationWavelengthRaman);
                 TraceMathHelper.SetXAxisRangeOfTrace(secondArgument, xRange, Settings);
                 // The arrays are combined directly only when both ranges equal the intersection
                 // and the point counts match; otherwise they are resampled first.

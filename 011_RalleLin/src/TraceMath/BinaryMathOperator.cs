@@ -53,7 +53,7 @@ namespace RalleLin.TraceMath
 			// make sure all traces have the same units
 			ConvertUnitsOfTrace(firstArgument, secondArgument);
 			OperationResult result;
-			XAxisRange xRange = ((XAxisRange)firstArgument.GetXAxisRange()).IntersectionWith(secondArgument.GetXAxisRange(), secondArgument.ExcitationWavelengthRaman);
+			XAxisRange xRange = firstArgument.GetXAxisRange().IntersectionWith(secondArgument.GetXAxisRange(), secondArgument.ExcitationWavelengthRaman);
 			if (// they're not just equal, they're the same
                 xRange.Equals(secondArgument.GetXAxisRange(), secondArgument.ExcitationWavelengthRaman) &&
 				// they're not just equal, they're the same

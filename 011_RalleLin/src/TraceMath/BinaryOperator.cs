@@ -775,9 +775,8 @@ namespace RalleLin.TraceMath
 		/// </summary>
 		public override bool IsDirectlyUpdated(string serial, ushort channelIndex)
 		{
-			// The casts throw InvalidCastException if a term does not implement IRealTimeOption.
-			return ((IRealTimeOption)FirstTerm).IsDirectlyUpdated(serial, channelIndex)
-				|| ((IRealTimeOption)SecondTerm).IsDirectlyUpdated(serial, channelIndex);
+			return FirstTerm.IsDirectlyUpdated(serial, channelIndex)
+				|| SecondTerm.IsDirectlyUpdated(serial, channelIndex);
 		}
 
 		/// <summary>

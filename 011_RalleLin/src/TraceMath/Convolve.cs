@@ -75,7 +75,7 @@ namespace RalleLin.TraceMath
 			int length = data.Count;
 			// The buffer only grows; a shorter result keeps the larger buffer and just sets
 			// Length.
-			if ((uint)destination.Length < data.Count)
+			if (destination.Length < data.Count)
 			{
 				// X and phase arrays are resized only if they already exist.
 				destination.Resize((uint)length, destination.X != null, destination.Phi != null);

@@ -74,7 +74,7 @@ namespace RalleLin.TraceMath
 			this.RegionUsedInLastCalculation = GetLimitsInUnitOfTrace(xUnit, input.GetData().ExcitationWavelengthRaman);
 
 			// In a former dll this was done within the ChooseRegion. Now calculate it here
-			XAxisRange regionInN = (XAxisRange)(((Unit)output.XAxisUnit).ConvertValueTo(this.RegionUsedInLastCalculation, (float)output.excitationWavelength_nm));
+			XAxisRange regionInN = ((Unit)output.XAxisUnit).ConvertValueTo(this.RegionUsedInLastCalculation, (float)output.excitationWavelength_nm);
 			XAxisRange limitInIndex = UnaryOperatorOnXAxisRegion.GetLimitInIndexIntoTrace(output, regionInN);
 			uint oldLen = output.Length;
 			int lowI = (int)limitInIndex.Low;
@@ -111,8 +111,8 @@ namespace RalleLin.TraceMath
 					float x_high_n = output.x_min + (highI - 1) * (output.x_max - output.x_min) / (oldLen - 1);
 					output.x_min = x_low_n;
 					output.x_max = x_high_n;
-					XAxisRange wavenumbers = (XAxisRange)(new Wavenumbers().ConvertValueTo(
-						new XAxisRange(x_low_n, x_high_n, (Unit)output.XAxisUnit), (float)output.excitationWavelength_nm));
+					XAxisRange wavenumbers = new Wavenumbers().ConvertValueTo(
+						new XAxisRange(x_low_n, x_high_n, (Unit)output.XAxisUnit), (float)output.excitationWavelength_nm);
 					output.x_minWnr = (float)wavenumbers.Low;
 					output.x_maxWnr = (float)wavenumbers.High;
 				}
@@ -122,8 +122,8 @@ namespace RalleLin.TraceMath
 					float x_high_wnr = output.x_minWnr + (highI - 1) * (output.x_maxWnr - output.x_minWnr) / (oldLen - 1);
 					output.x_minWnr = x_low_wnr;
 					output.x_maxWnr = x_high_wnr;
-					XAxisRange nm = (XAxisRange)(((Unit)output.XAxisUnit).ConvertValueTo(
-						new XAxisRange(output.x_minWnr, output.x_maxWnr, (Unit)new Wavenumbers()), (float)output.excitationWavelength_nm));
+					XAxisRange nm = ((Unit)output.XAxisUnit).ConvertValueTo(
+						new XAxisRange(output.x_minWnr, output.x_maxWnr, new Wavenumbers()), (float)output.excitationWavelength_nm);
 					output.x_min = (float)nm.Low;
 					output.x_max = (float)nm.High;
 				}

@@ -459,7 +459,7 @@ namespace RalleLin.TraceMath
                         case SelteTia.FTSFlag.NotImplemented: returnCodeError = "'Method not implemented'."; break;
                         case SelteTia.FTSFlag.DimensionMismatch: returnCodeError = "'Dimension mismatch' - this can be caused by the arguments having different sizes or different x-axis ranges.."; break;
                         case SelteTia.FTSFlag.OutOfMemory: returnCodeError = "'Out of memory'."; break;
-                        default: returnCodeError = string.Format("'Unknown error, error code was {0:D}'", (int)resultFromLib.ReturnCode); break;
+                        default: returnCodeError = string.Format("'Unknown error, error code was {0:D}'", resultFromLib.ReturnCode); break;
                     }
                 }
 

@@ -78,7 +78,7 @@ namespace RalleLin.TraceMath
         /// <returns></returns>
         public override bool IsDirectlyUpdated()
         {
-            return ((IRealTimeOption)mathOperation).IsDirectlyUpdated();
+            return mathOperation.IsDirectlyUpdated();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace RalleLin.TraceMath
         /// <returns></returns>
         public override bool IsDirectlyUpdated(String serial, ushort channelIndex)
         {
-            return ((IRealTimeOption)mathOperation).IsDirectlyUpdated(serial, channelIndex);
+            return mathOperation.IsDirectlyUpdated(serial, channelIndex);
         }
 
         /// <summary>

@@ -211,7 +211,7 @@ namespace RalleLin.TraceMath
                 doubledXValues.Add(modelSpectrumBase.GetXAtIndex(index));
             }
 
-            return MathLib.ResampleSpectrum(resampledSpectrum, (IList<double>)doubledXValues);
+            return MathLib.ResampleSpectrum(resampledSpectrum, doubledXValues);
         }
 
         ISpectrum _modelSpectrum;

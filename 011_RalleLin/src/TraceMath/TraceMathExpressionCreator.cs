@@ -121,7 +121,7 @@ namespace RalleLin.TraceMath
             else
             {
                 return new ScalarArgument(new PhysicalValue(
-                        constant.GetValue() * Math.Pow(10.0, constant.PrefixOrder), Unit.Create((int)constant.UnitOfValue)));
+                        constant.GetValue() * Math.Pow(10.0, constant.PrefixOrder), Unit.Create(constant.UnitOfValue)));
             }
         }
         

@@ -41,7 +41,7 @@ namespace RalleLin.TraceMath
             // 'adding' a percentage to a value means to multiply it
             if (scalar.unit == Unit.percent)
             {
-                MultiplyArrayWithScalar(outputTrace, new PhysicalValue(1.0 + scalar.value / 100.0, (new NoUnit()) as Unit));
+                MultiplyArrayWithScalar(outputTrace, new PhysicalValue(1.0 + scalar.value / 100.0, new NoUnit()));
                 return;
             }
 
@@ -49,7 +49,7 @@ namespace RalleLin.TraceMath
             {
                 double factor = Math.Pow(10.0, 0.1 * scalar.value);
 
-                MultiplyArrayWithScalar(outputTrace, new PhysicalValue(factor, (new NoUnit()) as Unit));
+                MultiplyArrayWithScalar(outputTrace, new PhysicalValue(factor, new NoUnit()));
                 return;
             }
 

@@ -59,17 +59,17 @@ namespace RalleLin.TraceMath
 
         public override void SetInput(ITrace argument)
         {
-            SetInput((ITraceMathInputArgument) new TraceArgument(argument));            
+            SetInput(new TraceArgument(argument));            
         }
 
         public override void SetInput(ITraceData argument)
         {
-            SetInput((ITraceMathInputArgument)new TraceArgument(argument));
+            SetInput(new TraceArgument(argument));
         }
 
         public override void SetInput(uint indexIntoTraceCollection, DisplayView view)
         {
-            SetInput((ITraceMathInputArgument)new IndexArgument(indexIntoTraceCollection, view));
+            SetInput(new IndexArgument(indexIntoTraceCollection, view));
         }
 
         public override bool IsEmpty

@@ -66,7 +66,7 @@ namespace RalleLin.TraceMath.Intermediate
             // Any non-string single argument is treated as the input trace for a plain Envelope
             // operator.
             IOperation derivative = this.CreateOperator();
-            ((IUnaryOperator)derivative).SetInput(arguments[0]);
+            derivative.SetInput(arguments[0]);
 
             return derivative;
         }

@@ -132,7 +132,7 @@ namespace RalleLin.TraceMath.Intermediate
             op.SetInput(arguments[0]);
             // Validation has already limited the order to a whole number from 1 to 5, so the cast
             // to uint cannot overflow or go negative.
-            op.Order = (uint)ArgumentValue.GetUIntValue(arguments[1]);
+            op.Order = ArgumentValue.GetUIntValue(arguments[1]);
             return op;
         }
 

@@ -18,7 +18,7 @@ namespace RalleLin.TraceMath.Intermediate
             this.ValidateArguments(arguments, context.CalculationMode);
             var op = this.CreateOperator();
 
-            ((IUnaryOperator)op).SetInput(arguments[0]);
+            op.SetInput(arguments[0]);
             return op;
         }
 
@@ -66,7 +66,7 @@ namespace RalleLin.TraceMath.Intermediate
             this.ValidateArguments(arguments, context.CalculationMode);
 
             var op = this.CreateOperator();
-            ((IUnaryOperator)op).SetInput(arguments[0]);
+            op.SetInput(arguments[0]);
             op.SetSecondInput(arguments[1]);
 
             return op as IOperation;
