@@ -19,7 +19,7 @@ namespace RalleLin
             // NewUnit may be null; only OldUnit gets a fallback.
             NewUnit = unit;
             // A missing old unit becomes UnknownUnit, so handlers never see a null OldUnit.
-            OldUnit = (null == oldUnit) ? (Unit)new UnknownUnit() : oldUnit;
+            OldUnit = (null == oldUnit) ? new UnknownUnit() : oldUnit;
         }
 
         /// <summary>

@@ -430,7 +430,7 @@ namespace RalleLin
 		public bool Equals(XAxisRange other, double tolerance, double excitationWavelength)
 		{
 			// A struct is never equal to null, so this check always fails and the code goes on.
-			if (other.Equals((Object)null, excitationWavelength))
+			if (other.Equals(null, excitationWavelength))
 				return false;
 			try
 			{

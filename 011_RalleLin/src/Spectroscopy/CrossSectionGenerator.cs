@@ -117,7 +117,7 @@ namespace RalleLin.Spectroscopy
                 // Created lazily with no worker, so by default no progress events are hooked up.
                 if (null == _calculator)
                 {
-                    _calculator = new CrossSectionCalculation((BackgroundWorker)null);
+                    _calculator = new CrossSectionCalculation(null);
                 }
 
                 return _calculator;
@@ -169,7 +169,7 @@ namespace RalleLin.Spectroscopy
             MolecularAbsorptionLine[] lines = GenerateLineArray(wavenumberRange);
             // One more sample than intervals so that both ends of the range are included; 33
             // intervals need 34 points.
-            CrossSection returnSpectrum = new CrossSection((uint)(pointCount + 1));
+            CrossSection returnSpectrum = new CrossSection(pointCount + 1);
             SelteTia.ValueRange range = new SelteTia.ValueRange(wavenumberRange.Low, wavenumberRange.High, pointCount);
 
             ICrossSectionCalculation calc = Calculator;

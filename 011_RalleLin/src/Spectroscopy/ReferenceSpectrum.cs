@@ -94,7 +94,7 @@ namespace RalleLin.Spectroscopy
 				throw new ArgumentNullException("y", "Cannot create a reference spectrum out of a null array.");
 			}
 
-			spectralData.XAxisUnit = (int)(Unit)new Wavenumbers();
+			spectralData.XAxisUnit = (int)new Wavenumbers();
 			spectralData.SetXAxisFormatToArray();
 			spectralData.Length = (uint)x.Length;
 			for (int pointIndex = 0; pointIndex < x.Length; pointIndex++)
@@ -103,7 +103,7 @@ namespace RalleLin.Spectroscopy
 				spectralData.Value[pointIndex] = (float)y[pointIndex];
 			}
 
-			spectralData.YAxisUnit = (int)(Unit)new NoUnit();
+			spectralData.YAxisUnit = (int)new NoUnit();
 			spectralData.x_min = (float)x[0];
 			spectralData.x_max = (float)x[x.Length - 1];
 			spectralData.x_minWnr = spectralData.x_min;
@@ -386,7 +386,7 @@ namespace RalleLin.Spectroscopy
 					// earlier values.
 					if (wavenumbers.CanConvertTo((Unit)spectralData.XAxisUnit))
 					{
-						XAxisRange rangeInWavenumbers = new XAxisRange(spectralData.x_minWnr, spectralData.x_maxWnr, (Unit)wavenumbers);
+						XAxisRange rangeInWavenumbers = new XAxisRange(spectralData.x_minWnr, spectralData.x_maxWnr, wavenumbers);
 						XAxisRange rangeInXAxisUnits = ((Unit)spectralData.XAxisUnit).ConvertValueTo(rangeInWavenumbers, spectralData.excitationWavelength_nm);
 
 						spectralData.x_min = (float)rangeInXAxisUnits.Low;
