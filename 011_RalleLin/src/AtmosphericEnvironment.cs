@@ -11,15 +11,15 @@ namespace RalleLin
 		/// <summary>
 		///		Unit code of sensor values given in degrees Celsius.
 		/// </summary>
-		private const int TemperatureUnitCode = 32778;
+		private const int TemperatureUnitCode = Unit.Celsius;
 		/// <summary>
 		///		Unit code of sensor values given in hectopascals.
 		/// </summary>
-		private const int PressureUnitCode = 32780;
+		private const int PressureUnitCode = Unit.hPa;
 		/// <summary>
 		///		Unit code of sensor values given in percent.
 		/// </summary>
-		private const int PercentUnitCode = 32775;
+		private const int PercentUnitCode = Unit.percent;
 
 		/// <summary>
 		///		Create the default atmosphere, based on the NIST Atomic Spectra Database.

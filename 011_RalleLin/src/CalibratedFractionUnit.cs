@@ -41,7 +41,7 @@ namespace RalleLin
 			}
 			
 			// A spectrum with no unit (0) is relabelled only; its values are left as they are.
-			if (spectrum.YAxisUnit == 0)
+			if (spectrum.YAxisUnit == Unit.noUnit)
 			{
 				spectrum.YAxisUnit = (Int32) this;
 			}

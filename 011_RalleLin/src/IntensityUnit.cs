@@ -44,7 +44,7 @@ namespace RalleLin
 			}
 
 			// A unit of 0 is relabelled without scaling the data.
-			if (spectrum.YAxisUnit == 0)
+			if (spectrum.YAxisUnit == noUnit)
 			{
 				spectrum.YAxisUnit = (Int32) this;
 			}

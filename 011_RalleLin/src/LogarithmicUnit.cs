@@ -107,7 +107,7 @@ namespace RalleLin
 			}
 
 			// An output unit of 0 (no unit) gets a plain Log10 with no scaling.
-			if (function.OutputUnit == 0)
+			if (function.OutputUnit == noUnit)
 			{
 				function.function = new Log10(function.function);
 				function.OutputUnit = Copy();

@@ -76,7 +76,7 @@ namespace RalleLin
 					}
 					// After undoing the log the tag is set to 0, which is the ToInt value of this
 					// unit.
-					spectrum.YAxisUnit = 0;
+					spectrum.YAxisUnit = noUnit;
 				}
 				else
 				{
@@ -126,8 +126,8 @@ namespace RalleLin
 		/// <returns>The Int32 value describing this Unit</returns>
 		public override Int32 ToInt()
 		{
-			// 0 is the "no unit" code that other units check for with YAxisUnit == 0.
-			return 0;
+			// 0 is the "no unit" code that other units check for with YAxisUnit == noUnit.
+			return noUnit;
 		}
 
 		/// <summary>

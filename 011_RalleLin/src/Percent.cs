@@ -37,7 +37,7 @@ namespace RalleLin
 				return;
 			}
 			
-			if (spectrum.YAxisUnit == 0)	
+			if (spectrum.YAxisUnit == noUnit)	
 			{
 				// The no-unit case is handled by the base helper, not by relabelling here.
 				ConvertSpectrumFromNoUnit(spectrum);

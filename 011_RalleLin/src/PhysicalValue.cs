@@ -211,16 +211,16 @@ namespace RalleLin
                         // Normalize value by three orders, keeping prefixOrder intact.
                         valueD *= Math.Pow(10.0, prefixOrder + 3);
 
-                        // 32773 refers to PowerPerWavelength, see Unit.cs
-                        return new PhysicalValue(valueD, (Unit) 32773);
+                        // mW refers to PowerPerWavelength, see Unit.cs
+                        return new PhysicalValue(valueD, (Unit) Unit.mW);
                     }
                 }
                 else if (splitted[1][0] == 'W')
                 {
                     // No SI prefix, normalize anyway.
                     valueD *= Math.Pow(10.0, 3.0);
-                    // 32773 refers to PowerPerWavelength, see Unit.cs
-                    return new PhysicalValue(valueD, (Unit) 32773);
+                    // mW refers to PowerPerWavelength, see Unit.cs
+                    return new PhysicalValue(valueD, (Unit) Unit.mW);
                 }
 
                 // Any unrecognised unit keeps the number but drops the unit rather than failing.

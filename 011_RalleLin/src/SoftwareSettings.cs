@@ -480,7 +480,7 @@ public class SoftwareSettings
                         UnitProperties.IsNormalizedUnit(RawSpectrumDisplay.PrimaryYAxisUnit) ? AxisPowerMode.PowerDensity : AxisPowerMode.AbsolutePower);
 
                 default:
-                    return new DisplaySettings((Unit)5, AxisScaling.Linear, AxisPowerMode.AbsolutePower);
+                    return new DisplaySettings((Unit)Unit.nmAir, AxisScaling.Linear, AxisPowerMode.AbsolutePower);
             }
         }
 

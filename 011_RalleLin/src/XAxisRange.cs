@@ -124,7 +124,7 @@ namespace RalleLin
 				throw new ArgumentNullException("document", "Null XElement passed to constructor of XAxisRange.");
 			}
 			range = new ValueRange(0,0);
-			rangeUnit = (Unit) 0;
+			rangeUnit = (Unit) Unit.noUnit;
 
 			// Takes either an XAxisRange element or a parent that holds one as a child, matching
 			// what both Serialize overloads write.
@@ -151,7 +151,7 @@ namespace RalleLin
 		public static XAxisRange EmptyRange()
 		{
 			// The unit is the code 0 cast to Unit, not null.
-			return new XAxisRange(Double.NaN, Double.NaN, (Unit) 0);
+			return new XAxisRange(Double.NaN, Double.NaN, (Unit) Unit.noUnit);
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace RalleLin
 		public static XAxisRange FullRange()
 		{
 			return new XAxisRange(Double.NegativeInfinity, 
-				Double.PositiveInfinity, (Unit) 0);
+				Double.PositiveInfinity, (Unit) Unit.noUnit);
 		}
 
 		/// <summary>

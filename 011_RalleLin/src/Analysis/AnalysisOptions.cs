@@ -152,7 +152,7 @@ namespace RalleLin.Analysis
         public void UpdateParameter(string parameterName, int newValue)
         {
             // Integers are stored as doubles with unit 0; GetValue returns them as doubles.
-            PhysicalValue value = new PhysicalValue((double)newValue, (Unit)0);
+            PhysicalValue value = new PhysicalValue((double)newValue, (Unit)Unit.noUnit);
             UpdateParameter(parameterName, value);
         }
 
@@ -169,7 +169,7 @@ namespace RalleLin.Analysis
         {
             // The int and double overloads reach the update overload with callUpdate true, so each
             // call reruns the analysis.
-            PhysicalValue value = new PhysicalValue(newValue, (Unit)0);
+            PhysicalValue value = new PhysicalValue(newValue, (Unit)Unit.noUnit);
             UpdateParameter(parameterName, value);
         }
 
@@ -255,9 +255,9 @@ namespace RalleLin.Analysis
             {
                 // Booleans are stored as 1 or 0 so GetBooleanValue's threshold of 0.5 reads them
                 // back exactly.
-                return new PhysicalValue(1, (Unit)0);
+                return new PhysicalValue(1, (Unit)Unit.noUnit);
             }
-            return new PhysicalValue(0, (Unit)0);
+            return new PhysicalValue(0, (Unit)Unit.noUnit);
         }
 
         public ushort ChannelIndex { get; set; }
@@ -271,7 +271,7 @@ namespace RalleLin.Analysis
         {
             // The color is stored as the signed ARGB integer in a double; for example opaque black
             // gives a negative value.
-            return new PhysicalValue(value.ToArgb(), (Unit)0);
+            return new PhysicalValue(value.ToArgb(), (Unit)Unit.noUnit);
         }
 
         /// <summary>

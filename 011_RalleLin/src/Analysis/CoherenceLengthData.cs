@@ -12,11 +12,11 @@ namespace RalleLin.Analysis
     {
         #region Public Data Members
 
-        [AnalysisResult("Coherence Length", 1)]
+        [AnalysisResult("Coherence Length", Unit.cm)]
         public PhysicalValue coherenceLength;
-        [AnalysisResult("Coherence Length Longer than Maximum Measurable Value", 0)]
+        [AnalysisResult("Coherence Length Longer than Maximum Measurable Value", Unit.noUnit)]
         public bool limitedByInterferometer;
-        [AnalysisResult("Number of Averaged Values", 0)]
+        [AnalysisResult("Number of Averaged Values", Unit.noUnit)]
         public uint averageNum;
 
         #endregion

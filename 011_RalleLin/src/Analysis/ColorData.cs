@@ -9,35 +9,35 @@ namespace RalleLin.Analysis
     [AnalysisOutputClass("Chromaticity Analysis")]
     public class ColorData : AnalysisDataOfSingleTrace
     {
-        [AnalysisResult("Chromaticity x", 0)]
+        [AnalysisResult("Chromaticity x", Unit.noUnit)]
         public double CIE1932_x;
-        [AnalysisResult("Chromaticity y", 0)]
+        [AnalysisResult("Chromaticity y", Unit.noUnit)]
         public double CIE1932_y;
-        [AnalysisResult("Chromaticity z", 0)]
+        [AnalysisResult("Chromaticity z", Unit.noUnit)]
         public double CIE1932_z;
 
-        [AnalysisResult("Chromaticity u", 0)]
+        [AnalysisResult("Chromaticity u", Unit.noUnit)]
         public double CIE1960_u;
-        [AnalysisResult("Chromaticity v", 0)]
+        [AnalysisResult("Chromaticity v", Unit.noUnit)]
         public double CIE1960_v;
-        [AnalysisResult("Chromaticity w", 0)]
+        [AnalysisResult("Chromaticity w", Unit.noUnit)]
         public double CIE1960_w;
 
-        [AnalysisResult("Chromaticity u´", 0)]
+        [AnalysisResult("Chromaticity u´", Unit.noUnit)]
         public double CIE1976_u;
-        [AnalysisResult("Chromaticity v´", 0)]
+        [AnalysisResult("Chromaticity v´", Unit.noUnit)]
         public double CIE1976_v;
-        [AnalysisResult("Chromaticity w´", 0)]
+        [AnalysisResult("Chromaticity w´", Unit.noUnit)]
         public double CIE1976_w;
         /// <summary>
-        /// The numbers given to AnalysisResult vary per field; 5, 32775 and 32779 are used as
+        /// The units given to AnalysisResult vary per field; nmAir, percent and Kelvin are used as
         /// given.
         /// </summary>
-        [AnalysisResult("Main Wavelength", 5)]
+        [AnalysisResult("Main Wavelength", Unit.nmAir)]
         public double mainWavelength_nm;
-        [AnalysisResult("Color Purity", 32775)]
+        [AnalysisResult("Color Purity", Unit.percent)]
         public double colorPurity;
-        [AnalysisResult("Correlated Color Temperature", 32779)]
+        [AnalysisResult("Correlated Color Temperature", Unit.Kelvin)]
         public double correlatedColorTemperature;
 
         public ColorData()

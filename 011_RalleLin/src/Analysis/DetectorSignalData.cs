@@ -11,11 +11,11 @@ namespace RalleLin.Analysis
     [AnalysisOutputClass("Signal Analysis", InputCategory = AnalysisOutputClassAttribute.InputData.DeviceProperty)]
     public class DetectorSignalData : AnalysisResultBase
     {
-        [AnalysisResult("ChannelIndex", 0)]
+        [AnalysisResult("ChannelIndex", Unit.noUnit)]
         public uint ChannelIndex;
-        [AnalysisResult("Monochromatic source?", 0)]
+        [AnalysisResult("Monochromatic source?", Unit.noUnit)]
         public bool IsMonochromatic;
-        [AnalysisResult("Broadband source?", 0)]
+        [AnalysisResult("Broadband source?", Unit.noUnit)]
         public bool IsBroadband;
         [AnalysisResult("Location of maximum interferogram amplitude", Unit.cm)]
         public double MaxPeakToPeakPosition_cm;
@@ -24,37 +24,37 @@ namespace RalleLin.Analysis
         [AnalysisResult("Maximum Interferogram Amplitude in Percent", Unit.percent)]
         public double MaxPeakToPeakSignal_percent;
 
-        [AnalysisResult("Last Gain Level Used", 0)]
+        [AnalysisResult("Last Gain Level Used", Unit.noUnit)]
         public double LastUsedGainLevel;
-        [AnalysisResult("Detector has gain in Automatic mode", 0)]
+        [AnalysisResult("Detector has gain in Automatic mode", Unit.noUnit)]
         public bool IsGainAutomatic;
-        [AnalysisResult("Last Gain Index Used", 0)]
+        [AnalysisResult("Last Gain Index Used", Unit.noUnit)]
         public double LastUsedGainIndex;
-        [AnalysisResult("Last Signal Offset Used", 0)]
+        [AnalysisResult("Last Signal Offset Used", Unit.noUnit)]
         public uint LastUsedSignalOffset;
-        [AnalysisResult("Gain Level For Next Acquisition", 0)]
+        [AnalysisResult("Gain Level For Next Acquisition", Unit.noUnit)]
         public double NextGainLevel;
 
-        [AnalysisResult("Detector Signal Clipped", 0)]
+        [AnalysisResult("Detector Signal Clipped", Unit.noUnit)]
         public bool DetectorSaturated;
-        [AnalysisResult("Detector Showing Non-Linear Behavior", 0)]
+        [AnalysisResult("Detector Showing Non-Linear Behavior", Unit.noUnit)]
         public bool DetectorInNonLinearRegime;
 
-        [AnalysisResult("Interferogram Contrast", 0)]
+        [AnalysisResult("Interferogram Contrast", Unit.noUnit)]
         public double InterferogramContrast;
-        [AnalysisResult("DC Offset Signal", 0)]
+        [AnalysisResult("DC Offset Signal", Unit.noUnit)]
         public double DCOffset;
 
-        [AnalysisResult("Signal Offset", 0)]
+        [AnalysisResult("Signal Offset", Unit.noUnit)]
         public double SignalOffset;
 
-        [AnalysisResult("Detector has filter ON", 0)]
+        [AnalysisResult("Detector has filter ON", Unit.noUnit)]
         public bool IsFilterOn;
-        [AnalysisResult("Detector has filter in Automatic mode", 0)]
+        [AnalysisResult("Detector has filter in Automatic mode", Unit.noUnit)]
         public bool IsFilterAutomatic;
-        [AnalysisResult("Detector has an available filter", 0)]
+        [AnalysisResult("Detector has an available filter", Unit.noUnit)]
         public bool IsFilterAvailable;
-        [AnalysisResult("Detector is reading DC Offset signal", 0)]
+        [AnalysisResult("Detector is reading DC Offset signal", Unit.noUnit)]
         public bool IsDCSignalIsUpToDate;
 
         public string AnalyzedDevice;

@@ -276,7 +276,7 @@ namespace RalleLin.Analysis
 		/// <summary>
 		/// Gets the fixed marker x positions.
 		/// </summary>
-		[AnalysisResultArray("Position", 65534u)]
+		[AnalysisResultArray("Position", Unit.unknownX)]
 		public double MarkerPosition(int index)
 		{
 			// An index out of range gives 0 rather than an exception, as the exporter may ask for
@@ -297,7 +297,7 @@ namespace RalleLin.Analysis
 		/// <summary>
 		/// Gets the fixed marker levels.
 		/// </summary>
-		[AnalysisResultArray("Level", 65535u)]
+		[AnalysisResultArray("Level", Unit.unknownY)]
 		public double MarkerLevel(int index)
 		{
 			if (index < 0 || index >= this._markers.Length)

@@ -88,7 +88,7 @@ namespace RalleLin.Analysis
         }
 
         #region public functions to handle components of the class between managed and unmanaged compomnents
-        [AnalysisResultArray("ORR", 0x800E)]
+        [AnalysisResultArray("ORR", Unit.dB)]
         public double ORR(int index)
         {
             return Levels[index];

@@ -252,23 +252,23 @@ namespace RalleLin.Analysis
 		}
 		
 		// --- Attributes ---
-		[AnalysisResultArray("Peak Noise", 0xFFFFU)]
+		[AnalysisResultArray("Peak Noise", Unit.unknownY)]
 		public double PeakNoise (int index) {
 			return Noise_dBm[index];
 		}
 
-		[AnalysisResultArray("Peak Height", 0x8003U)]
+		[AnalysisResultArray("Peak Height", Unit.dBm)]
 		public double PeakHeight (int index) {
 			return Power_dBm[index];
 		}
 
-        [AnalysisResultArray("OSNR", 0x800EU)]
+        [AnalysisResultArray("OSNR", Unit.dB)]
         public double OSNR(int index)
         {
             return OSNR_dB[index];
         }
 
-        [AnalysisResultArray("Peak Position", 0xFFFEU)]
+        [AnalysisResultArray("Peak Position", Unit.unknownX)]
 		public double PeakPosition (int index) {
 			return Position[index];
 		}

@@ -547,46 +547,46 @@ namespace RalleLin.Analysis
 
         #region Table functions
         /// <summary>
-        /// The second attribute argument picks the unit category; positions and widths use 65534,
-        /// levels use 65535.
+        /// The second attribute argument picks the unit category; positions and widths use unknownX,
+        /// levels use unknownY.
         /// </summary>
-        [AnalysisResultArray("Peak Position", 65534)]
+        [AnalysisResultArray("Peak Position", Unit.unknownX)]
         public double PeakPosition(int index)
         {
             return peakPosition[index];
         }
 
-        [AnalysisResultArray("Peak Level", 65535)]
+        [AnalysisResultArray("Peak Level", Unit.unknownY)]
         public double PeakLevel(int index)
         {
             return peakLevel[index];
         }
 
-        [AnalysisResultArray("Center of Mass Position (Centroid)", 65534)]
+        [AnalysisResultArray("Center of Mass Position (Centroid)", Unit.unknownX)]
         public double CentroidPosition(int index)
         {
             return centroidPosition[index];
         }
 
-        [AnalysisResultArray("Level at Center of Mass", 65535)]
+        [AnalysisResultArray("Level at Center of Mass", Unit.unknownY)]
         public double CentroidLevel(int index)
         {
             return centroidLevel[index];
         }
 
-        [AnalysisResultArray("Baseline Level", 65535)]
+        [AnalysisResultArray("Baseline Level", Unit.unknownY)]
         public double BaselineLevel(int index)
         {
             return baselineLevel[index];
         }
 
-        [AnalysisResultArray("Peak Width", 65534)]
+        [AnalysisResultArray("Peak Width", Unit.unknownX)]
         public double PeakWidth(int index)
         {
             return Width[index];
         }
 
-        [AnalysisResultArray("Peak FWHM", 65534)]
+        [AnalysisResultArray("Peak FWHM", Unit.unknownX)]
         public double PeakFWHM(int index)
         {
             return FWHM[index];

@@ -290,13 +290,13 @@ namespace RalleLin.Analysis
 
         [AnalysisResultAttribute("Calculated Power", Unit.unknownY)]
         public PhysicalValue Power;
-        [AnalysisResultAttribute("Is the Interferogram Clipped", 0)]
+        [AnalysisResultAttribute("Is the Interferogram Clipped", Unit.noUnit)]
         public bool saturatedInterferogram;
-        [AnalysisResultAttribute("Apodization Power Compensation Factor Applied", 0, Debug = true)]
+        [AnalysisResultAttribute("Apodization Power Compensation Factor Applied", Unit.noUnit, Debug = true)]
         public double ApodizationPowerCompensation;
-        [AnalysisResultAttribute("Interferogram Offset", 0, Debug = true)]
+        [AnalysisResultAttribute("Interferogram Offset", Unit.noUnit, Debug = true)]
         public double InterferogramOffset;
-        [AnalysisResultAttribute("Is the spectrum resolution limited", 0, Debug = true)]
+        [AnalysisResultAttribute("Is the spectrum resolution limited", Unit.noUnit, Debug = true)]
         public bool ResolutionLimitedSpectrum;
         #region Constructors
 

@@ -358,11 +358,11 @@ namespace RalleLin.Analysis
 
         [AnalysisResultAttribute("Mean Value", Unit.unknownY)]
         public double mean;
-        [AnalysisResultAttribute("Variance", 0)]
+        [AnalysisResultAttribute("Variance", Unit.noUnit)]
         public double variance;
         [AnalysisResultAttribute("Standard Deviation", Unit.unknownY)]
         public double standardDeviation;
-        [AnalysisResultAttribute("Number of Values", 0)]
+        [AnalysisResultAttribute("Number of Values", Unit.noUnit)]
         public uint numberOfValues;
         [AnalysisResultAttribute("Weighted Average", Unit.unknownX)]
         public double weightedAverage;
@@ -372,14 +372,14 @@ namespace RalleLin.Analysis
         public double maxValue;
         [AnalysisResultAttribute("Root Mean Square", Unit.unknownY)]
         public double RMS;
-        [AnalysisResultAttribute("Spectrum Length", 0, Debug = true)]
+        [AnalysisResultAttribute("Spectrum Length", Unit.noUnit, Debug = true)]
         public uint fullSpectrumLength;
 
         public uint validValueNum;
 
-        [AnalysisResultAttribute("Data contains NaN", 0)]
+        [AnalysisResultAttribute("Data contains NaN", Unit.noUnit)]
         public bool containsNaN;
-        [AnalysisResultAttribute("Data contains Infinite Values", 0)]
+        [AnalysisResultAttribute("Data contains Infinite Values", Unit.noUnit)]
         public bool containsInf;
 
         public StatisticsData()

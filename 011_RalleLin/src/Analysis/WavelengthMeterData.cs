@@ -42,7 +42,7 @@ namespace RalleLin.Analysis
         [AnalysisResult("Wavelength Meter Value", UInt16.MaxValue - 1)]
         public PhysicalValue wavelengthMeterValue;
 
-        [AnalysisResult("Number of Averaged Values", 0)]
+        [AnalysisResult("Number of Averaged Values", Unit.noUnit)]
         public uint averageNum;
 
         public ValueHistory history_wavenumberValues;

@@ -674,7 +674,7 @@ namespace RalleLin.Devices
 			}
 		}
 
-		[DeviceStatus("Number of Time outs", 0, Debug = true)]
+		[DeviceStatus("Number of Time outs", Unit.noUnit, Debug = true)]
 		public uint TotalTimeoutNum
 		{
 			get 
@@ -683,19 +683,19 @@ namespace RalleLin.Devices
 			}
 		}
 
-		[DeviceStatus("Number of interferograms acquired", 0, Debug = true)]
+		[DeviceStatus("Number of interferograms acquired", Unit.noUnit, Debug = true)]
 		public uint NumberOfInterferogramsAcquired
 		{
 			get { return _status.TotalInterferogramsAcquired; }
 		}
 
-		[DeviceStatus("Amount of data acquired from channel", 0, Debug = true)]
+		[DeviceStatus("Amount of data acquired from channel", Unit.noUnit, Debug = true)]
 		public double TotalDataAcquired_MB
 		{
 			get { return _status.TotalDataAcquired_MBytes; }
 		}
 
-		[DeviceStatus("Currently set gain level", 0, Debug = true)]
+		[DeviceStatus("Currently set gain level", Unit.noUnit, Debug = true)]
 		public double CurGainLevel
 		{
 			get
@@ -708,7 +708,7 @@ namespace RalleLin.Devices
 			}
 		}
 
-		[DeviceStatus("Currently set gain index", 0, Debug = true)]
+		[DeviceStatus("Currently set gain index", Unit.noUnit, Debug = true)]
 		public uint CurGainIndex
 		{
 			get
@@ -717,7 +717,7 @@ namespace RalleLin.Devices
 			}
 		}
 
-		[DeviceStatus("Zero Fill Factor Set", 0, Debug = true)]
+		[DeviceStatus("Zero Fill Factor Set", Unit.noUnit, Debug = true)]
 		public float LastUsedZeroFillFactor
 		{
 			get
@@ -726,7 +726,7 @@ namespace RalleLin.Devices
 			}
 		}
 
-		[DeviceStatus("Apodization Power Compensation", 0, Debug = true)]
+		[DeviceStatus("Apodization Power Compensation", Unit.noUnit, Debug = true)]
 		public double ApodizationPowerCompensation
 		{
 			get
@@ -735,7 +735,7 @@ namespace RalleLin.Devices
 			}
 		}
 
-		[DeviceStatus("Interferogram Offset", 0, Debug = true)]
+		[DeviceStatus("Interferogram Offset", Unit.noUnit, Debug = true)]
 		public double InterferogramOffset
 		{
 			get

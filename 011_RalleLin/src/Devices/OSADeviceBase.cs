@@ -1185,7 +1185,7 @@ namespace RalleLin.Devices
 
         #region Device Statuses
 
-        [DeviceStatus("Number of spectra acquired", 0u, Debug = true)]
+        [DeviceStatus("Number of spectra acquired", Unit.noUnit, Debug = true)]
         public uint NumberOfSpectraAcquired
         {
             get
@@ -1194,7 +1194,7 @@ namespace RalleLin.Devices
             }
         }
 
-        [DeviceStatus("Reference Laser Locked", 0u)]
+        [DeviceStatus("Reference Laser Locked", Unit.noUnit)]
         public bool ReferenceLaserLocked
         {
             get
@@ -1207,25 +1207,25 @@ namespace RalleLin.Devices
             }
         }
 
-        [DeviceStatus("Atmospheric Pressure", 32780u)]
+        [DeviceStatus("Atmospheric Pressure", Unit.hPa)]
         public double CurrentPressure
         {
             get { return _pressureSensor.Value; }
         }
 
-        [DeviceStatus("Temperature", 32778u)]
+        [DeviceStatus("Temperature", Unit.Celsius)]
         public double CurrentTemperature
         {
             get { return _temperatureSensor.Value; }
         }
 
-        [DeviceStatus("Relative Humidity", 32775u)]
+        [DeviceStatus("Relative Humidity", Unit.percent)]
         public double CurrentRelativeHumidity
         {
             get { return _humiditySensor.Value; }
         }
 
-        [DeviceStatus("Number of Time outs", 0u, Debug = true)]
+        [DeviceStatus("Number of Time outs", Unit.noUnit, Debug = true)]
         public uint TotalTimeoutNum
         {
             get
@@ -1237,7 +1237,7 @@ namespace RalleLin.Devices
             }
         }
 
-        [DeviceStatus("Number of interferograms acquired", 0u, Debug = true)]
+        [DeviceStatus("Number of interferograms acquired", Unit.noUnit, Debug = true)]
         public uint NumberOfInterferogramsAcquired
         {
             get
@@ -1249,7 +1249,7 @@ namespace RalleLin.Devices
             }
         }
 
-        [DeviceStatus("Amount of data acquired from instrument", 0u, Debug = true)]
+        [DeviceStatus("Amount of data acquired from instrument", Unit.noUnit, Debug = true)]
         public double TotalDataAcquired_MB
         {
             get
@@ -1394,18 +1394,18 @@ namespace RalleLin.Devices
             if (data == null || ExternalEnvironmentSource == null)
                 return;
 
-            // External sensors are matched by unit code: 32778 temperature, 32780 pressure, 32775
+            // External sensors are matched by unit code: Celsius temperature, hPa pressure, percent
             // humidity, the same codes the DeviceStatus attributes below use. Sensors that do not
             // exist or have other units are ignored.
             foreach (IEnvironmentSensor env in ExternalEnvironmentSource.Sensor)
             {
                 if (env.Exists)
                 {
-                    if (env.ValueUnit == 32778)
+                    if (env.ValueUnit == Unit.Celsius)
                         data.ExternalTemperature = (float)env.Value;
-                    else if (env.ValueUnit == 32780)
+                    else if (env.ValueUnit == Unit.hPa)
                         data.ExternalPressure = (float)env.Value;
-                    else if (env.ValueUnit == 32775)
+                    else if (env.ValueUnit == Unit.percent)
                         data.ExternalRelativeHumidity = (float)env.Value;
                 }
             }

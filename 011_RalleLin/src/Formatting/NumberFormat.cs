@@ -364,7 +364,7 @@ namespace RalleLin.Formatting
             {
                 // A null unit is replaced with unit code 0, so the unit column then shows the text
                 // of that unit.
-                unit = (Unit)0; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
+                unit = (Unit)Unit.noUnit; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
             }
             if (unit.CanUseSIPrefix())
             {
@@ -419,7 +419,7 @@ namespace RalleLin.Formatting
             // By using the maximum and using 3 sig.digs for the second best significant digit we always get at least 3 sig.digs. 
             if (null == unit)
             {
-                unit = (Unit)0; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
+                unit = (Unit)Unit.noUnit; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
             }
             if (unit.CanUseSIPrefix())
             {
@@ -655,7 +655,7 @@ namespace RalleLin.Formatting
                 {
                     // The null fallback only covers non-zero, finite values, because the two
                     // branches above dereference unit first.
-                    unit = (Unit)0; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
+                    unit = (Unit)Unit.noUnit; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
                 }
                 if (unit.CanUseSIPrefix())
                 {
@@ -694,7 +694,7 @@ namespace RalleLin.Formatting
             {
                 if (null == unit)
                 {
-                    unit = (Unit)0; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
+                    unit = (Unit)Unit.noUnit; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
                 }
                 if (unit.CanUseSIPrefix())
                 {
@@ -733,7 +733,7 @@ namespace RalleLin.Formatting
             {
                 if (null == unit)
                 {
-                    unit = (Unit)0; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
+                    unit = (Unit)Unit.noUnit; // Set to something arbitrary, but _not_ null since subsequent functions depend on it.
                 }
                 if (unit.CanUseSIPrefix())
                 {

@@ -46,7 +46,7 @@ namespace RalleLin.LongTermTracking
             return
                 "False: " + FormatIntegerValue(numberOfFalseValues) +
                     "\nTrue: " + FormatIntegerValue(numberOfTrueValues) +
-                    "\nPercent True: " + NumberFormat.FormatValue(truePercent, Unit.Create(32775));
+                    "\nPercent True: " + NumberFormat.FormatValue(truePercent, Unit.Create(Unit.percent));
         }
     }
 }

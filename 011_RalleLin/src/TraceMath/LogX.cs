@@ -87,7 +87,7 @@ namespace RalleLin.TraceMath
 			var res = MathLib.LogSpectrum(output, Base);
 			this.CheckResultForFailure(res);
 			// Unit 0 is set after the logarithm because the log of a value has no unit.
-			output.YAxisUnit = 0; //assume the input had a wrong unit, which would be cancelled by the logarithm operation in most cases.
+			output.YAxisUnit = Unit.noUnit; //assume the input had a wrong unit, which would be cancelled by the logarithm operation in most cases.
 		}
 	}
 }

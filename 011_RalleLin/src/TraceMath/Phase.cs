@@ -84,8 +84,8 @@ namespace RalleLin.TraceMath
                 }
             }
 
-            // The y unit is set by its numeric code in the library's unit enumeration.
-            outputArray.YAxisUnit = 32776;
+            // The y unit is set to radians, by its code in the library's unit enumeration.
+            outputArray.YAxisUnit = Unit.radians;
 
             return;
         }

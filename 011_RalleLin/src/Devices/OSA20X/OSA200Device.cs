@@ -78,10 +78,10 @@ namespace RalleLin.Devices.OSA20X
         private OSA20XSensitivityMode _sensitivityModeManager;
         private OSA20XDetectorTemperatureMode _temperatureModeManager;
 
-        [DeviceStatus("Resolution mode", 0)]
+        [DeviceStatus("Resolution mode", Unit.noUnit)]
         public OSA20XResolutionModeValue CurrentResolutionMode { get { return (OSA20XResolutionModeValue)_resolutionModeManager.CurrentValue(); } }
 
-        [DeviceStatus("Sensitivity mode", 0)]
+        [DeviceStatus("Sensitivity mode", Unit.noUnit)]
         public OSA20XSensitivityModeValue CurrentSensitivityMode { get { return (OSA20XSensitivityModeValue)_sensitivityModeManager.CurrentValue(); } }
 
         public override DiscreteSelectableDeviceMode ResolutionMode { get { return _resolutionModeManager; } }

@@ -198,7 +198,7 @@ namespace RalleLin.Devices.OSA30X
 
 
 
-		[DeviceStatus("Resolution mode", 0)]
+		[DeviceStatus("Resolution mode", Unit.noUnit)]
 		public OSA30XResolutionModeValue CurrentResolutionMode
 		{
 			get
@@ -206,7 +206,7 @@ namespace RalleLin.Devices.OSA30X
 				return (OSA30XResolutionModeValue)_resolutionModeManager.CurrentValue();
 			}
 		}
-		[DeviceStatus("Sensitivity mode", 0)]
+		[DeviceStatus("Sensitivity mode", Unit.noUnit)]
 		public OSA30XSensitivityModeValue CurrentSensitivityMode
 		{
 			get

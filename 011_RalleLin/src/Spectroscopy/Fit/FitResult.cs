@@ -130,7 +130,7 @@ namespace RalleLin.Spectroscopy.Fit
                 data[0] = res.Name;
                 data[1] = RalleLin.Formatting.NumberFormat.FormatValue(res.FitCoefficient);
                 // The shift is formatted without a unit.
-                data[2] = RalleLin.Formatting.NumberFormat.FormatValue(res.Shift, (Unit)0);
+                data[2] = RalleLin.Formatting.NumberFormat.FormatValue(res.Shift, (Unit)Unit.noUnit);
 
                 table.Rows.Add(data);
             }

@@ -275,9 +275,9 @@ namespace RalleLin.Spectroscopy.Fit
 
         private Unit GetFittedUnitForReference(UInt32 referenceIndex)
         {
-            // A reference with y unit code 32793 yields a coefficient in molecules per square
+            // A reference with y unit cm2PerMolecule yields a coefficient in molecules per square
             // centimetre; all others are unitless.
-            if (references[(int)referenceIndex].GetSpectrum().yAxisUnit == 32793)
+            if (references[(int)referenceIndex].GetSpectrum().yAxisUnit == Unit.cm2PerMolecule)
             {
                 return new MoleculesPerSquareCentimeter();
             }
