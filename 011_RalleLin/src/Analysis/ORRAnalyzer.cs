@@ -210,15 +210,15 @@ namespace RalleLin.Analysis
             var analysisResult = _libInterface.ORR(spec.ViewData(), startDistance, Distances);
 
             //SelteTia.OperationError
-            if (analysisResult.ReturnCode == 256)
+            if (analysisResult.ReturnCode == (int)FTSFlag.ParameterError)
             {
                 result.ErrorMessage = "Error in Analysis Setup.";
             }
-            else if (analysisResult.ReturnCode == 264)
+            else if (analysisResult.ReturnCode == (int)FTSFlag.Failure)
             {
                 result.ErrorMessage = "ORR Analysis Failed.";
             }
-            else if (analysisResult.ReturnCode == 257)
+            else if (analysisResult.ReturnCode == (int)FTSFlag.DataError)
             {
                 result.ErrorMessage = "ORR Analysis Failed, Error in Data.";
             }

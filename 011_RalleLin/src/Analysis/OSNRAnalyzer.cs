@@ -179,17 +179,17 @@ namespace RalleLin.Analysis
             var analysisResult = _libInterface.OSNR(sb.ViewData(), result.Position, result.Br);
 
             //SelteTia.OperationError
-            if (analysisResult.ReturnCode == 0x100)
+            if (analysisResult.ReturnCode == (int)FTSFlag.ParameterError)
             {
                 result.Number = 0;
                 result.ErrorMessage = "Error in Analysis Setup.";
             }
-            else if (analysisResult.ReturnCode == 0x108)
+            else if (analysisResult.ReturnCode == (int)FTSFlag.Failure)
             {
                 result.Number = 0;
                 result.ErrorMessage = "OSNR Analysis Failed.";
             }
-            else if (analysisResult.ReturnCode == 0x101)
+            else if (analysisResult.ReturnCode == (int)FTSFlag.DataError)
             {
                 result.Number = 0;
                 result.ErrorMessage = "OSNR Analysis Failed, Error in Data.";

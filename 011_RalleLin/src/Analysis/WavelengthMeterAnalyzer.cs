@@ -115,34 +115,34 @@ namespace RalleLin.Analysis
                 result.wavenumber = Double.NaN;
                 resultData.ErrorMessage = "Uncertainty too large";
             }
-            else if (result.ReturnCode == 256)
+            else if (result.ReturnCode == (int)FTSFlag.ParameterError)
             {
                 result.wavenumber = Double.NaN;
                 resultData.ErrorMessage = "Error in Analysis Setup.";
             }
-            else if (result.ReturnCode == 276)
+            else if (result.ReturnCode == (int)FTSFlag.InterferogramIntensityTooLow)
             {
                 result.wavenumber = Double.NaN;
                 resultData.ErrorMessage = "Interferogram Intensity too low.";
             }
-            else if (result.ReturnCode == 277)
+            else if (result.ReturnCode == (int)FTSFlag.InterferogramHasIrregularStructure)
             {
                 result.wavenumber = Double.NaN;
                 resultData.ErrorMessage = "Interferogram Has Irregular Structure.";
             }
-            else if (result.ReturnCode == 284)
+            else if (result.ReturnCode == (int)FTSFlag.WavelengthMeterErrorOutOfRange)
             {
                 result.wavenumber = Double.NaN;
                 resultData.ErrorMessage = "Interferogram Analysis Failed.";
             }
 
-           else if (result.ReturnCode == 264)
+           else if (result.ReturnCode == (int)FTSFlag.Failure)
             {
                 result.wavenumber = Double.NaN;
                 resultData.ErrorMessage = "Interferogram Analysis Failed.";
             }
 
-           else if (result.ReturnCode == 295)
+           else if (result.ReturnCode == (int)FTSFlag.MultipleWavelengthsFound)
             {
                 result.wavenumber = Double.NaN;
                 resultData.ErrorMessage = "Multiple Wavelengths Found.";

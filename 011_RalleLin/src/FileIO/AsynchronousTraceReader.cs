@@ -277,9 +277,9 @@ namespace RalleLin.FileIO
             }
             else
             {
-                // Return code 256 is reported as an argument error; every other failure code
+                // ParameterError is reported as an argument error; every other failure code
                 // becomes a FileLoadException.
-                if (256 == openResult.ReturnCode)
+                if ((int)FTSFlag.ParameterError == openResult.ReturnCode)
                 {
                     throw new ArgumentException("Failed to start reading traces from file, error in input parameters.");
                 }
