@@ -239,7 +239,7 @@ namespace RalleLin.Data
 	    		// looking at the instrument series.
 	    		if ((int)spectralData.type == 99)
 				{
-					return new SingleDeviceMode(null, "", 99);
+					return new SingleDeviceMode(null, "", SingleDeviceMode.UnknownMode);
 				}
 				
 				Series instrumentSeries = (Series)spectralData.instrument_series;
@@ -260,7 +260,7 @@ namespace RalleLin.Data
 						break;
 					// Any other series gives the same empty mode with 99 as for type 99.
 					default:
-						return new SingleDeviceMode(null, "", 99);
+						return new SingleDeviceMode(null, "", SingleDeviceMode.UnknownMode);
 				}
 									
 	    		return new SingleDeviceMode( null, 
@@ -283,7 +283,7 @@ namespace RalleLin.Data
 			{ 
 	    		if ((int)spectralData.type == 99)
 				{
-					return new SingleDeviceMode(null, "", 99);
+					return new SingleDeviceMode(null, "", SingleDeviceMode.UnknownMode);
 				}
 				
 	    		int resModeValue = (int)spectralData.resolutionMode;
@@ -302,7 +302,7 @@ namespace RalleLin.Data
 						shortTextValue = new RedstoneResolutionMode(resModeValue).ToShortString();
 						break;
 					default:
-						return new SingleDeviceMode(null, "", 99);
+						return new SingleDeviceMode(null, "", SingleDeviceMode.UnknownMode);
 				}
 			
 	    		return new SingleDeviceMode( null, 
