@@ -186,8 +186,7 @@ namespace RalleLin.Analysis
         {
             // When no curves have been generated yet, an empty array is returned rather than null.
             var items = _curves != null ? _curves : new DrawableFunction[0];
-            DrawableItem[] result = items;
-            return result;
+            return items;
         }
 
         /// <summary>

@@ -89,8 +89,7 @@ namespace RalleLin.Analysis
             get
             {
                 // May be null until UpdateWithChannel has run at least once.
-                IAnalysisResult[] results = _lastResults;
-                return results;
+                return _lastResults;
             }
         }
 

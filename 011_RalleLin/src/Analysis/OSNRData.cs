@@ -209,9 +209,7 @@ namespace RalleLin.Analysis
 				index++;
 			}
 
-			DrawableItem[] pointsArray =  result;
-
-			return pointsArray;
+			return result;
 		}
 		protected override DrawableItem[] GetLines () {
 			LinkedList<DrawableLine> result = new LinkedList<DrawableLine>();
@@ -246,9 +244,7 @@ namespace RalleLin.Analysis
 			DrawableLine[] linesArray = new DrawableLine[result.Count];
 			result.CopyTo(linesArray, 0);
 
-			DrawableItem[] returnArray = linesArray;
-			
-			return returnArray;
+			return linesArray;
 		}
 		
 		// --- Attributes ---
