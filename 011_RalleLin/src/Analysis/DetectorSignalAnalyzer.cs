@@ -85,9 +85,9 @@ namespace RalleLin.Analysis
             }
 
 
-            IMultipleChannelGainSwitchableDevice device2 = device as IMultipleChannelGainSwitchableDevice;
+            IMultipleChannelGainSwitchableDevice gainSwitchableDevice = device as IMultipleChannelGainSwitchableDevice;
             // Gain is reported as not automatic when the device has no switchable gain.
-            result.IsGainAutomatic = (device2 != null) ? device2.GainSwitchableChannels[(int)selectedChannelIndex].Gain.Automatic : false;
+            result.IsGainAutomatic = (gainSwitchableDevice != null) ? gainSwitchableDevice.GainSwitchableChannels[(int)selectedChannelIndex].Gain.Automatic : false;
 
             result.DCOffset = 0;
             result.IsDCSignalIsUpToDate = false; // no DC Signal -> no new clipping irrelevant value
