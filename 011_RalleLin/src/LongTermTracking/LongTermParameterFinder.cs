@@ -65,9 +65,9 @@ namespace RalleLin.LongTermTracking
             }
             // Returns null when neither device kind is present. If only one list is null, it is
             // skipped below.
-            ISpectrumDevice[] devices1 = m_deviceManager.ListAll<ISpectrumDevice>();
-            ISingleValueDevice[] devices2 = m_deviceManager.ListAll<ISingleValueDevice>();
-            if ((devices1 == null || devices1.Length == 0) && (devices2 == null || devices2.Length == 0))
+            ISpectrumDevice[] spectrumDevices = m_deviceManager.ListAll<ISpectrumDevice>();
+            ISingleValueDevice[] singleValueDevices = m_deviceManager.ListAll<ISingleValueDevice>();
+            if ((spectrumDevices == null || spectrumDevices.Length == 0) && (singleValueDevices == null || singleValueDevices.Length == 0))
             {
                 return null;
             }
@@ -75,11 +75,11 @@ namespace RalleLin.LongTermTracking
             Dictionary<IDevice, DeviceStatusMonitor> monitor = new Dictionary<IDevice, DeviceStatusMonitor>();
             // A device that implements both interfaces is keyed once, and the single-value monitor
             // overwrites the spectrum one.
-            foreach (ISpectrumDevice device in devices1 ?? new ISpectrumDevice[0])
+            foreach (ISpectrumDevice device in spectrumDevices ?? new ISpectrumDevice[0])
             {
                 monitor[device] = new DeviceStatusMonitor(device, addDebugParameters);
             }
-            foreach (ISingleValueDevice device in devices2 ?? new ISingleValueDevice[0])
+            foreach (ISingleValueDevice device in singleValueDevices ?? new ISingleValueDevice[0])
             {
                 monitor[device] = new DeviceStatusMonitor(device, addDebugParameters);
             }
