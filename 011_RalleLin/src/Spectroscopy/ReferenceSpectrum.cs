@@ -358,27 +358,27 @@ namespace RalleLin.Spectroscopy
 				spectralData.x_minWnr = (float)minWavenumber;
 				spectralData.x_maxWnr = (float)maxWavenumber;
 
+				double temperature = 0;
 				double pressure = 0;
-				double partialPressure = 0;
-				int temp = 0;
-				if (temperatureElement != null && double.TryParse(temperatureElement.Value, style, provider, out pressure))
+				int unitCode = 0;
+				if (temperatureElement != null && double.TryParse(temperatureElement.Value, style, provider, out temperature))
 				{
-					spectralData.air_temp = (float)pressure;
+					spectralData.air_temp = (float)temperature;
 				}
 
-				if (pressureElement != null && double.TryParse(pressureElement.Value, style, provider, out partialPressure))
+				if (pressureElement != null && double.TryParse(pressureElement.Value, style, provider, out pressure))
 				{
-					spectralData.air_press = (float)partialPressure;
+					spectralData.air_press = (float)pressure;
 				}
 
-				if (yAxisUnit != null && int.TryParse(yAxisUnit.Value, style, provider, out temp))
+				if (yAxisUnit != null && int.TryParse(yAxisUnit.Value, style, provider, out unitCode))
 				{
-					spectralData.YAxisUnit = temp;
+					spectralData.YAxisUnit = unitCode;
 				}
 
-				if (xAxisUnit != null && int.TryParse(xAxisUnit.Value, style, provider, out temp))
+				if (xAxisUnit != null && int.TryParse(xAxisUnit.Value, style, provider, out unitCode))
 				{
-					spectralData.XAxisUnit = temp;
+					spectralData.XAxisUnit = unitCode;
 
 					Wavenumbers wavenumbers = new Wavenumbers();
 					// x_min and x_max are recomputed from the wavenumber range only when the
