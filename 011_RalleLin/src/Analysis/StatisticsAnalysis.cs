@@ -251,7 +251,6 @@ namespace RalleLin.Analysis
 
             double mean = 0;
             double cit = 0;
-            double stdDev = 0;
             double n = 0;// Number of values between start and stop index
             double t = 0;
             double u = 0;
