@@ -74,9 +74,9 @@ namespace RalleLin.Devices.OSA20X.Configuration
         {
             // Averaging is reset to a single non-rolling spectrum on every channel before any page
             // is applied.
-            foreach (var osaO_channel in _device.OSAChannels)
+            foreach (var osaChannel in _device.OSAChannels)
             {
-                var fts = new SelteTia.FTSChannelAcquisitionSettings((int)_device.SpecIndex, (int)osaO_channel.ChannelIndex);
+                var fts = new SelteTia.FTSChannelAcquisitionSettings((int)_device.SpecIndex, (int)osaChannel.ChannelIndex);
                 fts.AverageSpecNum = 1;
                 fts.RollingAverage = false;
             }
