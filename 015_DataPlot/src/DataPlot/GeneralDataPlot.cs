@@ -981,67 +981,63 @@ namespace DataPlot
 		/// </summary>
 		public virtual void PrintDisplay(Graphics g, uint plotWidth, uint plotHeight, RalleLin.ScreenShotOptions screenshotOptions)
 		{
-			int width;
-			int num2;
+			int graphWidth;
+			int graphHeight;
 			SolidBrush solidBrush = null;
 			if (rightAxis.show)
 			{
-				double num3 = plotWidth;
-				width = (int)(num3 * 0.86);
+				graphWidth = (int)(plotWidth * 0.86);
 			}
 			else
 			{
-				double num4 = plotWidth;
-				width = (int)(num4 * 0.93);
+				graphWidth = (int)(plotWidth * 0.93);
 			}
 			if (secondaryXAxis.show)
 			{
-				double num5 = plotHeight;
-				num2 = (int)(num5 * 0.9);
+				graphHeight = (int)(plotHeight * 0.9);
 			}
 			else
 			{
-				double num6 = plotHeight;
-				num2 = (int)(num6 * 0.95);
+				graphHeight = (int)(plotHeight * 0.95);
 			}
-			int height = (int)((double)plotHeight * 0.05);
-			int width2 = (int)((double)plotWidth * 0.07);
-			Bitmap image = new Bitmap(width, num2, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-			Bitmap image2 = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-			Bitmap image3 = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-			Bitmap image4 = new Bitmap(width2, num2, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-			Bitmap image5 = new Bitmap(width2, num2, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-			Graphics graphics2 = Graphics.FromImage(image);
-			Graphics graphics3 = Graphics.FromImage(image2);
-			Graphics graphics4 = Graphics.FromImage(image3);
-			Graphics graphics5 = Graphics.FromImage(image4);
-			Graphics graphics6 = Graphics.FromImage(image5);
-			SolidBrush solidBrush2 = new SolidBrush(Color.White);
-			bool flag = false;
+			int stripHeight = (int)(plotHeight * 0.05);
+			int stripWidth = (int)(plotWidth * 0.07);
+			Bitmap graphImage = new Bitmap(graphWidth, graphHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			Bitmap bottomAxisImage = new Bitmap(graphWidth, stripHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			Bitmap secondaryXAxisImage = new Bitmap(graphWidth, stripHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			Bitmap leftAxisImage = new Bitmap(stripWidth, graphHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			Bitmap rightAxisImage = new Bitmap(stripWidth, graphHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			Graphics graphGraphics = Graphics.FromImage(graphImage);
+			Graphics bottomAxisGraphics = Graphics.FromImage(bottomAxisImage);
+			Graphics secondaryXAxisGraphics = Graphics.FromImage(secondaryXAxisImage);
+			Graphics leftAxisGraphics = Graphics.FromImage(leftAxisImage);
+			Graphics rightAxisGraphics = Graphics.FromImage(rightAxisImage);
+			SolidBrush whiteBrush = new SolidBrush(Color.White);
+			bool completed = false;
 			try
 			{
-				solidBrush = solidBrush2;
-				graphics2.FillRectangle(solidBrush, 0, 0, width, num2);
-				graphics3.FillRectangle(solidBrush, 0, 0, width, height);
-				graphics5.FillRectangle(solidBrush, 0, 0, width2, num2);
+				solidBrush = whiteBrush;
+				graphGraphics.FillRectangle(solidBrush, 0, 0, graphWidth, graphHeight);
+				bottomAxisGraphics.FillRectangle(solidBrush, 0, 0, graphWidth, stripHeight);
+				leftAxisGraphics.FillRectangle(solidBrush, 0, 0, stripWidth, graphHeight);
 				if (rightAxis.show)
 				{
-					graphics6.FillRectangle(solidBrush, 0, 0, width2, num2);
+					rightAxisGraphics.FillRectangle(solidBrush, 0, 0, stripWidth, graphHeight);
 				}
 				if (secondaryXAxis.show)
 				{
-					graphics4.FillRectangle(solidBrush, 0, 0, width, height);
+					secondaryXAxisGraphics.FillRectangle(solidBrush, 0, 0, graphWidth, stripHeight);
 				}
-				m_graph.PrintDisplay(graphics2, width, num2, screenshotOptions);
-				bottomAxis.display.PrintDisplay(graphics3, width, height);
-				leftAxis.display.PrintDisplay(graphics5, width2, num2);
+				m_graph.PrintDisplay(graphGraphics, graphWidth, graphHeight, screenshotOptions);
+				bottomAxis.display.PrintDisplay(bottomAxisGraphics, graphWidth, stripHeight);
+				leftAxis.display.PrintDisplay(leftAxisGraphics, stripWidth, graphHeight);
 				if (rightAxis.show)
 				{
-					rightAxis.display.PrintDisplay(graphics6, width2, num2);
+					rightAxis.display.PrintDisplay(rightAxisGraphics, stripWidth, graphHeight);
 				}
 				if (secondaryXAxis.show)
 				{
-					secondaryXAxis.display.PrintDisplay(graphics4, width, height);
+					secondaryXAxis.display.PrintDisplay(secondaryXAxisGraphics, graphWidth, stripHeight);
 				}
 				// The target is first filled white so the edges left by the integer truncation of
 				// the percentages above do not show through.
@@ -1049,63 +1045,63 @@ namespace DataPlot
 				g.FillRectangle(solidBrush, 0, 0, (int)plotWidth, (int)plotHeight);
 				// Drawing order fixes the layout: the left strip sits at x=0, the plot starts
 				// after it, and the bottom strip sits directly below the plot.
-				g.DrawImage(image4, 0, 0);
-				g.DrawImage(image, width2, 0);
-				g.DrawImage(image2, width2, num2);
+				g.DrawImage(leftAxisImage, 0, 0);
+				g.DrawImage(graphImage, stripWidth, 0);
+				g.DrawImage(bottomAxisImage, stripWidth, graphHeight);
 				if (rightAxis.show)
 				{
-					g.DrawImage(image5, width2 + width, 0);
+					g.DrawImage(rightAxisImage, stripWidth + graphWidth, 0);
 				}
 				if (secondaryXAxis.show)
 				{
-					g.DrawImage(image3, width2, height + num2);
+					g.DrawImage(secondaryXAxisImage, stripWidth, stripHeight + graphHeight);
 				}
 				Pen pen = new Pen(Color.Black, 2f);
-				bool flag2 = false;
+				bool frameCompleted = false;
 				try
 				{
 					// These four lines frame the plot area so it stays separated from the axis
 					// strips in the printed image.
-					g.DrawLine(pen, width2, 0, width2, num2);
-					g.DrawLine(pen, width2, num2, width2 + width, num2);
-					g.DrawLine(pen, width2 + width, 0, width2 + width, num2);
-					g.DrawLine(pen, width2, 0, width2 + width, 0);
-					if (graphics2 != null)
+					g.DrawLine(pen, stripWidth, 0, stripWidth, graphHeight);
+					g.DrawLine(pen, stripWidth, graphHeight, stripWidth + graphWidth, graphHeight);
+					g.DrawLine(pen, stripWidth + graphWidth, 0, stripWidth + graphWidth, graphHeight);
+					g.DrawLine(pen, stripWidth, 0, stripWidth + graphWidth, 0);
+					if (graphGraphics != null)
 					{
-						graphics2.Dispose();
+						graphGraphics.Dispose();
 					}
-					if (graphics3 != null)
+					if (bottomAxisGraphics != null)
 					{
-						graphics3.Dispose();
+						bottomAxisGraphics.Dispose();
 					}
-					if (image3 != null)
+					if (secondaryXAxisImage != null)
 					{
-						image3.Dispose();
+						secondaryXAxisImage.Dispose();
 					}
-					if (image4 != null)
+					if (leftAxisImage != null)
 					{
-						image4.Dispose();
+						leftAxisImage.Dispose();
 					}
-					if (graphics6 != null)
+					if (rightAxisGraphics != null)
 					{
-						graphics6.Dispose();
+						rightAxisGraphics.Dispose();
 					}
 					GC.KeepAlive(this);
-					flag2 = true;
+					frameCompleted = true;
 				}
 				finally
 				{
-					if (!flag2)
+					if (!frameCompleted)
 					{
 						pen.Dispose();
 					}
 				}
 				pen.Dispose();
-				flag = true;
+				completed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!completed)
 				{
 					solidBrush.Dispose();
 				}
