@@ -202,10 +202,8 @@ namespace DataPlot
 		/// </summary>
 		public virtual RectangleF get_ZoomArea(RalleLin.PlotAxis axis)
 		{
-			double num = this.m_graph.MaxY((uint)axis);
-			float height = (float)(num - this.m_graph.MinY((uint)axis));
-			double num3 = this.m_graph.MaxX();
-			float width = (float)(num3 - this.m_graph.MinX());
+			float height = (float)(this.m_graph.MaxY((uint)axis) - this.m_graph.MinY((uint)axis));
+			float width = (float)(this.m_graph.MaxX() - this.m_graph.MinX());
 			float y = (float)this.m_graph.MinY((uint)axis);
 			RectangleF result = new RectangleF((float)this.m_graph.MinX(), y, width, height);
 			// GC.KeepAlive keeps the control reachable until the graph call above has returned.
@@ -654,26 +652,21 @@ namespace DataPlot
 				m_pictureOverlay.TabIndex = 7;
 				m_pictureOverlay.TabStop = false;
 				m_pictureOverlay.Enabled = true;
-				LinePlot.GeneralLinePlot generalLinePlot = m_graph;
-				bitmap = new Bitmap(m_graph.Width, generalLinePlot.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				bitmap = new Bitmap(m_graph.Width, m_graph.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 				Rectangle clientRectangle = m_graph.ClientRectangle;
 				m_graph.DrawToBitmap(bitmap, clientRectangle);
 				m_pictureOverlay.BackgroundImage = bitmap;
 				Graphics graphics = Graphics.FromImage(bitmap);
-				Color color = Color.White;
-				SolidBrush brush = new SolidBrush(Color.FromArgb(128, color));
+				SolidBrush brush = new SolidBrush(Color.FromArgb(128, Color.White));
 				clientRectangle = m_graph.ClientRectangle;
 				graphics.FillRectangle(brush, clientRectangle);
-				PictureBox pictureOverlay;
-				pictureOverlay = m_pictureOverlay;
-				m_graph.Controls.Add(pictureOverlay);
+				m_graph.Controls.Add(m_pictureOverlay);
 			}
 			else
 			{
-				PictureBox pictureOverlay2 = m_pictureOverlay;
-				if (null != pictureOverlay2)
+				if (null != m_pictureOverlay)
 				{
-					m_graph.Controls.Remove(pictureOverlay2);
+					m_graph.Controls.Remove(m_pictureOverlay);
 					m_pictureOverlay = null;
 				}
 			}
@@ -695,7 +688,7 @@ namespace DataPlot
 		/// </summary>
 		public GeneralDataPlot()
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				Setup();
@@ -708,11 +701,11 @@ namespace DataPlot
 					-1,
 					-1
 				};
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -794,12 +787,11 @@ namespace DataPlot
 			RalleLin.IMarker[] enabledMarkers = m_lineMarker.GetEnabledMarkers();
 			if (enabledMarkers != null && enabledMarkers.Length >= 2)
 			{
-				double num = ((LineMarker)enabledMarkers[0]).Position;
-				double num2 = ((LineMarker)enabledMarkers[1]).Position;
-				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = (float)Math.Min(num, num2);
-				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = (float)Math.Max(num, num2);
-				double max = m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max;
-				SetBottomAxis(m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min, max, true);
+				double position1 = ((LineMarker)enabledMarkers[0]).Position;
+				double position2 = ((LineMarker)enabledMarkers[1]).Position;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = (float)Math.Min(position1, position2);
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = (float)Math.Max(position1, position2);
+				SetBottomAxis(m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max, true);
 				GC.KeepAlive(this);
 				return true;
 			}
@@ -816,12 +808,11 @@ namespace DataPlot
 			RalleLin.IMarker[] enabledMarkers = m_levelMarker.GetEnabledMarkers();
 			if (enabledMarkers != null && enabledMarkers.Length >= 2)
 			{
-				double num = ((LevelMarker)enabledMarkers[0]).Value1;
-				double num2 = ((LevelMarker)enabledMarkers[1]).Value1;
-				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = (float)Math.Min(num, num2);
-				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = (float)Math.Max(num, num2);
-				double max = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
-				SetLeftAxis(m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min, max, true);
+				double level1 = ((LevelMarker)enabledMarkers[0]).Value1;
+				double level2 = ((LevelMarker)enabledMarkers[1]).Value1;
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = (float)Math.Min(level1, level2);
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = (float)Math.Max(level1, level2);
+				SetLeftAxis(m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max, true);
 				GC.KeepAlive(this);
 				return true;
 			}
@@ -838,11 +829,11 @@ namespace DataPlot
 			CursorDialog cursorDialog = new CursorDialog(CursorDialog.Mode.LEVEL_MARKER_MODE);
 			cursorDialog.MarkerPosition = m_levelMarker[barIdx].Value1;
 			cursorDialog.Text = $"Marker {barIdx + 3:D}";
-			int num = ((barIdx == 0) ? 1 : 0);
-			if (m_levelMarker[num].IsEnabled)
+			int otherIdx = ((barIdx == 0) ? 1 : 0);
+			if (m_levelMarker[otherIdx].IsEnabled)
 			{
 				// The other level marker is passed to the dialog only while it is enabled.
-				cursorDialog.RegisterOtherMarker(m_levelMarker[num].Value1, m_levelMarker[num].Value2);
+				cursorDialog.RegisterOtherMarker(m_levelMarker[otherIdx].Value1, m_levelMarker[otherIdx].Value2);
 			}
 			if (DisplayCursorDialog(cursorDialog, barIdx))
 			{
@@ -859,10 +850,10 @@ namespace DataPlot
 			CursorDialog cursorDialog = new CursorDialog(CursorDialog.Mode.LINE_MARKER_MODE);
 			cursorDialog.MarkerPosition = m_lineMarker[barIdx].Position;
 			cursorDialog.MarkerIndex = (uint)barIdx;
-			int num = ((barIdx == 0) ? 1 : 0);
-			if (m_lineMarker[num].IsEnabled)
+			int otherIdx = ((barIdx == 0) ? 1 : 0);
+			if (m_lineMarker[otherIdx].IsEnabled)
 			{
-				cursorDialog.RegisterOtherMarker(m_lineMarker[num].Position);
+				cursorDialog.RegisterOtherMarker(m_lineMarker[otherIdx].Position);
 			}
 			cursorDialog.Text = $"Marker {barIdx + 1:D}";
 			if (DisplayCursorDialog(cursorDialog, barIdx))
@@ -884,24 +875,18 @@ namespace DataPlot
 			m_graph.ClearGraph(keepDisplayRange);
 			if (!keepDisplayRange)
 			{
-				DisplayRange obj = m_displaySettings[RalleLin.PlotAxis.Bottom].fullRange;
-				obj.min = 0.0;
-				obj.max = 10.0;
-				DisplayRange obj2 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange;
-				obj2.min = 0.0;
-				obj2.max = 10.0;
-				DisplayRange obj3 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange;
-				obj3.min = 0.0;
-				obj3.max = 10.0;
-				DisplayRange obj4 = m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange;
-				obj4.min = 0.0;
-				obj4.max = 10.0;
-				DisplayRange obj5 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange;
-				obj5.min = 0.0;
-				obj5.max = 10.0;
-				DisplayRange obj6 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange;
-				obj6.min = 0.0;
-				obj6.max = 10.0;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].fullRange.min = 0.0;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].fullRange.max = 10.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min = 0.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max = 10.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min = 0.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max = 10.0;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = 0.0;
+				m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = 10.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = 0.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = 10.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = 0.0;
+				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = 10.0;
 			}
 			UpdateXSlider();
 			UpdateYAxis();
@@ -1195,10 +1180,9 @@ namespace DataPlot
 
 		private void DisposeComponents()
 		{
-			IContainer obj = components;
-			if (obj != null)
+			if (components != null)
 			{
-				obj.Dispose();
+				components.Dispose();
 			}
 			GC.KeepAlive(this);
 		}
@@ -1210,11 +1194,10 @@ namespace DataPlot
 		/// </summary>
 		protected void StepGraph(float factor)
 		{
-			LinePlot.GeneralLinePlot graph = m_graph;
-			double num = m_graph.MinX();
-			double num2 = factor * (graph.MaxX() - num);
-			double min = m_graph.MinX() + num2;
-			double max = m_graph.MaxX() + num2;
+			double minX = m_graph.MinX();
+			double step = factor * (m_graph.MaxX() - minX);
+			double min = m_graph.MinX() + step;
+			double max = m_graph.MaxX() + step;
 			if (!(min < m_graph.FullPlotMinX) && !(max > m_graph.FullPlotMaxX))
 			{
 				m_graph.SetBottomAxis(min, max, true);
@@ -1259,25 +1242,17 @@ namespace DataPlot
 		/// </summary>
 		protected void SetZoomArea(RectangleF area, RalleLin.PlotAxis axis)
 		{
-			double num;
-			double num2;
 			if (axis == RalleLin.PlotAxis.Left)
 			{
-				double bottom = area.Bottom;
-				num = area.Top;
-				m_graph.SetLeftAxis(num, bottom, false);
+				m_graph.SetLeftAxis(area.Top, area.Bottom, false);
 			}
 			else
 			{
-				num2 = area.Bottom;
-				num = area.Top;
-				m_graph.SetRightAxis(num, num2, false);
+				m_graph.SetRightAxis(area.Top, area.Bottom, false);
 			}
-			num = area.Top;
-			m_displaySettings[axis].zoomRange.min = num;
+			m_displaySettings[axis].zoomRange.min = area.Top;
 			m_displaySettings[axis].zoomRange.max = area.Bottom;
-			num = area.Right;
-			SetBottomAxis(area.Left, num, false);
+			SetBottomAxis(area.Left, area.Right, false);
 			GC.KeepAlive(this);
 		}
 
@@ -1299,24 +1274,21 @@ namespace DataPlot
 				return;
 			}
 			rightAxis.show = show;
-			int num;
+			int graphWidth;
 			if (show)
 			{
-				int num2 = leftAxis.display.Width + 10;
-				int num3 = (leftAxis.slider.Width + num2) * 2;
-				num = Width - num3;
+				graphWidth = Width - (leftAxis.slider.Width + (leftAxis.display.Width + 10)) * 2;
 			}
 			else
 			{
-				int num4 = -20 - leftAxis.display.Width - leftAxis.slider.Width;
-				num = Width + num4;
+				graphWidth = Width + (-20 - leftAxis.display.Width - leftAxis.slider.Width);
 			}
-			m_graph.Size = new Size(num, m_graph.Height);
-			bottomAxis.display.Size = new Size(num, bottomAxis.display.Height);
-			bottomAxis.slider.Size = new Size(num, bottomAxis.slider.Height);
+			m_graph.Size = new Size(graphWidth, m_graph.Height);
+			bottomAxis.display.Size = new Size(graphWidth, bottomAxis.display.Height);
+			bottomAxis.slider.Size = new Size(graphWidth, bottomAxis.slider.Height);
 			if (secondaryXAxis.show)
 			{
-				secondaryXAxis.display.Size = new Size(num, secondaryXAxis.display.Height);
+				secondaryXAxis.display.Size = new Size(graphWidth, secondaryXAxis.display.Height);
 			}
 			if (rightAxis.show)
 			{
@@ -1343,39 +1315,35 @@ namespace DataPlot
 			{
 				secondaryXAxis.show = false;
 			}
-			int num;
+			int graphHeight;
 			if (secondaryXAxis.show)
 			{
-				int num2 = bottomAxis.display.Height * 2;
-				num = Height - num2 - bottomAxis.slider.Height;
+				graphHeight = Height - bottomAxis.display.Height * 2 - bottomAxis.slider.Height;
 			}
 			else
 			{
-				int num3 = -3 - bottomAxis.display.Height - bottomAxis.slider.Height;
-				num = Height + num3;
+				graphHeight = Height + (-3 - bottomAxis.display.Height - bottomAxis.slider.Height);
 			}
-			m_graph.Size = new Size(m_graph.Width, num);
+			m_graph.Size = new Size(m_graph.Width, graphHeight);
 			// The axes are stacked in order below the plot: bottom display, then bottom slider,
 			// then the secondary x display. Each takes its location from the bottom of the one
 			// above, so this order must be kept.
-			Rectangle rectangle3 = new Rectangle(new Point(m_graph.Left, m_graph.Top), m_graph.Size);
-			bottomAxis.display.Location = new Point(rectangle3.Left, rectangle3.Bottom);
-			Rectangle rectangle4 = new Rectangle(bottomAxis.display.Location, bottomAxis.display.Size);
-			bottomAxis.slider.Location = new Point(rectangle4.Left, rectangle4.Bottom);
-			Rectangle rectangle7 = new Rectangle(bottomAxis.slider.Location, bottomAxis.slider.Size);
-			leftAxis.display.Size = new Size(76, num);
-			leftAxis.slider.Size = new Size(21, num);
+			Rectangle graphBounds = new Rectangle(new Point(m_graph.Left, m_graph.Top), m_graph.Size);
+			bottomAxis.display.Location = new Point(graphBounds.Left, graphBounds.Bottom);
+			Rectangle bottomDisplayBounds = new Rectangle(bottomAxis.display.Location, bottomAxis.display.Size);
+			bottomAxis.slider.Location = new Point(bottomDisplayBounds.Left, bottomDisplayBounds.Bottom);
+			Rectangle bottomSliderBounds = new Rectangle(bottomAxis.slider.Location, bottomAxis.slider.Size);
+			leftAxis.display.Size = new Size(76, graphHeight);
+			leftAxis.slider.Size = new Size(21, graphHeight);
 			if (rightAxis.show)
 			{
-				rightAxis.display.Size = new Size(76, num);
-				rightAxis.slider.Size = new Size(21, num);
+				rightAxis.display.Size = new Size(76, graphHeight);
+				rightAxis.slider.Size = new Size(21, graphHeight);
 			}
 			if (secondaryXAxis.show)
 			{
-				GraphAxes.GraphAxesControl display = secondaryXAxis.display;
-				LinePlot.GeneralLinePlot generalLinePlot = m_graph;
-				secondaryXAxis.display.Size = new Size(generalLinePlot.Width, display.Height);
-				secondaryXAxis.display.Location = new Point(rectangle7.Left, rectangle7.Bottom);
+				secondaryXAxis.display.Size = new Size(m_graph.Width, secondaryXAxis.display.Height);
+				secondaryXAxis.display.Location = new Point(bottomSliderBounds.Left, bottomSliderBounds.Bottom);
 				// The unit and the slider are only refreshed when the secondary axis is shown,
 				// because its grid points depend on the bottom unit.
 				UpdateXAxisUnit();
@@ -1458,16 +1426,15 @@ namespace DataPlot
 			// only happens when the bottom unit can be converted to another x unit.
 			if (secondaryXAxis.show && RalleLin.Unit.IsMutuallyConvertibleXAxisUnit(bottomAxis.unit))
 			{
-				RalleLin.Unit obj = secondaryXAxis.unit;
 				int axisUnitsToUse = bottomAxis.unit.ToInt();
 				int number2 = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.number;
-				secondaryXAxis.display.UpdateGridPoints(bottom, top, number2, axisUnitsToUse, obj.ToInt());
+				secondaryXAxis.display.UpdateGridPoints(bottom, top, number2, axisUnitsToUse, secondaryXAxis.unit.ToInt());
 			}
 			// A zero-width full range makes this divisor zero, so the thumb positions come out
 			// non-finite.
-			double num = fullPlotMaxX - fullPlotMinX;
-			double low = SliderResolution * (bottom - fullPlotMinX) / num;
-			double high = SliderResolution * (top - fullPlotMinX) / num;
+			double fullRangeWidth = fullPlotMaxX - fullPlotMinX;
+			double low = SliderResolution * (bottom - fullPlotMinX) / fullRangeWidth;
+			double high = SliderResolution * (top - fullPlotMinX) / fullRangeWidth;
 			Point gridDensity = m_graph.GridDensity;
 			double pageSize = (high - low) / (gridDensity.X + 1);
 			bottomAxis.slider.SetThumb(low, high, false);
@@ -1488,118 +1455,96 @@ namespace DataPlot
 			m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Primary);
 			m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Secondary);
 			m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Secondary);
-			RalleLin.PlotAxis[] array = VerticalAxes();
-			int num5 = 0;
-			if (0 < array.Length)
+			RalleLin.PlotAxis[] verticalAxes = VerticalAxes();
+			int i = 0;
+			if (0 < verticalAxes.Length)
 			{
 				RalleLin.PlotAxis plotAxis;
 				do
 				{
-					plotAxis = array[num5];
+					plotAxis = verticalAxes[i];
 					m_displaySettings[plotAxis].zoomRange.min = m_graph.MinY((uint)plotAxis);
 					m_displaySettings[plotAxis].zoomRange.max = m_graph.MaxY((uint)plotAxis);
-					num5++;
+					i++;
 				}
-				while (num5 < array.Length);
+				while (i < verticalAxes.Length);
 			}
-			double num8;
+			double thumbLow;
 			// A zoom maximum above the full range pins the low thumb to the top, 0, instead of
 			// going negative.
 			if (m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max <= m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max)
 			{
-				double num10 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
-				double num11 = SliderResolution * num10;
-				double num12 = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max;
-				num8 = num11 / (num12 - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min);
+				thumbLow = SliderResolution * (m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max) / (m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min);
 			}
 			else
 			{
-				num8 = 0.0;
+				thumbLow = 0.0;
 			}
-			double num13;
+			double thumbHigh;
 			// A zoom minimum below the full range pins the high thumb to the bottom,
 			// SliderResolution.
 			if (m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min >= m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min)
 			{
-				double num14 = SliderResolution;
-				double num15 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min;
-				double num16 = SliderResolution * num15;
-				double max = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max;
-				num13 = num14 - num16 / (max - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min);
+				thumbHigh = SliderResolution - SliderResolution * (m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min) / (m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min);
 			}
 			else
 			{
-				num13 = SliderResolution;
+				thumbHigh = SliderResolution;
 			}
 			// If either thumb still falls outside 0..SliderResolution, nothing on either axis is
 			// redrawn. This includes the unit labels and the right axis.
-			if (!(num8 > SliderResolution) && !(num13 > SliderResolution) && !(num8 < 0.0) && !(num13 < 0.0))
+			if (!(thumbLow > SliderResolution) && !(thumbHigh > SliderResolution) && !(thumbLow < 0.0) && !(thumbHigh < 0.0))
 			{
 				UpdateYAxisUnit();
 				if (m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on)
 				{
 					int number = m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.number;
-					double max2 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
-					double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
-					leftAxis.display.UpdateGridPoints(min, max2, number);
+					leftAxis.display.UpdateGridPoints(m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max, number);
 				}
 				else
 				{
-					double max2 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
-					double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
-					leftAxis.display.UpdateGridPoints(min, max2);
+					leftAxis.display.UpdateGridPoints(m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max);
 				}
 				// The last thumb values are held in static fields, so they are shared by every
 				// instance of the control. The left slider is only moved when its position
 				// actually changed.
-				if (num8 != s_lastLeftThumbLow || num13 != s_lastLeftThumbHigh)
+				if (thumbLow != s_lastLeftThumbLow || thumbHigh != s_lastLeftThumbHigh)
 				{
-					leftAxis.slider.SetThumb(num8, num13, false);
+					leftAxis.slider.SetThumb(thumbLow, thumbHigh, false);
 					// The page size is a quarter of the thumb span. For example, thumbs at 200 and
 					// 700 give a page of 125.
-					leftAxis.slider.SetPageSize((num13 - num8) * 0.25);
-					s_lastLeftThumbLow = num8;
-					s_lastLeftThumbHigh = num13;
+					leftAxis.slider.SetPageSize((thumbHigh - thumbLow) * 0.25);
+					s_lastLeftThumbLow = thumbLow;
+					s_lastLeftThumbHigh = thumbHigh;
 				}
 				if (rightAxis.show)
 				{
 					if (m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max <= m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max)
 					{
-						double num17 = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
-						double num18 = SliderResolution * num17;
-						double max3 = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max;
-						num8 = num18 / (max3 - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min);
+						thumbLow = SliderResolution * (m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max) / (m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min);
 					}
 					else
 					{
-						num8 = 0.0;
+						thumbLow = 0.0;
 					}
 					if (m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min >= m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min)
 					{
-						double num19 = SliderResolution;
-						double num20 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min;
-						double num21 = SliderResolution * num20;
-						double max4 = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max;
-						num13 = num19 - num21 / (max4 - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min);
+						thumbHigh = SliderResolution - SliderResolution * (m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min) / (m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max - m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min);
 					}
 					else
 					{
-						num13 = SliderResolution;
+						thumbHigh = SliderResolution;
 					}
-					rightAxis.slider.SetThumb(num8, num13, false);
-					rightAxis.slider.SetPageSize((num13 - num8) * 0.25);
+					rightAxis.slider.SetThumb(thumbLow, thumbHigh, false);
+					rightAxis.slider.SetPageSize((thumbHigh - thumbLow) * 0.25);
 					if (m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on)
 					{
 						int number2 = m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.number;
-						double max5 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
-						double min2 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
-						rightAxis.display.UpdateGridPoints(min2, max5, number2);
+						rightAxis.display.UpdateGridPoints(m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max, number2);
 					}
 					else
 					{
-						double max5 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
-						double min3 = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
-						rightAxis.display.UpdateGridPoints(min3, max5);
+						rightAxis.display.UpdateGridPoints(m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max);
 					}
 				}
 				GC.KeepAlive(this);
@@ -1618,22 +1563,22 @@ namespace DataPlot
 		/// </summary>
 		protected virtual void UpdateYAxisUnit()
 		{
-			RalleLin.PlotAxis[] array = VerticalAxes();
-			int num = 0;
-			if (0 < array.Length)
+			RalleLin.PlotAxis[] verticalAxes = VerticalAxes();
+			int i = 0;
+			if (0 < verticalAxes.Length)
 			{
 				while (true)
 				{
-					RalleLin.PlotAxis axis = array[num];
-					Axis axis2 = DisplayedAxis(axis);
-					if (axis2.show)
+					RalleLin.PlotAxis axis = verticalAxes[i];
+					Axis displayedAxis = DisplayedAxis(axis);
+					if (displayedAxis.show)
 					{
-						if (axis2.unit != m_lastUpdatedYAxisUnit[(int)axis] || bottomAxis.unit != m_lastUpdatedXAxisUnit)
+						if (displayedAxis.unit != m_lastUpdatedYAxisUnit[(int)axis] || bottomAxis.unit != m_lastUpdatedXAxisUnit)
 						{
 							string text;
 							// A normalized y unit is labelled per x unit, so the x unit's text is
 							// appended after a slash.
-							if (axis2.unit.IsNormalized())
+							if (displayedAxis.unit.IsNormalized())
 							{
 								text = "/" + bottomAxis.unit.ToString();
 							}
@@ -1644,23 +1589,19 @@ namespace DataPlot
 							// Units that take an SI prefix get a single label plus the prefix
 							// order. Other units get a separate label for differences, built from
 							// the differentiated unit.
-							if (axis2.unit.CanUseSIPrefix())
+							if (displayedAxis.unit.CanUseSIPrefix())
 							{
-								RalleLin.Unit obj = axis2.unit;
-								RalleLin.Unit obj2 = axis2.unit;
-								axis2.display.SetAxisUnit(obj2.ToStringWithoutPrefix() + text, null, true, obj.PrefixOrder());
+								displayedAxis.display.SetAxisUnit(displayedAxis.unit.ToStringWithoutPrefix() + text, null, true, displayedAxis.unit.PrefixOrder());
 							}
 							else
 							{
-								RalleLin.Unit obj3 = axis2.unit;
-								RalleLin.Unit obj4 = axis2.unit;
-								axis2.display.SetAxisUnit(obj4.ToStringWithoutPrefix() + text, obj3.Differentiate().ToStringWithoutPrefix() + text);
+								displayedAxis.display.SetAxisUnit(displayedAxis.unit.ToStringWithoutPrefix() + text, displayedAxis.unit.Differentiate().ToStringWithoutPrefix() + text);
 							}
-							m_lastUpdatedYAxisUnit[(int)axis] = axis2.unit.ToInt();
+							m_lastUpdatedYAxisUnit[(int)axis] = displayedAxis.unit.ToInt();
 						}
 					}
-					num++;
-					if (num < array.Length)
+					i++;
+					if (i < verticalAxes.Length)
 					{
 						continue;
 					}
@@ -1724,10 +1665,10 @@ namespace DataPlot
 			double fullPlotMaxX = m_graph.FullPlotMaxX;
 			double fullPlotMinX = m_graph.FullPlotMinX;
 			double thumbLow = bottomAxis.slider.ThumbLow;
-			double num = fullPlotMaxX - fullPlotMinX;
-			double min = thumbLow / (double)SliderResolution * num + fullPlotMinX;
+			double fullRangeWidth = fullPlotMaxX - fullPlotMinX;
+			double min = thumbLow / SliderResolution * fullRangeWidth + fullPlotMinX;
 			double thumbHigh = bottomAxis.slider.ThumbHigh;
-			double max = thumbHigh / (double)SliderResolution * num + fullPlotMinX;
+			double max = thumbHigh / SliderResolution * fullRangeWidth + fullPlotMinX;
 			SetBottomAxis(min, max, true);
 		}
 
@@ -1745,15 +1686,13 @@ namespace DataPlot
 			double fullPlotMaxY = m_graph.get_FullPlotMaxY(LinePlot.VerticalAxis.Primary);
 			double fullPlotMinY = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Primary);
 			double thumbHigh = leftAxis.slider.ThumbHigh;
-			double num = fullPlotMaxY - fullPlotMinY;
-			double num2 = (1.0 - thumbHigh / (double)SliderResolution) * num + fullPlotMinY;
+			double fullRangeHeight = fullPlotMaxY - fullPlotMinY;
+			double zoomMin = (1.0 - thumbHigh / SliderResolution) * fullRangeHeight + fullPlotMinY;
 			double thumbLow = leftAxis.slider.ThumbLow;
-			double num3 = fullPlotMaxY - thumbLow / (double)SliderResolution * num;
-			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = num2;
-			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = num3;
-			double max = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
-			double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
-			m_graph.SetLeftAxis(min, max, true);
+			double zoomMax = fullPlotMaxY - thumbLow / SliderResolution * fullRangeHeight;
+			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = zoomMin;
+			m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = zoomMax;
+			m_graph.SetLeftAxis(m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max, true);
 			UpdateYAxis();
 			raise_VerticalChanged(RalleLin.PlotAxis.Left);
 		}
@@ -1772,24 +1711,20 @@ namespace DataPlot
 			double fullPlotMinY = m_graph.get_FullPlotMinY(LinePlot.VerticalAxis.Secondary);
 			double thumbHigh = rightAxis.slider.ThumbHigh;
 			double thumbLow = rightAxis.slider.ThumbLow;
-			double num = fullPlotMaxY - fullPlotMinY;
-			double num2 = (1.0 - thumbHigh / (double)SliderResolution) * num + fullPlotMinY;
-			double num3 = fullPlotMaxY - thumbLow / (double)SliderResolution * num;
-			m_graph.SetRightAxis(num2, num3, true);
-			m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min = num2;
-			m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max = num3;
+			double fullRangeHeight = fullPlotMaxY - fullPlotMinY;
+			double zoomMin = (1.0 - thumbHigh / SliderResolution) * fullRangeHeight + fullPlotMinY;
+			double zoomMax = fullPlotMaxY - thumbLow / SliderResolution * fullRangeHeight;
+			m_graph.SetRightAxis(zoomMin, zoomMax, true);
+			m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min = zoomMin;
+			m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max = zoomMax;
 			if (m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on)
 			{
 				int number = m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.number;
-				double max = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
-				double min = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
-				rightAxis.display.UpdateGridPoints(min, max, number);
+				rightAxis.display.UpdateGridPoints(m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max, number);
 			}
 			else
 			{
-				double max = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max;
-				double min = m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min;
-				rightAxis.display.UpdateGridPoints(min, max);
+				rightAxis.display.UpdateGridPoints(m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max);
 			}
 			raise_VerticalChanged(RalleLin.PlotAxis.Right);
 		}
@@ -1801,19 +1736,12 @@ namespace DataPlot
 		/// </summary>
 		protected void ShowXAxisOptionDialog(object sender, EventArgs e)
 		{
-			uint gridDensityX = m_gridDensityX;
-			GraphAxes.GraphAxesControl graphAxesControl = bottomAxis.display;
-			GraphAxes.GraphAxesControl display = bottomAxis.display;
-			AxisOptionDialog_Logic axisOptionDialog_Logic = new AxisOptionDialog_Logic(bottomAxis.display.GetInputPrefixOrder(), display.GetCurrentPrefixOrder(), graphAxesControl.DoesUsePrefix(), (int)gridDensityX);
-			GraphAxes.GraphAxesControl display2 = bottomAxis.display;
-			GraphAxes.GraphAxesControl display3 = bottomAxis.display;
-			axisOptionDialog_Logic.SetUnit(display3.GetUnit(), display2.GetDifferenceUnit());
+			AxisOptionDialog_Logic axisOptionDialog_Logic = new AxisOptionDialog_Logic(bottomAxis.display.GetInputPrefixOrder(), bottomAxis.display.GetCurrentPrefixOrder(), bottomAxis.display.DoesUsePrefix(), (int)m_gridDensityX);
+			axisOptionDialog_Logic.SetUnit(bottomAxis.display.GetUnit(), bottomAxis.display.GetDifferenceUnit());
 			axisOptionDialog_Logic.AxisMax = m_graph.MaxX();
 			axisOptionDialog_Logic.AxisMin = m_graph.MinX();
 			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.Bottom].tickMarks.on;
-			LinePlot.GeneralLinePlot graph = m_graph;
-			LinePlot.GeneralLinePlot graph2 = m_graph;
-			axisOptionDialog_Logic.SetAxisLimits(graph2.FullPlotMinX, graph.FullPlotMaxX);
+			axisOptionDialog_Logic.SetAxisLimits(m_graph.FullPlotMinX, m_graph.FullPlotMaxX);
 			axisOptionDialog_Logic.Text = "Set x-Axis Properties";
 			axisOptionDialog_Logic.LockedAxis = !m_graph.Zoomable_X;
 			if (DialogResult.OK == axisOptionDialog_Logic.ShowDialog(this))
@@ -1824,8 +1752,7 @@ namespace DataPlot
 					return;
 				}
 				uint divisionNum = axisOptionDialog_Logic.DivisionNum;
-				uint num = m_gridDensityX;
-				if (divisionNum != num)
+				if (divisionNum != m_gridDensityX)
 				{
 					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.Bottom);
 					raise_HorizontalGridDensityChanged();
@@ -1855,13 +1782,8 @@ namespace DataPlot
 		/// </summary>
 		protected void ShowY1AxisOptionDialog(object sender, EventArgs e)
 		{
-			uint gridDensityY = m_gridDensityY;
-			GraphAxes.GraphAxesControl graphAxesControl = leftAxis.display;
-			GraphAxes.GraphAxesControl display = leftAxis.display;
-			AxisOptionDialog_Logic axisOptionDialog_Logic = new AxisOptionDialog_Logic(leftAxis.display.GetInputPrefixOrder(), display.GetCurrentPrefixOrder(), graphAxesControl.DoesUsePrefix(), (int)gridDensityY);
-			GraphAxes.GraphAxesControl display2 = leftAxis.display;
-			GraphAxes.GraphAxesControl display3 = leftAxis.display;
-			axisOptionDialog_Logic.SetUnit(display3.GetUnit(), display2.GetDifferenceUnit());
+			AxisOptionDialog_Logic axisOptionDialog_Logic = new AxisOptionDialog_Logic(leftAxis.display.GetInputPrefixOrder(), leftAxis.display.GetCurrentPrefixOrder(), leftAxis.display.DoesUsePrefix(), (int)m_gridDensityY);
+			axisOptionDialog_Logic.SetUnit(leftAxis.display.GetUnit(), leftAxis.display.GetDifferenceUnit());
 			axisOptionDialog_Logic.AxisMax = m_graph.MaxY(0u);
 			axisOptionDialog_Logic.AxisMin = m_graph.MinY(0u);
 			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.Left].tickMarks.on;
@@ -1878,18 +1800,11 @@ namespace DataPlot
 				m_graph.SetLeftAxis(axisOptionDialog_Logic.AxisMin, axisOptionDialog_Logic.AxisMax, true);
 				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min = axisOptionDialog_Logic.AxisMin;
 				m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max = axisOptionDialog_Logic.AxisMax;
-				double min = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min;
-				LinePlot.GeneralLinePlot graph = m_graph;
-				double minValue = Math.Min(axisOptionDialog_Logic.AxisMin, min);
-				graph.set_FullPlotMinY(LinePlot.VerticalAxis.Primary, minValue);
-				double max = m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max;
-				LinePlot.GeneralLinePlot graph2 = m_graph;
-				double maxValue = Math.Max(axisOptionDialog_Logic.AxisMax, max);
-				graph2.set_FullPlotMaxY(LinePlot.VerticalAxis.Primary, maxValue);
+				m_graph.set_FullPlotMinY(LinePlot.VerticalAxis.Primary, Math.Min(axisOptionDialog_Logic.AxisMin, m_displaySettings[RalleLin.PlotAxis.Left].fullRange.min));
+				m_graph.set_FullPlotMaxY(LinePlot.VerticalAxis.Primary, Math.Max(axisOptionDialog_Logic.AxisMax, m_displaySettings[RalleLin.PlotAxis.Left].fullRange.max));
 				m_graph.set_Zoomable_Y(LinePlot.VerticalAxis.Primary, !axisOptionDialog_Logic.LockedAxis);
 				uint divisionNum = axisOptionDialog_Logic.DivisionNum;
-				uint num2 = m_gridDensityY;
-				if (divisionNum != num2)
+				if (divisionNum != m_gridDensityY)
 				{
 					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.Left);
 					raise_VerticalGridDensityChanged();
@@ -1918,13 +1833,8 @@ namespace DataPlot
 		/// </summary>
 		protected void ShowY2AxisOptionDialog(object sender, EventArgs e)
 		{
-			uint gridDensityY = m_gridDensityY;
-			GraphAxes.GraphAxesControl graphAxesControl = rightAxis.display;
-			GraphAxes.GraphAxesControl display = rightAxis.display;
-			AxisOptionDialog_Logic axisOptionDialog_Logic = new AxisOptionDialog_Logic(rightAxis.display.GetInputPrefixOrder(), display.GetCurrentPrefixOrder(), graphAxesControl.DoesUsePrefix(), (int)gridDensityY);
-			GraphAxes.GraphAxesControl display2 = rightAxis.display;
-			GraphAxes.GraphAxesControl display3 = rightAxis.display;
-			axisOptionDialog_Logic.SetUnit(display3.GetUnit(), display2.GetDifferenceUnit());
+			AxisOptionDialog_Logic axisOptionDialog_Logic = new AxisOptionDialog_Logic(rightAxis.display.GetInputPrefixOrder(), rightAxis.display.GetCurrentPrefixOrder(), rightAxis.display.DoesUsePrefix(), (int)m_gridDensityY);
+			axisOptionDialog_Logic.SetUnit(rightAxis.display.GetUnit(), rightAxis.display.GetDifferenceUnit());
 			axisOptionDialog_Logic.AxisMax = m_graph.MaxY(1u);
 			axisOptionDialog_Logic.AxisMin = m_graph.MinY(1u);
 			axisOptionDialog_Logic.ShowTickMarks = m_displaySettings[RalleLin.PlotAxis.Right].tickMarks.on;
@@ -1941,18 +1851,11 @@ namespace DataPlot
 				m_graph.SetRightAxis(axisOptionDialog_Logic.AxisMin, axisOptionDialog_Logic.AxisMax, true);
 				m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.min = axisOptionDialog_Logic.AxisMin;
 				m_displaySettings[RalleLin.PlotAxis.Right].zoomRange.max = axisOptionDialog_Logic.AxisMax;
-				double min = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min;
-				LinePlot.GeneralLinePlot graph = m_graph;
-				double minValue = Math.Min(axisOptionDialog_Logic.AxisMin, min);
-				graph.set_FullPlotMinY(LinePlot.VerticalAxis.Secondary, minValue);
-				double max = m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max;
-				LinePlot.GeneralLinePlot graph2 = m_graph;
-				double maxValue = Math.Max(axisOptionDialog_Logic.AxisMax, max);
-				graph2.set_FullPlotMaxY(LinePlot.VerticalAxis.Secondary, maxValue);
+				m_graph.set_FullPlotMinY(LinePlot.VerticalAxis.Secondary, Math.Min(axisOptionDialog_Logic.AxisMin, m_displaySettings[RalleLin.PlotAxis.Right].fullRange.min));
+				m_graph.set_FullPlotMaxY(LinePlot.VerticalAxis.Secondary, Math.Max(axisOptionDialog_Logic.AxisMax, m_displaySettings[RalleLin.PlotAxis.Right].fullRange.max));
 				m_graph.set_Zoomable_Y(LinePlot.VerticalAxis.Secondary, !axisOptionDialog_Logic.LockedAxis);
 				uint divisionNum = axisOptionDialog_Logic.DivisionNum;
-				uint num2 = m_gridDensityY;
-				if (divisionNum != num2)
+				if (divisionNum != m_gridDensityY)
 				{
 					SetGridDensity(axisOptionDialog_Logic.DivisionNum, RalleLin.PlotAxis.Right);
 					raise_VerticalGridDensityChanged();
@@ -1983,42 +1886,32 @@ namespace DataPlot
 		{
 			m_displaySettings[axis].zoomRange.min = minV;
 			m_displaySettings[axis].zoomRange.max = maxV;
-			bool flag = false;
+			bool clamped = false;
 			if (m_displaySettings[axis].zoomRangeLimit.isMaxLimitOn)
 			{
-				DisplayRange obj = m_displaySettings[axis].zoomRange;
-				DisplayRangeLimit obj2 = m_displaySettings[axis].zoomRangeLimit;
-				if (obj.max > obj2.max)
+				if (m_displaySettings[axis].zoomRange.max > m_displaySettings[axis].zoomRangeLimit.max)
 				{
-					DisplayRangeLimit obj3 = m_displaySettings[axis].zoomRangeLimit;
-					m_displaySettings[axis].zoomRange.max = obj3.max;
-					flag = true;
+					m_displaySettings[axis].zoomRange.max = m_displaySettings[axis].zoomRangeLimit.max;
+					clamped = true;
 				}
 			}
 			if (m_displaySettings[axis].zoomRangeLimit.isMinLimitOn)
 			{
-				DisplayRange obj4 = m_displaySettings[axis].zoomRange;
-				DisplayRangeLimit obj5 = m_displaySettings[axis].zoomRangeLimit;
-				if (obj4.min < obj5.min)
+				if (m_displaySettings[axis].zoomRange.min < m_displaySettings[axis].zoomRangeLimit.min)
 				{
-					DisplayRangeLimit obj6 = m_displaySettings[axis].zoomRangeLimit;
-					m_displaySettings[axis].zoomRange.min = obj6.min;
-					flag = true;
+					m_displaySettings[axis].zoomRange.min = m_displaySettings[axis].zoomRangeLimit.min;
+					clamped = true;
 				}
 			}
-			if (flag)
+			if (clamped)
 			{
 				if (axis == RalleLin.PlotAxis.Left)
 				{
-					double max2 = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max;
-					double min = m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min;
-					m_graph.SetLeftAxis(min, max2, true);
+					m_graph.SetLeftAxis(m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.min, m_displaySettings[RalleLin.PlotAxis.Left].zoomRange.max, true);
 				}
 				else
 				{
-					double max2 = m_displaySettings[axis].zoomRange.max;
-					double min = m_displaySettings[axis].zoomRange.min;
-					m_graph.SetRightAxis(min, max2, true);
+					m_graph.SetRightAxis(m_displaySettings[axis].zoomRange.min, m_displaySettings[axis].zoomRange.max, true);
 				}
 			}
 			GC.KeepAlive(this);
@@ -2049,12 +1942,12 @@ namespace DataPlot
 		protected bool DisplayCursorDialog(CursorDialog dlg, int barIdx)
 		{
 			dlg.MarkerIndex = (uint)barIdx;
-			RectangleF fullDisplayArea = get_FullDisplayArea(RalleLin.PlotAxis.Right);
-			RectangleF fullDisplayArea2 = get_FullDisplayArea(RalleLin.PlotAxis.Left);
-			dlg.SetFullDisplayArea(fullDisplayArea2, fullDisplayArea);
-			RectangleF zoomArea = get_ZoomArea(RalleLin.PlotAxis.Right);
-			RectangleF zoomArea2 = get_ZoomArea(RalleLin.PlotAxis.Left);
-			dlg.SetZoomDisplayArea(zoomArea2, zoomArea);
+			RectangleF rightFullArea = get_FullDisplayArea(RalleLin.PlotAxis.Right);
+			RectangleF leftFullArea = get_FullDisplayArea(RalleLin.PlotAxis.Left);
+			dlg.SetFullDisplayArea(leftFullArea, rightFullArea);
+			RectangleF rightZoomArea = get_ZoomArea(RalleLin.PlotAxis.Right);
+			RectangleF leftZoomArea = get_ZoomArea(RalleLin.PlotAxis.Left);
+			dlg.SetZoomDisplayArea(leftZoomArea, rightZoomArea);
 			dlg.SetUnits(XAxisUnit, get_YAxisUnit(RalleLin.PlotAxis.Left), get_YAxisUnit(RalleLin.PlotAxis.Right));
 			dlg.SetShowSecondaryY(ShowSecondaryY);
 			dlg.ShowDialog();
@@ -2068,8 +1961,8 @@ namespace DataPlot
 		/// </summary>
 		protected void UpdateControl_OnGraphXChanged(bool notifyParent)
 		{
-			double num = (m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = m_graph.MinX());
-			num = (m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = m_graph.MaxX());
+			m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.min = m_graph.MinX();
+			m_displaySettings[RalleLin.PlotAxis.Bottom].zoomRange.max = m_graph.MaxX();
 			UpdateXSlider();
 			if (notifyParent)
 			{
@@ -2083,20 +1976,18 @@ namespace DataPlot
 		/// </summary>
 		protected void UpdateLineMarkerValues()
 		{
-			int num = 0;
+			int i = 0;
 			if (0 < m_lineMarker.Count())
 			{
 				do
 				{
-					if (m_lineMarker[num].IsEnabled)
+					if (m_lineMarker[i].IsEnabled)
 					{
-						LinePlot.GeneralLinePlot graph = m_graph;
-						LineMarkerCollection lineMarker = m_lineMarker;
-						m_lineMarker[num].Value = graph.GetActiveChannelValueAt(lineMarker[num].Position);
+						m_lineMarker[i].Value = m_graph.GetActiveChannelValueAt(m_lineMarker[i].Position);
 					}
-					num++;
+					i++;
 				}
-				while (num < m_lineMarker.Count());
+				while (i < m_lineMarker.Count());
 			}
 			GC.KeepAlive(this);
 		}
@@ -2109,8 +2000,7 @@ namespace DataPlot
 		{
 			if (m_viewSettings[m_curView] == null)
 			{
-				int num = m_curView;
-				m_viewSettings[num] = new ViewSettings();
+				m_viewSettings[m_curView] = new ViewSettings();
 			}
 			if (m_viewSettings[idxOfNewView] == null)
 			{
@@ -2125,12 +2015,9 @@ namespace DataPlot
 		protected void RememberCurrentViewSettings()
 		{
 			ViewSettings viewSettings = m_viewSettings[m_curView];
-			DisplaySettings displaySettings = m_displaySettings;
-			viewSettings.m_displaySettings = new DisplaySettings(displaySettings);
-			LineMarkerCollection lineMarker = m_lineMarker;
-			viewSettings.m_lineMarkerSetup = lineMarker.Setup;
-			LevelMarkerCollection levelMarker = m_levelMarker;
-			viewSettings.m_levelMarkerSetup = levelMarker.Setup;
+			viewSettings.m_displaySettings = new DisplaySettings(m_displaySettings);
+			viewSettings.m_lineMarkerSetup = m_lineMarker.Setup;
+			viewSettings.m_levelMarkerSetup = m_levelMarker.Setup;
 			GC.KeepAlive(this);
 		}
 
