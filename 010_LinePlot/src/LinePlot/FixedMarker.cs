@@ -14,27 +14,27 @@ namespace LinePlot {
         private void UpdateFixedMarkerSize(Graphics destination, int maxSize) {
             // Integer division by 150 happens before Max, so the size only grows in whole steps.
             // Example: maxSize 1200 gives Max(5, 8) + 3 = 11.
-            float num = Math.Max(5, maxSize / 150) + 3f;
+            float fontSize = Math.Max(5, maxSize / 150) + 3f;
             // The font and measured widths are static and shared by all markers; they are rebuilt
             // only when the needed size differs by more than one point.
-            if ((null == m_fixedMarkerFont) || (Math.Abs((float)(m_fixedMarkerFont.Size - num)) > 1f)) {
-                m_fixedMarkerFont = new Font(FontFamily.GenericSansSerif, (float)num, FontStyle.Bold);
+            if ((null == m_fixedMarkerFont) || (Math.Abs((float)(m_fixedMarkerFont.Size - fontSize)) > 1f)) {
+                m_fixedMarkerFont = new Font(FontFamily.GenericSansSerif, fontSize, FontStyle.Bold);
                 m_numberWidths = new float[4];
                 int number = 1;
-                int num2 = 0;
+                int i = 0;
                 // Measures "1", "10", "100" and "1000" and keeps half of each width, giving the
                 // half width for numbers with one to four digits.
                 do {
                     float width = destination.MeasureString((number).ToString(), m_fixedMarkerFont, new PointF(0f, 0f), m_numberStringFormat).Width;
-                    m_numberWidths[num2] = width / 2f;
+                    m_numberWidths[i] = width / 2f;
                     number *= 10;
-                    num2++;
+                    i++;
                 }
-                while (num2 < 4);
+                while (i < 4);
                 // After the loop number is 10000, so the height is measured on a five-digit
                 // string.
-                SizeF ef = destination.MeasureString((number).ToString(), m_fixedMarkerFont, new PointF(0f, 0f), m_numberStringFormat);
-                m_numberHeight = ef.Height;
+                SizeF size = destination.MeasureString((number).ToString(), m_fixedMarkerFont, new PointF(0f, 0f), m_numberStringFormat);
+                m_numberHeight = size.Height;
             }
         }
 
@@ -42,15 +42,11 @@ namespace LinePlot {
             PointF[] points = new PointF[4];
             // The first and last points are the same tip, which closes the triangle; the other two
             // sit height above it, half width to each side.
-            PointF tf = new PointF(x, y);
-            points[0] = tf;
-            float num2 = (float)(y - height);
-            PointF ef = new PointF((float)(x - halfWidth), num2);
-            points[1] = ef;
-            PointF tf3 = new PointF((float)(x + halfWidth), num2);
-            points[2] = tf3;
-            PointF tf4 = new PointF(x, y);
-            points[3] = tf4;
+            points[0] = new PointF(x, y);
+            float baseY = (float)(y - height);
+            points[1] = new PointF((float)(x - halfWidth), baseY);
+            points[2] = new PointF((float)(x + halfWidth), baseY);
+            points[3] = new PointF(x, y);
             return points;
         }
 
@@ -76,34 +72,34 @@ namespace LinePlot {
 
 
         public override void Draw(Graphics destination, Brush interiorBrush, Pen outlinePen, RectangleF boundingRect, Size screenSize) {
-            int num;
+            int digitIndex;
             // The marker scales with the larger screen dimension, with a floor of 5 pixels.
-            int num4 = Math.Max(screenSize.Width, screenSize.Height);
-            UpdateFixedMarkerSize(destination, num4);
-            float num2 = num4 / 150f;
-            float y = Math.Max(5f, num2);
-            float half = Math.Max(5f, num2);
-            float num5 = (float)((boundingRect.Left + boundingRect.Right) * 0.5);
-            float num6 = (float)((boundingRect.Bottom + boundingRect.Top) * 0.5);
-            destination.FillPolygon(interiorBrush, this.CreateTriangle(num5, num6, y, half));
+            int maxSize = Math.Max(screenSize.Width, screenSize.Height);
+            UpdateFixedMarkerSize(destination, maxSize);
+            float scaledSize = maxSize / 150f;
+            float halfWidth = Math.Max(5f, scaledSize);
+            float triangleHeight = Math.Max(5f, scaledSize);
+            float centerX = (float)((boundingRect.Left + boundingRect.Right) * 0.5);
+            float centerY = (float)((boundingRect.Bottom + boundingRect.Top) * 0.5);
+            destination.FillPolygon(interiorBrush, this.CreateTriangle(centerX, centerY, halfWidth, triangleHeight));
             // The shown label is Number plus one, so a marker numbered 0 reads "1".
             int index = this.m_number + 1;
             if (index < 10) {
-                num = 0;
+                digitIndex = 0;
             } else if (index < 100) {
-                num = 1;
+                digitIndex = 1;
             } else if (index < 0x3e8) {
-                num = 2;
+                digitIndex = 2;
             } else {
-                num = 3;
+                digitIndex = 3;
             }
             // Numbers of 1000 or more all use the four-digit width, so longer labels may not fit
             // the layout box.
-            float num8 = m_numberWidths[num] * 2f;
-            float x = (float)(num5 - m_numberWidths[num]);
+            float labelWidth = m_numberWidths[digitIndex] * 2f;
+            float x = (float)(centerX - m_numberWidths[digitIndex]);
             // The label box is placed three triangle heights plus 3 pixels above the tip, centred
             // on it.
-            RectangleF layoutRectangle = new RectangleF(x, (float)((num6 - (half * 3.0)) - 3.0), num8, m_numberHeight);
+            RectangleF layoutRectangle = new RectangleF(x, (float)((centerY - (triangleHeight * 3.0)) - 3.0), labelWidth, m_numberHeight);
             destination.DrawString((index).ToString(), m_fixedMarkerFont, interiorBrush, layoutRectangle, m_numberStringFormat);
         }
 
