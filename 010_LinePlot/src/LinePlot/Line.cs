@@ -43,15 +43,15 @@ namespace LinePlot {
             // Slab test: gives the ray parameters where it crosses min and max on one axis and
             // narrows the TNear to TFar interval. A zero direction divides to infinity rather than
             // throwing, as doubles do.
-            double val1 = (min - origin) / direction;
-            double num2 = (max - origin) / direction;
-            double num3 = Math.Min(val1, num2);
-            double num4 = Math.Max(val1, num2);
-            if (num3 > TNear) {
-                TNear = num3;
+            double tAtMin = (min - origin) / direction;
+            double tAtMax = (max - origin) / direction;
+            double tEnter = Math.Min(tAtMin, tAtMax);
+            double tExit = Math.Max(tAtMin, tAtMax);
+            if (tEnter > TNear) {
+                TNear = tEnter;
             }
-            if (num4 < TFar) {
-                TFar = num4;
+            if (tExit < TFar) {
+                TFar = tExit;
             }
             if (TNear > TFar) {
                 return false;
@@ -115,54 +115,48 @@ namespace LinePlot {
                         (Location.Y <= yMax)) {
                 return true;
             } else {
-                SizeD size;
-                SizeD size2;
                 // The second test checks the end point, start plus signed size.
                 if ((((Location.X + Size.Width) >= xMin) &&
                             ((Location.X + Size.Width) <= xMax)) && (
-                            ((Location.Y + (size = Size).Height) >= yMin) &&
-                            ((Location.Y + (size2 = Size).Height) <= yMax))) {
+                            ((Location.Y + Size.Height) >= yMin) &&
+                            ((Location.Y + Size.Height) <= yMax))) {
                     return true;
                 } else {
                     // If neither end point is inside, the segment is treated as a ray from the
                     // start and clipped against the X slab, then the Y slab, as in
                     // DoesRayIntersectSlab. Intervals are not capped at parameter 1, so a segment
                     // that stops short of the range can still count as visible.
-                    double nmin = -1.0 / 0.0;
-                    SizeD size4 = Size;
-                    PointD pointd = Location;
-                    double positiveInfinity = 1.0 / 0.0;
-                    double width = size4.Width;
-                    double num4 = pointd.X;
-                    double val1 = (xMin - num4) / width;
-                    double num7 = (xMax - num4) / width;
-                    double num8 = Math.Min(val1, num7);
-                    double num9 = Math.Max(val1, num7);
-                    if (num8 > -1.0 / 0.0) {
-                        nmin = num8;
+                    double tNear = double.NegativeInfinity;
+                    double tFarX = double.PositiveInfinity;
+                    double width = Size.Width;
+                    double startX = Location.X;
+                    double tAtXMin = (xMin - startX) / width;
+                    double tAtXMax = (xMax - startX) / width;
+                    double tEnterX = Math.Min(tAtXMin, tAtXMax);
+                    double tExitX = Math.Max(tAtXMin, tAtXMax);
+                    if (tEnterX > double.NegativeInfinity) {
+                        tNear = tEnterX;
                     }
-                    if (num9 < 1.0 / 0.0) {
-                        positiveInfinity = num9;
+                    if (tExitX < double.PositiveInfinity) {
+                        tFarX = tExitX;
                     }
-                    if (((nmin > positiveInfinity) || (positiveInfinity < 0.0))) {
+                    if (((tNear > tFarX) || (tFarX < 0.0))) {
                         return false;
                     } else {
-                        SizeD size5 = Size;
-                        PointD pointd2 = Location;
-                        double infiniti2 = 1.0 / 0.0;
-                        double height = size5.Height;
-                        double num12 = pointd2.Y;
-                        double num13 = (yMin - num12) / height;
-                        double num14 = (yMax - num12) / height;
-                        double num15 = Math.Min(num13, num14);
-                        double num16 = Math.Max(num13, num14);
-                        if (num15 > nmin) {
-                            nmin = num15;
+                        double tFarY = double.PositiveInfinity;
+                        double height = Size.Height;
+                        double startY = Location.Y;
+                        double tAtYMin = (yMin - startY) / height;
+                        double tAtYMax = (yMax - startY) / height;
+                        double tEnterY = Math.Min(tAtYMin, tAtYMax);
+                        double tExitY = Math.Max(tAtYMin, tAtYMax);
+                        if (tEnterY > tNear) {
+                            tNear = tEnterY;
                         }
-                        if (num16 < 1.0 / 0.0) {
-                            infiniti2 = num16;
+                        if (tExitY < double.PositiveInfinity) {
+                            tFarY = tExitY;
                         }
-                        return (!(nmin > infiniti2) && !(infiniti2 < 0.0));
+                        return (!(tNear > tFarY) && !(tFarY < 0.0));
                     }
 
                 }
@@ -173,13 +167,9 @@ namespace LinePlot {
 
         /// <inherit />
         public override RectangleD GetArea() {
-            SizeD size = Size;
-            SizeD size2 = Size;
-            PointD location = Location;
-            PointD pointd2 = Location;
             // Unlike the base class, the area starts at the start point and keeps the signed size,
             // so width or height may be negative.
-            return new RectangleD(pointd2.X, location.Y, size2.Width, size.Height);
+            return new RectangleD(Location.X, Location.Y, Size.Width, Size.Height);
         }
 
         /// <inherit />
