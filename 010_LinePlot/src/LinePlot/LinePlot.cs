@@ -679,13 +679,13 @@ namespace LinePlot
 
         unsafe private void SetupYAxisData(float* pdata, uint len)
         {
-            ulong num;
+            ulong byteCount;
             // One float more than needed is allocated; with len 100 that is 404 bytes, of which
             // 400 are copied.
-            float* ptr = (float*)Native.Allocate((len + 1) * 4UL);
-            num = len * 4UL;
-            Native.MemCopy((void*)ptr, num, pdata, num);
-            this.m_yAxisData = ptr;
+            float* buffer = (float*)Native.Allocate((len + 1) * 4UL);
+            byteCount = len * 4UL;
+            Native.MemCopy(buffer, byteCount, pdata, byteCount);
+            this.m_yAxisData = buffer;
             this.m_allocatedLengthY = len;
         }
 
