@@ -135,8 +135,8 @@ namespace LinePlot
                     if (m_zoomRange[2, 0] <= m_vBar.op_Subscript(i).Value &&
                            m_vBar.op_Subscript(i).Value <= m_zoomRange[2, 1])
                     {
-                        var pointF = m_kx * m_vBar.op_Subscript(i).Value;
-                        int pixelPosition = (int)(m_mx + pointF);
+                        var pixelOffset = m_kx * m_vBar.op_Subscript(i).Value;
+                        int pixelPosition = (int)(m_mx + pixelOffset);
                         // A negative pixel clamps to 0 because Pixel is unsigned.
                         m_vBar.op_Subscript(i).Pixel = (uint)System.Math.Max(0, pixelPosition);
                         // draw the bar going all the way down
@@ -149,23 +149,22 @@ namespace LinePlot
                         // The number box is a square with sides of twice the half-width, centred
                         // on the marker and touching the top edge.
                         float tmp = (m_boxHalfWidth) * 2;
-                        var val = m_vBar.op_Subscript(i).Pixel;
-                        var val2 = val - m_boxHalfWidth;
-                        var pointF1 = val2;
+                        var pixel = m_vBar.op_Subscript(i).Pixel;
+                        var boxLeft = pixel - m_boxHalfWidth;
                         // The box is filled with the background first so the dashed line under it
                         // does not show through the label.
-                        gr.FillRectangle(new SolidBrush(m_backgroundColor), pointF1, 0, tmp, tmp);
+                        gr.FillRectangle(new SolidBrush(m_backgroundColor), boxLeft, 0, tmp, tmp);
 
-                        gr.DrawRectangle(m_vBarDraw.pen, m_vBar.op_Subscript(i).Pixel - m_boxHalfWidth, 0, (int)m_boxHalfWidth * 2, (int)m_boxHalfWidth * 2);
+                        gr.DrawRectangle(m_vBarDraw.pen, m_vBar.op_Subscript(i).Pixel - m_boxHalfWidth, 0, m_boxHalfWidth * 2, m_boxHalfWidth * 2);
 
                         // Make sure the label is centered nicely in the box
-                        int boxWidth = (int)m_boxHalfWidth * 2;
+                        int boxWidth = m_boxHalfWidth * 2;
                         // Subtracting half the box width gives the left edge of the box, and a
                         // third of the font size is added as an inset from it.
-                        double labelWidth = (double)m_vBar.op_Subscript(i).Pixel - (int)boxWidth / 2;
-                        var val1 = (float)m_vBarDraw.font.Size / 3 + (float)labelWidth;
+                        double labelWidth = (double)m_vBar.op_Subscript(i).Pixel - boxWidth / 2;
+                        var labelX = m_vBarDraw.font.Size / 3 + (float)labelWidth;
 
-                        gr.DrawString(drawText, m_vBarDraw.font, m_vBarDraw.brush, val1, 0.1f);
+                        gr.DrawString(drawText, m_vBarDraw.font, m_vBarDraw.brush, labelX, 0.1f);
                     }
                     else
                     {
@@ -188,27 +187,27 @@ namespace LinePlot
                     if (m_zoomRange[(int)axis, 0] <= m_hBar.op_Subscript(i).Value &&
                            m_hBar.op_Subscript(i).Value <= m_zoomRange[(int)axis, 1])
                     {
-                        var pointF = m_ky * m_hBar.op_Subscript(i).Value;
-                        int pixelPosition = (int)(m_my + pointF);
+                        var pixelOffset = m_ky * m_hBar.op_Subscript(i).Value;
+                        int pixelPosition = (int)(m_my + pixelOffset);
                         m_hBar.op_Subscript(i).Pixel = (uint)System.Math.Max(0, pixelPosition);
                         // draw the bar going to the all the way to the right
-                        gr.DrawLine(m_hBarDraw.pen, (int)m_boxHalfWidth * 2,
+                        gr.DrawLine(m_hBarDraw.pen, m_boxHalfWidth * 2,
                                         (int)m_hBar.op_Subscript(i).Pixel,
                                         (int)m_plotWidth,
                                         (int)m_hBar.op_Subscript(i).Pixel);
                         // draw the bar's number box
                         string drawText = string.Format("{0}", i + 3);
-                        int boxWidth = (int)m_boxHalfWidth * 2;
+                        int boxWidth = m_boxHalfWidth * 2;
                         // The box is centred vertically on the marker and sits at the left edge of
                         // the chart.
-                        int boxStart = (int)m_hBar.op_Subscript(i).Pixel - (int)m_boxHalfWidth;
+                        int boxStart = (int)m_hBar.op_Subscript(i).Pixel - m_boxHalfWidth;
 
                         gr.FillRectangle(new SolidBrush(m_backgroundColor), 0, boxStart, boxWidth,
                             boxWidth);
 
                         gr.DrawRectangle(m_hBarDraw.pen, 0,
-                                                 (int)m_hBar.op_Subscript(i).Pixel - (int)m_boxHalfWidth,
-                                                 (int)boxWidth, (int)boxWidth);
+                                                 (int)m_hBar.op_Subscript(i).Pixel - m_boxHalfWidth,
+                                                 boxWidth, boxWidth);
 
                         // The label starts one font size above the marker line.
                         float labelHeight = (float)m_hBar.op_Subscript(i).Pixel - m_hBarDraw.font.Size;
