@@ -76,18 +76,16 @@ namespace LinePlot {
             }
             set {
                 // The old point is kept so the event can report the old and new coordinate.
-                PointD pointd2 = Location;
+                PointD oldLocation = Location;
                 // X is checked first; if both axes change, only the X change is reported, though
                 // the whole point is stored. If neither changes, nothing is stored and no event is
                 // raised.
-                if (Math.Abs((double)(value.X - pointd2.X)) > double.Epsilon) {
+                if (Math.Abs((double)(value.X - oldLocation.X)) > double.Epsilon) {
                     base.Location = value;
-                    PointD point = Location;
-                    this.raise_OnMove(this, new MoveEventArgs(pointd2.X, point.X));
-                } else if (Math.Abs((double)(value.Y - pointd2.Y)) > double.Epsilon) {
+                    this.raise_OnMove(this, new MoveEventArgs(oldLocation.X, Location.X));
+                } else if (Math.Abs((double)(value.Y - oldLocation.Y)) > double.Epsilon) {
                     base.Location = value;
-                    PointD pointd = Location;
-                    this.raise_OnMove(this, new MoveEventArgs(pointd2.Y, pointd.Y));
+                    this.raise_OnMove(this, new MoveEventArgs(oldLocation.Y, Location.Y));
                 }
             }
         }

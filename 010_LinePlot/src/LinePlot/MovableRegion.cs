@@ -44,18 +44,15 @@ namespace LinePlot {
                 return base.Location;
             }
             set {
-                PointD pointd2 = Location;
-                PointD pointd3 = Location;
+                PointD oldLocation = Location;
                 // Same rule as MovableLine: an X change wins and reports only X; a Y-only change
                 // reports Y; an unchanged point stores nothing and raises no event.
-                if (Math.Abs((double)(value.X - pointd3.X)) > double.Epsilon) {
+                if (Math.Abs((double)(value.X - oldLocation.X)) > double.Epsilon) {
                     base.Location = value;
-                    PointD point = Location;
-                    this.raise_OnMove(this, new MoveEventArgs(pointd2.X, point.X));
+                    this.raise_OnMove(this, new MoveEventArgs(oldLocation.X, Location.X));
                 } else if (Math.Abs((double)(value.Y - Location.Y)) > double.Epsilon) {
                     base.Location = value;
-                    PointD pointd = Location;
-                    this.raise_OnMove(this, new MoveEventArgs(pointd2.Y, pointd.Y));
+                    this.raise_OnMove(this, new MoveEventArgs(oldLocation.Y, Location.Y));
                 }
             }
         }

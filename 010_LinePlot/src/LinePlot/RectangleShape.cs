@@ -41,21 +41,11 @@ namespace LinePlot {
 
         /// <inherit />
         public override RectangleD GetArea() {
-            double b, y, x, width;
-            SizeD size;
-            SizeD size2;
-            PointD location = Location;
-            width = Size.Width;
-            x = width * 0.5;
-            b = location.X - x;
-            PointD point = Location;
-            y = point.Y;
-            size2 = Size;
-            size = Size;
+            double left = Location.X - Size.Width * 0.5;
             // Same mixed anchoring as IsVisible: X is shifted left by half the width, Y is kept as
             // the bottom. Example: location (10, 2), size 4 by 3 gives a rectangle from (8, 2), 4
             // wide and 3 high.
-            return new RectangleD(b, y, size.Width, size2.Height);
+            return new RectangleD(left, Location.Y, Size.Width, Size.Height);
         }
     }
 }

@@ -355,9 +355,9 @@ namespace LinePlot
             // m_ky is negative because screen y grows downward, so negating it gives a positive
             // height measured down from the top.
             double height = visibleArea.Height * -m_ky;
-            RectangleF result2 = new RectangleF((float)left, (float)top, (float)(right - left), (float)height);
+            RectangleF screenRect = new RectangleF((float)left, (float)top, (float)(right - left), (float)height);
             GC.KeepAlive(this);
-            return result2;
+            return screenRect;
         }
         private RectangleD GetVisibleArea(IShape shape)
         {
