@@ -73,17 +73,13 @@ namespace GraphAxes
             Font labelFont = layout.LabelFont;
 
             SizeF minValueSize = bmp.MeasureString(m_stringGenerator.GetMinString(), labelFont, point, formatLeftLR);
-            LayoutCalculator layoutCalculator2 = m_layout;
             float top = (float)(plotHeight - minValueSize.Height);
-            LayoutCalculator layoutCalculator3 = m_layout;
-            RectangleF minValueArea = new RectangleF(layoutCalculator3.m_tickRect.Left, top, layoutCalculator2.m_tickRect.Width, minValueSize.Height);
-            LayoutCalculator layoutCalculator4 = m_layout;
-            LayoutCalculator layoutCalculator5 = m_layout;
-            RectangleF maxValueArea = new RectangleF(layoutCalculator5.m_tickRect.Left, 0f, layoutCalculator4.m_tickRect.Width, minValueSize.Height);
+            RectangleF minValueArea = new RectangleF(m_layout.m_tickRect.Left, top, m_layout.m_tickRect.Width, minValueSize.Height);
+            RectangleF maxValueArea = new RectangleF(m_layout.m_tickRect.Left, 0f, m_layout.m_tickRect.Width, minValueSize.Height);
             SolidBrush labelBrush = this.labelBrush;
-            Font labelFont2 = m_layout.LabelFont;
+            Font minLabelFont = m_layout.LabelFont;
             GraphAxes.DisplayString stringGenerator = m_stringGenerator;
-            bmp.DrawString(stringGenerator.GetMinString(), labelFont2, labelBrush, minValueArea, GetTickMarkStringFormat());
+            bmp.DrawString(stringGenerator.GetMinString(), minLabelFont, labelBrush, minValueArea, GetTickMarkStringFormat());
             SolidBrush maxLabelBrush = this.labelBrush;
             Font maxLabelFont = m_layout.LabelFont;
             GraphAxes.DisplayString labelstringGenerator = m_stringGenerator;
@@ -176,22 +172,16 @@ namespace GraphAxes
         {
             String minValueString = m_stringGenerator.GetMinString();
             String maxValueString = m_stringGenerator.GetMaxString();
-            LayoutCalculator layout = m_layout;
-            PointF point1 = new PointF(0f, 0f);
-            SizeF maxValueSize = bmp.MeasureString(maxValueString, layout.LabelFont, point1, layout.m_formatLeftLR);
+            SizeF maxValueSize = bmp.MeasureString(maxValueString, m_layout.LabelFont, new PointF(0f, 0f), m_layout.m_formatLeftLR);
 
-            layout = m_layout;
-            PointF pointM = new PointF(0f, 0f);
-            SizeF minValueSize = bmp.MeasureString(minValueString, layout.LabelFont, pointM, layout.m_formatLeftLR);
+            SizeF minValueSize = bmp.MeasureString(minValueString, m_layout.LabelFont, new PointF(0f, 0f), m_layout.m_formatLeftLR);
 
             double tickRectWidth = m_layout.m_tickRect.Width;
-            LayoutCalculator layoutCalculator1 = m_layout;
-            float maximumWidth = (float)(tickRectWidth - layoutCalculator1.m_labelOffset);
-            float maximumHeight = layoutCalculator1.m_tickRect.Height / 3f;
-            LayoutCalculator layoutCalculator2 = m_layout;
-            Font font = layoutCalculator2.LabelFont;
+            float maximumWidth = (float)(tickRectWidth - m_layout.m_labelOffset);
+            float maximumHeight = m_layout.m_tickRect.Height / 3f;
+            Font font = m_layout.LabelFont;
             // Rounding keeps the one-pixel steps on whole sizes.
-            float fontSize = (float)Math.Round((double)layoutCalculator2.m_labelFontSize);
+            float fontSize = (float)Math.Round((double)m_layout.m_labelFontSize);
             double doubleMaximumWidth = maximumWidth * 0.65;
             if (maxValueSize.Width < doubleMaximumWidth)
             {
@@ -203,12 +193,9 @@ namespace GraphAxes
                         break;
                     }
                     fontSize += 1f;
-                    AxesProperties properties = m_properties;
-                    font = new Font(m_properties.FontFamily, fontSize, properties.FontStyle, GraphicsUnit.Pixel);
-                    PointF pointMax = new PointF(0f, 0f);
-                    maxValueSize = bmp.MeasureString(maxValueString, font, pointMax, m_layout.m_formatLeftLR);
-                    PointF point = new PointF(0f, 0f);
-                    minValueSize = bmp.MeasureString(minValueString, font, point, m_layout.m_formatLeftLR);
+                    font = new Font(m_properties.FontFamily, fontSize, m_properties.FontStyle, GraphicsUnit.Pixel);
+                    maxValueSize = bmp.MeasureString(maxValueString, font, new PointF(0f, 0f), m_layout.m_formatLeftLR);
+                    minValueSize = bmp.MeasureString(minValueString, font, new PointF(0f, 0f), m_layout.m_formatLeftLR);
                     if ((double)maxValueSize.Width >= doubleMaximumWidth)
                     {
                         break;
@@ -223,12 +210,9 @@ namespace GraphAxes
                 while ((double)maxValueSize.Width >= (double)maximumWidth || (double)minValueSize.Width >= (double)maximumWidth || (double)maxValueSize.Height >= (double)maximumHeight || (double)minValueSize.Height >= (double)maximumHeight)
                 {
                     fontSize -= 1f;
-                    AxesProperties properties = m_properties;
-                    font = new Font(m_properties.FontFamily, fontSize, properties.FontStyle, GraphicsUnit.Pixel);
-                    PointF pointm = new PointF(0f, 0f);
-                    maxValueSize = bmp.MeasureString(maxValueString, font, pointm, m_layout.m_formatLeftLR);
-                    PointF value = new PointF(0f, 0f);
-                    minValueSize = bmp.MeasureString(minValueString, font, value, m_layout.m_formatLeftLR);
+                    font = new Font(m_properties.FontFamily, fontSize, m_properties.FontStyle, GraphicsUnit.Pixel);
+                    maxValueSize = bmp.MeasureString(maxValueString, font, new PointF(0f, 0f), m_layout.m_formatLeftLR);
+                    minValueSize = bmp.MeasureString(minValueString, font, new PointF(0f, 0f), m_layout.m_formatLeftLR);
                     if (fontSize <= axisLabelMinimumSize)
                     {
                         break;
@@ -237,9 +221,8 @@ namespace GraphAxes
             }
             // Stores the chosen size and font back into the shared layout, so later measurements
             // in this pass use them.
-            LayoutCalculator calculator = m_layout;
-            calculator.m_labelFontSize = fontSize;
-            calculator.LabelFont = font;
+            m_layout.m_labelFontSize = fontSize;
+            m_layout.LabelFont = font;
         }
         
 
@@ -266,17 +249,17 @@ namespace GraphAxes
 
             float xPosition = rect.Left;
             float yPosition = rect.Top;
-            using (IEnumerator<GraphAxes.DisplayRenderer.StringOnScreen> enumerator2 = stringOnScreens.GetEnumerator())
+            using (IEnumerator<GraphAxes.DisplayRenderer.StringOnScreen> enumerator = stringOnScreens.GetEnumerator())
             {
-                while (enumerator2.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    DisplayRenderer.StringOnScreen current = enumerator2.Current;
+                    DisplayRenderer.StringOnScreen current = enumerator.Current;
                     
                     DisplayRenderer.SCRIPT_MODE txtMode = current.mode;
                     if (txtMode == DisplayRenderer.SCRIPT_MODE.SUBSCRIPT)
                     {
-                        PointF point1 = new PointF(xPosition, yPosition);
-                        size = bmp.MeasureString(current.value, superscriptFont, point1, m_layout.m_formatLeftLR);
+                        PointF origin = new PointF(xPosition, yPosition);
+                        size = bmp.MeasureString(current.value, superscriptFont, origin, m_layout.m_formatLeftLR);
                         // Subscripts drop by a quarter of the rect height; superscripts rise by
                         // 0.14 of it. Both use the smaller superscript font.
                         float top = (float)((double)rect.Height * 0.25 + yPosition);
@@ -290,21 +273,21 @@ namespace GraphAxes
 
                     if (txtMode == DisplayRenderer.SCRIPT_MODE.SUPERSCRIPT)
                     {
-                        PointF point2 = new PointF(xPosition, yPosition);
-                        size = bmp.MeasureString(current.value, superscriptFont, point2, m_layout.m_formatLeftLR);
-                        float top2 = (float)((double)yPosition - (double)rect.Height * 0.14000000059604645);
+                        PointF origin = new PointF(xPosition, yPosition);
+                        size = bmp.MeasureString(current.value, superscriptFont, origin, m_layout.m_formatLeftLR);
+                        float top = (float)((double)yPosition - (double)rect.Height * 0.14000000059604645);
                         float width = (float)((double)rect.Right - (double)xPosition);
-                        RectangleF superscriptRect = new RectangleF(xPosition, top2, width, rect.Height);
+                        RectangleF superscriptRect = new RectangleF(xPosition, top, width, rect.Height);
 
                         bmp.DrawString(current.value, superscriptFont, axisBrush, superscriptRect, m_layout.m_formatLeftLR);
                         xPosition = (float)((double)size.Width + (double)xPosition);
                     }
                     else
                     {
-                        PointF point3 = new PointF(xPosition, yPosition);
-                        size = bmp.MeasureString(current.value, regularFont, point3, m_layout.m_formatLeftLR);
-                        float width2 = (float)((double)rect.Right - (double)xPosition);
-                        RectangleF regularRect = new RectangleF(xPosition, yPosition, width2, rect.Height);
+                        PointF origin = new PointF(xPosition, yPosition);
+                        size = bmp.MeasureString(current.value, regularFont, origin, m_layout.m_formatLeftLR);
+                        float width = (float)((double)rect.Right - (double)xPosition);
+                        RectangleF regularRect = new RectangleF(xPosition, yPosition, width, rect.Height);
 
                         bmp.DrawString(current.value, regularFont, axisBrush, regularRect, m_layout.m_formatLeftLR);
                         xPosition = (float)((double)size.Width + (double)xPosition);
