@@ -125,8 +125,7 @@ namespace GraphAxes
             if (axesProperties.TickMarkSeparation == 0 || axesProperties.GridDivisions / axesProperties.TickMarkSeparation == 0)
             {
                 float width = m_labelFontSize;
-                RectangleF highlightRectV2 = new RectangleF(width * 2f, 0f, (float)((double)newHeight - (double)width * 4.0), (float)newWidth);
-                rectForUnitAndDivStrings = highlightRectV2;
+                rectForUnitAndDivStrings = new RectangleF(width * 2f, 0f, (float)((double)newHeight - (double)width * 4.0), (float)newWidth);
             }
 
             CreateUnitFont(unitStr, divStr, graphics, rectForUnitAndDivStrings);
@@ -168,9 +167,9 @@ namespace GraphAxes
             if (divRight > rectForUnitAndDivStrings.Right)
             {
                 SizeF divSizeF = new SizeF(m_divRect.Width, m_divRect.Height);
-                double w = rectForUnitAndDivStrings.Right;
-                float w1 = m_divRect.Width;
-                float pointX = (float)(w - w1);
+                double regionRight = rectForUnitAndDivStrings.Right;
+                float divWidth = m_divRect.Width;
+                float pointX = (float)(regionRight - divWidth);
                 PointF divPoint = new PointF(pointX, m_divRect.Top);
                 RectangleF rectDiv = new RectangleF(divPoint, divSizeF);
                 m_divRect = rectDiv;
@@ -304,8 +303,7 @@ namespace GraphAxes
             if (axesProperties.TickMarkSeparation == 0 || axesProperties.GridDivisions / axesProperties.TickMarkSeparation == 0)
             {
                 float widthWithNoTickLabel = m_labelFontSize;
-                RectangleF highlightRect1 = new RectangleF(widthWithNoTickLabel * 2f, 0f, (float)((double)newHeight - (double)widthWithNoTickLabel * 4.0), (float)newWidth);
-                rectForUnitAndDivStrings = highlightRect1;
+                rectForUnitAndDivStrings = new RectangleF(widthWithNoTickLabel * 2f, 0f, (float)((double)newHeight - (double)widthWithNoTickLabel * 4.0), (float)newWidth);
             }
             CreateUnitFont(unitStr, divStr, graphics, rectForUnitAndDivStrings);
             SizeF divSize = MeasureString(graphics, divStr);
@@ -334,10 +332,10 @@ namespace GraphAxes
             }
             if (m_divRect.Right > rectForUnitAndDivStrings.Width)
             {
-                float width = m_divRect.Width;
+                float divWidth = m_divRect.Width;
                 SizeF divSizeF = new SizeF(m_divRect.Width, m_divRect.Height);
-                double width1 = rectForUnitAndDivStrings.Width;
-                float pointX = (float)(width1 - (double)width);
+                double regionWidth = rectForUnitAndDivStrings.Width;
+                float pointX = (float)(regionWidth - (double)divWidth);
                 PointF divPoint = new PointF(pointX, m_divRect.Top);
                 RectangleF divRect = new RectangleF(divPoint, divSizeF);
                 m_divRect = divRect;
