@@ -25,11 +25,9 @@ namespace DynaSlider
 			scrBegin = SystemInformation.HorizontalScrollBarHeight;
 			scrEnd = sliderRect.Width - scrBegin - 1;
 
-			int tmp2 = sliderRect.Height - 2;
-			Rectangle rectBegin = new Rectangle(1, 1, SystemInformation.HorizontalScrollBarHeight, tmp2); 
+			Rectangle rectBegin = new Rectangle(1, 1, SystemInformation.HorizontalScrollBarHeight, sliderRect.Height - 2); 
 			beginArrowRect = rectBegin;
-			int tmp1 = SystemInformation.HorizontalScrollBarHeight;
-			int tmp = sliderRect.Width - tmp1;
+			int tmp = sliderRect.Width - SystemInformation.HorizontalScrollBarHeight;
 			Rectangle rectEnd = new Rectangle(tmp, 1, SystemInformation.HorizontalScrollBarHeight, sliderRect.Height - 2);
 			endArrowRect = rectEnd;
 		}

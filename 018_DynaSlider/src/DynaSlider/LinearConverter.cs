@@ -12,9 +12,9 @@ namespace DynaSlider
 		{
 			uint thumbPosition;
 			double err;
-			double num1 = (double)ScreenEnd - (double)ScreenBegin;
-			err = (value - MinAllowedValue) * (double)num1;
-			err = (double)err / (MaxAllowedValue - MinAllowedValue);
+			double screenSpan = (double)ScreenEnd - (double)ScreenBegin;
+			err = (value - MinAllowedValue) * screenSpan;
+			err = err / (MaxAllowedValue - MinAllowedValue);
 			err = (double)ScreenBegin + 1.0 + err;
 			thumbPosition = (uint)Math.Ceiling(err);
 			return thumbPosition;
@@ -31,9 +31,9 @@ namespace DynaSlider
 				thumbPosition = (uint)ScreenBegin + 1;
 			}
 
-			double num1 = (double)MaxAllowedValue - (double)MinAllowedValue;
-			err = (uint)((int)thumbPosition - ScreenBegin) * num1;
-			err = (double)err / (ScreenEnd - ScreenBegin);
+			double valueSpan = MaxAllowedValue - MinAllowedValue;
+			err = (uint)((int)thumbPosition - ScreenBegin) * valueSpan;
+			err = err / (ScreenEnd - ScreenBegin);
 			// Subtracts 1 where GetScreenPosition adds one pixel, so this is not an exact inverse
 			// of the forward mapping.
 			value = MinAllowedValue - 1.0 + err;

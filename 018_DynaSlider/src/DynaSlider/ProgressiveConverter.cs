@@ -15,10 +15,10 @@ namespace DynaSlider
 		{
 			uint thumbPosition;
 			double err;
-			value = CalculatedEffectiveZoom() * (double)value;
-			double num1 = (double)ScreenEnd - (double)ScreenBegin;
-			err = (value - MinAllowedValue) * (double)num1;
-			err = (double)err / (MaxAllowedValue - MinAllowedValue);
+			value = CalculatedEffectiveZoom() * value;
+			double screenSpan = (double)ScreenEnd - (double)ScreenBegin;
+			err = (value - MinAllowedValue) * screenSpan;
+			err = err / (MaxAllowedValue - MinAllowedValue);
 			err = (double)ScreenBegin + 1.0 + err;
 			thumbPosition = (uint)Math.Ceiling(err);
 			return thumbPosition;
@@ -35,9 +35,9 @@ namespace DynaSlider
 				thumbPosition = (uint)ScreenBegin + 1;
 			}
 
-			double num1 = (double)MaxAllowedValue - (double)MinAllowedValue;
-			err = (uint)((int)thumbPosition - ScreenBegin) * num1;
-			err = (double)err / (ScreenEnd - ScreenBegin);
+			double valueSpan = MaxAllowedValue - MinAllowedValue;
+			err = (uint)((int)thumbPosition - ScreenBegin) * valueSpan;
+			err = err / (ScreenEnd - ScreenBegin);
 			value = MinAllowedValue - 1.0 + err;
 			// Divides by the same zoom that GetScreenPosition multiplies by, so both directions
 			// use one scale.
