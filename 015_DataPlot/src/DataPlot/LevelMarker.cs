@@ -271,9 +271,9 @@ namespace DataPlot
                 }
                 if (null != OnLevelMarkerValueChanged)
                 {
-                    LinePlot.HorizontalBar value2 = m_marker;
-                    double secondaryValue = value2.SecondaryValue;
-                    OnLevelMarkerValueChanged(value2.Value, secondaryValue);
+                    LinePlot.HorizontalBar bar = m_marker;
+                    double secondaryValue = bar.SecondaryValue;
+                    OnLevelMarkerValueChanged(bar.Value, secondaryValue);
                 }
                 GC.KeepAlive(this);
             }

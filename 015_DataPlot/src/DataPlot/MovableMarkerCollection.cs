@@ -221,8 +221,8 @@ namespace DataPlot
             // Only the upper bound is checked here. A negative index falls through to the array
             // access and throws there.
             MovableMarker[] markers = this.m_marker;
-            int num = markers.Length;
-            if (idx < num)
+            int count = markers.Length;
+            if (idx < count)
             {
                 return (LineMarker)markers[idx];
             }
@@ -230,7 +230,7 @@ namespace DataPlot
             {
                 throw new System.IndexOutOfRangeException(String.Format(
                     "Tried to retrieve LineMarker index {0:D} out of {1:D}, index out of bounds!"
-                    , idx, num));
+                    , idx, count));
             }
         }
 

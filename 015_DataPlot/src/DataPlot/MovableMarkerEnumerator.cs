@@ -27,14 +27,14 @@ namespace DataPlot
         {
             get
             {
-                short num;
-                num = m_curIdx;
+                short idx;
+                idx = m_curIdx;
                 // Past the end this returns null instead of throwing.
-                if (num >= m_markers.Count())
+                if (idx >= m_markers.Count())
                 {
                     return null;
                 }
-                return m_markers.GetElementAt(num);
+                return m_markers.GetElementAt(idx);
             }
         }
 
