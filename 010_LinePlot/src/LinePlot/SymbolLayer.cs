@@ -142,12 +142,12 @@ namespace LinePlot
              * If the collection holds only movable shapes, we might
              * have traversed this further.
              */ 
-            ICompositeShape list = shape as ICompositeShape;
-            if (null != list)
+            ICompositeShape composite = shape as ICompositeShape;
+            if (null != composite)
             {
                 // Parts of a composite are added recursively, so the layer holds both the
                 // composite and each part.
-                this.Add(list.ListParts());
+                this.Add(composite.ListParts());
             }
 
             IMovableShape m = shape as IMovableShape;
@@ -206,12 +206,12 @@ namespace LinePlot
                 this.m_movableShapes.Remove(m);
             }
 
-            ICompositeShape list = shape as ICompositeShape;
-            if (null != list)
+            ICompositeShape composite = shape as ICompositeShape;
+            if (null != composite)
             {
                 // Parts are removed along with the composite, even if they were also added
                 // separately.
-                this.Remove(list.ListParts());
+                this.Remove(composite.ListParts());
             }
 
             // Might or might not be present in the movable shapes; doesn't matter.
