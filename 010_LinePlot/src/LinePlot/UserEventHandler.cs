@@ -172,17 +172,14 @@ namespace LinePlot
             dx = e.Y - m_ptBase.Y;
             dx2 = dx / m_plotProperties.m_scaleY[0];
             draggedBar.Value = draggedBar.Value - dx2;
-            double dx3 = e.Y - m_ptBase.Y;
-            draggedBar.SecondaryValue = draggedBar.SecondaryValue - dx3 / m_plotProperties.m_scaleY[1];
+            draggedBar.SecondaryValue = draggedBar.SecondaryValue - (e.Y - m_ptBase.Y) / m_plotProperties.m_scaleY[1];
             // The base is updated every call, so each event applies only the step since the last
             // one.
             m_ptBase.Y = e.Y;
             draggedBar.Value = Math.Min(draggedBar.Value, m_plotProperties.zoomRange[0, 1]);
             draggedBar.Value = Math.Max(draggedBar.Value, m_plotProperties.zoomRange[0, 0]);
-            double secondaryValue = draggedBar.SecondaryValue;
-            draggedBar.SecondaryValue = Math.Min(secondaryValue, m_plotProperties.zoomRange[1, 1]);
-            double secondaryValue2 = draggedBar.SecondaryValue;
-            draggedBar.SecondaryValue = Math.Max(secondaryValue2, m_plotProperties.zoomRange[1, 0]);
+            draggedBar.SecondaryValue = Math.Min(draggedBar.SecondaryValue, m_plotProperties.zoomRange[1, 1]);
+            draggedBar.SecondaryValue = Math.Max(draggedBar.SecondaryValue, m_plotProperties.zoomRange[1, 0]);
             // A locked partner bar keeps its offset from the dragged bar. The offset is taken
             // against the values saved before the move, and the partner itself is not clamped.
             if (draggedBar.IsLocked())
