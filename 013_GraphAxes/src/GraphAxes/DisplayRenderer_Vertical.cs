@@ -348,15 +348,14 @@ namespace GraphAxes
             {
                 labels[tickMarkLabel] = new TickMarkLabel();
 
-                AxesProperties properties1 = m_properties;
                 int maxGridNumber;
-                if (properties1.TickMarkSeparation == 0)
+                if (m_properties.TickMarkSeparation == 0)
                 {
                     maxGridNumber = 0;
                 }
                 else
                 {
-                    maxGridNumber = properties1.GridDivisions / properties1.TickMarkSeparation;
+                    maxGridNumber = m_properties.GridDivisions / m_properties.TickMarkSeparation;
                 }
                 
                 double min = m_properties.GraphMin;

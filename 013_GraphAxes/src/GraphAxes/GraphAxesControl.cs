@@ -327,9 +327,7 @@ namespace GraphAxes
             }
             m_stringGenerator.SetDescription(description);
 
-            AxesProperties tempGimmick;
-            AxesProperties tempGimmick2;
-            m_stringGenerator.SetMinMax((tempGimmick = m_properties).GraphMin, (tempGimmick2 = m_properties).GraphMax);
+            m_stringGenerator.SetMinMax(m_properties.GraphMin, m_properties.GraphMax);
 
             m_stringGenerator.SetUnit(unit);
 

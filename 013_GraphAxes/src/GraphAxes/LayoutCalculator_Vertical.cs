@@ -15,11 +15,9 @@ namespace GraphAxes
         {
             m_unitFontSize = 10f;
 
-            AxesProperties properties1 = m_properties;
             float unitFontSize = m_unitFontSize;
-            AxesProperties properties2 = m_properties;
 
-            UnitFont = new Font(properties2.FontFamily, unitFontSize, properties1.FontStyle, GraphicsUnit.Pixel);
+            UnitFont = new Font(m_properties.FontFamily, unitFontSize, m_properties.FontStyle, GraphicsUnit.Pixel);
             AxesProperties axesProperties = m_properties;
             // Superscript fonts are always 70% of the unit font size.
             float supFontSize = m_unitFontSize * 0.7f;
@@ -94,11 +92,9 @@ namespace GraphAxes
                 }
             }
 
-            AxesProperties properties1 = m_properties;
             float labelFontSize = m_labelFontSize;
-            AxesProperties properties2 = m_properties;
 
-            LabelFont = new Font(properties2.FontFamily, labelFontSize, properties1.FontStyle, GraphicsUnit.Pixel);
+            LabelFont = new Font(m_properties.FontFamily, labelFontSize, m_properties.FontStyle, GraphicsUnit.Pixel);
             
             GC.KeepAlive(this);
         }
