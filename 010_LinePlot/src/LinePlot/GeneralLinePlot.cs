@@ -1288,15 +1288,15 @@ namespace LinePlot
             VerifyIsUIThread();
             // Create a new bitmap for display and assign a new graphics canvas to it
             Graphics tempDsp = mdcDsp;
-            Bitmap tempBmp1 = bmpDsp;
+            Bitmap tempBmpDsp = bmpDsp;
             // Each new bitmap and canvas is created before the old ones are disposed. If an
             // allocation throws, the fields still refer to live objects. The new format is
             // premultiplied ARGB, unlike the plain Bitmap made in the constructor.
             bmpDsp = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppPArgb);
             mdcDsp = Graphics.FromImage(bmpDsp);
-            if (null != tempBmp1)
+            if (null != tempBmpDsp)
             {
-                tempBmp1.Dispose();
+                tempBmpDsp.Dispose();
             }
             if (null != tempDsp)
             {
@@ -1318,18 +1318,18 @@ namespace LinePlot
             }
 
             // Create a new bitmap for plotting and assign a new graphics canvas to it
-            Bitmap tempBmp2 = bmpPlot;
-            Graphics tempMdc2 = mdcPlot;
+            Bitmap tempBmpPlot = bmpPlot;
+            Graphics tempMdcPlot = mdcPlot;
             bmpPlot = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppPArgb);
             mdcPlot = Graphics.FromImage(bmpPlot);
-            if (null != tempBmp2)
+            if (null != tempBmpPlot)
             {
-                tempBmp2.Dispose();
+                tempBmpPlot.Dispose();
             }
 
-            if (null != tempMdc2)
+            if (null != tempMdcPlot)
             {
-                tempMdc2.Dispose();
+                tempMdcPlot.Dispose();
             }
 
             // Clear the background and draw grid

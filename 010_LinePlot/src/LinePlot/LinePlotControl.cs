@@ -449,24 +449,18 @@ namespace LinePlot
                         // The grid bitmap is copied first so data and curves are drawn over a
                         // fresh background instead of over the previous frame's traces.
                         mdcPlot.DrawImageUnscaled((System.Drawing.Image)bmpGrid, sourcePoint);
-                        Graphics mdcPlotEx = mdcPlot;
-                        UpdatePlot_Data(mdcPlotEx, (uint)Width, (uint)Height);
-                        Graphics mdcPlotEx2 = mdcPlot;
-                        UpdatePlot_Curves(mdcPlotEx2, (uint)Width, (uint)Height);
+                        UpdatePlot_Data(mdcPlot, (uint)Width, (uint)Height);
+                        UpdatePlot_Curves(mdcPlot, (uint)Width, (uint)Height);
                     }
-                    System.Drawing.Point sourcePoint2 = new System.Drawing.Point(0, 0);
+                    System.Drawing.Point plotOrigin = new System.Drawing.Point(0, 0);
                     // The display bitmap is rebuilt from the plot bitmap on every tick, so
                     // cursors, highlights, shapes and the legend are redrawn on top without
                     // re-rendering the data traces unless a recalculation was requested.
-                    mdcDsp.DrawImageUnscaled((System.Drawing.Image)bmpPlot, sourcePoint2);
-                    Graphics mdcDspEx = mdcDsp;
-                    UpdatePlot_Cursors(mdcDspEx, (uint)Width, (uint)Height);
-                    Graphics mdcDspEx2 = mdcDsp;
-                    UpdatePlot_HighLight(mdcDspEx2, (uint)Width, (uint)Height);
-                    Graphics mdcDspEx3 = mdcDsp;
-                    UpdatePlot_Shapes(mdcDspEx3, (uint)Width, (uint)Height);
-                    Graphics mdcDspEx4 = mdcDsp;
-                    UpdatePlot_Legend(mdcDspEx4, (uint)Width, (uint)Height);
+                    mdcDsp.DrawImageUnscaled((System.Drawing.Image)bmpPlot, plotOrigin);
+                    UpdatePlot_Cursors(mdcDsp, (uint)Width, (uint)Height);
+                    UpdatePlot_HighLight(mdcDsp, (uint)Width, (uint)Height);
+                    UpdatePlot_Shapes(mdcDsp, (uint)Width, (uint)Height);
+                    UpdatePlot_Legend(mdcDsp, (uint)Width, (uint)Height);
                     // The flags are cleared only after every layer drew without throwing. If
                     // drawing fails, m_needsRepaint stays set and the timer stays enabled, so the
                     // next tick tries again.
