@@ -183,15 +183,13 @@ namespace LinePlot
             // Region is rebuilt from the edge positions, centred between them, with a width that
             // is never negative.
             double centerX = (location.X + x) * 0.5;
-            PointD location2 = m_edges[0].Location;
-            PointD location3 = m_edges[1].Location;
-            double width = Math.Abs(location2.X - location3.X);
-            PointD location4 = new PointD(centerX, 0.0 - ScreenHeight);
+            double width = Math.Abs(m_edges[0].Location.X - m_edges[1].Location.X);
+            PointD regionLocation = new PointD(centerX, 0.0 - ScreenHeight);
             SizeD size = new SizeD(width, ScreenHeight * 2.0);
             // Base setters are used so the overrides do not push the edges back and clamp the line
             // being dragged.
             base.Size = size;
-            base.Location = location4;
+            base.Location = regionLocation;
             // Reports the new x of the moved edge: centre minus half the width for the lower edge,
             // centre plus half the width for the upper one.
             if (object.ReferenceEquals(movableLine, sender))

@@ -63,11 +63,9 @@ namespace LinePlot
                 // reset both scale to the full range
                 // Zoom seeting in GUI may have changed
                 m_extentCalculator.GetCurrentVerticalExtent(VerticalAxis.Primary);
-                PlotProperties plArray0 = m_plotProperties;
-                double[,] zoomRangeArray0 = plArray0.zoomRange;
-                PlotProperties pl0 = plArray0;
-                pl0.SetLeftZoomRange(zoomRangeArray0);
-                pl0.SetRightZoomRange(zoomRangeArray0);
+                double[,] zoomRange = m_plotProperties.zoomRange;
+                m_plotProperties.SetLeftZoomRange(zoomRange);
+                m_plotProperties.SetRightZoomRange(zoomRange);
                 isVerticalZoomChanged = true;
             }
             if (m_plotProperties.m_fixed[1] == false)
@@ -75,11 +73,9 @@ namespace LinePlot
                 // reset both scale to the full range
                 // Zoom seeting in GUI may have changed
                 m_extentCalculator.GetCurrentVerticalExtent(VerticalAxis.Secondary);
-                PlotProperties plArray1 = m_plotProperties;
-                double[,] zoomRangeArray1 = plArray1.zoomRange;
-                PlotProperties pl1 = plArray1;
-                pl1.SetLeftZoomRange(zoomRangeArray1);
-                pl1.SetRightZoomRange(zoomRangeArray1);
+                double[,] zoomRange = m_plotProperties.zoomRange;
+                m_plotProperties.SetLeftZoomRange(zoomRange);
+                m_plotProperties.SetRightZoomRange(zoomRange);
             }
             else if (isVerticalZoomChanged == false)
                 return;
