@@ -408,8 +408,7 @@ namespace LinePlot
                     {
                         return false;
                     }
-                    PlotProperties i = m_plotProperties;
-                    int numberOfArraysDisplayed = i.NumberOfArraysDisplayed;
+                    int numberOfArraysDisplayed = m_plotProperties.NumberOfArraysDisplayed;
                     if (numberOfArraysDisplayed > 0)
                     {
                         // Despite the variable name, this keeps the largest index span over all
@@ -458,9 +457,8 @@ namespace LinePlot
                 if (m_plotProperties.zoomRange[2, 0] > m_plotProperties.fullPlotRange[2, 0] && m_plotProperties.zoomRange[2, 1] < m_plotProperties.fullPlotRange[2, 1])
                 {
                     PlotScaleCalculator calculator = new PlotScaleCalculator();
-                    PlotProperties pl = m_plotProperties;
-                    var grid = pl.m_GridDensity;
-                    calculator.MakeRoundDivisionSpacing_Centered(pl.zoomRange, 2, grid, zoomIn);
+                    var grid = m_plotProperties.m_GridDensity;
+                    calculator.MakeRoundDivisionSpacing_Centered(m_plotProperties.zoomRange, 2, grid, zoomIn);
 
                 }
                 double diff = m_plotProperties.zoomRange[2, 1] - m_plotProperties.zoomRange[2, 0];
