@@ -775,10 +775,9 @@ namespace LinePlot
             if (null != leg)
             {
                 // The trace index and the label text are both read from the same legend instance.
-                Legend curLeg = m_legend;
                 if (null != LegendUpdatedEvent)
                 {
-                    LegendUpdatedEvent(curLeg.LastEditedTraceIndex, leg.LastEditedLabelText);
+                    LegendUpdatedEvent(leg.LastEditedTraceIndex, leg.LastEditedLabelText);
                 }
                 UpdateDisplay(true);
             }
@@ -991,16 +990,15 @@ namespace LinePlot
             Legend leg = m_legend;
             if ((null != leg) && leg.Enabled)
             {
-                Legend editBox = m_legend;
-                if (Legend.CursorLocation.Outside != editBox.GetCursorLocation((uint)e.X, (uint)e.Y, (uint)this.Width, (uint)this.Height))
+                if (Legend.CursorLocation.Outside != leg.GetCursorLocation((uint)e.X, (uint)e.Y, (uint)this.Width, (uint)this.Height))
                 {
                     // Top-left and bottom-right corners show the NW-SE resize cursor. Top-right
                     // and bottom-left show NE-SW. Inside the legend, the 2-D move cursor appears.
-                    if ((editBox.CurrentCursorLocation != Legend.CursorLocation.BottomRightCorner) &&
-                        (editBox.CurrentCursorLocation != Legend.CursorLocation.TopLeftCorner))
+                    if ((leg.CurrentCursorLocation != Legend.CursorLocation.BottomRightCorner) &&
+                        (leg.CurrentCursorLocation != Legend.CursorLocation.TopLeftCorner))
                     {
-                        if ((editBox.CurrentCursorLocation != Legend.CursorLocation.TopRightCorner) &&
-                            (editBox.CurrentCursorLocation != Legend.CursorLocation.BottomLeftCorner))
+                        if ((leg.CurrentCursorLocation != Legend.CursorLocation.TopRightCorner) &&
+                            (leg.CurrentCursorLocation != Legend.CursorLocation.BottomLeftCorner))
                         {
                             Cursor = Drag2DCursor();
                         }
