@@ -450,7 +450,7 @@ namespace LinePlot
         }
 
         /// <summary>updates the plot with the highlighted regions</summary>
-        protected void UpdatePlot_HighLight(Graphics destination, uint __unnamed001, uint __unnamed002)
+        protected void UpdatePlot_HighLight(Graphics destination, uint plotWidth, uint plotHeight)
         {
             // Nothing is drawn unless the region is switched on.
             if (false == m_highLightedRegion.IsOn())
@@ -464,8 +464,8 @@ namespace LinePlot
             // instead of hiding it.
             using (SolidBrush solidBrush = new SolidBrush(Color.FromArgb(128, Color.Black)))
             {
-                float height = (float)__unnamed002;
-                float width = (float)__unnamed001;
+                float height = (float)plotHeight;
+                float width = (float)plotWidth;
                 if (m_highLightedRegion.ShowStart)
                 {
                     // The offset from the left edge of the zoom range is scaled to pixels. For
