@@ -471,10 +471,10 @@ namespace LinePlot
 
             this.m_color = data.color;
 
-            float* xAxisData = this.m_originalXAxisData = (float*)data.xAxisData;
+            float* xAxisData = this.m_originalXAxisData = data.xAxisData;
             XAxisDataFormat xAxisFormat = this.m_originalXAxisFormat = data.xAxisFormat;
 
-            this.m_yAxisData = (float*)data.yAxisData;
+            this.m_yAxisData = data.yAxisData;
             this.m_yScaleFactor = data.dataScaling.ScaleFactor;
             this.m_yOffset = data.dataScaling.Offset;
             this.m_dataTimeStamp = data.timeStamp;
@@ -545,10 +545,10 @@ namespace LinePlot
 
             this.m_color = newData.color;
 
-            xAxisData = this.m_originalXAxisData = (float*)newData.xAxisData;
+            xAxisData = this.m_originalXAxisData = newData.xAxisData;
             xAxisFormat = this.m_originalXAxisFormat = newData.xAxisFormat;
 
-            this.m_yAxisData = (float*)newData.yAxisData;
+            this.m_yAxisData = newData.yAxisData;
             this.m_yScaleFactor = newData.dataScaling.ScaleFactor;
             this.m_yOffset = newData.dataScaling.Offset;
 
@@ -660,12 +660,12 @@ namespace LinePlot
         /// </summary>
         unsafe private void FinalizeResources()
         {
-            Native.Free((void*)m_yAxisData);
+            Native.Free(m_yAxisData);
             m_yAxisData = (float*)0;
             float* xData = this.m_xData;
             if (xData != (float*)0)
             {
-                Native.Free((void*)xData);
+                Native.Free(xData);
                 this.m_xData = (float*)0;
             }
             m_xAxisData = null;
