@@ -412,13 +412,11 @@ namespace LinePlot
                 // during a resize before the bitmaps are recreated, it is stretched to fit.
                 if (bmpDsp.Width == Width && bmpDsp.Height == Height)
                 {
-                    Bitmap bmp = bmpDsp;
-                    e.Graphics.DrawImageUnscaled((System.Drawing.Image)bmp, 0, 0);
+                    e.Graphics.DrawImageUnscaled(bmpDsp, 0, 0);
                 }
                 else
                 {
-                    Bitmap bmp = bmpDsp;
-                    e.Graphics.DrawImage((System.Drawing.Image)bmp, 0, 0, Width, Height);
+                    e.Graphics.DrawImage(bmpDsp, 0, 0, Width, Height);
                 }
                 GC.KeepAlive(this);
             }
@@ -448,7 +446,7 @@ namespace LinePlot
                         System.Drawing.Point sourcePoint = new System.Drawing.Point(0, 0);
                         // The grid bitmap is copied first so data and curves are drawn over a
                         // fresh background instead of over the previous frame's traces.
-                        mdcPlot.DrawImageUnscaled((System.Drawing.Image)bmpGrid, sourcePoint);
+                        mdcPlot.DrawImageUnscaled(bmpGrid, sourcePoint);
                         UpdatePlot_Data(mdcPlot, (uint)Width, (uint)Height);
                         UpdatePlot_Curves(mdcPlot, (uint)Width, (uint)Height);
                     }
@@ -456,7 +454,7 @@ namespace LinePlot
                     // The display bitmap is rebuilt from the plot bitmap on every tick, so
                     // cursors, highlights, shapes and the legend are redrawn on top without
                     // re-rendering the data traces unless a recalculation was requested.
-                    mdcDsp.DrawImageUnscaled((System.Drawing.Image)bmpPlot, plotOrigin);
+                    mdcDsp.DrawImageUnscaled(bmpPlot, plotOrigin);
                     UpdatePlot_Cursors(mdcDsp, (uint)Width, (uint)Height);
                     UpdatePlot_HighLight(mdcDsp, (uint)Width, (uint)Height);
                     UpdatePlot_Shapes(mdcDsp, (uint)Width, (uint)Height);
@@ -608,7 +606,7 @@ namespace LinePlot
                 }
 
                 m_dataRenderer.SetZoomRangeArray(m_properties.zoomRange);
-                m_dataRenderer.SetDisplaySize((uint)plotWidth, (uint)plotHeight);
+                m_dataRenderer.SetDisplaySize(plotWidth, plotHeight);
                 m_dataRenderer.Draw(destination, measuredLineWidth);
                 
             }
@@ -632,7 +630,7 @@ namespace LinePlot
                 }
 
                 m_curveRenderer.SetZoomRangeArray(m_properties.zoomRange);
-                m_curveRenderer.SetDisplaySize((uint)plotWidth, (uint)plotHeight);
+                m_curveRenderer.SetDisplaySize(plotWidth, plotHeight);
                 m_curveRenderer.Draw(destination, (int)measuredLineWidth);
                 
             }
@@ -659,7 +657,7 @@ namespace LinePlot
                 CurveRenderer curveRenderer = new CurveRenderer();
                 Pen pen = null;
                 curveRenderer.SetZoomRangeArray(m_properties.zoomRange);
-                curveRenderer.SetDisplaySize((uint)plotWidth, (uint)plotHeight);
+                curveRenderer.SetDisplaySize(plotWidth, plotHeight);
 
                 foreach (var item in resultOfList)
                 {
@@ -699,7 +697,7 @@ namespace LinePlot
                     m_symbolRenderer.SetZoomRangeArray(m_properties.zoomRange);
                     Color backgroundColor = BackgroundColor;
                     m_symbolRenderer.BackgroundColor = backgroundColor;
-                    m_symbolRenderer.SetDisplaySize((uint)plotWidth, (uint)plotHeight);
+                    m_symbolRenderer.SetDisplaySize(plotWidth, plotHeight);
                     if (legend.IsInResizeMode == false)
                     {
                         m_symbolRenderer.AutoSizeLegend(destination, plotWidth, plotHeight);
@@ -728,7 +726,7 @@ namespace LinePlot
                 m_symbolRenderer.SetZoomRangeArray(m_properties.zoomRange);
                 System.Drawing.Color backgroundColor = BackgroundColor;
                 m_symbolRenderer.BackgroundColor = backgroundColor;
-                m_symbolRenderer.SetDisplaySize((uint)plotWidth, (uint)plotHeight);
+                m_symbolRenderer.SetDisplaySize(plotWidth, plotHeight);
                 m_symbolRenderer.DrawShapes(destination, GetSymbolLayer().GetAllShapes());
                 GC.KeepAlive(this);
                 return;
