@@ -12,12 +12,12 @@ namespace GraphAxes
 
         public override string GetMinString()
         {
-            return FormatValue((double)m_graphMin);
+            return FormatValue(m_graphMin);
         }
 
         public override string GetMaxString()
         {
-            return FormatValue((double)m_graphMax);
+            return FormatValue(m_graphMax);
         }
 
         /// <summary>
@@ -78,10 +78,10 @@ namespace GraphAxes
         {
             System.Globalization.CultureInfo invariantCulture = System.Globalization.CultureInfo.InvariantCulture;
 
-            if (!((double)m_graphMax < 60.0))
+            if (!(m_graphMax < 60.0))
             {
 
-                if ((double)m_graphMax >= 3600.0)
+                if (m_graphMax >= 3600.0)
                 {
                     double hours = Math.Floor(value / 3600.0);
                     // Minutes are rounded, so a remainder of 59.5 minutes or more prints as 60
@@ -123,14 +123,14 @@ namespace GraphAxes
 
         bool DisplayHours()
         {
-            bool result = (double)m_graphMax >= 3600.0;
+            bool result = m_graphMax >= 3600.0;
             GC.KeepAlive(this);
             return result;
         }
 
         private bool DisplayMinutes()
         {
-            bool result = (double)m_graphMax < 3600.0 && (double)m_graphMax >= 60.0;
+            bool result = m_graphMax < 3600.0 && m_graphMax >= 60.0;
             GC.KeepAlive(this);
             return result;
         }
