@@ -276,7 +276,7 @@ namespace LinePlot
                                 do
                                 {
                                     // NativeDisplayDataSmoothed destructor deletes the directory associated with each sample.
-                                    NativeDisplayData temp = (NativeDisplayData)traces.First.Value;
+                                    NativeDisplayData temp = traces.First.Value;
                                     if (null != temp)
                                     {
                                         temp.Dispose();

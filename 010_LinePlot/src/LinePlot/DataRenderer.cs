@@ -312,10 +312,10 @@ namespace LinePlot
                 // entry past the data, though still inside the array.
                 for (UInt32 c = 0; c < count; c += 2)
                 {
-                    int y = (int)offset - m_scrY[c] + m_scrY[c + 1];
-                    int width = (int)offset - m_scrX[c] + m_scrX[c + 1];
-                    int screenY = m_scrY[c] - (int)offset2;
-                    int screenX = m_scrX[c] - (int)offset2;
+                    int y = offset - m_scrY[c] + m_scrY[c + 1];
+                    int width = offset - m_scrX[c] + m_scrX[c + 1];
+                    int screenY = m_scrY[c] - offset2;
+                    int screenX = m_scrX[c] - offset2;
 
                     // Widths and heights are kept at one pixel or more, so a single sample or a
                     // flat run stays visible.
