@@ -558,7 +558,7 @@ namespace DataPlot
                 }
                 else
                 {
-                    return "10^{" + ((int)m_prefixOrder).ToString(System.Globalization.CultureInfo.InvariantCulture.NumberFormat) + "} " + m_unit;
+                    return "10^{" + m_prefixOrder.ToString(System.Globalization.CultureInfo.InvariantCulture.NumberFormat) + "} " + m_unit;
                 }
             }
         }

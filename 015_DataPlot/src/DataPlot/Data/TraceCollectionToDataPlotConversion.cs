@@ -39,12 +39,12 @@ namespace DataPlot.Data {
     /// </summary>
     public unsafe TraceCollectionToDataPlotConversion(IDataCollection data) {
 
-			m_spectrumTraces = ((ITraceDataOwner)data).GetTracesInView(DisplayView.Spectrum);
-			m_interferogramTraces = ((ITraceDataOwner)data).GetTracesInView(DisplayView.Interferogram);
-			m_oscilloscopeSamplingTraces = ((ITraceDataOwner)data).GetTracesInView(DisplayView.OscilloscopeSampling);
+			m_spectrumTraces = data.GetTracesInView(DisplayView.Spectrum);
+			m_interferogramTraces = data.GetTracesInView(DisplayView.Interferogram);
+			m_oscilloscopeSamplingTraces = data.GetTracesInView(DisplayView.OscilloscopeSampling);
 
-			m_rawInterferogramTraces = ((ITraceDataOwner)data).GetTracesInView(DisplayView.RawInterferogram);
-			m_rawSpectrumTraces = ((ITraceDataOwner)data).GetTracesInView(DisplayView.RawSpectrum);
+			m_rawInterferogramTraces = data.GetTracesInView(DisplayView.RawInterferogram);
+			m_rawSpectrumTraces = data.GetTracesInView(DisplayView.RawSpectrum);
 			m_spectrumLocator = new RalleLin.UserInterface.InterferogramAndSpectrumMatch();
 			// Unmanaged buffer of MAX_CAPACITY * 2 floats, which gives two limit values per
 			// possible trace. It must be freed through DisposeNative.
