@@ -136,10 +136,10 @@ namespace LinePlot
 					do
 					{
 						newRange[axis, 0] = newRange[axis, 0] - 1;
-						if ((int)(temp = (int)(newRange[axis, 1] - newRange[axis, 0])) % divisions != 0)
+						if ((temp = (int)(newRange[axis, 1] - newRange[axis, 0])) % divisions != 0)
 							newRange[axis, 1] = newRange[axis, 1] + 1;
 					}
-					while ((int)(temp = (int)(newRange[axis, 1] - newRange[axis, 0])) % divisions != 0);
+					while ((temp = (int)(newRange[axis, 1] - newRange[axis, 0])) % divisions != 0);
 				}
 			}
 		}
