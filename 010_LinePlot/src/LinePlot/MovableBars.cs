@@ -40,12 +40,12 @@ namespace LinePlot
             }
         }
         [SpecialName]
-        protected virtual void raise_BarPositionChange(int value0)
+        protected virtual void raise_BarPositionChange(int barNum)
         {
             // The delegate is copied first so that an unsubscribe on another thread cannot null it
             // between the check and the call.
             OnBarPositionChanged barPositionChangedEventHandler = m_barPositionChange;
-            barPositionChangedEventHandler?.Invoke(value0);
+            barPositionChangedEventHandler?.Invoke(barNum);
         }
         public virtual Color Color
         {

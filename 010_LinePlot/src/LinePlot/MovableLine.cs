@@ -58,13 +58,13 @@ namespace LinePlot {
         /// <summary>
         /// Raised when the Movable shape is moved.
         /// </summary>
-        /// <param name="value0">sender of the event</param>
-        /// <param name="value1">event args</param>
+        /// <param name="sender">sender of the event</param>
+        /// <param name="e">event args</param>
         [System.Runtime.CompilerServices.SpecialName]
-        protected virtual void raise_OnMove(object value0, MoveEventArgs value1) {
+        protected virtual void raise_OnMove(object sender, MoveEventArgs e) {
             EventHandler<MoveEventArgs> hh = this.OnMove;
             if (hh != null) {
-                hh(value0, value1);
+                hh(sender, e);
             }
         }
 
