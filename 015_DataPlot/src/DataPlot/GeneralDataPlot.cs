@@ -2057,11 +2057,9 @@ namespace DataPlot
 		protected bool NeedToUpdateHorizontalAxis()
 		{
 			bool result = true;
-			double minValue = m_graph.MinX();
-			if (minValue == bottomAxis.display.MinValue())
+			if (m_graph.MinX() == bottomAxis.display.MinValue())
 			{
-				minValue = m_graph.MaxX();
-				if (minValue == bottomAxis.display.MaxValue())
+				if (m_graph.MaxX() == bottomAxis.display.MaxValue())
 				{
 					result = false;
 				}
@@ -2073,11 +2071,9 @@ namespace DataPlot
 		protected bool NeedToUpdatePrimaryYAxis()
 		{
 			bool result = true;
-			double minValue = m_graph.MinY(0u);
-			if (minValue == leftAxis.display.MinValue())
+			if (m_graph.MinY(0u) == leftAxis.display.MinValue())
 			{
-				minValue = m_graph.MaxY(0u);
-				if (minValue == leftAxis.display.MaxValue())
+				if (m_graph.MaxY(0u) == leftAxis.display.MaxValue())
 				{
 					result = false;
 				}
@@ -2095,11 +2091,9 @@ namespace DataPlot
 			if (rightAxis.show)
 			{
 				result = true;
-				double minValue = m_graph.MinY(1u);
-				if (minValue == rightAxis.display.MinValue())
+				if (m_graph.MinY(1u) == rightAxis.display.MinValue())
 				{
-					minValue = m_graph.MaxY(1u);
-					if (minValue == rightAxis.display.MaxValue())
+					if (m_graph.MaxY(1u) == rightAxis.display.MaxValue())
 					{
 						result = false;
 					}
