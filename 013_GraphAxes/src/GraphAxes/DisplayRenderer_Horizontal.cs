@@ -135,20 +135,20 @@ namespace GraphAxes
                 labels[markIndex].labelValue = tmValue;
                 labels[markIndex].label = m_stringGenerator.GetValueString(tmValue);
 
-                int tickMarkSeparation = (m_properties.TickMarkSeparation == 0) ? 0 : m_properties.GridDivisions / m_properties.TickMarkSeparation;
+                int tickCount = (m_properties.TickMarkSeparation == 0) ? 0 : m_properties.GridDivisions / m_properties.TickMarkSeparation;
 
                 // The tick's x pixel scales linearly: index / ticks of the plot width.
-                float srcWidth = (float)((double)index * plotWidth / tickMarkSeparation);
-                float srcHeight = m_layout.m_labelOffset;
+                float tickX = (float)((double)index * plotWidth / tickCount);
+                float labelTop = m_layout.m_labelOffset;
 
-                PointF origin = new PointF(srcWidth, srcHeight);
+                PointF origin = new PointF(tickX, labelTop);
                 SizeF sizeOfStringOnTick = graphics.MeasureString(labels[markIndex].label, m_layout.LabelFont, origin, m_layout.m_formatCenterLR);
 
-                float height = m_layout.m_labelFontSize;
+                float labelHeight = m_layout.m_labelFontSize;
                 // Centres the label rectangle on the tick.
-                float width = (float)(srcWidth - sizeOfStringOnTick.Width * 0.5);
-                labels[markIndex].labelArea = new RectangleF(width, srcHeight, sizeOfStringOnTick.Width, height);
-                labels[markIndex].linePosition = srcWidth;
+                float labelLeft = (float)(tickX - sizeOfStringOnTick.Width * 0.5);
+                labels[markIndex].labelArea = new RectangleF(labelLeft, labelTop, sizeOfStringOnTick.Width, labelHeight);
+                labels[markIndex].linePosition = tickX;
                 markIndex++;
             }
             return labels;
