@@ -26,9 +26,9 @@ namespace DortaTo
 
     public override double GetValueAt(double X)
     {
-      var num = Math.Cos(m_input.GetValueAt(X));
+      var result = Math.Cos(m_input.GetValueAt(X));
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
   }
 }

@@ -27,9 +27,9 @@ namespace DortaTo
 
     public override double GetValueAt(double X)
     {
-      var num = -m_input.GetValueAt(X);
+      var result = -m_input.GetValueAt(X);
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
   }
 }

@@ -29,9 +29,9 @@ namespace DortaTo
 
     public override double GetValueAt(double X)
     {
-      var num = Math.Sqrt(m_input.GetValueAt(X));
+      var result = Math.Sqrt(m_input.GetValueAt(X));
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
   }
 }

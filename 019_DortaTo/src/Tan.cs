@@ -26,9 +26,9 @@ namespace DortaTo
 
     public override double GetValueAt(double X)
     {
-      var num = Math.Tan(m_input.GetValueAt(X));
+      var result = Math.Tan(m_input.GetValueAt(X));
       GC.KeepAlive(this);
-      return num;
+      return result;
     }
   }
 }
