@@ -36,34 +36,34 @@ namespace DortaTo
     /// </summary>
     private double[] m_shapeParam;
 
-    public CubicHermiteSpline(CubicHermiteSpline A_0)
+    public CubicHermiteSpline(CubicHermiteSpline source)
     {
-      if (A_0 == null)
+      if (source == null)
         return;
       // Deep-copies the arrays so the copy and the source never share storage; the BasisPoint
       // objects themselves are shared.
-      var arrayCopy = A_0.m_basisPoints == null ? null : new BasisPoint[A_0.m_basisPoints.Length];
+      var arrayCopy = source.m_basisPoints == null ? null : new BasisPoint[source.m_basisPoints.Length];
       m_basisPoints = arrayCopy;
-      A_0.m_basisPoints?.CopyTo(arrayCopy, 0);
-      var doubleArray1 = A_0.m_x == null ? null : new double[A_0.m_x.Length];
+      source.m_basisPoints?.CopyTo(arrayCopy, 0);
+      var doubleArray1 = source.m_x == null ? null : new double[source.m_x.Length];
       m_x = doubleArray1;
-      var doubleArray2 = A_0.m_y == null ? null : new double[A_0.m_y.Length];
+      var doubleArray2 = source.m_y == null ? null : new double[source.m_y.Length];
       m_y = doubleArray2;
-      A_0.m_x?.CopyTo(doubleArray1, 0);
-      A_0.m_y?.CopyTo(doubleArray2, 0);
-      var length = A_0.m_length;
+      source.m_x?.CopyTo(doubleArray1, 0);
+      source.m_y?.CopyTo(doubleArray2, 0);
+      var length = source.m_length;
       m_length = length;
       var doubleArray3 = new double[4];
       m_shapeParam = doubleArray3;
-      A_0.m_shapeParam.CopyTo(doubleArray3, 0);
-      m_bias = A_0.m_bias;
-      m_continuity = A_0.m_continuity;
-      m_tension = A_0.m_tension;
-      m_lastLoIndex = A_0.m_lastLoIndex;
-      m_lastHiIndex = A_0.m_lastHiIndex;
-      m_xMin = A_0.m_xMin;
-      m_xMax = A_0.m_xMax;
-      Resolution_wnr = A_0.Resolution_wnr;
+      source.m_shapeParam.CopyTo(doubleArray3, 0);
+      m_bias = source.m_bias;
+      m_continuity = source.m_continuity;
+      m_tension = source.m_tension;
+      m_lastLoIndex = source.m_lastLoIndex;
+      m_lastHiIndex = source.m_lastHiIndex;
+      m_xMin = source.m_xMin;
+      m_xMax = source.m_xMax;
+      Resolution_wnr = source.Resolution_wnr;
       GC.KeepAlive(this);
     }
 
@@ -99,7 +99,7 @@ namespace DortaTo
       return "Cubic Hermite Spline Interpolation";
     }
 
-    public override void DeSerialize(XElement A_0)
+    public override void DeSerialize(XElement element)
     {
     }
 
@@ -280,14 +280,14 @@ namespace DortaTo
       return dictionary;
     }
 
-    public override void SetParameters(Dictionary<string, double> A_0)
+    public override void SetParameters(Dictionary<string, double> parameters)
     {
-      if (!A_0.TryGetValue("Length", out var numBasisPoints))
+      if (!parameters.TryGetValue("Length", out var numBasisPoints))
       {
         throw new ArgumentException("Failed to find the Length in CubicHermiteSpline::SetParameters.");
       }
 
-      if (!A_0.TryGetValue("Tension", out var num1))
+      if (!parameters.TryGetValue("Tension", out var num1))
       {
         throw new ArgumentException("Failed to find the Tension in CubicHermiteSpline::SetParameters.");
       }
@@ -297,7 +297,7 @@ namespace DortaTo
         throw new ArgumentException("Tension specified in input to CubicHermiteSpline::SetParameters is larger than 1.0.");
       }
 
-      if (!A_0.TryGetValue("Bias", out var num2))
+      if (!parameters.TryGetValue("Bias", out var num2))
       {
         throw new ArgumentException("Failed to find the Bias in CubicHermiteSpline::SetParameters.");
       }
@@ -307,7 +307,7 @@ namespace DortaTo
         throw new ArgumentException("Bias specified in input to CubicHermiteSpline::SetParameters is larger than 1.0.");
       }
 
-      if (!A_0.TryGetValue("Continuity", out var num3))
+      if (!parameters.TryGetValue("Continuity", out var num3))
       {
         throw new ArgumentException("Failed to find the Continuity in CubicHermiteSpline::SetParameters.");
       }
@@ -325,14 +325,14 @@ namespace DortaTo
       for (var index = 0U; index < length; ++index)
       {
         var key1 = string.Format("m_x ({0:D})", index);
-        if (!A_0.TryGetValue(key1, out numArray1[(int)index]))
+        if (!parameters.TryGetValue(key1, out numArray1[(int)index]))
         {
           var str = " in CubicHermiteSpline::SetParameters.";
           throw new ArgumentException("Failed to find the " + key1 + str);
         }
 
         var key2 = string.Format("m_y ({0:D})", index);
-        if (A_0.TryGetValue(key2, out numArray2[(int)index]))
+        if (parameters.TryGetValue(key2, out numArray2[(int)index]))
         {
           continue;
         }

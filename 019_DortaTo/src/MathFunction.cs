@@ -39,7 +39,7 @@ namespace DortaTo
 
     public abstract string Name();
 
-    public abstract void DeSerialize(XElement A_0);
+    public abstract void DeSerialize(XElement element);
 
     protected MathFunction m_inputFilter = null;
 

@@ -18,25 +18,25 @@ namespace DortaTo
     /// <summary>
     ///  Take a serialized XML document, and output a mathematical operator.
     /// </summary>
-    /// <param name="A_0"> The serialized document.  This document should start with a FunctionDescription element, which contains a
+    /// <param name="element"> The serialized document.  This document should start with a FunctionDescription element, which contains a
     /// Type attribute. Based on this Type attribute, the appropriate mathematical function will be selected, if
     /// it can be found. </param>
-    /// <returns>Returns the de-serialized version of the function described by A_0. </returns>
-    public MathFunction DeSerialize(XElement A_0)
+    /// <returns>Returns the de-serialized version of the function described by element. </returns>
+    public MathFunction DeSerialize(XElement element)
     {
-      if (null == A_0)
+      if (null == element)
       {
         throw new ArgumentNullException("Null input passed to MathFunctionFactory::DeSerialize.");
       }
       // Only the Type attribute is read here; the matched function's own DeSerialize reads the
       // rest of the element.
-      XAttribute obj = A_0.Attribute("Type");
+      XAttribute obj = element.Attribute("Type");
       if (null == obj)
       {
         throw new ArgumentException("Argument passed to MathFunctionFactory::DeSerialize was not a serialization of a MathFunction.");
       }
       MathFunction withName = GetFunctionWithName(obj.Value);
-      withName.DeSerialize(A_0);
+      withName.DeSerialize(element);
       return withName;
     }
     private MathFunction GetFunctionWithName(string name)

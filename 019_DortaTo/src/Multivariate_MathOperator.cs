@@ -69,10 +69,10 @@ namespace DortaTo
     /// <summary>
     /// Every child FunctionDescription becomes one term, in document order.
     /// </summary>
-    public override void DeSerialize(XElement A_0)
+    public override void DeSerialize(XElement element)
     {
-      CheckDocumentIsOfThisType(A_0);
-      var elements = A_0.Elements("FunctionDescription");
+      CheckDocumentIsOfThisType(element);
+      var elements = element.Elements("FunctionDescription");
       // Elements never returns null, so an element with no terms yields an empty list instead of
       // this exception.
       if (null == elements)
@@ -87,7 +87,7 @@ namespace DortaTo
       {
         m_terms.Add(mathFunctionFactory.DeSerialize(xelement));
       }
-      ParseXAxisRange(A_0);
+      ParseXAxisRange(element);
     }
 
     public override double xMin

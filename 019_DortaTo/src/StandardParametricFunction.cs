@@ -8,16 +8,16 @@ namespace DortaTo
   public abstract class StandardParametricFunction : MathFunction, IParametricFunction
   {
     public abstract Dictionary<string, double> GetParameters();
-    public abstract void SetParameters(Dictionary<string, double> A_0);
+    public abstract void SetParameters(Dictionary<string, double> parameters);
 
     /// <summary>
     /// Reads back what Serialize wrote: one Parameter element per entry, then the x limits.
     /// </summary>
-    public override void DeSerialize(XElement A_0)
+    public override void DeSerialize(XElement document)
     {
-      CheckDocumentIsOfThisType(A_0);
+      CheckDocumentIsOfThisType(document);
       var parameters = new Dictionary<string, double>();
-      foreach (var element in A_0.Elements("Parameter"))
+      foreach (var element in document.Elements("Parameter"))
       {
         if (!Double.TryParse(element.Value, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out double value))
         {
@@ -26,7 +26,7 @@ namespace DortaTo
         parameters[(string)element.Attribute("Name")] = value;
       }
       SetParameters(parameters);
-      ParseXAxisRange(A_0);
+      ParseXAxisRange(document);
     }
 
     /// <summary>

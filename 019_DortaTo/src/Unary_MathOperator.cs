@@ -31,13 +31,13 @@ namespace DortaTo
       return str;
     }
 
-    public override void DeSerialize(XElement A_0)
+    public override void DeSerialize(XElement element)
     {
-      CheckDocumentIsOfThisType(A_0);
+      CheckDocumentIsOfThisType(element);
       var mathFunctionFactory = new MathFunctionFactory();
       // Only the first child FunctionDescription is used as the input.
-      m_input = mathFunctionFactory.DeSerialize(A_0.Element("FunctionDescription"));
-      ParseXAxisRange(A_0);
+      m_input = mathFunctionFactory.DeSerialize(element.Element("FunctionDescription"));
+      ParseXAxisRange(element);
     }
 
     public override double xMin

@@ -44,10 +44,10 @@ namespace DortaTo
       return "Input";
     }
 
-    public override void DeSerialize(XElement A_0)
+    public override void DeSerialize(XElement element)
     {
-      CheckDocumentIsOfThisType(A_0);
-      XElement xelement = A_0.Element(s_Value);
+      CheckDocumentIsOfThisType(element);
+      XElement xelement = element.Element(s_Value);
       if (null == xelement)
       {
         throw new ArgumentException("Invalid XML document passed to X::DeSerialize.");
@@ -59,7 +59,7 @@ namespace DortaTo
       }
 
       // The range is read only after the content checks pass.
-      ParseXAxisRange(A_0);
+      ParseXAxisRange(element);
     }
 
     public override double GetValueAt(double X)

@@ -46,10 +46,10 @@ namespace DortaTo
     /// The two operands are rebuilt through MathFunctionFactory, and then the own limits are read.
     /// Any child FunctionDescription elements after the second are ignored.
     /// </summary>
-    public override void DeSerialize(XElement A_0)
+    public override void DeSerialize(XElement element)
     {
-      this.CheckDocumentIsOfThisType(A_0);
-      var elements = A_0.Elements("FunctionDescription");
+      this.CheckDocumentIsOfThisType(element);
+      var elements = element.Elements("FunctionDescription");
       if (null == elements)
       {
         string message = "Invalid XML document passed to Binary_MathOperator::DeSerialize, no argument could be found to " + this.GetType() + ".";
@@ -66,7 +66,7 @@ namespace DortaTo
           {
             // Deserialize second argument
             this.m_term2 = factory.DeSerialize(EL.Current);
-            ParseXAxisRange(A_0);
+            ParseXAxisRange(element);
           }
           else
           {
