@@ -31,8 +31,7 @@ namespace DortaTo
 
     public override MathFunction Clone()
     {
-      double num1 = m_width;
-      var sinc = new Sinc(m_input.Clone(), num1);
+      var sinc = new Sinc(m_input.Clone(), m_width);
       sinc.m_xMin = m_xMin;
       sinc.m_xMax = m_xMax;
       return sinc;
@@ -54,10 +53,7 @@ namespace DortaTo
         GC.KeepAlive(this);
         return 1.0;
       }
-      var d1 = m_width;
-      var num1 = d1;
-      var num2 = d1;
-      return Math.Sin(num1 * xInput) / (num2 * xInput);
+      return Math.Sin(width * xInput) / (width * xInput);
     }
   }
 }
