@@ -38,16 +38,15 @@ namespace DortaTo
     public override double GetValueAt(double X)
     {
       // Starting at zero makes an empty term list sum to 0.
-      var num1 = 0.0;
-      var local = m_terms;
+      var sum = 0.0;
 
-      foreach (var mathFunction in local)
+      foreach (var mathFunction in m_terms)
       {
         // Terms are added in list order; NaN from any term makes the sum NaN.
-        num1 = mathFunction.GetValueAt(X) + num1;
+        sum = mathFunction.GetValueAt(X) + sum;
       }
       GC.KeepAlive(this);
-      return num1;
+      return sum;
     }
   }
 }

@@ -39,9 +39,8 @@ namespace DortaTo
 
     public Multivariate_MathOperator(MathFunction term1, MathFunction term2)
     {
-      var local = new List<MathFunction>(2);
-      m_terms = local;
-      local.Add(term1);
+      m_terms = new List<MathFunction>(2);
+      m_terms.Add(term1);
       m_terms.Add(term2);
       GC.KeepAlive(this);
     }
@@ -56,8 +55,7 @@ namespace DortaTo
     public override string ToString()
     {
       var stringList = new List<string>(m_terms.Count);
-      var local = m_terms;
-      foreach (var mathFunction in local)
+      foreach (var mathFunction in m_terms)
       {
         stringList.Add(mathFunction.ToString());
       }
@@ -77,8 +75,7 @@ namespace DortaTo
       // this exception.
       if (null == elements)
       {
-        var str = ".";
-        throw new ArgumentException("Invalid XML document passed to Multivariate_MathOperator::DeSerialize, no argument could be found to " + this.GetType() + str);
+        throw new ArgumentException("Invalid XML document passed to Multivariate_MathOperator::DeSerialize, no argument could be found to " + this.GetType() + ".");
       }
 
       var mathFunctionFactory = new MathFunctionFactory();
@@ -114,13 +111,13 @@ namespace DortaTo
       get
       {
         // Takes the smallest upper limit of all terms; the own m_xMax is not used here.
-        var min = m_terms[0].xMax;
+        var max = m_terms[0].xMax;
         for (var i = 0; i < m_terms.Count; ++i)
         {
-          min = Math.Min(min, m_terms[i].xMax);
+          max = Math.Min(max, m_terms[i].xMax);
         }
         GC.KeepAlive(this);
-        return min;
+        return max;
       }
       set
       {
