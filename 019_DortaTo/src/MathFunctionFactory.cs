@@ -30,14 +30,14 @@ namespace DortaTo
       }
       // Only the Type attribute is read here; the matched function's own DeSerialize reads the
       // rest of the element.
-      XAttribute obj = element.Attribute("Type");
-      if (null == obj)
+      XAttribute typeAttribute = element.Attribute("Type");
+      if (null == typeAttribute)
       {
         throw new ArgumentException("Argument passed to MathFunctionFactory::DeSerialize was not a serialization of a MathFunction.");
       }
-      MathFunction withName = GetFunctionWithName(obj.Value);
-      withName.DeSerialize(element);
-      return withName;
+      MathFunction function = GetFunctionWithName(typeAttribute.Value);
+      function.DeSerialize(element);
+      return function;
     }
     private MathFunction GetFunctionWithName(string name)
     {
@@ -55,12 +55,12 @@ namespace DortaTo
       new Ln(null),
       new Pow10(null),
       new Exp(null),
-      new Addition((MathFunction) null, (MathFunction) null),
-      new Subtraction((MathFunction) null, (MathFunction) null),
-      new Multiplication((MathFunction) null, (MathFunction) null),
-      new Division((MathFunction) null, (MathFunction) null),
-      new Min((MathFunction) null, (MathFunction) null),
-      new Max((MathFunction) null, (MathFunction) null),
+      new Addition(null, null),
+      new Subtraction(null, null),
+      new Multiplication(null, null),
+      new Division(null, null),
+      new Min(null, null),
+      new Max(null, null),
       new Sin(null),
       new Cos(null),
       new Tan(null),
@@ -76,9 +76,8 @@ namespace DortaTo
           return mathFunction;
         }
       }
-      string str = " could be found by MathFunctionFactory.";
       // An unknown Type name fails here rather than returning null.
-      throw new ArgumentException("No MathFunction with name: " + name + str);
+      throw new ArgumentException("No MathFunction with name: " + name + " could be found by MathFunctionFactory.");
     }
   }
 }
