@@ -35,15 +35,14 @@ namespace DortaTo
     protected override XElement[] SerializeSetup()
     {
       XElement xelement;
-      var graphFunction = GetParameters();
-      var serialization = new XElement[graphFunction.Count];
+      var parameters = GetParameters();
+      var serialization = new XElement[parameters.Count];
       var n = 0;
 
-      foreach (var p in graphFunction)
+      foreach (var p in parameters)
       {
         xelement = new XElement("Parameter");
-        var s = "Name";
-        xelement.SetAttributeValue(s, p.Key);
+        xelement.SetAttributeValue("Name", p.Key);
         // Invariant formatting keeps the decimal separator a dot whatever the current culture, so
         // values read back the same elsewhere.
         xelement.SetValue(p.Value.ToString(NumberFormatInfo.InvariantInfo));
