@@ -60,9 +60,9 @@ namespace DortaTo
     {
       get
       {
-        var min = Math.Min(m_xMax, m_input.xMax);
+        var max = Math.Min(m_xMax, m_input.xMax);
         GC.KeepAlive(this);
-        return min;
+        return max;
       }
       set
       {
