@@ -42,20 +42,15 @@ namespace DortaTo
         return;
       // Deep-copies the arrays so the copy and the source never share storage; the BasisPoint
       // objects themselves are shared.
-      var arrayCopy = source.m_basisPoints == null ? null : new BasisPoint[source.m_basisPoints.Length];
-      m_basisPoints = arrayCopy;
-      source.m_basisPoints?.CopyTo(arrayCopy, 0);
-      var doubleArray1 = source.m_x == null ? null : new double[source.m_x.Length];
-      m_x = doubleArray1;
-      var doubleArray2 = source.m_y == null ? null : new double[source.m_y.Length];
-      m_y = doubleArray2;
-      source.m_x?.CopyTo(doubleArray1, 0);
-      source.m_y?.CopyTo(doubleArray2, 0);
-      var length = source.m_length;
-      m_length = length;
-      var doubleArray3 = new double[4];
-      m_shapeParam = doubleArray3;
-      source.m_shapeParam.CopyTo(doubleArray3, 0);
+      m_basisPoints = source.m_basisPoints == null ? null : new BasisPoint[source.m_basisPoints.Length];
+      source.m_basisPoints?.CopyTo(m_basisPoints, 0);
+      m_x = source.m_x == null ? null : new double[source.m_x.Length];
+      m_y = source.m_y == null ? null : new double[source.m_y.Length];
+      source.m_x?.CopyTo(m_x, 0);
+      source.m_y?.CopyTo(m_y, 0);
+      m_length = source.m_length;
+      m_shapeParam = new double[4];
+      source.m_shapeParam.CopyTo(m_shapeParam, 0);
       m_bias = source.m_bias;
       m_continuity = source.m_continuity;
       m_tension = source.m_tension;
@@ -187,7 +182,7 @@ namespace DortaTo
       }
 
       // Fewer than two points makes the end extrapolation below index out of range.
-      var num = (uint)numBasisPoints;
+      var count = (uint)numBasisPoints;
       // Sorts the caller's arrays in place, so the caller sees them reordered.
       SortData(x, y);
 
@@ -198,9 +193,9 @@ namespace DortaTo
         m_basisPoints[index] = new BasisPoint(x[index], y[index]);
       }
 
-      m_x = new double[num + 4U];
+      m_x = new double[count + 4U];
 
-      for (var index = 0U; index < num; ++index)
+      for (var index = 0U; index < count; ++index)
       {
         m_x[(int)index + 2] = x[(int)index];
       }
@@ -208,30 +203,26 @@ namespace DortaTo
       // Pads by linear extrapolation. Example: x = {1, 3, 4} gives m_x = {-3, -1, 1, 3, 4, 5, 6}.
       m_x[1] = x[0] * 2.0 - x[1];
       m_x[0] = m_x[1] * 2.0 - x[0];
-      m_x[(int)num + 2] = x[(int)num - 1] * 2.0 - x[(int)num - 2];
+      m_x[(int)count + 2] = x[(int)count - 1] * 2.0 - x[(int)count - 2];
 
-      var mX = m_x;
-      var index1 = num + 3U;
-      mX[(int)index1] = mX[(int)num + 2] * 2.0 - x[(int)num - 1];
+      m_x[(int)count + 3] = m_x[(int)count + 2] * 2.0 - x[(int)count - 1];
 
-      m_y = new double[num + 4U];
+      m_y = new double[count + 4U];
 
-      for (var index = 0U; index < num; ++index)
+      for (var index = 0U; index < count; ++index)
       {
         m_y[(int)index + 2] = y[(int)index];
       }
 
       m_y[1] = y[0] * 2.0 - y[1];
       m_y[0] = m_y[1] * 2.0 - y[0];
-      m_y[(int)num + 2] = y[(int)num - 1] * 2.0 - y[(int)num - 2];
+      m_y[(int)count + 2] = y[(int)count - 1] * 2.0 - y[(int)count - 2];
 
-      var mY = m_y;
-      var index2 = num + 3U;
-      mY[(int)index2] = mY[(int)num + 2] * 2.0 - y[(int)num - 1];
+      m_y[(int)count + 3] = m_y[(int)count + 2] * 2.0 - y[(int)count - 1];
 
       xMin = x[0];
-      xMax = x[(int)num - 1];
-      m_length = num + 4U;
+      xMax = x[(int)count - 1];
+      m_length = count + 4U;
       // Clearing the cached interval is needed because the old indices refer to the previous data.
       m_lastLoIndex = -1;
       m_lastHiIndex = -1;
@@ -247,9 +238,8 @@ namespace DortaTo
       {
         // A null value throws here; the data is copied, so later edits to the array do not reach
         // the spline.
-        var num = value.Length;
-        double[] x = new double[num];
-        double[] y = new double[num];
+        double[] x = new double[value.Length];
+        double[] y = new double[value.Length];
         for (int index = 0; index < value.Length; ++index)
         {
           x[index] = value[index].X;
@@ -271,10 +261,8 @@ namespace DortaTo
       // Stores the padded arrays, so Length is the point count plus 4, not the input count.
       for (var key = 0U; key < m_length; ++key)
       {
-        double value1 = m_x[(int)key];
-        dictionary.Add(string.Format("m_x ({0:D})", key), value1);
-        double value2 = m_y[(int)key];
-        dictionary.Add(string.Format("m_y ({0:D})", key), value2);
+        dictionary.Add(string.Format("m_x ({0:D})", key), m_x[(int)key]);
+        dictionary.Add(string.Format("m_y ({0:D})", key), m_y[(int)key]);
       }
       GC.KeepAlive(this);
       return dictionary;
@@ -287,77 +275,75 @@ namespace DortaTo
         throw new ArgumentException("Failed to find the Length in CubicHermiteSpline::SetParameters.");
       }
 
-      if (!parameters.TryGetValue("Tension", out var num1))
+      if (!parameters.TryGetValue("Tension", out var tension))
       {
         throw new ArgumentException("Failed to find the Tension in CubicHermiteSpline::SetParameters.");
       }
 
-      if (!IsValidTensionBiasOrContinuityValue(num1))
+      if (!IsValidTensionBiasOrContinuityValue(tension))
       {
         throw new ArgumentException("Tension specified in input to CubicHermiteSpline::SetParameters is larger than 1.0.");
       }
 
-      if (!parameters.TryGetValue("Bias", out var num2))
+      if (!parameters.TryGetValue("Bias", out var bias))
       {
         throw new ArgumentException("Failed to find the Bias in CubicHermiteSpline::SetParameters.");
       }
 
-      if (!IsValidTensionBiasOrContinuityValue(num2))
+      if (!IsValidTensionBiasOrContinuityValue(bias))
       {
         throw new ArgumentException("Bias specified in input to CubicHermiteSpline::SetParameters is larger than 1.0.");
       }
 
-      if (!parameters.TryGetValue("Continuity", out var num3))
+      if (!parameters.TryGetValue("Continuity", out var continuity))
       {
         throw new ArgumentException("Failed to find the Continuity in CubicHermiteSpline::SetParameters.");
       }
 
-      if (!IsValidTensionBiasOrContinuityValue(num3))
+      if (!IsValidTensionBiasOrContinuityValue(continuity))
       {
         throw new ArgumentException("Continuity specified in input to CubicHermiteSpline::SetParameters is larger than 1.0.");
       }
 
       // Length is cast without checks; a fractional value is truncated.
       var length = (uint)numBasisPoints;
-      var numArray1 = new double[(int)length];
-      var numArray2 = new double[(int)length];
+      var xValues = new double[(int)length];
+      var yValues = new double[(int)length];
 
       for (var index = 0U; index < length; ++index)
       {
-        var key1 = string.Format("m_x ({0:D})", index);
-        if (!parameters.TryGetValue(key1, out numArray1[(int)index]))
+        var xKey = string.Format("m_x ({0:D})", index);
+        if (!parameters.TryGetValue(xKey, out xValues[(int)index]))
         {
-          var str = " in CubicHermiteSpline::SetParameters.";
-          throw new ArgumentException("Failed to find the " + key1 + str);
+          throw new ArgumentException("Failed to find the " + xKey + " in CubicHermiteSpline::SetParameters.");
         }
 
-        var key2 = string.Format("m_y ({0:D})", index);
-        if (parameters.TryGetValue(key2, out numArray2[(int)index]))
+        var yKey = string.Format("m_y ({0:D})", index);
+        if (parameters.TryGetValue(yKey, out yValues[(int)index]))
         {
           continue;
         }
 
-        var str1 = " in CubicHermiteSpline::SetParameters.";
-        throw new ArgumentException("Failed to find the " + key2 + str1);
+        throw new ArgumentException("Failed to find the " + yKey + " in CubicHermiteSpline::SetParameters.");
       }
 
       // Fields are only assigned after every key was found, so a failed call leaves the spline
       // unchanged.
       m_length = length;
-      m_tension = num1;
-      m_bias = num2;
-      m_continuity = num3;
-      m_x = numArray1;
-      m_y = numArray2;
+      m_tension = tension;
+      m_bias = bias;
+      m_continuity = continuity;
+      m_x = xValues;
+      m_y = yValues;
       if (length > 4U)
       {
         m_basisPoints = new BasisPoint[(int)length - 4];
         for (var index = 0; index < (int)length - 4; ++index)
         {
-          m_basisPoints[index] = new BasisPoint(numArray1[index + 2], numArray2[index + 2]);
+          m_basisPoints[index] = new BasisPoint(xValues[index + 2], yValues[index + 2]);
         }
-        xMin = numArray1[2];
-        xMax = numArray1[(int)length - 3];
+        xMin = xValues[2];
+        xMax = xValues[(int)length - 3];
       }
       m_lastLoIndex = -1;
       m_lastHiIndex = -1;
@@ -386,29 +372,28 @@ namespace DortaTo
         return 0.0;
       }
 
-      var dm = t * t;
-      var num1 = dm;
-      var num2 = dm * t;
+      var tSquared = t * t;
+      var tCubed = tSquared * t;
       var mY = m_y;
 
-      var local1 = mY[(int)idx];
-      var local2 = mY[(int)idx + 1];
-      var delta = local2 - local1;
+      var startValue = mY[(int)idx];
+      var endValue = mY[(int)idx + 1];
+      var delta = endValue - startValue;
 
       var mShapeParam = this.m_shapeParam;
       // Tangent at the segment start, from the preceding and current differences weighted by the
       // shape parameters.
-      var delta_0 = (local1 - mY[(int)idx - 1]) * mShapeParam[0] + mShapeParam[1] * delta;
-      var t0 = num2 * 2.0;
-      var t1 = num1 * 3.0;
+      var startTangent = (startValue - mY[(int)idx - 1]) * mShapeParam[0] + mShapeParam[1] * delta;
+      var t0 = tCubed * 2.0;
+      var t1 = tSquared * 3.0;
 
       // Hermite basis sum: h10 times start tangent, h00 times start value, h11 times end tangent,
       // h01 times end value.
-      var num3 = delta_0 * (num2 - num1 * 2.0 + t);
-      var delta_1 = (t0 - t1 + 1.0) * local1;
-      var num4 = ((mY[(int)idx + 2] - local2) * mShapeParam[3] + mShapeParam[2] * delta) * (num2 - num1);
-      var num5 = (t1 - t0) * local2;
-      return num3 + delta_1 + num4 + num5;
+      var startTangentTerm = startTangent * (tCubed - tSquared * 2.0 + t);
+      var startValueTerm = (t0 - t1 + 1.0) * startValue;
+      var endTangentTerm = ((mY[(int)idx + 2] - endValue) * mShapeParam[3] + mShapeParam[2] * delta) * (tCubed - tSquared);
+      var endValueTerm = (t1 - t0) * endValue;
+      return startTangentTerm + startValueTerm + endTangentTerm + endValueTerm;
     }
 
     /// <summary>
@@ -472,26 +457,26 @@ namespace DortaTo
     /// </summary>
     private void SortData(double[] x, double[] y)
     {
-      bool flag;
+      bool swapped;
       do
       {
-        flag = false;
-        for (var index1 = 1; index1 < x.Length; ++index1)
+        swapped = false;
+        for (var index = 1; index < x.Length; ++index)
         {
-          var index2 = index1 - 1;
-          if (x[index1] < (double)x[index2])
+          var previousIndex = index - 1;
+          if (x[index] < x[previousIndex])
           {
-            var local1 = x[index2];
-            var local2 = y[index2];
-            x[index2] = x[index1];
-            y[index2] = y[index1];
-            x[index1] = local1;
-            y[index1] = local2;
-            flag = true;
+            var previousX = x[previousIndex];
+            var previousY = y[previousIndex];
+            x[previousIndex] = x[index];
+            y[previousIndex] = y[index];
+            x[index] = previousX;
+            y[index] = previousY;
+            swapped = true;
           }
         }
       }
-      while (flag);
+      while (swapped);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
