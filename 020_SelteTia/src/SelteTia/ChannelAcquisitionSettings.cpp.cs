@@ -26,8 +26,8 @@ namespace SelteTia
         /// cause.
         /// </summary>
         public virtual bool AutomaticGain { set {
-            int num = (int)Module1.FTS_SetAcquisitionOption_AutoGain_ext(m_spectrometerIndex, m_channelIndex, value);
-            if (num != 0)
+            int returnCode = Module1.FTS_SetAcquisitionOption_AutoGain_ext(m_spectrometerIndex, m_channelIndex, value);
+            if (returnCode != 0)
             {
                 throw new ArgumentException("Failed to change automatic gain.");
             }
@@ -38,8 +38,8 @@ namespace SelteTia
         /// </summary>
         public virtual int CurrentSignalOffset { set {
             ushort sSignalOffset = (ushort)value;
-            int num = (int)Module1.FTS_SetAcquisitionOption_SignalOffset(m_spectrometerIndex, m_channelIndex, sSignalOffset);
-            if (num != 0)
+            int returnCode = Module1.FTS_SetAcquisitionOption_SignalOffset(m_spectrometerIndex, m_channelIndex, sSignalOffset);
+            if (returnCode != 0)
             {
                 throw new ArgumentException("Failed to change signal offset.");
             }
@@ -54,7 +54,7 @@ namespace SelteTia
         } get {
             float sMinWaveNr_ = Module1.FTS_GetAcquisitionOption_MinWaveNr_ext(m_spectrometerIndex, m_channelIndex);
     // Keeps this instance reachable until the native read has returned.
-    GC.KeepAlive((object)this);
+    GC.KeepAlive(this);
             return sMinWaveNr_;
         } }
 
@@ -62,7 +62,7 @@ namespace SelteTia
             Module1.FTS_SetAcquisitionOption_MaxWaveNr_ext(m_spectrometerIndex, m_channelIndex, value);
         } get {
             float sMaxWaveNr_ = Module1.FTS_GetAcquisitionOption_MaxWaveNr_ext(m_spectrometerIndex, m_channelIndex);
-    GC.KeepAlive((object)this);
+    GC.KeepAlive(this);
             return sMaxWaveNr_;
         } }
 
@@ -72,16 +72,16 @@ namespace SelteTia
         /// </summary>
         public virtual int AverageSpecNum { set {
             uint sAverageSpecNum = (uint)value;
-            int num = (int)Module1.FTS_SetAcquisitionOption_AverageSpectrum_ext(m_spectrometerIndex, m_channelIndex, sAverageSpecNum);
-            if (num != 0)
+            int returnCode = Module1.FTS_SetAcquisitionOption_AverageSpectrum_ext(m_spectrometerIndex, m_channelIndex, sAverageSpecNum);
+            if (returnCode != 0)
             {
                 throw new ArgumentException("Failed to change averageSpecNum.");
             }
         } }
 
         public virtual bool RollingAverage { set {
-            int num = (int)Module1.FTS_SetAcquisitionOption_RollingAverage_ext(m_spectrometerIndex, m_channelIndex, value);
-            if (num != 0)
+            int returnCode = Module1.FTS_SetAcquisitionOption_RollingAverage_ext(m_spectrometerIndex, m_channelIndex, value);
+            if (returnCode != 0)
             {
                 throw new ArgumentException("Failed to change RollingAverage.");
             }
@@ -95,9 +95,9 @@ namespace SelteTia
         {
             ushort param_ = (ushort)param1;
             ushort param_2=(ushort) param2;
-            int num =
-                (int)Module1.FTS_SetAcquisitionOption_SpectrumSmoothing_ext(m_spectrometerIndex, m_channelIndex, (ushort)sSmoothingType, param_, param_2);
-            if (num != 0)
+            int returnCode =
+                Module1.FTS_SetAcquisitionOption_SpectrumSmoothing_ext(m_spectrometerIndex, m_channelIndex, (ushort)sSmoothingType, param_, param_2);
+            if (returnCode != 0)
             {
                 throw new ArgumentException("Failed to change Spectrum smoothing.");
             }
@@ -114,8 +114,7 @@ namespace SelteTia
                 Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
                 return;
             }
-            string paramName = "value";
-            throw new ArgumentException(string.Format("Invalid spectrum smooth type. This must be between zero and {0:D}.", 6), paramName);
+            throw new ArgumentException(string.Format("Invalid spectrum smooth type. This must be between zero and {0:D}.", 6), "value");
         } }
 
         /// <summary>
@@ -128,8 +127,7 @@ namespace SelteTia
                 Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
                 return;
             }
-            string paramName = "value";
-            throw new ArgumentException(string.Format("Invalid spectrum smooth parameter. This must be between zero and {0:D}.", 65535), paramName);
+            throw new ArgumentException(string.Format("Invalid spectrum smooth parameter. This must be between zero and {0:D}.", 65535), "value");
         } }
 
         public unsafe virtual int SpectrumSmoothParameter1 { set {
@@ -138,8 +136,7 @@ namespace SelteTia
                 Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
                 return;
             }
-            string paramName = "value";
-            throw new ArgumentException(string.Format("Invalid spectrum smooth parameter. This must be between zero and {0:D}.", 65535), paramName);
+            throw new ArgumentException(string.Format("Invalid spectrum smooth parameter. This must be between zero and {0:D}.", 65535), "value");
         } }
 
         /// <summary>
@@ -147,9 +144,9 @@ namespace SelteTia
         /// </summary>
         public virtual void SetInterferogramSmoothing(ushort sSmoothingType, ushort param1, ushort param2)
         {
-            int num =
-                (int)Module1.FTS_SetAcquisitionOption_InterferogramSmoothing_ext(m_spectrometerIndex, m_channelIndex, sSmoothingType, param1, param2);
-            if (num != 0)
+            int returnCode =
+                Module1.FTS_SetAcquisitionOption_InterferogramSmoothing_ext(m_spectrometerIndex, m_channelIndex, sSmoothingType, param1, param2);
+            if (returnCode != 0)
             {
                 throw new ArgumentException("Failed to change Interferogram smoothing.");
             }
@@ -164,8 +161,7 @@ namespace SelteTia
                 Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
                 return;
             }
-            string paramName = "value";
-            throw new ArgumentException(string.Format("Invalid interferogram smooth type. This must be between zero and {0:D}.", 6), paramName);
+            throw new ArgumentException(string.Format("Invalid interferogram smooth type. This must be between zero and {0:D}.", 6), "value");
         } }
 
         public unsafe virtual int InterferogramSmoothParameter0 { set {
@@ -174,8 +170,7 @@ namespace SelteTia
                 Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
                 return;
             }
-            string paramName = "value";
-            throw new ArgumentException(string.Format("Invalid interferogram smooth parameter. This must be between zero and {0:D}.", 65535), paramName);
+            throw new ArgumentException(string.Format("Invalid interferogram smooth parameter. This must be between zero and {0:D}.", 65535), "value");
         } }
 
         public unsafe virtual int InterferogramSmoothParameter1 { set {
@@ -184,8 +179,7 @@ namespace SelteTia
                 Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
                 return;
             }
-            string paramName = "value";
-            throw new ArgumentException(string.Format("Invalid interferogram smooth parameter. This must be between zero and {0:D}.", 65535), paramName);
+            throw new ArgumentException(string.Format("Invalid interferogram smooth parameter. This must be between zero and {0:D}.", 65535), "value");
         } }
 
         /// <summary>
