@@ -170,20 +170,16 @@ namespace SelteTia
 		/// </summary>
 		public virtual OperationResult GetLastInterferogram(SpectrumStruct spec)
 		{
-			int num = Module1.FTS_GetLastInterferogram_ext(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
-			if (num == 0)
+			int returnCode = Module1.FTS_GetLastInterferogram_ext(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
+			if (returnCode == 0)
 			{
-				DateTime timeStamp = spec.TimeStamp;
-				m_lastInterferogram_TimeStamp = timeStamp;
+				m_lastInterferogram_TimeStamp = spec.TimeStamp;
 				// Only the gain at position 0 is cached.
-				double gainLevel = spec.GetGainLevel(0);
-				m_lastInterferogramGainLevel = gainLevel;
-				uint currentGainIndexWithinAllowedGains = spec.CurrentGainIndexWithinAllowedGains;
-				m_lastInterferogramGainIndex = currentGainIndexWithinAllowedGains;
-				uint signalOffset = spec.GetSignalOffset();
-				m_lastInterferogramSignalOffset = signalOffset;
+				m_lastInterferogramGainLevel = spec.GetGainLevel(0);
+				m_lastInterferogramGainIndex = spec.CurrentGainIndexWithinAllowedGains;
+				m_lastInterferogramSignalOffset = spec.GetSignalOffset();
 			}
-			return new OperationResult((OSACommandResult)num);
+			return new OperationResult((OSACommandResult)returnCode);
 		}
 
 		/// <summary>
@@ -222,13 +218,12 @@ namespace SelteTia
 		/// </summary>
 		public virtual OperationResult GetLastSpectrum(SpectrumStruct spec)
 		{
-			int num = Module1.FTS_GetLastSpectrum_ext(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
-			if (num == 0)
+			int returnCode = Module1.FTS_GetLastSpectrum_ext(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
+			if (returnCode == 0)
 			{
-				DateTime timeStamp = spec.TimeStamp;
-				m_lastSpectrum_TimeStamp = timeStamp;
+				m_lastSpectrum_TimeStamp = spec.TimeStamp;
 			}
-			return new OperationResult((OSACommandResult)num);
+			return new OperationResult((OSACommandResult)returnCode);
 		}
 
 		public virtual DateTime GetLastSpectrumTimeStamp()
@@ -246,19 +241,15 @@ namespace SelteTia
 		/// </summary>
 		public virtual OperationResult GetLastRawInterferogram(SpectrumStruct spec)
 		{
-			int num = Module1.FTS_GetLastRawInterferogram(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
-			if (num == 0)
+			int returnCode = Module1.FTS_GetLastRawInterferogram(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
+			if (returnCode == 0)
 			{
-				DateTime timeStamp = spec.TimeStamp;
-				m_lastRawInterferogram_TimeStamp = timeStamp;
-				double gainLevel = spec.GetGainLevel(0);
-				m_lastRawInterferogramGainLevel = gainLevel;
-				uint currentGainIndexWithinAllowedGains = spec.CurrentGainIndexWithinAllowedGains;
-				m_lastRawInterferogramGainIndex = currentGainIndexWithinAllowedGains;
-				uint signalOffset = spec.GetSignalOffset();
-				m_lastRawInterferogramSignalOffset = signalOffset;
+				m_lastRawInterferogram_TimeStamp = spec.TimeStamp;
+				m_lastRawInterferogramGainLevel = spec.GetGainLevel(0);
+				m_lastRawInterferogramGainIndex = spec.CurrentGainIndexWithinAllowedGains;
+				m_lastRawInterferogramSignalOffset = spec.GetSignalOffset();
 			}
-			return new OperationResult((OSACommandResult)num);
+			return new OperationResult((OSACommandResult)returnCode);
 		}
 
 		public virtual DateTime GetLastRawInterferogramTimeStamp()
@@ -291,17 +282,14 @@ namespace SelteTia
 		/// </summary>
 		public virtual OperationResult GetLastOscilloscopeSampling(SpectrumStruct spec)
 		{
-			int num = Module1.FTS_GetLastOscilloscopeSampling(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
-			if (num == 0)
+			int returnCode = Module1.FTS_GetLastOscilloscopeSampling(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
+			if (returnCode == 0)
 			{
-				DateTime timeStamp = spec.TimeStamp;
-				m_lastOscilloscopeSampling_TimeStamp = timeStamp;
-				double gainLevel = spec.GetGainLevel(0);
-				m_lastOscilloscopeSamplingGainLevel = gainLevel;
-				uint currentGainIndexWithinAllowedGains = spec.CurrentGainIndexWithinAllowedGains;
-				m_lastOscilloscopeSamplingGainIndex = currentGainIndexWithinAllowedGains;
+				m_lastOscilloscopeSampling_TimeStamp = spec.TimeStamp;
+				m_lastOscilloscopeSamplingGainLevel = spec.GetGainLevel(0);
+				m_lastOscilloscopeSamplingGainIndex = spec.CurrentGainIndexWithinAllowedGains;
 			}
-			return new OperationResult((OSACommandResult)num);
+			return new OperationResult((OSACommandResult)returnCode);
 		}
 
 		public virtual DateTime GetLastOscilloscopeSamplingTimeStamp()
@@ -329,13 +317,12 @@ namespace SelteTia
 		/// </summary>
 		public virtual OperationResult GetLastRawSpectrum(SpectrumStruct spec)
 		{
-			int num = Module1.FTS_GetLastRawSpectrum(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
-			if (num == 0)
+			int returnCode = Module1.FTS_GetLastRawSpectrum(m_spectrometerIndex, m_channelIndex, spec.Contents(), 0L);
+			if (returnCode == 0)
 			{
-				DateTime timeStamp = spec.TimeStamp;
-				m_lastRawSpectrum_TimeStamp = timeStamp;
+				m_lastRawSpectrum_TimeStamp = spec.TimeStamp;
 			}
-			return new OperationResult((OSACommandResult)num);
+			return new OperationResult((OSACommandResult)returnCode);
 		}
 
 		public virtual DateTime GetLastRawSpectrumTimeStamp()
@@ -509,9 +496,8 @@ namespace SelteTia
 		/// </summary>
 		public virtual string GetWavelengthRange()
 		{
-			int num = (int)(Math.Round(Module1.FTS_Convert_WaveNumber_To_nm_vac_std(AcquisitionSettings.MinimumWavenumber) / 5.0, MidpointRounding.AwayFromZero) * 5.0);
-			string result = ((int)(Math.Round(Module1.FTS_Convert_WaveNumber_To_nm_vac_std(AcquisitionSettings.MaximumWavenumber) / 5.0, MidpointRounding.AwayFromZero) * 5.0)).ToString() + "-" + num.ToString() + " nm";
-			return result;
+			int maxWavelength = (int)(Math.Round(Module1.FTS_Convert_WaveNumber_To_nm_vac_std(AcquisitionSettings.MinimumWavenumber) / 5.0, MidpointRounding.AwayFromZero) * 5.0);
+			return ((int)(Math.Round(Module1.FTS_Convert_WaveNumber_To_nm_vac_std(AcquisitionSettings.MaximumWavenumber) / 5.0, MidpointRounding.AwayFromZero) * 5.0)).ToString() + "-" + maxWavelength.ToString() + " nm";
 		}
 
 		/// <summary>
