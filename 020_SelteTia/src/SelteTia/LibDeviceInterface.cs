@@ -211,8 +211,7 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
         foreach (ushort channelIndex in m_channelIndices)
         {
             m_channelInterfaces[channelIndex] = new LibChannelInterface(m_spectrometerIndex, channelIndex);
-            string text = "BBREF";
-            if (m_channelInterfaces[channelIndex].ChannelDescription.GetDetectorIdentifier().Equals(text))
+            if (m_channelInterfaces[channelIndex].ChannelDescription.GetDetectorIdentifier().Equals("BBREF"))
             {
                 m_bbRefIndex = channelIndex;
             }
@@ -273,13 +272,12 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     public virtual List<ushort> GetDUTChannelIndices()
     {
         List<ushort> list = new List<ushort>();
-        ushort[] array = m_channelIndices;
-        foreach (ushort num in array)
+        foreach (ushort channelIndex in m_channelIndices)
         {
-            string detectorIdentifier = m_channelInterfaces[num].ChannelDescription.GetDetectorIdentifier();
+            string detectorIdentifier = m_channelInterfaces[channelIndex].ChannelDescription.GetDetectorIdentifier();
             if (!detectorIdentifier.Contains("REF") && !detectorIdentifier.Contains("Unknown"))
             {
-                list.Add(num);
+                list.Add(channelIndex);
             }
         }
         // Keeps this object reachable until the native-backed calls above finish; the same pattern
@@ -432,16 +430,16 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     public virtual FTSFlag GetCommunicationStatusFlag()
     {
-        uint num = Module1.FTS_GetInstrumentProperty_CommunicationStatus(m_spectrometerIndex);
+        uint status = Module1.FTS_GetInstrumentProperty_CommunicationStatus(m_spectrometerIndex);
         GC.KeepAlive(this);
-        return (FTSFlag)num;
+        return (FTSFlag)status;
     }
 
     public virtual OSAInstrumentStatusFlags GetInstrumentStatusFlag()
     {
-        uint num = Module1.FTS_GetInstrumentProperty_InstrumentStatus(m_spectrometerIndex);
+        uint status = Module1.FTS_GetInstrumentProperty_InstrumentStatus(m_spectrometerIndex);
         GC.KeepAlive(this);
-        return (OSAInstrumentStatusFlags)num;
+        return (OSAInstrumentStatusFlags)status;
     }
 
     public virtual uint GetInstrumentDetailedStatusFlag()
@@ -656,16 +654,16 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     public virtual InstrumentModel GetInstrumentModel()
     {
-        ushort num = Module1.FTS_GetInstrumentProperty_Model(m_spectrometerIndex);
+        ushort model = Module1.FTS_GetInstrumentProperty_Model(m_spectrometerIndex);
         GC.KeepAlive(this);
-        return (InstrumentModel)num;
+        return (InstrumentModel)model;
     }
 
     public virtual InstrumentSeries GetInstrumentSeries()
     {
-        ushort num = Module1.FTS_GetInstrumentProperty_Series(m_spectrometerIndex);
+        ushort series = Module1.FTS_GetInstrumentProperty_Series(m_spectrometerIndex);
         GC.KeepAlive(this);
-        return (InstrumentSeries)num;
+        return (InstrumentSeries)series;
     }
 
     public virtual float Read_Pressure()
