@@ -32,7 +32,7 @@ namespace SelteTia
         {
             if (object.ReferenceEquals(this, null) && object.ReferenceEquals(rhs, null))
             {
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return true;
             }
             if (!object.ReferenceEquals(this, null) && !object.ReferenceEquals(rhs, null))
@@ -40,10 +40,10 @@ namespace SelteTia
                 // spectrometerIndex is not compared, so identical errors from different
                 // spectrometers count as equal. The string comparison is ordinal and null-aware.
                 int result = (channelIndex == rhs.channelIndex && errorSeverity == rhs.errorSeverity && isDeviceMessage == rhs.isDeviceMessage && string.Equals(errorString, rhs.errorString) ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return (byte)result != 0;
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
             return false;
         }
     }
