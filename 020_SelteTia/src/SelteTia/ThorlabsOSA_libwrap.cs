@@ -34,7 +34,7 @@ namespace SelteTia
          EventHandler<SelteTia.ContinuousProcessingCallbackWithMessageEventArgs> eventHandler = this.OnInitializationProgress;
          if (eventHandler != null)
          {
-            eventHandler((object) value0, (SelteTia.ContinuousProcessingCallbackWithMessageEventArgs) value1);
+            eventHandler(value0, value1);
          }
       }
 
@@ -45,7 +45,7 @@ namespace SelteTia
          EventHandler<SelteTia.ContinuousProcessingCallbackWithMessageEventArgs> eventHandler = this.OnInitializationDone;
          if (eventHandler != null)
          {
-            eventHandler((object) value0, (SelteTia.ContinuousProcessingCallbackWithMessageEventArgs) value1);
+            eventHandler(value0, value1);
          }
       }
 
@@ -58,13 +58,13 @@ namespace SelteTia
           int result = Module1.FTS_InitializeSpectrometers_ext(LibDeviceInterface.GetNativeCallbackMsg(this.OnInitializationCallback));
          // Keeps this instance, and with it the callback delegate field, alive until the native
          // call has returned.
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
       public void StopAllRetrievalsOnGUIClose() {
           Module1.FTS_StopOnGUIClose();
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
       }
 
       /// <summary>
@@ -113,10 +113,9 @@ namespace SelteTia
             // outside the system code page may not survive.
             sbyte* file_name = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(fileFullPath);
             int result = Module1.FTS_SetupVirtualRedstoneSourceFromSPF2((ushort)specIndex, file_name);
-            IntPtr ptr = new IntPtr((void*)file_name);
             // Frees the unmanaged copy of the path after the call; if the native call throws, this
             // line is skipped and the buffer stays allocated.
-            Marshal.FreeHGlobal(ptr);
+            Marshal.FreeHGlobal(new IntPtr((void*)file_name));
             return new OperationResult(result);
         }
    }
@@ -143,14 +142,14 @@ namespace SelteTia
          this.m_spectrometerIndex = spectrometerIndex;
          // Holds six channel entries, the same count as LibSettings.MaxNumberOfChannels.
          this.m_detectorProperties = new SelteTia.DetectorProperties[6];
-         ushort num = 0;
+         ushort channelIndex = 0;
          // Creates entries for channels 0 through 5, one per detector.
          do
          {
-             this.m_detectorProperties[num] = new SelteTia.DetectorProperties(this.m_spectrometerIndex, num);
-             num = (ushort)(num + 1U);
+             this.m_detectorProperties[channelIndex] = new SelteTia.DetectorProperties(this.m_spectrometerIndex, channelIndex);
+             channelIndex = (ushort)(channelIndex + 1U);
          }
-         while (num < 6);
+         while (channelIndex < 6);
       }
 
       public virtual unsafe string GetSerial()
@@ -163,21 +162,21 @@ namespace SelteTia
       public virtual bool HasPressureSensor()
       {
           bool result = Module1.FTS_GetInstrumentProperty_HasPressureSensor(this.m_spectrometerIndex);
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
       public virtual bool HasTemperatureSensor()
       {
           bool result = Module1.FTS_GetInstrumentProperty_HasTemperatureSensor(this.m_spectrometerIndex);
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
       public virtual bool HasHumiditySensor()
       {
           bool result = Module1.FTS_GetInstrumentProperty_HasHumiditySensor(this.m_spectrometerIndex);
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
@@ -207,7 +206,7 @@ namespace SelteTia
          get
          {
              double result = Module1.FTS_GetInstrumentProperty_ReferenceWavelength(this.m_spectrometerIndex);
-            GC.KeepAlive((object) this);
+            GC.KeepAlive(this);
             return result;
          }
       }
@@ -220,7 +219,7 @@ namespace SelteTia
          get
          {
              float result = Module1.FTS_GetInstrumentProperty_SamplesPerReference(this.m_spectrometerIndex);
-            GC.KeepAlive((object) this);
+            GC.KeepAlive(this);
             return result;
          }
       }
@@ -228,14 +227,14 @@ namespace SelteTia
       public virtual bool HasBlockingAimingBeam()
       {
           bool result = Module1.FTS_GetInstrumentProperty_HasBlockingAimingBeam(this.m_spectrometerIndex);
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
       public virtual bool IsBlockingAimingBeamOn()
       {
           bool result = Module1.FTS_GetInstrumentProperty_IsBlockingAimingBeamOn(this.m_spectrometerIndex);
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
    }
@@ -252,7 +251,7 @@ namespace SelteTia
             throw new ArgumentException("File name must exist", "fileNameAndPath");
          }
           int result = Module1.FTS_CountSpectraInFile(Module1.GetUTF8EncodedFileName(fileNameAndPath));
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
@@ -315,20 +314,17 @@ namespace SelteTia
       [return: MarshalAs(UnmanagedType.I1)]
       private unsafe bool IsAirMeasureFlagSet(int flag)
       {
-         bool boolean = (*(int*)options & flag) != 0;
-         return boolean;
+         return (*(int*)options & flag) != 0;
       }
 
       private unsafe void AddAirMeasureFlag(int flag)
       {
-         acquisition_option_t* ptr = options;
-         *(int*)ptr |= flag;
+         *(int*)options |= flag;
       }
 
       private unsafe void RemoveAirMeasureFlag(int flag)
       {
-         acquisition_option_t* ptr = options;
-         *(int*)ptr &= ~flag;
+         *(int*)options &= ~flag;
       }
 
       public unsafe FTSAcquisitionSettings()
@@ -354,7 +350,7 @@ namespace SelteTia
             ownsoptionsData = false;
             return;
          }
-         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", (object)8), "index");
+         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", 8), "index");
       }
 
       /// <summary>
@@ -374,8 +370,8 @@ namespace SelteTia
       public void Dispose()
       {
          this.Dispose(true);
-         GC.SuppressFinalize((object) this);
-         GC.KeepAlive((object) this);
+         GC.SuppressFinalize(this);
+         GC.KeepAlive(this);
       }
 
       private void Cleanup()
@@ -437,8 +433,7 @@ namespace SelteTia
       [return: MarshalAs(UnmanagedType.I1)]
       public unsafe bool IsMeasuringAirProperty(AirMeasurementFlags flag)
       {
-         bool boolean = (*(int*)options & (int)flag) != 0;
-         return boolean;
+         return (*(int*)options & (int)flag) != 0;
       }
 
       /// <summary>
@@ -449,8 +444,7 @@ namespace SelteTia
       {
          if (add)
          {
-            acquisition_option_t* ptr = options;
-            *(int*)ptr |= (int)flag;
+            *(int*)options |= (int)flag;
          }
          else
          {
@@ -505,7 +499,7 @@ namespace SelteTia
             ownsoptionsData = false;
             return;
          }
-         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", (object)8), "index");
+         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", 8), "index");
       }
 
       [HandleProcessCorruptedStateExceptions]
@@ -522,8 +516,8 @@ namespace SelteTia
       public void Dispose()
       {
          this.Dispose(true);
-         GC.SuppressFinalize((object) this);
-         GC.KeepAlive((object) this);
+         GC.SuppressFinalize(this);
+         GC.KeepAlive(this);
       }
 
       private void Cleanup()
@@ -596,9 +590,9 @@ namespace SelteTia
                this.channelIndex = channelIndex;
                return;
             }
-            throw new ArgumentException(string.Format("Invalid channel index. This must be between zero and {0:D}.", (object)6), "index");
+            throw new ArgumentException(string.Format("Invalid channel index. This must be between zero and {0:D}.", 6), "index");
          }
-         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", (object)8), "index");
+         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", 8), "index");
       }
 
       [HandleProcessCorruptedStateExceptions]
@@ -615,8 +609,8 @@ namespace SelteTia
       public void Dispose()
       {
          this.Dispose(true);
-         GC.SuppressFinalize((object) this);
-         GC.KeepAlive((object) this);
+         GC.SuppressFinalize(this);
+         GC.KeepAlive(this);
       }
 
       private void Cleanup()
@@ -681,8 +675,8 @@ namespace SelteTia
       public void Dispose()
       {
          this.Dispose(true);
-         GC.SuppressFinalize((object) this);
-         GC.KeepAlive((object) this);
+         GC.SuppressFinalize(this);
+         GC.KeepAlive(this);
       }
 
       private void Cleanup()
@@ -734,21 +728,21 @@ namespace SelteTia
          if ((uint)specIndex <= 7)
          {
              this.detectorSettings = new FTSDetectorSettings[6];
-            ushort num = 0;
+            ushort channelIndex = 0;
             do
             {
                 // Child settings borrow the native record, so disposing this object does not free
                 // them or the record.
-                this.detectorSettings[num] = new FTSDetectorSettings(specIndex, (int)num);
-                num = (ushort)(num + 1U);
+                this.detectorSettings[channelIndex] = new FTSDetectorSettings(specIndex, (int)channelIndex);
+                channelIndex = (ushort)(channelIndex + 1U);
             }
-            while (num < 6);
+            while (channelIndex < 6);
              instrumentData = Module1.FTS_GetInstrumentData((ushort)specIndex);
             ownsInstrumentData = false;
              instrumentIndex = specIndex;
              return;
          }
-         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", (object)8), "specIndex");
+         throw new ArgumentException(string.Format("Invalid spectrometer index. This must be between zero and {0:D}.", 8), "specIndex");
       }
 
       [HandleProcessCorruptedStateExceptions]
@@ -765,8 +759,8 @@ namespace SelteTia
       public void Dispose()
       {
          this.Dispose(true);
-         GC.SuppressFinalize((object) this);
-         GC.KeepAlive((object) this);
+         GC.SuppressFinalize(this);
+         GC.KeepAlive(this);
       }
 
       private void Cleanup()
@@ -799,14 +793,14 @@ namespace SelteTia
       public virtual unsafe SelteTia.FTSFunc CreateGaussianFunction(double Amplitude, double Mean, double Sigma, double Baseline)
       {
           SelteTia.FTSFunc result = new FTSFunc(Module1.FTS_CreateGaussian(Amplitude, Mean, Sigma, Baseline));
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
       public virtual unsafe SelteTia.FTSFunc CreateLorentzianFunction(double Amplitude, double Mean, double Width, double Baseline)
       {
           SelteTia.FTSFunc result = new FTSFunc(Module1.FTS_CreateLorentzian(Amplitude, Mean, Width, Baseline));
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
 
@@ -817,7 +811,7 @@ namespace SelteTia
       public virtual unsafe SelteTia.FTSFunc AddFunctions(SelteTia.FTSFunc term1, SelteTia.FTSFunc term2)
       {
           SelteTia.FTSFunc result = new FTSFunc(Module1.FTS_AddFunctions(term1.data, term2.data));
-         GC.KeepAlive((object) this);
+         GC.KeepAlive(this);
          return result;
       }
    }
