@@ -397,8 +397,6 @@ namespace SelteTia
         /// </summary>
         private void FormatStageStatusCode(uint statusCode)
         {
-            bool flag = true;
-
             if (series == InstrumentSeries.RedstoneSeries)
             {
                 // Ok and PowerOn both count as "no stage flags". PowerOn arrives as a heartbeat
@@ -414,7 +412,7 @@ namespace SelteTia
                         // The VS error is reported only on its first occurrence. Once vsError is
                         // set, later words that still carry the flag add no message. The other
                         // stage flags below add a message every time they appear.
-                        if (stageStatusFlags.vsError != flag)
+                        if (stageStatusFlags.vsError != true)
                         {
                             stageStatusFlags.vsError = true;
 
@@ -518,8 +516,6 @@ namespace SelteTia
         /// </summary>
         private void FormatStatusCode(uint statusCode)
         {
-            bool flag = true;
-
             if (series == InstrumentSeries.RedstoneSeries)
             {
                 // An Ok word sets noFlags but does not clear flags set earlier. Flags on this
@@ -537,7 +533,7 @@ namespace SelteTia
                         // As with the stage VS error, this message is added only the first time
                         // vsError becomes set. The OSA200 branch below has no such check and adds
                         // a message each time.
-                        if (statusFlags.vsError != flag)
+                        if (statusFlags.vsError != true)
                         {
                             statusFlags.vsError = true;
 
@@ -925,8 +921,6 @@ namespace SelteTia
         /// </summary>
         private void FormatChannelStatusCode(uint statusCode)
         {
-            bool flag = true;
-
             if (series == InstrumentSeries.RedstoneSeries)
             {
                 if (((OSA300DetectorStatus)statusCode).Equals(OSA300DetectorStatus.Ok))
@@ -941,7 +935,7 @@ namespace SelteTia
                     {
                         // Reported once: after pdTempOverload is set, repeated words add no
                         // further message.
-                        if (detectorStatusFlags.pdTempOverload != flag)
+                        if (detectorStatusFlags.pdTempOverload != true)
                         {
                             detectorStatusFlags.pdTempOverload = true;
 
@@ -960,7 +954,7 @@ namespace SelteTia
                     }
                     if (((OSA300DetectorStatus)statusCode).HasFlag(OSA300DetectorStatus.BiasOverload))
                     {
-                        if (detectorStatusFlags.biasOverload != flag)
+                        if (detectorStatusFlags.biasOverload != true)
                         {
                             detectorStatusFlags.biasOverload = true;
                         }
@@ -968,7 +962,7 @@ namespace SelteTia
 
                     if (((OSA300DetectorStatus)statusCode).HasFlag(OSA300DetectorStatus.DACError))
                     {
-                        if (detectorStatusFlags.dacError != flag)
+                        if (detectorStatusFlags.dacError != true)
                         {
                             detectorStatusFlags.dacError = true;
                         }
@@ -976,7 +970,7 @@ namespace SelteTia
 
                     if (((OSA300DetectorStatus)statusCode).HasFlag(OSA300DetectorStatus.AttenuatorMoving))
                     {
-                        if (detectorStatusFlags.attenuatorMoving != flag)
+                        if (detectorStatusFlags.attenuatorMoving != true)
                         {
                             detectorStatusFlags.attenuatorMoving = true;
                         }
@@ -984,7 +978,7 @@ namespace SelteTia
 
                     if (((OSA300DetectorStatus)statusCode).HasFlag(OSA300DetectorStatus.FilterActivated))
                     {
-                        if (detectorStatusFlags.filterActiveAntiAliasing != flag)
+                        if (detectorStatusFlags.filterActiveAntiAliasing != true)
                         {
                             detectorStatusFlags.filterActiveAntiAliasing = true;
                         }
