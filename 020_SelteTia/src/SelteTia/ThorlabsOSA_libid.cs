@@ -371,25 +371,25 @@ namespace SelteTia
         /// </summary>
         public static OperationResult AllocateTrace(uint index, uint length, bool addXArray, bool addPhiArray, uint logSize)
         {
-            int num = Module1.FTS_Trace_Allocate(index, length, addXArray);
-            if (num != 0)
+            int returnCode = Module1.FTS_Trace_Allocate(index, length, addXArray);
+            if (returnCode != 0)
             {
-                return new OperationResult(num);
+                return new OperationResult(returnCode);
             }
             if (addPhiArray)
             {
-                num = Module1.FTS_Trace_Resize(index, length, addXArray, addPhiArray);
-                if (num != 0)
+                returnCode = Module1.FTS_Trace_Resize(index, length, addXArray, addPhiArray);
+                if (returnCode != 0)
                 {
-                    return new OperationResult(num);
+                    return new OperationResult(returnCode);
                 }
             }
             // A logSize of zero skips the log buffer entirely.
             if (logSize > 0U)
             {
-                num = Module1.FTS_Trace_ResizeLogData(index, logSize);
+                returnCode = Module1.FTS_Trace_ResizeLogData(index, logSize);
             }
-            return new OperationResult(num);
+            return new OperationResult(returnCode);
         }
         public static OperationResult AllocateTrace(uint index, uint length, bool addXArray)
         {
