@@ -13,11 +13,11 @@ internal partial class SpectrumManagement
     /// </summary>
     public static unsafe spectrum_t* AllocateOneSpectrum(uint size, [MarshalAs(UnmanagedType.U1)] bool addX)
     {
-        spectrum_t* spc = (spectrum_t*)Module1.calloc(1UL, (ulong)sizeof(spectrum_t));
-        Module1.InitializeSpectrumHeader(spc);
-        ResizeSpectrum(spc, size, addX);
-        spc->length = 0;
-        return spc;
+        spectrum_t* spec = (spectrum_t*)Module1.calloc(1UL, (ulong)sizeof(spectrum_t));
+        Module1.InitializeSpectrumHeader(spec);
+        ResizeSpectrum(spec, size, addX);
+        spec->length = 0;
+        return spec;
     }
 
     /// <summary>

@@ -38,12 +38,12 @@ internal partial class SpectrumManagement
     {
         // The structure is allocated first. The Phase array is added afterwards with the same
         // point count, and only when addPhase is set.
-        spectrum_t* spc = AllocateOneSpectrum(size, addX);
+        spectrum_t* spec = AllocateOneSpectrum(size, addX);
         if (addPhase)
         {
-            AllocateP(spc, size);
+            AllocateP(spec, size);
         }
-        return spc;
+        return spec;
     }
 
     /// <summary>
