@@ -822,13 +822,11 @@ namespace FTSCalibrationAssistant
             }
             catch (ArgumentException ex)
             {
-                string caption = "Invalid Setup";
-                MessageBox.Show(ex.Message, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(ex.Message, "Invalid Setup", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                string caption2 = "Communication failure";
-                MessageBox.Show("Failed to write data to OSA: " + ex2.Message, caption2, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Failed to write data to OSA: " + ex.Message, "Communication failure", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -846,8 +844,7 @@ namespace FTSCalibrationAssistant
             }
             catch (Exception ex)
             {
-                string caption = "Communication failure";
-                MessageBox.Show("Failed to read power calibration: " + ex.Message, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Failed to read power calibration: " + ex.Message, "Communication failure", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -864,9 +861,8 @@ namespace FTSCalibrationAssistant
             }
             catch (Exception ex)
             {
-                string caption = "Error writing file";
                 // The whole exception, including its stack trace, is shown, not just its message.
-                MessageBox.Show("Failed to write file. Error message: " + ex + "\r\n", caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Failed to write file. Error message: " + ex + "\r\n", "Error writing file", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -911,8 +907,7 @@ namespace FTSCalibrationAssistant
             }
             catch (Exception ex)
             {
-                string caption = "Error reading file";
-                MessageBox.Show("Failed to read file. Error message: " + ex + "\r\n", caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Failed to read file. Error message: " + ex + "\r\n", "Error reading file", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 // After a failed file read, the instrument data is reloaded so the view doesn't
                 // stay on partial file data. This reuses the read menu handler, so a failed reload
                 // shows a message box instead of leaving this handler.
@@ -967,8 +962,7 @@ namespace FTSCalibrationAssistant
             }
             catch (KeyNotFoundException ex)
             {
-                string caption = "Error switching graphs";
-                MessageBox.Show("Error switching graphs. Error message: " + ex + "\r\n", caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Error switching graphs. Error message: " + ex + "\r\n", "Error switching graphs", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -999,8 +993,7 @@ namespace FTSCalibrationAssistant
             }
             catch (Exception ex)
             {
-                string caption = "Error writing file";
-                MessageBox.Show("Failed to write file. Error message: " + ex + "\r\n", caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Failed to write file. Error message: " + ex + "\r\n", "Error writing file", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -1017,8 +1010,7 @@ namespace FTSCalibrationAssistant
             }
             catch (Exception ex)
             {
-                string caption = "Error writing file";
-                MessageBox.Show("Failed to write file. Error message: " + ex + "\r\n", caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("Failed to write file. Error message: " + ex + "\r\n", "Error writing file", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 

@@ -168,8 +168,7 @@ namespace FTSCalibrationAssistant
             }
             catch (Exception e)
             {
-                string caption = "Invalid format";
-                MessageBox.Show("File in the incorrect format. " + e.Message, caption,
+                MessageBox.Show("File in the incorrect format. " + e.Message, "Invalid format",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
