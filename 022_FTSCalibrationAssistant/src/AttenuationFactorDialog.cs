@@ -37,12 +37,12 @@ namespace FTSCalibrationAssistant
 
         private void dialogOkButton_Click(object sender, EventArgs e)
         {
-            float num;
+            float factor;
             // Invariant culture means the decimal separator is always '.' whatever the system
             // locale. NumberStyles.Number also accepts a sign and thousands separators.
-            if (float.TryParse(this.dialogUserInput.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out num))
+            if (float.TryParse(this.dialogUserInput.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out factor))
             {
-                this.userFactor = num;
+                this.userFactor = factor;
                 this.DialogResult = DialogResult.OK;
                 this.Close();
             }
