@@ -5,7 +5,7 @@ namespace FTSCalibrationAssistant
 {
     public abstract class IPowerCalibrationService
     {
-        public abstract void WritePowerCalibration(String fileName, List<ChannelCalibrationAndWorkset> channels, Boolean flag);
+        public abstract void WritePowerCalibration(String fileName, List<ChannelCalibrationAndWorkset> channels, Boolean isCalibration);
         public abstract void WritePowerCalibrationToDevice(OSACommunicator osaproxy, List<ChannelCalibrationAndWorkset> channels);
         public abstract List<ChannelCalibrationAndWorkset> ReadPowerCalibration(String fileName);
         public abstract List<ChannelCalibrationAndWorkset> ReadPowerCalibrationFromDevice(OSACommunicator osaproxy);
