@@ -207,7 +207,7 @@ namespace FTSCalibrationAssistant
                 }
                 // Property 14 holds the OD in thousandths. Math.Round uses banker's rounding, so
                 // 0.0125 becomes 12.5 and then 12.
-                osaproxy.WriteUnsignedChannelProperty(currentChannel, 14, (ushort)Math.Round(devChannel.OpticalDensity * 1000d));
+                osaproxy.WriteUnsignedChannelProperty(currentChannel, (ushort)TLOSA_DetectorProperties.UnsignedChannelProperty_DetectorOpticalDensity, (ushort)Math.Round(devChannel.OpticalDensity * 1000d));
             }
         }
 
@@ -322,7 +322,7 @@ namespace FTSCalibrationAssistant
                             newChannel.DetectorMaxWavelength = maxWavelength;
                             // Property 14 is read in thousandths, the inverse of the write in
                             // WritePowerCalibrationToDevice.
-                            newChannel.OpticalDensity = osaproxy.ReadChannelProperty((ushort)channelInterface.IndexOfChannel, 14, false)/1000f;
+                            newChannel.OpticalDensity = osaproxy.ReadChannelProperty((ushort)channelInterface.IndexOfChannel, (ushort)TLOSA_DetectorProperties.UnsignedChannelProperty_DetectorOpticalDensity, false)/1000f;
                             database.Add(newChannel);
                             break;
                     }
