@@ -450,11 +450,8 @@ namespace FTSCalibrationAssistant
 
             for (int i = 0; i < length; ++i)
             {
-                float ftmp;
-                ftmp = (float)this.m_data[i].X;
-                cal.wavelengths[i] = ftmp;
-                ftmp = (float)this.m_data[i].Y;
-                cal.coefficients[i] = ftmp;
+                cal.wavelengths[i] = (float)this.m_data[i].X;
+                cal.coefficients[i] = (float)this.m_data[i].Y;
             }
             return cal;
         }
@@ -472,11 +469,8 @@ namespace FTSCalibrationAssistant
             int i = 0;
             foreach (WorkSetPoint point in this.m_data)
             {
-                float temp;
-                temp = (float)point.X;
-                wl[i] = temp;
-                temp = (float)point.Y;
-                coef[i] = temp;
+                wl[i] = (float)point.X;
+                coef[i] = (float)point.Y;
                 ++i;
             }
             float[][] calibration = new float[2][];
