@@ -111,16 +111,16 @@ namespace OSACalibrationTool.PowerCalibration
         protected override void OnMeasurementDone()
         {
             // Update Output
-            string result1 = "Center Wavelength: ";
+            string wavelengthText = "Center Wavelength: ";
             var wavelength = _analyzer.Wavelength();
-            result1 += wavelength.Value.ToString("N2");
+            wavelengthText += wavelength.Value.ToString("N2");
 
-            string result2 = "FWHM: ";
-            result2 += NumberFormat.FormatValue(_analyzer.PeakFWHM());
+            string fwhmText = "FWHM: ";
+            fwhmText += NumberFormat.FormatValue(_analyzer.PeakFWHM());
 
-            string result3 = _analyzer.IsBroadBandSource() ? " (Broadband)." : " (Narrowband).";
+            string sourceKindText = _analyzer.IsBroadBandSource() ? " (Broadband)." : " (Narrowband).";
 
-            _OSAReadoutStatus.Status = result1 + "\r\n " + result2 + "\r\n " + _analyzer.DescribePowerReading() + result3;
+            _OSAReadoutStatus.Status = wavelengthText + "\r\n " + fwhmText + "\r\n " + _analyzer.DescribePowerReading() + sourceKindText;
             _OSAReadoutStatus.Status += "\r\n OSA Power read out complete.\r\n Please move the source to the external power meter and enter the read out values below.";
             _OSAReadoutStatus.ErrorMessages = new List<ErrorMessage>();
            
