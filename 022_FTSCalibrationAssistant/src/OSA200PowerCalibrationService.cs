@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Forms;
+using RalleLin.Devices.OSA20X;
 
 namespace FTSCalibrationAssistant
 {
@@ -158,17 +159,17 @@ namespace FTSCalibrationAssistant
                 index += 1;
             }
 
-            osaproxy.WriteTable(0, wavelengths);
-            osaproxy.WriteTable(1, coefficients);
+            osaproxy.WriteTable(OSA20XInternalDefinitions.TableIndex_PowerCalibrationWavelengths, wavelengths);
+            osaproxy.WriteTable(OSA20XInternalDefinitions.TableIndex_PowerCalibrationCoefficients, coefficients);
             // The cast cannot lose bits here because the adjustment above holds the offset at or
             // below 65535.
-            osaproxy.WriteParameter_Unsigned(9, (UInt16)workSet.powerOffset);
+            osaproxy.WriteParameter_Unsigned(OSA20XInternalDefinitions.Parameter_PowerCalibrationOffset, (UInt16)workSet.powerOffset);
         }
 
         public override List<ChannelCalibrationAndWorkset> ReadPowerCalibrationFromDevice(OSACommunicator osaproxy)
         {
-            var wavelengths = osaproxy.ReadTable(0);
-            var coefficients = osaproxy.ReadTable(1);
+            var wavelengths = osaproxy.ReadTable(OSA20XInternalDefinitions.TableIndex_PowerCalibrationWavelengths);
+            var coefficients = osaproxy.ReadTable(OSA20XInternalDefinitions.TableIndex_PowerCalibrationCoefficients);
             // Only rows present in both tables are kept.
             int count = Math.Min(wavelengths.Length, coefficients.Length);
 
@@ -198,7 +199,7 @@ namespace FTSCalibrationAssistant
                     break;
             }
 
-            databaseEntry.powerOffset = osaproxy.ReadParameter_Unsigned(9);
+            databaseEntry.powerOffset = osaproxy.ReadParameter_Unsigned(OSA20XInternalDefinitions.Parameter_PowerCalibrationOffset);
             var detectorMinWavelength = osaproxy.ReadParameter_Unsigned(11);
             var detectorMaxWavelength = osaproxy.ReadParameter_Unsigned(12);
 
