@@ -61,7 +61,7 @@ namespace OSACalibrationTool.PowerCalibration
         public double Multiplier { 
             get
             { 
-                return (double)_calibrationMultiplier * MultiplierCoefficient; 
+                return _calibrationMultiplier * MultiplierCoefficient; 
             } 
             set
             {

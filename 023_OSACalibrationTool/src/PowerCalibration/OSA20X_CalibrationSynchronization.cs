@@ -35,8 +35,8 @@ namespace OSACalibrationTool.PowerCalibration
 
             ushort[] wavelengthArray = communicator.ReadTable(OSA20XInternalDefinitions.TableIndex_PowerCalibrationWavelengths);
             ushort[] coefficientArray = communicator.ReadTable(OSA20XInternalDefinitions.TableIndex_PowerCalibrationCoefficients);
-            ushort offset = communicator.ReadParameter_Unsigned((ushort)OSA20XInternalDefinitions.Parameter_PowerCalibrationOffset);
-            ushort date = communicator.ReadParameter_Unsigned((ushort)OSA20XInternalDefinitions.Parameter_DateOfPowerCalibration);
+            ushort offset = communicator.ReadParameter_Unsigned(OSA20XInternalDefinitions.Parameter_PowerCalibrationOffset);
+            ushort date = communicator.ReadParameter_Unsigned(OSA20XInternalDefinitions.Parameter_DateOfPowerCalibration);
             // The stored tables, offset and date are read first; the interpolated curve is
             // attached afterwards from the channel's calibration data.
             OSA20XPowerCalibration calibration = new OSA20XPowerCalibration(wavelengthArray, coefficientArray, offset, date);

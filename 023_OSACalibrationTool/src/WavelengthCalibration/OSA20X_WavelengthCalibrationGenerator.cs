@@ -133,7 +133,7 @@ namespace OSACalibrationTool.WavelengthCalibration
             param33 = Math.Min(param33, Int16.MaxValue);
             param33 = Math.Max(param33, Int16.MinValue+1);
 
-            return (int)param33;
+            return param33;
         }
 
         /// <summary>
