@@ -340,26 +340,22 @@ namespace SelteTia
 		/// </summary>
 		public virtual bool IsLastInterferogramSaturated()
 		{
-			bool result = Module1.FTS_GetLastInterferogramProperty_IsSaturated_ext(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastInterferogramProperty_IsSaturated_ext(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual bool IsLastRawInterferogramSaturated()
 		{
-			bool result = Module1.FTS_GetLastRawInterferogramProperty_IsSaturated(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastRawInterferogramProperty_IsSaturated(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual bool IsLastRawInterferogramSettled()
 		{
-			bool result = Module1.FTS_GetLastRawInterferogramProperty_IsSettled(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastRawInterferogramProperty_IsSettled(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual bool IsLastOscilloscopeSamplingSaturated()
 		{
-			bool result = Module1.FTS_GetLastOscilloscopeSamplingProperty_IsSaturated(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastOscilloscopeSamplingProperty_IsSaturated(m_spectrometerIndex, m_channelIndex);
 		}
 
 		/// <summary>
@@ -367,44 +363,37 @@ namespace SelteTia
 		/// </summary>
 		public virtual bool IsLastSpectrumBroadband()
 		{
-			bool result = Module1.FTS_GetLastInterferogramProperty_IsBroadBand_ext(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastInterferogramProperty_IsBroadBand_ext(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual bool IsLastSpectrumMonochromatic()
 		{
-			bool result = Module1.FTS_GetLastInterferogramProperty_IsMonochromatic_ext(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastInterferogramProperty_IsMonochromatic_ext(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual double GetLastInterferogramMaxPeakToPeakSignal()
 		{
-			double result = Module1.FTS_GetLastInterferogramProperty_MaxPeakToPeakSignal_ext(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastInterferogramProperty_MaxPeakToPeakSignal_ext(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual double GetLastInterferogramMaxPeakToPeakPosition()
 		{
-			double result = Module1.FTS_GetLastInterferogramProperty_MaxPeakToPeakPosition_ext(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastInterferogramProperty_MaxPeakToPeakPosition_ext(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual double GetLastRawInterferogramMaxPeakToPeakSignal()
 		{
-			double result = Module1.FTS_GetLastRawInterferogramProperty_MaxPeakToPeakSignal(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastRawInterferogramProperty_MaxPeakToPeakSignal(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual double GetLastRawInterferogramMaxPeakToPeakPosition()
 		{
-			double result = Module1.FTS_GetLastRawInterferogramProperty_MaxPeakToPeakPosition(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastRawInterferogramProperty_MaxPeakToPeakPosition(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual double GetLastRawInterferogramContrast()
 		{
-			double result = Module1.FTS_GetLastRawInterferogramProperty_InterferogramContrast(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetLastRawInterferogramProperty_InterferogramContrast(m_spectrometerIndex, m_channelIndex);
 		}
 
 		/// <summary>
@@ -412,20 +401,17 @@ namespace SelteTia
 		/// </summary>
 		public virtual float Read_Pressure()
 		{
-			float result = Module1.FTS_GetInstrumentProperty_AtmosphericPressure(m_spectrometerIndex);
-			return result;
+			return Module1.FTS_GetInstrumentProperty_AtmosphericPressure(m_spectrometerIndex);
 		}
 
 		public virtual float Read_Temperature()
 		{
-			float result = Module1.FTS_GetInstrumentProperty_Temperature(m_spectrometerIndex);
-			return result;
+			return Module1.FTS_GetInstrumentProperty_Temperature(m_spectrometerIndex);
 		}
 
 		public virtual float Read_RelativeHumidity()
 		{
-			float result = Module1.FTS_GetInstrumentProperty_RelativeHumidity(m_spectrometerIndex);
-			return result;
+			return Module1.FTS_GetInstrumentProperty_RelativeHumidity(m_spectrometerIndex);
 		}
 
 		/// <summary>
@@ -434,14 +420,12 @@ namespace SelteTia
 		/// </summary>
 		public virtual double GetPowerCalibrationCoefficient(uint index)
 		{
-			double result = Module1.FTS_GetInstrumentProperty_CalibrationPower_ext(m_spectrometerIndex, m_channelIndex, index);
-			return result;
+			return Module1.FTS_GetInstrumentProperty_CalibrationPower_ext(m_spectrometerIndex, m_channelIndex, index);
 		}
 
 		public virtual double GetPowerCalibrationWavenumber(uint index)
 		{
-			double result = Module1.FTS_GetInstrumentProperty_CalibrationWavenumber_ext(m_spectrometerIndex, m_channelIndex, index);
-			return result;
+			return Module1.FTS_GetInstrumentProperty_CalibrationWavenumber_ext(m_spectrometerIndex, m_channelIndex, index);
 		}
 
 		public virtual int GetPowerCalibrationPointNum()
@@ -457,35 +441,30 @@ namespace SelteTia
 		/// </summary>
 		public virtual int SetAttenuatorOnAndOff(byte attenuatorStatus)
 		{
-			int result = Module1.FTS_SetAttenuationFilterOnAndOff_std(m_spectrometerIndex, m_channelIndex, attenuatorStatus);
-			return result;
+			return Module1.FTS_SetAttenuationFilterOnAndOff_std(m_spectrometerIndex, m_channelIndex, attenuatorStatus);
 		}
 
 		public virtual byte ReadAttenuatorStatus()
 		{
 			// The native status is truncated to one byte.
-			byte result = (byte)Module1.FTS_GetAttenuationFilterStatus_std(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return (byte)Module1.FTS_GetAttenuationFilterStatus_std(m_spectrometerIndex, m_channelIndex);
 		}
 
 
 
 		public virtual bool GetIsAttenuatorOn()
 		{
-			bool result = Module1.FTS_GetDetectorProperty_AttenuationFilterActive_std(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetDetectorProperty_AttenuationFilterActive_std(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual bool GetIsAttenuatorAuto()
 		{
-			bool result = Module1.FTS_GetDetectorProperty_AttenuationFilterAutomatic_std(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetDetectorProperty_AttenuationFilterAutomatic_std(m_spectrometerIndex, m_channelIndex);
 		}
 
 		public virtual bool GetIsAttenuatorAvailable()
 		{
-			bool result = Module1.FTS_GetDetectorProperty_AttenuationFilterAvailable_std(m_spectrometerIndex, m_channelIndex);
-			return result;
+			return Module1.FTS_GetDetectorProperty_AttenuationFilterAvailable_std(m_spectrometerIndex, m_channelIndex);
 		}
 	
 		/// <summary>
