@@ -334,8 +334,7 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         int rc = Module1.FTS_CloseSpectrometer(m_spectrometerIndex);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual void ClearCallbacks()
@@ -422,8 +421,7 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         int rc = Module1.FTS_PowerDownSpectrometer(m_spectrometerIndex);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual IOSAProperties InstrumentDescription => m_instrumentSettings;
@@ -549,16 +547,14 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
         // GetStitchedSpectrumChannelIndex().
         int rc = Module1.FTS_GetLastSpectrum_ext(spectrometerIndex, 6, spec.Contents(), 0L);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual OperationResult SetResolutionMode(ushort mode)
     {
         int rc = Module1.FTS_SetResolutionMode(m_spectrometerIndex, mode);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual int GetCurrentResolutionMode()
@@ -572,8 +568,7 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         int rc = Module1.FTS_SetSensitivityMode(m_spectrometerIndex, mode);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual int GetCurrentSensitivityMode()
@@ -587,24 +582,21 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         int rc = Module1.FTS_ForceGainCalibration(m_spectrometerIndex);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual OperationResult SetDetectorTemperatureMode(ushort mode)
     {
         int rc = Module1.FTS_SetDetectorTemperatureMode(m_spectrometerIndex, mode);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual OperationResult SetOscilloscopeAcquisitionTime(ushort mode)
     {
         int rc = Module1.FTS_SetOscilloscopeAcquisitionTime_std(m_spectrometerIndex, mode);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual int GetCurrentOscilloscopeAcquisitionTime()
@@ -618,8 +610,7 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         int rc = Module1.FTS_SetOscilloscopeSampleRate_std(m_spectrometerIndex, mode);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual int GetCurrentOscilloscopeSampleRate()
@@ -633,8 +624,7 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         int rc = Module1.FTS_SetOscilloscopeTriggerType_std(m_spectrometerIndex, mode);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     public virtual int GetCurrentOscilloscopeTriggerType()
@@ -705,8 +695,7 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         int rc = Module1.FTS_StopContinuousAcquisition(m_spectrometerIndex);
         GC.KeepAlive(this);
-        OperationResult result = new OperationResult(rc);
-        return result;
+        return new OperationResult(rc);
     }
 
     /// <summary>
