@@ -24,8 +24,7 @@ namespace DortaTo
 
         public virtual Double GetAt(Double index)
         {
-            var result = (m_length == 0) ? 0 : index;
-            return result;
+            return (m_length == 0) ? 0 : index;
         }
 
         public virtual Double GetAt(UInt32 index)

@@ -96,8 +96,7 @@ namespace DortaTo
         [return: MarshalAs(UnmanagedType.U1)]
         private Boolean IsValidValue(Double val)
         {
-            var result = !Double.IsInfinity(val) && !Double.IsNaN(val);
-            return result;
+            return !Double.IsInfinity(val) && !Double.IsNaN(val);
         }
 
         private Double mean,
