@@ -142,18 +142,18 @@ namespace SelteTia
 			}
 		}
 
-		protected virtual void raise_OnSingleAcquisition(object value0, ContinuousProcessingCallbackEventArgs value1)
+		protected virtual void raise_OnSingleAcquisition(object sender, ContinuousProcessingCallbackEventArgs e)
 		{
 			// Copying the delegate first keeps a handler removed on another thread from causing a
 			// null call.
 			EventHandler<ContinuousProcessingCallbackEventArgs> eventHandler = OnSingleAcquisition;
-			eventHandler?.Invoke(value0, value1);
+			eventHandler?.Invoke(sender, e);
 		}
 
-		protected virtual void raise_OnContinuousAcquisitionUpdate(object value0, ContinuousProcessingCallbackEventArgs value1)
+		protected virtual void raise_OnContinuousAcquisitionUpdate(object sender, ContinuousProcessingCallbackEventArgs e)
 		{
 			EventHandler<ContinuousProcessingCallbackEventArgs> eventHandler = OnContinuousAcquisitionUpdate;
-			eventHandler?.Invoke(value0, value1);
+			eventHandler?.Invoke(sender, e);
 		}
 
 		public virtual IAutoStoreOptions AutoStoreOptions

@@ -52,36 +52,36 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     public virtual event EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> OnAutoSetupProgress;
 
-    protected virtual void raise_OnAutoSetupProgress(object value0, ContinuousProcessingCallbackWithMessageEventArgs value1)
+    protected virtual void raise_OnAutoSetupProgress(object sender, ContinuousProcessingCallbackWithMessageEventArgs e)
     {
         // The handler list is copied to a local first, so an unsubscribe on another thread between
         // the null check and the call cannot cause a null invocation.
         EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> t = this.OnAutoSetupProgress;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> OnAutoSetupDone;
 
-    protected virtual void raise_OnAutoSetupDone(object value0, ContinuousProcessingCallbackWithMessageEventArgs value1)
+    protected virtual void raise_OnAutoSetupDone(object sender, ContinuousProcessingCallbackWithMessageEventArgs e)
     {
         EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> t = this.OnAutoSetupDone;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler<string> OnMotorTriggStatus;
 
-    protected virtual void raise_OnMotorTriggStatus(object value0, string value1)
+    protected virtual void raise_OnMotorTriggStatus(object sender, string e)
     {
         EventHandler<string> t = this.OnMotorTriggStatus;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
@@ -288,23 +288,23 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     public virtual event EventHandler<ContinuousProcessingCallbackEventArgs> OnSingleAcquisition;
 
-    protected virtual void raise_OnSingleAcquisition(object value0, ContinuousProcessingCallbackEventArgs value1)
+    protected virtual void raise_OnSingleAcquisition(object sender, ContinuousProcessingCallbackEventArgs e)
     {
         EventHandler<ContinuousProcessingCallbackEventArgs> t = this.OnSingleAcquisition;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler<ContinuousProcessingCallbackEventArgs> OnContinuousAcquisitionUpdate;
 
-    protected virtual void raise_OnContinuousAcquisitionUpdate(object value0, ContinuousProcessingCallbackEventArgs value1)
+    protected virtual void raise_OnContinuousAcquisitionUpdate(object sender, ContinuousProcessingCallbackEventArgs e)
     {
         EventHandler<ContinuousProcessingCallbackEventArgs> t = this.OnContinuousAcquisitionUpdate;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
@@ -469,67 +469,67 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     public virtual event EventHandler OnSensitivityModeChanged;
 
-    protected virtual void raise_OnSensitivityModeChanged(object value0, EventArgs value1)
+    protected virtual void raise_OnSensitivityModeChanged(object sender, EventArgs e)
     {
         EventHandler t = this.OnSensitivityModeChanged;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler OnResolutionModeChanged;
 
-    protected virtual void raise_OnResolutionModeChanged(object value0, EventArgs value1)
+    protected virtual void raise_OnResolutionModeChanged(object sender, EventArgs e)
     {
         EventHandler t = this.OnResolutionModeChanged;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler OnDetectorTemperatureModeChanged;
 
-    protected virtual void raise_OnDetectorTemperatureModeChanged(object value0, EventArgs value1)
+    protected virtual void raise_OnDetectorTemperatureModeChanged(object sender, EventArgs e)
     {
         EventHandler t = this.OnDetectorTemperatureModeChanged;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler OnOscilloscopeAcquisitionTimeChanged;
 
-    protected virtual void raise_OnOscilloscopeAcquisitionTimeChanged(object value0, EventArgs value1)
+    protected virtual void raise_OnOscilloscopeAcquisitionTimeChanged(object sender, EventArgs e)
     {
         EventHandler t = this.OnOscilloscopeAcquisitionTimeChanged;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler OnOscilloscopeSampleRateChanged;
 
-    protected virtual void raise_OnOscilloscopeSampleRateChanged(object value0, EventArgs value1)
+    protected virtual void raise_OnOscilloscopeSampleRateChanged(object sender, EventArgs e)
     {
         EventHandler t = this.OnOscilloscopeSampleRateChanged;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 
     public virtual event EventHandler OnOscilloscopeTriggerTypeChanged;
 
-    protected virtual void raise_OnOscilloscopeTriggerTypeChanged(object value0, EventArgs value1)
+    protected virtual void raise_OnOscilloscopeTriggerTypeChanged(object sender, EventArgs e)
     {
         EventHandler t = this.OnOscilloscopeTriggerTypeChanged;
         if (t != null)
         {
-            t(value0, value1);
+            t(sender, e);
         }
     }
 

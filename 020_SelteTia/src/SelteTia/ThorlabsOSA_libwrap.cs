@@ -29,23 +29,23 @@ namespace SelteTia
       /// Copies the handler to a local first, so a subscriber removed on another thread between the
       /// null check and the call cannot cause a null reference.
       /// </summary>
-      protected virtual void raise_OnInitializationProgress(object value0, SelteTia.ContinuousProcessingCallbackWithMessageEventArgs value1)
+      protected virtual void raise_OnInitializationProgress(object sender, SelteTia.ContinuousProcessingCallbackWithMessageEventArgs e)
       {
          EventHandler<SelteTia.ContinuousProcessingCallbackWithMessageEventArgs> eventHandler = this.OnInitializationProgress;
          if (eventHandler != null)
          {
-            eventHandler(value0, value1);
+            eventHandler(sender, e);
          }
       }
 
       public virtual event EventHandler<SelteTia.ContinuousProcessingCallbackWithMessageEventArgs> OnInitializationDone;
 
-      protected virtual void raise_OnInitializationDone(object value0, SelteTia.ContinuousProcessingCallbackWithMessageEventArgs value1)
+      protected virtual void raise_OnInitializationDone(object sender, SelteTia.ContinuousProcessingCallbackWithMessageEventArgs e)
       {
          EventHandler<SelteTia.ContinuousProcessingCallbackWithMessageEventArgs> eventHandler = this.OnInitializationDone;
          if (eventHandler != null)
          {
-            eventHandler(value0, value1);
+            eventHandler(sender, e);
          }
       }
 
