@@ -56,10 +56,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
     {
         // The handler list is copied to a local first, so an unsubscribe on another thread between
         // the null check and the call cannot cause a null invocation.
-        EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> t = this.OnAutoSetupProgress;
-        if (t != null)
+        EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> handler = this.OnAutoSetupProgress;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -67,10 +67,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnAutoSetupDone(object sender, ContinuousProcessingCallbackWithMessageEventArgs e)
     {
-        EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> t = this.OnAutoSetupDone;
-        if (t != null)
+        EventHandler<ContinuousProcessingCallbackWithMessageEventArgs> handler = this.OnAutoSetupDone;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -78,10 +78,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnMotorTriggStatus(object sender, string e)
     {
-        EventHandler<string> t = this.OnMotorTriggStatus;
-        if (t != null)
+        EventHandler<string> handler = this.OnMotorTriggStatus;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -290,10 +290,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnSingleAcquisition(object sender, ContinuousProcessingCallbackEventArgs e)
     {
-        EventHandler<ContinuousProcessingCallbackEventArgs> t = this.OnSingleAcquisition;
-        if (t != null)
+        EventHandler<ContinuousProcessingCallbackEventArgs> handler = this.OnSingleAcquisition;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -301,10 +301,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnContinuousAcquisitionUpdate(object sender, ContinuousProcessingCallbackEventArgs e)
     {
-        EventHandler<ContinuousProcessingCallbackEventArgs> t = this.OnContinuousAcquisitionUpdate;
-        if (t != null)
+        EventHandler<ContinuousProcessingCallbackEventArgs> handler = this.OnContinuousAcquisitionUpdate;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -471,10 +471,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnSensitivityModeChanged(object sender, EventArgs e)
     {
-        EventHandler t = this.OnSensitivityModeChanged;
-        if (t != null)
+        EventHandler handler = this.OnSensitivityModeChanged;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -482,10 +482,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnResolutionModeChanged(object sender, EventArgs e)
     {
-        EventHandler t = this.OnResolutionModeChanged;
-        if (t != null)
+        EventHandler handler = this.OnResolutionModeChanged;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -493,10 +493,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnDetectorTemperatureModeChanged(object sender, EventArgs e)
     {
-        EventHandler t = this.OnDetectorTemperatureModeChanged;
-        if (t != null)
+        EventHandler handler = this.OnDetectorTemperatureModeChanged;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -504,10 +504,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnOscilloscopeAcquisitionTimeChanged(object sender, EventArgs e)
     {
-        EventHandler t = this.OnOscilloscopeAcquisitionTimeChanged;
-        if (t != null)
+        EventHandler handler = this.OnOscilloscopeAcquisitionTimeChanged;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -515,10 +515,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnOscilloscopeSampleRateChanged(object sender, EventArgs e)
     {
-        EventHandler t = this.OnOscilloscopeSampleRateChanged;
-        if (t != null)
+        EventHandler handler = this.OnOscilloscopeSampleRateChanged;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
@@ -526,10 +526,10 @@ public partial class LibDeviceInterface : IDeviceInterface, IDisposable
 
     protected virtual void raise_OnOscilloscopeTriggerTypeChanged(object sender, EventArgs e)
     {
-        EventHandler t = this.OnOscilloscopeTriggerTypeChanged;
-        if (t != null)
+        EventHandler handler = this.OnOscilloscopeTriggerTypeChanged;
+        if (handler != null)
         {
-            t(sender, e);
+            handler(sender, e);
         }
     }
 
