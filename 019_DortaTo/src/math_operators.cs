@@ -55,17 +55,17 @@ namespace DortaTo
         string message = "Invalid XML document passed to Binary_MathOperator::DeSerialize, no argument could be found to " + this.GetType() + ".";
         throw new ArgumentException(message);
       }
-      using (var EL = elements.GetEnumerator())
+      using (var enumerator = elements.GetEnumerator())
       {
         var factory = new MathFunctionFactory();
-        if (EL.MoveNext())
+        if (enumerator.MoveNext())
         {
           // Deserialize first argument
-          this.m_term1 = factory.DeSerialize(EL.Current);
-          if (EL.MoveNext())
+          this.m_term1 = factory.DeSerialize(enumerator.Current);
+          if (enumerator.MoveNext())
           {
             // Deserialize second argument
-            this.m_term2 = factory.DeSerialize(EL.Current);
+            this.m_term2 = factory.DeSerialize(enumerator.Current);
             ParseXAxisRange(element);
           }
           else
@@ -94,9 +94,9 @@ namespace DortaTo
         var lhs = this.m_term1;
         var rhs = this.m_term2;
 
-        var m = System.Math.Max(m_xMin, System.Math.Max(lhs.xMin, rhs.xMin));
+        var min = System.Math.Max(m_xMin, System.Math.Max(lhs.xMin, rhs.xMin));
         GC.KeepAlive(this);
-        return m;
+        return min;
       }
       set { m_xMin = value; }
     }
@@ -107,9 +107,9 @@ namespace DortaTo
       {
         var lhs = this.m_term1;
         var rhs = this.m_term2;
-        var M = System.Math.Min(m_xMax, System.Math.Min(lhs.xMax, rhs.xMax));
+        var max = System.Math.Min(m_xMax, System.Math.Min(lhs.xMax, rhs.xMax));
         GC.KeepAlive(this);
-        return M;
+        return max;
       }
       set { m_xMax = value; }
     }
@@ -137,10 +137,9 @@ namespace DortaTo
 
     public override MathFunction Clone()
     {
-      var rhs = this.m_term2;
       // Both operands are deep-copied and only the node's own limits are copied. Resolution_wnr
       // and InputFilter are not carried over.
-      return new Division(this.m_term1.Clone(), rhs.Clone()) { m_xMin = this.m_xMin, m_xMax = this.m_xMax };
+      return new Division(this.m_term1.Clone(), this.m_term2.Clone()) { m_xMin = this.m_xMin, m_xMax = this.m_xMax };
     }
 
     public override string Operator()
@@ -170,8 +169,7 @@ namespace DortaTo
 
     public override MathFunction Clone()
     {
-      var rhs = this.m_term2;
-      return new PowerOf(this.m_term1.Clone(), rhs.Clone()) { m_xMin = this.m_xMin, m_xMax = this.m_xMax };
+      return new PowerOf(this.m_term1.Clone(), this.m_term2.Clone()) { m_xMin = this.m_xMin, m_xMax = this.m_xMax };
     }
 
     public override string Operator()
@@ -187,8 +185,7 @@ namespace DortaTo
     public override double GetValueAt(double X)
     {
       var x = this.m_term1.GetValueAt(X);
-      var rhs = this.m_term2;
-      var y = rhs.GetValueAt(X);
+      var y = this.m_term2.GetValueAt(X);
       // Math.Pow returns NaN for a negative base with a non-integer exponent, for example Pow(-8,
       // 1/3.0).
       var z = System.Math.Pow(x, y);
@@ -204,8 +201,7 @@ namespace DortaTo
     public LogX(MathFunction term1, MathFunction term2) : base(term1, term2) { }
     public override MathFunction Clone()
     {
-      var rhs = this.m_term2;
-      return new LogX(this.m_term1.Clone(), rhs.Clone()) { m_xMin = this.m_xMin, m_xMax = this.m_xMax };
+      return new LogX(this.m_term1.Clone(), this.m_term2.Clone()) { m_xMin = this.m_xMin, m_xMax = this.m_xMax };
     }
     public override string Operator()
     {
@@ -221,8 +217,7 @@ namespace DortaTo
     {
       // term1 is the argument and term2 is the base, matching the order printed by ToString.
       var x = this.m_term1.GetValueAt(X);
-      var rhs = this.m_term2;
-      var y = rhs.GetValueAt(X);
+      var y = this.m_term2.GetValueAt(X);
       // Math.Log(a, newBase) returns NaN for a base of 1 or a negative base, and for a negative
       // argument.
       var z = System.Math.Log(x, y);
