@@ -78,12 +78,12 @@ namespace DortaTo
       }
       // Only the first Limit element whose Name matches is used. A later duplicate with the same
       // name is ignored, even when the first one fails to parse.
-      foreach (var L in elements)
+      foreach (var limit in elements)
       {
-        if (L.Attribute(s_Name).Value.Equals(name))
+        if (limit.Attribute(s_Name).Value.Equals(name))
         {
           if (Double.TryParse(
-            L.Value,
+            limit.Value,
             System.Globalization.NumberStyles.Any,
             System.Globalization.NumberFormatInfo.InvariantInfo,
             out value))
@@ -134,24 +134,24 @@ namespace DortaTo
     /// </summary>
     protected double GetX(double x)
     {
-      MathFunction G = this.m_inputFilter;
-      if (G == null) return x;
+      MathFunction filter = this.m_inputFilter;
+      if (filter == null) return x;
 
-      double X = G.GetValueAt(x);
+      double filteredX = filter.GetValueAt(x);
       GC.KeepAlive(this);
-      return X;
+      return filteredX;
     }
 
     /// <summary>
     /// Throws unless the "Type" attribute matches Name() exactly (case-sensitive). A missing
     /// attribute is treated the same as a mismatch.
     /// </summary>
-    protected void CheckDocumentIsOfThisType(XElement X)
+    protected void CheckDocumentIsOfThisType(XElement element)
     {
-      XAttribute A = X.Attribute("Type");
-      if(A != null)
+      XAttribute typeAttribute = element.Attribute("Type");
+      if(typeAttribute != null)
       {
-        if (Name().Equals(A.Value))
+        if (Name().Equals(typeAttribute.Value))
         {
           GC.KeepAlive(this);
           return;
@@ -175,14 +175,14 @@ namespace DortaTo
         return true;
       }
 
-      double x = Math.Abs(m_xMax - X);
-      if(x < Math.Abs(m_xMax) * 1e-2)
+      double distanceToMax = Math.Abs(m_xMax - X);
+      if(distanceToMax < Math.Abs(m_xMax) * 1e-2)
       {
         GC.KeepAlive(this);
         return true;
       }
-      double Min = Math.Abs(m_xMin - X);
-      if(Min < Math.Abs(m_xMin) * 1e-2)
+      double distanceToMin = Math.Abs(m_xMin - X);
+      if(distanceToMin < Math.Abs(m_xMin) * 1e-2)
       {
         GC.KeepAlive(this);
         return true;
