@@ -136,8 +136,7 @@ namespace Thorlabs.SpectraData.Exchange
             _reference = reference;
 			_registeredException = code;
             // For example, code 1 gives HResult -1577058303, which is 0xA2000001.
-            int iHR = ReferenceSpectrometerException.GetHResult(code);
-			HResult = iHR;
+            HResult = ReferenceSpectrometerException.GetHResult(code);
 
             _messageWithCode = GetMessageWithCode();
         }
@@ -188,8 +187,7 @@ namespace Thorlabs.SpectraData.Exchange
 			}
 			else
 			{
-				int iHR = ReferenceSpectrometerException.GetHResult(code);
-                HResult = iHR;
+                HResult = ReferenceSpectrometerException.GetHResult(code);
 			}
             _messageWithCode = GetMessageWithCode();
         }
