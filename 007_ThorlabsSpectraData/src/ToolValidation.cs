@@ -2338,8 +2338,7 @@ namespace Thorlabs.SpectraData
                         var result = ExtractGuidFromString(filename);
                         if (!result.Equals(Guid.Empty))
                         {
-                            var extractParameter = IDcb(result);
-                            return extractParameter;
+                            return IDcb(result);
                         }
                     }
                 }
