@@ -88,13 +88,13 @@ namespace Thorlabs.SpectraData
             found = null;
             try
             {
-                // Find returns null when no substance has this GUID; the cast then yields null, l
-                // is null and l.Count throws, which the catch turns into false.
+                // Find returns null when no substance has this GUID; the cast then yields null,
+                // results is null and results.Count throws, which the catch turns into false.
                 found = _library.Find(x => Equals(x.GUID, guid));
-                List<ValidationResult> l = ((IValidatableObject)found)?.Validate(new ValidationContext(found)) as List<ValidationResult>;
+                List<ValidationResult> results = ((IValidatableObject)found)?.Validate(new ValidationContext(found)) as List<ValidationResult>;
                 // True only when a matching substance exists and its own validation reports no
                 // problems; an unmatched GUID or a null library also ends in false.
-                return l.Count == 0;
+                return results.Count == 0;
             }
             catch (Exception)
             {
