@@ -692,9 +692,7 @@ namespace Thorlabs.ManagedDevice.Workflow
                 {
                     try
                     {
-                        var b = result;
-                        var bCloseConnection = await dev.CloseAsync();
-                        result = b & bCloseConnection;
+                        result &= await dev.CloseAsync();
                     }
                     catch (Exception)
                     {
