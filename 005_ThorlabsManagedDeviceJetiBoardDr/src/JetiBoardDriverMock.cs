@@ -445,7 +445,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
             string dummySubCommand = commandFromEnum?.ToString() ?? string.Empty;
             // The same byte for every command, so a caller cannot tell one mock reply from another
             // by this field.
-            byte dummyResponse = 6;
+            byte dummyResponse = (byte)ResponseError.ACK;
             return Task.FromResult((IResponseFirmware)new ResponseFirmware(null, dummyCommand, dummySubCommand, dummyResponse));
         }
 

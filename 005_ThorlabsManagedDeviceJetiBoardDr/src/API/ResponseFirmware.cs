@@ -178,7 +178,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.API {
         /// A byte of 6 means accepted and any other byte means rejected.
         /// </summary>
         public ResponseFirmware(ILogger logger, string deviceId, string command, byte confirmation)
-             : this(logger, deviceId, command, ResponseType.BinaryConfirmation, true, null, confirmation == 6, "") {
+             : this(logger, deviceId, command, ResponseType.BinaryConfirmation, true, null, confirmation == (byte)ResponseError.ACK, "") {
         }
         public ResponseFirmware(ILogger logger, string deviceId, string command, SpectrometerException ex)
              : this(logger, deviceId, command, ResponseType.NoOutput, true, ex, true, "") {
