@@ -658,8 +658,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
         public async Task<IResponseFirmware> ExecuteCommandAsync(string command, ResponseType dataType, CancellationToken cancellationToken)
         {
             // Uses a fixed 1000 ms timeout; the caller cannot choose another value.
-            ResponseFirmware response = await ExecuteLongLastingCommandAsync(command, dataType, TimeSpan.FromMilliseconds(1000), cancellationToken);
-            return response;
+            return await ExecuteLongLastingCommandAsync(command, dataType, TimeSpan.FromMilliseconds(1000), cancellationToken);
         }
 
         private async Task<ResponseFirmware> ExecuteLongLastingCommandAsync(string command, ResponseType dataType, TimeSpan timeout, CancellationToken cancellationToken)

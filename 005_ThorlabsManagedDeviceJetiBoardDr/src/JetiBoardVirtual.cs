@@ -302,9 +302,8 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
         {
             bool success = SyncBoardTime();
             reload = reload | success;
-            bool processed = reload & await GetSensorWidthAsync(cancellationToken);
 
-            return processed;
+            return reload & await GetSensorWidthAsync(cancellationToken);
         }
 
         /// <summary>
