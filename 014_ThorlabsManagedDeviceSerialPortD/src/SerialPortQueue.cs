@@ -311,10 +311,9 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
                     header = "Cannot establish I/O with Serial Port";
                 }
-                var xcn = exception;
-                _common?.WriteDeviceExceptionLog(header, xcn, ToString());
+                _common?.WriteDeviceExceptionLog(header, exception, ToString());
 
-                InvokeOpened(false, new SerialPortDriverTracedException(_logger, ToString(), header, xcn), false);
+                InvokeOpened(false, new SerialPortDriverTracedException(_logger, ToString(), header, exception), false);
             } else if (_serialPortInUse && SystemHandleFailState && !string.IsNullOrEmpty(_deviceId) && exception == null) {
 
                 // SerialPort object issue -- instance already exists but its handle is unavailable
