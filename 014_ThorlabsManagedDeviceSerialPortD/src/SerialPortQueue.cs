@@ -458,12 +458,12 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
             }
 
-            var rret = await Task<bool>.Run(() => ReconnectSerialPort(!offlineMode));
+            var handleIsOpen = await Task<bool>.Run(() => ReconnectSerialPort(!offlineMode));
 
 
             // True when the handle state ended up matching the requested mode: open for online,
             // closed for offline.
-            return rret == !offlineMode;
+            return handleIsOpen == !offlineMode;
         }
 
         /// <summary>
@@ -1157,11 +1157,11 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 // without a pattern is not filtered by this one.
                 _readLinePattern = pattern;
 
-                var ps = await RequestLineAsync(command, timeout_ms, cancellationToken);
+                var line = await RequestLineAsync(command, timeout_ms, cancellationToken);
 
                 _readLinePattern = null;
 
-                return ps;
+                return line;
 
             } catch (Exception) {
 
