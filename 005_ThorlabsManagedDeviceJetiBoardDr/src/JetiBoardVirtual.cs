@@ -239,7 +239,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver
         public Task<bool[]> GetLedColorAsync(CancellationToken cancellationToken)
         {
             // IsOffline is always false here, so the result is always { true, false, false }.
-            return Task.FromResult(new[] { true, IsOffline ? true : false, false });
+            return Task.FromResult(new[] { true, IsOffline, false });
         }
 
         public Task<bool> SetLedColorAsync(bool[] color, CancellationToken cancellationToken)
