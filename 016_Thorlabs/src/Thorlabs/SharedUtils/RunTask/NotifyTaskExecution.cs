@@ -188,7 +188,7 @@ namespace Thorlabs.SharedUtils.RunTask
 
         #region Construction
 
-        public NotifyTaskExecution(Task<TResult> measurementTask) : this(measurementTask, (ILogger)null) { }
+        public NotifyTaskExecution(Task<TResult> measurementTask) : this(measurementTask, null) { }
 
         public NotifyTaskExecution(Task<TResult> measurementTask, ILogger logger) : this(measurementTask, logger, string.Empty) { }
 
