@@ -173,17 +173,17 @@ namespace Thorlabs.SpectraData
             {
                 var startIndex = 0;
                 var count = ramanSpectra.MixtureHighFreqR.Wavenumbers.Length - startIndex;
-                var wVn = new int[count];
-                var itn = new double[count];
-                var itb = new double[count];
+                var wavenumbers = new int[count];
+                var intensity = new double[count];
+                var intensityWithBaseline = new double[count];
 
-                Array.Copy(ramanSpectra.MixtureHighFreqR.Wavenumbers, startIndex, wVn, 0, wVn.Length);
-                Array.Copy(ramanSpectra.MixtureHighFreqR.Fingerprint, startIndex, itn, 0, itn.Length);
-                Array.Copy(ramanSpectra.MixtureHighFreqR.WithBaseline, startIndex, itb, 0, itb.Length);
+                Array.Copy(ramanSpectra.MixtureHighFreqR.Wavenumbers, startIndex, wavenumbers, 0, wavenumbers.Length);
+                Array.Copy(ramanSpectra.MixtureHighFreqR.Fingerprint, startIndex, intensity, 0, intensity.Length);
+                Array.Copy(ramanSpectra.MixtureHighFreqR.WithBaseline, startIndex, intensityWithBaseline, 0, intensityWithBaseline.Length);
 
-                record.WavenumbersHighFreqR = wVn;
-                record.IntensityHighFreqR = itn;
-                record.IntsWBaseHighFreqR = itb;
+                record.WavenumbersHighFreqR = wavenumbers;
+                record.IntensityHighFreqR = intensity;
+                record.IntsWBaseHighFreqR = intensityWithBaseline;
             }
 
             return record;
