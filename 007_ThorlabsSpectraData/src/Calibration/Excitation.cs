@@ -324,14 +324,14 @@ namespace Thorlabs.SpectraData.Calibration
       /// is set.
       /// </summary>
       public int UpdateAmount() {
-         bool own = this.PrimaryWavelength == 0.0 || this.PrimaryIntensityRatio == 0.0 || this.PrimaryPower == 0;
-         bool fake = this.SecondaryWavelength == 0.0 || this.SecondaryIntensityRatio == 0.0 || this.SecondaryPower == 0;
+         bool primaryUnset = this.PrimaryWavelength == 0.0 || this.PrimaryIntensityRatio == 0.0 || this.PrimaryPower == 0;
+         bool secondaryUnset = this.SecondaryWavelength == 0.0 || this.SecondaryIntensityRatio == 0.0 || this.SecondaryPower == 0;
          int amount;
 
-         if (own && fake) {
+         if (primaryUnset && secondaryUnset) {
             amount = 0;
          }
-         else if (!own && !fake) {
+         else if (!primaryUnset && !secondaryUnset) {
             amount = 2;
          }
          else {
@@ -428,19 +428,19 @@ namespace Thorlabs.SpectraData.Calibration
       IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext) {
          var errorList = new List<ValidationResult>();
 
-         bool primOwn = this.PrimaryWavelength == 0.0 || this.PrimaryIntensityRatio == 0.0 || this.PrimaryPower == 0;
-         bool secFake = this.SecondaryWavelength == 0.0 || this.SecondaryIntensityRatio == 0.0 || this.SecondaryPower == 0;
+         bool primaryUnset = this.PrimaryWavelength == 0.0 || this.PrimaryIntensityRatio == 0.0 || this.PrimaryPower == 0;
+         bool secondaryUnset = this.SecondaryWavelength == 0.0 || this.SecondaryIntensityRatio == 0.0 || this.SecondaryPower == 0;
          
          this.UpdateAmount();
 
          // A control value without a complete source is reported. The flags are taken from the
          // fields, before UpdateAmount runs.
-         if (this.PrimaryCurrentControl > 0 && primOwn) {
+         if (this.PrimaryCurrentControl > 0 && primaryUnset) {
             errorList.Add(new ValidationResult("Not all necessary characteristics are set for the primary excitation source", 
                new List<string> { nameof(PrimaryCurrentControl)} ));
          }
 
-         if (this.SecondaryCurrentControl > 0 && secFake) {
+         if (this.SecondaryCurrentControl > 0 && secondaryUnset) {
             errorList.Add(new ValidationResult("Not all necessary characteristics are set for secondary excitation sources", 
                new List<string> { nameof(SecondaryCurrentControl) }));
          }
