@@ -24,12 +24,12 @@ namespace Thorlabs.SpectraData.Binary
 			// The test bit is 1 << 6, that is 0x40, checked in both the scale and the level value.
 			const int MaskIndexLeftMostPosition = 7;
 
-			var converted1 = (byte)xScale & (1 << (MaskIndexLeftMostPosition - 1)); // True: index 2, false: index 3
+			var scaleBit = (byte)xScale & (1 << (MaskIndexLeftMostPosition - 1)); // True: index 2, false: index 3
 
-			var converted2 = (byte)yScale & (1 << (MaskIndexLeftMostPosition - 1)); // True: 1x, false: 0x
+			var levelBit = (byte)yScale & (1 << (MaskIndexLeftMostPosition - 1)); // True: 1x, false: 0x
 
 			// The scales are compatible when that bit is set in both or cleared in both.
-			var isComp = (converted1 != 0 && converted2 != 0) || (converted1 == 0 && converted2 == 0);
+			var isComp = (scaleBit != 0 && levelBit != 0) || (scaleBit == 0 && levelBit == 0);
 
 			//0x20 = 0000:0010:0000 - pass for index 2, i.e. xScale >= 32
 			//0x10 = 0000:0001:0000 - pass index 4
@@ -51,9 +51,9 @@ namespace Thorlabs.SpectraData.Binary
 			// The test bit here is 1 << 5, that is 0x20.
 			const int MaskIndexLeftMostPosition = 6;
 
-			var converted1 = (byte)xScale & (1 << (MaskIndexLeftMostPosition - 1)); // True: index 2, false: index 3
+			var wavelengthBit = (byte)xScale & (1 << (MaskIndexLeftMostPosition - 1)); // True: index 2, false: index 3
 
-			return converted1 != 0;
+			return wavelengthBit != 0;
 		}
 
 		/// <summary>
