@@ -203,14 +203,14 @@ namespace Thorlabs.SpectraData.Exchange
 
 		public object Clone()
         {
-			var newGuy = new ReferenceSpectrometerException()
+			var clone = new ReferenceSpectrometerException()
 			{
 				_formatVersion = _formatVersion
 			};
             // Default codes are loaded by the constructor first, and the source's entries then
             // overwrite them.
-            newGuy.PopulateCustomCodes(Items);
-			return newGuy;
+            clone.PopulateCustomCodes(Items);
+			return clone;
 		}
 
 		/// <summary>
