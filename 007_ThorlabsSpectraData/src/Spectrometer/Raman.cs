@@ -730,117 +730,117 @@ namespace Thorlabs.SpectraData.Spectrometer
             if (other == null)
                 return false;
 
-            bool retion = true;
+            bool isEqual = true;
 
             // Strings
             if (_formatVersion == null)
-                retion &= other._formatVersion == null;
+                isEqual &= other._formatVersion == null;
             else
-                retion &= _formatVersion.Equals(other._formatVersion);
+                isEqual &= _formatVersion.Equals(other._formatVersion);
 
-            retion &= _guid.Equals(other._guid);
-            retion &= _guidLatest.Equals(other._guidLatest);
+            isEqual &= _guid.Equals(other._guid);
+            isEqual &= _guidLatest.Equals(other._guidLatest);
             // DateTime.Equals compares ticks only, so two timestamps with the same ticks but a
             // different Kind still count as equal.
-            retion &= _timestamp.Equals(other._timestamp);
+            isEqual &= _timestamp.Equals(other._timestamp);
 
-            retion &= _isAmplitudeCorrection == other._isAmplitudeCorrection;
+            isEqual &= _isAmplitudeCorrection == other._isAmplitudeCorrection;
 
             if (_guidProject == null)
-                retion &= other._guidProject == null;
+                isEqual &= other._guidProject == null;
             else
-                retion &= _guidProject.Equals(other._guidProject);
+                isEqual &= _guidProject.Equals(other._guidProject);
 
             if (_operator == null)
-                retion &= other._operator == null;
+                isEqual &= other._operator == null;
             else
-                retion &= _operator.Equals(other._operator);
+                isEqual &= _operator.Equals(other._operator);
 
             if (_software == null)
-                retion &= other._software == null;
+                isEqual &= other._software == null;
             else
-                retion &= _software.Equals(other._software);
+                isEqual &= _software.Equals(other._software);
 
             if (_name == null)
-                retion &= other._name == null;
+                isEqual &= other._name == null;
             else
-                retion &= _name.Equals(other._name);
+                isEqual &= _name.Equals(other._name);
 
             if (_substanceRepository == null)
-                retion &= other._substanceRepository == null;
+                isEqual &= other._substanceRepository == null;
             else
-                retion &= _substanceRepository.Equals(other._substanceRepository);
+                isEqual &= _substanceRepository.Equals(other._substanceRepository);
 
             if (_spectrometer == null)
-                retion &= other._spectrometer == null;
+                isEqual &= other._spectrometer == null;
             else
-                retion &= _spectrometer.Equals(other._spectrometer);
+                isEqual &= _spectrometer.Equals(other._spectrometer);
 
             if (_cameraSerialNumber == null)
-                retion &= other._cameraSerialNumber == null;
+                isEqual &= other._cameraSerialNumber == null;
             else
-                retion &= _cameraSerialNumber.Equals(other._cameraSerialNumber);
+                isEqual &= _cameraSerialNumber.Equals(other._cameraSerialNumber);
 
             if (_laserDriverID == null)
-                retion &= other._laserDriverID == null;
+                isEqual &= other._laserDriverID == null;
             else
-                retion &= _laserDriverID.Equals(other._laserDriverID);
+                isEqual &= _laserDriverID.Equals(other._laserDriverID);
 
             if (_calibrationData == null)
-                retion &= other._calibrationData == null;
+                isEqual &= other._calibrationData == null;
             else
-                retion &= _calibrationData.Equals(other._calibrationData);
+                isEqual &= _calibrationData.Equals(other._calibrationData);
 
 
-            retion &= this.VirtualizationMode == other.VirtualizationMode;
-            retion &= this.RamanKitMode == other.RamanKitMode;
+            isEqual &= this.VirtualizationMode == other.VirtualizationMode;
+            isEqual &= this.RamanKitMode == other.RamanKitMode;
 
 
             // Collection
             if (_peaksStandardLamp == null)
-                retion &= other._peaksStandardLamp == null;
+                isEqual &= other._peaksStandardLamp == null;
             else
-                retion &= other._peaksStandardLamp != null && _peaksStandardLamp.SequenceEqual(other._peaksStandardLamp);
+                isEqual &= other._peaksStandardLamp != null && _peaksStandardLamp.SequenceEqual(other._peaksStandardLamp);
 
             if (_peaksStandardRaman == null)
-                retion &= other._peaksStandardRaman == null;
+                isEqual &= other._peaksStandardRaman == null;
             else
-                retion &= other._peaksStandardRaman != null && _peaksStandardRaman.SequenceEqual(other._peaksStandardRaman);
+                isEqual &= other._peaksStandardRaman != null && _peaksStandardRaman.SequenceEqual(other._peaksStandardRaman);
 
 
             // Class
             if (_codedAperture == null)
-                retion &= other._codedAperture == null;
+                isEqual &= other._codedAperture == null;
             else
-                retion &= _codedAperture.Equals(other._codedAperture);
+                isEqual &= _codedAperture.Equals(other._codedAperture);
 
             if (_camera == null)
-                retion &= other._camera == null;
+                isEqual &= other._camera == null;
             else
-                retion &= _camera.Equals(other._camera);
+                isEqual &= _camera.Equals(other._camera);
 
             if (_excitation == null)
-                retion &= other._excitation == null;
+                isEqual &= other._excitation == null;
             else
-                retion &= _excitation.Equals(other._excitation);
+                isEqual &= _excitation.Equals(other._excitation);
 
             if (_laserDriver == null)
-                retion &= other._laserDriver == null;
+                isEqual &= other._laserDriver == null;
             else
-                retion &= _laserDriver.Equals(other._laserDriver);
+                isEqual &= _laserDriver.Equals(other._laserDriver);
 
             if (_laserFactory == null)
-                retion &= other._laserFactory == null;
+                isEqual &= other._laserFactory == null;
             else
-                retion &= _laserFactory.Equals(other._laserFactory);
+                isEqual &= _laserFactory.Equals(other._laserFactory);
 
             if (_reference == null)
-                retion &= other._reference == null;
+                isEqual &= other._reference == null;
             else
-                retion &= _reference.Equals(other._reference);
+                isEqual &= _reference.Equals(other._reference);
 
 
-            return retion;
+            return isEqual;
         }
         #endregion
 
