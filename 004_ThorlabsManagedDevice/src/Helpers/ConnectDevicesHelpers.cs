@@ -186,7 +186,7 @@ namespace Thorlabs.ManagedDevice.Helpers
 
             try
             {
-                List<IDeviceHierarchy<string>> testResult = new List<IDeviceHierarchy<string>>();
+                List<IDeviceHierarchy<string>> deviceStructures = new List<IDeviceHierarchy<string>>();
 
                 foreach (var manager in allDms)
                 {
@@ -197,7 +197,7 @@ namespace Thorlabs.ManagedDevice.Helpers
                             IDeviceHierarchy<string> deviceStructure = manager.GetDeviceHierarchyById(deviceId);
                             if (deviceStructure != null)
                             {
-                                testResult.Add(deviceStructure);
+                                deviceStructures.Add(deviceStructure);
                             }
                         }
                         catch (Exception)
@@ -207,14 +207,14 @@ namespace Thorlabs.ManagedDevice.Helpers
                     }
                 }
 
-                foreach (var structure in testResult)
+                foreach (var structure in deviceStructures)
                 {
                     try
                     {
-                        var dtest = FulfillManagedDeviceHierarchy(structure);
-                        if (dtest != null)
+                        var deviceHierarchy = FulfillManagedDeviceHierarchy(structure);
+                        if (deviceHierarchy != null)
                         {
-                            registeredDevices.Add(dtest);
+                            registeredDevices.Add(deviceHierarchy);
                         }
                     }
                     catch (Exception)
