@@ -114,17 +114,17 @@ namespace Thorlabs.ManagedDevice.Workflow
             // on it. Setting true while already true raises nothing.
             set 
             {
-                var value2Raise = false;
+                var changed = false;
                 lock (_syncNeedProcessDevices)
                 {
                     if (_needProcessDevices != value)
                     {
                         _needProcessDevices = value;
-                        value2Raise = true;
+                        changed = true;
                     }
                 }
                 
-                if (value2Raise)
+                if (changed)
                 {
                     this.InvokeNeedProcessDevicesChanged(value);
                 }
@@ -206,8 +206,8 @@ namespace Thorlabs.ManagedDevice.Workflow
             {
                 // The cast to int takes only the low 32 bits of wParam, which is where the DBT
                 // event code is.
-                int wIntPtr = (int)wParam;
-                if (wIntPtr == DBT_DEVICEARRIVAL || wIntPtr == DBT_DEVICEREMOVECOMPLETE)
+                int eventCode = (int)wParam;
+                if (eventCode == DBT_DEVICEARRIVAL || eventCode == DBT_DEVICEREMOVECOMPLETE)
                 {
                     this.NeedProcessDevices = true;
                 }
