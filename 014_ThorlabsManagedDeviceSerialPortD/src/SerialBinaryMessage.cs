@@ -447,37 +447,37 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
 
       if (Process == State.Dataflow)
       {
-        int reflecting = sz - position;
+        int remain = sz - position;
 
-        if (reflecting <= 0)
+        if (remain <= 0)
         {
           return false;
         }
 
         int dataLen = _binaryData.Length;
         // _amountReceived <= Overall - SzTimestamp
-        int remainness = dataLen - _amountReceived;
+        int request = dataLen - _amountReceived;
         // Copy only what the payload still lacks; extra bytes belong to the caller's next message.
-        if (reflecting > remainness)
+        if (remain > request)
         {
-          reflecting = remainness;
+          remain = request;
         }
 
-        if ((dataLen > 0) && (reflecting > 0) && ((_amountReceived + reflecting) <= dataLen) &&
-            ((position + reflecting) <= sz))
+        if ((dataLen > 0) && (remain > 0) && ((_amountReceived + remain) <= dataLen) &&
+            ((position + remain) <= sz))
         {
-          Array.Copy(data, position, _binaryData, _amountReceived, reflecting);
-          _amountReceived += reflecting;
+          Array.Copy(data, position, _binaryData, _amountReceived, remain);
+          _amountReceived += remain;
 
           if (_amountReceived == dataLen)
           {
             Process = State.Complete;
           }
 
-          int p1 = position + reflecting;
-          if (p1 < sz)
+          int positionEnd = position + remain;
+          if (positionEnd < sz)
           {
-            position = (ushort)p1;
+            position = (ushort)positionEnd;
             return true;
           }
 
