@@ -2615,7 +2615,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = project.GUID,
                         Title = string.IsNullOrEmpty(customTitle) ? "Project" : customTitle,
-                        DataType = 400,
+                        DataType = (int)TypeDataContent.TypeString,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = DateTime.Now,
@@ -2628,7 +2628,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = dataset.GUID,
                         Title = string.IsNullOrEmpty(customTitle) ? "Recognized" : customTitle,
-                        DataType = 100,
+                        DataType = (int)TypeDataContent.TypeBoolean,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = DateTime.Now,
@@ -2641,7 +2641,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = library.GUID,
                         Title = string.IsNullOrEmpty(customTitle) ? "Raman Library" : customTitle,
-                        DataType = 400,
+                        DataType = (int)TypeDataContent.TypeString,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = DateTime.Now,
@@ -2654,7 +2654,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = dataset.Spectrometer.GUID,
                         Title = string.IsNullOrEmpty(customTitle) ? "Calibration, last" : customTitle,
-                        DataType = 600,
+                        DataType = (int)TypeDataContent.TypeDateTime,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = dataset.Spectrometer.Timestamp,
@@ -2669,7 +2669,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = Guid.Parse("d367ef74-b5d1-45c1-b1dc-5958dc36ea58"),
                         Title = string.IsNullOrEmpty(customTitle) ? "Calibration Status" : customTitle,
-                        DataType = 110,
+                        DataType = (int)TypeDataContent.TypePermission,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = dataset.Spectrometer.Timestamp,
@@ -2681,7 +2681,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = Guid.Parse("2c181bed-4a26-40c2-988f-9d6df35a7ca5"),
                         Title = string.IsNullOrEmpty(customTitle) ? "Spectrometer" : customTitle,
-                        DataType = 400,
+                        DataType = (int)TypeDataContent.TypeString,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = dataset.Spectrometer.Timestamp,
@@ -2705,7 +2705,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = Guid.Parse("1c7f9340-cbea-4433-9052-498c985eca8e"),
                         Title = string.IsNullOrEmpty(customTitle) ? "Double Range" : customTitle,
-                        DataType = 100,
+                        DataType = (int)TypeDataContent.TypeBoolean,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = timestamp,
@@ -2759,7 +2759,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = Guid.Parse("549edaa3-2deb-4d62-80f8-427bba137c4e"),
                         Title = string.IsNullOrEmpty(customTitle) ? "Probed Range" : customTitle,
-                        DataType = 400,
+                        DataType = (int)TypeDataContent.TypeString,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = timestamp,
@@ -2770,7 +2770,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = Guid.Parse("794bf159-6cbf-416e-adab-5452960095a5"),
                         Title = string.IsNullOrEmpty(customTitle) ? "Approved" : customTitle,
-                        DataType = 600,
+                        DataType = (int)TypeDataContent.TypeDateTime,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = DateTime.Now,
@@ -2787,7 +2787,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = Guid.Parse("52a52293-bdc6-4206-8dd4-665c91f0328c"),
                         Title = string.IsNullOrEmpty(customTitle) ? "Approved by" : customTitle,
-                        DataType = 400,
+                        DataType = (int)TypeDataContent.TypeString,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = DateTime.Now,
@@ -2802,7 +2802,7 @@ namespace Thorlabs.SpectraData
                     {
                         GUID = Guid.Parse("37281132-05e1-4b05-825b-087e9e24e307"),
                         Title = string.IsNullOrEmpty(customTitle) ? "Storage Path" : customTitle,
-                        DataType = 495,
+                        DataType = (int)TypeDataContent.TypePathFolder,
                         RecordType = (int)TypeRecordFill.Auto,
                         AutoContentType = (int)autoType,
                         DateTimeCreated = DateTime.Now,
