@@ -455,9 +455,9 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
                 if (bufferLength <= 0)
                     return String.Empty;
 
-                string temp = Encoding.ASCII.GetString(array, 0, bufferLength);
-                temp = ClearNonPrintingSymbols(temp);
-                return temp;
+                string text = Encoding.ASCII.GetString(array, 0, bufferLength);
+                text = ClearNonPrintingSymbols(text);
+                return text;
             }
             catch (Exception) {
                 return String.Empty;

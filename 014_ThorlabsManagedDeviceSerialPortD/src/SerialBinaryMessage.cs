@@ -527,10 +527,10 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
           return string.Empty;
         }
 
-        string setting = Encoding.ASCII.GetString(data, 0, cnt);
-        setting = ClearNonPrintingSymbols(setting);
+        string text = Encoding.ASCII.GetString(data, 0, cnt);
+        text = ClearNonPrintingSymbols(text);
 
-        return setting;
+        return text;
       }
       catch(Exception)
       {
