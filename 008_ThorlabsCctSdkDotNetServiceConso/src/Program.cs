@@ -80,19 +80,19 @@ public class Program
             //  used in the Device Discovery
             try
             {
-                StartupHelperCompactSpectrometer _helper = provider.GetRequiredService<StartupHelperCompactSpectrometer>();
+                StartupHelperCompactSpectrometer helper = provider.GetRequiredService<StartupHelperCompactSpectrometer>();
                 foreach (var addr in _ipAddresses)
                 {
                     if (!string.IsNullOrEmpty(addr))
                     {
-                        _helper.RegisterEthernetIpAddress(addr);
+                        helper.RegisterEthernetIpAddress(addr);
                         logger.LogInformation($"{LogPrefix}Adding IP Address {addr} to the list of connections for Device Discovery.");
                     }
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                logger.LogError(ex1, $"{LogPrefix}Cannot apply list of ID Addresses for configuration of Device Discovery.");
+                logger.LogError(ex, $"{LogPrefix}Cannot apply list of ID Addresses for configuration of Device Discovery.");
             }
 
             // The logger must be set before InitializeService so that the initialization itself
@@ -125,7 +125,7 @@ public class Program
         }
     }
 
-    private IHost BuildHost_ModernWay(LogLevel logConfig)
+    private IHost BuildHost_ModernWay(LogLevel logLevel)
     {
         HostApplicationBuilder builder = Host.CreateApplicationBuilder();
         IServiceCollection services = builder.Services;
@@ -138,11 +138,11 @@ public class Program
             // Settings in configuration are read only when the level is still the default, so a
             // passed --verbose (Trace) level also skips the settings' console switch and log
             // folder override.
-            if (logConfig == DefaultLogLevel)
+            if (logLevel == DefaultLogLevel)
             {
                 // A missing or unparsable "Logging:LogLevel:Default" key yields default(LogLevel),
                 // which is Trace, not Information.
-                logConfig = builder.Configuration.GetValue<LogLevel>("Logging:LogLevel:Default");
+                logLevel = builder.Configuration.GetValue<LogLevel>("Logging:LogLevel:Default");
                 disableConsole = builder.Configuration.GetValue<bool>("Program:Services:DisableConsole");
                 string logDestinationFromConfig = builder.Configuration.GetValue<string>("Program:Services:OverwriteLogsDestination");
                 if (!string.IsNullOrEmpty(logDestinationFromConfig))
@@ -157,15 +157,15 @@ public class Program
             }
 
             var loggingBuilder = builder.Logging;
-            loggingBuilder.SetMinimumLevel(logConfig);
+            loggingBuilder.SetMinimumLevel(logLevel);
             // The host binds "Logging:LogLevel:Default" as a filter rule, which outranks the minimum
             // level; this rule, added later, lets the chosen level (e.g. --verbose) win.
-            loggingBuilder.AddFilter(null, logConfig);
+            loggingBuilder.AddFilter(null, logLevel);
             if (_withConsole)
             {
                 loggingBuilder.AddConsole();
             }
-            loggingBuilder.AddProvider(new DeviceLoggerProvider(logConfig, defaultLogsDestination));
+            loggingBuilder.AddProvider(new DeviceLoggerProvider(logLevel, defaultLogsDestination));
             // Any class that asks for a plain ILogger gets the RequestHandler category logger; it
             // is transient, so each resolve gets a fresh wrapper.
             builder.Services.AddTransient<ILogger>(services => services.GetRequiredService<ILogger<RequestHandler>>());
@@ -182,15 +182,15 @@ public class Program
         // (from appsettings.json -> "EthernetPortDriver":"Config":"ConnectIpAddress")
         try
         {
-            var config = builder.Configuration.GetSection("EthernetPortDriver:Config:ConnectIpAddress")
-                                              .Get<string[]>() ?? [];
-            foreach (var iPAddress in config)
+            var ipAddresses = builder.Configuration.GetSection("EthernetPortDriver:Config:ConnectIpAddress")
+                                                   .Get<string[]>() ?? [];
+            foreach (var ipAddress in ipAddresses)
             {
                 // Empty entries and the all-zero placeholder address are skipped; addresses are
                 // kept in configuration order and duplicates are not removed.
-                if (!string.IsNullOrEmpty(iPAddress) && !iPAddress.Equals("000.000.000.000"))
+                if (!string.IsNullOrEmpty(ipAddress) && !ipAddress.Equals("000.000.000.000"))
                 {
-                    _ipAddresses.Add(iPAddress);
+                    _ipAddresses.Add(ipAddress);
                 }
             }
         }
