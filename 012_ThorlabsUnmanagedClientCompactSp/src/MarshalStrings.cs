@@ -25,14 +25,14 @@ public static class MarshalStrings
         var len = bytes.Length > 255 ? 255 : bytes.Length;
         unsafe
         {
-            fixed (byte* intPtr = desc.id)
+            fixed (byte* idPtr = desc.id)
             {
                 // The whole field is cleared first so no bytes from an earlier, longer ID remain.
                 for (var i = 0; i < 256; ++i)
-                    intPtr[i] = 0;
+                    idPtr[i] = 0;
                 for (var i = 0; i < len; ++i)
-                    intPtr[i] = bytes[i];
-                intPtr[len] = 0;
+                    idPtr[i] = bytes[i];
+                idPtr[len] = 0;
             }
         }
     }
@@ -82,8 +82,8 @@ public static class MarshalStrings
         {
             // Number gives how many slots the caller provides, and every one of them must be
             // filled.
-            var Capacity = (int)buffer.Number;
-            var Length = (int)buffer.Length;
+            var capacity = (int)buffer.Number;
+            var length = (int)buffer.Length;
 
             // Code 1 means there are no IDs to send.
             if (ids.Count == 0) return ZeroLength( 1);
@@ -94,28 +94,28 @@ public static class MarshalStrings
             var encoding = isWin? Encoding.Unicode: Encoding.UTF8;
             var endLen = isWin ? 2 : 1;
 
-            for (var i = 0; i < Capacity; i++)
+            for (var i = 0; i < capacity; i++)
             {
                 // Code 2 means the caller asked for more slots than there are IDs.
                 if (i >= ids.Count || ids[i]==null) return ZeroLength(2);
 
-                var buffer8 = encoding.GetBytes(ids[i]);
+                var bytes = encoding.GetBytes(ids[i]);
                 // Length counts characters, so on Windows it is doubled to get bytes; for example
                 // Length 32 allows 62 bytes of UTF-16 plus the terminator.
-                if (buffer8.Length + endLen> Length*endLen) return ZeroLength(3);
+                if (bytes.Length + endLen> length*endLen) return ZeroLength(3);
 
                 // Content is an array of native pointers, one per slot, each pointing to a
                 // caller-allocated string buffer.
-                var p8 = Marshal.ReadIntPtr(buffer.Content, i * nint.Size);
+                var slot = Marshal.ReadIntPtr(buffer.Content, i * nint.Size);
                 // Code 4 means a slot has no buffer; slots before it have already been written.
-                if (p8 == IntPtr.Zero) return ZeroLength(4);
+                if (slot == IntPtr.Zero) return ZeroLength(4);
 
-                Marshal.Copy(buffer8, 0, p8, buffer8.Length);
+                Marshal.Copy(bytes, 0, slot, bytes.Length);
 
                 if (isWin)
-                    Marshal.WriteInt16(p8, buffer8.Length, 0);
+                    Marshal.WriteInt16(slot, bytes.Length, 0);
                 else
-                    Marshal.WriteByte(p8, buffer8.Length, 0);
+                    Marshal.WriteByte(slot, bytes.Length, 0);
 
             }
 
@@ -142,7 +142,7 @@ public static class MarshalStrings
 
         var win = RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
         // The maximum counts characters, plus one for the terminator; a null entry throws here.
-        var maxlength = ids.Max(id => id.Length) + 1;
+        var maxLength = ids.Max(id => id.Length) + 1;
 
         MarshalStringsArrayStruct ZeroLength() => new() {
             Content = IntPtr.Zero,
@@ -151,7 +151,7 @@ public static class MarshalStrings
         };
 
         // transfer array to unmanaged
-        var arr = new IntPtr[count];
+        var pointers = new IntPtr[count];
 
         
         // create strings buffers
@@ -159,19 +159,19 @@ public static class MarshalStrings
         {
             // The Auto encoding, UTF-16 on Windows and UTF-8 elsewhere, matches what GetString
             // reads.
-            arr[i] = Marshal.StringToHGlobalAuto(ids[i]);
+            pointers[i] = Marshal.StringToHGlobalAuto(ids[i]);
         }
 
         // create buffer container
         var buffer = Marshal.AllocHGlobal(nint.Size * count);
         //copy array to buffer
-        Marshal.Copy(arr, 0, buffer, count);
+        Marshal.Copy(pointers, 0, buffer, count);
 
         // Length is in characters, not bytes.
         return new MarshalStringsArrayStruct()
         {
             Content = buffer,
-            Length = (uint)maxlength,
+            Length = (uint)maxLength,
             Number = (uint)count
         };
     }
