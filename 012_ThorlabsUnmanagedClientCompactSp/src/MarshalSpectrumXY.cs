@@ -176,7 +176,6 @@ public static class MarshalSpectra
         // of 1000 copies 1000, and a source of 800 copies 800.
         var transferSize = src.Length >= ptrLength ? ptrLength : src.Length;
         var zeroSize = ptrLength - transferSize;
-        var span = src.Span;
         using (var mem = src.Pin())
         {
             // The destination size in bytes bounds the copy; the source is pinned so the GC cannot
@@ -217,7 +216,6 @@ public static class MarshalSpectra
         // the rest.
         var transferSize = src.Length >= ptrLength ? ptrLength : src.Length;
         var zeroSize = ptrLength - transferSize;
-        var span = src.Span;
         using (var mem = src.Pin())
         {
             // Byte counts use sizeof(double), which is 8, so 1000 elements means 8000 bytes.
