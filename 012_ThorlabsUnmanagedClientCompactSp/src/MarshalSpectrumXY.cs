@@ -113,8 +113,8 @@ public struct MarshalSpectrumXY
                                
             // A null array becomes an empty source, so the whole destination is zero filled; a
             // zero length or zero pointer throws and the call returns the HResult.
-            MarshalSpectra.TranferArrayData(Wavelength, WavelengthLength, wavelength);
-            MarshalSpectra.TranferArrayData(Intensity, IntensityLength, intensity);
+            MarshalSpectra.TransferArrayData(Wavelength, WavelengthLength, wavelength);
+            MarshalSpectra.TransferArrayData(Intensity, IntensityLength, intensity);
             return 0;
         } catch (Exception ex)
         {
@@ -167,7 +167,7 @@ public static class MarshalSpectra
     /// <returns>Amount of transferred elements</returns>
     /// <exception cref="ArgumentNullException">Unmanaged pointer is zero</exception>
     /// <exception cref="ArgumentOutOfRangeException">Buffer length cannot be less or equal zero</exception>
-    public static unsafe int TranferArrayData(nint bufferPtr, int ptrLength, ReadOnlyMemory<int> src)
+    public static unsafe int TransferArrayData(nint bufferPtr, int ptrLength, ReadOnlyMemory<int> src)
     {
         // A zero destination or a non-positive length is rejected before any memory is touched.
         if (bufferPtr == IntPtr.Zero) throw new ArgumentNullException(nameof(bufferPtr));
@@ -208,7 +208,7 @@ public static class MarshalSpectra
     /// <returns>Amount of transferred elements</returns>
     /// <exception cref="ArgumentNullException">Unmanaged pointer is zero</exception>
     /// <exception cref="ArgumentOutOfRangeException">Buffer length cannot be less or equal zero</exception>
-    public static unsafe int TranferArrayData(nint bufferPtr, int ptrLength, ReadOnlyMemory<double> src)
+    public static unsafe int TransferArrayData(nint bufferPtr, int ptrLength, ReadOnlyMemory<double> src)
     {
         if (bufferPtr == IntPtr.Zero) throw new ArgumentNullException(nameof(bufferPtr));
         if (ptrLength <= 0) throw new ArgumentOutOfRangeException(nameof(ptrLength));
