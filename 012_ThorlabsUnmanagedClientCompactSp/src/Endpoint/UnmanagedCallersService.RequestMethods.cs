@@ -301,8 +301,8 @@ public static partial class UnmanagedCallersService
 
                 // The struct read from the host carries the destination pointers that
                 // FromISpectrumXY fills.
-                var availableBytes = Marshal.PtrToStructure<MarshalSpectrumXY>(spectrumPtr);
-                var result = MarshalSpectra.FromISpectrumXY(availableBytes, spectrumXY, deviceObject.IsSaturated, s_logger);
+                var destination = Marshal.PtrToStructure<MarshalSpectrumXY>(spectrumPtr);
+                var result = MarshalSpectra.FromISpectrumXY(destination, spectrumXY, deviceObject.IsSaturated, s_logger);
 
                 return result < 0 ? result : SuccessCode;
             }
@@ -324,14 +324,14 @@ public static partial class UnmanagedCallersService
             if (ptrLength < Marshal.SizeOf(typeof(float))) return InvalidBufferErrorCode;
 
             var success = SuccessCode;
-            var temp = default(float);
+            var temperature = default(float);
 
             Task.Run(async () =>
             {
                 if (!s_handlerInitialized) await s_hostReady.Task;
                 if (s_handler.TryGetDeviceById(spectrometerHandle, out var handle) && handle != null)
                 {
-                    temp = await handle.Device.FetchTemperatureElectronicsAsync(CancellationToken.None);
+                    temperature = await handle.Device.FetchTemperatureElectronicsAsync(CancellationToken.None);
                 }
                 else
                     success = InvalidDeviceHandleErrorCode;
@@ -339,7 +339,7 @@ public static partial class UnmanagedCallersService
 
             // Written even for an invalid handle, in which case the host gets 0.0f along with the
             // error code.
-            Marshal.WriteInt32(tempPtr, 0, BitConverter.ToInt32(BitConverter.GetBytes(temp)));
+            Marshal.WriteInt32(tempPtr, 0, BitConverter.ToInt32(BitConverter.GetBytes(temperature)));
 
             return success < 0 ? success : SuccessCode;
         }
@@ -434,8 +434,8 @@ public static partial class UnmanagedCallersService
             // handle error is kept.
             if (spectrum == null) return success == SuccessCode ? InvalidSpectrometerOperationErrorCode : success;
 
-            var availableBytes = Marshal.PtrToStructure<MarshalSpectrumXY>(spectrumPtr);
-            result = MarshalSpectra.FromISpectrumXY(availableBytes, spectrum, isSaturated, s_logger);
+            var destination = Marshal.PtrToStructure<MarshalSpectrumXY>(spectrumPtr);
+            result = MarshalSpectra.FromISpectrumXY(destination, spectrum, isSaturated, s_logger);
             return result < 0 ? result : SuccessCode;
         }
         catch (Exception ex)
