@@ -65,19 +65,19 @@ public struct MarshalSpectrometerState
 
             Marshal.WriteInt64(StartedUtc, 0, startedUtc);
 
-            var _true = UnmanagedCallersService.CharTrue;
-            var _false = UnmanagedCallersService.CharFalse;
+            var charTrue = UnmanagedCallersService.CharTrue;
+            var charFalse = UnmanagedCallersService.CharFalse;
 
             // Booleans are written as a single byte, 1 or 0, to match a C char flag.
-            Marshal.WriteByte(IsOffline, 0, isOffline ? _true : _false);
-            Marshal.WriteByte(ShutterIsOpen, 0, shutterIsOpen ? _true : _false);
-            Marshal.WriteByte(UseAmplitudeCorrection, 0, useAmplitudeCorrection ? _true : _false);
-            Marshal.WriteByte(InputHardwareTrigger, 0, inputHardwareTrigger ? _true : _false);
-            Marshal.WriteByte(IsSaturated, 0, isSaturated ? _true : _false);
-            Marshal.WriteByte(HwTriggerInAveNoWait, 0, hwTriggerInAveNoWait ? _true : _false);
-            Marshal.WriteByte(HwTriggerInSlope, 0, hwTriggerInSlope ? _true : _false);
-            Marshal.WriteByte(EthernetConnected, 0, ethernetConnected ? _true : _false);
-            Marshal.WriteByte(WithDark, 0, withDark ? _true : _false);
+            Marshal.WriteByte(IsOffline, 0, isOffline ? charTrue : charFalse);
+            Marshal.WriteByte(ShutterIsOpen, 0, shutterIsOpen ? charTrue : charFalse);
+            Marshal.WriteByte(UseAmplitudeCorrection, 0, useAmplitudeCorrection ? charTrue : charFalse);
+            Marshal.WriteByte(InputHardwareTrigger, 0, inputHardwareTrigger ? charTrue : charFalse);
+            Marshal.WriteByte(IsSaturated, 0, isSaturated ? charTrue : charFalse);
+            Marshal.WriteByte(HwTriggerInAveNoWait, 0, hwTriggerInAveNoWait ? charTrue : charFalse);
+            Marshal.WriteByte(HwTriggerInSlope, 0, hwTriggerInSlope ? charTrue : charFalse);
+            Marshal.WriteByte(EthernetConnected, 0, ethernetConnected ? charTrue : charFalse);
+            Marshal.WriteByte(WithDark, 0, withDark ? charTrue : charFalse);
 
             // Reinterprets the float's bits as an int so the host reads an IEEE single; 1.0f is
             // written as 0x3F800000.
