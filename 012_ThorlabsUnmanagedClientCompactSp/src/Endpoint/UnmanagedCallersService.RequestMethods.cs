@@ -88,8 +88,7 @@ public static partial class UnmanagedCallersService
 
             // Zero or an error count skips copying, leaving the caller's buffer untouched.
             if (found <= 0) return found;
-            var data = s_handler.RegisteredDevices;
-            MarshalSpectra.TransferArrayData(bufferPtr, ptrLength, data);
+            MarshalSpectra.TransferArrayData(bufferPtr, ptrLength, s_handler.RegisteredDevices);
             return found;
         }
         catch (Exception ex)
@@ -472,8 +471,7 @@ public static partial class UnmanagedCallersService
             if (spectrum == null) return success == SuccessCode ? InvalidSpectrometerOperationErrorCode : success;
             // Only intensities are copied; the buffer length is checked by TransferArrayData
             // instead of a size test up front.
-            var data = spectrum.Intensity;
-            result = MarshalSpectra.TransferArrayData(spectrumPtr, ptrLength, data);
+            result = MarshalSpectra.TransferArrayData(spectrumPtr, ptrLength, spectrum.Intensity);
             return result < 0 ? result : SuccessCode;
         }
         catch (Exception ex)
