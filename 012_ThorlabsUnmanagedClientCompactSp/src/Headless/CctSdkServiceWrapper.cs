@@ -75,7 +75,7 @@ public class CctSdkServiceWrapper
             // The first truncation length is kept for the life of the instance; later values are
             // ignored so the keys stay consistent.
             if (_idLength == 0)
-                _idLength = (int)lengthTruncate - 1;
+                _idLength = lengthTruncate - 1;
             // Task.Run avoids blocking on a captured synchronization context; Wait makes the call
             // synchronous for native callers.
             Task.Run(async () =>
