@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using Thorlabs.UnmanagedClient.CompactSpectrograph.Datasets;
+using Thorlabs.UnmanagedClient.CompactSpectrograph.Endpoint;
 
 namespace Thorlabs.UnmanagedClient.CompactSpectrograph;
 
@@ -22,7 +23,7 @@ public static class MarshalStrings
         var bytes = Encoding.UTF8.GetBytes(deviceId);
         // At most 255 bytes are kept so the terminator still fits in the 256-byte id field; the
         // cut can fall inside a multi-byte UTF-8 character.
-        var len = bytes.Length > 255 ? 255 : bytes.Length;
+        var len = bytes.Length > UnmanagedCallersService.IdMaxChars ? UnmanagedCallersService.IdMaxChars : bytes.Length;
         unsafe
         {
             fixed (byte* idPtr = desc.id)
@@ -47,7 +48,7 @@ public static class MarshalStrings
 
         var bytes = Encoding.UTF8.GetBytes(deviceId);
         // The cap is fixed at 255 bytes and does not depend on bufferSize.
-        var len = bytes.Length > 255 ? 255 : bytes.Length;
+        var len = bytes.Length > UnmanagedCallersService.IdMaxChars ? UnmanagedCallersService.IdMaxChars : bytes.Length;
 
         unsafe
         {

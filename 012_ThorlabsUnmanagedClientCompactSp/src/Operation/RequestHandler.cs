@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow;
+using Thorlabs.UnmanagedClient.CompactSpectrograph.Endpoint;
 
 namespace Thorlabs.UnmanagedClient.CompactSpectrograph.Operation;
 
@@ -153,10 +154,10 @@ public class RequestHandler: IRequestHandler
             .Select(d => d.Key)
             .FirstOrDefault();
         // -100 means no device is registered under this handle.
-        if (id == null || string.IsNullOrEmpty(id)) return -100;
+        if (id == null || string.IsNullOrEmpty(id)) return UnmanagedCallersService.InvalidDeviceHandleErrorCode;
         
         // -103 means the driver refused the state change.
-        return await _startupHelperCct.SetSpectrometerDisconnectedByIdAsync(id, connectBack) ? 0 : -103;
+        return await _startupHelperCct.SetSpectrometerDisconnectedByIdAsync(id, connectBack) ? UnmanagedCallersService.SuccessCode : UnmanagedCallersService.InvalidSpectrometerOperationErrorCode;
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver;
+using Thorlabs.UnmanagedClient.CompactSpectrograph.Endpoint;
 
 namespace Thorlabs.UnmanagedClient.CompactSpectrograph.Operation;
 
@@ -28,7 +29,7 @@ internal class SpectrometerHandle : ISpectrometerHandle
         // Id is capped at 255 characters.
         var devId = device.DeviceId ?? throw new ArgumentException($"DeviceId is null for handle: {id}");
         // Just in case for unmanaged tests
-        Id = devId.Length > 255 ? devId.Substring(0,255) : devId;
+        Id = devId.Length > UnmanagedCallersService.IdMaxChars ? devId.Substring(0,UnmanagedCallersService.IdMaxChars) : devId;
         // A device without calibration cannot get a handle, so SpectrumLength is always set once
         // construction succeeds.
         var calibration = device.GetActiveDispersionAndAmplitudeCorrection();
