@@ -168,8 +168,7 @@ namespace RalleLin.Plugins.CCT
             {
                 // Conversion may throw; the previous _lastSpectrum is kept in that case and no
                 // retrieved-spectrum event is raised.
-                CompactSpectrum ls = new CompactSpectrum(measured, _spectrometer.DeviceId);
-                _lastSpectrum = ls;
+                _lastSpectrum = new CompactSpectrum(measured, _spectrometer.DeviceId);
                 // The index argument is always 0 because this plugin exposes one channel.
                 RaiseOnRetrievedSpectrum(new NewMeasurementEventArgs(this, 0));
             }
