@@ -462,27 +462,27 @@ namespace RalleLin.Plugins.CCT
             }
             // Row i maps sample index i to the dispersion value at that index; for x = {400.0,
             // 400.5} the rows are (0, 400.0) and (1, 400.5).
-            var IndexTopixel = new double[x.Length, 2];
+            var indexToPixel = new double[x.Length, 2];
             for(var i = 0; i < x.Length; i++)
             {
-                IndexTopixel[i, 0] = i;
-                IndexTopixel[i, 1] = x[i];
+                indexToPixel[i, 0] = i;
+                indexToPixel[i, 1] = x[i];
             }
 
             // Defaults to an empty N×2 table, so the calibration still builds when there are fewer
             // than two base peaks.
-            var LineList = new double[0, 2];
-            var bdpeaks = dispAmp?.DispersionBasePeaks;
-            if (bdpeaks != null && bdpeaks.Count >= 2)
+            var lineList = new double[0, 2];
+            var basePeaks = dispAmp?.DispersionBasePeaks;
+            if (basePeaks != null && basePeaks.Count >= 2)
             {
-                LineList = new double[bdpeaks.Count, 2];
+                lineList = new double[basePeaks.Count, 2];
                 var idx = 0;
                 // Rows follow the enumeration order of the base-peak collection, with the key in
                 // column 0 and the value in column 1.
-                foreach (var bde in bdpeaks)
+                foreach (var basePeak in basePeaks)
                 {
-                    LineList[idx, 0] = bde.Key;
-                    LineList[idx, 1] = bde.Value;
+                    lineList[idx, 0] = basePeak.Key;
+                    lineList[idx, 1] = basePeak.Value;
                     idx++;
                 }
             }
@@ -493,8 +493,8 @@ namespace RalleLin.Plugins.CCT
                                        end: x[x.Length - 1],
                                        xAxisUnit: Unit.nmVac,
                                        yAxisUnit: Unit.pixels,
-                                       points: LineList,
-                                       curve: IndexTopixel);
+                                       points: lineList,
+                                       curve: indexToPixel);
 
         }
 
