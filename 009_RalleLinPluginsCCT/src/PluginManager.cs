@@ -444,7 +444,7 @@ namespace RalleLin.Plugins.CCT
                 {
                     var compactSpectrograph = _startupHelperCct.GetCompactSpectrographById(spectrometerDeviceId);
                     var dev = CheckDeviceInCollection(compactSpectrograph);
-                    if (dev is not null && dev is not null)
+                    if (dev is not null)
                     {
                         dev.Activate();
                     }
