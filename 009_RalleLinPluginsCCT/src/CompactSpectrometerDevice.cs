@@ -832,7 +832,7 @@ namespace RalleLin.Plugins.CCT
 
         public double GetAcquisitionProgress()
         {
-            return 0; ;
+            return 0;
         }
 
         public double GetExpectedAcquisitionTime()

@@ -86,8 +86,8 @@ namespace RalleLin.Plugins.CCT
 
     public VirtualDevice(string deviceId, string label)
     {
-      _deviceId = deviceId ?? throw new ArgumentNullException(nameof(deviceId)); ;
-      DeviceLabel = label ?? throw new ArgumentNullException(nameof(label)); ;
+      _deviceId = deviceId ?? throw new ArgumentNullException(nameof(deviceId));
+      DeviceLabel = label ?? throw new ArgumentNullException(nameof(label));
     }
 
 
