@@ -45,12 +45,12 @@ internal static class FactoryCompactSpectrographDriver
                 if (instance != null)
                     return false;
 
-                instance = InstaniateDriver(mode, deviceId, resourceId, source, isVirtual, isMock, logger);
+                instance = InstantiateDriver(mode, deviceId, resourceId, source, isVirtual, isMock, logger);
                 s_managedDevices[deviceId] = instance;
             }
             else
             {
-                instance = InstaniateDriver(mode, deviceId, resourceId, source, isVirtual, isMock, logger);
+                instance = InstantiateDriver(mode, deviceId, resourceId, source, isVirtual, isMock, logger);
                 s_managedDevices.Add(deviceId, instance);
             }
         }
@@ -62,7 +62,7 @@ internal static class FactoryCompactSpectrographDriver
     /// Mock takes precedence over virtual; a real driver needs a board driver from the source and
     /// the Default mode, otherwise it throws.
     /// </summary>
-    private static ICompactSpectrographDriver InstaniateDriver(
+    private static ICompactSpectrographDriver InstantiateDriver(
         SupportedMode mode,
         string deviceId, string? resourceId, IDmJetiBoard source,
         bool isVirtual, bool isMock, ILogger? logger)
