@@ -1973,19 +1973,18 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         {
             var keyValuePairs = new Dictionary<int, double>();
 
-            // Named intensity, but it holds the active dispersion source, which selects the
-            // wavelength set.
-            var intensity = ActiveSourceDispersionCorrection;
+            // The active dispersion source selects the wavelength set.
+            var dispersionSource = ActiveSourceDispersionCorrection;
 
-            foreach (var pair in _hotPixels.Keys)
+            foreach (var pixel in _hotPixels.Keys)
             {
-                var wl = _hotPixels[pair];
-                if (wl == null)
+                var wavelengths = _hotPixels[pixel];
+                if (wavelengths == null)
                     continue;
 
-                double v;
-                if (wl.TryGetValue(intensity, out v))
-                    keyValuePairs.Add(pair, v);
+                double wavelength;
+                if (wavelengths.TryGetValue(dispersionSource, out wavelength))
+                    keyValuePairs.Add(pixel, wavelength);
             }
             return keyValuePairs;
         }
