@@ -1201,7 +1201,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             var boardHw = _boardHw;
             bool result = true;
-            var configChenged = false;
+            var configChanged = false;
 
             var changedDHCP = ethernetConnection.ModeDhcp != _ethernet.ModeDhcp;
             // When DHCP mode changes, only that switch is sent. Address fields apply only in a
@@ -1235,12 +1235,12 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             if (result)
             {
-                // configChenged is never set to true above, so this configuration write does not
+                // configChanged is never set to true above, so this configuration write does not
                 // run.
-                if (configChenged)
+                if (configChanged)
                 {
-                    configChenged = await WriteLocalConfigurationAsync(cancellationToken);
-                    if (!configChenged)
+                    configChanged = await WriteLocalConfigurationAsync(cancellationToken);
+                    if (!configChanged)
                     {
                         RegisterErrorWithoutThrow("Cannot save setting of Priority between Ethernet and USB connections into internal Memory");
                         return false;
@@ -1562,9 +1562,9 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             var changeEnable = enabled != HwTriggerIn;
             var changeNoWait = aveNoWait != HwTriggerInAveNoWait;
-            var changeSlop = slopeFallingEdge != HwTriggerInSlope;
+            var changeSlope = slopeFallingEdge != HwTriggerInSlope;
 
-            if (!changeEnable && !changeNoWait && !changeSlop)
+            if (!changeEnable && !changeNoWait && !changeSlope)
                 return true;
 
             // The switch call carries both flags. It is sent when the enable state changes, or
@@ -1611,7 +1611,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 }
             }
 
-            if(changeSlop)
+            if(changeSlope)
             {
                 validate &= await _boardHw.SetParameterFlagAsync(cancellationToken, ParameterCommand.TRSL, slopeFallingEdge);
                 if (!validate)

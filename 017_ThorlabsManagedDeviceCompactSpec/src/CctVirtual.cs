@@ -500,11 +500,11 @@ public sealed class CctVirtual : ICompactSpectrographDriver
         }
 
         // APPLY LOCAL AMPLITUDE CORRECTION IF AVAILABLE
-        var hasAmplituedeCorrection = false;
+        var hasAmplitudeCorrection = false;
         if (applyAmplitudeCorrection && UseAmplitudeCorrection) 
         {
             data = data.Zip(_dummyCalibration.Intensity, (x, y) => x * y);
-            hasAmplituedeCorrection = true;
+            hasAmplitudeCorrection = true;
         }
 
         var now = DateTime.UtcNow;
@@ -517,7 +517,7 @@ public sealed class CctVirtual : ICompactSpectrographDriver
         lock (_latestSpectrumLock)
         {
             IsSaturated = isSaturated;
-            ret = SpectrumXY.UpdateSpectrum(container, now, timeUs, exposure, ave, false, hasAmplituedeCorrection, data.ToArray());
+            ret = SpectrumXY.UpdateSpectrum(container, now, timeUs, exposure, ave, false, hasAmplitudeCorrection, data.ToArray());
         }
         return ret;
     }
