@@ -2294,7 +2294,6 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 // Chunk files are numbered with two digits, for example ampcorrdata.00 and
                 // ampcorrdata.01. The reader uses the same names.
                 var filename = string.Format("{0}.{1:D2}", filenameBase, file);
-                var nameChunck = $"{nameBase} chunk number {file}";
 
                 result &= await _boardHw.WriteFileMemoryAsync(filename, chunk, cancellationToken);
 
