@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Text;
-using bool8 = System.Boolean;
-using dateTime = System.DateTime;
-using double32 = System.Double;
 using Microsoft.Extensions.Logging;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
 
@@ -73,8 +70,8 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
         private string _owner;
         private readonly ILogger _logger;
-        private readonly Dictionary<FlagFromInMemoryConfigFile, bool8> _config;
-        private readonly ConcurrentDictionary<RecommendedLimitsFile, double32> _limits;
+        private readonly Dictionary<FlagFromInMemoryConfigFile, bool> _config;
+        private readonly ConcurrentDictionary<RecommendedLimitsFile, double> _limits;
 
         /// <summary>
         /// Used to turn binary file content into little-endian byte order on big-endian runtimes.
@@ -83,12 +80,12 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
         public const float DefaultClientLimitExposure_ms = 65000;
 
-        public IReadOnlyDictionary<FlagFromInMemoryConfigFile, bool8> ActiveConfiguration
+        public IReadOnlyDictionary<FlagFromInMemoryConfigFile, bool> ActiveConfiguration
         {
             get { return _config; }
         }
 
-        public dateTime Timestamp { get; private set; }
+        public DateTime Timestamp { get; private set; }
 
         /// <constructor>Constructor</constructor> 
         public InMemoryStorage(
@@ -99,8 +96,8 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             _logger = logger;
             _owner = deviceId;
 
-            _config = new Dictionary<FlagFromInMemoryConfigFile, bool8>();
-            _limits = new ConcurrentDictionary<RecommendedLimitsFile, double32>();
+            _config = new Dictionary<FlagFromInMemoryConfigFile, bool>();
+            _limits = new ConcurrentDictionary<RecommendedLimitsFile, double>();
 
             // The constructor passes false, so the positive control flag starts cleared; only the
             // public InitializeToDefault sets it.
@@ -216,9 +213,9 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         }
 
         /// <summary>Tries to set flag value.</summary>
-        public bool8 SetFlag(
+        public bool SetFlag(
             FlagFromInMemoryConfigFile key,
-            bool8 flag)
+            bool flag)
         {
             // Unknown keys are refused rather than added, so the flag set stays the one made at
             // initialization.
@@ -243,7 +240,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
                 throw new ArgumentException("Wrong usage of Configuration Flags", nameof(dispOrAmp));
             }
 
-            if (_config.TryGetValue(dispOrAmp, out bool8 custom))
+            if (_config.TryGetValue(dispOrAmp, out bool custom))
             {
                 return custom ? ParamSpace.Custom : ParamSpace.Factory;
             }
@@ -256,7 +253,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         ///Decodes Configuration Flags binary format to in-memory container.
         ///</summary>
         public bool ImportFromSource(
-            dateTime timestamp,
+            DateTime timestamp,
             double[] fileFromMemory)
         {
             // Null or empty input returns false and leaves the flags and timestamp unchanged.
@@ -341,7 +338,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             }
         }
 
-        public bool ImportRecommendedLimitsFromSource(dateTime timestamp, double[] fileFromMemory)
+        public bool ImportRecommendedLimitsFromSource(DateTime timestamp, double[] fileFromMemory)
         {
             bool success = false;
 
