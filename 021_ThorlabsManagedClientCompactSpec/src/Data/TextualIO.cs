@@ -24,21 +24,21 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
             // array.
             var headerLine = string.Join(SEPARATOR.ToString(), new[] { "Wavenumbers", "Intensity" });
             var builder = new StringBuilder();
-            var raman = dataset?.Wavelength;
-            var xaman = dataset?.Intensity;
-            if (raman == null || xaman == null || raman.Length == 0 || raman.Length != xaman.Length)
+            var wavelength = dataset?.Wavelength;
+            var intensity = dataset?.Intensity;
+            if (wavelength == null || intensity == null || wavelength.Length == 0 || wavelength.Length != intensity.Length)
             {
                 message = "Inconsistent X-Y data, cannot serialize to CSV.";
                 return false;
             }
 
             builder.AppendLine(headerLine);
-            for (var element = 0; element < raman.Length; element++)
+            for (var element = 0; element < wavelength.Length; element++)
             {
                 // Invariant culture keeps the decimal point as '.', so it never clashes with the
                 // comma separator.
-                var line = String.Format(CultureInfo.InvariantCulture, "{0}", ToolValidation.GNUM(raman[element]));
-                line += String.Format(CultureInfo.InvariantCulture, "{0}{1}", SEPARATOR, ToolValidation.GNUM(xaman[element]));
+                var line = String.Format(CultureInfo.InvariantCulture, "{0}", ToolValidation.GNUM(wavelength[element]));
+                line += String.Format(CultureInfo.InvariantCulture, "{0}{1}", SEPARATOR, ToolValidation.GNUM(intensity[element]));
                 builder.AppendLine(line);
             }
 
