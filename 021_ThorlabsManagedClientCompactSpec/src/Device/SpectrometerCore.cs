@@ -544,15 +544,15 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
                 return false;
 
             }
-            var points_num = points.Count;
+            var pointCount = points.Count;
             
-            if (points_num < minPoints)
+            if (pointCount < minPoints)
             {
                 issue = $"Too small amount of Calibration points.\n" +
                   $"Please define at least {minPoints} Peaks";
                 return false;
             }
-            if (points_num > maxPoints)
+            if (pointCount > maxPoints)
             {
                 issue = $"Too large amount of Calibration points.\n" +
                   $"Please reduce to maximum {maxPoints} Peaks";
@@ -569,12 +569,12 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
             }
             var sensorWidth = (int)local.SensorWidth;
             var basePeaks = new List<KeyValuePair<double, double>>();
-            var column = new double[points_num];
-            var vector = new double[points_num];
+            var column = new double[pointCount];
+            var vector = new double[pointCount];
             
             try
             {    
-                for (var index = 0; index < points_num; index++)
+                for (var index = 0; index < pointCount; index++)
                 {
                     var pair = points[index];
                     basePeaks.Add(new KeyValuePair<double, double>(pair.Pixel, pair.Wavelength));
