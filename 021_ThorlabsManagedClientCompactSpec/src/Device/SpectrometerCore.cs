@@ -1637,8 +1637,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
 
                 var task = Task.Run(async () => 
                     {
-                        var apply = await ApplyForceDisconnectedStateAsync(_currentCancellationToken);
-                        return apply;
+                        return await ApplyForceDisconnectedStateAsync(_currentCancellationToken);
                     }, _currentCancellationToken);
                 task.Wait();
                 success = task.Result;
