@@ -163,8 +163,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Config
         /// </summary>
         public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
         {
-            var result = new List<ValidationResult>();
-            return result;
+            return new List<ValidationResult>();
         }
 
         #endregion Implementation of IValidatableObject
