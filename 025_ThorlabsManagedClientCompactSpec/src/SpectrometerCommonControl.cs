@@ -67,8 +67,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
         public readonly Func<Font, float, Font> FixedFontFromDpiScale = (Font origFont, float targetSize) =>
         {
-            Font dpiScaledFont = new Font(origFont.FontFamily, targetSize, origFont.Style);
-            return dpiScaledFont;
+            return new Font(origFont.FontFamily, targetSize, origFont.Style);
         };
 
 
