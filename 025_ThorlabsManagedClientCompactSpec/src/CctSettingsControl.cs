@@ -174,14 +174,14 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 return;
             }
 
-            var adir = Assembly.GetExecutingAssembly();
+            var assembly = Assembly.GetExecutingAssembly();
             // A DriverLibraryVersionAttribute on this assembly takes precedence over the file
             // version of the assembly.
-            if (adir.GetCustomAttribute<DriverLibraryVersionAttribute>() is DriverLibraryVersionAttribute info) {
+            if (assembly.GetCustomAttribute<DriverLibraryVersionAttribute>() is DriverLibraryVersionAttribute info) {
                 labelAboutDriverVersionValue.Text = info.Version;
             }
             else {
-                labelAboutDriverVersionValue.Text = System.Diagnostics.FileVersionInfo.GetVersionInfo(adir.Location).FileVersion;
+                labelAboutDriverVersionValue.Text = System.Diagnostics.FileVersionInfo.GetVersionInfo(assembly.Location).FileVersion;
             }
             // The driver version can be shown without a device. Board ID and firmware cannot, so
             // the method returns before marking the info as filled.
@@ -927,18 +927,18 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 ResetVisibility(false, 0);
                 return;
             }
-            int numb = hotPixels.Count;
-            if (numb == 0) {
-                ResetVisibility(false, numb);
+            int count = hotPixels.Count;
+            if (count == 0) {
+                ResetVisibility(false, count);
                 return;
             }
 
-            ResetVisibility(true, numb);
+            ResetVisibility(true, count);
 
             int assigned = 0;
-            using (var ie = hotPixels.GetEnumerator()) {
-                while(ie.MoveNext()) {
-                    var hotPixel = ie.Current;
+            using (var enumerator = hotPixels.GetEnumerator()) {
+                while(enumerator.MoveNext()) {
+                    var hotPixel = enumerator.Current;
                     switch (assigned) {
                         case 0: DisplayHotPixel(labelHotPixel_1, hotPixel); break;
                         case 1: DisplayHotPixel(labelHotPixel_2, hotPixel); break;
