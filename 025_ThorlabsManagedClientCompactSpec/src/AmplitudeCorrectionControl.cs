@@ -416,8 +416,8 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 string outputUri;
                 bool isCsv;
                 string message;
-                bool st = SelectExportPath(out outputUri, out isCsv, out message);
-                if (!st)
+                bool pathSelected = SelectExportPath(out outputUri, out isCsv, out message);
+                if (!pathSelected)
                 {
                     ForkFTSMessageBox.StandardNotificationDialog(message, "Failed to select destination path for the Amplitude Correction data.", false);
                     return;
@@ -455,8 +455,8 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 string inputUri;
                 bool isCsv;
                 string message;
-                bool st = SelectImportPath(out inputUri, out isCsv, out message);
-                if (!st)
+                bool pathSelected = SelectImportPath(out inputUri, out isCsv, out message);
+                if (!pathSelected)
                 {
                     ForkFTSMessageBox.StandardNotificationDialog(message, "Failed to select import path with Custom Amplitude Correction data.", false);
                     return;
