@@ -692,7 +692,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
                 // Clones the clone DispersionAmplitude already returns. When the cache is empty
                 // the width reads 0, so that case fails the size check before the null check.
                 var local = ((ICloneable)DispersionAmplitude)?.Clone() as IInstrumentCorrection;
-                var sensorWidth = (uint)(local != null ? local.SensorWidth : 0);
+                var sensorWidth = local != null ? local.SensorWidth : 0;
                 if (requestCoefNum != sensorWidth)
                 {
                     issue = $"Amount of points in custom Amplitude Correction Curvature: {requestCoefNum} - does not match amount of pixels in the Spectrometer: {sensorWidth}";
