@@ -1757,8 +1757,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
 
                 case (nameof(_measurementTask.Exception)):
                 {
-                    var handsOff = ExceptionFromOperatorAction;
-                    if (handsOff(_measurementTask?.InnerException) || ExceptionFromOperatorAction(_measurementTask?.Exception))
+                    if (ExceptionFromOperatorAction(_measurementTask?.InnerException) || ExceptionFromOperatorAction(_measurementTask?.Exception))
                         break;
 
                     ExtractErrorMessages();
@@ -1977,8 +1976,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
 
                 case (nameof(_settingFlagTask.Exception)):
                     {
-                        var handsOff = ExceptionFromOperatorAction;
-                        if (handsOff(_settingFlagTask?.InnerException) || ExceptionFromOperatorAction(_settingFlagTask?.Exception))
+                        if (ExceptionFromOperatorAction(_settingFlagTask?.InnerException) || ExceptionFromOperatorAction(_settingFlagTask?.Exception))
                             break;
 
                         ExtractErrorMessages();
