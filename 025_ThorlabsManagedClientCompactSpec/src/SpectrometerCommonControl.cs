@@ -226,7 +226,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             int dpiSys = this.DeviceDpi;
 
             // A DeviceDpi of 0 or less falls back to 96, giving 1.0. 144 dpi gives 1.5.
-            float calcScale = (dpiSys > 0 ? dpiSys : BaseDisplayDpi) / 96f;
+            float calcScale = (dpiSys > 0 ? dpiSys : BaseDisplayDpi) / (float)BaseDisplayDpi;
 
             // Key stays false during shaping, so the override can read the computed scale from
             // Value.
