@@ -224,12 +224,12 @@ namespace RalleLin.Plugins.CCT
 
         public string GetSeriesIdentifier()
         {
-            return "MUN_COMPACT_SPECTROMETERS";
+            return SpectrometerCore.SeriesIdentifier;
         }
 
         public string GetChannelIdentifier(ushort channelIndex)
         {
-            return "Master";
+            return SpectrometerCore.ChannelIdentifier;
         }
 
         public IDeviceSetupPanel GetDeviceSetupPanel()
@@ -680,7 +680,7 @@ namespace RalleLin.Plugins.CCT
 
         public string GetChannelIdentifier(ushort channelIndex)
         {
-            return "Master";
+            return SpectrometerCore.ChannelIdentifier;
         }
 
         public Dictionary<string, string> GetDeviceInformation()
@@ -724,7 +724,7 @@ namespace RalleLin.Plugins.CCT
 
         public string GetSeriesIdentifier()
         {
-            return "MUN_COMPACT_SPECTROMETERS";
+            return SpectrometerCore.SeriesIdentifier;
         }
 
         public IDeviceSetupPanel GetDeviceSetupPanel()
