@@ -53,32 +53,32 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
                 throw new ArgumentNullException(nameof(spectrum), SpectrumNullErrorMessage);
             }
 
-            double[] raman;
+            double[] xValues;
             switch (xScale)
             {
                 case TypeReconstructionScale.WavenumberSensor:
-                    raman = spectrum.WavenumbersOrig;
+                    xValues = spectrum.WavenumbersOrig;
                     break;
                 case TypeReconstructionScale.WavelengthSensor:
-                    raman = spectrum.WavelengthsOrig;
+                    xValues = spectrum.WavelengthsOrig;
                     break;
                 case TypeReconstructionScale.WavenumberChart:
-                    raman = spectrum.Wavenumbers;
+                    xValues = spectrum.Wavenumbers;
                     break;
                 case TypeReconstructionScale.WavelengthChart:
-                    raman = spectrum.Wavelengths;
+                    xValues = spectrum.Wavelengths;
                     break;
                 default:
-                    raman = null;
+                    xValues = null;
                     break;
             }
 
-            if (raman == null)
+            if (xValues == null)
             {
                 throw new ArgumentException(SpectrumNullErrorMessage, nameof(xScale));
             }
 
-            return raman;
+            return xValues;
         }
 
         /// <summary>
@@ -91,38 +91,38 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
                 throw new ArgumentNullException(nameof(spectrum), SpectrumNullErrorMessage);
             }
 
-            double[] xaman;
+            double[] yValues;
             switch (yScale)
             {
                 case TypeReconstructionLevel.Raw:
-                    xaman = spectrum.IntensityRaw;
+                    yValues = spectrum.IntensityRaw;
                     break;
                 case TypeReconstructionLevel.Smooth:
-                    xaman = spectrum.IntensitySmoothed;
+                    yValues = spectrum.IntensitySmoothed;
                     break;
                 case TypeReconstructionLevel.Pure:
-                    xaman = spectrum.IntensityCorrected;
+                    yValues = spectrum.IntensityCorrected;
                     break;
                 case TypeReconstructionLevel.Process:
-                    xaman = spectrum.IntensityProcessed;
+                    yValues = spectrum.IntensityProcessed;
                     break;
                 case TypeReconstructionLevel.Baseline:
-                    xaman = spectrum.IntensityBaseline;
+                    yValues = spectrum.IntensityBaseline;
                     break;
                 case TypeReconstructionLevel.Clean:
-                    xaman = spectrum.IntensityClean;
+                    yValues = spectrum.IntensityClean;
                     break;
                 default:
-                    xaman = null;
+                    yValues = null;
                     break;
             }
 
-            if (xaman == null)
+            if (yValues == null)
             {
                 throw new ArgumentException(SpectrumNullErrorMessage, nameof(yScale));
             }
 
-            return xaman;
+            return yValues;
         }
 
         /// <summary>
