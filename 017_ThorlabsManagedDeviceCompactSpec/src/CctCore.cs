@@ -2102,7 +2102,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             // At least five polynomial coefficients are required, matching the five the firmware
             // parameters hold.
             if (local.DispersionCorrectionCoefficients == null ||
-                local.DispersionCorrectionCoefficients.Length < 5)
+                local.DispersionCorrectionCoefficients.Length < InMemoryStorage.MaxParamAmountDispersionCoef)
             {
                 RegisterErrorWithoutThrow(
                     "Given Dispersion Correction doesn't contain required amount of Polynomial Coefficients in DispersionCorrectionCoefficients");
@@ -2386,7 +2386,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             // The factory dispersion is a five-coefficient polynomial over pixel index 0 to width
             // - 1.
-            var coef = new double[5];
+            var coef = new double[InMemoryStorage.MaxParamAmountDispersionCoef];
             for (int i = 0; i < coef.Length; i ++)
             {
                 coef[i] = await _boardHw.GetWavelengthDispersionCoefficientAsync(cancellationToken, i);
@@ -2835,8 +2835,8 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             // At most five coefficients are written. Missing higher orders are set to 0, so old
             // terms from the device do not remain.
-            var amount = Math.Min(coef.Length, 5);
-            var less = coef.Length < 5;
+            var amount = Math.Min(coef.Length, InMemoryStorage.MaxParamAmountDispersionCoef);
+            var less = coef.Length < InMemoryStorage.MaxParamAmountDispersionCoef;
             var success = true;
 
             for (int i = 0; i < amount; i++)
@@ -2853,7 +2853,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             if (less)
             {
-                for (int i = amount; i < 5; i++)
+                for (int i = amount; i < InMemoryStorage.MaxParamAmountDispersionCoef; i++)
                 {
                     success &= await _boardHw.SetWavelengthDispersionCoefficientAsync(cancellationToken, i, 0f);
 
