@@ -282,12 +282,12 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset
                         yield return new ValidationResult($"Amplitude Correction element at index {i} cannot be NaN or Infinity.");
             }
 
-            if( DispersionCorrectionCoefficients != null && DispersionCorrectionCoefficients.Length > 254)
+            if( DispersionCorrectionCoefficients != null && DispersionCorrectionCoefficients.Length > InMemoryStorage.SingleFileDoubleOverflow)
                 yield return new ValidationResult($"Too big amount of Dispersion Correction Coefficients, overflow of buffer in internal memory.");
 
             // Each peak takes two doubles once flattened, so at most 127 peaks fit the 254-value
             // limit.
-            if (DispersionBasePeaks != null && DispersionBasePeaks.Count * 2 > 254)
+            if (DispersionBasePeaks != null && DispersionBasePeaks.Count * 2 > InMemoryStorage.SingleFileDoubleOverflow)
                 yield return new ValidationResult($"Too big amount of Peaks for Dispersion Correction, overflow of buffer in internal memory.");
         }
         #endregion
