@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using Thorlabs.ManagedClient.CompactSpectrograph;
+using Thorlabs.ManagedClient.CompactSpectrograph.Device;
 using Thorlabs.ManagedClient.CompactSpectrograph.WinForms;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver;
 
@@ -61,7 +62,7 @@ namespace RalleLin.Plugins.CCT
             // Zero or double.MaxValue is treated as unset and replaced with 785 nm.
             if (settings.ExcitationWavelengthRaman_nm == 0 || settings.ExcitationWavelengthRaman_nm == double.MaxValue)
             {
-                settings.ExcitationWavelengthRaman_nm = 785.0;
+                settings.ExcitationWavelengthRaman_nm = SpectrometerCore.DefaultExcitationWavelength_nm;
             }
         }
 
