@@ -133,18 +133,18 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             IEnumerable<string> addresses = _model.GetListAddresses();
             // An empty or null list from the device leaves the grid untouched, so addresses
             // already shown are kept rather than cleared.
-            bool trigger_success = addresses != null && addresses.Any();
-            if (trigger_success)
+            bool hasAddresses = addresses != null && addresses.Any();
+            if (hasAddresses)
             {
                 // Cleared only when replacement data exists, so the grid is never left empty after
                 // a failed read.
                 _addresses.Clear();
-                foreach (var i in addresses)
+                foreach (var address in addresses)
                 {
-                    _addresses.Add(new AddressIpData(i));
+                    _addresses.Add(new AddressIpData(address));
                 }
             }
-            return trigger_success;
+            return hasAddresses;
         }
 
         private void Load_Button_Handler()
