@@ -85,12 +85,12 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset
         /// <summary> Update from original Spectrum, if Wavelength array is the same </summary>
         public bool CopySpectrumFrom(ISpectrumXY other)
         {
-            var oi = other?.Intensity;
+            var otherIntensity = other?.Intensity;
             // Wavelength is kept, and only metadata and Intensity are replaced. This happens only
             // when the new intensity has as many points as the current wavelength axis; lengths
             // alone are compared, not wavelength values. This object's Wavelength must be
             // non-null. On false nothing is changed.
-            if (other == null || oi == null || oi.Length != Wavelength.Length) return false;
+            if (other == null || otherIntensity == null || otherIntensity.Length != Wavelength.Length) return false;
 
             //General Settings
             Acquired = other.Acquired;
