@@ -104,11 +104,11 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset.Sweep
 
 			return state.results;
 
-			void AddNestedResults(IValidatableObject v)
+			void AddNestedResults(IValidatableObject nested)
 			{
-				var t = v?.Validate(state.validationContext);
-				if (t != null)
-					state.results.AddRange(t);
+				var nestedResults = nested?.Validate(state.validationContext);
+				if (nestedResults != null)
+					state.results.AddRange(nestedResults);
 			}
 		}
 
