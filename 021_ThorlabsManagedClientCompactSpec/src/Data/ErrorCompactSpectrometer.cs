@@ -1,3 +1,5 @@
+using Thorlabs.ManagedClient.CompactSpectrograph.Config;
+
 namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
 {
     /// <summary>
@@ -29,7 +31,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
             // A null or empty message is replaced so displayed errors never show blank text.
             if (string.IsNullOrEmpty(message))
             {
-                Message = "No additional information available.";
+                Message = OperationResultNotify.DefaultEmptyMessage;
                 return;
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Thorlabs.ManagedClient.CompactSpectrograph.Config;
 
 namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
 {
@@ -95,7 +96,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
 
             if (string.IsNullOrEmpty(message))
             {
-                message = "No additional information available.";
+                message = OperationResultNotify.DefaultEmptyMessage;
             }
 
             var plugin = new ErrorCompactSpectrometer(ErrorCompactSpectrometer.StateError.Plugin, message)
