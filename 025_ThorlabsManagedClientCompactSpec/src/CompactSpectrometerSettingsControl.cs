@@ -228,7 +228,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
             // exclude non-issues
             if (String.IsNullOrEmpty(message) ||
-                message.Contains("No additional information available.")) return;
+                message.Contains(OperationResultNotify.DefaultEmptyMessage)) return;
 
             // proceed updating status
             CarefulDispatcherInvoke(() =>
