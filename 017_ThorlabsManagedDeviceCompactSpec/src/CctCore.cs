@@ -2930,7 +2930,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             var transform = polynom.ToArray();
 
-            var vanderInverse = Varndermode(coordinates, (uint)(transform.Length - 1));
+            var vandermondeMatrix = Varndermode(coordinates, (uint)(transform.Length - 1));
 
             var result = coordinates.Select(x => transform[0]);
 
@@ -2940,7 +2940,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
             {
                 for (uint i = 1; i < transform.Length; i++)
                 {
-                    var byCoef = vanderInverse[i].Select(z => transform[i] * z).ToArray();
+                    var byCoef = vandermondeMatrix[i].Select(z => transform[i] * z).ToArray();
 
                     result = result.Zip(byCoef, (x, y) => x + y);
                 }
