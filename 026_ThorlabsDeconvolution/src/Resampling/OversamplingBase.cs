@@ -135,7 +135,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot resample Spectrum in StrictProcessSpectrum1D", Array.Empty<object>());
+                _log?.LogError(E, "Cannot resample Spectrum in StrictProcessSpectrum1D");
                 // In the exception path the fallback length is the unadjusted product, which may
                 // differ from the length a successful call would return.
                 return NoResult<T>(data.Length * oversampling, out processed);
@@ -189,7 +189,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot resample Spectrum in SmoothProcessSpectrum1D", Array.Empty<object>());
+                _log?.LogError(E, "Cannot resample Spectrum in SmoothProcessSpectrum1D");
                 return NoResult<T>(lengthOutput, out processed);
             }
         }
@@ -209,7 +209,7 @@ namespace Thorlabs.Deconvolution.Resampling
             var lengthOutput = coord.Length;
             if (!ResamplingExtensions.IsPowerOfTwo(lengthOrig) || !ResamplingExtensions.IsPowerOfTwo(lengthOutput))
             {
-                _log?.LogError($"Input data length of {lengthOrig} or Output data length {lengthOutput} is not a power of too, this variant is not supported yet", Array.Empty<object>());
+                _log?.LogError($"Input data length of {lengthOrig} or Output data length {lengthOutput} is not a power of too, this variant is not supported yet");
                 return NoResult<T>(lengthOutput, out processed);
             }
 
@@ -232,13 +232,13 @@ namespace Thorlabs.Deconvolution.Resampling
             {
                 if (lengthOrig >= lengthOutput)
                 {
-                    _log?.LogError($"Input data length of {lengthOrig} must be shorter than output {lengthOutput} for oversampling", Array.Empty<object>());
+                    _log?.LogError($"Input data length of {lengthOrig} must be shorter than output {lengthOutput} for oversampling");
                     return false;
                 }
 
                 if (!ResamplingExtensions.IsPowerOfTwo(lengthOrig))
                 {
-                    _log?.LogError($"Input data length of {lengthOrig} is not a power of too, this variant is not supported yet", Array.Empty<object>());
+                    _log?.LogError($"Input data length of {lengthOrig} is not a power of too, this variant is not supported yet");
                     return false;
                 }
 
@@ -258,7 +258,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot make direct FFT in RecalculateCoordinates", Array.Empty<object>());
+                _log?.LogError(E, "Cannot make direct FFT in RecalculateCoordinates");
                 return false;
             }
         }
@@ -341,14 +341,14 @@ namespace Thorlabs.Deconvolution.Resampling
             // length.
             if (lengthInput < MinimumLength)
             {
-                _log?.LogError($"Input data length of {lengthInput} is too short, must be minimum {MinimumLength}", Array.Empty<object>());
+                _log?.LogError($"Input data length of {lengthInput} is too short, must be minimum {MinimumLength}");
                 return false;
             }
 
             // check minimum oversampling parameter
             if (oversampling < MinimumOversampling)
             {
-                _log?.LogError($"Oversampling rate of {oversampling} is too small, must be minimum {MinimumOversampling}", Array.Empty<object>());
+                _log?.LogError($"Oversampling rate of {oversampling} is too small, must be minimum {MinimumOversampling}");
                 return false;
             }
 
@@ -359,7 +359,7 @@ namespace Thorlabs.Deconvolution.Resampling
             if (lengthOutput >= MaximumOutputLength)
             {
                 lengthOutput = MaximumOutputLength;
-                _log?.LogError($"Too long output length for given input length of {lengthInput} and resample rate of {oversampling} was adjusted to maximum supported: {lengthOutput}", Array.Empty<object>());
+                _log?.LogError($"Too long output length for given input length of {lengthInput} and resample rate of {oversampling} was adjusted to maximum supported: {lengthOutput}");
             }
             else if (!ResamplingExtensions.IsPowerOfTwo(lengthOutput))
             {
@@ -367,13 +367,13 @@ namespace Thorlabs.Deconvolution.Resampling
                 // two, so it is replaced with NearestPowerOfTwo(300), and the final oversampling
                 // factor no longer equals the requested one.
                 lengthOutput = ResamplingExtensions.NearestPowerOfTwo(lengthOutput);
-                _log?.LogError($"Output length for given input length of {lengthInput} and resample rate of {oversampling} was adjusted to power of two value: {lengthOutput}", Array.Empty<object>());
+                _log?.LogError($"Output length for given input length of {lengthInput} and resample rate of {oversampling} was adjusted to power of two value: {lengthOutput}");
             }
 
             // processing with input length - step 2
             if (!ResamplingExtensions.IsPowerOfTwo(lengthInput))
             {
-                _log?.LogError($"Input data length of {lengthInput} is not a power of too, this variant is not supported yet", Array.Empty<object>());
+                _log?.LogError($"Input data length of {lengthInput} is not a power of too, this variant is not supported yet");
 
                 lengthInput = ResamplingExtensions.NearestPowerOfTwo(lengthInput); // Note: we need to make nearest even if it will be padded/truncated to create enough space for output data AFTER we recalculate output length!
                 return false;
@@ -409,7 +409,7 @@ namespace Thorlabs.Deconvolution.Resampling
             // processing with input length - step 2
             if (!ResamplingExtensions.IsPowerOfTwo(lengthInput))
             {
-                _log?.LogError($"Input data length of {lengthInput} is not a power of too, this variant is not supported yet", Array.Empty<object>());
+                _log?.LogError($"Input data length of {lengthInput} is not a power of too, this variant is not supported yet");
 
                 lengthInput = ResamplingExtensions.NearestPowerOfTwo(lengthInput); // Note: we need to make nearest even if it will be padded/truncated to create enough space for output data AFTER we recalculate output length!
                 validData = new Tdata[lengthInput];
@@ -430,7 +430,7 @@ namespace Thorlabs.Deconvolution.Resampling
             lengthInput = data.Length;
             if (!ResamplingExtensions.IsPowerOfTwo(lengthInput))
             {
-                _log?.LogError($"Input data length of {lengthInput} is not a power of too, this variant is not supported yet", Array.Empty<object>());
+                _log?.LogError($"Input data length of {lengthInput} is not a power of too, this variant is not supported yet");
 
                 lengthInput = ResamplingExtensions.NearestPowerOfTwo(lengthInput); // Note: we need to make nearest even if it will be padded/truncated to create enough space for output data AFTER we recalculate output length!
                 validData = new Tdata[lengthInput];
@@ -441,7 +441,7 @@ namespace Thorlabs.Deconvolution.Resampling
             // 16, 24 or 32 output samples, but not 20.
             if (lengthOutput % lengthInput != 0)
             {
-                _log?.LogError($"Output data length of {lengthOutput} is not proportional to length of original dataset", Array.Empty<object>());
+                _log?.LogError($"Output data length of {lengthOutput} is not proportional to length of original dataset");
 
                 return false; // we cannot calculate anything
             }
@@ -478,7 +478,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot make direct FFT in MakeFFT", Array.Empty<object>());
+                _log?.LogError(E, "Cannot make direct FFT in MakeFFT");
                 return NoResult(src.Length, out result);
             }
         }
@@ -537,7 +537,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot zero pad in frequency domain in ZeroPadFreq", Array.Empty<object>());
+                _log?.LogError(E, "Cannot zero pad in frequency domain in ZeroPadFreq");
                 return NoResult<TComp>(lengthOutput, out result);
             }
         }
@@ -551,7 +551,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot make inverse FFT in MakeInverseFFT", Array.Empty<object>());
+                _log?.LogError(E, "Cannot make inverse FFT in MakeInverseFFT");
                 return NoResult(src.Length, out result);
             }
         }
@@ -588,7 +588,7 @@ namespace Thorlabs.Deconvolution.Resampling
                 // Interpolation using the Radial Basis Function
                 if (!_slicingRBF.Interpolate1D(src, coord, out var processed, opticalShift))
                 {
-                    _log?.LogError("Cannot make interpolation in OversampleInterpolateRBF", Array.Empty<object>());
+                    _log?.LogError("Cannot make interpolation in OversampleInterpolateRBF");
                     return NoResult(lengthOutput, out result);
                 }
 
@@ -596,14 +596,14 @@ namespace Thorlabs.Deconvolution.Resampling
                 var processed2 = withSmoothing ? SmoothOversampleInterpolateRBF(src.Length, processed) : processed;
                 if (!DoubleToTarget(processed2, out result))
                 {
-                    _log?.LogError("Cannot convert double result of interpolation to target data type in OversampleInterpolateRBF", Array.Empty<object>());
+                    _log?.LogError("Cannot convert double result of interpolation to target data type in OversampleInterpolateRBF");
                     return NoResult(lengthOutput, out result);
                 }
                 return true;
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot make interpolation in OversampleInterpolateRBF", Array.Empty<object>());
+                _log?.LogError(E, "Cannot make interpolation in OversampleInterpolateRBF");
                 return NoResult(lengthOutput, out result);
             }
         }
@@ -640,7 +640,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot do optional smoothing of interpolation output in SmoothOversampleInterpolateRBF", Array.Empty<object>());
+                _log?.LogError(E, "Cannot do optional smoothing of interpolation output in SmoothOversampleInterpolateRBF");
                 return processed; // Graceful return original processing without error
             }
         }
@@ -662,7 +662,7 @@ namespace Thorlabs.Deconvolution.Resampling
                 // expected to have lengthOutput entries.
                 if (lengthOutput != rbf.Length)
                 {
-                    _log?.LogError("Cannot merge datasets of different length in Merge_FFT_RBF", Array.Empty<object>());
+                    _log?.LogError("Cannot merge datasets of different length in Merge_FFT_RBF");
                     return NoResult<T>(lengthOutput, out result);
                 }
 
@@ -670,7 +670,7 @@ namespace Thorlabs.Deconvolution.Resampling
                 // saturation flag is passed through to the detector unchanged.
                 if (!_ringingDetector.DetectRinging(orig, afterPadFftInverse, isSaturated, out bool[] prevent, out int[] indexes))
                 {
-                    _log?.LogError("Cannot detect areas for ringing suppression in Merge_FFT_RBF", Array.Empty<object>());
+                    _log?.LogError("Cannot detect areas for ringing suppression in Merge_FFT_RBF");
                     return NoResult<T>(lengthOutput, out result);
                 }
 
@@ -691,7 +691,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot make inverse FFT in Merge_FFT_RBF", Array.Empty<object>());
+                _log?.LogError(E, "Cannot make inverse FFT in Merge_FFT_RBF");
                 return NoResult<T>(lengthOutput, out result);
             }
         }

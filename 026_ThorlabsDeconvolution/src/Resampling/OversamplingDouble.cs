@@ -68,7 +68,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot convert data to array of complex values in RealToComplex of double", Array.Empty<object>());
+                _log?.LogError(E, "Cannot convert data to array of complex values in RealToComplex of double");
                 return NoResult(lengthOrig, out result);
             }
         }
@@ -89,7 +89,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot convert array of complex values to original data format in RealFromComplex of double", Array.Empty<object>());
+                _log?.LogError(E, "Cannot convert array of complex values to original data format in RealFromComplex of double");
                 return NoResult(lengthOrig, out result);
             }
         }
@@ -125,7 +125,7 @@ namespace Thorlabs.Deconvolution.Resampling
             }
             catch (Exception E)
             {
-                _log?.LogError(E, "Cannot convert array of complex values to original data format in ComplexToAbs of double", Array.Empty<object>());
+                _log?.LogError(E, "Cannot convert array of complex values to original data format in ComplexToAbs of double");
                 return NoResult(lengthOrig, out result);
             }
         }
