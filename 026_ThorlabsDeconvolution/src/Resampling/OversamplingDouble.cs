@@ -62,7 +62,7 @@ namespace Thorlabs.Deconvolution.Resampling
                 {
                     // Samples are narrowed from double to float in the complex type. Precision
                     // beyond float is lost before the FFT, and the imaginary part is always 0.
-                    result[i] = new complex_f((float)((double)source[i] * fftPreScale), 0);
+                    result[i] = new complex_f((float)(source[i] * fftPreScale), 0);
                 }
                 return true;
             }
@@ -113,11 +113,11 @@ namespace Thorlabs.Deconvolution.Resampling
                 {
                     if ((phaseValue[i] > half) || (phaseValue[i] < halfNeg)) // get ready for -pi to pi phase range
                     {
-                        result[i] = (double)absValue[i] * -1.0;
+                        result[i] = absValue[i] * -1.0;
                     }
                     else
                     {
-                        result[i] = (double)absValue[i];
+                        result[i] = absValue[i];
                     }
                 }
 
