@@ -131,9 +131,9 @@ namespace Thorlabs.Deconvolution.RBF
         // Data no longer than a slice is fitted whole, giving a single-entry fits array.
         if (x <= l)
         {
-          bool flag = _interp.Fit1D(data, out double[] fit, nnlsOffset);
+          bool fitted = _interp.Fit1D(data, out double[] fit, nnlsOffset);
           fits = new[] { fit };
-          return flag;
+          return fitted;
         }
         for (int i = 0; i < x; i++)
         {
