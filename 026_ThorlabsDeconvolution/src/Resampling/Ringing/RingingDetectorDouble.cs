@@ -146,24 +146,24 @@ public class RingingDetectorDouble : IRingingDetector<double>
                     int ringingRight = peakOrigMidInFftSpan;
                     for (int j = peakOrigMidInFftSpan; j < lengthFft - 1; ++j)
                     {
-                        if (interpSpan[(j + 1)] < interpSpan[(int)j])
+                        if (interpSpan[j + 1] < interpSpan[j])
                         {
-                            ringingRight = (int)j;
+                            ringingRight = j;
                             break;
                         }
-                        ringingRight = (int)j + 1;
+                        ringingRight = j + 1;
                     }
                     // Walks left while the left neighbour is not higher, stopping at the nearest
                     // local minimum or at index 0.
                     int ringingLeft = peakOrigMidInFftSpan;
                     for (int j = peakOrigMidInFftSpan; j > 0; --j)
                     {
-                        if (interpSpan[(int)(j - 1)] > interpSpan[(int)j])
+                        if (interpSpan[j - 1] > interpSpan[j])
                         {
-                            ringingLeft = (int)j;
+                            ringingLeft = j;
                             break;
                         }
-                        ringingLeft = (int)j - 1;
+                        ringingLeft = j - 1;
                     }
                     // Points are cleared only on a side whose original extremum DetectSlopes
                     // confirmed: right of the peak for a PeakFft run end, left of it for a
@@ -213,7 +213,7 @@ public class RingingDetectorDouble : IRingingDetector<double>
                     // Default valley position is halfway into the last interval, e.g. idxStart = 5
                     // with oversampling 4 gives 18.
                     int valleyMidInFftSpan = (int)((idxStart - 0.5) * oversampling);
-                    int rangeStart = i * oversampling > prevValleyEnd ? (int)i * oversampling : prevValleyEnd + 1;
+                    int rangeStart = i * oversampling > prevValleyEnd ? i * oversampling : prevValleyEnd + 1;
                     int rangeEnd = idxStart * oversampling;
                     for (int j = rangeStart; j < rangeEnd && j < lengthFft - 1; ++j)
                     {
@@ -228,22 +228,22 @@ public class RingingDetectorDouble : IRingingDetector<double>
                     int ringingLeft = valleyMidInFftSpan;
                     for (int j = valleyMidInFftSpan; j > 0; --j)
                     {
-                        if (interpSpan[(int)(j - 1)] < interpSpan[(int)j])
+                        if (interpSpan[j - 1] < interpSpan[j])
                         {
-                            ringingLeft = (int)j;
+                            ringingLeft = j;
                             break;
                         }
-                        ringingLeft = (int)j - 1;
+                        ringingLeft = j - 1;
                     }
                     int ringingRight = valleyMidInFftSpan;
                     for (int j = valleyMidInFftSpan; j < lengthFft - 1; ++j)
                     {
-                        if (interpSpan[(int)(j + 1)] > interpSpan[(int)j])
+                        if (interpSpan[j + 1] > interpSpan[j])
                         {
-                            ringingRight = (int)j;
+                            ringingRight = j;
                             break;
                         }
-                        ringingRight = (int)j + 1;
+                        ringingRight = j + 1;
                     }
                     if (markOrig[idxStart] == RingingDetectorMark.ValleyFft)
                     {

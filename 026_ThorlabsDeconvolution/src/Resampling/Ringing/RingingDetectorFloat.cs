@@ -98,12 +98,12 @@ public class RingingDetectorFloat : IRingingDetector<float>
                     int ringingRight = peakOrigMidInFftSpan;
                     for (int j = peakOrigMidInFftSpan; j < lengthFft - 1; ++j)
                     {
-                        if (interpSpan[(j + 1)] < interpSpan[(int)j])
+                        if (interpSpan[j + 1] < interpSpan[j])
                         {
-                            ringingRight = (int)j;
+                            ringingRight = j;
                             break;
                         }
-                        ringingRight = (int)j + 1;
+                        ringingRight = j + 1;
                     }
 
                     // Cleared from the peak rightward up to the point where the curve first falls.
@@ -122,7 +122,7 @@ public class RingingDetectorFloat : IRingingDetector<float>
                         }
                     }
 
-                    i = (int)idxStart;
+                    i = idxStart;
                     continue;
                 }
             } else if (currentSlope < 0)
@@ -147,12 +147,12 @@ public class RingingDetectorFloat : IRingingDetector<float>
                     int ringingLeft = valleyMidInFftSpan;
                     for (int j = valleyMidInFftSpan; j > 0; --j)
                     {
-                        if (interpSpan[(int)(j - 1)] < interpSpan[(int)j])
+                        if (interpSpan[j - 1] < interpSpan[j])
                         {
-                            ringingLeft = (int)j;
+                            ringingLeft = j;
                             break;
                         }
-                        ringingLeft = (int)j - 1;
+                        ringingLeft = j - 1;
                     }
 
                     // Cleared from ringingLeft, the nearest point to the left where the curve
@@ -173,7 +173,7 @@ public class RingingDetectorFloat : IRingingDetector<float>
                     }
 
                     // Scanning always resumes at the run end, never inside the run.
-                    i = (int)idxStart;
+                    i = idxStart;
                     continue;
                 }
             }
@@ -224,7 +224,7 @@ public class RingingDetectorFloat : IRingingDetector<float>
         if (len == 0) return new float[1];
         var span = data.Span;
         var result = new float[len + 1];
-        for (var i = 0; i < len; ++i) result[i] = span[(int)(i + 1)] - span[i];
+        for (var i = 0; i < len; ++i) result[i] = span[i + 1] - span[i];
         result[len] = result[len - 1];
         return CalcDerivative(result, order - 1);
     }
