@@ -12,7 +12,7 @@ namespace Thorlabs.Deconvolution.Resampling.Ringing
         /// <summary>
         /// Value of <see cref="DynamicRange"/> by default
         /// </summary>
-        public const double DefaultDynamicRange = (double)ushort.MaxValue;
+        public const double DefaultDynamicRange = ushort.MaxValue;
 
         /// <summary>
         /// Value of <see cref="Threshold"/> by default

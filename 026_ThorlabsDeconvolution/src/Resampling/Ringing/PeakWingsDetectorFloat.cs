@@ -47,7 +47,7 @@ namespace Thorlabs.Deconvolution.Resampling.Ringing
         /// </summary>
         /// <param name="logger">provided logger.</param>
         public PeakWingsDetectorFloat(ILogger logger = null)
-            : this((double)ushort.MaxValue, 0.04f, 0.1, 1, logger)
+            : this(ushort.MaxValue, 0.04f, 0.1, 1, logger)
         { }
 
         /// <summary>
