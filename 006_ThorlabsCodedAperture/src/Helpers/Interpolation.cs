@@ -118,7 +118,7 @@ namespace Thorlabs.CodedAperture.Helpers
             return null;
         }
         /// <summary>
-        /// Construction of Varndermode by provided coordinates
+        /// Construction of Vandermonde by provided coordinates
         /// </summary>
         /// <remarks>V(m,m) = (x(0)^0, x(1)^0, x(2)^0, ..., x(m-1)^0)</remarks>
         /// <remarks>V(m,m) = (x(0)^1, x(1)^1, x(2)^1, ..., x(m-1)^1)</remarks>
@@ -126,8 +126,8 @@ namespace Thorlabs.CodedAperture.Helpers
         /// <remarks>V(m,m) = (x(0)^(n-1), x(1)^(n-1), x(2)^(n-1), ..., x(m-1)^(n-1))</remarks>
         /// <param name="points">source coordinates of points</param>
         /// <param name="order">polynom order</param>
-        /// <returns>dictionary by polynomial order, which contain values of Varndermode, range of order = [0...(order-1)]</returns>
-        public static Dictionary<uint, IEnumerable<double>> Varndermode(IEnumerable<double> points, uint order)
+        /// <returns>dictionary by polynomial order, which contain values of Vandermonde, range of order = [0...(order-1)]</returns>
+        public static Dictionary<uint, IEnumerable<double>> Vandermonde(IEnumerable<double> points, uint order)
         {
             Dictionary<uint, IEnumerable<double>> result = new Dictionary<uint, IEnumerable<double>>();
             if(points != null && points.Count() > 0)
@@ -163,7 +163,7 @@ namespace Thorlabs.CodedAperture.Helpers
         public static IEnumerable<double> FitPolynomial(IEnumerable<double> coordinates, IEnumerable<double> empiric, uint order, LeastSquaresSolvers kindOfSolver)
         {
             if(coordinates == null || empiric == null || coordinates.Count() == 0 || empiric.Count() == 0) { return null; }
-            Dictionary<uint, IEnumerable<double>> vandermondeMatrix = Varndermode(coordinates, order);
+            Dictionary<uint, IEnumerable<double>> vandermondeMatrix = Vandermonde(coordinates, order);
             // An order above zero on nonempty input yields order + 1 rows. A mismatch here also
             // covers unequal lengths of coordinates and values.
             if(coordinates.Count() != empiric.Count() || vandermondeMatrix.Count() != (order + 1))
@@ -196,7 +196,7 @@ namespace Thorlabs.CodedAperture.Helpers
             if(polynom.Count() == 0 || coordinates.Count() == 0) { return coordinates; }
 
             double[] transform = polynom.ToArray();
-            Dictionary<uint, IEnumerable<double>> vandermondeMatrix = Varndermode(coordinates, (uint)(transform.Length - 1));
+            Dictionary<uint, IEnumerable<double>> vandermondeMatrix = Vandermonde(coordinates, (uint)(transform.Length - 1));
 
             // The result starts at the constant term and adds transform[i] * x^i. For example [1,
             // 2, 3] at x = 2 gives 1 + 4 + 12 = 17.

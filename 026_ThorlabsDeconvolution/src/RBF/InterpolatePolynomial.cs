@@ -74,13 +74,13 @@ namespace Thorlabs.Deconvolution.RBF
             try
             {
                 var i1 = Enumerable.Range(0, centersAmount).Select(x => (double)x);
-                var varndermode = Interpolation.Varndermode(i1, (uint)(centersAmount - 1));
+                var vandermonde = Interpolation.Vandermonde(i1, (uint)(centersAmount - 1));
 
                 coeffs = new double[centersAmount][];
 
                 for (uint i = 0; i < centersAmount; i++)
                 {
-                    coeffs[i] = varndermode[i].ToArray();
+                    coeffs[i] = vandermonde[i].ToArray();
                 }
 
                 return true;
