@@ -73,8 +73,8 @@ namespace Thorlabs.Deconvolution.RBF
 
             try
             {
-                var i1 = Enumerable.Range(0, centersAmount).Select(x => (double)x);
-                var vandermonde = Interpolation.Vandermonde(i1, (uint)(centersAmount - 1));
+                var positions = Enumerable.Range(0, centersAmount).Select(x => (double)x);
+                var vandermonde = Interpolation.Vandermonde(positions, (uint)(centersAmount - 1));
 
                 coeffs = new double[centersAmount][];
 
