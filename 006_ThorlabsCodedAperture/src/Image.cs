@@ -685,11 +685,11 @@ namespace Thorlabs.CodedAperture
             {
                 // Zip pairs the pixels by index, and the signed difference lets
                 // background-brighter pixels go negative before shifting.
-                intSubtract = _pixelData32bit.Zip((IEnumerable<uint>)other._pixelData32bit ?? other._pixelData16bit.Select(x => (uint)x), (s, b) => (int)((int)s - (int)b));
+                intSubtract = _pixelData32bit.Zip((IEnumerable<uint>)other._pixelData32bit ?? other._pixelData16bit.Select(x => (uint)x), (s, b) => (int)s - (int)b);
             }
             else
             {
-                intSubtract = _pixelData16bit.Zip((IEnumerable<uint>)other._pixelData32bit ?? other._pixelData16bit.Select(x => (uint)x), (s, b) => (int)((int)s - (int)b));
+                intSubtract = _pixelData16bit.Zip((IEnumerable<uint>)other._pixelData32bit ?? other._pixelData16bit.Select(x => (uint)x), (s, b) => (int)s - (int)b);
             }
 
             lock (_backgroundLock)
@@ -937,7 +937,7 @@ namespace Thorlabs.CodedAperture
             double maxVal = numbs.Max();
             numbs.RemoveAll(x => x == maxVal);
             double mean = numbs.Average();
-            double sigma = Math.Sqrt((numbs.Select(x => Math.Pow((x - mean), 2.0)).Sum()) / (double)numbs.Count);
+            double sigma = Math.Sqrt((numbs.Select(x => Math.Pow((x - mean), 2.0)).Sum()) / numbs.Count);
             numbs.RemoveAll(x => Math.Abs(x - mean) > (HotRatio * sigma));
             return numbs.Average();
         }
