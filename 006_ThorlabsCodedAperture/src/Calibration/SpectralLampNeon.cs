@@ -416,7 +416,7 @@ namespace Thorlabs.CodedAperture.Calibration
             double result = ( new List<double>(assessment.Values) ).Average();
             // Key 0 tells the log helper to write the overall summary. The counts of measured and
             // given peaks are passed in the position slots.
-            WriteSpectraLampEvent_FWHM(logger, new KeyValuePair<double,double []>(0, null), result, (int)assessment.Values.Count(), validatedPeaks.Count);
+            WriteSpectraLampEvent_FWHM(logger, new KeyValuePair<double,double []>(0, null), result, assessment.Values.Count(), validatedPeaks.Count);
             return result;
         }
 
