@@ -338,11 +338,11 @@ namespace Thorlabs.CodedAperture
         public void CheckSaturationHistogram(double criteria = SaturatedPixelsPortionLimit)
         {
             int[] hist = Histogram ?? throw new CodedApertureException(_logger, CodeCodedApertureException.ImageDataNotValid, "Histogram is not yet calculated, run first CreateHistogramMaskArea");
-            double anumb = hist.Sum();
-            if (anumb == 0) throw new CodedApertureException(_logger, CodeCodedApertureException.ImageDataNotValid, "Empty Histogram");
+            double pixelCount = hist.Sum();
+            if (pixelCount == 0) throw new CodedApertureException(_logger, CodeCodedApertureException.ImageDataNotValid, "Empty Histogram");
             if (criteria >= 1) throw new ArgumentOutOfRangeException("Wrong saturated pixels portion settings in the application");
 
-            double val = anumb * criteria;
+            double val = pixelCount * criteria;
             double sum = 0;
             uint i = (uint)hist.Length;
             // Scans from the brightest bin downward until the top `criteria` share of pixels is
@@ -352,7 +352,7 @@ namespace Thorlabs.CodedAperture
             while ((sum < val) && (i > 1)) { i--; sum += hist[i]; }
             IlluminationMajorityLevel = i;
 
-            val = anumb / 2;
+            val = pixelCount / 2;
             sum = 0;
             i = 0;
             // After the loop, i is one past the bin that pushed the running count to half, so i -
