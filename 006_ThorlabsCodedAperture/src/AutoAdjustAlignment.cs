@@ -536,11 +536,11 @@ namespace Thorlabs.CodedAperture
 
 
                 CharacterizationSequence seq;
-                bool r0 = EvaluateBinning(vertProfile, out ticks, out maskStart, out seq); //Relative positions of mask rows
+                bool binned = EvaluateBinning(vertProfile, out ticks, out maskStart, out seq); //Relative positions of mask rows
 
                 // A first mask row at position zero is treated as not found, and the result stays
                 // 0 with no exception.
-                if (r0 && maskStart > 0)
+                if (binned && maskStart > 0)
                 {
                     var dif = ticks.Zip(origBinning, (x, y) => x - y);
 
