@@ -1398,7 +1398,7 @@ namespace Thorlabs.CodedAperture
             if (level != 0)
             {
                 //Leave the 12bit range to avoid an overflow
-                return pixels.Select(x => (ushort)((x / level) * (4096 - 1))).ToArray();
+                return pixels.Select(x => (ushort)((x / level) * Image.DefaultDynamicRange)).ToArray();
             }
 
             return new ushort[pixels.Length];
