@@ -120,29 +120,29 @@ namespace Thorlabs.Deconvolution.RBF
 
     public Boolean WindowFit1D(ReadOnlyMemory<T> data, out double[][] fits, double nnlsOffset = 0)
     {
-      int l = SliceSize;
+      int sliceSize = SliceSize;
       int sliceCenter = SliceSize / 2;
-      int x = data.Length;
-      int freeWindow = x - l + sliceCenter;
+      int dataLength = data.Length;
+      int freeWindow = dataLength - sliceSize + sliceCenter;
 
-      fits = new double[x][];
+      fits = new double[dataLength][];
       try
       {
         // Data no longer than a slice is fitted whole, giving a single-entry fits array.
-        if (x <= l)
+        if (dataLength <= sliceSize)
         {
           bool fitted = _interp.Fit1D(data, out double[] fit, nnlsOffset);
           fits = new[] { fit };
           return fitted;
         }
-        for (int i = 0; i < x; i++)
+        for (int i = 0; i < dataLength; i++)
         {
           int window = GetWindowStartIndex(i, freeWindow, sliceCenter);
-          ReadOnlyMemory<T> segData = data.Slice(window, l);
+          ReadOnlyMemory<T> segData = data.Slice(window, sliceSize);
           if (!_interp.Fit1D(segData, out double[] fit, nnlsOffset))
           {
             _logger?.LogError($"Error at index {i} calculating fitting coefficients in {nameof(WindowFit1D)}");
-            return InterpolateGauss<T>.NoResult(x, out fits);
+            return InterpolateGauss<T>.NoResult(dataLength, out fits);
           }
           fits[i] = fit;
         }
@@ -151,7 +151,7 @@ namespace Thorlabs.Deconvolution.RBF
       catch (Exception ex)
       {
         _logger?.LogError(ex, "Cannot calculate fitting coefficients in " + nameof(WindowFit1D));
-        return InterpolateGauss<T>.NoResult(x, out fits);
+        return InterpolateGauss<T>.NoResult(dataLength, out fits);
       }
     }
   }
