@@ -319,48 +319,48 @@ namespace Thorlabs.Deconvolution.RBF
     /// </summary>
     public Boolean TwoStageFit1D(ReadOnlyMemory<T> data, out double[][][] secondStage, double nnlsOffset = 0)
     {
-      int l = SliceSize;
+      int sliceSize = SliceSize;
       int sliceCenter = SliceSize / 2;
-      int x = data.Length;
+      int dataLength = data.Length;
       // freeWindow is the last index whose slice can still start at i - sliceCenter.
-      int freeWindow = x - l + sliceCenter;
+      int freeWindow = dataLength - sliceSize + sliceCenter;
       try
       {
-        if (x <= l)
-          return ResamplingExtensions.NoResult(x, out secondStage);
+        if (dataLength <= sliceSize)
+          return ResamplingExtensions.NoResult(dataLength, out secondStage);
 
-        double[][] firstStage = new double[x][];
-        for (int i = 0; i < x; i++)
+        double[][] firstStage = new double[dataLength][];
+        for (int i = 0; i < dataLength; i++)
         {
           int window = GetWindowStartIndex(i, freeWindow, sliceCenter);
-          // GetWindowStartIndex keeps window + l within the data length, so Slice never runs past
+          // GetWindowStartIndex keeps window + sliceSize within the data length, so Slice never runs past
           // the end.
-          ReadOnlyMemory<T> segData = data.Slice(window, l);
+          ReadOnlyMemory<T> segData = data.Slice(window, sliceSize);
           if (!_interp.Fit1D(segData, out double[] fit, nnlsOffset))
           {
             _logger?.LogError($"Error at index {i} calculating fitting coefficients in {nameof(TwoStageFit1D)}");
-            return ResamplingExtensions.NoResult(x, out secondStage);
+            return ResamplingExtensions.NoResult(dataLength, out secondStage);
           }
           firstStage[i] = fit;
         }
 
-        secondStage = new double[l][][];
-        for (int i = 0; i < l; i++)
+        secondStage = new double[sliceSize][][];
+        for (int i = 0; i < sliceSize; i++)
         {
-          secondStage[i] = new double[x][];
-          for (int j = 0; j < x; j++)
+          secondStage[i] = new double[dataLength][];
+          for (int j = 0; j < dataLength; j++)
           {
             int windowSeg = GetWindowStartIndex(j, freeWindow, sliceCenter);
-            // Coefficient i is gathered from l consecutive first-stage fits starting at the window
+            // Coefficient i is gathered from sliceSize consecutive first-stage fits starting at the window
             // of sample j.
-            double[] coefords = new double[l];
-            for (int k = 0; k < l; k++)
+            double[] coefords = new double[sliceSize];
+            for (int k = 0; k < sliceSize; k++)
               coefords[k] = firstStage[windowSeg + k][i];
 
             if (!_interpCoef.Fit1D(coefords, out double[] sliceFit, nnlsOffset))
             {
               _logger?.LogError($"Error at index {j} calculating fitting coefficients in {nameof(TwoStageFit1D)}");
-              return ResamplingExtensions.NoResult(x, out secondStage);
+              return ResamplingExtensions.NoResult(dataLength, out secondStage);
             }
             secondStage[i][j] = sliceFit;
           }
@@ -370,7 +370,7 @@ namespace Thorlabs.Deconvolution.RBF
       catch (Exception ex)
       {
         _logger?.LogError(ex, "Cannot calculate fitting coefficients in " + nameof(TwoStageFit1D));
-        return ResamplingExtensions.NoResult(x, out secondStage);
+        return ResamplingExtensions.NoResult(dataLength, out secondStage);
       }
     }
 
