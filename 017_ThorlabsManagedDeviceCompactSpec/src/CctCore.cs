@@ -2930,7 +2930,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
 
             var transform = polynom.ToArray();
 
-            var vandermondeMatrix = Varndermode(coordinates, (uint)(transform.Length - 1));
+            var vandermondeMatrix = Vandermonde(coordinates, (uint)(transform.Length - 1));
 
             var result = coordinates.Select(x => transform[0]);
 
@@ -2955,7 +2955,7 @@ namespace Thorlabs.ManagedDevice.CompactSpectrographDriver
         /// power. Example: for points {2, 3} and order 2 the columns are {1,1}, {2,3} and {4,9}. An
         /// empty input gives an empty dictionary.
         /// </summary>
-        internal static Dictionary<uint, IEnumerable<double>> Varndermode(IEnumerable<double> points, UInt32 order)
+        internal static Dictionary<uint, IEnumerable<double>> Vandermonde(IEnumerable<double> points, UInt32 order)
         {
             var matrix = new Dictionary<uint, IEnumerable<double>>();
 
