@@ -56,7 +56,7 @@ namespace FTSUserInterface.Analysis.DataTable
 
             // The first mode's scaled position and level are taken once as the reference for the
             // offset columns.
-            double postionOfFirstMode = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[firstRow];
+            double positionOfFirstMode = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[firstRow];
             double levelOfFirstMode = _lastResult.Power_dBm[firstRow];
 
             for (int rowNumber = 0; rowNumber < _lastResult.Number; rowNumber++)
@@ -70,7 +70,7 @@ namespace FTSUserInterface.Analysis.DataTable
                     contentArray[colIndex++] = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[rowNumber];
 
                 if (_columns[COLUMN_OFFSET].Showing)
-                    contentArray[colIndex++] = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[rowNumber] - postionOfFirstMode;
+                    contentArray[colIndex++] = _columns[COLUMN_POSITION].PrefixFactorUsed * _lastResult.Position[rowNumber] - positionOfFirstMode;
 
                 if (_columns[COLUMN_LEVEL].Showing)
                     contentArray[colIndex++] = _columns[COLUMN_LEVEL].PrefixFactorUsed * _lastResult.Power_dBm[rowNumber];
