@@ -149,7 +149,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
                     return ++position < available;
                 }
 
-                if (data[position] == 0x15) // Requested item is Rejected
+                if (data[position] == MessageReference.ConfirmationReject) // Requested item is Rejected
                 {
                     ++position;
 
@@ -159,7 +159,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
 
                 // Bytes before ACK (0x06) are dropped one per call. The caller must keep calling
                 // until the ACK arrives.
-                var skipAckSymbol = data[position] == 0x6;
+                var skipAckSymbol = data[position] == MessageReference.ConfirmationSuccess;
 
                 ++position;
 
@@ -177,7 +177,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
                 if (available <= position)
                     return false;
 
-                if (data[position] == 0x15) // Requested item is Rejected
+                if (data[position] == MessageReference.ConfirmationReject) // Requested item is Rejected
                 {
                     ++position;
 
@@ -206,7 +206,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
 
                 // After ACK a BEL (0x07) must follow before the length bytes. Anything else is
                 // discarded while waiting for it.
-                var skipFirstSymbol = data[position] == 0x7;
+                var skipFirstSymbol = data[position] == MessageReference.AcquisitionFinished;
                 ++position;
 
                 if (skipFirstSymbol)
@@ -259,7 +259,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
 
                     var current = data[position];
                     //Skip/Drop a non-symbol for Atime length
-                    if ( _amountReceivedOverall <= 0 && _skipConfirmations && (current == 0x6 || current == 0x15) )
+                    if ( _amountReceivedOverall <= 0 && _skipConfirmations && (current == MessageReference.ConfirmationSuccess || current == MessageReference.ConfirmationReject) )
                     {
                         ++position;
                         continue;
