@@ -1142,7 +1142,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
             if (format == SupportedMessageType.Skip)
             {
                 //ACK is processed by WriteCommand, if accepted operational parameters are not modified
-                return new KeyValuePair<UInt64, byte[]>(0, new byte[] { 6 }); 
+                return new KeyValuePair<UInt64, byte[]>(0, new byte[] { MessageReference.ConfirmationSuccess }); 
             }
             
             return await Task.Run(() => DequeueFromBufferParsedBinaryData(timeout_ms, cancellationToken), cancellationToken);
@@ -1182,7 +1182,7 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
             if (format == SupportedMessageType.Skip)
             {
                 //ACK is returned by WriteCommand, if accepted parameters are not modified
-                return new KeyValuePair<UInt64, byte[]>(0, new byte[] { 6 }); 
+                return new KeyValuePair<UInt64, byte[]>(0, new byte[] { MessageReference.ConfirmationSuccess }); 
             }
 
             return await Task.Run(() => DequeueFromBufferParsedBinaryData(timeout_ms, cancellationToken), cancellationToken);

@@ -1039,7 +1039,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
             // Write-only requests give a fixed one-byte acknowledgement value with timestamp 0
             // instead of waiting for a reply.
             if (format == SupportedMessageType.Skip)
-                return new KeyValuePair<ulong, byte[]>(0, new byte[] { 0x06 });
+                return new KeyValuePair<ulong, byte[]>(0, new byte[] { MessageReference.ConfirmationSuccess });
 
             return await Task.Run(() => DequeueFromBufferParsedBinaryData(timeout_ms, cancellationToken), cancellationToken);
         }
@@ -1069,7 +1069,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 throw new SerialPortDriverTracedException(_logger, ToString(), "Error sending binary payload to Serial Port from Command: " + (command ?? "with empty textual prefix command"));
 
             if (format == SupportedMessageType.Skip)
-                return new KeyValuePair<ulong, byte[]>(0, new byte[] { 0x06 });
+                return new KeyValuePair<ulong, byte[]>(0, new byte[] { MessageReference.ConfirmationSuccess });
 
             return await Task.Run(() => DequeueFromBufferParsedBinaryData(timeout_ms, cancellationToken), cancellationToken);
         }
