@@ -2779,9 +2779,9 @@ namespace Thorlabs.SpectraData
                 case TypeAutoField.ApprovalOperator:
                     string operatorLast = "Unknown";
                     // Any non-string or empty content falls back to "Unknown".
-                    if(customContent != null && customContent is string content1 && !string.IsNullOrEmpty(content1))
+                    if(customContent != null && customContent is string operatorName && !string.IsNullOrEmpty(operatorName))
                     {
-                        operatorLast = content1;
+                        operatorLast = operatorName;
                     }
                     return new Annotation()
                     {
