@@ -140,27 +140,27 @@ namespace Thorlabs.SpectraData.Spectrometer
             if (other == null)
                 return false;
 
-            bool retion = true;
+            bool isEqual = true;
 
             // Strings
             if (this._formatVersion == null)
-                retion &= other._formatVersion == null;
+                isEqual &= other._formatVersion == null;
             else
-                retion &= _formatVersion.Equals(other._formatVersion);
+                isEqual &= _formatVersion.Equals(other._formatVersion);
 
             // Values
-            retion &= this.I == other.I;
+            isEqual &= this.I == other.I;
             // The values are compared exactly with ==, so readings that differ only by rounding
             // count as unequal. A NaN reading never equals itself, which makes an instance holding
             // NaN unequal to its own clone.
-            retion &= this.U == other.U;
-            retion &= this.IPD == other.IPD;
-            retion &= this.ITEC == other.ITEC;
-            retion &= this.UTEC == other.UTEC;
-            retion &= this.TemperatureTEC == other.TemperatureTEC;
+            isEqual &= this.U == other.U;
+            isEqual &= this.IPD == other.IPD;
+            isEqual &= this.ITEC == other.ITEC;
+            isEqual &= this.UTEC == other.UTEC;
+            isEqual &= this.TemperatureTEC == other.TemperatureTEC;
 
 
-            return retion;
+            return isEqual;
         }
         #endregion
 
