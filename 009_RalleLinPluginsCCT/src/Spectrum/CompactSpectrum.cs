@@ -6,7 +6,6 @@ namespace RalleLin.Plugins.CCT.Spectrum
   using SelteTia;
   using RalleLin.Data;
   using RalleLin.Plugins.CCT.Properties;
-  using Thorlabs.ManagedClient.CompactSpectrograph.Data;
 
   /// <summary>
   /// Host spectrum built from a driver ISpectrumXY. It converts the driver data into the SPF2
@@ -22,7 +21,7 @@ namespace RalleLin.Plugins.CCT.Spectrum
     {
       // The base constructor converts spectrum before this line runs, so a null spectrum fails
       // there wrapped in SpectrometerException, not here.
-      _acquiredSpectrum = spectrum ?? throw new ArgumentNullException(nameof(spectrum), TypeDataScale.SpectrumNullErrorMessage);
+      _acquiredSpectrum = spectrum ?? throw new ArgumentNullException(nameof(spectrum), "Measured Spectrum is Null");
     }
 
     /// <summary>
@@ -33,13 +32,13 @@ namespace RalleLin.Plugins.CCT.Spectrum
       // Always throws. The declared return type only lets it be used in expression position.
       Thorlabs.SpectraData.Exchange.SpectrometerException WrapInitializationException(Exception ex)
       {
-        throw new Thorlabs.SpectraData.Exchange.SpectrometerException(TypeDataScale.SpectrumParseErrorMessage, ex);
+        throw new Thorlabs.SpectraData.Exchange.SpectrometerException("Error occurred converting Spectrum into SPF2 format", ex);
       }
 
       if (spectrum == null)
       {
         // Throws, so execution never continues with a null spectrum.
-        WrapInitializationException(new ArgumentNullException(nameof(spectrum), TypeDataScale.SpectrumNullErrorMessage));
+        WrapInitializationException(new ArgumentNullException(nameof(spectrum), "Measured Spectrum is Null"));
       }
 
       double[] arrayX = spectrum.Wavelength;
@@ -83,7 +82,7 @@ namespace RalleLin.Plugins.CCT.Spectrum
     {
       if (spectrum == null)
       {
-        throw new ArgumentNullException(nameof(spectrum), TypeDataScale.SpectrumNullErrorMessage);
+        throw new ArgumentNullException(nameof(spectrum), "Measured Spectrum is Null");
       }
 
       // The timestamp is read as UTC and converted to local time when the structure is built.
@@ -141,15 +140,15 @@ namespace RalleLin.Plugins.CCT.Spectrum
     {
       if (output == null)
       {
-        throw new ArgumentNullException(nameof(output), TypeDataScale.SpectrumNullErrorMessage);
+        throw new ArgumentNullException(nameof(output), "Measured Spectrum is Null");
       }
       if (arrayX == null)
       {
-        throw new ArgumentException(TypeDataScale.SpectrumNullErrorMessage, nameof(arrayX));
+        throw new ArgumentException("Measured Spectrum is Null", nameof(arrayX));
       }
       if (arrayY == null)
       {
-        throw new ArgumentException(TypeDataScale.SpectrumNullErrorMessage, nameof(arrayY));
+        throw new ArgumentException("Measured Spectrum is Null", nameof(arrayY));
       }
 
       // convert double array to float (due to performance)
