@@ -224,12 +224,12 @@ namespace RalleLin.Plugins.CCT
 
         public string GetSeriesIdentifier()
         {
-            return SpectrometerCore.SeriesIdentifier;
+            return "MUN_COMPACT_SPECTROMETERS";
         }
 
         public string GetChannelIdentifier(ushort channelIndex)
         {
-            return SpectrometerCore.ChannelIdentifier;
+            return "Master";
         }
 
         public IDeviceSetupPanel GetDeviceSetupPanel()
@@ -680,7 +680,7 @@ namespace RalleLin.Plugins.CCT
 
         public string GetChannelIdentifier(ushort channelIndex)
         {
-            return SpectrometerCore.ChannelIdentifier;
+            return "Master";
         }
 
         public Dictionary<string, string> GetDeviceInformation()
@@ -724,7 +724,7 @@ namespace RalleLin.Plugins.CCT
 
         public string GetSeriesIdentifier()
         {
-            return SpectrometerCore.SeriesIdentifier;
+            return "MUN_COMPACT_SPECTROMETERS";
         }
 
         public IDeviceSetupPanel GetDeviceSetupPanel()
