@@ -1,5 +1,3 @@
-using Thorlabs.ManagedClient.CompactSpectrograph.Config;
-
 namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
 {
     /// <summary>
@@ -31,7 +29,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
             // A null or empty message is replaced so displayed errors never show blank text.
             if (string.IsNullOrEmpty(message))
             {
-                Message = OperationResultNotify.DefaultEmptyMessage;
+                Message = "No additional information available.";
                 return;
             }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Thorlabs.ManagedClient.CompactSpectrograph.Config;
 
 namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
 {
@@ -96,7 +95,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Data
 
             if (string.IsNullOrEmpty(message))
             {
-                message = OperationResultNotify.DefaultEmptyMessage;
+                message = "No additional information available.";
             }
 
             var plugin = new ErrorCompactSpectrometer(ErrorCompactSpectrometer.StateError.Plugin, message)
