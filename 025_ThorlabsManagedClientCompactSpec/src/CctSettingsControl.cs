@@ -154,7 +154,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
             var target = labelBottomConnectivity;
             // Empty messages and the driver's "No additional information available." placeholder
             // never overwrite the current status text.
-            if (string.IsNullOrEmpty(message) || message.Contains(OperationResultNotify.DefaultEmptyMessage)) {
+            if (string.IsNullOrEmpty(message) || message.Contains("No additional information available.")) {
                 return;
             }
             CarefulDispatcherInvoke(() => target.Text = message, printToAdvancedTab, false);

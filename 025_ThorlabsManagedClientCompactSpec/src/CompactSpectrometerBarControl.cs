@@ -395,7 +395,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
 			bool bMessageTransient = string.IsNullOrEmpty(message);
 			// Messages with this placeholder text carry no content and are not registered.
-			bool bMessageFake = !bMessageTransient && message.Contains(OperationResultNotify.DefaultEmptyMessage);
+			bool bMessageFake = !bMessageTransient && message.Contains("No additional information available.");
 
 			if (!bMessageTransient && !bMessageFake)
 			{   // specrometer operation warnings not linked to any Log Viewer

@@ -228,7 +228,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
             // exclude non-issues
             if (String.IsNullOrEmpty(message) ||
-                message.Contains(OperationResultNotify.DefaultEmptyMessage)) return;
+                message.Contains("No additional information available.")) return;
 
             // proceed updating status
             CarefulDispatcherInvoke(() =>
