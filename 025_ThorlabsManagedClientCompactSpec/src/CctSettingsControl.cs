@@ -189,9 +189,9 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                 return;
             }
 
-            var devInfo = _device.IsVirtual;
+            var isVirtual = _device.IsVirtual;
             labelAboutBoardIdValue.Text = _device.ElectronicsId;
-            labelVirtualMode.Visible = devInfo;
+            labelVirtualMode.Visible = isVirtual;
             labelAboutFirmwareValue.Text = _device.GetFirmwareRevision();
             _standardInfo = true;
         }
