@@ -664,9 +664,10 @@ namespace DataPlot
 			}
 			else
 			{
-				if (null != m_pictureOverlay)
+				PictureBox pictureOverlay = m_pictureOverlay;
+				if (null != pictureOverlay)
 				{
-					m_graph.Controls.Remove(m_pictureOverlay);
+					m_graph.Controls.Remove(pictureOverlay);
 					m_pictureOverlay = null;
 				}
 			}
@@ -1180,9 +1181,10 @@ namespace DataPlot
 
 		private void DisposeComponents()
 		{
-			if (components != null)
+			IContainer container = components;
+			if (container != null)
 			{
-				components.Dispose();
+				container.Dispose();
 			}
 			GC.KeepAlive(this);
 		}
