@@ -78,25 +78,21 @@ namespace GraphAxes
             RectangleF maxValueArea = new RectangleF(m_layout.m_tickRect.Left, 0f, m_layout.m_tickRect.Width, minValueSize.Height);
             SolidBrush labelBrush = this.labelBrush;
             Font minLabelFont = m_layout.LabelFont;
-            GraphAxes.DisplayString stringGenerator = m_stringGenerator;
-            bmp.DrawString(stringGenerator.GetMinString(), minLabelFont, labelBrush, minValueArea, GetTickMarkStringFormat());
+            bmp.DrawString(m_stringGenerator.GetMinString(), minLabelFont, labelBrush, minValueArea, GetTickMarkStringFormat());
             SolidBrush maxLabelBrush = this.labelBrush;
             Font maxLabelFont = m_layout.LabelFont;
-            GraphAxes.DisplayString labelstringGenerator = m_stringGenerator;
-            bmp.DrawString(labelstringGenerator.GetMaxString(), maxLabelFont, maxLabelBrush, maxValueArea, GetTickMarkStringFormat());
+            bmp.DrawString(m_stringGenerator.GetMaxString(), maxLabelFont, maxLabelBrush, maxValueArea, GetTickMarkStringFormat());
 
-            AxesProperties properties = m_properties;
-            int tick = properties.TickMarkSeparation;
+            int tick = m_properties.TickMarkSeparation;
             if (tick == 0)
             {
                 GC.KeepAlive(this);
             }
             else
             {
-                AxesProperties axesProperties = m_properties;
                 // With two or fewer intervals there is at most one inner tick, and its label would
                 // crowd the min and max labels, so only the ends are drawn.
-                if (axesProperties.GridDivisions / axesProperties.TickMarkSeparation <= 2)
+                if (m_properties.GridDivisions / m_properties.TickMarkSeparation <= 2)
                 {
                     GC.KeepAlive(this);
                     return;
@@ -315,38 +311,36 @@ namespace GraphAxes
         /// </summary>
         private TickMarkLabel[] GetTickMarkLabels(int stepping, Graphics bmp, int plotWidth, int plotHeight)
         {
-            int tickMarkLabel = 0;
+            int markIndex = 0;
 
-            AxesProperties properties = m_properties;
             int tickMarkShown;
-            if (properties.TickMarkSeparation == 0)
+            if (m_properties.TickMarkSeparation == 0)
             {
                 tickMarkShown = 0;
             }
             else
             {
-                tickMarkShown = properties.GridDivisions / properties.TickMarkSeparation;
+                tickMarkShown = m_properties.GridDivisions / m_properties.TickMarkSeparation;
             }
             // The array length must match the loop count exactly. When stepping is at least the
             // tick count the length is zero or negative, so the caller only calls this with more
             // than two ticks.
             TickMarkLabel[] labels = new TickMarkLabel[(int)Math.Ceiling((double)(tickMarkShown - stepping) / stepping)];
             
-            AxesProperties axesProperties = m_properties;
             int tick;
-            if (axesProperties.TickMarkSeparation == 0)
+            if (m_properties.TickMarkSeparation == 0)
             {
                 tick = 0;
             }
             else
             {
-                tick = axesProperties.GridDivisions / axesProperties.TickMarkSeparation;
+                tick = m_properties.GridDivisions / m_properties.TickMarkSeparation;
             }
             float yOffset = (float)plotHeight;
             float tickMarkScale = (float)(yOffset / tick);
             for (int i = stepping; i < tick; i = i + stepping)
             {
-                labels[tickMarkLabel] = new TickMarkLabel();
+                labels[markIndex] = new TickMarkLabel();
 
                 int maxGridNumber;
                 if (m_properties.TickMarkSeparation == 0)
@@ -365,22 +359,20 @@ namespace GraphAxes
                 
                 double valueToDisplay = m_properties.GraphMin + length;
                 
-                labels[tickMarkLabel].label = m_stringGenerator.GetValueString(valueToDisplay);
+                labels[markIndex].label = m_stringGenerator.GetValueString(valueToDisplay);
                 // Y grows downward, so tick i sits i scale-steps above the bottom edge.
                 float linePosition = (float)(yOffset - (float)i * tickMarkScale);
                 
                 PointF point = new PointF(0f, linePosition);
-                LayoutCalculator layout = m_layout;
-                SizeF textSize = bmp.MeasureString(labels[tickMarkLabel].label, layout.LabelFont, point, layout.m_formatCenterLR);
+                SizeF textSize = bmp.MeasureString(labels[markIndex].label, m_layout.LabelFont, point, m_layout.m_formatCenterLR);
                 float width = (float)((double)m_layout.m_tickRect.Width - (double)m_layout.m_labelOffset);
                 
                 // Centres the label box vertically on its tick line.
                 var y = (float)((double)linePosition - textSize.Height * 0.5);
-                LayoutCalculator layoutCalculator = m_layout;
-                RectangleF labelArea = new RectangleF(layoutCalculator.m_tickRect.Left, y, width, textSize.Height);
-                labels[tickMarkLabel].labelArea = labelArea;
-                labels[tickMarkLabel].linePosition = linePosition;
-                tickMarkLabel++;
+                RectangleF labelArea = new RectangleF(m_layout.m_tickRect.Left, y, width, textSize.Height);
+                labels[markIndex].labelArea = labelArea;
+                labels[markIndex].linePosition = linePosition;
+                markIndex++;
             }
             GC.KeepAlive(this);
 
