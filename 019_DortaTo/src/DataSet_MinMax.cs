@@ -31,10 +31,10 @@ namespace DortaTo
 
         public virtual Double GetAt(Double index)
         {
-            var retValue = xMin;
+            var lower = xMin;
             // Example: min 0, max 10, length 11 gives 1 per index, so index 3 maps to 3. A length
             // of 1 divides by zero.
-            return ((xMax - retValue) * index) / (m_length - 1u) + retValue;
+            return ((xMax - lower) * index) / (m_length - 1u) + lower;
         }
 
         public virtual Double GetAt(UInt32 index)
@@ -45,17 +45,17 @@ namespace DortaTo
         public virtual Double GetIndexAtValue(
             Double value)
         {
-            var current = xMin;
-            if (value < current)
+            var lower = xMin;
+            if (value < lower)
             {
                 // Values up to 0.01 outside the range snap to the end index instead of throwing.
-                if (current - value < 0.01)
+                if (lower - value < 0.01)
                 {
                     return 0;
                 }
                 throw new ArgumentOutOfRangeException("value", value,
                     String.Format("An attempt was made to get the index of value: {0:F}. But the smallest " + "value is {1:F} in " + "DataSet_MinMax::" + "GetIndexAtXValue", value,
-                                  current));
+                                  lower));
             }
             var upper = xMax;
             if (value > upper)
@@ -69,25 +69,25 @@ namespace DortaTo
                                   upper));
             }
             // Inverse of GetAt: with min 0, max 10, length 11, value 4 maps back to index 4.
-            return ((m_length - 1u) * (value - current))
-                   / (upper - current);
+            return ((m_length - 1u) * (value - lower))
+                   / (upper - lower);
         }
 
         public virtual Double TryGetIndexAtValue(
             Double value)
         {
-            var current = xMin;
-            if (value < current)
+            var lower = xMin;
+            if (value < lower)
             {
                 return 0;
             }
-            var valDifference = xMax;
-            if (value > valDifference)
+            var upper = xMax;
+            if (value > upper)
             {
                 return m_length - 1u;
             }
-            return ((m_length - 1u) * (value - current))
-                   / (valDifference - current);
+            return ((m_length - 1u) * (value - lower))
+                   / (upper - lower);
         }
 
         public virtual Double GetMinValue()
