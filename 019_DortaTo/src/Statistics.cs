@@ -117,9 +117,9 @@ namespace DortaTo
                     }
                 }
                 Array.Sort(dataCopy);
-                var numerator = dataCopy.Length;
-                var midPoint = numerator / 2;
-                return (numerator % 2 == 0) ?
+                var length = dataCopy.Length;
+                var midPoint = length / 2;
+                return (length % 2 == 0) ?
                     ((Double)dataCopy[midPoint - 1] + dataCopy[midPoint]) * 0.5 :
                     dataCopy[midPoint];
             }
