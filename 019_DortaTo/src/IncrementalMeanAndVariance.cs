@@ -81,16 +81,12 @@ namespace DortaTo
         /// </summary>
         public Double GetMin()
         {
-            Double result;
-            result = number < 1 ? 0 : minValue;
-            return result;
+            return number < 1 ? 0 : minValue;
         }
 
         public Double GetMax()
         {
-            Double result;
-            result = number < 1 ? 0 : maxValue;
-            return result;
+            return number < 1 ? 0 : maxValue;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
