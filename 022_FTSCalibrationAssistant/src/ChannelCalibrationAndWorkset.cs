@@ -334,33 +334,33 @@ namespace FTSCalibrationAssistant
             double nextX;
             if (index > 0)
             {
-                nextX = this.m_data[index - 1].X;
+                prevX = this.m_data[index - 1].X;
             }
             else
             {
                 // -1 marks a missing neighbour, so X values must never equal -1.
-                nextX = -1;
+                prevX = -1;
             }
             if (index < this.PointNum - 1)
             {
-                prevX = this.m_data[index + 1].X;
+                nextX = this.m_data[index + 1].X;
             }
             else
             {
-                prevX = -1;
+                nextX = -1;
             }
             bool needReorder;
             if ((index > 0) && (index < this.PointNum - 1))
             {
-                needReorder = thisX < nextX || thisX > prevX;
+                needReorder = thisX < prevX || thisX > nextX;
             }
             else if (index == 0)
             {
-                needReorder = thisX > prevX;
+                needReorder = thisX > nextX;
             }
             else if (index == this.PointNum - 1)
             {
-                needReorder = thisX < nextX;
+                needReorder = thisX < prevX;
             }
             else
             {
