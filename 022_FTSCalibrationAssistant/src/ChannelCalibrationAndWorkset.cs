@@ -306,7 +306,7 @@ namespace FTSCalibrationAssistant
                 // j trails i by the number of removals so far; after one removal, i = 3 reads
                 // m_data[2].
                 int j = i-numDeleted;
-                WorkSetPoint pt = (WorkSetPoint)m_data[j];
+                WorkSetPoint pt = m_data[j];
                 // Points with originalIdx -1 were added after loading, so they are removed. All
                 // others go back to their loaded coordinates.
                 if (pt.originalIdx >= 0)
