@@ -191,9 +191,7 @@ namespace FTSCalibrationAssistant
             {
                 if (wavelength > 0)
                 {
-                    var index = databaseEntry.numberOfCoefficients;
-                    ++index;
-                    databaseEntry.numberOfCoefficients = index;
+                    ++databaseEntry.numberOfCoefficients;
                 }
                 else
                     break;
