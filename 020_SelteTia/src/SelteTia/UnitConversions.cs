@@ -234,8 +234,8 @@ public class UnitConversions : ILibUnitConversions
     {
         // Goes through vacuum wavelength using two virtual calls, so overriding either one changes
         // this result too. The callees keep the instance alive, so no KeepAlive is needed here.
-        double temp = ConvertWaveNumberToNanometerVac(value);
-        return ConvertNanometerVacToRamanWaveNumber(temp, excitationWavelength);
+        double wavelengthVac = ConvertWaveNumberToNanometerVac(value);
+        return ConvertNanometerVacToRamanWaveNumber(wavelengthVac, excitationWavelength);
     }
 
     /// <summary>
@@ -396,8 +396,8 @@ public class UnitConversions : ILibUnitConversions
     {
         // Inverse path of ConvertWaveNumberToRamanWaveNumber, again via vacuum wavelength through
         // virtual calls, so overrides of either callee affect it.
-        double temp = ConvertRamanWaveNumberToNanometerVac(value, excitationWavelength);
-        return ConvertNanometerVacToWaveNumber(temp);
+        double wavelengthVac = ConvertRamanWaveNumberToNanometerVac(value, excitationWavelength);
+        return ConvertNanometerVacToWaveNumber(wavelengthVac);
     }
 
     /// <summary>
