@@ -77,8 +77,8 @@ namespace OSACalibrationTool
             // The marker size is in device-independent units, and the fill uses the same brush as
             // the pen so each series has one color.
             var markerGraph = new Microsoft.Research.DynamicDataDisplay.PointMarkers.CirclePointMarker { Size = size, Fill = brush };
-            var description1 = new PenDescription(description);
-            plotter.AddLineGraph(source, pen, markerGraph, description1);
+            var penDescription = new PenDescription(description);
+            plotter.AddLineGraph(source, pen, markerGraph, penDescription);
             plotter.Viewport.FitToView();
         }
     }
