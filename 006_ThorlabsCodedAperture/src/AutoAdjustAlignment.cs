@@ -440,10 +440,10 @@ namespace Thorlabs.CodedAperture
                 int[] ticks1, ticks2;
                 int maskStart1, maskStart2;
                 CharacterizationSequence seqimg1;
-                bool r1 = EvaluateBinning(profileImg1, out ticks1, out maskStart1, out seqimg1);
-                bool r2 = EvaluateBinning(profileImg2, out ticks2, out maskStart2, out seqimg1);
+                bool binned1 = EvaluateBinning(profileImg1, out ticks1, out maskStart1, out seqimg1);
+                bool binned2 = EvaluateBinning(profileImg2, out ticks2, out maskStart2, out seqimg1);
 
-                if (r1 && r2 && leftoffset > 0 && rightoffset > 0 && leftoffset < rightoffset)
+                if (binned1 && binned2 && leftoffset > 0 && rightoffset > 0 && leftoffset < rightoffset)
                 {
                     // The difference of the first mask row positions is the fallback; it is
                     // replaced by the mean of all per-row differences only when those differences
