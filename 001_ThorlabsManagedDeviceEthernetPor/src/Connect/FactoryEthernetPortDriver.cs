@@ -47,10 +47,10 @@ internal static class FactoryEthernetPortDriver {
 
                 // The driver is built inside the lock, so a second caller for the same id waits
                 // and then sees it as taken.
-                driver = InstaniateDriver(mode, deviceId, isVirtual, isMocking, logger);
+                driver = InstantiateDriver(mode, deviceId, isVirtual, isMocking, logger);
                 s_managedDevices[deviceId] = driver;
             } else {
-                driver = InstaniateDriver(mode, deviceId, isVirtual, isMocking, logger);
+                driver = InstantiateDriver(mode, deviceId, isVirtual, isMocking, logger);
                 s_managedDevices.Add(deviceId, driver);
             }
         }
@@ -61,7 +61,7 @@ internal static class FactoryEthernetPortDriver {
     /// Virtual requests always throw; a mock is built for any mode, but SwitchOperationMode then
     /// throws for every mode except Jeti.
     /// </summary>
-    private static IEthernetPortDriver InstaniateDriver(SupportedMode    mode,
+    private static IEthernetPortDriver InstantiateDriver(SupportedMode    mode,
                                                         string           deviceId,
                                                         bool             isVirtual,
                                                         bool             isMock,
@@ -89,7 +89,7 @@ internal static class FactoryEthernetPortDriver {
         // Sets line ending and identification command before the driver is returned or stored.
         SwitchOperationMode(driver, mode);
         return driver;
-    } // InstaniateDriver
+    } // InstantiateDriver
 
     /// <summary>
     /// The driver is disposed outside the lock so a slow Dispose does not block other

@@ -48,7 +48,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                     {
                         // Construction runs inside the lock, and a throw from it propagates to the
                         // caller with nothing stored.
-                        driver = InstaniateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
+                        driver = InstantiateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
 
                         s_managedDevices[deviceId] = driver;
                     }
@@ -59,7 +59,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                 }
                 else
                 {
-                    driver = InstaniateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
+                    driver = InstantiateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
 
                     s_managedDevices.Add(deviceId, driver);
                 }
@@ -85,7 +85,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                 {
                     if (driver is null)
                     {
-                        driver = InstaniateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
+                        driver = InstantiateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
 
                         s_managedDevices[deviceId] = driver;
                     }
@@ -96,7 +96,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
                 }
                 else
                 {
-                    driver = InstaniateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
+                    driver = InstantiateDriver(mode, config, resourceId, source, isVirtual, isMock, logger);
 
                     s_managedDevices.Add(deviceId, driver);
                 }
@@ -104,7 +104,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
             return true;
         }
 
-        static IJetiBoardDriver InstaniateDriver(SupportedMode mode, ConfigJetiBoardDriver config, string resourceId, SerialPortDriverConnect.IDmSerialPort source, bool isVirtual, bool isMock, ILogger logger)
+        static IJetiBoardDriver InstantiateDriver(SupportedMode mode, ConfigJetiBoardDriver config, string resourceId, SerialPortDriverConnect.IDmSerialPort source, bool isVirtual, bool isMock, ILogger logger)
         {
             string deviceId = config.DeviceId;
 
@@ -143,7 +143,7 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
             }
         }
 
-        static IJetiBoardDriver InstaniateDriver(SupportedMode mode, ConfigJetiBoardDriver config, string resourceId, EthernetPortDriverConnect.IDmEthernetPort sourceEthernet, bool isVirtual, bool isMock, ILogger logger)
+        static IJetiBoardDriver InstantiateDriver(SupportedMode mode, ConfigJetiBoardDriver config, string resourceId, EthernetPortDriverConnect.IDmEthernetPort sourceEthernet, bool isVirtual, bool isMock, ILogger logger)
         {
             string deviceId = config.DeviceId;
 

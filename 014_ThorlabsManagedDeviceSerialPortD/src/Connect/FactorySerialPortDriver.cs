@@ -49,7 +49,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver.Connect
                     // A key holding a null driver counts as free and is filled in place, so
                     // registration succeeds there instead of being refused.
                     if (drv == null)
-                        s_managedDevices[deviceId] = InstaniateDriver(mode, deviceId, isVirtual, isMock, logger);
+                        s_managedDevices[deviceId] = InstantiateDriver(mode, deviceId, isVirtual, isMock, logger);
                     else
                         return (false); //Already registred
                 }
@@ -57,13 +57,13 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver.Connect
                 {
                     // Dictionary.Add cannot throw for a duplicate here because TryGetValue just
                     // failed under the same lock.
-                    s_managedDevices.Add(deviceId, InstaniateDriver(mode, deviceId, isVirtual, isMock, logger));
+                    s_managedDevices.Add(deviceId, InstantiateDriver(mode, deviceId, isVirtual, isMock, logger));
                 }
             }
             return true;
         }
 
-        private static ISerialPortDriver InstaniateDriver(SupportedMode mode, string deviceId, bool isVirtual, bool isMock, ILogger logger)
+        private static ISerialPortDriver InstantiateDriver(SupportedMode mode, string deviceId, bool isVirtual, bool isMock, ILogger logger)
         {
             // Virtual is checked before mock, so a config with both flags set always throws.
             if (isVirtual)
