@@ -1,6 +1,6 @@
 using System.Xml.Linq;
-using Graphics = System.Drawing;
-using Systems = System.Globalization;
+using System.Drawing;
+using System.Globalization;
 using RalleLin.XML;
 
 namespace RalleLin.Settings
@@ -29,7 +29,7 @@ namespace RalleLin.Settings
             _xAxisUnit = new Centimeter();
             PrimaryYAxisUnit = new Counts();
             SecondaryYAxisUnit = new Counts();
-            FullDisplayArea = new Graphics::RectangleF(0.0f, 0.0f, 10.0f, 10.0f);
+            FullDisplayArea = new RectangleF(0.0f, 0.0f, 10.0f, 10.0f);
             // The percent scaling flag is on by default.
             scaleInterferogramToPercent = true;
         }
@@ -108,7 +108,7 @@ namespace RalleLin.Settings
 
 
             // The flag is written with the invariant culture, as "True" or "False".
-            XElement percent_flag = new XElement("InterferogramInPercent", scaleInterferogramToPercent.ToString(Systems.CultureInfo.InvariantCulture));
+            XElement percent_flag = new XElement("InterferogramInPercent", scaleInterferogramToPercent.ToString(CultureInfo.InvariantCulture));
             LabelAsDisplaySetting(ref percent_flag);
 
             return new XElement(SerializedName(), x_unit, y_unit, y2_unit, percent_flag);

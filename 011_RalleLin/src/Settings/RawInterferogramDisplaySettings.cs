@@ -1,7 +1,7 @@
 using System.Globalization;
 using System.Xml.Linq;
 using RalleLin.XML;
-using Graphics = System.Drawing;
+using System.Drawing;
 
 namespace RalleLin.Settings
 {
@@ -25,7 +25,7 @@ namespace RalleLin.Settings
             _xAxisUnit = new Second();
             PrimaryYAxisUnit = new Counts();
             SecondaryYAxisUnit = new Percent();
-            FullDisplayArea = new Graphics.RectangleF(0.0f, 0.0f, 10.0f, 10.0f);
+            FullDisplayArea = new RectangleF(0.0f, 0.0f, 10.0f, 10.0f);
         }
 
         /// <summary>

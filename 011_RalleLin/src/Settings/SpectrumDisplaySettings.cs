@@ -1,6 +1,6 @@
 using System.Globalization;
 using System.Xml.Linq;
-using Graphics = System.Drawing;
+using System.Drawing;
 using RalleLin.XML;
 
 namespace RalleLin.Settings
@@ -28,7 +28,7 @@ namespace RalleLin.Settings
             _xAxisUnit = new NanometersAir();
             PrimaryYAxisUnit = new Counts();
             SecondaryYAxisUnit = new Counts();
-            FullDisplayArea = new Graphics::RectangleF(0.0f, 0.0f, 10.0f, 10.0f);
+            FullDisplayArea = new RectangleF(0.0f, 0.0f, 10.0f, 10.0f);
             YAxisPowerMode = AxisPowerMode.AbsolutePower;
             YAxisScaling = AxisScaling.Linear;
         }
