@@ -1,4 +1,4 @@
-using Drawing = System.Drawing.Color;
+using System.Drawing;
 using System.Xml.Linq;
 using RalleLin.XML;
 
@@ -17,29 +17,29 @@ namespace RalleLin.Settings
         /// <summary>
         /// Color of the plotting area in all displays.
         /// </summary>
-        public Drawing BackgroundColor;
+        public Color BackgroundColor;
 
         /// <summary>
         /// Color of the graph grid lines in all displays.
         /// </summary>
-        public Drawing GridColor;
+        public Color GridColor;
 
         /// <summary>
         /// Color of the vertical bar in a distance display when
         /// only one graph displays the distance axis.
         /// </summary>
-        public Drawing VBarColor;
+        public Color VBarColor;
 
         /// <summary>
         /// Color of the horizontal bar in a distance display when 
         /// only the secondary y axis has the distance unit.
         /// </summary>
-        public Drawing HBarColor;
+        public Color HBarColor;
 
         /// <summary>
         /// Color of the fixed measurement markers.
         /// </summary>
-        public Drawing FixedMarkerColor;
+        public Color FixedMarkerColor;
 
         /// <summary>
         /// Width of the plotted lines.
@@ -152,11 +152,11 @@ namespace RalleLin.Settings
         {
             // These are the defaults for a freshly created settings object. Elements that
             // DeSerialize cannot read keep whatever value is set here.
-            BackgroundColor = Drawing.White;
-            GridColor = Drawing.Gray;
-            VBarColor = Drawing.DarkOliveGreen;
-            HBarColor = Drawing.Brown;
-            FixedMarkerColor = Drawing.Red;
+            BackgroundColor = Color.White;
+            GridColor = Color.Gray;
+            VBarColor = Color.DarkOliveGreen;
+            HBarColor = Color.Brown;
+            FixedMarkerColor = Color.Red;
             LineWidth = 2;
             // The X grid uses 50 spaces between lines and the Y grid uses 10.
             gridDensityX = 50;
