@@ -39,7 +39,7 @@ namespace RalleLin.Analysis
         /// <summary>
         /// The second argument orders this result in the displayed list.
         /// </summary>
-        [AnalysisResult("Wavelength Meter Value", UInt16.MaxValue - 1)]
+        [AnalysisResult("Wavelength Meter Value", Unit.unknownX)]
         public PhysicalValue wavelengthMeterValue;
 
         [AnalysisResult("Number of Averaged Values", Unit.noUnit)]
