@@ -212,7 +212,6 @@ namespace FTSGUI
 			message.Append("- Spectra will be stored on the next retrieval.\r\n");
 			message.Append("- To stop saving, open this dialog again and uncheck the items in the list to the left.");
 
-
 			MessageBox.Show(Form.ActiveForm, message.ToString(), "Starting Autosave", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
 		}
 
