@@ -308,8 +308,7 @@ namespace FTSGUI
 			}
 			catch ( Exception er )
 			{
-				string title = "Error";
-				MessageBox.Show( "Failed to save cut trace. Error given was: " + er.Message, title, MessageBoxButtons.OK, MessageBoxIcon.Error );
+				MessageBox.Show( "Failed to save cut trace. Error given was: " + er.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
 			}
 			GC.KeepAlive( this );
 		}
