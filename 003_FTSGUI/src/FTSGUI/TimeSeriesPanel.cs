@@ -677,10 +677,10 @@ namespace FTSGUI
             GC.KeepAlive(this);
         }
 
-        protected void OnGraph_VBarChanged(int barNum, double xPos, double value1, double value2)
+        protected void OnGraph_VBarChanged(int barNum, double xPos, double primaryValue, double secondaryValue)
         {
         }
-        protected void OnGraph_HBarChanged(int barNum, double xPos, double value1, double value2)
+        protected void OnGraph_HBarChanged(int barNum, double xPos, double primaryValue, double secondaryValue)
         {
         }        
         #endregion
