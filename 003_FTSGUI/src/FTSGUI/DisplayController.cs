@@ -833,7 +833,7 @@ namespace FTSGUI
             ITraceCollection t = m_traces;
             // Falls back to the wavelength from the settings when there is no active trace, no
             // data, or no spectrum array.
-            if (null != t && null != (object)t.ActiveTrace() && null != t.ActiveTrace().data)
+            if (null != t && null != t.ActiveTrace() && null != t.ActiveTrace().data)
             {
                 dataArray = t.ActiveTrace().data as TraceDataWithArray;
                 if (null != dataArray && null != dataArray.GetSpectrum())

@@ -35,7 +35,7 @@ namespace FTSGUIController
                 // getter delegate.
                 value = MakeSanityCheckOfThreshold(value);
                 ThresholdChangedNotification h = OnThresholdChanged;
-                if (null != (object)(h))
+                if (null != h)
                 {
                     h((PhysicalValue)(value));
                 }
@@ -127,10 +127,10 @@ namespace FTSGUIController
                 }
 
                 m_nud_Threshold.ValueChanged += m_updateNudEvent;
-                if (null != (object)(unitText))
+                if (null != unitText)
                 {
                     System.Windows.Forms.Label ui_lbl_ThresholdUnit = m_lbl_ThresholdUnit;
-                    if (null != (object)(ui_lbl_ThresholdUnit) && !unitText.Equals(ui_lbl_ThresholdUnit.Text))
+                    if (null != ui_lbl_ThresholdUnit && !unitText.Equals(ui_lbl_ThresholdUnit.Text))
                     {
                         m_lbl_ThresholdUnit.Text = unitText;
                     }
@@ -204,7 +204,7 @@ namespace FTSGUIController
         private PhysicalValue ConvertToUnitOfDisplay(PhysicalValue value)
         {
             IDisplay display = m_display;
-            if (null != (object)display)
+            if (null != display)
             {
                 IDisplay ui_display = m_display;
                 AxisScaling scaling = ui_display.GetYAxisScaling();
@@ -227,10 +227,10 @@ namespace FTSGUIController
         private void UpdateGetThresholdFromMarkerButton()
         {
             System.Windows.Forms.Button ui_btnGetThresholdFromMarker = m_btnGetThresholdFromMarker;
-            if (null != (object)ui_btnGetThresholdFromMarker)
+            if (null != ui_btnGetThresholdFromMarker)
             {
                 IDisplay d = m_display;
-                if (null == (object)(d))
+                if (null == d)
                 {
                     ui_btnGetThresholdFromMarker.Enabled = false;
                     GC.KeepAlive(this);
@@ -254,7 +254,7 @@ namespace FTSGUIController
             // threshold.
             PhysicalValue newValue = MakeSanityCheckOfThreshold(new PhysicalValue(markers[0].Position, value.unit));
             ThresholdChangedNotification h = OnThresholdChanged;
-            if (null != (object)(h))
+            if (null != h)
             {
                 h((PhysicalValue)(newValue));
             }
@@ -273,7 +273,7 @@ namespace FTSGUIController
                 newValue = Math.Pow(10, m_thresholdPrefixOrder - m_thresholdInputPrefixOrder) * newValue;
                 PhysicalValue newThreshold = MakeSanityCheckOfThreshold(new PhysicalValue(newValue, currentValue.unit));
                 ThresholdChangedNotification h = OnThresholdChanged;
-                if (null != (object)(h))
+                if (null != h)
                 {
                     h((PhysicalValue)(newThreshold));
                 }

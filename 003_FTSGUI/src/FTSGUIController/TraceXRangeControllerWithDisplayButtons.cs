@@ -46,7 +46,7 @@ namespace FTSGUIController
             IDisplay ui_display = m_display;
             // Enabled only when a display is registered and it shows the view this range applies
             // to.
-            m_getFromDisplayRange.Enabled = ((null != (object)(ui_display)) && (this.m_validInDisplayView == ui_display.CurrentDisplayView));
+            m_getFromDisplayRange.Enabled = ((null != ui_display) && (this.m_validInDisplayView == ui_display.CurrentDisplayView));
             GC.KeepAlive(this);
         }
 
@@ -55,17 +55,17 @@ namespace FTSGUIController
             IDisplay ui_display = m_display;
             // Needs at least one enabled line marker, but the click handler acts only when exactly
             // two are enabled.
-            m_getFromMarkers.Enabled = ((null != (object)(ui_display)) && (0 < ui_display.LineMarkers().NumberOfEnabledMarkers()) && (this.m_validInDisplayView == m_display.CurrentDisplayView));
+            m_getFromMarkers.Enabled = ((null != ui_display) && (0 < ui_display.LineMarkers().NumberOfEnabledMarkers()) && (this.m_validInDisplayView == m_display.CurrentDisplayView));
             GC.KeepAlive(this);
         }
 
         private void GetXAxisRangeFromDisplay_Click(object sender, EventArgs e)
         {
-            if (null != (object)(m_display))
+            if (null != m_display)
             {
                 XAxisRange displayRange = GetDisplayRange();
                 double maxAllowedExcitationDifference = double.MaxValue;
-                if ((null != (object)(this.m_traceCollection.ActiveTrace())) && (null != (object)(this.m_traceCollection.ActiveTrace().Spectrum)))
+                if ((null != this.m_traceCollection.ActiveTrace()) && (null != this.m_traceCollection.ActiveTrace().Spectrum))
                 {
                     // When the active trace has a spectrum, its Raman excitation wavelength is
                     // passed as the allowed excitation difference; otherwise the difference is
@@ -85,12 +85,12 @@ namespace FTSGUIController
         private void GetXAxisRangeFromMarkers_Click(object sender, EventArgs e)
         {
             IDisplay ui_display = m_display;
-            if (null != (object)(ui_display))
+            if (null != ui_display)
             {
                 IMarker[] en_markers = ui_display.LineMarkers().GetEnabledMarkers();
                 // Exactly two enabled markers define the range; in any other case only the button
                 // state is refreshed.
-                if ((null != (object)(en_markers)) && (2 == en_markers.Length))
+                if ((null != en_markers) && (2 == en_markers.Length))
                 {
                     double marker1 = en_markers[0].Position;
                     double marker2 = en_markers[1].Position;
@@ -99,7 +99,7 @@ namespace FTSGUIController
                     // the display's x unit.
                     XAxisRange range = new XAxisRange(marker1, marker2, xAxisUnit);
                     double maxAllowedExcitationDifference = double.MaxValue;
-                    if ((null != (object)(this.m_traceCollection.ActiveTrace())) && (null != (object)(this.m_traceCollection.ActiveTrace().Spectrum)))
+                    if ((null != this.m_traceCollection.ActiveTrace()) && (null != this.m_traceCollection.ActiveTrace().Spectrum))
                     {
                         maxAllowedExcitationDifference = ((IDataWithUnitInfo)this.m_traceCollection.ActiveTrace().Spectrum).ExcitationWavelengthRaman;
                     }

@@ -17,7 +17,7 @@ namespace FTSGUIController.Statistics
         public static RectangleShape[] CreatePlotData(RalleLin.Statistics.Histogram data)
         {
             // A null histogram or one with no buckets gives null, not an empty array.
-            if (null != (object)(data) && 0 != data.NumberOfBuckets)
+            if (null != data && 0 != data.NumberOfBuckets)
             {
                 RectangleShape[] outData = new RectangleShape[data.NumberOfBuckets];
                 System.Int32 i = 0;
