@@ -162,7 +162,7 @@ namespace FTSGUI
 
         private void InitializeComponent()
         {
-            this.components = (IContainer) new System.ComponentModel.Container();
+            this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager componentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof (DeviceDialog));
             this.groupBox_DeviceTree = new System.Windows.Forms.GroupBox();
             this.deviceList = new System.Windows.Forms.TreeView();
@@ -187,7 +187,7 @@ namespace FTSGUI
             this.panel_DeviceSettings.SuspendLayout();
             this.toolStrip.SuspendLayout();
             this.SuspendLayout();
-            this.groupBox_DeviceTree.Controls.Add((Control) this.deviceList);
+            this.groupBox_DeviceTree.Controls.Add(this.deviceList);
             this.groupBox_DeviceTree.Dock = DockStyle.Fill;
             this.groupBox_DeviceTree.Location = new System.Drawing.Point(0, 0);
             this.groupBox_DeviceTree.Name = "groupBox_DeviceTree";
@@ -196,7 +196,7 @@ namespace FTSGUI
             this.groupBox_DeviceTree.TabIndex = 0;
             this.groupBox_DeviceTree.TabStop = false;
             this.groupBox_DeviceTree.Text = "Attached Devices";
-            this.deviceList.ContextMenuStrip = (ContextMenuStrip) this.deviceListContextMenu;
+            this.deviceList.ContextMenuStrip = this.deviceListContextMenu;
             this.deviceList.Dock = DockStyle.Fill;
             this.deviceList.ImageIndex = 0;
             this.deviceList.ImageList = this.deviceListImages;
@@ -216,8 +216,8 @@ namespace FTSGUI
             this.deviceListImages.Images.SetKeyName(1, "CheckMark");
             this.toolStripContainer.BottomToolStripPanelVisible = false;
             this.toolStripContainer.ContentPanel.AutoScroll = true;
-            this.toolStripContainer.ContentPanel.Controls.Add((Control) this.splitContainer_DialogLayout);
-            this.toolStripContainer.ContentPanel.Controls.Add((Control) this.toolStrip);
+            this.toolStripContainer.ContentPanel.Controls.Add(this.splitContainer_DialogLayout);
+            this.toolStripContainer.ContentPanel.Controls.Add(this.toolStrip);
             this.toolStripContainer.ContentPanel.Size = new Size(977, 534);
             this.toolStripContainer.Dock = DockStyle.Fill;
             this.toolStripContainer.LeftToolStripPanelVisible = false;
@@ -237,11 +237,11 @@ namespace FTSGUI
             // 
             // splitContainer_DialogLayout.Panel1
             // 
-            this.splitContainer_DialogLayout.Panel1.Controls.Add((Control) this.groupBox_DeviceTree);
+            this.splitContainer_DialogLayout.Panel1.Controls.Add(this.groupBox_DeviceTree);
             // 
             // splitContainer_DialogLayout.Panel2
             // 
-            this.splitContainer_DialogLayout.Panel2.Controls.Add((Control) this.panel_DeviceSettings);
+            this.splitContainer_DialogLayout.Panel2.Controls.Add(this.panel_DeviceSettings);
             this.splitContainer_DialogLayout.Size = new Size(977, 464);
             this.splitContainer_DialogLayout.SplitterDistance = 306;
             this.splitContainer_DialogLayout.TabIndex = 3;
@@ -261,10 +261,10 @@ namespace FTSGUI
             this.toolStrip.ImageScalingSize = new System.Drawing.Size(24, 24);
             this.toolStrip.Items.AddRange(new ToolStripItem[4]
             {
-                (ToolStripItem) this.tsbScanUSB,
-                (ToolStripItem) this.tsbSelectActive,
-                (ToolStripItem) this.tsbViewInfo,
-                (ToolStripItem) this.tsbAddVirtual
+                this.tsbScanUSB,
+                this.tsbSelectActive,
+                this.tsbViewInfo,
+                this.tsbAddVirtual
             });
             this.toolStrip.Location = new System.Drawing.Point(0, 0);
             this.toolStrip.Name = "toolStrip";
@@ -315,7 +315,7 @@ namespace FTSGUI
             this.AutoScaleMode = AutoScaleMode.Font;
             this.StartPosition = FormStartPosition.CenterParent;
             this.ClientSize = new Size(977, 600);
-            this.Controls.Add((Control) this.toolStripContainer);
+            this.Controls.Add(this.toolStripContainer);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Icon = (Icon) componentResourceManager.GetObject("$this.Icon");
             this.MaximizeBox = false;
@@ -382,7 +382,7 @@ namespace FTSGUI
             this.m_initializeDevicesBackgroundWorker.DoWork -= new DoWorkEventHandler(this.initializeDevices_DoWork);
             this.m_initializeDevicesBackgroundWorker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(this.initializeDevices_Done);
             this.m_initializeDevicesBackgroundWorker.Dispose();
-            this.m_initializeDevicesBackgroundWorker = (BackgroundWorker) null;
+            this.m_initializeDevicesBackgroundWorker = null;
         }
 
         private void btn_ScanUSB_Click(object sender, EventArgs e)
@@ -494,8 +494,8 @@ namespace FTSGUI
         /// </summary>
         private void ViewInfoOnSpectrometer(SpectrumDevice device)
         {
-            DeviceInformationDialog informationDialog = new DeviceInformationDialog(new DeviceInformationViewModel((IDevice) device.device, this.m_waitOverlay));
-            WindowsFormsUtil.SetOwnerOfWindow((Control) this, (System.Windows.Window) informationDialog);
+            DeviceInformationDialog informationDialog = new DeviceInformationDialog(new DeviceInformationViewModel(device.device, this.m_waitOverlay));
+            WindowsFormsUtil.SetOwnerOfWindow(this, informationDialog);
             informationDialog.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
             informationDialog.Show();
             GC.KeepAlive(this);
@@ -581,7 +581,7 @@ namespace FTSGUI
             catch (ArgumentException)
             {
                 ISpectrumDevice device = selectedDevice.device;
-                string text = string.Format("The device {0:S}({1:S}) cannot be found by the system. Please check the spectrometer and the USB-link and try again.", ((IDevice) device).GetDeviceModel(), ((IDevice) device).GetSerial());
+                string text = string.Format("The device {0:S}({1:S}) cannot be found by the system. Please check the spectrometer and the USB-link and try again.", device.GetDeviceModel(), device.GetSerial());
                 MessageBox.Show(this, text, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
