@@ -384,7 +384,7 @@ namespace FTSGUI
         /// </summary>
         private void tsbPulsedAcquisition_Click(object sender, EventArgs e)
         {
-            var pulsedDevice = ((IDeviceManager)GlobalData.DeviceManager()).GetActive<RalleLin.Devices.IPulsedMeasuringDevice>();
+            var pulsedDevice = GlobalData.DeviceManager().GetActive<RalleLin.Devices.IPulsedMeasuringDevice>();
             if (null == pulsedDevice)
                 return;
             // One trace per sensitivity and the result trace after them.
@@ -399,7 +399,7 @@ namespace FTSGUI
         /// </summary>
         private void tsbCollectBackground_Click(object sender, EventArgs e)
         {
-            ISpectrumDevice device = ((IDeviceManager)GlobalData.DeviceManager()).GetActive<ISpectrumDevice>();
+            ISpectrumDevice device = GlobalData.DeviceManager().GetActive<ISpectrumDevice>();
             if (null == device)
                 return;
             bool enable = !m_dataCollection.IsEnabledBackgroundCorrection(device);
@@ -657,7 +657,7 @@ namespace FTSGUI
         /// </summary>
         private void tsbSetPiezoAlignment_Click(object sender, EventArgs e)
         {
-            IDeviceWithPiezoAlignment piezoDevice = ((IDeviceManager)GlobalData.DeviceManager()).GetActive<IDeviceWithPiezoAlignment>();
+            IDeviceWithPiezoAlignment piezoDevice = GlobalData.DeviceManager().GetActive<IDeviceWithPiezoAlignment>();
             if (null == piezoDevice)
                 return;
             System.ValueType xyVoltage = null;

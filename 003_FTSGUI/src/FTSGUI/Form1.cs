@@ -97,7 +97,7 @@ namespace FTSGUI
                 Closing += this.OnApplicationAboutToClose;
                 Application.ApplicationExit += OnApplicationClosing;
 
-                ((IDeviceManager)GlobalData.DeviceManager()).OnDeviceListChanged += this.OnDeviceListChanged;
+                GlobalData.DeviceManager().OnDeviceListChanged += this.OnDeviceListChanged;
 
                 m_isScriptToRun = false;
                 m_scriptFileToRun = string.Empty;
@@ -162,7 +162,7 @@ namespace FTSGUI
         {
             m_dataCollection = data;
             IDataCollection dataCollection = m_dataCollection;
-            m_dataController = new FTSUserInterface.Data.DataUpdateController((IDeviceManager)GlobalData.DeviceManager(), dataCollection, GlobalData.UserSettings());
+            m_dataController = new FTSUserInterface.Data.DataUpdateController(GlobalData.DeviceManager(), dataCollection, GlobalData.UserSettings());
             m_dataController.InterferogramsUpdated +=  new System.EventHandler<RalleLin.DataUpdateEventArgs>(OnUpdatedInterferogram);
             m_dataController.SpectraUpdated +=  new System.EventHandler<RalleLin.DataUpdateEventArgs>(OnUpdatedSpectrum);
             m_dataController.RawInterferogramsUpdated +=  new System.EventHandler<RalleLin.DataUpdateEventArgs>(OnUpdatedRawInterferogram);
@@ -285,7 +285,7 @@ namespace FTSGUI
                 Debug.WriteLine(String.Format("+++ Updating Single Value Devices took: {0:N} ms", timeIt.GetElapsedMilliseconds()));
                 timeIt.Start();
 
-                var OSAs = ((IDeviceManager)GlobalData.DeviceManager()).ListAll<OSA>();
+                var OSAs = GlobalData.DeviceManager().ListAll<OSA>();
                 // With no OSA present, the X2 axis zoom range is fixed to 0..10.
                 if (OSAs.Length == 0)
                 {
