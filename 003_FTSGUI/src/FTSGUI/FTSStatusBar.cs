@@ -599,7 +599,7 @@ namespace FTSGUI
                     }
                     else
                     {
-                        if (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Warning))
+                        if (status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.Warning))
                         {
                             num_warnings = (num_warnings + 1);
                         }
@@ -608,8 +608,8 @@ namespace FTSGUI
                             // InformationOnly, Error and Calibration are all counted as errors.
                             // Any other severity is counted in neither total and so leaves the
                             // label as if there were no problems.
-                            if (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Info)
-                                || (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Error) || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.ErrorStillRunning)))
+                            if (status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.Info)
+                                || (status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.Error) || status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.ErrorStillRunning)))
                             {
                                 num_errors = (num_errors + 1);
                             }
@@ -829,10 +829,10 @@ namespace FTSGUI
             foreach (ErrorMessage status in m_statusErrorMessages)
             {
                 if ((((status != null)
-                            && ((((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Warning) 
-                                    || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Info)) 
-                                    || (((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.Error) 
-                                    || ((AcquisitionErrorSeverityFlag)(status.errorSeverity)).Equals(AcquisitionErrorSeverityFlag.ErrorStillRunning))))))
+                            && ((status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.Warning) 
+                                    || status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.Info)) 
+                                    || (status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.Error) 
+                                    || status.errorSeverity.Equals(AcquisitionErrorSeverityFlag.ErrorStillRunning))))))
                 {
                     System.GC.KeepAlive(this);
                     return true;
