@@ -103,21 +103,21 @@ namespace FTSGUI {
 
          // Undo
          if ((Keys.Z | Keys.Control) == keyData) {
-				((ToolStripItem)this.m_mainMenu.m_view.tsbUndo).PerformClick();
+				this.m_mainMenu.m_view.tsbUndo.PerformClick();
             GC.KeepAlive(this);
 				return true;
 			}
 
          // Redo
          if ((Keys.Y | Keys.Control) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbRedo).PerformClick();
+            this.m_mainMenu.m_view.tsbRedo.PerformClick();
             GC.KeepAlive(this);
             return true;
          }
 
          // Print
          if ((Keys.P | Keys.Control) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbPrint).PerformClick();
+            this.m_mainMenu.m_view.tsbPrint.PerformClick();
             GC.KeepAlive(this);
             return true;
          }
@@ -138,7 +138,7 @@ namespace FTSGUI {
 
          // Spectrum Math
          if ((Keys.M | Keys.Control) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbSpectrumMath).PerformClick();
+            this.m_mainMenu.m_view.tsbSpectrumMath.PerformClick();
             GC.KeepAlive(this);
             return true;
          }
@@ -194,14 +194,14 @@ namespace FTSGUI {
 
          // Update Trace (Single)
          if ((Keys.N | Keys.Control) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbSingle).PerformClick();
+            this.m_mainMenu.m_view.tsbSingle.PerformClick();
 				GC.KeepAlive(this);
 				return true;
 			} 
          
          // Update Trace (Repeat)
          if ((Keys.R | Keys.Control) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbRepeat).PerformClick();
+            this.m_mainMenu.m_view.tsbRepeat.PerformClick();
 				GC.KeepAlive(this);
 				return true;
 			}
@@ -237,28 +237,28 @@ namespace FTSGUI {
 
          // Set Marker1
          if ((Keys.Space | Keys.Control | Keys.ShiftKey | Keys.LButton) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbMarker1).PerformClick();
+            this.m_mainMenu.m_view.tsbMarker1.PerformClick();
             GC.KeepAlive(this);
             return true;
          }
 
 			// Set Marker2
          if ((Keys.Space | Keys.Control | Keys.ShiftKey | Keys.RButton) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbMarker2).PerformClick();
+            this.m_mainMenu.m_view.tsbMarker2.PerformClick();
             GC.KeepAlive(this);
             return true;
          }
 
          // Set Marker3
          if ((Keys.Space | Keys.Control | Keys.LButton | Keys.ShiftKey | Keys.RButton) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbMarker3).PerformClick();
+            this.m_mainMenu.m_view.tsbMarker3.PerformClick();
             GC.KeepAlive(this);
             return true;
          }
 
          // Set Marker4
          if ((Keys.Space | Keys.Control | Keys.ShiftKey | Keys.MButton) == keyData) {
-            ((ToolStripItem)this.m_mainMenu.m_view.tsbMarker4).PerformClick();
+            this.m_mainMenu.m_view.tsbMarker4.PerformClick();
             GC.KeepAlive(this);
             return true;
          }
