@@ -738,6 +738,14 @@ namespace Thorlabs.ManagedDevice.EthernetPortDriver
                         // throws InvalidOperationException if the operation is called on a completed collection; ObjectDisposedException after rundown is completed ?!
                         _receiveBuffers.Add(localBuffer, cancellationToken);
                     }
+                    else
+                    {
+                        // Zero bytes means the device closed the connection, while Connected stays
+                        // true; the handle is closed so that the reconnect below opens a new one.
+                        Exception closeError;
+                        CloseEthernetPort(false, out closeError);
+                        throw new IOException("Ethernet Port connection closed by device: " + _deviceId);
+                    }
                 }
             }
             catch (OperationCanceledException ex)

@@ -189,6 +189,26 @@ namespace Program.Tests.Stack
         }
 
         [Fact]
+        public async Task BoardSpectrometerReconnectsAfterTheBoardClosesTheConnection()
+        {
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                var driver = await ConnectBoardAsync(helper);
+                int accepted = _peer.Accepted;
+
+                _peer.CloseConnections();
+                for (int wait = 0; (wait < 50) && (_peer.Accepted == accepted); wait++)
+                {
+                    await Task.Delay(100);
+                }
+
+                Assert.True(_peer.Accepted > accepted);
+                Assert.True(await driver.SetManualGainAsync(2f, CancellationToken.None));
+                Assert.Equal("2", _peer.Values["*PARA:GAIN"]);
+            }
+        }
+
+        [Fact]
         public async Task BoardSpectrometerAcquiresASpectrumStampedBeforeItsHandshakeTime()
         {
             using (var helper = new StartupHelperCompactSpectrometer())

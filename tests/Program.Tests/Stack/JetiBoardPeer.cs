@@ -36,6 +36,11 @@ namespace Program.Tests.Stack
         public Func<string[], ushort[]> Measure { get; set; } = args => new ushort[0];
 
         /// <summary>
+        /// How many TCP connections were accepted so far.
+        /// </summary>
+        public int Accepted { get { lock (_clients) { return _clients.Count; } } }
+
+        /// <summary>
         /// Forgets what was received, stored and measured.
         /// </summary>
         public void Reset()
@@ -181,11 +186,11 @@ namespace Program.Tests.Stack
                 .Concat(data).ToArray();
         }
 
-        public void Dispose()
+        /// <summary>
+        /// Closes every accepted connection gracefully, as a board does that ends its sessions.
+        /// </summary>
+        public void CloseConnections()
         {
-            _stop.Cancel();
-            _discovery.Close();
-            _listener.Stop();
             lock (_clients)
             {
                 foreach (var client in _clients)
@@ -193,6 +198,14 @@ namespace Program.Tests.Stack
                     client.Close();
                 }
             }
+        }
+
+        public void Dispose()
+        {
+            _stop.Cancel();
+            _discovery.Close();
+            _listener.Stop();
+            CloseConnections();
         }
     }
 }
