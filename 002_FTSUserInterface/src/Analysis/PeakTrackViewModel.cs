@@ -17,6 +17,7 @@ namespace FTSUserInterface.Analysis
         private PeakTrackData _result = null;
         private PeakTrackData _oldresult = null;
         private System.Timers.Timer timer;
+        private readonly object _tableLock = new object();
 
         internal PeakTrackViewModel(IAnalysisTitleBar titleBar, IAnalysisThreshold thresholdOptions, IAnalysisRangeController rangeOptions, RalleLin.SoftwareSettings settings) : base(titleBar, thresholdOptions, rangeOptions, settings)
         {
@@ -33,15 +34,21 @@ namespace FTSUserInterface.Analysis
         {
             // Compares by reference, so only a newly assigned result object triggers a rebuild;
             // changing fields of the current result does not.
-            if (_result != null && _oldresult != _result)
+            if (_result != null && _oldresult != _result && System.Threading.Monitor.TryEnter(_tableLock))
             {
-                lock (this)
+                try
                 {
-                    // The snapshot is taken under the lock, and the table is then built from
-                    // _oldresult, so a result assigned during generation waits for the next tick.
+                    // The snapshot, the table built from it and its publication all happen under
+                    // the lock; a tick that finds a build still running skips, so a result
+                    // assigned during generation waits for the next tick and an older table can
+                    // never replace a newer one.
                     _oldresult = _result;
+                    UpdateResult(_resultController.GenerateTable(_oldresult));
                 }
-                UpdateResult(_resultController.GenerateTable(_oldresult));
+                finally
+                {
+                    System.Threading.Monitor.Exit(_tableLock);
+                }
             }
 
         }
