@@ -645,10 +645,9 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             }
 
             // if the trace did not come from the device, it means we can not use it to measure the background
-            if (traceData.GetSpectrum().InstrumentSerial != SelectedDevice.GetSerial())
+            // With no device selected there is nothing to compare with, so the file is accepted.
+            if (SelectedDevice != null && traceData.GetSpectrum().InstrumentSerial != SelectedDevice.GetSerial())
             {
-                // Assumes a device is selected; with none, SelectedDevice is null here and the
-                // comparison throws.
                 AppendFileLoadMessage(string.Format("Cannot use spectrum not coming from the current device {0:S}. ", SelectedDevice.GetSerial()));
                 return -1;
             }
