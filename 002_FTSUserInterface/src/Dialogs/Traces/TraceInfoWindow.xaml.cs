@@ -104,7 +104,7 @@ namespace FTSUserInterface.Dialogs.Traces
 
     /// <summary>
     /// The flag makes CloseCallback fire at most once, because Close raises Window_Closing, which
-    /// checks the same flag. The flag is set after Close returns, so the order of these steps
+    /// checks the same flag. The flag is set before Close is called, so the order of these steps
     /// matters.
     /// </summary>
     public void CloseWindow()
@@ -112,8 +112,8 @@ namespace FTSUserInterface.Dialogs.Traces
       if (!_closeCalled)
       {
         CloseCallback(this, EventArgs.Empty);
-        this.Close();
         _closeCalled = true;
+        this.Close();
       }
     }
 
