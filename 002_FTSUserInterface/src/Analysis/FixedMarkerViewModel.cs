@@ -33,18 +33,25 @@ namespace FTSUserInterface.Analysis
         private FixedMarkerData _oldresult;
 
         private System.Timers.Timer timer;
+        private readonly object _tableLock = new object();
         private void OnTimedEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
             // Compares by reference, so changes made inside the same FixedMarkerData object are
             // not picked up by this tick.
-            if (_result != null && _oldresult != _result)
+            if (_result != null && _oldresult != _result && System.Threading.Monitor.TryEnter(_tableLock))
             {
-                lock (this)
+                try
                 {
+                    // Runs on a timer thread, not the UI thread. The snapshot, the table built
+                    // from it and its publication all happen under the lock; a tick that finds a
+                    // build still running skips.
                     _oldresult = _result;
+                    UpdateResult(_resultController.GenerateTable(_oldresult));
                 }
-                // Runs on a timer thread, not the UI thread.
-                UpdateResult(_resultController.GenerateTable(_oldresult));
+                finally
+                {
+                    System.Threading.Monitor.Exit(_tableLock);
+                }
             }
         }
 

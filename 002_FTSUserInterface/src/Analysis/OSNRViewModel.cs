@@ -17,6 +17,7 @@ namespace FTSUserInterface.Analysis
 
         // timer is used every 300 msseconds to create the table
         private Timer timer;
+        private readonly object _tableLock = new object();
 
         /// <summary>
         /// init
@@ -40,15 +41,20 @@ namespace FTSUserInterface.Analysis
         {
             // The reference comparison means a table is generated only once per new result object.
             // The timer runs on a thread-pool thread, not on the UI thread.
-            if (_result != null && _oldresult != _result)
+            if (_result != null && _oldresult != _result && System.Threading.Monitor.TryEnter(_tableLock))
             {
-                // Only the snapshot of _result is taken under the lock; the table is generated
-                // from that snapshot, so a result set in the meantime waits for the next tick.
-                lock (this)
+                try
                 {
+                    // The snapshot, the table built from it and its publication all happen under
+                    // the lock; a tick that finds a build still running skips, so a result set in
+                    // the meantime waits for the next tick.
                     _oldresult = _result;
+                    UpdateResult(_resultController.GenerateTable(_oldresult));
                 }
-                UpdateResult(_resultController.GenerateTable(_oldresult));
+                finally
+                {
+                    System.Threading.Monitor.Exit(_tableLock);
+                }
             }
         }
 

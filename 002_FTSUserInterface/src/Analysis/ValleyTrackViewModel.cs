@@ -17,6 +17,7 @@ namespace FTSUserInterface.Analysis
         private ValleyTrackData _result;
         private ValleyTrackData _oldresult;
         private Timer timer;
+        private readonly object _tableLock = new object();
         #endregion
 
         internal ValleyTrackViewModel(IAnalysisTitleBar titleBar,
@@ -37,15 +38,20 @@ namespace FTSUserInterface.Analysis
         /// </summary>
         private void OnTimedEvent(object source, ElapsedEventArgs e)
         {
-            if (_result != null && _oldresult != _result)
+            if (_result != null && _oldresult != _result && System.Threading.Monitor.TryEnter(_tableLock))
             {
-                lock (this)
+                try
                 {
+                    // The snapshot, the table built from it and its publication all happen under
+                    // the lock; a tick that finds a build still running skips, so a result
+                    // assigned meanwhile is picked up on the next tick.
                     _oldresult = _result;
+                    UpdateResult(_resultController.GenerateTable(_oldresult));
                 }
-                // Uses the snapshot in _oldresult so a result assigned meanwhile is picked up on
-                // the next tick.
-                UpdateResult(_resultController.GenerateTable(_oldresult));
+                finally
+                {
+                    System.Threading.Monitor.Exit(_tableLock);
+                }
             }
         }
 
