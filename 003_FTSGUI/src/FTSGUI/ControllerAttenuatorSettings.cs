@@ -142,8 +142,8 @@ namespace FTSGUI
 						output.Add(new NewAttenuatorStatus(attChannel, attChannel.IsAttenuatorAvailable,
 							attChannel.IsAttenuatorAutomatic, attChannel.IsAttenuatorOn));
 						PaintCheckBoxOnAndOff(buttonStatus);
+						++i;
 					}
-					++i;
 					offsetCounter += 24;
 				}
 			}

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 using FTSGUI;
@@ -63,6 +65,61 @@ namespace Program.Tests.FTSGUITests
                 manager.CleanupAllDevices();
                 GlobalData.UserSettings().FirstInstance = firstInstance;
             }
+        }
+
+        private class Detector : IInterferogramAcquisitionChannel
+        {
+            public Detector(ushort index) { ChannelIndex = index; }
+            public ushort ChannelIndex { get; }
+            public ISpectrum LastInterferogram => null;
+            public DateTime GetCalibrationDate() => DateTime.MinValue;
+            public bool IsReferenceChannel() => false;
+            public string GetSerial() => string.Empty;
+            public string GetWavelengthRange() => string.Empty;
+        }
+
+        private sealed class AttenuatedDetector : Detector, IChannelWithAttenuator
+        {
+            public AttenuatedDetector(ushort index) : base(index) { }
+            public bool IsAttenuatorAvailable => true;
+            public bool IsAttenuatorOn { get; set; }
+            public bool IsAttenuatorAutomatic { get; set; }
+        }
+
+        /// <summary>
+        /// Attenuator settings of an instrument whose first detector has no attenuator: the one
+        /// button shows the second detector's state and a left click with OK switches that
+        /// attenuator on.
+        /// </summary>
+        [Fact]
+        public void AttenuatorButtonAfterADetectorWithoutAttenuatorActsOnItsOwnChannel()
+        {
+            var attenuated = new AttenuatedDetector(1);
+            IInterferogramAcquisitionChannel[] channels = { new Detector(0), attenuated };
+            var device = CallRecorder.Create<IMultipleChannelInterferogramAcquiringDevice>(out _, call =>
+                call.MethodName == "get_InterferogramAcquisitionChannels" ? channels
+                : call.MethodName == "GetChannelIdentifier" ? (object)("Ch " + call.Args[0]) : null);
+            var settings = new ControllerAttenuatorSettings(device);
+            string shown = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    Form dialog = Application.OpenForms.OfType<DialogAttenuatorSettings>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    Button button = ((SplitContainer)dialog.Controls.Find("optionsPanel", true).Single()).Panel2.Controls.OfType<Button>().Single();
+                    shown = button.Text;
+                    typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.OK, settings.ShowDialog());
+            }
+            Assert.Equal("Off", shown);
+            Assert.True(settings.UpdateDevice());
+            Assert.True(attenuated.IsAttenuatorOn);
         }
     }
 }
