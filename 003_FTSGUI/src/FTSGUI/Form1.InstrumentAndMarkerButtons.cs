@@ -385,11 +385,12 @@ using RalleLin.Devices;
             var dlg = WavelengthCalibrationDialogController.GetDialogController(device);
             if (dlg.NeedTraceForCalibration)
             {
-                // Only a warning: execution still goes on to add a trace when the collection is
-                // already at MAX_CAPACITY.
+                // The calibrator needs a trace of its own, so it is not opened when the collection
+                // is already at MAX_CAPACITY.
                 if (m_traces.Number == TraceCollection.MAX_CAPACITY)
                 {
                     MessageBox.Show("To be able to use the wavelength calibrator, please remove one of the traces.", "Wavelength Calibration", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
                 }
                 // add a trace, so the wavelength calibration is possible and set average to 5
                 traceCtrl_OnAddRemove(new object(), new TraceBooleanEventArgs(0u, true)); //Add trace
