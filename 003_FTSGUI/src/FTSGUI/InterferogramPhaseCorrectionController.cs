@@ -52,12 +52,12 @@ namespace FTSGUI
 				//pop up a dialog that asks the user for the min and max wavenumbers
 				var instrumentInfoDlg = new QueryInstrumentPropertiesDlg();
 				instrumentInfoDlg.ShowDialog();
-				// Only the dialog result is read; the wavenumbers stay as read from the spectrum,
-				// so the swap below acts on those values.
 				if (instrumentInfoDlg.result != DialogResult.OK)
 				{
 					throw new OperationCanceledException();
 				}
+				m_minWavenumber = instrumentInfoDlg.MinWavenumber;
+				m_maxWavenumber = instrumentInfoDlg.MaxWavenumber;
 
 				//we protect against values in the wrong order by unconditionally
 				//making minWavenumber < maxWavenumber in this block.

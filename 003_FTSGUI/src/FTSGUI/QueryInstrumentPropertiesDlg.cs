@@ -11,6 +11,9 @@ namespace FTSGUI
     {
         public DialogResult result = DialogResult.Cancel;
 
+        public double MinWavenumber { get { return (double)nud_MinWavenumber.Value; } }
+        public double MaxWavenumber { get { return (double)nud_MaxWavenumber.Value; } }
+
         private Label label_Query;
         private Label label_Min;
         private NumericUpDown nud_MinWavenumber;

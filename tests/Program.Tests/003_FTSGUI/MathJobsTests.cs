@@ -195,6 +195,56 @@ namespace Program.Tests.FTSGUITests
         }
 
         /// <summary>
+        /// Phase correction of an interferogram whose instrument range is unknown: the band the
+        /// user enters, 6000 to 7000 cm-1, keeps the line at 6503 cm-1 in the corrected
+        /// interferogram.
+        /// </summary>
+        [Fact]
+        public void PhaseCorrectionUsesTheWavenumberBandTheUserEnters()
+        {
+            const int n = 4096;
+            const double dx = 632.99e-7 / 2, bin = 1 / (n * dx);
+            var interferogram = new TraceData_Interferogram(n, false);
+            var samples = (FTSpectrum)interferogram.GetSpectrum();
+            samples.Length = n;
+            samples.SamplingDistance_cm_vac = dx;
+            samples.XMin = -n / 2 * dx;
+            samples.XMax = (n / 2 - 1) * dx;
+            samples.XMinWavenr = -1;
+            for (int i = 0; i < n; i++)
+                samples.Value[i] = (float)(1000 + 2 * Math.Cos(2 * Math.PI * 843 * bin * (i - n / 2) * dx));
+            samples.UpdateYLimits();
+
+            MainGuiThread.Run(() =>
+            {
+                var data = new DataCollection(4, new SoftwareSettings());
+                ITraceCollection traces = data.GetTracesInView(DisplayView.Interferogram);
+                traces.SetData(0, interferogram);
+                var controller = new InterferogramPhaseCorrectionController();
+                controller.RegisterTraces(traces, DisplayView.Interferogram);
+                controller.RegisterSettings(new SoftwareSettings());
+                using (new FTSCalibrationAssistantTests.MessageBoxWatcher())
+                using (var timer = new Timer { Interval = 100 })
+                {
+                    timer.Tick += (sender, e) =>
+                    {
+                        Form dialog = Application.OpenForms.OfType<QueryInstrumentPropertiesDlg>().FirstOrDefault();
+                        if (dialog == null)
+                            return;
+                        timer.Stop();
+                        ((NumericUpDown)dialog.Controls.Find("nud_MinWavenumber", true).Single()).Value = 6000;
+                        ((NumericUpDown)dialog.Controls.Find("nud_MaxWavenumber", true).Single()).Value = 7000;
+                        ((Button)dialog.Controls.Find("btn_OK", true).Single()).PerformClick();
+                    };
+                    timer.Start();
+                    Assert.True(controller.Run(), controller.GetStatusMessage());
+                }
+                ISpectrum corrected = traces[0].data.GetSpectrum();
+                Assert.InRange(corrected.Value.Max() - corrected.Value.Min(), 1.0, 5.0);
+            });
+        }
+
+        /// <summary>
         /// A signal to noise ratio pasted with a comma as decimal separator into the query of the
         /// Noise button is returned as that ratio.
         /// </summary>
