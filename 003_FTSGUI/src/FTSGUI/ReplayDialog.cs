@@ -125,9 +125,9 @@ namespace FTSGUI
             }
 
             // A remembered directory, from the configuration or the path textbox, is used directly
-            // without showing the browser. The browser is shown only when no directory is
-            // remembered.
-            if (!string.IsNullOrWhiteSpace(initiallySelectedDirectory))
+            // without showing the browser unless it is the one already taken. Otherwise the
+            // browser is shown, starting at the directory taken last.
+            if (!string.IsNullOrWhiteSpace(initiallySelectedDirectory) && initiallySelectedDirectory != m_folderBrowserDlg.SelectedPath)
             {
                 m_folderBrowserDlg.SelectedPath = initiallySelectedDirectory;
             }

@@ -169,6 +169,24 @@ namespace Program.Tests.FTSGUITests
                     previous.PerformClick();
                     Assert.Equal(11.0, traces[2].data.GetValueAtIndex(10), 3);
                     Assert.Equal(new List<uint> { 2, 2, 2 }, loaded);
+
+                    // Change Directory opens the folder browser; closing it keeps the directory.
+                    var browsers = new List<string>();
+                    using (var timer = new Timer { Interval = 100 })
+                    {
+                        timer.Tick += (sender, e) =>
+                        {
+                            foreach (Form browser in Application.OpenForms.Cast<Form>().Where(f => f != dialog).ToList())
+                            {
+                                browsers.Add(browser.Text);
+                                browser.Close();
+                            }
+                        };
+                        timer.Start();
+                        SeriesData.Find<Button>(dialog, "btn_BrowseDirectory").PerformClick();
+                    }
+                    Assert.Equal(new List<string> { "Browse For Folder" }, browsers);
+                    Assert.Equal(directory, SeriesData.Find<TextBox>(dialog, "tb_pathInput").Text);
                     dialog.Close();
                 }
             }
