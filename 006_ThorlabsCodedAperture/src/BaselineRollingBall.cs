@@ -447,7 +447,7 @@ namespace Thorlabs.CodedAperture
             // The tail relies on sum still holding the last full 2*_ws+1 window from the loop
             // above. This requires that loop to run at least once.
             k2 = _np - 2 * _ws;
-            sum -= T2[k2];
+            sum -= T2[k2 - 1];
             baseline[_np - _ws] = sum / (2 * _ws);
             for (int i = _np - _ws + 1; i < _np; i++)
             {

@@ -68,5 +68,18 @@ namespace Program.Tests.CodedApertureTests
             Assert.InRange(result[0][500], 950, 1010);
             Assert.InRange(result[0][250], -2, 2);
         }
+
+        [Fact]
+        public void RollingBallTailAveragesTheMaximaFromItsWindowToTheEnd()
+        {
+            const int length = 1024;
+            double[] spectrum = Enumerable.Range(0, length).Select(i => 100 + 10.0 * i).ToArray();
+            var rollingBall = new BaselineRollingBall(Enumerable.Range(0, length).Select(i => 790 + 0.2 * i));
+
+            rollingBall.RollingBallExtender(spectrum, out _, out _, out double[] maxima, out double[] smooth);
+
+            int first = rollingBall.Padding - rollingBall.WindowSmooth;
+            Assert.Equal(maxima.Skip(first - rollingBall.WindowSmooth).Average(), smooth[first], 6);
+        }
     }
 }
