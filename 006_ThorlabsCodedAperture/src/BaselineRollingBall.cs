@@ -383,7 +383,7 @@ namespace Thorlabs.CodedAperture
             k2 = _np - 2 * _ws;
             // Drops one point from the last full window, so the window at _np-_ws holds 2*_ws
             // points.
-            sum -= T2[k2];
+            sum -= T2[k2 - 1];
             baseline[_np - _ws] = sum / (2 * _ws);
             for (int i = _np - _ws + 1; i < _np; i++)
             {

@@ -74,12 +74,15 @@ namespace Program.Tests.CodedApertureTests
         {
             const int length = 1024;
             double[] spectrum = Enumerable.Range(0, length).Select(i => 100 + 10.0 * i).ToArray();
-            var rollingBall = new BaselineRollingBall(Enumerable.Range(0, length).Select(i => 790 + 0.2 * i));
+            var dynamic = new BaselineRollingBall(Enumerable.Range(0, length).Select(i => 790 + 0.2 * i));
 
-            rollingBall.RollingBallExtender(spectrum, out _, out _, out double[] maxima, out double[] smooth);
+            foreach (var rollingBall in new[] { dynamic, new BaselineRollingBall(length, 300, 90) })
+            {
+                rollingBall.RollingBallExtender(spectrum, out _, out _, out double[] maxima, out double[] smooth);
 
-            int first = rollingBall.Padding - rollingBall.WindowSmooth;
-            Assert.Equal(maxima.Skip(first - rollingBall.WindowSmooth).Average(), smooth[first], 6);
+                int first = rollingBall.Padding - rollingBall.WindowSmooth;
+                Assert.Equal(maxima.Skip(first - rollingBall.WindowSmooth).Average(), smooth[first], 6);
+            }
         }
     }
 }
