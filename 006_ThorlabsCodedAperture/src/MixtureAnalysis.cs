@@ -158,14 +158,14 @@ namespace Thorlabs.CodedAperture
                 case (int)TypeSpectralRange.TypeSingleRangeFngrPrntR:
                     // The cloned array is handed to the mixture, so later changes to it do not
                     // reach the library's wavenumber property.
-                    libraryWavenumber = WavenumbersFngrPrntR.Clone() as Int32[];
+                    libraryWavenumber = WavenumbersFngrPrntR?.Clone() as Int32[];
                     // A range whose regression failed to load gives no result instead of an
                     // exception.
                     if (! IsInitialized.Item1)
                         return null; 
                     break;
                 case (int)TypeSpectralRange.TypeSingleRangeHighFreqR:
-                    libraryWavenumber = WavenumbersHighFreqR.Clone() as Int32[];
+                    libraryWavenumber = WavenumbersHighFreqR?.Clone() as Int32[];
                     if (!IsInitialized.Item2)
                         return null;
                     break;

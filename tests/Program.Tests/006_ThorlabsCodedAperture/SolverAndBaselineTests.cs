@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Thorlabs.CodedAperture;
 using Thorlabs.CodedAperture.Helpers;
 using Thorlabs.CodedAperture.Helpers.Solver;
+using Thorlabs.SpectraData;
+using Thorlabs.SpectraData.Analysis;
+using Thorlabs.SpectraData.Exchange;
 using Xunit;
+using SpectraMixture = Thorlabs.SpectraData.Analysis.Mixture;
 
 namespace Program.Tests.CodedApertureTests
 {
@@ -82,6 +87,28 @@ namespace Program.Tests.CodedApertureTests
 
                 int first = rollingBall.Padding - rollingBall.WindowSmooth;
                 Assert.Equal(maxima.Skip(first - rollingBall.WindowSmooth).Average(), smooth[first], 6);
+            }
+        }
+
+        [Fact]
+        public void MixtureAnalysisOfARangeTheLibraryLacksFindsNothing()
+        {
+            foreach (bool fingerprintOnly in new[] { true, false })
+            {
+                int[] wavenumbers = Enumerable.Range(500, 100).ToArray();
+                double[] intensity = References(100)[1];
+                var library = new RamanLibrary
+                {
+                    Identification = new Identification { CompoundAmount = 1, TypeSingleRange = (int)TypeMixtureAnalysis.SingleRangeThreshold, ParamSolver = new double[6] },
+                    WavenumbersFngrPrntR = fingerprintOnly ? wavenumbers : null,
+                    WavenumbersHighFreqR = fingerprintOnly ? null : wavenumbers,
+                    Library = new List<Substance> { fingerprintOnly ? new Substance { IntensityFngrPrntR = intensity } : new Substance { IntensityHighFreqR = intensity } }
+                };
+                var analysis = new MixtureAnalysis();
+                analysis.ConnectLibrary(library);
+                var source = new SpectraMixture { TypeSpectralRange = (int)(fingerprintOnly ? TypeSpectralRange.HighFrequency : TypeSpectralRange.Fingerprint) };
+
+                Assert.Empty(analysis.RunMixtureAnalysis(ref source));
             }
         }
     }
