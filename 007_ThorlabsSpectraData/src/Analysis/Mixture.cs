@@ -472,11 +472,11 @@ namespace Thorlabs.SpectraData.Analysis
             int limitLen = Wavenumbers.Length - 1;
             if (supportingColumnNb > 3)
             {
-                // The overlap is measured in wavenumber units, so this treats both axes as integer
-                // grids with a step of one; limitLen is the last index, giving limitLen + 1 rows.
-                // Example: Wavenumbers 400..1800 and CompoundWavenumbers 600..2000 give 1800 - 600
-                // = 1200, so rows 0..1200. An overlap of zero gives no export.
-                limitLen = Math.Min(Wavenumbers.Last(), CompoundWavenumbers.Last()) - Math.Max(Wavenumbers[0], CompoundWavenumbers[0]);
+                // The overlap is counted in measured points, whatever the step of the axes;
+                // limitLen is the last index, giving limitLen + 1 rows. Example: Wavenumbers
+                // 400..1800 and CompoundWavenumbers 600..2000 in steps of 1 give 1201 points, so
+                // rows 0..1200. A single shared point gives no export.
+                limitLen = Wavenumbers.Count(x => x >= Math.Max(Wavenumbers[0], CompoundWavenumbers[0]) && x <= Math.Min(Wavenumbers.Last(), CompoundWavenumbers.Last())) - 1;
                 if (limitLen == 0)
                     return null;
             }
@@ -486,13 +486,13 @@ namespace Thorlabs.SpectraData.Analysis
 
             // toBegin skips leading measured points and toWrite skips leading reconstructed points
             // so that both row sources start at the same wavenumber. Example: measured from 400
-            // and compound from 600 gives toBegin = 200 and toWrite = 0.
+            // and compound from 600, both in steps of 2, gives toBegin = 100 and toWrite = 0.
             if (supportingColumnNb > 3)
             {
                 if (Wavenumbers[0] > CompoundWavenumbers[0])
-                    toWrite = Wavenumbers[0] - CompoundWavenumbers[0];
+                    toWrite = CompoundWavenumbers.Count(x => x < Wavenumbers[0]);
                 if (CompoundWavenumbers[0] > Wavenumbers[0])
-                    toBegin = CompoundWavenumbers[0] - Wavenumbers[0];
+                    toBegin = Wavenumbers.Count(x => x < CompoundWavenumbers[0]);
             }
 
             //spectra data alignment by saving format

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -60,6 +61,30 @@ namespace Program.Tests.SpectraDataTests
                 .Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 
             Assert.Equal(new[] { "600,5,7", "601,6,8" }, lines);
+        }
+
+        [Fact]
+        public void MeasurementCsvAlignsCompoundRowsOnAnAxisThatStepsByTwo()
+        {
+            var measurement = new RamanSpectra
+            {
+                MixtureFngrPrntR = new Mixture
+                {
+                    Wavenumbers = new[] { 400, 402, 404, 406, 408 },
+                    Fingerprint = new[] { 1.0, 2.0, 3.0, 4.0, 5.0 },
+                    WithBaseline = new[] { 11.0, 12.0, 13.0, 14.0, 15.0 },
+                    CompoundWavenumbers = new[] { 404, 406, 408, 410 },
+                    Compound = new[] { 30.0, 40.0, 50.0, 60.0 },
+                    Components = new List<Substance> { new Substance { Name = "A" } },
+                    CompoundComponents = new List<double[]> { new[] { 3.0, 4.0, 5.0, 6.0 } }
+                }
+            };
+            uint columns = 0;
+
+            var lines = measurement.GetTextualRepresentation_CSV(false, ref columns).ToString()
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.Equal(new[] { "404,3,13,30,3", "406,4,14,40,4", "408,5,15,50,5" }, lines);
         }
 
         [Fact]
