@@ -577,9 +577,7 @@ namespace Thorlabs.SpectraData.Calibration
                 int lengthCopy = size - offset;
                 double first = original[i][0];
                 double last = original[i][original[i].Length - 1];
-                // Row index 3 gets step 0, so it is padded with its edge value instead of being
-                // extrapolated.
-                double step = (i == 3) ? 0 : (last - first ) / (size - 1); // linear interpolation
+                double step = (last - first ) / (size - 1); // linear interpolation
                 corrected[i] = new double[size];
 
                 if (apply)

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Thorlabs.SpectraData;
 using Thorlabs.SpectraData.Analysis;
+using Thorlabs.SpectraData.Calibration;
 using Thorlabs.SpectraData.Exchange;
 using Thorlabs.SpectraData.Process;
 using Thorlabs.SpectraData.Spectrometer;
@@ -85,6 +86,17 @@ namespace Program.Tests.SpectraDataTests
                 .Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 
             Assert.Equal(new[] { "404,3,13,30,3", "406,4,14,40,4", "408,5,15,50,5" }, lines);
+        }
+
+        [Fact]
+        public void HorizontalOffsetOfMetadataExtrapolatesEveryRow()
+        {
+            var aperture = new CodedAperture { ImageWidth = 4, OffsetHorizontal = 1 };
+            var metadata = Enumerable.Range(0, 4).Select(_ => new[] { 0.0, 1.0, 2.0, 3.0 }).ToArray();
+
+            var corrected = aperture.ApplyOffsetHorizontal(metadata);
+
+            Assert.All(corrected, row => Assert.Equal(new[] { -1.0, 0.0, 1.0, 2.0 }, row));
         }
 
         [Fact]
