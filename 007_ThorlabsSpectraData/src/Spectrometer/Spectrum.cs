@@ -37,6 +37,8 @@ namespace Thorlabs.SpectraData.Spectrometer {
 		private double[] _intensityClean;
 		private IDictionary<Double, Double> _datasetScale;
 		private IDictionary<Double, Double> _datasetOrig;
+		private IDictionary<Double, Double> _datasetCorrected;
+		private IDictionary<Double, Double> _datasetAmplitudeCorrected;
 		private IDictionary<int, Double> _datasetProcessed;
 		private IDictionary<int, Double> _datasetClean;
 		private bool _disposedValue;
@@ -113,7 +115,7 @@ namespace Thorlabs.SpectraData.Spectrometer {
 		// Intensity corrected by Amplitude/normalization to 1 ms exposure
 		public double[] IntensityCorrected {
 			get => _intensityAmplitudeCorrected;
-			set { _intensityAmplitudeCorrected = ToolValidation.ValidateArray(value, $"{nameof(IntensityCorrected)}"); _datasetOrig = null; }
+			set { _intensityAmplitudeCorrected = ToolValidation.ValidateArray(value, $"{nameof(IntensityCorrected)}"); _datasetCorrected = null; _datasetAmplitudeCorrected = null; }
 		}
 		// Array of processed intensities
 		public double[] IntensityProcessed {
@@ -182,29 +184,25 @@ namespace Thorlabs.SpectraData.Spectrometer {
 		}
 		// Get IDictionary - Correction Spectrum - Instrumental data x(nm) versus y(arb. units)
 		public IDictionary<Double, Double> GetXYdata_Original_Corrected() {
-			// This method shares the _datasetOrig cache with the Spectrograph and
-			// AmplitudeCorrected getters. Whichever of the three runs first fills the cache, and
-			// the other two then return that same table, whatever their own source array is. The
-			// same applies the other way round.
-			if (this._datasetOrig == null && this.WavelengthsOrig != null && this.IntensityCorrected != null) {
+			if (this._datasetCorrected == null && this.WavelengthsOrig != null && this.IntensityCorrected != null) {
 				var pairs = this.WavelengthsOrig.Zip(this.IntensityCorrected, (x, y) => new { x, y });
-				this._datasetOrig = pairs.ToDictionary(pair => pair.x, pair => pair.y);
+				this._datasetCorrected = pairs.ToDictionary(pair => pair.x, pair => pair.y);
 			}
-			return this._datasetOrig;
+			return this._datasetCorrected;
 		}
 		// Get IDictionary - Spectrum to Amplitude - Instrumental data x(nm) versus y(arb. units)
 		public IDictionary<Double, Double> GetXYdata_Original_AmplitudeCorrected(IEnumerable<Double> factor) {
 			// The table is built only when factor has exactly as many items as IntensityCorrected.
 			// Otherwise the current cache is returned, which may be null. factor is enumerated
 			// once by Count() and again by Zip.
-			if (this._datasetOrig == null && this.WavelengthsOrig != null && this.IntensityCorrected != null && factor != null && factor.Count() == this.IntensityCorrected.Length) {
+			if (this._datasetAmplitudeCorrected == null && this.WavelengthsOrig != null && this.IntensityCorrected != null && factor != null && factor.Count() == this.IntensityCorrected.Length) {
 				// Each point is multiplied by its own factor. For example, factors {2, 3} and
 				// intensities {10, 20} give {20, 60}.
 				var multi = factor.Zip(this.IntensityCorrected, (f, a) => f * a).ToArray().Clone() as Double[];
 				var pairs = this.WavelengthsOrig.Zip(multi, (x, y) => new { x, y });
-				this._datasetOrig = pairs.ToDictionary(pair => pair.x, pair => pair.y);
+				this._datasetAmplitudeCorrected = pairs.ToDictionary(pair => pair.x, pair => pair.y);
 			}
-			return this._datasetOrig;
+			return this._datasetAmplitudeCorrected;
 		}
 		// Get IDictionary - Display Spectrum - Processed x(cm-1) versus y(arb. units)
 		public IDictionary<int, Double> GetXYdata_Processed() {
@@ -517,6 +515,8 @@ namespace Thorlabs.SpectraData.Spectrometer {
 				this._intensityClean = null;
 				this._datasetScale = null;
 				this._datasetOrig = null;
+				this._datasetCorrected = null;
+				this._datasetAmplitudeCorrected = null;
 				this._datasetProcessed = null;
 				this._datasetClean = null;
 				_disposedValue = true;

@@ -100,6 +100,21 @@ namespace Program.Tests.SpectraDataTests
         }
 
         [Fact]
+        public void EachInstrumentSpectrumOfAScanPairsItsOwnIntensities()
+        {
+            var spectrum = new Spectrum
+            {
+                WavelengthsOrig = new[] { 800.0, 801.0 },
+                IntensitySmoothed = new[] { 5.0, 6.0 },
+                IntensityCorrected = new[] { 7.0, 8.0 }
+            };
+
+            Assert.Equal(6.0, spectrum.GetXYdata_Original_Spectrograph()[801.0]);
+            Assert.Equal(8.0, spectrum.GetXYdata_Original_Corrected()[801.0]);
+            Assert.Equal(16.0, spectrum.GetXYdata_Original_AmplitudeCorrected(new[] { 2.0, 2.0 })[801.0]);
+        }
+
+        [Fact]
         public void DynamicRangeOfARegionWhoseMeasuredSeriesHasNoPointsYetComesFromTheFittedSeries()
         {
             var chart = new SpectraOnChart();
