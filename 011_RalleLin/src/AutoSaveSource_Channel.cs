@@ -73,17 +73,17 @@ namespace RalleLin {
     #region Updated spectrum event handler
     // takes the retrieved entire spectrum from the device
     private void OnSpectrumRetrieved(object source, NewMeasurementEventArgs args) {
-      IMultipleChannelSpectrumAcquiringDevice sender = source as IMultipleChannelSpectrumAcquiringDevice;
+      ISpectrumAcquiringDevice sender = source as ISpectrumAcquiringDevice;
       // The handler sees every channel of the device, so events for other channels or other
-      // devices are ignored.
-      if (args.ChannelIndex != channel.ChannelIndex || sender != device) return;
+      // devices are ignored. A single-channel device has no channel and gives its own spectrum.
+      if ((channel != null && args.ChannelIndex != channel.ChannelIndex) || sender != device) return;
       ISpectrumAcquiringChannel aCh = channel as ISpectrumAcquiringChannel;
       // With no subscribers left the handler unsubscribes itself from the device, and later events
       // no longer reach it.
       if (OnSpectrumUpdated != null) {
         // isSavingSource lets a source stay subscribed while saving is paused.
         if (isSavingSource) {
-          OnSpectrumUpdated(this, new SpectrumUpdateEventArgs(aCh.LastSpectrum));
+          OnSpectrumUpdated(this, new SpectrumUpdateEventArgs(aCh != null ? aCh.LastSpectrum : (device as ISingleChannelSpectrumAcquiringDevice).LastSpectrum));
           // Each saved spectrum reports data use to the auto power-down logic, which treats the
           // device as in use.
           helper.NotifyAutoPowerDownDeviceOfDataUse(device, true);

@@ -251,6 +251,27 @@ namespace Program.Tests.RalleLinTests
                 File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// An auto-save source on the compact spectrometer, a device with one channel, hands on
+        /// each spectrum that the device retrieves.
+        /// </summary>
+        [Fact]
+        public void AutoSaveSourceOfASingleChannelSpectrometerHandsOnItsSpectra()
+        {
+            using (var plugin = new PluginsCCTTests.LoadedPluginFixture())
+            {
+                var device = (ISingleChannelSpectrumAcquiringDevice)plugin.ActivateVirtualSpectrometer();
+                var source = new AutoSaveSource_Channel((ISingleChannelSpectrumDevice)device, DisplayView.Spectrum);
+                ISpectrum handedOn = null;
+                source.OnSpectrumUpdated += (sender, e) => handedOn = e.Data;
+
+                plugin.AcquireIntoTrace();
+
+                Assert.NotNull(handedOn);
+                Assert.Same(device.LastSpectrum, handedOn);
+            }
+        }
     }
 
     /// <summary>
