@@ -59,14 +59,14 @@ namespace RalleLin {
     }
 
     public bool Equals(AutoSaveSource_Channel other) {
-      // Reference equality on the channel plus the view; the device is not compared.
-      return ((channel == other.channel) && (view == other.view)); 
+      // Reference equality on the channel and the device plus the view; single-channel sources
+      // have no channel and differ by their device only.
+      return ((channel == other.channel) && (device == other.device) && (view == other.view)); 
     }
 
     public override int GetHashCode() {
-      // Hashing calls channel.GetSerial, so the channel must be set for this source to be used as
-      // a hash key.
-      return (channel.GetSerial().GetHashCode() + view.GetHashCode());
+      // Hashing takes the serial of the channel, or of the device when there is no channel.
+      return ((channel != null ? channel.GetSerial() : device.GetSerial()).GetHashCode() + view.GetHashCode());
     }
     #endregion
 

@@ -6,6 +6,7 @@ using FTSGUI;
 using FTSGUIController;
 using FTSUserInterface.Controllers.AutomaticProcedures.WavelengthCalibration;
 using RalleLin;
+using RalleLin.AutoSaveData;
 using RalleLin.Data;
 using RalleLin.Devices;
 using RalleLin.Devices.OSA30X;
@@ -254,22 +255,33 @@ namespace Program.Tests.RalleLinTests
 
         /// <summary>
         /// An auto-save source on the compact spectrometer, a device with one channel, hands on
-        /// each spectrum that the device retrieves.
+        /// each spectrum that the device retrieves, and auto save, enabled on it, saves it.
         /// </summary>
         [Fact]
         public void AutoSaveSourceOfASingleChannelSpectrometerHandsOnItsSpectra()
         {
-            using (var plugin = new PluginsCCTTests.LoadedPluginFixture())
+            string directory = Path.Combine(Path.GetTempPath(), "autosave_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            try
             {
-                var device = (ISingleChannelSpectrumAcquiringDevice)plugin.ActivateVirtualSpectrometer();
-                var source = new AutoSaveSource_Channel((ISingleChannelSpectrumDevice)device, DisplayView.Spectrum);
-                ISpectrum handedOn = null;
-                source.OnSpectrumUpdated += (sender, e) => handedOn = e.Data;
+                using (var plugin = new PluginsCCTTests.LoadedPluginFixture())
+                {
+                    var device = (ISingleChannelSpectrumAcquiringDevice)plugin.ActivateVirtualSpectrometer();
+                    var source = new AutoSaveSource_Channel((ISingleChannelSpectrumDevice)device, DisplayView.Spectrum);
+                    ISpectrum handedOn = null;
+                    source.OnSpectrumUpdated += (sender, e) => handedOn = e.Data;
+                    new AutoSaveManager().Enable(new AutoSaveController(source, new AutoSaveItem("Spectrum", true) { FileDirectory = directory }));
 
-                plugin.AcquireIntoTrace();
+                    plugin.AcquireIntoTrace();
 
-                Assert.NotNull(handedOn);
-                Assert.Same(device.LastSpectrum, handedOn);
+                    Assert.NotNull(handedOn);
+                    Assert.Same(device.LastSpectrum, handedOn);
+                    Assert.Single(Directory.GetFiles(directory));
+                }
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
             }
         }
     }
