@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
+using RalleLin.LongTermTracking;
+using RalleLin.LongTermTracking.IO;
 using Xunit;
 
 namespace Program.Tests.RalleLinTests
@@ -133,6 +136,33 @@ namespace Program.Tests.RalleLinTests
 
             Assert.Equal(0.1, peaks.baselineLevel[0], 4);
             Assert.Equal(3.1, peaks.peakLevel[0], 3);
+        }
+
+        /// <summary>
+        /// A peak track that finds no peak, streamed live by a long-term test, still writes one
+        /// cell under each column name of its header, so the columns after it keep their names.
+        /// </summary>
+        [Fact]
+        public void LongTermStreamOfAPeakTrackThatFindsNoPeakKeepsACellUnderEachName()
+        {
+            IAnalysisController controller = AnalysisTraces.Controller(new PeakTrackAnalysis(), TwoLines());
+            AnalysisTraces.SetRange(controller, 1500, 1600, new NanometersVacuum());
+            // Above both lines, so no peak is found.
+            controller.Options.Parameters[FTSAnalysisOptions.Threshold] = new PhysicalValue(5, new MilliWatt());
+            var monitor = new AnalysisResultMonitor(controller.Mode().NewResult(), controller, false);
+            monitor.Setup(monitor.GetPossibleParameters().Where(p => p.Description == "Peak Position" || p.Description == "Peak Level").ToArray(), "Trace A");
+            var longTermTest = new LongTermTest();
+            longTermTest.EnableStreamToDisk(new LongTermFileStreamOptions { ColumnSeparator = ";", NewLine = "\n", Directory = string.Empty });
+
+            Assert.Equal(0, ((PeakTrackData)controller.Update()).Number);
+            monitor.Update(controller);
+            var written = new StringWriter();
+            longTermTest.UpdateOutputStream(written, monitor);
+
+            // The monitor's name, the column names, then the row of the analysis.
+            string[] lines = written.ToString().Split('\n');
+            Assert.Equal(4, lines[1].Split(';').Length);
+            Assert.Equal(4, lines[2].Split(';').Length);
         }
 
         [Fact]

@@ -66,6 +66,12 @@ namespace RalleLin.LongTermTracking.IO
                 writer.Write(WriteTimeInfo(series[0], lineNumber));
                 foreach (ITimeSeries timeSeries in series)
                 {
+                    // A series with dimension 0 still takes one cell, matching the single name
+                    // the header writes for dimension 0 or 1.
+                    if (timeSeries.GetMaximumDimension() == 0)
+                    {
+                        writer.Write(this.FileOptions.ColumnSeparator);
+                    }
                     for (uint dim = 0; dim < timeSeries.GetMaximumDimension(); ++dim)
                     {
                         writer.Write(this.FileOptions.ColumnSeparator);
