@@ -548,9 +548,9 @@ namespace RalleLin
         /// <returns>Returns the quotient of the PhysicalValue and the double, with the unit of <c>value1</c>.</returns>
         public static PhysicalValue operator /(PhysicalValue value1, double value2)
         {
-            // The error is multiplied by the divisor here rather than divided, e.g. 10 ± 1 divided
-            // by 2 gives 5 with error 2.
-            return new PhysicalValue(value1.value / value2, value1.error * value2, value1.unit);
+            // The error is divided by the divisor like the value, e.g. 10 ± 1 divided by 2 gives 5
+            // with error 0.5.
+            return new PhysicalValue(value1.value / value2, value1.error / value2, value1.unit);
         }
 
         /// <summary>
@@ -562,9 +562,9 @@ namespace RalleLin
         /// <returns>Returns the quotient of the double and the PhysicalValue, with the unit of <c>value2</c>.</returns>
         public static PhysicalValue operator /(double value1, PhysicalValue value2)
         {
-            // The error is the dividend times the divisor's error, e.g. 10 / (2 ± 0.1) gives 5
-            // with error 1.
-            return new PhysicalValue(value1 / value2.value, value1 * value2.error, value2.unit);
+            // The error is the dividend times the divisor's error over the divisor squared, e.g.
+            // 10 / (2 ± 0.1) gives 5 with error 0.25.
+            return new PhysicalValue(value1 / value2.value, value1 * value2.error / (value2.value * value2.value), value2.unit);
         }
 
         /// <summary>

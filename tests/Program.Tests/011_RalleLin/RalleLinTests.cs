@@ -320,6 +320,16 @@ public class DerivedPluginInfo : SamplePluginBase
             // 20 dBm is 100 mW.
             Assert.Equal(100.0, function.GetValueAtX(6500), 6);
         }
+
+        [Fact]
+        public void ValueDividedByOrIntoAPlainNumberHasItsErrorScaledLikeItself()
+        {
+            var value = new PhysicalValue(10, 1, new MilliWatt());
+
+            // (10 ± 1) / 2 is 5 ± 0.5, and 20 / (10 ± 1) is 2 ± 0.2.
+            Assert.Equal(0.5, (value / 2).error, 9);
+            Assert.Equal(0.2, (20 / value).error, 9);
+        }
     }
 
     [Collection("RalleLin")]
