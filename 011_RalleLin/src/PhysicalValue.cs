@@ -518,24 +518,22 @@ namespace RalleLin
         {
             if ((value1.HasNoUnit() && value2.HasNoUnit()))
             {
-                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, value2), Unit.noUnit);
+                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, 1.0 / value2), Unit.noUnit);
             }
             else if (value1.HasNoUnit() && (!value2.HasNoUnit()))
             {
-                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, value2), value2.unit.Copy());
+                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, 1.0 / value2), value2.unit.Copy());
             }
             else if ((!value1.HasNoUnit()) && value2.HasNoUnit())
             {
-                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, value2), value1.unit.Copy());
+                return new PhysicalValue(value1.value / value2.value, PropagateErrorsMultiplication(value1, 1.0 / value2), value1.unit.Copy());
             }
             else
             {
                 // The divisor is converted into the dividend's unit so the quotient is a pure
                 // number and the result has no unit.
                 PhysicalValue value2Conv = value1.unit.ConvertValueTo(value2, excitationWavelength);
-                // The error is propagated from the unconverted divisor, unlike Multiply which uses
-                // the converted one.
-                return new PhysicalValue(value1.value / value2Conv.value, PropagateErrorsMultiplication(value1, value2), Unit.noUnit);
+                return new PhysicalValue(value1.value / value2Conv.value, PropagateErrorsMultiplication(value1, 1.0 / value2Conv), Unit.noUnit);
             }
         }
 
@@ -592,7 +590,7 @@ namespace RalleLin
         /// Calculates new error bars after multiplication in Gaussian error propagation.
         /// </summary>
         /// <remarks>
-        /// Also used for division as both have the same error propagation formula.
+        /// Also used for division, with the reciprocal of the divisor as second factor.
         /// </remarks>
         private static double PropagateErrorsMultiplication(PhysicalValue value1, PhysicalValue value2)
         {
@@ -610,9 +608,9 @@ namespace RalleLin
             }
             else
             {
-                // With both errors present this returns the relative error of the result, not an
-                // absolute one; e.g. 2 ± 0.2 and 4 ± 0.4 give about 0.141.
-                return Math.Sqrt(Math.Pow(value1.error / value1.value, 2.0) + Math.Pow(value2.error / value2.value, 2.0));
+                // With both errors present they add in quadrature, each scaled by the other value;
+                // e.g. 2 ± 0.2 and 4 ± 0.4 give about 1.131.
+                return Math.Sqrt(Math.Pow(value1.error * value2.value, 2.0) + Math.Pow(value2.error * value1.value, 2.0));
             }
         }
 

@@ -330,6 +330,19 @@ public class DerivedPluginInfo : SamplePluginBase
             Assert.Equal(0.5, (value / 2).error, 9);
             Assert.Equal(0.2, (20 / value).error, 9);
         }
+
+        [Fact]
+        public void ProductAndQuotientOfTwoValuesHaveTheAbsoluteErrorOfTheResult()
+        {
+            var two = new PhysicalValue(2, 0.2, Unit.noUnit);
+            var four = new PhysicalValue(4, 0.4, Unit.noUnit);
+
+            // Both are 10 % off, so product and quotient are off by 10 % times the square root of 2.
+            Assert.Equal(8 * 0.1 * Math.Sqrt(2), PhysicalValue.Multiply(two, four, 0).error, 9);
+            Assert.Equal(0.5 * 0.1 * Math.Sqrt(2), PhysicalValue.Divide(two, four, 0).error, 9);
+            // (2 ± 0.2) / 4 is 0.5 ± 0.05.
+            Assert.Equal(0.05, PhysicalValue.Divide(two, new PhysicalValue(4, Unit.noUnit), 0).error, 9);
+        }
     }
 
     [Collection("RalleLin")]
