@@ -130,9 +130,8 @@ namespace RalleLin
             }
             if (otherUnit.Equals(Unit.hz))
             {
-                // Hertz returns the wavenumber value unchanged, unlike terahertz which goes
-                // through a library conversion.
-                return resolutionInWavenumbers;
+                // Hertz goes through the terahertz conversion, 1e12 Hz to the terahertz.
+                return mathAccessor.ConvertResolutionInWaveNumberToTeraHertz(resolutionInWavenumbers) * 1e12;
             }
 
             // Reached only if a unit passes the uniform check yet matches none of the branches

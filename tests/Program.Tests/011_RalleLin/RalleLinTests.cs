@@ -322,6 +322,15 @@ public class DerivedPluginInfo : SamplePluginBase
         }
 
         [Fact]
+        public void ResolutionInWavenumbersIsConvertedToHertz()
+        {
+            var resolution = new SpectralResolution(0);
+
+            // 1 cm-1 is 29.98 GHz.
+            Assert.Equal(2.99792458e10, resolution.CalculateResolution(1.0, Unit.hz), 0);
+        }
+
+        [Fact]
         public void ValueDividedByOrIntoAPlainNumberHasItsErrorScaledLikeItself()
         {
             var value = new PhysicalValue(10, 1, new MilliWatt());
