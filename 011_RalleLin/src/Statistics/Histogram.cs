@@ -35,8 +35,7 @@ namespace RalleLin.Statistics
         /// </summary>
         public Histogram()
         {
-            // An empty histogram ignores AddData until buckets exist, because AddData returns
-            // early when there are none.
+            // The first finite value given to AddData creates the first bucket.
             _buckets = new List<HistogramBucket>();
         }
 
@@ -223,6 +222,13 @@ namespace RalleLin.Statistics
         {
             if (NumberOfBuckets == 0)
             {
+                // The first finite value gets one bucket of its own, as the constructor from data
+                // makes for data of one value; special values are only counted.
+                if (!this.CheckForSpecialValue(value))
+                {
+                    this.CreateBuckets(new[] { value }, 1);
+                    this.InsertValueIntoBucket(0);
+                }
                 return;
             }
 

@@ -385,6 +385,22 @@ public class DerivedPluginInfo : SamplePluginBase
             Assert.Equal(6.0, result.maxValue, 6);
             Assert.Equal(2.5, result.variance, 6);
         }
+
+        [Fact]
+        public void EmptyHistogramTakesTheDataAddedToIt()
+        {
+            var histogram = new RalleLin.Statistics.Histogram();
+
+            foreach (double value in new[] { 3.0, double.NaN, 3.5, 6.0 })
+            {
+                histogram.AddData(value);
+            }
+
+            Assert.Equal(3u, histogram.DataCount);
+            Assert.Equal(1u, histogram.NumberOfNotANumbers);
+            Assert.Equal(3.0, histogram.LowerBound);
+            Assert.True(histogram.UpperBound >= 6.0);
+        }
     }
 
     [Collection("RalleLin")]
