@@ -273,8 +273,8 @@ namespace RalleLin.Analysis
             if (View != null)
             {
                 View.Result = _lastResult;
-                // Options is set twice in a row, so the view is left holding the second option
-                // set.
+                // Options is set once for each option set; the view files each by its
+                // OptionsIndex, so it holds both.
                 View.Options = _options1;
                 View.Options = _options2;
                 View.UpdateResult();
