@@ -370,9 +370,9 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver.Connect
             foreach (KeyValuePair<string, ConfigSerialPortDriver> item in _knownIds.ToList())
             {
                 string deviceId = item.Key;
-                // A device stays known while a validated USB instance still maps to its ID, even
-                // if the port itself was not listed in this scan.
-                if (!devicesDiscovered.ContainsKey(deviceId) && !_instanceIds.Values.ToList().Contains(deviceId)) { detachedList.Add(deviceId); }
+                // A port not listed in this scan is detached, even if a validated USB instance
+                // once mapped to it: instance entries are kept for the life of the manager.
+                if (!devicesDiscovered.ContainsKey(deviceId)) { detachedList.Add(deviceId); }
             }
 
             // Remove detached devices:
