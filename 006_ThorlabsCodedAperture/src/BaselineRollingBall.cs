@@ -444,8 +444,9 @@ namespace Thorlabs.CodedAperture
                 baseline[i] = sum / width;
             }
 
-            // The tail relies on sum still holding the last full 2*_ws+1 window from the loop
-            // above. This requires that loop to run at least once.
+            // The tail starts from the last full 2*_ws+1 window. It is summed here, as the loop
+            // above does not run when the transition ends within its last points.
+            sum = T2.Skip(_np - 2 * _ws - 1).Sum();
             k2 = _np - 2 * _ws;
             sum -= T2[k2 - 1];
             baseline[_np - _ws] = sum / (2 * _ws);

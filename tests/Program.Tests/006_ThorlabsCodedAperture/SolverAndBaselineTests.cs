@@ -80,8 +80,10 @@ namespace Program.Tests.CodedApertureTests
             const int length = 1024;
             double[] spectrum = Enumerable.Range(0, length).Select(i => 100 + 10.0 * i).ToArray();
             var dynamic = new BaselineRollingBall(Enumerable.Range(0, length).Select(i => 790 + 0.2 * i));
+            // Its transition ends 13 points before the end, where no full window follows it.
+            var lateTransition = new BaselineRollingBall(Enumerable.Range(0, length).Select(i => 728.9 + 0.2 * i));
 
-            foreach (var rollingBall in new[] { dynamic, new BaselineRollingBall(length, 300, 90) })
+            foreach (var rollingBall in new[] { dynamic, lateTransition, new BaselineRollingBall(length, 300, 90) })
             {
                 rollingBall.RollingBallExtender(spectrum, out _, out _, out double[] maxima, out double[] smooth);
 
