@@ -187,9 +187,9 @@ namespace FTSCalibrationAssistant
                 // detector identifier.
                 ushort currentChannel = (ushort)((devChannel.Channel != -1) ? devChannel.Channel :
                     MapDetetectorIdentifierToChannel(devChannel.Identifier));
-                // Pass 0 writes the unattenuated table and pass 1 the attenuated one. Both
-                // worksets must therefore be non-null.
-                for (int index = 0; index < 2; ++index)
+                // Pass 0 writes the unattenuated table and pass 1 the attenuated one. Pass 1 is
+                // skipped for a detector without an attenuated table, as a file may have none.
+                for (int index = 0; index < (devChannel.WorksetAtten != null ? 2 : 1); ++index)
                 {
                     bool isAttenuationTrue;
                     float[][] tempArray;
