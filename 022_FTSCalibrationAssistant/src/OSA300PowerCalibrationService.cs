@@ -206,8 +206,10 @@ namespace FTSCalibrationAssistant
                     osaproxy.WriteTablesInMultipleChannel(isAttenuationTrue, currentChannel, tempArray[0], tempArray[1]);
                 }
                 // Property 14 holds the OD in thousandths. Math.Round uses banker's rounding, so
-                // 0.0125 becomes 12.5 and then 12.
-                osaproxy.WriteUnsignedChannelProperty(currentChannel, (ushort)TLOSA_DetectorProperties.UnsignedChannelProperty_DetectorOpticalDensity, (ushort)Math.Round(devChannel.OpticalDensity * 1000d));
+                // 0.0125 becomes 12.5 and then 12. A detector without an attenuated table read no
+                // OD, so the instrument keeps its own.
+                if (devChannel.WorksetAtten != null)
+                    osaproxy.WriteUnsignedChannelProperty(currentChannel, (ushort)TLOSA_DetectorProperties.UnsignedChannelProperty_DetectorOpticalDensity, (ushort)Math.Round(devChannel.OpticalDensity * 1000d));
             }
         }
 
