@@ -102,13 +102,16 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
 
 					trackBarLogHostExposure.Maximum = order;
 
-					// Setting Value outside the current Minimum and Maximum would throw, so the
-					// whole update is dropped instead.
+					// Setting Value outside the current Minimum and Maximum would throw, so a value
+					// outside the old range takes the new limits first.
 					if (tsNumericUpDoHostExposure.Minimum > newValue
 						|| tsNumericUpDoHostExposure.Maximum < newValue)
-						return;
+					{
+						tsNumericUpDoHostExposure.Minimum = newMin;
+						tsNumericUpDoHostExposure.Maximum = newMax;
+					}
 
-					// Value is set before the new limits, so it must already fit the old range; a
+					// Otherwise Value is set before the new limits, so it fits the old range; a
 					// new Minimum above it would be clamped by the control itself.
 					tsNumericUpDoHostExposure.Value = newValue;
 					tsNumericUpDoHostExposure.Minimum = newMin;

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Program.Tests.ManagedClientTests;
 using Program.Tests.Stack;
 using Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls;
+using Thorlabs.ManagedDevice.CompactSpectrographDriver;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow;
 using Thorlabs.ManagedDevice.EthernetPortDriver.Connect;
 using Xunit;
@@ -60,6 +61,31 @@ namespace Program.Tests.WinFormsControlsTests
 
                 Assert.Equal(15f, core.Exposure);
                 Assert.Equal(15f, SpectrometerCoreTests.AcquireSingle(core).SensorExposureMs);
+            }
+        }
+
+        [Fact]
+        public async Task ExposureAboveTheBarsOldMaximumTakesTheDevicesHigherLimit()
+        {
+            using (var peer = new JetiBoardPeer())
+            using (var helper = new StartupHelperCompactSpectrometer())
+            {
+                // The board keeps a client exposure limit of 100 s, above the bar's initial 65 s.
+                peer.Files["limits.double"] = InMemoryStorage.GetBinaryFileFromData(null, new[] { 100000.0 }, "limits");
+                using (var core = await SpectrometerCoreTests.CreateCoreAsync(peer, helper))
+                {
+                    Assert.True(core.SetManualExposure(70000f));
+                    decimal maximum = 0, shown = 0;
+                    OnBar(core, strip =>
+                    {
+                        var exposure = (NumericUpDownControlHost)strip.Items["tsNumericUpDoHostExposure"];
+                        maximum = exposure.Maximum;
+                        shown = exposure.Value;
+                    });
+
+                    Assert.Equal(100000m, maximum);
+                    Assert.Equal(70000m, shown);
+                }
             }
         }
 
