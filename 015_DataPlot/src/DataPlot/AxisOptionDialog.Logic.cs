@@ -600,10 +600,10 @@ namespace DataPlot
 
         public void OnCancel()
         {
-            // After cancel the minimum is larger than the maximum, so callers receive an inverted
-            // range rather than the range from before the dialog.
-            m_axisMin = 1.0e9;
-            m_axisMax = -1.0e9;
+            // The range given before the dialog is converted back from display units, so callers
+            // receive it as they passed it in.
+            m_axisMin = Math.Pow(10, -(m_inputPrefixOrder - m_prefixOrder)) * m_axisMin;
+            m_axisMax = Math.Pow(10, -(m_inputPrefixOrder - m_prefixOrder)) * m_axisMax;
         }
         private void UpdateModifiedNud(NumericUpDown newNud)
         {

@@ -318,5 +318,19 @@ namespace Program.Tests.DataPlotTests
                 Assert.Equal(5m, max.Maximum);
             }
         }
+
+        [Fact]
+        public void CancelledAxisDialogKeepsTheRangeGivenToIt()
+        {
+            // An axis without SI prefix whose display unit is 10^-3 of the input unit.
+            var logic = new AxisOptionDialog_Logic(0, -3, false, 10);
+            logic.AxisMin = 0.001;
+            logic.AxisMax = 0.004;
+
+            logic.OnCancel();
+
+            Assert.Equal(0.001, logic.AxisMin, 12);
+            Assert.Equal(0.004, logic.AxisMax, 12);
+        }
     }
 }
