@@ -41,6 +41,8 @@ namespace DataPlot
 
         // the display is driven by the conversion object
         protected TraceCollectionToDataPlotConversion m_displayTrace;
+        // set once Data has given the conversion object the collections of every view
+        private bool m_displayTraceFromData;
         #endregion
 
         #region members common to shapes
@@ -189,25 +191,26 @@ namespace DataPlot
             {
                 return m_traces;
             }
-            // A conversion object is created only on the first non-null assignment. Later
-            // assignments replace m_traces but keep the existing conversion object.
+            // Each new non-null collection gets a conversion object of its own, unless Data has
+            // set one; that one already holds the collections of every view, so it is kept.
             set
             {
-                m_traces = value;
-                if (null != value && m_displayTrace == null)
+                if (null != value && value != m_traces && !m_displayTraceFromData)
                 {
                     m_displayTrace = new TraceCollectionToDataPlotConversion(value);
                 }
+                m_traces = value;
             }
         }
 
         public IDataCollection Data
         {
             // Write-only. Each assignment replaces the conversion object, and this happens even
-            // when Traces has already set one.
+            // when Traces has already set one. Later Traces assignments keep it.
             set
             {
                 m_displayTrace = new TraceCollectionToDataPlotConversion(value);
+                m_displayTraceFromData = true;
             }
         }
         #endregion

@@ -145,6 +145,24 @@ namespace Program.Tests.DataPlotTests
             });
         }
 
+        [Fact]
+        public void AnotherTraceCollectionIsDrawnFromItsData()
+        {
+            WithPlot(plot =>
+            {
+                var other = new TraceCollection(10);
+                other.SetData(0, Spectrum(i => 200 - i));
+                other[0].Show = true;
+
+                plot.Traces = other;
+                plot.UpdateDisplay(true, true, true);
+
+                Assert.Equal(1u, plot.DisplayedArrayNum);
+                Assert.Equal(100.0, plot.MinY(PlotAxis.Left), 6);
+                Assert.Equal(200.0, plot.MaxY(PlotAxis.Left), 6);
+            });
+        }
+
         /// <summary>
         /// For each screen column of the control, from left to right, that shows both trace
         /// colours: the top row of A and the top row of B.
