@@ -370,14 +370,11 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.WinForms.Controls
                     _changedExposure = true;
                 }
 
-                // Minimum, Maximum and Value are updated only when the clamped value also lies
-                // inside the box's current range. Otherwise the box keeps its old limits and
-                // value.
-                if (numericUpDownExposure.Minimum <= expTemp && numericUpDownExposure.Maximum >= expTemp) {
-                    numericUpDownExposure.Minimum = minTemp;
-                    numericUpDownExposure.Maximum = maxTemp;
-                    numericUpDownExposure.Value = expTemp;
-                }
+                // The new limits are set before the value, so a clamped value outside the box's
+                // old range still fits when Value is assigned.
+                numericUpDownExposure.Minimum = minTemp;
+                numericUpDownExposure.Maximum = maxTemp;
+                numericUpDownExposure.Value = expTemp;
             });
         }
 
