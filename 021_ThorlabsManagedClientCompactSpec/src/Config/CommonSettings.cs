@@ -111,12 +111,12 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Config
                 return;
             }
 
-            // The Ethernet settings are cloned, but the spectrometer list is shared, so
-            // registering a device on a clone also changes the original.
+            // The Ethernet settings and the spectrometer list are copied, so registering a device
+            // on a clone leaves the original unchanged.
             target._ethernet = _ethernet == null ? null : _ethernet.Clone() as ConnectSettings;
             lock (target._lockDevices)
             {
-                target._spectrometers = _spectrometers;
+                target._spectrometers = _spectrometers == null ? null : new List<string>(_spectrometers);
             }
         }
 

@@ -145,6 +145,19 @@ namespace Program.Tests.ManagedClientTests
         }
 
         [Fact]
+        public void DeviceRegisteredOnAClonedSettingsLeavesTheOriginalUnchanged()
+        {
+            var settings = new CommonSettings();
+            Assert.Equal(0, settings.RegisterDevice("CCT10-0001"));
+            var clone = (CommonSettings)settings.Clone();
+
+            Assert.Equal(1, clone.RegisterDevice("CCT10-0002"));
+
+            Assert.Equal(new[] { "CCT10-0001" }, settings.Spectrometers);
+            Assert.Equal(new[] { "CCT10-0001", "CCT10-0002" }, clone.Spectrometers);
+        }
+
+        [Fact]
         public async Task WavelengthCalibrationPointsSetThroughTheCoreGiveTheNewWavelengthAxis()
         {
             using (var peer = new JetiBoardPeer())
