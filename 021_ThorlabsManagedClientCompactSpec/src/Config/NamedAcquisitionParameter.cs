@@ -19,10 +19,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Config
             TriggerInAveNoWait,
             HardwareAverage,
             StatusLED,
-            /// <summary>
-            /// ForceDisconnect is pinned to 11, the same value StatusLED gets implicitly.
-            /// </summary>
-            ForceDisconnect = 11,
+            ForceDisconnect,
         }
 
         public SupportedParameter Name { get; private set; }
