@@ -161,7 +161,7 @@ namespace Thorlabs.ManagedClient.CompactSpectrograph.Device
                 readonly NamedAcquisitionParameter _triggerOut = new NamedAcquisitionParameter(NamedAcquisitionParameter.SupportedParameter.TriggerOut, 0, -1000, 1000);
                 readonly NamedAcquisitionParameter _shutter = new NamedAcquisitionParameter(NamedAcquisitionParameter.SupportedParameter.Shutter, 1, 0, 1);
                 readonly NamedAcquisitionParameter _hwLED = new NamedAcquisitionParameter(NamedAcquisitionParameter.SupportedParameter.StatusLED, 1, 0, 1);
-                readonly NamedAcquisitionParameter _forceDisconnect = new NamedAcquisitionParameter(NamedAcquisitionParameter.SupportedParameter.StatusLED, 0, 0, 1);
+                readonly NamedAcquisitionParameter _forceDisconnect = new NamedAcquisitionParameter(NamedAcquisitionParameter.SupportedParameter.ForceDisconnect, 0, 0, 1);
             
                 string _customLabel = string.Empty;
     
