@@ -469,10 +469,13 @@ namespace Thorlabs.ManagedDevice.JetiBoardDriver.Connect
             if (!WithMock && statusDiscovered.IsMock)
                 return false;
 
-            // A virtual or mock board has no port mapping, so it never gets registered here and
-            // never enters the known list.
+            // A virtual or mock board has no port mapping; its driver is built without a port.
             bool hasResource = false;
-            if (
+            if (statusDiscovered.IsVirtual || statusDiscovered.IsMock)
+            {
+                hasResource = FactoryJetiBoardDriver.RegisterJetiBoard(statusDiscovered, string.Empty, _resourceManagerSerial, _logger);
+            }
+            else if (
                 _hierarchySerial.TryGetValue(deviceId, out string serialResourceId) &&
                 !string.IsNullOrEmpty(serialResourceId)
                 )

@@ -7,6 +7,9 @@ using Thorlabs.ManagedDevice.CompactSpectrographDriver;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Dataset;
 using Thorlabs.ManagedDevice.CompactSpectrographDriver.Workflow;
 using Thorlabs.ManagedDevice.EthernetPortDriver.Connect;
+using Thorlabs.ManagedDevice.JetiBoardDriver;
+using Thorlabs.ManagedDevice.JetiBoardDriver.Connect;
+using Thorlabs.ManagedDevice.SerialPortDriver.Connect;
 using Xunit;
 
 namespace Program.Tests.Stack
@@ -70,6 +73,21 @@ namespace Program.Tests.Stack
                 var driver = await DiscoverVirtualAsync(helper);
                 Assert.Equal(VirtualId, driver.DeviceId);
                 Assert.Contains(VirtualId, helper.DetectedSpectrometers);
+            }
+        }
+
+        [Fact]
+        public void BoardManagerWithVirtualAndMockKnowsBothBoardsAfterAScan()
+        {
+            using (var serial = new DmSerialPort(null))
+            using (var ethernet = new DmEthernetPort(null))
+            using (var boards = new DmJetiBoard(serial, ethernet, null) { WithVirtual = true, WithMock = true })
+            {
+                boards.TickTimerScanResources();
+
+                Assert.Equal(new[] { "MOCK_JetiBoard", "VIRTUAL_JetiBoard" }, boards.KnownDevices.OrderBy(id => id));
+                Assert.IsType<JetiBoardVirtual>(boards.GetJetiBoardDriverById("VIRTUAL_JetiBoard"));
+                Assert.IsType<JetiBoardDriverMock>(boards.GetJetiBoardDriverById("MOCK_JetiBoard"));
             }
         }
 
