@@ -105,26 +105,26 @@ namespace SelteTia
 
         /// <summary>
         /// Accepts 0 to 6; the uint cast also sends negatives to the throw branch, since -1 becomes
-        /// 4294967295. A valid value only triggers a fetch of the spectrometer's options and is not
-        /// stored here.
+        /// 4294967295. A valid value is sent to the native layer with the channel's current
+        /// smoothing parameters.
         /// </summary>
         public unsafe virtual int SpectrumSmoothType { set {
             if ((uint)value <= 6u)
             {
-                Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
+                SetSpectrumSmoothing(value, ((IChannelAcquisitionSettings)this).SpectrumSmoothParameter0, ((IChannelAcquisitionSettings)this).SpectrumSmoothParameter1);
                 return;
             }
             throw new ArgumentException(string.Format("Invalid spectrum smooth type. This must be between zero and {0:D}.", 6), "value");
         } }
 
         /// <summary>
-        /// Accepts 0 to 65535; negatives fail through the uint cast. A valid value leads only to a
-        /// fetch of the spectrometer's options.
+        /// Accepts 0 to 65535; negatives fail through the uint cast. A valid value is sent to the
+        /// native layer with the channel's current smoothing type and other parameter.
         /// </summary>
         public unsafe virtual int SpectrumSmoothParameter0 { set {
             if ((uint)value <= 65535u)
             {
-                Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
+                SetSpectrumSmoothing(((IChannelAcquisitionSettings)this).SpectrumSmoothType, value, ((IChannelAcquisitionSettings)this).SpectrumSmoothParameter1);
                 return;
             }
             throw new ArgumentException(string.Format("Invalid spectrum smooth parameter. This must be between zero and {0:D}.", 65535), "value");
@@ -133,7 +133,7 @@ namespace SelteTia
         public unsafe virtual int SpectrumSmoothParameter1 { set {
             if ((uint)value <= 65535u)
             {
-                Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
+                SetSpectrumSmoothing(((IChannelAcquisitionSettings)this).SpectrumSmoothType, ((IChannelAcquisitionSettings)this).SpectrumSmoothParameter0, value);
                 return;
             }
             throw new ArgumentException(string.Format("Invalid spectrum smooth parameter. This must be between zero and {0:D}.", 65535), "value");

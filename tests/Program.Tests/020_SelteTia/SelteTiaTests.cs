@@ -235,5 +235,27 @@ namespace Program.Tests.SelteTiaTests
                 }
             }
         }
+
+        [Fact]
+        public void SpectrumSmoothTypeAndParameterReachTheChannel()
+        {
+            int index = DeviceLocator.CreateVirtualSpectrometer(InstrumentModel.VirtualOSA202);
+            Assert.True(index >= 0);
+            using (LibDeviceInterface device = new LibDeviceInterface((uint)index))
+            {
+                try
+                {
+                    IChannelAcquisitionSettings settings = device.GetChannelInterface(0).AcquisitionSettings;
+                    settings.SpectrumSmoothType = 2;
+                    settings.SpectrumSmoothParameter0 = 7;
+                    Assert.Equal(2, settings.SpectrumSmoothType);
+                    Assert.Equal(7, settings.SpectrumSmoothParameter0);
+                }
+                finally
+                {
+                    device.CloseSpectrometer();
+                }
+            }
+        }
     }
 }
