@@ -158,7 +158,7 @@ namespace SelteTia
         public unsafe virtual int InterferogramSmoothType { set {
             if ((uint)value <= 6u)
             {
-                Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
+                SetInterferogramSmoothing((ushort)value, (ushort)((IChannelAcquisitionSettings)this).InterferogramSmoothParameter0, (ushort)((IChannelAcquisitionSettings)this).InterferogramSmoothParameter1);
                 return;
             }
             throw new ArgumentException(string.Format("Invalid interferogram smooth type. This must be between zero and {0:D}.", 6), "value");
@@ -167,7 +167,7 @@ namespace SelteTia
         public unsafe virtual int InterferogramSmoothParameter0 { set {
             if ((uint)value <= 65535u)
             {
-                Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
+                SetInterferogramSmoothing((ushort)((IChannelAcquisitionSettings)this).InterferogramSmoothType, (ushort)value, (ushort)((IChannelAcquisitionSettings)this).InterferogramSmoothParameter1);
                 return;
             }
             throw new ArgumentException(string.Format("Invalid interferogram smooth parameter. This must be between zero and {0:D}.", 65535), "value");
@@ -176,7 +176,7 @@ namespace SelteTia
         public unsafe virtual int InterferogramSmoothParameter1 { set {
             if ((uint)value <= 65535u)
             {
-                Module1.FTS_GetAcquisitionOptions(m_spectrometerIndex);
+                SetInterferogramSmoothing((ushort)((IChannelAcquisitionSettings)this).InterferogramSmoothType, (ushort)((IChannelAcquisitionSettings)this).InterferogramSmoothParameter0, (ushort)value);
                 return;
             }
             throw new ArgumentException(string.Format("Invalid interferogram smooth parameter. This must be between zero and {0:D}.", 65535), "value");

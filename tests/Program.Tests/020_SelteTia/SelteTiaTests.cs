@@ -257,5 +257,27 @@ namespace Program.Tests.SelteTiaTests
                 }
             }
         }
+
+        [Fact]
+        public void InterferogramSmoothTypeAndParameterReachTheChannel()
+        {
+            int index = DeviceLocator.CreateVirtualSpectrometer(InstrumentModel.VirtualOSA202);
+            Assert.True(index >= 0);
+            using (LibDeviceInterface device = new LibDeviceInterface((uint)index))
+            {
+                try
+                {
+                    IChannelAcquisitionSettings settings = device.GetChannelInterface(0).AcquisitionSettings;
+                    settings.InterferogramSmoothType = 4;
+                    settings.InterferogramSmoothParameter0 = 5;
+                    Assert.Equal(4, settings.InterferogramSmoothType);
+                    Assert.Equal(5, settings.InterferogramSmoothParameter0);
+                }
+                finally
+                {
+                    device.CloseSpectrometer();
+                }
+            }
+        }
     }
 }
