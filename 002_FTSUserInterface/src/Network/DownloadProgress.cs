@@ -102,9 +102,9 @@ namespace FTSUserInterface.Network
         /// <returns>Float containing download speed in kB/s</returns>
         public double AverageDownloadSpeed()
         {
-            // Both values are truncated to whole seconds and whole kB before dividing. Example:
-            // 1,048,576 bytes in 2,500 ms gives 1024 / 2 = 512 kB/s.
-            var seconds = TimeSpendDownloading / 1000L;
+            // The bytes are truncated to whole kB, the time is kept to the millisecond. Example:
+            // 1,048,576 bytes in 2,500 ms gives 1024 / 2.5 = 409.6 kB/s.
+            var seconds = TimeSpendDownloading / 1000d;
             return (BytesDownloaded / 1024L) / (double)seconds;
         }
 

@@ -406,4 +406,16 @@ namespace Program.Tests.FTSUserInterfaceTests
             Assert.False(FTSUserInterface.Network.SoftwareVersionManagement.IsHigherVersion(serverVersion, productVersion));
         }
     }
+
+    public class DownloadProgressTests
+    {
+        [Fact]
+        public void SpeedWithinTheFirstSecondIsTheRateSoFar()
+        {
+            // 512 kB in half a second.
+            var progress = new FTSUserInterface.Network.DownloadProgress(0, 512 * 1024, 500);
+
+            Assert.Equal(1024.0, progress.AverageDownloadSpeed(), 6);
+        }
+    }
 }
