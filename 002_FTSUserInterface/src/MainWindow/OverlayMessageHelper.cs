@@ -44,13 +44,13 @@ namespace FTSUserInterface.MainWindow
             var task = CreateRedoPiezoTask(previousTask, device, indexSource);
 
             // The callback runs on the UI scheduler after realignment, even if it faulted, and
-            // always reports success and no error.
+            // then reports failure and one error instead of success and no error.
             task.ContinueWith(antecedentTask =>
             {
                 if (callback != null)
                 {
-                    const int success = 1, noError = 0;
-                        DeviceInitializationEventArgs args = new DeviceInitializationEventArgs(automaticCheck, success, noError);
+                    int success = antecedentTask.IsFaulted ? 0 : 1, errors = antecedentTask.IsFaulted ? 1 : 0;
+                        DeviceInitializationEventArgs args = new DeviceInitializationEventArgs(automaticCheck, success, errors);
                     callback(this, args);
                 }
             }, UISyncContext);

@@ -418,4 +418,50 @@ namespace Program.Tests.FTSUserInterfaceTests
             Assert.Equal(1024.0, progress.AverageDownloadSpeed(), 6);
         }
     }
+
+    /// <summary>
+    /// Stands in for an instrument that does not answer, so its piezo realignment fails.
+    /// </summary>
+    internal sealed class UnansweringPiezoDevice : RealProxy
+    {
+        private UnansweringPiezoDevice() : base(typeof(IDeviceWithPiezoAlignment)) { }
+
+        public static IDeviceWithPiezoAlignment Create()
+        {
+            return (IDeviceWithPiezoAlignment)new UnansweringPiezoDevice().GetTransparentProxy();
+        }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            return new ReturnMessage(new TimeoutException("The instrument did not answer."), (IMethodCallMessage)msg);
+        }
+    }
+
+    public class OverlayMessageHelperTests
+    {
+        [Fact]
+        public void FailedRealignmentIsNotReportedAsSuccess()
+        {
+            // The main window starts the realignment from its UI thread.
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                FTSUserInterface.DeviceInitializationEventArgs reported = null;
+                using (var done = new ManualResetEventSlim())
+                {
+                    new FTSUserInterface.MainWindow.OverlayMessageHelper().RedoPiezo(UnansweringPiezoDevice.Create(), 0, false, (sender, e) => { reported = e; done.Set(); });
+                    Assert.True(done.Wait(5000));
+                }
+
+                // The helper reports 1 for a realignment that worked and then the number of errors.
+                Assert.Equal(0, reported.NumberOfSpectrumDevices);
+                Assert.Equal(1, reported.NumberOfSingleValueDevices);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+    }
 }
