@@ -118,7 +118,7 @@ namespace FTSUserInterface.MainWindow
       {
         if (callback != null)
         {
-          DeviceInitializationEventArgs args = new DeviceInitializationEventArgs(automaticCheck, 1, 0);
+          DeviceInitializationEventArgs args = new DeviceInitializationEventArgs(automaticCheck, antecedentTask.IsFaulted ? 0 : 1, antecedentTask.IsFaulted ? 1 : 0);
           callback.Invoke(this, args);
         }
       }, UISyncContext);

@@ -463,5 +463,28 @@ namespace Program.Tests.FTSUserInterfaceTests
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
+
+        [Fact]
+        public void FailedRealignmentStartedWithTheProgramIsNotReportedAsSuccess()
+        {
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                FTSUserInterface.DeviceInitializationEventArgs reported = null;
+                using (var done = new ManualResetEventSlim())
+                {
+                    new FTSUserInterface.MainWindow.ApplicationStartup().RedoPiezo(UnansweringPiezoDevice.Create(), 0, false, (sender, e) => { reported = e; done.Set(); });
+                    Assert.True(done.Wait(5000));
+                }
+
+                Assert.Equal(0, reported.NumberOfSpectrumDevices);
+                Assert.Equal(1, reported.NumberOfSingleValueDevices);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
     }
 }
