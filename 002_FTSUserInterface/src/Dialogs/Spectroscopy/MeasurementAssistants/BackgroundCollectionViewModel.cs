@@ -302,7 +302,9 @@ namespace FTSUserInterface.Dialogs.Spectroscopy.MeasurementAssistants
             Trace backgroundTrace = _resources.GetBackgroundTrace();
 
             // if there is no background, then we start one by default
-            if (backgroundTrace.Empty)
+            // With no device selected there is nothing to collect from; the page then only offers
+            // a background from a file.
+            if (backgroundTrace.Empty && SelectedDevice != null)
             {
                 // An empty background means nothing has been measured or loaded yet, so collection
                 // starts as soon as the page appears.
