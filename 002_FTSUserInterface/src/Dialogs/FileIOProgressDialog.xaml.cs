@@ -207,14 +207,15 @@ namespace FTSUserInterface.Dialogs
 
         /// <summary>
         /// Closing the window yourself marks the status Finished and then requests cancellation, so
-        /// an operation that is still running is asked to stop.
+        /// an operation that is still running is asked to stop. Close is not called again here,
+        /// since that throws while the window is closing.
         /// </summary>
         void Window_Closing(object sender, CancelEventArgs e)
         {
             if (_userClosedUsingXButton)
             {
                 CurrentStatus = FileIOProgressStatus.Done;
-                CancelCurrentIO();
+                _ioOperation?.Cancel();
             }
         }
 
