@@ -89,6 +89,9 @@ namespace FTSUserInterface.Dialogs
             {
                 _percentProgress = value;
                 NotifyPropertyChanged("PercentProgress");
+                NotifyPropertyChanged("TaskBarValue");
+                NotifyPropertyChanged("StatusMessage");
+                NotifyPropertyChanged("WindowTitle");
             }
         }
 
@@ -122,6 +125,9 @@ namespace FTSUserInterface.Dialogs
                 {
                     _currentStatus = value;
                     NotifyPropertyChanged("CurrentStatus");
+                    NotifyPropertyChanged("ShowErrorIcon");
+                    NotifyPropertyChanged("StatusMessage");
+                    NotifyPropertyChanged("WindowTitle");
                 }
             }
         }
@@ -156,6 +162,8 @@ namespace FTSUserInterface.Dialogs
                 {
                     _errorMessage = value;
                     NotifyPropertyChanged("ErrorMessage");
+                    NotifyPropertyChanged("StatusMessage");
+                    NotifyPropertyChanged("WindowTitle");
                 }
             }
         }
