@@ -52,13 +52,12 @@ namespace FTSUserInterface.Dialogs
         }
 
         /// <summary>
-        /// The property name raised here does not match TaskBarProgressState, so the taskbar
-        /// binding may not pick up later changes.
+        /// Raises TaskBarProgressState, so the taskbar binding picks up later changes.
         /// </summary>
         private void SetProgressState(TaskbarItemProgressState newState)
         {
             TaskBarProgressState = newState;
-            NotifyPropertyChanged("SetProgressState");
+            NotifyPropertyChanged("TaskBarProgressState");
         }
 
         #region Data Bound Properties
