@@ -237,5 +237,19 @@ namespace FTSUserInterface.Analysis
             UpdateDisplay();
         }
 
+        /// <summary>
+        /// Closing the analysis disposes this view model; the timer is stopped and released with
+        /// it. Opening the analysis again builds a new view model with its own timer.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            if (disposing && timer != null)
+            {
+                timer.Stop();
+                timer.Dispose();
+                timer = null;
+            }
+        }
     }
 }
