@@ -462,11 +462,21 @@ namespace RalleLin
             var yAxisUnit = Create(spectrum.YAxisUnit);
             var normalized = UnitProperties.IsNormalizedUnit(yAxisUnit);
 
-            // The library is asked to convert to THz here, even though this unit is Hz.
+            // The library converts to THz only, so its x axis is then scaled by 1e12 to Hz.
             if (UnitConvertor.ConvertSpectrumToTeraHertz(spectrum, normalized).Failure)
             {
                 throw new ConversionException(this, spectrum);
             }
+            if (spectrum.XAxisValuesInArray)
+            {
+                for (int index = 0; index < spectrum.X.Count; ++index)
+                {
+                    spectrum.X[index] = (float)(spectrum.X[index] * THZ_TO_HZ);
+                }
+            }
+            spectrum.x_min = (float)(spectrum.x_min * THZ_TO_HZ);
+            spectrum.x_max = (float)(spectrum.x_max * THZ_TO_HZ);
+            spectrum.XAxisUnit = ToInt();
         }
 
         /// <inheritdoc />

@@ -331,6 +331,24 @@ public class DerivedPluginInfo : SamplePluginBase
         }
 
         [Fact]
+        public void SpectrumInWavenumbersIsConvertedToHertz()
+        {
+            var spectrum = new FTSpectrum(11, false, false);
+            spectrum.Length = 11;
+            spectrum.xAxisUnit = new Wavenumbers();
+            spectrum.yAxisUnit = new MilliWatt();
+            spectrum.XMin = 6000;
+            spectrum.XMax = 7000;
+
+            new Hertz().ConvertSpectrumTo(spectrum);
+
+            // 1 cm-1 is 29.98 GHz, so 6000 to 7000 cm-1 is about 1.8e14 to 2.1e14 Hz.
+            Assert.Equal(6000 * 2.99792458e10, spectrum.XMin, 6000 * 2.99792458e10 * 1e-6);
+            Assert.Equal(7000 * 2.99792458e10, spectrum.XMax, 7000 * 2.99792458e10 * 1e-6);
+            Assert.Equal(Unit.hz, spectrum.xAxisUnit.ToInt());
+        }
+
+        [Fact]
         public void ValueDividedByOrIntoAPlainNumberHasItsErrorScaledLikeItself()
         {
             var value = new PhysicalValue(10, 1, new MilliWatt());
