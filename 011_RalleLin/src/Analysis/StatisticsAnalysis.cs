@@ -255,10 +255,9 @@ namespace RalleLin.Analysis
             double t = 0;
             double u = 0;
             double RMSSquared = 0;
-            // Min and max are seeded from the first index even when that sample is NaN or
-            // infinite. A seed like that survives every comparison and is reported as the extreme.
-            double min = spec.GetValueAtIndex(indexRange.Low);
-            double max = spec.GetValueAtIndex(indexRange.Low);
+            // Min and max are taken from the first valid sample iterated; with none they stay NaN.
+            double min = double.NaN;
+            double max = double.NaN;
             bool containInf = false;
             bool containNaN = false;
 
@@ -298,8 +297,8 @@ namespace RalleLin.Analysis
                     // positive ones do. Values 1 and 3 at x 10 and 20 give 70 / 4 = 17.5.
                     u += valueMagnitude * index;
 
-                    min = value < min ? value : min;
-                    max = value > max ? value : max;
+                    min = value < min || double.IsNaN(min) ? value : min;
+                    max = value > max || double.IsNaN(max) ? value : max;
                 }
             }
             // When the weights sum to zero or less than epsilon, the weighted average is 0 instead
