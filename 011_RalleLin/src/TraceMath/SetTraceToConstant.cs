@@ -49,7 +49,7 @@ namespace RalleLin.TraceMath
 
         protected override void DoMathWithScalarInput()
         {
-            m_scalarResult = new PhysicalValue(this.ConstantValue, m_scalarResult.unit);
+            m_scalarResult = new PhysicalValue(this.ConstantValue, ((PhysicalValue)this.input.GetValue()).unit);
         }
 
         protected override void DoMathWithArrayInput()
