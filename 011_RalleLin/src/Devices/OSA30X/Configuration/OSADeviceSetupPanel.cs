@@ -98,7 +98,8 @@ namespace RalleLin.Devices.OSA30X.Configuration
         }
 
         /// <summary>
-        /// The hardware averaging settings object is built per channel but not passed on here.
+        /// Hardware averaging is switched off on every channel first; each setter of the channel
+        /// settings object sends its value to the device at once.
         /// </summary>
         public void ApplySettings()
         {
