@@ -442,44 +442,30 @@ namespace Program.Tests.FTSUserInterfaceTests
         [Fact]
         public void FailedRealignmentIsNotReportedAsSuccess()
         {
+            // The realignment started from the main window and the one started with the program.
+            var starts = new Action<EventHandler<FTSUserInterface.DeviceInitializationEventArgs>>[]
+            {
+                callback => new FTSUserInterface.MainWindow.OverlayMessageHelper().RedoPiezo(UnansweringPiezoDevice.Create(), 0, false, callback),
+                callback => new FTSUserInterface.MainWindow.ApplicationStartup().RedoPiezo(UnansweringPiezoDevice.Create(), 0, false, callback),
+            };
             // The main window starts the realignment from its UI thread.
             SynchronizationContext previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             try
             {
-                FTSUserInterface.DeviceInitializationEventArgs reported = null;
-                using (var done = new ManualResetEventSlim())
+                foreach (var start in starts)
                 {
-                    new FTSUserInterface.MainWindow.OverlayMessageHelper().RedoPiezo(UnansweringPiezoDevice.Create(), 0, false, (sender, e) => { reported = e; done.Set(); });
-                    Assert.True(done.Wait(5000));
+                    FTSUserInterface.DeviceInitializationEventArgs reported = null;
+                    using (var done = new ManualResetEventSlim())
+                    {
+                        start((sender, e) => { reported = e; done.Set(); });
+                        Assert.True(done.Wait(5000));
+                    }
+
+                    // The helpers report 1 for a realignment that worked and then the number of errors.
+                    Assert.Equal(0, reported.NumberOfSpectrumDevices);
+                    Assert.Equal(1, reported.NumberOfSingleValueDevices);
                 }
-
-                // The helper reports 1 for a realignment that worked and then the number of errors.
-                Assert.Equal(0, reported.NumberOfSpectrumDevices);
-                Assert.Equal(1, reported.NumberOfSingleValueDevices);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
-        }
-
-        [Fact]
-        public void FailedRealignmentStartedWithTheProgramIsNotReportedAsSuccess()
-        {
-            SynchronizationContext previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try
-            {
-                FTSUserInterface.DeviceInitializationEventArgs reported = null;
-                using (var done = new ManualResetEventSlim())
-                {
-                    new FTSUserInterface.MainWindow.ApplicationStartup().RedoPiezo(UnansweringPiezoDevice.Create(), 0, false, (sender, e) => { reported = e; done.Set(); });
-                    Assert.True(done.Wait(5000));
-                }
-
-                Assert.Equal(0, reported.NumberOfSpectrumDevices);
-                Assert.Equal(1, reported.NumberOfSingleValueDevices);
             }
             finally
             {

@@ -237,7 +237,7 @@ namespace Program.Tests.SelteTiaTests
         }
 
         [Fact]
-        public void SpectrumSmoothTypeAndParameterReachTheChannel()
+        public void SmoothTypesAndParametersReachTheChannel()
         {
             int index = DeviceLocator.CreateVirtualSpectrometer(InstrumentModel.VirtualOSA202);
             Assert.True(index >= 0);
@@ -248,28 +248,10 @@ namespace Program.Tests.SelteTiaTests
                     IChannelAcquisitionSettings settings = device.GetChannelInterface(0).AcquisitionSettings;
                     settings.SpectrumSmoothType = 2;
                     settings.SpectrumSmoothParameter0 = 7;
-                    Assert.Equal(2, settings.SpectrumSmoothType);
-                    Assert.Equal(7, settings.SpectrumSmoothParameter0);
-                }
-                finally
-                {
-                    device.CloseSpectrometer();
-                }
-            }
-        }
-
-        [Fact]
-        public void InterferogramSmoothTypeAndParameterReachTheChannel()
-        {
-            int index = DeviceLocator.CreateVirtualSpectrometer(InstrumentModel.VirtualOSA202);
-            Assert.True(index >= 0);
-            using (LibDeviceInterface device = new LibDeviceInterface((uint)index))
-            {
-                try
-                {
-                    IChannelAcquisitionSettings settings = device.GetChannelInterface(0).AcquisitionSettings;
                     settings.InterferogramSmoothType = 4;
                     settings.InterferogramSmoothParameter0 = 5;
+                    Assert.Equal(2, settings.SpectrumSmoothType);
+                    Assert.Equal(7, settings.SpectrumSmoothParameter0);
                     Assert.Equal(4, settings.InterferogramSmoothType);
                     Assert.Equal(5, settings.InterferogramSmoothParameter0);
                 }
