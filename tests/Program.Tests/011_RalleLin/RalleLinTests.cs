@@ -407,21 +407,11 @@ public class DerivedPluginInfo : SamplePluginBase
         [Fact]
         public void MinimumAndMaximumSkipANotANumberAtTheStartOfTheRange()
         {
-            TraceCollection traces = KnownSpectra.CollectionWithLineInFirstTrace();
+            ISpectrum line = KnownSpectra.CollectionWithLineInFirstTrace()[0].data.GetSpectrum();
             // The first sample of the line 1 to 11 is not a number.
-            traces[0].data.GetSpectrum().Value[0] = float.NaN;
-            var controller = new StatisticsAnalysisController(new StatisticsAnalysis());
-            controller.SetInputData(new AnalysisInputDataSet
-            {
-                settings = new SoftwareSettings(),
-                SpectrumTraces = traces,
-                InterferogramTraces = new TraceCollection(4),
-                RawInterferogramTraces = new TraceCollection(4),
-                OscilloscopeSamplingTraces = new TraceCollection(4),
-                RawSpectrumTraces = new TraceCollection(4),
-            });
-            controller.Options.Parameters[FTSAnalysisOptions.XMin] = new PhysicalValue(6000, Unit.wavenumbers);
-            controller.Options.Parameters[FTSAnalysisOptions.XMax] = new PhysicalValue(7000, Unit.wavenumbers);
+            line.Value[0] = float.NaN;
+            IAnalysisController controller = AnalysisTraces.Controller(new StatisticsAnalysis(), line);
+            AnalysisTraces.SetRange(controller, 6000, 7000, Unit.wavenumbers);
 
             var result = (StatisticsData)controller.Update();
 
