@@ -20,7 +20,7 @@ namespace FTSUserInterface.Analysis
     /// buttons, plus dominant wavelength, purity and CCT, and keeps the list of white standard
     /// traces in step with the spectrum traces.
     /// </summary>
-    internal sealed class ColorAnalysisViewModel : DisplayedAnalysisViewModelBase
+    internal sealed class ColorAnalysisViewModel : DisplayedAnalysisViewModelBase, IDisposable
     {
         private IAnalysisThreshold _optionsPanel;
         private ColorData _result;
@@ -454,6 +454,20 @@ namespace FTSUserInterface.Analysis
             result[3] = _result.mainWavelength_nm;
             result[4] = _result.colorPurity;
             result[5] = _result.correlatedColorTemperature;
+        }
+
+        /// <summary>
+        /// Closing the analysis disposes this view model; the timer is stopped and released with
+        /// it. Opening the analysis again builds a new view model with its own timer.
+        /// </summary>
+        public void Dispose()
+        {
+            if (timer != null)
+            {
+                timer.Stop();
+                timer.Dispose();
+                timer = null;
+            }
         }
     }
 }
