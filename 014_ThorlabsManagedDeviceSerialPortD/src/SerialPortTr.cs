@@ -906,7 +906,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 {
                     var reply = Encoding.ASCII.GetString(_streamBuffer, _streamBufferLine, stringTerminatorIndex - _streamBufferLine);
                     _timerCommandResponseTimeout.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
-                    InvokeParsedTextFromBuffer(null, reply);
+                    InvokeParsedTextFromBuffer(Encoding.ASCII.GetBytes(reply), reply);
                     _streamBufferLine = stringTerminatorIndex = stringTerminatorIndex + 1;
                 }
             }
@@ -920,7 +920,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 {
                     textToParse = Encoding.ASCII.GetString(_streamBuffer, _streamBufferLine, stringTerminatorIndex - _streamBufferLine);
                     _timerCommandResponseTimeout.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
-                    InvokeParsedTextFromBuffer(null, textToParse);
+                    InvokeParsedTextFromBuffer(Encoding.ASCII.GetBytes(textToParse), textToParse);
                     _streamBufferLine = stringTerminatorIndex = stringTerminatorIndex + 1;
                 }
                 // case 3: starts with a character in the middle of "firstBuffer" ends at end of "firstBuffer.Length"
@@ -938,7 +938,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                     }
                     textToParse += Encoding.ASCII.GetString(_streamBuffer, _streamBufferLine, stringTerminatorIndex - _streamBufferLine);
                     _timerCommandResponseTimeout.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
-                    InvokeParsedTextFromBuffer(null, textToParse);
+                    InvokeParsedTextFromBuffer(Encoding.ASCII.GetBytes(textToParse), textToParse);
                     // Only the first line after the wrap carries the tail. Later lines start
                     // empty.
                     textToParse = null;
@@ -951,7 +951,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 {
                     textToParse += Encoding.ASCII.GetString(_streamBuffer, 0, _streamBufferLine);
                     _timerCommandResponseTimeout.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
-                    InvokeParsedTextFromBuffer(null, textToParse);
+                    InvokeParsedTextFromBuffer(Encoding.ASCII.GetBytes(textToParse), textToParse);
                     _streamBufferLine = _streamBufferStart;
                 }
             }
@@ -1052,8 +1052,9 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
         }
 
         /// <summary>
-        /// Completes on the first ParsedTextFromBuffer event after the command is sent, a timeout
-        /// error included. The result is that event's Binary, with 0 as the key.
+        /// Completes on the first non-blank line raised to ParsedTextFromBuffer after the request is
+        /// armed, as a line request does, or on a timeout error. The result is that line's bytes,
+        /// with 0 as the key.
         /// </summary>
         public async Task<KeyValuePair<ulong, byte[]>> RequestBinaryAsync(string cmd, int timeout_ms, CancellationToken cancellationToken, SupportedMessageType format)
         {
@@ -1068,7 +1069,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 {
                     tcs.TrySetCanceled();
                 }
-                else
+                else if (!string.IsNullOrWhiteSpace(e.Reply))
                 {
                     tcs.TrySetResult(e.Binary);
                 }
@@ -1119,7 +1120,7 @@ namespace Thorlabs.ManagedDevice.SerialPortDriver
                 {
                     tcs.TrySetCanceled();
                 }
-                else
+                else if (!string.IsNullOrWhiteSpace(e.Reply))
                 {
                     tcs.TrySetResult(e.Binary);
                 }
