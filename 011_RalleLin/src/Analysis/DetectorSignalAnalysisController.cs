@@ -335,20 +335,22 @@ namespace RalleLin.Analysis
             }
 
             // hook up the update function
+            // A selection that is no interferogram device (or none) leaves nothing hooked.
             _activeDevice = spectrumDevice as Devices.IInterferogramAcquisitionDevice;
-            if (_activeDevice as IRawInterferogramAcquiringDevice != null)
+            if ( _activeDevice != null )
             {
-                ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedRawInterferogram += new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
-            }
-            else if (_activeDevice != null)
-            {
-                _activeDevice.OnRetrievedInterferogram += new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
-            }
-            else
-            {
-                // Thrown whenever the new selection is not an interferogram device, after the old
-                // device was already unhooked.
-                throw new Exception("No device exists");
+                if (_activeDevice as IRawInterferogramAcquiringDevice != null)
+                {
+                    ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedRawInterferogram += new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
+                }
+                else if (_activeDevice != null)
+                {
+                    _activeDevice.OnRetrievedInterferogram += new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
+                }
+                else
+                {
+                    throw new Exception("No device exists");
+                }
             }
         }
 

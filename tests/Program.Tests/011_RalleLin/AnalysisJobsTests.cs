@@ -4,6 +4,7 @@ using System.Linq;
 using RalleLin;
 using RalleLin.Analysis;
 using RalleLin.Data;
+using RalleLin.Devices;
 using RalleLin.LongTermTracking;
 using RalleLin.LongTermTracking.IO;
 using Xunit;
@@ -303,6 +304,18 @@ namespace Program.Tests.RalleLinTests
             Assert.True(((TraceData_Spectrum)TraceDataWithArray.Wrap(white)).IsVisibleSpectrum());
             var color = (ColorData)controller.Update();
             Assert.True(string.IsNullOrEmpty(color.ErrorMessage), color.ErrorMessage);
+        }
+
+        [Fact]
+        public void DetectorSignalAnalysisLetsTheSelectionGoToAnInstrumentWithoutInterferograms()
+        {
+            var manager = new DeviceManager(true);
+            IAnalysisController controller = new DetectorSignalAnalysis().NewController();
+            controller.SetInputData(new AnalysisInputDataSet { settings = new SoftwareSettings(), DeviceManager = manager });
+
+            // No instrument is connected, so the rebuilt list selects none.
+            manager.InitializeDevices();
+            Assert.Null(manager.GetActive<ISpectrumDevice>());
         }
 
         [Fact]
