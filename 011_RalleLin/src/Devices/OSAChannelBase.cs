@@ -462,10 +462,9 @@ namespace RalleLin.Devices
 			var points = PowerCalibrationPoints();
 			int numberOfPoints = _channelInterface.GetPowerCalibrationPointNum();
 
-			// This indexes point 0 without checking the count, so zero calibration points makes
-			// this access throw.
-			double calibrationStart = points[0,0];
-			double calibrationEnd = points[numberOfPoints-1, 0];
+			// With no calibration points the range is 0 to 0, as PowerCalibrationStart and End report.
+			double calibrationStart = numberOfPoints == 0 ? 0 : points[0,0];
+			double calibrationEnd = numberOfPoints == 0 ? 0 : points[numberOfPoints-1, 0];
 
 			var data = new CalibrationData(calibrationStart, calibrationEnd, new Wavenumbers(), new MilliWatt(),
 				points, PowerCalibrationCurve());

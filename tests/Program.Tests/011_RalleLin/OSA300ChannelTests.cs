@@ -28,5 +28,20 @@ namespace Program.Tests.RalleLinTests
                 });
             }
         }
+
+        [Fact]
+        public void PowerCalibrationOfAChannelWithoutCalibrationPointsIsEmpty()
+        {
+            using (var bench = new VirtualOsaBench("Redstone305", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (1532.8323 nm)")))
+            {
+                var channel = (IPowerCalibratedChannel)((IMultipleChannelSpectrumDevice)bench.Device).OSAChannels[0];
+
+                // The virtual instrument holds no power calibration points.
+                CalibrationData calibration = channel.GetPowerCalibration();
+                Assert.Empty(calibration.Points());
+                Assert.Equal(0.0, calibration.Start);
+                Assert.Equal(0.0, calibration.End);
+            }
+        }
     }
 }
