@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using RalleLin.Formatting;
 
 namespace RalleLin.LongTermTracking
@@ -89,6 +90,7 @@ namespace RalleLin.LongTermTracking
             _data = new List<double>();
             _timeStamps = new List<DateTime>();
             _filteredData = null;
+            _filteredTimeStamps = null;
         }
 
         public virtual uint Dimension()
@@ -122,8 +124,7 @@ namespace RalleLin.LongTermTracking
             {
                 return double.NaN;
             }
-            // When a filter is active, indices refer to the filtered values. They then no longer
-            // line up with _timeStamps, which are never filtered.
+            // When a filter is active, indices refer to the filtered values and their time stamps.
             if (_filteredData != null)
             {
                 return _filteredData[(int)itemIndex];
@@ -138,14 +139,13 @@ namespace RalleLin.LongTermTracking
 
         public virtual double TimeOffset(uint dataPointIndex)
         {
-            // Seconds since the first time stamp. This throws on an empty series and ignores any
-            // filter.
-            return _timeStamps[(int)dataPointIndex].Subtract(_timeStamps[0]).TotalSeconds;
+            // Seconds since the first time stamp of the whole series. This throws on an empty series.
+            return TimeStamp(dataPointIndex).Subtract(_timeStamps[0]).TotalSeconds;
         }
 
         public virtual DateTime TimeStamp(uint dataPointIndex)
         {
-            return _timeStamps[(int)dataPointIndex];
+            return (_filteredTimeStamps ?? _timeStamps)[(int)dataPointIndex];
         }
 
         public uint Length
@@ -171,12 +171,14 @@ namespace RalleLin.LongTermTracking
             // The filter runs once over the present data. This series is never appended to, so the
             // result stays current.
             _filteredData = _filter.ApplyFilter(_data);
+            _filteredTimeStamps = _timeStamps.Where((stamp, index) => _filter.ShouldAdd(_data[index])).ToList();
         }
 
         public virtual void RemoveFilter()
         {
             _filter = null;
             _filteredData = null;
+            _filteredTimeStamps = null;
         }
 
         public virtual void Append(object newData, double excitationWavelength)
@@ -201,6 +203,7 @@ namespace RalleLin.LongTermTracking
         private List<double> _data;
         private List<double> _filteredData;
         private List<DateTime> _timeStamps;
+        private List<DateTime> _filteredTimeStamps;
         private TimeSeriesFilter _filter;
     }
 }

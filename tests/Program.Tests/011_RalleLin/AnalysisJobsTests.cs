@@ -167,6 +167,20 @@ namespace Program.Tests.RalleLinTests
         }
 
         [Fact]
+        public void FilteredOfflineTimeSeriesKeepsEachValueWithItsTime()
+        {
+            DateTime start = new DateTime(2024, 1, 15);
+            var series = new OfflineTimeSeries(new[] { start, start.AddSeconds(1), start.AddSeconds(2) }, new[] { 1.0, double.PositiveInfinity, 3.0 });
+
+            // The filter drops the infinite value taken at 1 s.
+            series.ApplyFilter(new TimeSeriesFilter());
+            Assert.Equal(2u, series.Length);
+            Assert.Equal(3.0, series.Value(1));
+            Assert.Equal(2.0, series.TimeOffset(1));
+            Assert.Equal(start.AddSeconds(2), series.TimeStamp(1));
+        }
+
+        [Fact]
         public void ValleyTrackAutoSetupFindsADipWithItsDepth()
         {
             // A dip from 1 mW down to 0.1 mW at 1550 nm, 1 nm wide.
