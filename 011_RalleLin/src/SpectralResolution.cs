@@ -197,7 +197,7 @@ namespace RalleLin
             {
                 return resolution;
             }
-            if (currentUnit.Equals(Unit.THz) || currentUnit.Equals(Unit.eV) || currentUnit.Equals(Unit.ramanShiftWavenumber))
+            if (currentUnit.Equals(Unit.hz) || currentUnit.Equals(Unit.THz) || currentUnit.Equals(Unit.eV) || currentUnit.Equals(Unit.ramanShiftWavenumber))
                 {
                 // Raman is listed here, but the uniform check above already rejects any unit
                 // outside the four uniform ones.

@@ -349,6 +349,14 @@ public class DerivedPluginInfo : SamplePluginBase
         }
 
         [Fact]
+        public void ResolutionInHertzConvertsToWavenumbers()
+        {
+            // 1 cm-1 is 29.98 GHz.
+            var resolution = new SpectralResolution(0);
+            Assert.Equal(1.0, resolution.CalculateResolutionInWavenumber(2.99792458e10, new Hertz()), 6);
+        }
+
+        [Fact]
         public void ValueDividedByOrIntoAPlainNumberHasItsErrorScaledLikeItself()
         {
             var value = new PhysicalValue(10, 1, new MilliWatt());
