@@ -243,7 +243,9 @@ namespace RalleLin.Settings
                 new XElement("LegendFontSizeInPoints",
                     LegendFontSizeInPoints.ToString("N", System.Globalization.CultureInfo.InvariantCulture)),
                 new XElement("DarkRoomModeActive",
-                    DarkRoomModeActive.ToString())
+                    DarkRoomModeActive.ToString()),
+                new XElement("SecondaryXAxisOption",
+                    SecondaryXAxisOption.ToString("D", System.Globalization.CultureInfo.InvariantCulture))
                     
                 );
         }
@@ -275,6 +277,8 @@ namespace RalleLin.Settings
             _ = xhookup.TryGetUInt32Element("DisplayPersistenceSpeed", out DisplayPersistenceSpeed);
             _ = xhookup.TryGetBooleanElement("ShowDataCrosses", out ShowDataCrosses);
             _ = xhookup.TryGetBooleanElement("DarkRoomModeActive", out DarkRoomModeActive);
+            // Settings saved without it read as 0, which is no secondary x axis.
+            _ = xhookup.TryGetInt32Element("SecondaryXAxisOption", out SecondaryXAxisOption);
 
             // The value is cast only after a successful read. Otherwise the constructor's
             // LegendOption stays in place.

@@ -49,6 +49,22 @@ namespace Program.Tests.RalleLinTests
         }
 
         /// <summary>
+        /// Settings saved and read again keep the secondary x axis; settings saved without it
+        /// have none.
+        /// </summary>
+        [Fact]
+        public void SavedSettingsKeepTheSecondaryXAxis()
+        {
+            var live = new SoftwareSettings();
+            live.Graph.SecondaryXAxisOption = Unit.wavenumbers;
+            XElement stored = live.Serialize();
+
+            Assert.Equal(Unit.wavenumbers, new SoftwareSettings(stored).Graph.SecondaryXAxisOption);
+            stored.Descendants("SecondaryXAxisOption").Remove();
+            Assert.Equal(0, new SoftwareSettings(stored).Graph.SecondaryXAxisOption);
+        }
+
+        /// <summary>
         /// Settings stored with no traces are read and saved again.
         /// </summary>
         [Fact]
