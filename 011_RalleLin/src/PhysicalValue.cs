@@ -314,7 +314,7 @@ namespace RalleLin
         /// <param name="value1">The first value.</param>
         /// <param name="value2">The second value.</param>
         /// <param name="excitationWavelength">Wavelength and wavenumber are only equivalent and convertible into one another, if they use the correct excitation wavelength. Otherwise the values cannot be converted into each other at all.</param>
-        /// <returns>True only if the two PhysicalValues are identical in unit and value.</returns>
+        /// <returns>True only if the two PhysicalValues have convertible units and the same value, up to the rounding of the conversion.</returns>
         public static bool Equals(PhysicalValue value1, PhysicalValue value2, double excitationWavelength)
         {
             // Two unitless values are equal only when their difference is below double.Epsilon,
@@ -337,9 +337,9 @@ namespace RalleLin
 
                 // If the values are convertable, simply convert the second value into the unit of the first.
                 double valueConverted = value1.unit.ConvertValueTo(value2.value, value2.unit, excitationWavelength);
-                // After conversion the same near-exact comparison applies, so rounding in the
-                // conversion can make equivalent values compare unequal.
-                return Math.Abs(value1.value - valueConverted) < double.Epsilon;
+                // The conversion rounds, so the converted value counts as equal within a relative
+                // tolerance of 1e-7.
+                return Math.Abs(value1.value - valueConverted) <= Math.Abs(value1.value * 1e-7);
             }
         }
 

@@ -357,6 +357,15 @@ public class DerivedPluginInfo : SamplePluginBase
         }
 
         [Fact]
+        public void ValuesInConvertibleUnitsAreEqualThoughTheConversionRounds()
+        {
+            // 0.5 mW is -3.0103 dBm, which converts back to 0.5 mW only up to rounding.
+            var halfMilliwatt = new PhysicalValue(0.5, new MilliWatt());
+            Assert.True(PhysicalValue.Equals(halfMilliwatt, new PowerdBm().ConvertValueTo(halfMilliwatt, 0), 0));
+            Assert.False(PhysicalValue.Equals(halfMilliwatt, new PhysicalValue(-3.0, new PowerdBm()), 0));
+        }
+
+        [Fact]
         public void ValueDividedByOrIntoAPlainNumberHasItsErrorScaledLikeItself()
         {
             var value = new PhysicalValue(10, 1, new MilliWatt());
