@@ -342,6 +342,7 @@ namespace RalleLin.Analysis
                 if (_activeDevice as IRawInterferogramAcquiringDevice != null)
                 {
                     ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedRawInterferogram += new EventHandler<NewMeasurementEventArgs>(OnUpdatedInterferogram);
+                    ((IRawInterferogramAcquiringDevice)_activeDevice).OnRetrievedOscilloscopeSampling += new EventHandler<NewMeasurementEventArgs>(OnUpdatedOscilloscopeSampling);
                 }
                 else if (_activeDevice != null)
                 {

@@ -332,6 +332,40 @@ namespace Program.Tests.RalleLinTests
             Assert.Null(manager.GetActive<ISpectrumDevice>());
         }
 
+        /// <summary>
+        /// Detector signal analysis that only records the channel refreshes the device events ask
+        /// for, without running the analysis itself.
+        /// </summary>
+        private sealed class ChannelRefreshRecorder : DetectorSignalAnalysisController
+        {
+            public volatile bool Refreshed;
+
+            public ChannelRefreshRecorder() : base(new DetectorSignalAnalysis())
+            {
+            }
+
+            public override IAnalysisResult UpdateWithChannel(int channelIndex)
+            {
+                Refreshed = true;
+                return null;
+            }
+        }
+
+        [Fact]
+        public void DetectorSignalAnalysisKeepsRefreshingOnOscilloscopeSamplingsAfterTheSelectionChanges()
+        {
+            using (var bench = new VirtualOsaBench("Redstone305", (manager, index) => manager.ConfigureVirtualOSA300(index, "Laser (1532.8323 nm)")))
+            {
+                var controller = new ChannelRefreshRecorder();
+                controller.SetInputData(new AnalysisInputDataSet { settings = bench.Settings, DeviceManager = bench.Manager });
+
+                bench.Manager.SetActiveInstrument((ISpectrumDevice)bench.Device);
+                Assert.Equal((int)SelteTia.FTSFlag.SUCCESS, ((IOscilloscopeSamplingAcquisitionDevice)bench.Device).StartSingleOscilloscopeSamplingAcquisition());
+
+                Assert.True(VirtualOsaBench.WaitFor(() => controller.Refreshed), "the oscilloscope sampling did not refresh the analysis");
+            }
+        }
+
         [Fact]
         public void StatisticsCountEveryPointOfTheRange()
         {
